@@ -1,0 +1,17 @@
+using Imagine.Automation.Interface;
+
+namespace Imagine.Automation
+{
+	/// <summary>
+	/// No-op automation interrupter. Does nothing. Required for some tests.
+	/// </summary>
+	public class NoopInterrupter : IAutomationInterrupter
+	{
+		/// <summary>
+		/// Does nothing, as there is nothing to release.
+		/// </summary>
+		public void Dispose()
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Imagine.Activities.Book.Events {
+    /// <summary>
+    /// Raised when reading starts or stops.
+    /// </summary>
+    public delegate void ReadingEventHandler(object sender, ReadingEventArgs args);
+}

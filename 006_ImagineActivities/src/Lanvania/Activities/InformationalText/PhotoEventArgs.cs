@@ -1,0 +1,11 @@
+using System;
+
+namespace Lanvania.Activities.InformationalText
+{
+	/// <summary>
+	/// Holds no data; the event type alone is the message.
+	/// </summary>
+	public class PhotoEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using Lanvania.Activities.ActivityMenu;
+using Lanvania.Activities.Framework;
+using Lanvania.Framework;
+using Lanvania.Interface.Attributes;
+using Lanvania.Interface.Enum;
+using Lanvania.Interface.Framework;
+using Lanvania.Interface.Manager;
+using Lanvania.Interface.Primitives;
+using Lanvania.Interface.Sprites;
+
+namespace Lanvania.Activities.UnityReviewMenu
+{
+	[ActivityVisibility(ReleaseLevel.Production, ReleaseVisibility.Hidden)]
+	[ProductFeature(Product.Unity)]
+	public class UnityReviewMenu : ActivityMenu.ActivityMenu
+	{
+		public UnityReviewMenu(ActivityDependencies dependencies,
+			IProtectedKeysManager protectedKeysManager, IPreferences preferences,
+			ITeacherSessionData teacherSessionData, ActivitySpecificDataBuilder activitySpecificDataBuilder,
+			ICloudDetector cloudDetector, ICloudSiteCodeProvider cloudSiteCodeProvider)
+			: base(dependencies, protectedKeysManager, preferences, teacherSessionData, activitySpecificDataBuilder,
+				cloudDetector, cloudSiteCodeProvider)
+		{
+			// The constructor waits until the main menu's media is added, so the reused assets
+			// exist before the menu is shown.
+			StateManager.WaitFor(AddMediaFromAnotherMediaSet("ActivityMenu", true));
+		}
+		
+		/// <summary>
+		/// Hides every sidebar button instead of the base set, then sets FromReviewMenu so later
+		/// menu logic knows it came from this menu.
+		/// </summary>
+		protected override void HideSidebarIcons()
+		{
+			_sidebarBoomerangBoy.Visible = false;
+			_sidebarManagerButton.Visible = false;
+			_sidebarReportsButton.Visible = false;
+			_sidebarSettingsButton.Visible = false;
+			_sidebarMuseumButton.Visible = false;
+			FromReviewMenu = true;
+		}
+	}
+}

@@ -1,0 +1,53 @@
+namespace Imagine.Activities.PreAndPlacementTest {
+    /// <summary>
+    /// Negative values are non-question screens such as intros, videos and feedback; positive
+    /// values are question formats. Zero is unused, so a default value matches no member.
+    /// </summary>
+    public enum ClientTestFormatType {
+        TestIntro = -12,
+        ReadPassage = -11,
+        UnitTestsVideoPlayer = -10,
+        TestSectionFeedback = -9,
+        LexileReminder = -8,
+        LexileFeedback = -7,
+        LexileVideo = -6,
+        PretestConclusion = -5,
+        PretestIntroduction = -4,
+        PlacementTestFinale = -3,
+        PlacementTestIslandWalk = -2,
+        PlacementTestIntroduction = -1,
+        MultipleChoiceAcademicVocabVideo = 1,
+        MultipleChoiceAcademicVocabGraphic = 2,
+        MultipleChoiceAcademicVocabAudio = 3,
+        MultipleChoiceBasicVocabAudio = 4,
+        MultipleChoiceListeningCompGraphic = 5,
+        MultipleChoiceListeningCompAudio = 6,
+        YesNoGrammarAudio = 7,
+        YesNoGrammarGraphic = 8,
+        MultipleChoiceGrammarAudio = 9,
+        MultipleChoiceGrammarText = 10,
+        MultipleChoiceLetterRecognition = 11,
+        MultipleChoiceWordRecognition = 12,
+        MultipleChoiceLeveledBook = 13,
+        MultipleChoiceBeginningBookAudio = 14,
+        MultipleChoiceBeginningBook = 15,
+        MultipleChoiceGrammarSubject = 16,
+        MultipleChoiceOSRSentenceCompletion = 17,
+        MultipleChoiceOSRWordRecognition = 18,
+        MultipleChoiceLexileNative = 19,
+        SelectLetters = 20,
+        AudioPictureMatch = 21,
+        IdentifyAudio = 22,
+        IdentifyLettersFromSound = 23,
+        IdentifyWords = 24,
+        IdentifySoundLocation = 25,
+        SyllableCount = 26,
+        PassageComprehension = 27,
+        PassageComprehensionMultCorrect = 28,
+        PassageComprehensionSelectText = 29,
+        PassageComprehensionDragToOrder = 30,
+        PassageComprehensionCompareContrast = 31,
+        SentenceCompletion = 32,
+        WordMeaning = 33
+    }
+}

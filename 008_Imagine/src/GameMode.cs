@@ -1,0 +1,11 @@
+/// <summary>
+/// Game mode states; the values are positional.
+/// </summary>
+public enum GameMode
+{
+	Playing,
+	Upgrading,
+	Results,
+	AboutToPlay,
+	WaveJumpipng
+}

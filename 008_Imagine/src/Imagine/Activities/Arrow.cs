@@ -1,0 +1,11 @@
+namespace Imagine.Activities
+{
+    /// <summary>
+    /// Vertical arrow direction.
+    /// </summary>
+    public enum Arrow
+    {
+        UP,
+        DOWN
+    }
+}

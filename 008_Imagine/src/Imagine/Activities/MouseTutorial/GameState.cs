@@ -1,0 +1,15 @@
+using Imagine.Framework.ActivityComponent;
+
+namespace Imagine.Activities.MouseTutorial
+{
+    /// <summary>
+    /// Tutorial phases, starting at PreGame.
+    /// </summary>
+    public enum GameState
+    {
+        PreGame,
+        PickingFruitAndLaunching,
+        CelebrateFuitCollection,
+        EndScreen
+    }
+}

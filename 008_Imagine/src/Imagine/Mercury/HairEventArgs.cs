@@ -1,0 +1,20 @@
+using System;
+
+namespace Imagine.Mercury
+{
+    /// <summary>
+    /// A null type becomes "none", so listeners never see a null name.
+    /// </summary>
+    public class HairEventArgs : EventArgs
+    {
+        public HairEventArgs(string type)
+        {
+            if (type == null)
+                Name = "none";
+            else
+                Name = type;
+        }
+
+        public string Name { get; private set; }
+    }
+}

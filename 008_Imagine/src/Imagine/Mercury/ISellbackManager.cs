@@ -1,0 +1,16 @@
+namespace Imagine.Mercury
+{
+    public interface ISellbackManager
+    {
+        /// <summary>
+        /// The rate is a float while SellbackValue returns an int.
+        /// </summary>
+        float SellbackRate { get; }
+
+        ISellable SelectedItem { get; }
+
+        void Sell();
+
+        int SellbackValue();
+    }
+}

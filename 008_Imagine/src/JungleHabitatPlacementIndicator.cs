@@ -1,0 +1,67 @@
+using QuaviTix.Extensions;
+using Imagine.Mercury.JungleHabitat;
+using UnityEngine;
+
+/// <summary>
+/// Marker bound to a scene object, and its position key is built from that object's world
+/// coordinates.
+/// </summary>
+public class JungleHabitatPlacementIndicator : PlacementIndicator, Imagine.Mercury.IPlacementIndicator, Imagine.Mercury.IJungleHabitatPlacementIndicator
+{
+    readonly GameObject _staticGameObject;
+    int _frameCount;
+    bool _finished;
+
+    public JungleHabitatPlacementIndicator(GameObject staticGameObject, Collider collider, Transform transfrom, System.Collections.Generic.IEnumerable<Renderer> renderers, IPlacement placement, Imagine.Mercury.JungleHabitat.PlaceableType placeableType, Imagine.Mercury.IEventBus eventBus)
+        : base(collider, transfrom, renderers, placement, placeableType, eventBus)
+    {
+        _staticGameObject = staticGameObject;
+
+        if(staticGameObject != null)
+        {
+            // Floats are appended as text onto a null string, so (1, 2.5, 0) gives "12.50". The
+            // key is empty when staticGameObject is null.
+            PositionKey += staticGameObject.transform.position.x;
+            PositionKey += staticGameObject.transform.position.y;
+            PositionKey += staticGameObject.transform.position.z;
+        }
+    }
+
+    public GameObject StaticObject
+    {
+        get { return _staticGameObject; }
+    }
+
+    public string PositionKey { get; private set; }
+
+    public override void Update()
+    {
+        if(_finished)
+        {
+            return;
+        }
+
+        _frameCount++;
+
+        // Runs only on the second Update, so occupancy set in the first frame can still keep the
+        // static object visible. After that the method is a no-op.
+        if(_frameCount > 1)
+        {
+            if(!_occupied && null != _staticGameObject)
+            {
+                _staticGameObject.SetActive(false);
+            }
+
+            _finished = true;
+        }
+    }
+
+    public override void OnClick()
+    {
+        // Occupied markers raise no click event.
+        if(!_occupied)
+        {
+            _eventBus.OnPlacementIndicatorClicked.RaiseEvent(null, new Imagine.Mercury.PlacementIndicatorClickedArgs(this));
+        }
+    }
+}

@@ -1,0 +1,30 @@
+#region
+
+using Lanvania.Framework.Components.Implementation;
+using Lanvania.Interface.Components;
+using Lanvania.Interface.Factory;
+using Lanvania.Interface.Media;
+
+#endregion
+
+namespace Lanvania.Framework.Components.Factory
+{
+    public class ProgressTimerFactory : IProgressTimerFactory
+    {
+        protected readonly IGraphicFactory GraphicFactory;
+
+        public ProgressTimerFactory(IGraphicFactory graphicFactory)
+        {
+            GraphicFactory = graphicFactory;
+        }
+
+        /// <summary>
+        /// Orientation defaults to vertical; the graphic factory is shared by every timer this
+        /// factory creates.
+        /// </summary>
+        public IProgressTimer Create(IMediaSet mediaSet, bool vertical = true)
+        {
+            return new ProgressTimer(mediaSet, GraphicFactory, vertical);
+        }
+    }
+}

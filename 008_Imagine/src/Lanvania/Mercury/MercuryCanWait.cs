@@ -1,0 +1,17 @@
+using Lanvania.Interface.Framework;
+
+namespace Lanvania.Mercury
+{
+    public class MercuryCanWait : ICanWait
+    {
+        public MercuryCanWait()
+        {
+        }
+
+        /// <summary>
+        /// Always completed, so anything waiting on this proceeds at once.
+        /// </summary>
+        public WaitState WaitState { get { return WaitState.Completed; } }
+    }
+
+}

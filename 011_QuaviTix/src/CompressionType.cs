@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+
+namespace QuaviTix {
+    public enum CompressionType {
+        Gzip, Lzma
+    }
+
+    //class that adds the FileExtension() method to CompressionType enums
+    //for example: CompressionType.Gzip.FileExtension() == ".gzip"
+    public static class CompressionTypeExtensions {
+        /// <summary>
+        /// The extension is the lower-cased member name, so a new member gets its extension from
+        /// its name, e.g. Lzma gives ".lzma".
+        /// </summary>
+        public static string FileExtension(this CompressionType type) {
+            return "." + Enum.GetName(typeof(CompressionType), type).ToLower();
+        }
+    }
+
+    public static class CompressionTypeUtil {
+        public static CompressionType? GetCompressionType(string path) {
+            //extract extension string from path
+            string extension = Path.GetExtension(path);
+            // Path.GetExtension gives empty for no extension and null for a null path. Both mean
+            // no compression type.
+            if(string.IsNullOrEmpty(extension)) {
+                return null;
+            }
+            //remove the '.' if it's extracted from the given path
+            if(extension.StartsWith(".")) {
+                extension = extension.Substring(1);
+            }
+            //parse compression type enum from extension string
+            try {
+                // Case-insensitive, so ".GZIP" maps to Gzip. Unknown names throw, and that is
+                // mapped to null.
+                return (CompressionType)Enum.Parse(typeof(CompressionType), extension, true);
+            }
+            catch(Exception) {
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace QuaviTix
+{
+    /// <summary>
+    /// Integers follow declaration order, so append new fonts at the end.
+    /// </summary>
+    public enum FontFamily
+    {
+        CenturyGothicBold,
+        CenturyGothic,
+        CenturyGothicItalic,
+        CenturyGothicBoldAndItalic,
+        GeorgiaBold,
+        Georgia,
+        GeorgiaItalic,
+        GeorgiaBoldAndItalic,
+        Arial,
+        ArialBold,
+        ArialItalic,
+        KGPrimaryPenmanship
+    }
+}

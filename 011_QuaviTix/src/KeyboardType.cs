@@ -1,0 +1,14 @@
+namespace QuaviTix
+{
+    /// <summary>
+    /// Normal is zero, so it is the default for unset fields.
+    /// </summary>
+    public enum KeyboardType
+    {
+        Normal,
+        Email,
+        Numbers,
+        Password,
+        Url
+    }
+}

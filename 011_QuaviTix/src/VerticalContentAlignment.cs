@@ -1,0 +1,11 @@
+namespace QuaviTix
+{
+    /// <summary>
+    /// Top is zero, so an unset value means top alignment.
+    /// </summary>
+    public enum VerticalContentAlignment
+    {
+        Top,
+        Center
+    }
+}
