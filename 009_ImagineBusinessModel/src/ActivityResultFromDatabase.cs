@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using QuaviTix.Util;
+using QuaviTix.Attributes;
 using QuaviTix;
 using Imagine.Data;
 using Imagine.Data.Runtime;

@@ -2,8 +2,18 @@ using System;
 using System.IO;
 
 namespace QuaviTix {
+    // Besides the archive formats, the members name the media file types that IML lookup files
+    // list (stored there as one byte): file extensions, and the kinds the media sets sort by.
+    // Other spellings of the same extension are aliases.
     public enum CompressionType {
-        Gzip, Lzma
+        Gzip, Lzma,
+        PNG, JPG, SIL, TAR, PDF, ZIP, Other,
+        OGG, OGV, SAB, MAB, NAB,
+        MP3, MP4, WAB, IAB, AAB,
+        ImagePng, ImageJpeg, Animation, AudioPCM, VideoVP8, VideoH264,
+        AssetBundleBrotli, AssetBundleBrotliAndroid, AssetBundleBrotliIos, AssetBundleBrotliOsx,
+        Map2dBundle, Map2dBundleAndroid,
+        zip = ZIP, Zip = ZIP, Ogg = OGG, Mp3 = MP3, mp3 = MP3, mp4 = MP4
     }
 
     //class that adds the FileExtension() method to CompressionType enums

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace QuaviTix.DynamicDataPOCOs {
-    public enum EvidenceType {
-        Example, Reason, None
-    }
-
     /// <summary>
     /// A passage made of paragraphs. Each paragraph holds sections, and each section holds at most
     /// one piece of evidence.

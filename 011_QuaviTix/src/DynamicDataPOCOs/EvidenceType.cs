@@ -8,6 +8,7 @@ namespace QuaviTix.DynamicDataPOCOs
         None,
         Fact,
         Quote,
-        Statistic
+        Statistic,
+        Unknown
     }
 }

@@ -1,4 +1,4 @@
-using Lanvania.Data.Runtime;
+using Imagine.Data.Runtime;
 
 namespace QuaviTix.Configuration
 {

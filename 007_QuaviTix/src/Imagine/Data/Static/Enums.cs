@@ -372,6 +372,10 @@ namespace Imagine.Data.Static
         Audio = 4,
         
         [System.ComponentModel.Description("Text-only file")]
-        Text = 5
+        Text = 5,
+
+        AudioName = 6,
+        GraphicName = 7,
+        VideoName = 8
     }
 }

@@ -1,0 +1,63 @@
+namespace QuaviTix
+{
+    /// <summary>
+    /// Keys as the activities name them. Names match the engine's key names where the engine has
+    /// the key, so a value converts by name; Null stands for a character with no key.
+    /// </summary>
+    public enum KeyCode
+    {
+        Null = -1,
+        None = 0,
+        Backspace,
+        Tab,
+        Return,
+        Enter,
+        KeypadEnter,
+        Space,
+        Delete,
+        LeftShift,
+        RightShift,
+        UpArrow,
+        DownArrow,
+        LeftArrow,
+        RightArrow,
+        Exclaim,
+        DoubleQuote,
+        Hash,
+        Dollar,
+        Ampersand,
+        Quote,
+        LeftParen,
+        RightParen,
+        Asterisk,
+        Plus,
+        Comma,
+        Minus,
+        Period,
+        Slash,
+        Colon,
+        Semicolon,
+        Less,
+        Equals,
+        Greater,
+        Question,
+        At,
+        LeftBracket,
+        Backslash,
+        RightBracket,
+        Caret,
+        Underscore,
+        BackQuote,
+        Alpha0,
+        Alpha1,
+        Alpha2,
+        Alpha3,
+        Alpha4,
+        Alpha5,
+        Alpha6,
+        Alpha7,
+        Alpha8,
+        Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+
+namespace QuaviTix
+{
+    /// <summary>
+    /// A position on the 800 by 600 stage, in stage units: X grows to the right and Y grows
+    /// downwards from the top-left corner.
+    /// </summary>
+    public struct Point
+    {
+        public static readonly Point Origin = new Point(0, 0);
+
+        public double X { get; set; }
+        public double Y { get; set; }
+
+        public Point(double x, double y)
+            : this()
+        {
+            X = x;
+            Y = y;
+        }
+
+        public Point Add(Point other)
+        {
+            return new Point(X + other.X, Y + other.Y);
+        }
+
+        public Point Subtract(Point other)
+        {
+            return new Point(X - other.X, Y - other.Y);
+        }
+
+        public Point AddX(double x)
+        {
+            return new Point(X + x, Y);
+        }
+
+        public Point AddY(double y)
+        {
+            return new Point(X, Y + y);
+        }
+
+        public Point Scale(double factor)
+        {
+            return new Point(X * factor, Y * factor);
+        }
+
+        public double DistanceFrom(Point other)
+        {
+            var dx = X - other.X;
+            var dy = Y - other.Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary>
+        /// Inclusive at both ends.
+        /// </summary>
+        public bool IsXBetween(double min, double max)
+        {
+            return X >= min && X <= max;
+        }
+
+        public bool IsYBetween(double min, double max)
+        {
+            return Y >= min && Y <= max;
+        }
+
+        public static Point operator +(Point point1, Point point2)
+        {
+            return point1.Add(point2);
+        }
+
+        public static Point operator -(Point point1, Point point2)
+        {
+            return point1.Subtract(point2);
+        }
+
+        public static bool operator ==(Point point1, Point point2)
+        {
+            return point1.Equals(point2);
+        }
+
+        public static bool operator !=(Point point1, Point point2)
+        {
+            return !point1.Equals(point2);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Point && ((Point)obj).X == X && ((Point)obj).Y == Y;
+        }
+
+        public override int GetHashCode()
+        {
+            return X.GetHashCode() ^ (Y.GetHashCode() << 1);
+        }
+
+        public override string ToString()
+        {
+            return String.Format("({0}, {1})", X, Y);
+        }
+    }
+}
