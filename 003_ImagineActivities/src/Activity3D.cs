@@ -83,7 +83,7 @@ namespace Imagine.Activities
                 case 1:
                     RaiseOnSceneReady();
                     // Moves the splash far off screen, leaving its size and graphic untouched.
-                    SplashScreen.Location = new Common.Point(-1000, -1000);
+                    SplashScreen.Location = new QuaviTix.Point(-1000, -1000);
                     UnloadBundle();
                     break;
                 default:

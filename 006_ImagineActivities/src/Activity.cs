@@ -959,7 +959,7 @@ namespace Imagine.Activities
             return Factory.RectangleFactory.Create(parent);
         }
 
-        public IRectangleSprite InitializeRectangleSprite(Common.Rect rect, ISprite parent = null)
+        public IRectangleSprite InitializeRectangleSprite(QuaviTix.Rect rect, ISprite parent = null)
         {
             return Factory.RectangleFactory.Create(rect, parent);
         }

@@ -13,8 +13,6 @@ namespace Imagine.Activities
 {
     namespace FigurativelySpeaking
     {
-        [ProductFeature(Product.Elementary)]
-        [ActivityVisibility(ReleaseLevel.Development, ReleaseVisibility.Superuser)]
         public partial class FigurativelySpeaking : Activity
         {
             [State(320)]

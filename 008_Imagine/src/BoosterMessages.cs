@@ -1,4 +1,4 @@
-using Lanvania.Mercury;
+using Imagine.Mercury;
 using UnityEngine;
 using Zenject;
 

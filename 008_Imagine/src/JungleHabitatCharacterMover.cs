@@ -2,7 +2,6 @@ using Imagine.Mercury;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Framework;
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 using ILogger = Imagine.Interface.Framework.ILogger;
 
 public class JungleHabitatCharacterMover : CharacterMover

@@ -1,5 +1,5 @@
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 using Uniject;
 
 /// <summary>

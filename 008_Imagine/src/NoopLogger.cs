@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

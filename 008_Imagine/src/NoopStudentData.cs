@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Imagine.Interface.Events;
+using Imagine.Interface.Event;
 
 public class NoopStudentData : IStudentData 
 {

@@ -1,16 +1,17 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities;
-using Lanvania.Activities3D;
-using Lanvania.Automation;
-using Lanvania.Automation.Espanol;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Mercury;
+using Imagine.Activities;
+using Imagine.Activities3D;
+using Imagine.Automation;
+using Imagine.Automation.Espanol;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Mercury;
 using UnityEngine;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
+using IReady = Imagine.Mercury.IReady;
 using Uniject;
 using Uniject.Impl;
 using Zenject;
@@ -40,7 +41,7 @@ public abstract class SceneManager : IDisposable, IDownloadable, ISceneManager
     private IPauseableManager _pauseableManager;
     protected IAudioSourceFactory _audioSourceFactory;
     protected IAudioSourceManager _audioSourceManager;
-    private Lanvania.Activities.Activity _activity;
+    private Imagine.Activities.Activity _activity;
 
     protected List<IDisposable> _disposables;
     private bool _sceneStarted;
@@ -50,7 +51,7 @@ public abstract class SceneManager : IDisposable, IDownloadable, ISceneManager
     private List<IReady> _waitingFor = new List<IReady>();
     public IMediaElementLoader MediaElementLoader { get; private set; }
 
-    protected SceneManager(IEventBus eventBus, IRewardTimerFactory timerFactory, IUIFactory uiFactory, IAssetLoader assetLoader, ILogger logger, IPauseableManager pauseableManager, IAudioSourceFactory audioSourceFactory, IAudioSourceManager audioSourceManager, Lanvania.Activities.Activity activity, Lanvania.Interface.Manager.IStateManager stateManager)
+    protected SceneManager(IEventBus eventBus, IRewardTimerFactory timerFactory, IUIFactory uiFactory, IAssetLoader assetLoader, ILogger logger, IPauseableManager pauseableManager, IAudioSourceFactory audioSourceFactory, IAudioSourceManager audioSourceManager, Imagine.Activities.Activity activity, Imagine.Interface.Manager.IStateManager stateManager)
     {
         _eventBus = eventBus;
         _timerFactory = timerFactory;

@@ -1,7 +1,7 @@
 using Uniject;
 using Uniject.Impl;
 using UnityEngine;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 
 /// <summary>
 /// Applies this scene's skybox to the global render settings when it starts.

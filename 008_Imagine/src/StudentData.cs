@@ -2,13 +2,13 @@ using System;
 
 using UnityEngine;
 
-using Lanvania.Interface.RequestAndResponse;
-using Lanvania.Interface.RequestAndResponse.Factory;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.RequestAndResponse;
+using Imagine.Interface.RequestAndResponse.Factory;
+using Imagine.Interface.Framework;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Enum;
-using Lanvania.Framework.ServerCommunication;
-using Lanvania.Activities.Framework;
+using Imagine.Interface.Enum;
+using Imagine.Framework.ServerCommunication;
+using Imagine.Activities.Framework;
 
 public class StudentData : IStudentData
 {

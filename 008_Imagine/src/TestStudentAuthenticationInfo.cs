@@ -1,4 +1,4 @@
-using Lanvania.Framework.ServerCommunication;
+using Imagine.Framework.ServerCommunication;
 
 /// <summary>
 /// Always reports a logged-in student with the fixed user name "Mercury".

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Plugins.HintWrapper.Scripts;
 
 /// <summary>
 /// Moved fix to Unity 4.6 build settings since we need linux and ios support as well.

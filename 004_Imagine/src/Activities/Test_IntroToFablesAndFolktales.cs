@@ -28,7 +28,7 @@ namespace Imagine.Activities
         [AutomationMode(TestModes.WrongAnswer, true)]
         [AutomationActivityTest()]
         #region Activity Class
-        public class Test_IntroToFablesAndFolktales : Activities.IntroToFablesAndFolktales.IntroToFablesAndFolktales
+        public class Test_IntroToFablesAndFolktales : Imagine.Activities.IntroToFablesAndFolktales.IntroToFablesAndFolktales
         {
             IAutomation _automation;
             private readonly ILogger _logger;

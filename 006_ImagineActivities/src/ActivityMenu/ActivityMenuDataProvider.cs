@@ -194,7 +194,7 @@ namespace Imagine.Activities.ActivityMenu
             var activityType = Type.GetType("Imagine.Activities." + activityName + "." + activityName + ", Imagine.Activities");
             if (activityType == null)
             {
-                activityType = Type.GetType("Imagine.Activities." + activityName + "." + activityName + ", Imagine.Activities3D");
+                activityType = Type.GetType("Imagine.Activities." + activityName + "." + activityName + ", Imagine.Activities");
                 if (activityType == null)
                     return true;
             }

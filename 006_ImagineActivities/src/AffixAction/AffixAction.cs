@@ -467,7 +467,7 @@ namespace Imagine.Activities.AffixAction
                     StateManager.GoToInteraction(SkipIntroInteraction);
                     break;
                 case 2:
-                    _introVideo.Location = Common.Point.Origin;
+                    _introVideo.Location = QuaviTix.Point.Origin;
                     StateManager.WaitFor(_introVideo.Play());
                     break;
                 case 3:
@@ -499,7 +499,7 @@ namespace Imagine.Activities.AffixAction
                     StateManager.WaitFor(AudioManager.Play(_instruct4, false));
                     break;
                 case 9:
-                    _introSamplePrefixes[0].SetColor(Common.Colors.DarkTurquoise);
+                    _introSamplePrefixes[0].SetColor(QuaviTix.Colors.DarkTurquoise);
                     _createWordText.SetText(_affixSampleData.Prefixes[0].Affix);
                     _prefixColumn.ColumnGraphic.Unhighlight();
                     _baseColumn.ColumnGraphic.Highlight();
@@ -507,7 +507,7 @@ namespace Imagine.Activities.AffixAction
                     StateManager.WaitFor(AudioManager.Play(_instruct31, false));
                     break;
                 case 10:
-                    _introSampleRoots[2].SetColor(Common.Colors.DarkTurquoise);
+                    _introSampleRoots[2].SetColor(QuaviTix.Colors.DarkTurquoise);
                     _createWordText.SetText(string.Format("{0} {1}", _affixSampleData.Prefixes[0].Affix, _affixSampleData.Roots[2].Affix));
                     _prefixColumn.ColumnGraphic.Unhighlight();
                     _baseColumn.ColumnGraphic.Unhighlight();
@@ -515,7 +515,7 @@ namespace Imagine.Activities.AffixAction
                     StateManager.WaitFor(AudioManager.Play(_instruct31, false));
                     break;
                 case 11:
-                    _introSampleSuffixes[0].SetColor(Common.Colors.DarkTurquoise);
+                    _introSampleSuffixes[0].SetColor(QuaviTix.Colors.DarkTurquoise);
                     _createWordText.SetText(string.Format("{0} {1} {2}", _affixSampleData.Prefixes[0].Affix, _affixSampleData.Roots[2].Affix, _affixSampleData.Suffixes[0].Affix));
                     _prefixColumn.ColumnGraphic.Unhighlight();
                     _baseColumn.ColumnGraphic.Unhighlight();
@@ -527,8 +527,8 @@ namespace Imagine.Activities.AffixAction
                     StateManager.WaitFor(AudioManager.Play(_instruct37, false));
                     break;
                 case 13:
-                    _introSampleSuffixes[0].SetColor(Common.Colors.Black);
-                    _introSampleSuffixes[1].SetColor(Common.Colors.DarkTurquoise);
+                    _introSampleSuffixes[0].SetColor(QuaviTix.Colors.Black);
+                    _introSampleSuffixes[1].SetColor(QuaviTix.Colors.DarkTurquoise);
                     _createWordText.SetText(string.Format("{0} {1} {2}", _affixSampleData.Prefixes[0].Affix, _affixSampleData.Roots[2].Affix, _affixSampleData.Suffixes[1].Affix));
                     _suffixColumn.ColumnGraphic.Unhighlight();
                     _imDoneButton.Ungray();
@@ -541,7 +541,7 @@ namespace Imagine.Activities.AffixAction
                     _imDoneButton.StopFlashing();
                     break;
                 case 16:
-                    _poofAnim.Location = new Common.Point(0,0);
+                    _poofAnim.Location = new QuaviTix.Point(0,0);
                     StateManager.WaitFor(_poofAnim.Play(true));
                     AudioManager.Play(_poofSfx, false);
                     _createWordText.SetText(_affixSampleData.CompletedWord);
@@ -718,8 +718,8 @@ namespace Imagine.Activities.AffixAction
             #region created word sprites
             _createWordBox = InitializeGraphic("createbox");
             _createWordText = InitializeText("");
-            _createWordText.SetColor(Common.Colors.Black);
-            _createWordText.SetHighlightColor(Common.Colors.Orange);
+            _createWordText.SetColor(QuaviTix.Colors.Black);
+            _createWordText.SetHighlightColor(QuaviTix.Colors.Orange);
             _createWordText.FontFamily = FontFamily.OpenDyslexicRegular;
             _createWordText.FontSize = 30;
             _createWordText.Width = 300;
@@ -769,14 +769,14 @@ namespace Imagine.Activities.AffixAction
         {
             #region rice-screen sprites
             IGraphic leftRiceScreen = _riceScreens[0];
-            leftRiceScreen.Location = Common.Point.Origin;
+            leftRiceScreen.Location = QuaviTix.Point.Origin;
             IGraphic rightRiceScreen = _riceScreens[1];
             rightRiceScreen.FlipHorizontally();
-            rightRiceScreen.Location = new Common.Point(400, 0);
+            rightRiceScreen.Location = new QuaviTix.Point(400, 0);
             #endregion
             
             #region background and splash screen
-            _background.Location = Common.Point.Origin;
+            _background.Location = QuaviTix.Point.Origin;
             _splashScreen.Location = SpriteConstants.OffscreenLocation;
             #endregion
         }
@@ -807,37 +807,37 @@ namespace Imagine.Activities.AffixAction
         private void SetupStage()
         {
             #region columns sprites
-            _prefixColumn.ColumnGraphic.Location = new Common.Point(17, 26);
+            _prefixColumn.ColumnGraphic.Location = new QuaviTix.Point(17, 26);
             _prefixColumn.ColumnGraphic.Height = COLUMN_HEIGHT;
-            _prefixColumn.ColumnGraphic.HighlightSprite.Location = new Common.Point(-5, -12);
+            _prefixColumn.ColumnGraphic.HighlightSprite.Location = new QuaviTix.Point(-5, -12);
             _prefixColumn.ColumnGraphic.Gray();
 
-            _baseColumn.ColumnGraphic.Location = new Common.Point(155, 26);
+            _baseColumn.ColumnGraphic.Location = new QuaviTix.Point(155, 26);
             _baseColumn.ColumnGraphic.Height = COLUMN_HEIGHT;
-            _baseColumn.ColumnGraphic.HighlightSprite.Location = new Common.Point(-5, -12);
+            _baseColumn.ColumnGraphic.HighlightSprite.Location = new QuaviTix.Point(-5, -12);
             _baseColumn.ColumnGraphic.Gray();
 
-            _suffixColumn.ColumnGraphic.Location = new Common.Point(332, 26);
+            _suffixColumn.ColumnGraphic.Location = new QuaviTix.Point(332, 26);
             _suffixColumn.ColumnGraphic.Height = COLUMN_HEIGHT;
-            _suffixColumn.ColumnGraphic.HighlightSprite.Location = new Common.Point(-4, -12);
+            _suffixColumn.ColumnGraphic.HighlightSprite.Location = new QuaviTix.Point(-4, -12);
             _suffixColumn.ColumnGraphic.Gray();
             #endregion
 
             #region created word box sprite
-            _newWordBox.Location = new Common.Point(468, 26);
+            _newWordBox.Location = new QuaviTix.Point(468, 26);
             #endregion
 
             #region bottom ui.
-            _beltActionBar.Location = new Common.Point(0, 489);
-            _belt.Location = new Common.Point(19, 543);
-            _beltHighlight.Location = new Common.Point(-15, -14);
+            _beltActionBar.Location = new QuaviTix.Point(0, 489);
+            _belt.Location = new QuaviTix.Point(19, 543);
+            _beltHighlight.Location = new QuaviTix.Point(-15, -14);
 
-            _createWordBox.Location = new Common.Point(17, 429);
+            _createWordBox.Location = new QuaviTix.Point(17, 429);
 
             _createWordText.Location = CreateWordPoint;
 
-            _imDoneButton.Location = new Common.Point(354, 430);
-            _imDoneButtonHighlight.Location = Common.Point.Origin;
+            _imDoneButton.Location = new QuaviTix.Point(354, 430);
+            _imDoneButtonHighlight.Location = QuaviTix.Point.Origin;
             // The handler is attached each time SetupStage runs. The intro path and the later path
             // both call SetupStage on a first run, so it may be attached more than once.
             _imDoneButton.Pressed += new System.EventHandler<PressEventArgs>((s, e) => StateManager.GoToState(3));
@@ -845,9 +845,9 @@ namespace Imagine.Activities.AffixAction
             #endregion
 
             #region fade and replay button.
-            _fadeScreen.Location = Common.Point.Origin;
+            _fadeScreen.Location = QuaviTix.Point.Origin;
             _fadeScreen.Visible = false;
-            _replayButton.Location = new Common.Point(308, 172);
+            _replayButton.Location = new QuaviTix.Point(308, 172);
             _replayButton.Visible = false;
             #endregion
 
@@ -906,8 +906,8 @@ namespace Imagine.Activities.AffixAction
         {
             IText introSampleAffix = InitializeText("");
             introSampleAffixes.Add(introSampleAffix);
-            introSampleAffix.SetColor(Common.Colors.Black);
-            introSampleAffix.SetHighlightColor(Common.Colors.Orange);
+            introSampleAffix.SetColor(QuaviTix.Colors.Black);
+            introSampleAffix.SetHighlightColor(QuaviTix.Colors.Orange);
             introSampleAffix.FontFamily = FontFamily.OpenDyslexicRegular;
             introSampleAffix.FontSize = WordPartFontsize;
             introSampleAffix.Width = 409;
@@ -970,12 +970,12 @@ namespace Imagine.Activities.AffixAction
                     };
                 
                 column.AffixList.Add(entry);
-                entry.Affix.SetColor(Common.Colors.Black);
-                entry.Affix.SetHighlightColor(Common.Colors.Orange);
+                entry.Affix.SetColor(QuaviTix.Colors.Black);
+                entry.Affix.SetHighlightColor(QuaviTix.Colors.Orange);
                 entry.Affix.FontFamily = FontFamily.OpenDyslexicNormal;
                 entry.Affix.FontSize = _wordPartFontSize;
                 entry.Affix.Width = offsetXFix - _textXInset;
-                entry.Affix.Location = new Common.Point(_textXInset, 56 + i * _nextY);
+                entry.Affix.Location = new QuaviTix.Point(_textXInset, 56 + i * _nextY);
                 
                 entry.Affix.TextAlignment = TextAlignment.Right;
                 entry.Affix.SetText(options[i]);
@@ -984,7 +984,7 @@ namespace Imagine.Activities.AffixAction
         
         private void SetupActions()
         {
-            _beltMask.Location = new Common.Point(0, 565);
+            _beltMask.Location = new QuaviTix.Point(0, 565);
             // The mask is layered by reusing a state constant's value (10) as its Z index.
             _beltMask.ZIndex = SecondIncorrectClickMoreState;
 
@@ -1005,7 +1005,7 @@ namespace Imagine.Activities.AffixAction
                 _actions[i].Location = _affixPoints.ActionIconPoints[i];
                 _actions[i].Vars["actionNumber"] = i + 1;
                 _actions[i].Enable();
-                _actions[i].HighlightSprite.Location = Common.Point.Origin;
+                _actions[i].HighlightSprite.Location = QuaviTix.Point.Origin;
                 _actions[i].PressBegan += new System.EventHandler<PressEventArgs>((s, e) => (s as IGraphic).Highlight());
                 _actions[i].PressEnded += new System.EventHandler<PressEventArgs>((s, e) => (s as IGraphic).Unhighlight());
                 _actions[i].Pressed += new System.EventHandler<PressEventArgs>((s, e) =>
@@ -1034,13 +1034,13 @@ namespace Imagine.Activities.AffixAction
                 IText newWordText = InitializeText("", _newWordBox);
                 _newWordText.Add(newWordText);
                 _newWordText[i].Visible = false;
-                _newWordText[i].SetColor(Common.Colors.Black);
-                _newWordText[i].SetHighlightColor(Common.Colors.Orange);
+                _newWordText[i].SetColor(QuaviTix.Colors.Black);
+                _newWordText[i].SetHighlightColor(QuaviTix.Colors.Orange);
                 _newWordText[i].FontFamily = FontFamily.OpenDyslexicNormal;
                 _newWordText[i].FontSize = 30;
                 _newWordText[i].Width = 409;
                 _newWordText[i].Height = 50;
-                _newWordText[i].Location = new Common.Point(_affixPoints.MiniActionIconPoints[i].X + 55, _affixPoints.MiniActionIconPoints[i].Y);
+                _newWordText[i].Location = new QuaviTix.Point(_affixPoints.MiniActionIconPoints[i].X + 55, _affixPoints.MiniActionIconPoints[i].Y);
                 _newWordText[i].Visible = false;
             }
 
@@ -1167,7 +1167,7 @@ namespace Imagine.Activities.AffixAction
             for(int i = 0; i < column.AffixList.Count; i++)
             {
                 column.AffixList[i].AlreadyTried = false;
-                column.AffixList[i].Affix.SetColor(Common.Colors.Black);
+                column.AffixList[i].Affix.SetColor(QuaviTix.Colors.Black);
                 column.AffixList[i].Affix.Enable();
                 column.AffixList[i].Affix.Ungray();
                 // These handlers are added on every question. Entries that are reused across words
@@ -1229,10 +1229,10 @@ namespace Imagine.Activities.AffixAction
             {
                 if(!column.AffixList[i].AlreadyTried)
                 {
-                    column.AffixList[i].Affix.SetColor(Common.Colors.Black);
+                    column.AffixList[i].Affix.SetColor(QuaviTix.Colors.Black);
                 }
             }
-            wordPart.Affix.SetColor(Common.Colors.DarkTurquoise);
+            wordPart.Affix.SetColor(QuaviTix.Colors.DarkTurquoise);
             column.ColumnGraphic.Unhighlight();
             
             column.ChosenEntry = wordPart.Affix.GetText();
@@ -1318,7 +1318,7 @@ namespace Imagine.Activities.AffixAction
                     _instruct28 = InitializeAudio("AAP_nick_28", AudioType.Instruction);
                     break;
                 case 1:
-                    _poofAnim.Location = new Common.Point(0,0);
+                    _poofAnim.Location = new QuaviTix.Point(0,0);
                     _poofAnim.Visible = true;
                     StateManager.WaitFor(_poofAnim.Play(true));
                     AudioManager.Play(_poofSfx, false);
@@ -1343,7 +1343,7 @@ namespace Imagine.Activities.AffixAction
                     StateManager.WaitFor(Delay(300));
                     break;
                 case 3:
-                    _flickAnim.Location = Common.Point.Origin;
+                    _flickAnim.Location = QuaviTix.Point.Origin;
                     _flickAnim.Visible = true;
                     _flickAnim.Play(true);
                     StateManager.WaitFor(Delay(150));
@@ -1355,7 +1355,7 @@ namespace Imagine.Activities.AffixAction
                 case 4:
                     // The slide target is the word's slot in screen coordinates, since
                     // _newWordText positions are relative to _newWordBox.
-                    _createWordText.SlideTo(new Common.Point(_newWordBox.X + _newWordText[_wordCount].X, _newWordBox.Y + _newWordText[_wordCount].Y), 300);
+                    _createWordText.SlideTo(new QuaviTix.Point(_newWordBox.X + _newWordText[_wordCount].X, _newWordBox.Y + _newWordText[_wordCount].Y), 300);
                     StateManager.WaitFor(AudioManager.Play(_flickSfx, false));
                     break;
                 case 5:
@@ -1389,11 +1389,11 @@ namespace Imagine.Activities.AffixAction
                     }
                     break;
                 case 9:
-                    _popUpBox.Location = new Common.Point(_affixPoints.DisplayActionIconPoints[_wordCount].X, 0);
+                    _popUpBox.Location = new QuaviTix.Point(_affixPoints.DisplayActionIconPoints[_wordCount].X, 0);
                     _popUpBox.Visible = true;
                     // Slides the pop-up up by its own height from y 0. PickAction_State slides it
                     // back down by the same height.
-                    StateManager.WaitFor(_popUpBox.SlideTo(new Common.Point(_popUpBox.X, -1 * _popUpBox.Height), 500));
+                    StateManager.WaitFor(_popUpBox.SlideTo(new QuaviTix.Point(_popUpBox.X, -1 * _popUpBox.Height), 500));
                     AudioManager.Play(_riceOpenSfx, false);
                     break;
                 case 10:
@@ -1457,7 +1457,7 @@ namespace Imagine.Activities.AffixAction
                     break;
                 case 1:
                     PickAction(_pressedAction);
-                    StateManager.WaitFor(_popUpBox.SlideTo(new Common.Point(_popUpBox.X, _popUpBox.Y + _popUpBox.Height), 500));
+                    StateManager.WaitFor(_popUpBox.SlideTo(new QuaviTix.Point(_popUpBox.X, _popUpBox.Y + _popUpBox.Height), 500));
                     AudioManager.Play(_riceCloseSfx, false);
                     break;
                 case 2:
@@ -1548,7 +1548,7 @@ namespace Imagine.Activities.AffixAction
                 return;
             // Converts the press point to text-local coordinates before asking for a character
             // index.
-            Common.Point point = new Common.Point(args.Point.X - (sender as IText).ScreenX, args.Point.Y - (sender as IText).ScreenY);
+            QuaviTix.Point point = new QuaviTix.Point(args.Point.X - (sender as IText).ScreenX, args.Point.Y - (sender as IText).ScreenY);
             int charIndexFound = (sender as IText).ConvertLocationToCharacterPosition(point);
             // The click range uses pipe indices from the marked string. After the pipes are
             // removed, the changed text spans [first, last - 1). The check accepts [first, last),
@@ -1831,8 +1831,8 @@ namespace Imagine.Activities.AffixAction
 
                     break;
                 case 1:
-                    _riceScreenLeft.SlideTo(new Common.Point(-400, 0), 750);
-                    _riceScreenRight.SlideTo(new Common.Point(800, 0), 750);
+                    _riceScreenLeft.SlideTo(new QuaviTix.Point(-400, 0), 750);
+                    _riceScreenRight.SlideTo(new QuaviTix.Point(800, 0), 750);
                     StateManager.WaitFor(AudioManager.Play(_riceOpenSfx, false));
                     break;
                 case 2:
@@ -1886,7 +1886,7 @@ namespace Imagine.Activities.AffixAction
                             SaturationOffset = _beltSatOffset, 
                             ValueOffset = _beltValOffset
                         };
-                        _currentAnimation.Anim.Location = Common.Point.Origin;
+                        _currentAnimation.Anim.Location = QuaviTix.Point.Origin;
                         if(_previousAnimation != null)
                         {
                             // The previous animation is disposed only once the next one is ready,
@@ -1985,7 +1985,7 @@ namespace Imagine.Activities.AffixAction
             if(e.Audio == _affixActionTransShrt)
             {
                 _splashScreen.ZIndex = 50;
-                _splashScreen.Location = Common.Point.Origin;
+                _splashScreen.Location = QuaviTix.Point.Origin;
                 _splashScreen.Visible = true;
             }
             if(e.Audio == _instruct16)
@@ -2052,7 +2052,7 @@ namespace Imagine.Activities.AffixAction
             {
                 if(!column.AffixList[i].AlreadyTried)
                 {
-                    column.AffixList[i].Affix.SetColor(Common.Colors.Black);
+                    column.AffixList[i].Affix.SetColor(QuaviTix.Colors.Black);
                     column.AffixList[i].Affix.Enable();
                     column.AffixList[i].Affix.Ungray();
                 }

@@ -67,7 +67,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
         Point[] VENN_LOCATIONS = new Point[] { new Point(309, 295), new Point(458, 314), new Point(526, 295) };
         Point[] VENN_TEXT_LOCATIONS = new Point[] { new Point(329, 370), new Point(484, 370), new Point(605, 370) };
         Point[] VENN_HEAD_LOCATIONS = new Point[] { new Point(327, 230), new Point(450, 230), new Point(555, 230) };
-        Common.Color HIGHLIGHT_COLOR = new Common.Color(227, 108, 9);
+        QuaviTix.Color HIGHLIGHT_COLOR = new QuaviTix.Color(227, 108, 9);
         #endregion
 
         #region Constructor

@@ -21,13 +21,13 @@ namespace Imagine.Activities.Blaster
     public class Ship
     {
         public IGraphic Rocket { get; private set; }
-        public Common.Point ShipLocationStart { get; private set; }
+        public QuaviTix.Point ShipLocationStart { get; private set; }
         public double ShipYLocationEnd { get; private set; }
-        public List<Common.Point> LaserLocations { get; private set; }
+        public List<QuaviTix.Point> LaserLocations { get; private set; }
         public IAudio LaserAudio { get; private set; }
         public string LaserName { get; private set; }
 
-        public Ship(IGraphic rocket, Common.Point shipLocationStart, double shipYLocationEnd, string laserName, List<Common.Point> laserLocations, IAudio laserAudio)
+        public Ship(IGraphic rocket, QuaviTix.Point shipLocationStart, double shipYLocationEnd, string laserName, List<QuaviTix.Point> laserLocations, IAudio laserAudio)
         {
             Rocket = rocket;
             ShipLocationStart = shipLocationStart;

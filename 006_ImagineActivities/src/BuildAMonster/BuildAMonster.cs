@@ -866,8 +866,8 @@ namespace Imagine.Activities.BuildAMonster
                 _letterHolders[i].SetText(_data.Letters[i]);
                 _letterHolders[i].FontSize = 50;
                 _letterHolders[i].Vars["Letter"] = _data.Letters[i];
-                _letterHolders[i].SetColor(new Common.Color(0, 0, 0));
-                _letterHolders[i].SetHighlightColor(new Common.Color(255, 123, 0));
+                _letterHolders[i].SetColor(new QuaviTix.Color(0, 0, 0));
+                _letterHolders[i].SetHighlightColor(new QuaviTix.Color(255, 123, 0));
                 _letterHolders[i].ZIndex = _jarBaseLayer;
                 _letterHolders[i].IsJiggable = true;
                 _letterHolders[i].Enable();
@@ -921,7 +921,7 @@ namespace Imagine.Activities.BuildAMonster
 
                 var letterHolderShadow = InitializeText(_data.Letters[i], _letterHolders[i]);
                 letterHolderShadow.FontSize = 50;
-                letterHolderShadow.SetColor(new Common.Color(64, 64, 64));
+                letterHolderShadow.SetColor(new QuaviTix.Color(64, 64, 64));
                 // The shadow is a child of the letter at offset (2,2) with a negative ZIndex, so
                 // it draws behind its parent.
                 letterHolderShadow.ZIndex = -1;
@@ -1020,7 +1020,7 @@ namespace Imagine.Activities.BuildAMonster
                 hotspot.Vars["hotspot"] = true;
                 hotspot.ZIndex = GetHotSpotLayer();
                 hotspot.Visible = false;
-                hotspot.SetColor(new Common.Color(0, 0, 0));
+                hotspot.SetColor(new QuaviTix.Color(0, 0, 0));
                 hotspot.Opacity = 0.6;
                 hotspot.Location = _humanoidPartLocs[_timeThrough-1, i];
                 hotspot.Enable();

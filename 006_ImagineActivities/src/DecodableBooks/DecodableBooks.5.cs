@@ -7,7 +7,6 @@ using Imagine.Activities.Book.Events;
 using Imagine.Activities.DecodableReader;
 using QuaviTix;
 using QuaviTix.Extensions;
-using QuaviTix.Static;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Event;
@@ -21,7 +20,7 @@ using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.DecodableBooks
 {
-    public partial class DecodableBooks : Interface.Primitives.Activity
+    public partial class DecodableBooks : Activity
     {
         // Thought Modelling for Decodable LTAS
         [State(1103)]

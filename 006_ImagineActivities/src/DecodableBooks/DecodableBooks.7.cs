@@ -18,52 +18,8 @@ namespace Imagine.Activities.DecodableBooks
     /// State ids below are the values passed to StateManager.GoToState; each must match the number
     /// in a [State] attribute on a handler method, or the transition has no target.
     /// </summary>
-    [ActivityVisibility(ReleaseLevel.Internal)]
-    [ProductFeature(Product.UPlus)]
-    public class DecodableBooks : Activity
+    public partial class DecodableBooks : Activity
     {
-        protected const int DB_STATE_READ_GLOSSARY_BOX = 908;
-        public const int READABLE_RAR_STATE_DISPLAY_PAGE = 2304;
-        public const int READABLE_RAR_STATE_RECORD_INSTRUCTION = 2305;
-        public const int READABLE_RAR_STATE_LETS_GO = 2311;
-        public const int READABLE_RAR_STATE_CLICKED_WORD = 2312;
-        public const int READABLE_RAR_STATE_PRINT = 2314;
-
-        protected IPageSprite _pageSprite;
-        protected IAudioAssetManager AUDIO;
-        protected ISpriteAssetManager<IGraphic> GRAPH;
-
-        protected FlippablePage _page, _nextPage;
-        protected PageModel _pageModel, _nextPageModel;
-        protected int _bookNumber;
-        protected string _lastClickedWordLower, _lastClickedWord;
-        private string _lastClickedPhrase;
-        protected int _lastClickedInstance;
-        protected bool _isFirstPage, _isAutoPlay;
-        protected FlippablePage Page { get { return _page; } }
-        private IBooster _booster;
-        protected RecordButtonPanel _buttonPanel;
-        protected Point _bookLocation;
-        private bool _firstRecording, _pageRecordingFinished;
-        private Dictionary<int, string> _validRecordings;
-        private bool _resumingFromSave;
-        private bool _hasTimedOut;
-        private GlossaryBox _glossaryBox;
-        private Dictionary<string, object> _glossaryWords;
-        private string _glossaryWord;
-        protected int _currentPage, _endPage;
-        public bool _removeBold;
-        private int _curRecordAttempts;
-        private bool _hasExceededMaxRecordAttempts;
-        private readonly List<int> _dataSetsWithoutIllustrators;
-        /// <summary>
-        /// True only while on page index 0 with the intro enabled, so the longer first-time
-        /// coaching never plays after the learner leaves the first page.
-        /// </summary>
-        public override bool IsFirstTimeEver
-        {
-            get { return (this.CurrentPageIndex == 0 && OMDB.EnableDecodableBooksIntro); }
-        }
 
         #region Model's Thoughts
 
@@ -397,7 +353,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Reads the page aloud and then hands control back to the learner.
         /// </summary>
         [State(2313)]
-        public void ReadPageReadableRar()
+        public void ReadPageReadableRAR()
         {
             switch (StateManager.Interaction)
             {

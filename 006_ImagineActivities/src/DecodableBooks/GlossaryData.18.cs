@@ -6,7 +6,7 @@ namespace Imagine.Activities.DecodableBooks
     /// Glossary entries keyed by the word as it appears in the book text; the value holds file,
     /// display, definition, part, extra, root and icon.
     /// </summary>
-    public class GlossaryData
+    public partial class GlossaryData
     {
         /// <summary>
         /// Adds this book's entries to d. Dictionary.Add throws on a duplicate key, so each word

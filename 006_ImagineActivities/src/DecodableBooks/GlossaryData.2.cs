@@ -3,10 +3,10 @@ namespace Imagine.Activities.DecodableBooks
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Common;
-	using Common.FileAndBlobIO;
-	using Common.Sound;
-	using Common.Track;
+	using QuaviTix;
+	using QuaviTix.FileAndBlobIO;
+	using QuaviTix.Sound;
+	using QuaviTix.Track;
 
 	public partial class GlossaryData
 	{

@@ -12,7 +12,7 @@ namespace Imagine.Activities.DecodableBooks
 	/// seven, so a reader of these values can index any of them without checking first. A new entry
 	/// should keep the same key set.
 	/// </summary>
-	public class GlossaryData
+	public partial class GlossaryData
 	{
 		////////////////////
 		//	Private Members

@@ -163,11 +163,11 @@ namespace Imagine.Activities.EvidenceNeeded
 		IAudio _letsgo;
 
 
-		readonly Common.Color MAINPOINT_SELECT_COLOR = Colors.SteelBlue;
-		readonly Common.Color MAINPOINT_COLOR = Colors.LightSteelBlue;
-		readonly Common.Color SELECTION_COLOR = Colors.Green;
-		readonly Common.Color SECTION_COLOR = Colors.LightGoldenrod;
-		readonly Common.Color EVIDENCE_COLOR = Colors.LightGreen;
+		readonly QuaviTix.Color MAINPOINT_SELECT_COLOR = Colors.SteelBlue;
+		readonly QuaviTix.Color MAINPOINT_COLOR = Colors.LightSteelBlue;
+		readonly QuaviTix.Color SELECTION_COLOR = Colors.Green;
+		readonly QuaviTix.Color SECTION_COLOR = Colors.LightGoldenrod;
+		readonly QuaviTix.Color EVIDENCE_COLOR = Colors.LightGreen;
 
 		//==================================================================================================================
 		//	Activity

@@ -256,7 +256,7 @@ namespace Imagine.Activities.FluentReader
             /// check. Only unsigned whole numbers match. For example, "10, 20" gives Point(10, 20):
             /// Double.Parse accepts the leading space left by the split.
             /// </summary>
-            public static Common.Point ConvertStringToPoint(string s)
+            public static QuaviTix.Point ConvertStringToPoint(string s)
             {
                 const string pattern = @"\b[0-9]+ *, *[0-9]+\b";
                 var regex = new System.Text.RegularExpressions.Regex(pattern);
@@ -268,7 +268,7 @@ namespace Imagine.Activities.FluentReader
 
                 var submit = s.Split(',');
 
-                return new Common.Point(Double.Parse(submit[0]), Double.Parse(submit[1]));
+                return new QuaviTix.Point(Double.Parse(submit[0]), Double.Parse(submit[1]));
             }
         }
 
@@ -290,7 +290,7 @@ namespace Imagine.Activities.FluentReader
                     array[i] = PointParser.ConvertStringToPoint(array[i].ToString());
                 }
 
-                return array.Cast<Common.Point>().ToArray();
+                return array.Cast<QuaviTix.Point>().ToArray();
             }
         }
 
@@ -329,8 +329,8 @@ namespace Imagine.Activities.FluentReader
             RegisterParser<int[], IntArrayParser>();
 
             RegisterParser<double, DoubleParser>();
-            RegisterParser<Common.Point, PointParser>();
-            RegisterParser<Common.Point[], PointArrayParser>();
+            RegisterParser<QuaviTix.Point, PointParser>();
+            RegisterParser<QuaviTix.Point[], PointArrayParser>();
             RegisterParser<string, StringParser>();
 
             RegisterParser<ISprite, SpriteParser>();
@@ -345,7 +345,7 @@ namespace Imagine.Activities.FluentReader
             RegisterParser<AudioType, AudioTypeParser>();
             RegisterParser<NavBarButton[], NavBarButtonArrayParser>();
             RegisterParser<EaseType[], EaseTypeArrayParser>();
-            RegisterParser<Common.Point?, PointNullableParser>();
+            RegisterParser<QuaviTix.Point?, PointNullableParser>();
             RegisterParser<int?, IntNullableParser>();
             RegisterParser<IHighlightable[], HighlightableArrayParser>();
         }
@@ -481,7 +481,7 @@ namespace Imagine.Activities.FluentReader
                         var setupModule = new SetupSpritesModule(_stateManager, _audioManager, _timeoutManager, _navbar)
                         {
                             Sprites = GetValueOrDefault<ISprite[]>(data, "sprites"), 
-                            SpriteLocations = GetValueOrDefault<Common.Point[]>(data, "spriteLocations"), 
+                            SpriteLocations = GetValueOrDefault<QuaviTix.Point[]>(data, "spriteLocations"), 
                             SpriteZIndicies = GetValueOrDefault<int[]>(data, "spriteZIndicies"), 
                             SpriteVisibilities = GetValueOrDefault<bool[]>(data, "spriteVisibilities")
                         };
@@ -510,7 +510,7 @@ namespace Imagine.Activities.FluentReader
                         var moveModule = new MoveSpritesModule(_stateManager, _audioManager, _timeoutManager, _navbar)
                         {
                             Sprites = GetValueOrDefault<ISprite[]>(data, "sprites"),
-                            Destinations = GetValueOrDefault<Common.Point[]>(data, "destinations"),
+                            Destinations = GetValueOrDefault<QuaviTix.Point[]>(data, "destinations"),
                             Times = GetValueOrDefault<int[]>(data, "times"),
                             EaseTypes = GetValueOrDefault<EaseType[]>(data, "easeTypes"),
                             MoveAudio = GetValueOrDefault<IAudio>(data, "moveAudio"),
@@ -532,7 +532,7 @@ namespace Imagine.Activities.FluentReader
                     case "VideoPlayerModule":
                         var videoModule = new VideoPlayerModule(_stateManager, _audioManager, _timeoutManager, _navbar, _sprites[data["video"]] as IVideo)
                                             {
-                                                VideoLocation = GetValueOrDefault(data, "videoLocation", Common.Point.Origin),
+                                                VideoLocation = GetValueOrDefault(data, "videoLocation", QuaviTix.Point.Origin),
                                                 VideoZIndex = GetValueOrDefault(data, "videoZIndex", 0)
                                             };
 
@@ -544,7 +544,7 @@ namespace Imagine.Activities.FluentReader
                                                 Title = GetValueOrDefault(data, "title", ""),
                                                 TitleBuffer = GetValueOrDefault(data, "titleBuffer", 0),
                                                 Passage = GetValueOrDefault(data, "passage", ""),
-                                                PassageLoc = GetValueOrDefault(data, "passageLoc", Common.Point.Origin),
+                                                PassageLoc = GetValueOrDefault(data, "passageLoc", QuaviTix.Point.Origin),
                                                 PassageZIndex = GetValueOrDefault(data, "passageZIndex", 0),
                                                 PassageWidth = GetValueOrDefault(data, "passageWidth", 0.0),
                                                 PassageFontSize = GetValueOrDefault(data, "passageFontSize", 24.0),
@@ -567,7 +567,7 @@ namespace Imagine.Activities.FluentReader
                         buttonModule.ButtonAudio = data.ContainsKey("buttonAudio") ? _audios[data["buttonAudio"]] : null;
                         // Location and layer stay null when absent, unlike the zero defaults in
                         // other modules.
-                        buttonModule.ButtonLoc = GetValueOrDefault(data, "buttonLoc", default(Common.Point?));
+                        buttonModule.ButtonLoc = GetValueOrDefault(data, "buttonLoc", default(QuaviTix.Point?));
                         buttonModule.ButtonZIndex = GetValueOrDefault(data, "buttonZIndex", default(int?));
                         buttonModule.HighlightOnPress = GetValueOrDefault(data, "highlightOnPress", false);
                         // The value -1 is stored when no timeout interval is given.

@@ -1,7 +1,7 @@
 using System;
 using QuaviTix;
 using Imagine.Interface.Enum;
-using Imagine.Interface.Events;
+using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 namespace Imagine.Activities.FreeTheAliens

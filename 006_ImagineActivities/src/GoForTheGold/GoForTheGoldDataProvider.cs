@@ -72,33 +72,33 @@ namespace Imagine.Activities.GoForTheGold
                     teleporters = new List<TeleportPair>
                     {
                         new TeleportPair(
-                            new Common.Point(50, 52),
-                            new Common.Point(750, 461))
+                            new QuaviTix.Point(50, 52),
+                            new QuaviTix.Point(750, 461))
                     };
                     break;
                 case 10:
                     teleporters = new List<TeleportPair>
                     {
                         new TeleportPair(
-                            new Common.Point(52, 48),
-                            new Common.Point(448, 351)),
+                            new QuaviTix.Point(52, 48),
+                            new QuaviTix.Point(448, 351)),
                         new TeleportPair(
-                            new Common.Point(703, 50),
-                            new Common.Point(550, 141)),
+                            new QuaviTix.Point(703, 50),
+                            new QuaviTix.Point(550, 141)),
                         new TeleportPair(
-                            new Common.Point(46, 459),
-                            new Common.Point(550, 466))
+                            new QuaviTix.Point(46, 459),
+                            new QuaviTix.Point(550, 466))
                     };
                     break;
                 case 13:
                     teleporters = new List<TeleportPair>
                     {
                         new TeleportPair(
-                            new Common.Point(38, 41),
-                            new Common.Point(452, 463)),
+                            new QuaviTix.Point(38, 41),
+                            new QuaviTix.Point(452, 463)),
                         new TeleportPair(
-                            new Common.Point(762, 463),
-                            new Common.Point(762, 40))
+                            new QuaviTix.Point(762, 463),
+                            new QuaviTix.Point(762, 40))
                     };
                     break;
             }

@@ -4,7 +4,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.LogUtilities;
 using Imagine.Interface.Service.PinService;
 using Imagine.Interface.Sprites;
-using Activity = Imagine.Interface.Activity;
+using Activity = Imagine.Activities.Activity;
 
 namespace Imagine.Activities.InformationalText
 {

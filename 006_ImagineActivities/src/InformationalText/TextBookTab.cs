@@ -150,7 +150,7 @@ namespace Imagine.Activities.InformationalText {
             }
         }
 
-        public Common.Effects.IEffect HighlightEffect { get; set; }
+        public QuaviTix.Effects.IEffect HighlightEffect { get; set; }
         /// <summary>
         /// Backing state comes from the explicit interface members, which the IHighlightable
         /// machinery sets.
@@ -169,7 +169,7 @@ namespace Imagine.Activities.InformationalText {
         public void RemoveFromFlashManager() {
         }
 
-        public Common.Effects.IEffect GrayEffect { get; set; }
+        public QuaviTix.Effects.IEffect GrayEffect { get; set; }
         public bool IsGrayed => ((IGrayable)this).IsGrayed;
         bool IGrayable.IsGrayed { get; set; }
 

@@ -794,7 +794,7 @@ namespace Imagine.Activities.Initial
             _versionText = InitializeText(string.Format("{0}{1}", version.Trim(), site));
             _versionText.Width = _screenRect.Width;
             _versionText.WordWrap = false;
-            _versionText.SetColor(Common.Colors.White);
+            _versionText.SetColor(QuaviTix.Colors.White);
             _versionText.Location = new Point(0, _screenRect.Height - 25);
             _versionText.FontSize = 14;
             _versionText.TextAlignment = TextAlignment.Center;

@@ -14,14 +14,14 @@ namespace Imagine.Activities.IntroToInferentialQuestions
     /// </summary>
     public struct BookTextOptions
     {
-        public Common.Point Location1;
-        public Common.Point Location2;
+        public QuaviTix.Point Location1;
+        public QuaviTix.Point Location2;
         public int Width1;
         public int Width2;
         public int FontSize1;
         public int FontSize2;
-        public Common.Color Color;
-        public BookTextOptions(Common.Point location1, Common.Point location2, int width1, int width2, int fontSize1, int fontSize2, Common.Color color)
+        public QuaviTix.Color Color;
+        public BookTextOptions(QuaviTix.Point location1, QuaviTix.Point location2, int width1, int width2, int fontSize1, int fontSize2, QuaviTix.Color color)
         {
             Location1 = location1;
             Location2 = location2;

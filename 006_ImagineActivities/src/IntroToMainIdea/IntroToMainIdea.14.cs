@@ -189,7 +189,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     _anim5Text = InitializeText("Sand was once part of something bigger.", 20);
                     
                     _anim5Text.Width = 220;
-                    _anim5Text.TextAlignment = Common.TextAlignment.Center;
+                    _anim5Text.TextAlignment = QuaviTix.TextAlignment.Center;
                     _anim5Text.Location = new Point(83, 403);
                     // The move goes in two legs, first to (170, 250) and then to (276, 102) in
                     // case 13, so it follows a bent path instead of a straight line.
@@ -291,7 +291,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     // This copy is given width 122, narrower than the 220 used in step 601, which
                     // makes the text wrap to fit the detail box.
                     _anim6Text.Width = 122;
-                    _anim6Text.TextAlignment = Common.TextAlignment.Center;
+                    _anim6Text.TextAlignment = QuaviTix.TextAlignment.Center;
                     _anim6Text.Location = new Point(81, 440);
                     StateManager.WaitFor(_anim6Text.MoveTo(new Point(35, 350), 250f, EaseType.None, 0));
                     // This line runs only after the first move has finished, because WaitFor holds

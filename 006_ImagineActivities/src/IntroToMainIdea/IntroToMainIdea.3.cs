@@ -7,7 +7,7 @@ using Imagine.Interface.Sprites;
 using Imagine.Interface.Enum;
 using QuaviTix.Storage;
 using QuaviTix;
-using Imagine.Activity.CommonCode;
+using Imagine.Activities.CommonCode;
 
 namespace Imagine.Activities.IntroToMainIdea
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 namespace Imagine.Activities.IntroToMainIdea
 {
-    [Imagine.Interface.Attributes.ActivityVisibility(Imagine.Interface.Enum.ReleaseLevel.Release, Imagine.Interface.Enum.ReleaseVisibility.Auditorium)]
-    [Imagine.Interface.Attributes.ProductFeature(Imagine.Interface.Enum.Product.Wired)]
-    public class IntroToMainIdea : Imagine.Interface.Activity
+    public partial class IntroToMainIdea : Activity
     {
         /// <summary>
         /// Interaction handler for state 16. Each case is one step of the lesson and runs in

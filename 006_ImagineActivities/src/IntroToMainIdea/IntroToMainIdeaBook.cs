@@ -23,26 +23,26 @@ namespace Imagine.Activities.IntroToMainIdea
             _closeButton = closeButton;
             _pages = pages;
             _dim = rectangleFactory.Create();
-            _dim.SetColor(new Common.Color(0, 0, 0, 175));
+            _dim.SetColor(new QuaviTix.Color(0, 0, 0, 175));
             _dim.Width = 800;
             _dim.Height = 600;
-            _dim.Location = new Common.Point(0, 0);
+            _dim.Location = new QuaviTix.Point(0, 0);
             _dim.ZIndex = 5;
             _dim.Visible = false;
             _dim.Pressed += (s, e) => MinimizePage(_maximizedPageNumber);
             _dim.Enable();
 
             _border = rectangleFactory.Create();
-            _border.SetColor(new Common.Color(70, 179, 186));
+            _border.SetColor(new QuaviTix.Color(70, 179, 186));
             _border.Width = 654;
             _border.Height = 491.50f;
             // Offset by -2,-2 so the 654-wide border shows a 2-pixel edge around the 650×487.5
             // page at 75,56.25.
-            _border.Location = new Common.Point(75, 56.25f) + new Common.Point(-2, -2);
+            _border.Location = new QuaviTix.Point(75, 56.25f) + new QuaviTix.Point(-2, -2);
             _border.ZIndex = 6;
             _border.Visible = false;
 
-            _closeButton.Location = new Common.Point(722, 59.25f);
+            _closeButton.Location = new QuaviTix.Point(722, 59.25f);
             _closeButton.ZIndex = 11;
             _closeButton.Visible = false;
             _closeButton.Pressed += (s, e) => MinimizePage(_maximizedPageNumber);
@@ -76,7 +76,7 @@ namespace Imagine.Activities.IntroToMainIdea
             Page page = _pages[pageNumber];
             page.Background.Resize(200, 150);
             // Thumbnails are 200 wide and spaced 225 apart; for example, page 2 starts at x = 525.
-            page.Background.Location = new Common.Point(75 + pageNumber * 225, 25);
+            page.Background.Location = new QuaviTix.Point(75 + pageNumber * 225, 25);
             page.Background.ZIndex = pageNumber;
 
             page.IText.FontSize = 4;
@@ -85,7 +85,7 @@ namespace Imagine.Activities.IntroToMainIdea
             page.IText.Location = page.OriginalTextLoc / 3.25;
 
             page.PageNumberText.FontSize = 4;
-            page.PageNumberText.Location = new Common.Point(page.Background.Width - 2 * page.PageNumberText.Width, page.Background.Height - 2 * page.PageNumberText.Height);
+            page.PageNumberText.Location = new QuaviTix.Point(page.Background.Width - 2 * page.PageNumberText.Width, page.Background.Height - 2 * page.PageNumberText.Height);
 
             _dim.Visible = false;
             _border.Visible = false;
@@ -102,7 +102,7 @@ namespace Imagine.Activities.IntroToMainIdea
             Page page = _pages[pageNumber];
             page.Background.Resize(650, 487.5f);
             // Centres the page on the 800×600 screen, at (75, 56.25).
-            page.Background.Location = new Common.Point((800 - page.Background.Width) / 2, (600 - page.Background.Height) / 2);
+            page.Background.Location = new QuaviTix.Point((800 - page.Background.Width) / 2, (600 - page.Background.Height) / 2);
             page.Background.ZIndex = 10;
 
             page.IText.FontSize = 16;
@@ -110,7 +110,7 @@ namespace Imagine.Activities.IntroToMainIdea
             page.IText.Location = page.OriginalTextLoc;
 
             page.PageNumberText.FontSize = 16;
-            page.PageNumberText.Location = new Common.Point(page.Background.Width - 2 * page.PageNumberText.Width, page.Background.Height - 2 * page.PageNumberText.Height);
+            page.PageNumberText.Location = new QuaviTix.Point(page.Background.Width - 2 * page.PageNumberText.Width, page.Background.Height - 2 * page.PageNumberText.Height);
 
             _dim.Visible = true;
             _border.Visible = true;

@@ -13,10 +13,10 @@ namespace Imagine.Activities.IntroToMainIdea
         public IAudio[] Audios { get; private set; }
         public IText IText { get; private set; }
         public IText PageNumberText { get; set; }
-        public Common.Point OriginalTextLoc { get; private set; }
+        public QuaviTix.Point OriginalTextLoc { get; private set; }
         public int OriginalTextWidth { get; private set; }
 
-        public Page(IGraphic background, IAudio[] audios, IText text, Common.Point textLoc, int textWidth)
+        public Page(IGraphic background, IAudio[] audios, IText text, QuaviTix.Point textLoc, int textWidth)
         {
             Background = background;
             Audios = audios;

@@ -10,7 +10,6 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Layout;
 using QuaviTix;
 using QuaviTix.Effects;
-using QuaviTix.Sprites;
 
 
 namespace Imagine.Activities.IntroductionToRhyme

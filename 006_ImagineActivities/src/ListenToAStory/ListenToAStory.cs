@@ -25,7 +25,7 @@ namespace Imagine.Activities.ListenToAStory
 {
     [ProductFeature(Product.U4)]
     [ActivityVisibility(ReleaseLevel.AssetManager, ReleaseVisibility.Develop)]
-    public class ListenToAStory : Imagine.Interface.Activities.Activity
+    public class ListenToAStory : Activity
     {
         protected const int IntroState = 1;
         protected const int PresentTargetWordsState = 2;

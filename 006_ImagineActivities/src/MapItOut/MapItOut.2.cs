@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Imagine.Interface;
 using Imagine.Interface.AssetLibraries;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Component;
+using Imagine.Interface.Components;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Sprites;

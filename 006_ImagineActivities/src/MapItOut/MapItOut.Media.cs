@@ -11,8 +11,6 @@ using Imagine.Interface.Text;
 
 namespace Imagine.Activities.MapItOut
 {
-    [ActivityVisibilityAttribute(ReleaseLevel.Full, ReleaseVisibility.Public)]
-    [ProductFeature(Product.Ismp)]
     public partial class MapItOut : Activity
     {
         /// <summary>

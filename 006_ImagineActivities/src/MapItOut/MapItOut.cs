@@ -1,10 +1,8 @@
 namespace Imagine.Activities.MapItOut {
-	using Common;
+	using QuaviTix;
 	using Data;
-	using Enum;
-	using Event;
 	using Interface.Attributes;
-	using Interface.Component;
+	using Interface.Components;
 	using Interface.Enum;
 	using Interface.Event;
 	using Interface.Sprites;

@@ -33,11 +33,11 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // The number of points per page is the number of StoryText entries
                                 // that page consumes. Set 1 uses one entry per story.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 147 },
+                                    new QuaviTix.Point { X = 61, Y = 147 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                         },
                     },
@@ -50,11 +50,11 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // Each story here has a single page, so the book shows one page
                                 // per story for this set.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 160 },
+                                    new QuaviTix.Point { X = 61, Y = 160 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                         },
                     },
@@ -74,28 +74,28 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // Two points on one page split its text across the left and right
                                 // halves, consuming two consecutive StoryText entries.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 379 },
-                                    new Common.Point { X = 441, Y = 131 },
+                                    new QuaviTix.Point { X = 61, Y = 379 },
+                                    new QuaviTix.Point { X = 441, Y = 131 },
                                 },
-                                GraphicPosition = new Common.Point { X = 71, Y = 90 },
+                                GraphicPosition = new QuaviTix.Point { X = 71, Y = 90 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 100 },
+                                    new QuaviTix.Point { X = 61, Y = 100 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 100 },
+                                    new QuaviTix.Point { X = 61, Y = 100 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                         },
                     },
@@ -108,30 +108,30 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // Every page of this story has two boxes, so it needs six
                                 // StoryText entries in all.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 123 },
-                                    new Common.Point { X = 441, Y = 311 },
+                                    new QuaviTix.Point { X = 61, Y = 123 },
+                                    new QuaviTix.Point { X = 441, Y = 311 },
                                 },
-                                GraphicPosition = new Common.Point { X = 425, Y = 50 },
+                                GraphicPosition = new QuaviTix.Point { X = 425, Y = 50 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 356 },
-                                    new Common.Point { X = 441, Y = 354 },
+                                    new QuaviTix.Point { X = 61, Y = 356 },
+                                    new QuaviTix.Point { X = 441, Y = 354 },
                                 },
-                                GraphicPosition = new Common.Point { X = 45, Y = 65 },
+                                GraphicPosition = new QuaviTix.Point { X = 45, Y = 65 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 331 },
-                                    new Common.Point { X = 441, Y = 310 },
+                                    new QuaviTix.Point { X = 61, Y = 331 },
+                                    new QuaviTix.Point { X = 441, Y = 310 },
                                 },
-                                GraphicPosition = new Common.Point { X = 6, Y = 50 },
+                                GraphicPosition = new QuaviTix.Point { X = 6, Y = 50 },
                             },
                         },
                     },
@@ -150,27 +150,27 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // The picture sits to the right of the single text box on this
                                 // page.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 152 },
+                                    new QuaviTix.Point { X = 61, Y = 152 },
                                 },
-                                GraphicPosition = new Common.Point { X = 454, Y = 45 },
+                                GraphicPosition = new QuaviTix.Point { X = 454, Y = 45 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 115 },
+                                    new QuaviTix.Point { X = 61, Y = 115 },
                                 },
-                                GraphicPosition = new Common.Point { X = 362, Y = 58 },
+                                GraphicPosition = new QuaviTix.Point { X = 362, Y = 58 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 116 },
+                                    new QuaviTix.Point { X = 61, Y = 116 },
                                 },
-                                GraphicPosition = new Common.Point { X = 431, Y = 72 },
+                                GraphicPosition = new QuaviTix.Point { X = 431, Y = 72 },
                             },
                         },
                     },
@@ -183,37 +183,37 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // A picture at 0,0 is placed at the page corner, and the two text
                                 // boxes sit below it at the same height.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 64, Y = 331 },
-                                    new Common.Point { X = 443, Y = 331 },
+                                    new QuaviTix.Point { X = 64, Y = 331 },
+                                    new QuaviTix.Point { X = 443, Y = 331 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 91 },
+                                    new QuaviTix.Point { X = 61, Y = 91 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 163 },
+                                    new QuaviTix.Point { X = 61, Y = 163 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 73 },
+                                    new QuaviTix.Point { X = 61, Y = 73 },
 
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 30 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 30 },
                             },
                         },
                     },
@@ -232,28 +232,28 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // Picture positions differ per page here, so each page's art must
                                 // match its own coordinates.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 188 },
+                                    new QuaviTix.Point { X = 61, Y = 188 },
                                 },
-                                GraphicPosition = new Common.Point { X = 433, Y = 90 },
+                                GraphicPosition = new QuaviTix.Point { X = 433, Y = 90 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 264 },
+                                    new QuaviTix.Point { X = 61, Y = 264 },
                                 },
-                                GraphicPosition = new Common.Point { X = 51, Y = 60 },
+                                GraphicPosition = new QuaviTix.Point { X = 51, Y = 60 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 337 },
-                                    new Common.Point { X = 441, Y = 225 },
+                                    new QuaviTix.Point { X = 61, Y = 337 },
+                                    new QuaviTix.Point { X = 441, Y = 225 },
                                 },
-                                GraphicPosition = new Common.Point { X = 18, Y = 26 },
+                                GraphicPosition = new QuaviTix.Point { X = 18, Y = 26 },
                             },
                         },
                     },
@@ -265,27 +265,27 @@ namespace Imagine.Activities.MyKindOfArt
                             new PageData
                             {
                                 // Three single-box pages, consuming StoryText entries 0, 1 and 2.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 117 },
+                                    new QuaviTix.Point { X = 61, Y = 117 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 168 },
+                                    new QuaviTix.Point { X = 61, Y = 168 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 102 },
+                                    new QuaviTix.Point { X = 61, Y = 102 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                         },
                     },
@@ -303,28 +303,28 @@ namespace Imagine.Activities.MyKindOfArt
                             new PageData
                             {
                                 // Pictures in this story are all placed at the page corner.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 250 },
+                                    new QuaviTix.Point { X = 61, Y = 250 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 95 },
+                                    new QuaviTix.Point { X = 61, Y = 95 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 410 },
-                                    new Common.Point { X = 441, Y = 410 },
+                                    new QuaviTix.Point { X = 61, Y = 410 },
+                                    new QuaviTix.Point { X = 441, Y = 410 },
                                 },
-                                GraphicPosition = new Common.Point { X = 0, Y = 0 },
+                                GraphicPosition = new QuaviTix.Point { X = 0, Y = 0 },
                             },
                         },
                     },
@@ -337,27 +337,27 @@ namespace Imagine.Activities.MyKindOfArt
                             {
                                 // Three single-box pages with the picture at the same place on
                                 // each.
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 114 },
+                                    new QuaviTix.Point { X = 61, Y = 114 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 73 },
+                                    new QuaviTix.Point { X = 61, Y = 73 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                             new PageData
                             {
-                                TextPositions = new List<Common.Point>
+                                TextPositions = new List<QuaviTix.Point>
                                 {
-                                    new Common.Point { X = 61, Y = 58 },
+                                    new QuaviTix.Point { X = 61, Y = 58 },
                                 },
-                                GraphicPosition = new Common.Point { X = 441, Y = 76 },
+                                GraphicPosition = new QuaviTix.Point { X = 441, Y = 76 },
                             },
                         },
                     },
@@ -382,8 +382,8 @@ namespace Imagine.Activities.MyKindOfArt
         /// </summary>
         public class PageData
         {
-            public List<Common.Point> TextPositions { get; set; }
-            public Common.Point GraphicPosition { get; set; }
+            public List<QuaviTix.Point> TextPositions { get; set; }
+            public QuaviTix.Point GraphicPosition { get; set; }
 
             /// <summary>
             /// Starts with an empty list so a page built without positions has no text boxes
@@ -391,7 +391,7 @@ namespace Imagine.Activities.MyKindOfArt
             /// </summary>
             public PageData()
             {
-                TextPositions = new List<Common.Point>();
+                TextPositions = new List<QuaviTix.Point>();
             }
         }
     }

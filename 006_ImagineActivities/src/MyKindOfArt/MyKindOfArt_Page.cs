@@ -39,7 +39,7 @@ namespace Imagine.Activities.MyKindOfArt
             _textWordInstances = new Dictionary<string, int>();
             var storyData = MyKindOfArtData.GetCoordinateData(dataSetNum);
 
-            var titlePos = new Common.Point(50, 15);
+            var titlePos = new QuaviTix.Point(50, 15);
             Title = _activity.InitializeText(datasetData.Titles[storyNum-1].Title, 300, 75, titlePos, null, 24);
             Title.FontFamily = FontFamily.KGPrimaryPenmanship;
             Title.FontSize = 28;
@@ -52,7 +52,7 @@ namespace Imagine.Activities.MyKindOfArt
             Flourish = _activity.InitializeGraphic("flourish");
             // Offset example: Y is the title's natural height plus 20 from PageZIndex, so a
             // 60-high title puts the flourish at 15 + 80 = 95.
-            Flourish.Location = titlePos + new Common.Point(107, Title.NaturalHeight + PageZIndex);
+            Flourish.Location = titlePos + new QuaviTix.Point(107, Title.NaturalHeight + PageZIndex);
             Flourish.ZIndex = PageZIndex + 1;
 
             TextContent = new List<Imagine.Interface.Sprites.IText>();
@@ -141,7 +141,7 @@ namespace Imagine.Activities.MyKindOfArt
         {
             Title.UnHighlightAllText();
             // Lower-casing makes the counts ignore case; the body text handler does not.
-            var cue = new Activities.Book.CuePoint() { Text = e.Text.ToLower() };
+            var cue = new Imagine.Activities.Book.CuePoint() { Text = e.Text.ToLower() };
 
             if (_titleWordInstances.ContainsKey(cue.Text))
                 _titleWordInstances[cue.Text]++;

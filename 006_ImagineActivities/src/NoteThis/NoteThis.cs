@@ -6,7 +6,7 @@ using Imagine.Activities.Extensions;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Component;
+using Imagine.Interface.Components;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
@@ -25,7 +25,7 @@ namespace Imagine.Activities.NoteThis {
     [ProductFeature(Product.Imagine)]
     [ActivitySequenceName("MeetSightWords")]
 	public class NoteThis : Activity {
-        private readonly Common.Color _highlightColor = new Common.Color(100, 100, 255, 255);
+        private readonly QuaviTix.Color _highlightColor = new QuaviTix.Color(100, 100, 255, 255);
 
         private const int BackgroundZ = 1;
         private const int NotebookZ = 2;
@@ -436,7 +436,7 @@ namespace Imagine.Activities.NoteThis {
                     _targetWord.SetText(_currWord);
                     SetFontSize(_targetWord);
                     _targetWord.Width = 255;
-                    _targetWord.TextAlignment = Common.TextAlignment.Center;
+                    _targetWord.TextAlignment = QuaviTix.TextAlignment.Center;
                     _targetWord.Location = CardPlacementLoc + CardTextOffset;
 
                     _wordToSpell = Factory.TextFactory.CreateSeparableText(_currWord, WordFontSize);
@@ -1092,7 +1092,7 @@ namespace Imagine.Activities.NoteThis {
                         SetFontSize(word);
                         word.SetColor(Colors.Black);
                         word.Width = 255;
-                        word.TextAlignment = Common.TextAlignment.Center;
+                        word.TextAlignment = QuaviTix.TextAlignment.Center;
                         word.ChangeParentTo(card, false);
                         word.Location = CardTextOffset;
                         word.Visible = true;

@@ -8,7 +8,6 @@ using Imagine.Interface.Network;
 using Imagine.Interface.Service;
 using Imagine.Interface.Service.PinService;
 using Imagine.Interface.Sprites;
-using Activity = Imagine.Interface.Activity;
 
 namespace Imagine.Activities.Passage
 {

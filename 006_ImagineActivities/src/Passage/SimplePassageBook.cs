@@ -1,4 +1,3 @@
-using QuaviTix.Sprites;
 using Imagine.Interface.Collections;
 using Imagine.Interface.Common;
 using Imagine.Interface.Event;

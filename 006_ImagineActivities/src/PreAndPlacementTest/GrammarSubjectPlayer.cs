@@ -1,5 +1,5 @@
 using System.Linq;
-using Imagine.Activities.Components;
+using Imagine.Interface.Components;
 using Imagine.Activities.Framework;
 using QuaviTix;
 using Imagine.Interface.Event;

@@ -1,4 +1,4 @@
-using Imagine.Activities.Components;
+using Imagine.Interface.Components;
 using Imagine.Activities.Framework;
 
 namespace Imagine.Activities.PreAndPlacementTest

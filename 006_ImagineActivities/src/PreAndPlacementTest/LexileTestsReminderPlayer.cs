@@ -69,10 +69,10 @@ namespace Imagine.Activities.PreAndPlacementTest
 
             QuestionDisposables.AddRange(_reminderAudios);
 
-            _background.Location = new Common.Point(0, 0);
+            _background.Location = new QuaviTix.Point(0, 0);
             QuestionDisposables.Add(_background);
 
-            _containerSprite.Location = new Common.Point(PANEL_OUTSIDE_MARGIN, PANEL_OUTSIDE_MARGIN);
+            _containerSprite.Location = new QuaviTix.Point(PANEL_OUTSIDE_MARGIN, PANEL_OUTSIDE_MARGIN);
             QuestionDisposables.Add(_containerSprite);
 
             // REMINDER_STRINGS must have at least as many entries as _reminderTexts. All tips
@@ -80,7 +80,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             for (var index = 0; index < _reminderTexts.Count(); index++)
             {
                 _reminderTexts[index] = Factory.TextFactory.Create(REMINDER_STRINGS[index], _containerSprite);
-                _reminderTexts[index].Location = new Common.Point(PANEL_INSIDE_X_MARGIN, PANEL_INSIDE_Y_MARGIN);
+                _reminderTexts[index].Location = new QuaviTix.Point(PANEL_INSIDE_X_MARGIN, PANEL_INSIDE_Y_MARGIN);
                 _reminderTexts[index].FontSize = 32;
                 _reminderTexts[index].Width = _containerSprite.Width - (PANEL_INSIDE_X_MARGIN * 2);
                 _reminderTexts[index].Opacity = 0;

@@ -659,16 +659,16 @@ namespace Imagine.Activities.PreAndPlacementTest
 			var correctRegion = InitializeRectangleSprite();
 			correctRegion.Width = 50;
 			correctRegion.Height = 50;
-			correctRegion.Location = new Common.Point(0, 550);
-			correctRegion.SetColor(new Common.Color(255, 255, 255, 0));
+			correctRegion.Location = new QuaviTix.Point(0, 550);
+			correctRegion.SetColor(new QuaviTix.Color(255, 255, 255, 0));
 			correctRegion.ZIndex = 100;
 			correctRegion.Pressed += (s, e) => _currentPlayer.ForceAnswer(true);
 
 			var incorrectRegion = InitializeRectangleSprite();
 			incorrectRegion.Width = 50;
 			incorrectRegion.Height = 50;
-			incorrectRegion.Location = new Common.Point(0, 0);
-			incorrectRegion.SetColor(new Common.Color(255, 255, 255, 0));
+			incorrectRegion.Location = new QuaviTix.Point(0, 0);
+			incorrectRegion.SetColor(new QuaviTix.Color(255, 255, 255, 0));
 			incorrectRegion.ZIndex = 100;
 			incorrectRegion.Pressed += (s, e) => _currentPlayer.ForceAnswer(false);
 

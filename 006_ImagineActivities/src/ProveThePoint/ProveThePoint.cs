@@ -16,7 +16,6 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
-using Activity = Imagine.Interface.Activity;
 
 namespace Imagine.Activities.ProveThePoint
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Imagine.Activities.Framework;
 using QuaviTix;
 using QuaviTix.Effects;
-using QuaviTix.Log;
+using QuaviTix.Logging;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
@@ -98,7 +98,7 @@ namespace Imagine.Activities.PutItTogether
 
         private int _pieceCounter;
 
-        private readonly Common.DynamicDataPOCOs.PutItTogetherDatasetData _data;
+        private readonly QuaviTix.DynamicDataPOCOs.PutItTogetherDatasetData _data;
 
         private readonly List<IGraphic> _dinoPuzzlePieces = new List<IGraphic>();
         private readonly List<IGraphic> _wordPuzzlePieces = new List<IGraphic>();

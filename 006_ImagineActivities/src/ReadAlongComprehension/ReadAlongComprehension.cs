@@ -17,7 +17,7 @@ namespace Imagine.Activities.ReadAlongComprehension
 
 	[ProductFeature(Imagine.Interface.Enum.Product.ImagineMath)]
     [ActivityVisibility(Imagine.Interface.Enum.ReleaseLevel.Beta, Imagine.Interface.Enum.ReleaseVisibility.Visible)]
-    public class ReadAlongComprehension : Imagine.Interface.Sprites.Activity
+    public class ReadAlongComprehension : Activity
     {
         #region Private Properties
         protected const int INTRO_STATE               = 1;

@@ -15,7 +15,7 @@ namespace Imagine.Activities.ReadingAce
     /// most notably re-reading, is provided throughout the round.
     /// </summary>
     [ActivityVisibility(Interface.Enum.ReleaseLevel.Beta, Interface.Enum.ReleaseVisibility.General)]
-    public class ReadingAce : global::Imagine.Interface.Activity.Activity
+    public class ReadingAce : Activity
     {
         #region MEMBER VARIABLES
         ////////////////SPRITES////////////////
@@ -87,7 +87,7 @@ namespace Imagine.Activities.ReadingAce
         const int MAX_RIGHT_NUMBER_ATTEMPTS = 1;
         const int DEFAULT_TIMEOUT = 25;
         const int LONG_TIMEOUT = 240;
-        static readonly Common.Color PANE_COLOR = new Common.Color(211, 233, 240);
+        static readonly QuaviTix.Color PANE_COLOR = new QuaviTix.Color(211, 233, 240);
 
         // State names
         protected const int SPLASH_STATE = 1;
@@ -99,7 +99,7 @@ namespace Imagine.Activities.ReadingAce
         protected const int OUTRO_STATE = TOO_MANY_INCORRECT_STATE + 1;
 
         // Dataset metadata
-        readonly Common.DynamicDataPOCOs.ReadingAceDataCollection _allData;
+        readonly QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection _allData;
         readonly List<QuestionManagers.ReadingAceQuestion> _questions = new List<QuestionManagers.ReadingAceQuestion>();
         readonly Dictionary<string, short[]> _scoring = new Dictionary<string, short[]>();
         int _currentGroupNumber = 0;
@@ -174,7 +174,7 @@ namespace Imagine.Activities.ReadingAce
 
                     break;
                 case 1:
-                    _splashVideo.Location = new Common.Point(0, 0);
+                    _splashVideo.Location = new QuaviTix.Point(0, 0);
 
                     StateManager.WaitFor(_splashVideo.Play());
                     _clickSfx = InitializeAudio("clickSFX", Interface.Enum.AudioType.Sfx, Interface.Enum.AudioRequirement.Required, throwIfNull: true);
@@ -214,7 +214,7 @@ namespace Imagine.Activities.ReadingAce
 
                     break;
                 case 1:
-                    _introVideo.Location = new Common.Point(0, 0);
+                    _introVideo.Location = new QuaviTix.Point(0, 0);
 
                     StateManager.WaitFor(_introVideo.Play());
 
@@ -269,7 +269,7 @@ namespace Imagine.Activities.ReadingAce
                     // Create question elements
                     _paragraphText = InitializeText(_allData.MainText);
                     _paragraphText.PassthroughEvents = true;
-                    _paragraphText.FontFamily = Common.FontFamily.OpenDyslexic;
+                    _paragraphText.FontFamily = QuaviTix.FontFamily.OpenDyslexic;
                     _paragraphText.FontSize = 20;
 
                     AddItemToPane(
@@ -324,15 +324,15 @@ namespace Imagine.Activities.ReadingAce
                     _introVideo.Visible = false;
 
                     // Set locations
-                    _paragraphScrollPane.Location = new Common.Point(30, 51);
-                    _questionsScrollPane.Location = new Common.Point(419, 51);
+                    _paragraphScrollPane.Location = new QuaviTix.Point(30, 51);
+                    _questionsScrollPane.Location = new QuaviTix.Point(419, 51);
 
                     _questions.ForEach(q => q.Layout());
 
                     // Utilities
-                    _scrollOverlay.Location = new Common.Point(0, 0);
+                    _scrollOverlay.Location = new QuaviTix.Point(0, 0);
 
-                    _readyButton.Location = new Common.Point(375, 525);
+                    _readyButton.Location = new QuaviTix.Point(375, 525);
                     _readyButton.Resize(50, 50);
 
                     HideButtons();
@@ -403,7 +403,7 @@ namespace Imagine.Activities.ReadingAce
                     switch (_attempts)
                     {
                         case 1:
-                            _bannerAnim.Location = new Common.Point(0, 0);
+                            _bannerAnim.Location = new QuaviTix.Point(0, 0);
                             _bannerAnim.SpeedRatio = 3;
                             StateManager.WaitFor(_bannerAnim.Play());
 
@@ -777,9 +777,9 @@ namespace Imagine.Activities.ReadingAce
             int paddingHeight = DEFAULT_PADDING_HEIGHT)
         {
             // Question first
-            pane.AddItem(item, new Common.Point(xOffset, 0));
+            pane.AddItem(item, new QuaviTix.Point(xOffset, 0));
             // Spacer element
-            pane.AddItem(InitializeRectangleSprite(new Common.Rect(0, 0, 0, paddingHeight)), 0, 0);
+            pane.AddItem(InitializeRectangleSprite(new QuaviTix.Rect(0, 0, 0, paddingHeight)), 0, 0);
         }
 
         /// <summary>
@@ -791,14 +791,14 @@ namespace Imagine.Activities.ReadingAce
         /// <param name="show">Whether or not to show the pop up</param>
         private void InitializePopUp(bool show = false)
         {
-            _popUp = _popUp ?? InitializeRectangleSprite(new Common.Rect(100, 100, 600, 400));
-            _popUp.SetColor(Common.Colors.White);
+            _popUp = _popUp ?? InitializeRectangleSprite(new QuaviTix.Rect(100, 100, 600, 400));
+            _popUp.SetColor(QuaviTix.Colors.White);
             _popUp.ZIndex = 200;
 
             _popUpText = _popUpText ?? InitializeText("You must answer all questions on the page before moving on. You may have to scroll down to see all questions.", _popUp);
             _popUpText.Width = 400;
             _popUpText.Center();
-            _popUpText.Location = new Common.Point(_popUp.Width / 2, _popUp.Height / 2) - new Common.Point(_popUpText.Width / 2, _popUpText.Height / 2);
+            _popUpText.Location = new QuaviTix.Point(_popUp.Width / 2, _popUp.Height / 2) - new QuaviTix.Point(_popUpText.Width / 2, _popUpText.Height / 2);
 
             _popUpButton = _popUpButton ?? InitializeButtonSprite("ready", null, "ready_highlight", _popUp);
             _popUpButton.Enable();
@@ -806,7 +806,7 @@ namespace Imagine.Activities.ReadingAce
             // attaches it twice.
             _popUpButton.Pressed -= OnPopUpPressed;
             _popUpButton.Pressed += OnPopUpPressed;
-            _popUpButton.Location = new Common.Point(
+            _popUpButton.Location = new QuaviTix.Point(
                 _popUp.Width / 2 - _popUpButton.Width / 2,
                 _popUp.Height / 2 + _popUpText.Height / 2);
 
@@ -814,13 +814,13 @@ namespace Imagine.Activities.ReadingAce
             // the whole 800 by 600 area. Because it does not pass events through, input outside
             // the pop-up is swallowed.
             _popUpBlocker = _popUpBlocker ?? InitializeRectangleSprite(
-                new Common.Rect(
+                new QuaviTix.Rect(
                     -_popUp.X,
                     -_popUp.Y,
                     800,
                     600),
                 _popUp);
-            _popUpBlocker.SetColor(Common.Colors.White);
+            _popUpBlocker.SetColor(QuaviTix.Colors.White);
             _popUpBlocker.Opacity = 0.5;
             _popUpBlocker.Enable();
             _popUpBlocker.PassthroughEvents = false;
@@ -902,7 +902,7 @@ namespace Imagine.Activities.ReadingAce
         /// <param name="allData">The data parsed from DynamicData</param>
         /// <param name="groupNumber">The numer of paragraph to create questions from</param>
         /// <returns></returns>
-        private IEnumerable<QuestionManagers.ReadingAceQuestion> CreateAllQuestions(Common.DynamicDataPOCOs.ReadingAceDataCollection allData, int groupNumber)
+        private IEnumerable<QuestionManagers.ReadingAceQuestion> CreateAllQuestions(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection allData, int groupNumber)
         {
             if (0 <= groupNumber && groupNumber < allData.Questions.Count)
             {
@@ -922,7 +922,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data to create a question from</param>
         /// <returns>A Reading Ace Question with data.QuestionType for type and the data from data applied to it</returns>
-        private QuestionManagers.ReadingAceQuestion CreateQuestion(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.ReadingAceQuestion CreateQuestion(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             // The question type must match a member name of ReadingAceQuestionType; anything else
             // throws the exception below.
@@ -959,7 +959,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data to create the question from</param>
         /// <returns>A RAQ_MultipleCorrect Question created from the given data</returns>
-        private QuestionManagers.RAQ_MultipleCorrect CreateQuestionMultipleCorrect(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.RAQ_MultipleCorrect CreateQuestionMultipleCorrect(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             List<string> answers = new List<string>();
             List<string> correctAnswers = new List<string>();
@@ -986,7 +986,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data of the question to create</param>
         /// <returns>A RAQ_MultipleChoice from the given data</returns>
-        private QuestionManagers.RAQ_MultipleChoice CreateQuestionMultipleChoice(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.RAQ_MultipleChoice CreateQuestionMultipleChoice(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             List<string> all = new List<string>();
 
@@ -1012,7 +1012,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data of the question to create from</param>
         /// <returns></returns>
-        private QuestionManagers.RAQ_SelectableText CreateQuestionSelectableText(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.RAQ_SelectableText CreateQuestionSelectableText(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             // Create text
             string questionText = System.Text.RegularExpressions.Regex.Replace(data.AnswerText, @"[\|\*\{\}]+", " ");
@@ -1023,8 +1023,8 @@ namespace Imagine.Activities.ReadingAce
             questionText = questionText.Trim();
 
             // Create answers and correct answers
-            List<Common.WordOccurrence> answers = new List<Common.WordOccurrence>();
-            List<Common.WordOccurrence> correctAnswers = new List<Common.WordOccurrence>();
+            List<QuaviTix.WordOccurrence> answers = new List<QuaviTix.WordOccurrence>();
+            List<QuaviTix.WordOccurrence> correctAnswers = new List<QuaviTix.WordOccurrence>();
             var openingBraces = data.AnswerText.GetAllIndicesOf('{');
             var closingBraces = data.AnswerText.GetAllIndicesOf('}');
 
@@ -1053,8 +1053,8 @@ namespace Imagine.Activities.ReadingAce
                     // index 2, that is the first match, so the index is 1.
                     var index = indicies.IndexOf(openingBraces[i] + 2) + 1;
 
-                    answers.Add(new Common.WordOccurrence(word, index));
-                    correctAnswers.Add(new Common.WordOccurrence(word, index));
+                    answers.Add(new QuaviTix.WordOccurrence(word, index));
+                    correctAnswers.Add(new QuaviTix.WordOccurrence(word, index));
                 }
                 else
                 {
@@ -1063,7 +1063,7 @@ namespace Imagine.Activities.ReadingAce
                     // looked up at brace index plus one. If that position is not among the
                     // matches, IndexOf yields -1 and the occurrence becomes 0.
                     var index = indicies.IndexOf(openingBraces[i] + 1) + 1;
-                    answers.Add(new Common.WordOccurrence(word, index));
+                    answers.Add(new QuaviTix.WordOccurrence(word, index));
                 }
             }
 
@@ -1081,7 +1081,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data of the question to create from</param>
         /// <returns>A RAQ_Ordering question made from the given data</returns>
-        private QuestionManagers.RAQ_Ordering CreateQuestionOrdering(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.RAQ_Ordering CreateQuestionOrdering(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             return new QuestionManagers.RAQ_Ordering(
                     MediaSet, Factory,
@@ -1099,7 +1099,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         /// <param name="data">The data of the question to create from</param>
         /// <returns>A RAQ_Table question made from the given data</returns>
-        private QuestionManagers.RAQ_Table CreateQuestionTable(Common.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
+        private QuestionManagers.RAQ_Table CreateQuestionTable(QuaviTix.DynamicDataPOCOs.ReadingAceDataCollection.ReadingAceQuestionData data)
         {
             // The table text has three sections split by "||": column headers, row headers, then
             // one "T"/"F" string per row. Fewer than three sections makes the indexer throw.

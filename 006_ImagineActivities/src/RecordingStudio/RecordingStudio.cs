@@ -18,7 +18,7 @@ namespace Imagine.Activities.RecordingStudio
     /// </summary>
     [ProductFeature(Product.Imagine)]
     [ActivityVisibility(ReleaseLevel.Unreleased, ReleaseVisibility.CompanyOnly)]
-    public class RecordingStudio : Imagine.Interface.Framework.Activity
+    public class RecordingStudio : Activity
     {
         #region AP Test Hooks
         protected IGraphic Test_PlayButton { get { return _play.ButtonNormal; } }

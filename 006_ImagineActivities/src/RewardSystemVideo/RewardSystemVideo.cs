@@ -22,12 +22,12 @@ namespace Imagine.Activities.RewardSystemVideo
         public RewardSystemVideo(ActivityDependencies dependencies, IMediaSetFactory mediaSetFactory, IVideoFactory videoFactory) : base(dependencies)
         {
             mediaSetFactory.LookupMedia("RewardScreen")
-                .ContinueWith(SetMediaSet, Common.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
+                .ContinueWith(SetMediaSet, QuaviTix.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
             _videoFactory = videoFactory;
         }
        
 
-        private void SetMediaSet(Common.Tasks.Task<IMediaSet> obj)
+        private void SetMediaSet(QuaviTix.Tasks.Task<IMediaSet> obj)
         {
             mediaSet = obj.Result;
            
@@ -66,7 +66,7 @@ namespace Imagine.Activities.RewardSystemVideo
 
                     // Fills the 800 by 600 activity area.
                     _video.Resize(800, 600);
-                    _video.Location = Common.Point.Origin;
+                    _video.Location = QuaviTix.Point.Origin;
 
                     StateManager.WaitFor(_video.Play());
                     break;

@@ -14,7 +14,7 @@ namespace Imagine.Activities.SoundChase
 {
     [ProductFeature(Product.CalvoLix)]
     [ActivityVisibility(ReleaseLevel.Production, ReleaseVisibility.VisibleByDefault)]
-    public class SoundChase : Framework.Activity
+    public class SoundChase : Activity
     {
 
         protected const int BUTTONTIMEOUTSECONDS = 3000;

@@ -64,8 +64,8 @@ namespace Imagine.Activities.SpecialEffects
                     _signalWordAttempts_3 = 0;
                     break;
                 case 1:
-                    _selectSignalInSwapping_3.Location = new Common.Point(10, 10);
-                    _selectSignalInSwapping_3.TextObject.FontFamily = Common.FontFamily.YTGijayusei;
+                    _selectSignalInSwapping_3.Location = new QuaviTix.Point(10, 10);
+                    _selectSignalInSwapping_3.TextObject.FontFamily = QuaviTix.FontFamily.YTGijayusei;
                     _selectSignalInSwapping_3.TextObject.Width = 720;
                     _selectSignalInSwapping_3.TextObject.FitTextToHeight(80);
 
@@ -255,16 +255,16 @@ namespace Imagine.Activities.SpecialEffects
                         _selectablesPairs_3.Add(new KeyValuePair<string, string>(SELECTABLES_3[i], SELECTABLES_CORRECTED_3[i]));
                     break;
                 case 1:
-                    _textBackdropGraphic_3.Location = new Common.Point(30, 180);
+                    _textBackdropGraphic_3.Location = new QuaviTix.Point(30, 180);
                     // The cause box is centred at x = 200 and the effect box at x = 600, both 30
                     // below the bottom of the backdrop. For example, a box 200 wide is placed at x
                     // = 100.
-                    _causeBox_3.Location = new Common.Point(200 - _causeBox_3.Width / 2,
+                    _causeBox_3.Location = new QuaviTix.Point(200 - _causeBox_3.Width / 2,
                         _textBackdropGraphic_3.Y + _textBackdropGraphic_3.Height + 30);
-                    _effectBox_3.Location = new Common.Point(600 - _effectBox_3.Width / 2, _causeBox_3.Location.Y);
+                    _effectBox_3.Location = new QuaviTix.Point(600 - _effectBox_3.Width / 2, _causeBox_3.Location.Y);
 
-                    _passageText_3.Location = new Common.Point(10, 10);
-                    _passageText_3.TextObject.FontFamily = Common.FontFamily.YTGijayusei;
+                    _passageText_3.Location = new QuaviTix.Point(10, 10);
+                    _passageText_3.TextObject.FontFamily = QuaviTix.FontFamily.YTGijayusei;
                     _passageText_3.TextObject.Width = 720;
                     _passageText_3.TextObject.FitTextToHeight(80);
 
@@ -297,7 +297,7 @@ namespace Imagine.Activities.SpecialEffects
         {
             // The draggable is centred on the backdrop by subtracting half its size from the
             // backdrop's midpoint.
-            _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new Common.Point(_draggable_3.Width / 2, _draggable_3.Height / 2);
+            _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new QuaviTix.Point(_draggable_3.Width / 2, _draggable_3.Height / 2);
 
             _draggable_3.SetText(_selectablesPairs_3.Single(x => x.Key == e.ChoicePressed).Value);
 
@@ -327,7 +327,7 @@ namespace Imagine.Activities.SpecialEffects
 
                 // Moved off-screen rather than disposed, because the same draggable is used again
                 // for the cause question.
-                _draggable_3.Location = new Common.Point(-10000, -10000);
+                _draggable_3.Location = new QuaviTix.Point(-10000, -10000);
 
                 if (SELECTABLES_EFFECT_3 == _draggable_3.GetText())
                 {
@@ -394,7 +394,7 @@ namespace Imagine.Activities.SpecialEffects
                 }
             }
             else
-                _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new Common.Point(_draggable_3.Width / 2,
+                _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new QuaviTix.Point(_draggable_3.Width / 2,
                     _draggable_3.Height / 2);
         }
 
@@ -411,7 +411,7 @@ namespace Imagine.Activities.SpecialEffects
             if (_effectAttempts_3 >= 2)
                 _passageText_3.HighlightChoice(_selectablesPairs_3.Single(x => x.Value == SELECTABLES_EFFECT_3).Key, 1);
 
-            _draggable_3.Location = new Common.Point(-10000, -10000);
+            _draggable_3.Location = new QuaviTix.Point(-10000, -10000);
         }
 
         private void OnInstructEffectAudioStopped2_3(object sender, AudioSequenceEventArgs e)
@@ -485,7 +485,7 @@ namespace Imagine.Activities.SpecialEffects
         /// </summary>
         private void OnChoicePressedFromCause2_3(object sender, ChoicePressEventArgs e)
         {
-            _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new Common.Point(_draggable_3.Width / 2,
+            _draggable_3.Location = _textBackdropGraphic_3.GetMidPoint() - new QuaviTix.Point(_draggable_3.Width / 2,
                 _draggable_3.Height / 2);
 
             _draggable_3.SetText(_selectablesPairs_3.Single(x => x.Key == e.ChoicePressed).Value);

@@ -14,7 +14,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using QuaviTix;
-using Imagine.Interface.Extension;
+using Imagine.Interface.Extensions;
 
 namespace Imagine.Activities.SpecialEffects
 {

@@ -369,7 +369,7 @@ namespace Imagine.Activities.StoryCircles
             _text.WordWrap = true;
             _text.Width = _text.ParentSprite.Width - TextPadding;
             _text.Height = _text.ParentSprite.Height;
-            _text.TextAlignment = Common.TextAlignment.Center;
+            _text.TextAlignment = QuaviTix.TextAlignment.Center;
             _text.VerticalContentAlignment = VerticalContentAlignment.Center;
             // Shifts the label 4 pixels up inside the button.
             _text.Location = new Point(0, -4);

@@ -151,7 +151,7 @@ namespace Imagine.Activities.StoryCircles
                 var newText = _textFactory.Create(text[i], parentSprite);
                 newText.FontSize = TextSize;
                 newText.WordWrap = true;
-                newText.TextAlignment = Common.TextAlignment.Center;
+                newText.TextAlignment = QuaviTix.TextAlignment.Center;
                 _reviewText.Add(newText);
             }
         }

@@ -799,7 +799,7 @@ namespace Imagine.Activities.SyllableSplit
             _targetWord = InitializeText(thisQuestionData.TargetWord, TargetFontSize, _cloud);
             _syllable1 = InitializeText(thisQuestionData.Syllable1, TargetFontSize);
             _syllable2 = InitializeText(thisQuestionData.Syllable2, TargetFontSize);
-            var highlightColor = new Common.Color(236, 104, 0);
+            var highlightColor = new QuaviTix.Color(236, 104, 0);
             _targetWord.SetHighlightColor(highlightColor);
             _syllable1.SetHighlightColor(highlightColor);
             _syllable2.SetHighlightColor(highlightColor);

@@ -14,6 +14,7 @@ using Imagine.Interface.Static;
 
 namespace Imagine.Activities.TextExpert
 {
+    using TextBook = Imagine.Activities.InformationalText.TextBook;
 	[ActivitySequenceName("TextExpert")]
     [ActivityVisibility( ReleaseLevel.Beta, ReleaseVisibility.Library )]
 	[ProductFeature(Product.CorePhonics)]

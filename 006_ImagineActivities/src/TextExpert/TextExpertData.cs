@@ -12,7 +12,7 @@ namespace Imagine.Activities.TextExpert
     /// </summary>
     public class TextExpertData : ITextBookData
     {
-        private readonly Common.DynamicDataPOCOs.TextExpertDatasetData _datasetData;
+        private readonly QuaviTix.DynamicDataPOCOs.TextExpertDatasetData _datasetData;
 
         #region ITextBookData
         public string Title { get { return _datasetData.TextbookNonlistData.Title; } set { _datasetData.TextbookNonlistData.Title = value; } }

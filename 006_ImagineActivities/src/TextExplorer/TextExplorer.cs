@@ -16,6 +16,7 @@ using Point = QuaviTix.Point;
 
 namespace Imagine.Activities.TextExplorer
 {
+    using TextBook = Imagine.Activities.InformationalText.TextBook;
     /// <summary>
     /// The activity is marked limited release, visible to LM.
     /// </summary>

@@ -8,7 +8,7 @@ using QuaviTix;
 using Imagine.Interface.Drawables;
 using Imagine.Interface.GenericForms;
 using Drawing = Imagine.Interface.IResources.Drawing;
-using Imagine.Interface.Utils;
+using Imagine.Interface.Utilities;
 
 namespace Imagine.Activities.ThemeSong
 {

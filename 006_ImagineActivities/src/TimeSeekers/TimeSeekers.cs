@@ -99,7 +99,7 @@ namespace Imagine.Activities.TimeSeekers
             get { return _blankButtons; }
         }
 
-        private readonly Common.Color _highlightColor = new Common.Color(219, 74, 46);
+        private readonly QuaviTix.Color _highlightColor = new QuaviTix.Color(219, 74, 46);
 
         private int _currentWordAnimationIndex;
         private IAudio _reward;

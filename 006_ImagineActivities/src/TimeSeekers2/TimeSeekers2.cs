@@ -10,7 +10,7 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
-using Imagine.Interface.Exception;
+using Imagine.Interface.Exceptions;
 using Imagine.Interface.Extensions;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
@@ -25,7 +25,7 @@ namespace Imagine.Activities.TimeSeekers2
 {
     [ProductFeatureAttribute(Product.Tutor)]
     [ActivityVisibility(ReleaseLevel.Release, ReleaseVisibility.ActivityScheduler)]
-    public class TimeSeekers2 : Imagine.Interface.Framework.Activity
+    public class TimeSeekers2 : Activity
     {
         #region Constants
         #region States

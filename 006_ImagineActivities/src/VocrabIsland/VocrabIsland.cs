@@ -4,11 +4,10 @@ namespace Imagine.Activities.VocrabIsland
     using System.Collections.Generic;
     using System.Linq;
     using Framework;
-    using Common;
-    using Common.DynamicDataPOCOs;
-    using Common.Extensions;
-    using Event;
-    using Factory;
+    using QuaviTix;
+    using QuaviTix.DynamicDataPOCOs;
+    using QuaviTix.Extensions;
+    using Interface.Factory;
     using Interface.Attributes;
     using Interface.Components;
     using Interface.Enum;
@@ -18,7 +17,6 @@ namespace Imagine.Activities.VocrabIsland
     using Interface.Media;
     using Interface.Sprites;
     using Interface.Static;
-    using Components;
     using Media;
 
     /// <summary>

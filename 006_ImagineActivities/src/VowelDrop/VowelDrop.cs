@@ -1,8 +1,8 @@
 namespace Imagine.Activities.VowelDrop
 {
-    using Common;
-    using Common.DynamicDataPOCOs;
-    using Common.Effects;
+    using QuaviTix;
+    using QuaviTix.DynamicDataPOCOs;
+    using QuaviTix.Effects;
     using Interface.Attributes;
     using Interface.Components;
     using Interface.Event;

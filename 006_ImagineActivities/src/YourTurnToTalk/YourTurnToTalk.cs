@@ -1,7 +1,7 @@
 namespace Imagine.Activities.YourTurnToTalk
 {
-    using Common;
-    using Common.Effects;
+    using QuaviTix;
+    using QuaviTix.Effects;
     using Interface;
     using Interface.Attributes;
     using Interface.Enum;

@@ -200,7 +200,7 @@ namespace Imagine.Activities.SilabasRepaso
 			        
 			        _rect.Enable();
 			        _rect.Dragging.IsEnabled = true;
-			        _rect.RegPoint = new Common.Point(_rect.Width / 2, 0);
+			        _rect.RegPoint = new QuaviTix.Point(_rect.Width / 2, 0);
 
 			        StateManager.WaitFor(Delay(1000));
 			        break;

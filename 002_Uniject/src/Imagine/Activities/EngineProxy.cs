@@ -18,6 +18,7 @@ using Uniject;
 using Thread = System.Threading.Thread;
 using QuaviTix.Networking;
 using QuaviTix.Network;
+using Assets.Source.Framework.ServerCommunication;
 
 namespace Imagine.Activities
 {

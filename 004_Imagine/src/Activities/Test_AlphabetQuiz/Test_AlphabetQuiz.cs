@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Imagine.Activities.AlphabetQuiz;
 using Imagine.Automation;
-using Imagine.Automation.Attributes;
 using QuaviTix;
 using QuaviTix.UnityExtension;
 using Imagine.Interface.Attributes;

@@ -1,7 +1,6 @@
 using Imagine.Activities.AnimatedEverydayWords;
 using Imagine.Activities.AnimatedEverydayWords.Config;
 using Imagine.Automation;
-using Imagine.Automation.Attributes;
 using QuaviTix;
 using QuaviTix.UnityExtension;
 using Imagine.Interface.Attributes;

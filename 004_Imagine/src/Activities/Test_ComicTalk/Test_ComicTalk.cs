@@ -1,5 +1,4 @@
 using System;
-using Imagine.Activities.Attributes;
 using Imagine.Activities.ComicTalk;
 using Imagine.Automation.Config;
 using Imagine.Automation;

@@ -16,7 +16,7 @@ using Imagine.Interface.Factory;
 namespace Imagine.Activities.Test_CompoundBreakdown {
     [AutomationActivityTest]
     [AutomationMode(TestModes.GUIModeAndAutomation, true)]
-    public class Test_CompoundBreakdown : CompoundBreakdown {
+    public class Test_CompoundBreakdown : CompoundBreakdown.CompoundBreakdown {
         private const double BUFFER = 15000; // buffer time of 15 seconds
         private IAutomation _automation;
         private readonly ILogger _logger;

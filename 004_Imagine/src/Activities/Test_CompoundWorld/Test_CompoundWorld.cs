@@ -869,7 +869,7 @@ namespace Imagine.Activities.Test_CompoundWorld
         /// </summary>
         private Point GetCorrectWord()
         {
-            Common.Rect[] rects = test_sentenceText.GetTextRects(test_targetWord);
+            QuaviTix.Rect[] rects = test_sentenceText.GetTextRects(test_targetWord);
             _wordlocation = new Point(rects[0].Center.X + test_sentenceText.ScreenX, rects[0].Center.Y + test_sentenceText.ScreenY);
             return _wordlocation;
         }
@@ -897,7 +897,7 @@ namespace Imagine.Activities.Test_CompoundWorld
             _wordList.Remove(test_targetWord);
             _wordList.RemoveAll(item => item == null);
             {
-                Common.Rect[] rects = test_sentenceText.GetTextRects(_wordList[_distractorNum]);
+                QuaviTix.Rect[] rects = test_sentenceText.GetTextRects(_wordList[_distractorNum]);
                 _wordlocation = new Point(rects[0].Center.X + test_sentenceText.ScreenX, rects[0].Center.Y + test_sentenceText.ScreenY);
                 return _wordlocation;
             }

@@ -9,7 +9,6 @@ using Imagine.Interface.Numerics;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Primitives;
 
-using Activity = Imagine.Interface.Hierarchy.Activity;
 using Imagine.Interface.Framework;
 using Imagine.Automation;
 using Imagine.Automation.Interface;

@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_ContextClues
     [AutomationActivityTest]
     [AutomationMode(TestModes.CorrectAnswer, true)]
     [AutomationMode(TestModes.IncorrectAnswer, true)]
-    public class Test_ContextClues : ContextClues
+    public class Test_ContextClues : ContextClues.ContextClues
     {
         /// <summary>
         /// Shared automation handle; its State field is the per-step counter that moveMagnifyGlass,

@@ -12,7 +12,7 @@ namespace Imagine.Activities.Test_ContractionAction
     [AutomationActivityTest]
     [AutomationMode(TestModes.CorrectAnswer, true)]
 
-    public class Test_ContractionAction : ContractionAction
+    public class Test_ContractionAction : ContractionAction.ContractionAction
     {
         private IAutomation _automation;
         private IAutomationDetector _automationDetector;

@@ -6,7 +6,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ListenToStory
     using System.Collections.Generic;
     using System.Linq;
     using Book.Models;
-    using Common;
+    using QuaviTix;
     using Framework;
     using Imagine.Activities.DecodableBooks;
     using Imagine.Automation;

@@ -1248,7 +1248,7 @@ namespace Imagine.Activities.Test_DecodableBooks__Record
             }
         }
 
-        private void Page_WordMouseLeftButtonClick(object sender, Activities.Book.Events.TextBoxWordEventArgs args)
+        private void Page_WordMouseLeftButtonClick(object sender, Imagine.Activities.Book.Events.TextBoxWordEventArgs args)
         {
             _logger.Info("Word Clicked by automation " + args.Word);
             // This compares without regard to case against the word the automation meant to click.

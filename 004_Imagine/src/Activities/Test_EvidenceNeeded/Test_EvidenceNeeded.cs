@@ -20,7 +20,7 @@ namespace Imagine.Activities.Test_EvidenceNeeded
     [AutomationActivityTest]
     [AutomationMode(TestModes.Stress)] // Indicates that this "check" must run for the Stress tests.
     [AutomationMode(TestModes.Evidence)] // Indicates that this "check" must run for the Evidence tests.
-    public class Test_EvidenceNeeded : Activities.EvidenceNeeded.EvidenceNeeded
+    public class Test_EvidenceNeeded : Imagine.Activities.EvidenceNeeded.EvidenceNeeded
     {
         protected readonly IAutomation _automation;   // The core of this automation test.
         private readonly IAutomationDetector _automationDetector; // Autodetects to see if the automation is in GUI or Command Line mode.

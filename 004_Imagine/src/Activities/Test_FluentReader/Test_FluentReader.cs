@@ -11,7 +11,7 @@ namespace Imagine.Activities.Test_FluentReader
 {
     [AutomationMode(TestModes.Release, true)]
     [AutomationActivityTest]
-    public class Test_FluentReader : FluentReader
+    public class Test_FluentReader : FluentReader.FluentReader
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

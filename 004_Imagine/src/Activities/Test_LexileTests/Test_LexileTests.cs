@@ -34,7 +34,7 @@ namespace Imagine.Activities.Test_LexileTests
     /// Lexile willSucceed test.
     /// </summary>
     [AutomationMode(TestModes.Automated|TestModes.Safe, true)]
-    public class Test_LexileTests : LexileTests
+    public class Test_LexileTests : LexileTests.LexileTests
     {
         #region Absolutes
 

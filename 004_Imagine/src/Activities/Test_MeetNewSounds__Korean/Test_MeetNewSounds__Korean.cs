@@ -12,7 +12,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Korean
     /// Runs the sound-introduction test in the all-correct mode for Korean only; all test behaviour
     /// comes from the shared base class, so this type only carries the registration attributes.
     /// </summary>
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Korean, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Korean, isLanguageTest:true)]
     [AutomationActivityTestAttribute]
     internal class Test_MeetNewSounds__Korean : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {

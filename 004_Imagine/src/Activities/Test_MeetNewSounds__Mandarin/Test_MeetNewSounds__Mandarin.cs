@@ -13,7 +13,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Mandarin
     /// attribute order does not matter, and the body adds no behaviour of its own.
     /// </summary>
     [AutomationActivityTestAttribute]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Mandarin, isLanguageTest: true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Mandarin, isLanguageTest: true)]
     internal class Test_MeetNewSounds__Mandarin : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {
         public Test_MeetNewSounds__Mandarin(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime) : base(dependencies, auto, dateTime)

@@ -13,7 +13,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Marshallese
     /// constructor just forwards its dependencies, so changes to the test belong in the base class.
     /// </summary>
     [AutomationActivityTestAttribute]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Marshallese, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Marshallese, isLanguageTest:true)]
     internal class Test_MeetNewSounds__Marshallese : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {
         public Test_MeetNewSounds__Marshallese(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime)

@@ -13,7 +13,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__PortugueseBrazil
     /// only registers the language, and every step of the test run comes from the base class.
     /// </summary>
     [AutomationActivityTestAttribute]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.PortugueseBrazil, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.PortugueseBrazil, isLanguageTest:true)]
     internal class Test_MeetNewSounds__PortugueseBrazil : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {
         public Test_MeetNewSounds__PortugueseBrazil(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime) : base(dependencies, auto, dateTime)

@@ -13,7 +13,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Russian
     /// carry the language registration, and the constructor forwards everything to the base class.
     /// </summary>
     [AutomationActivityTestAttribute]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Russian, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Russian, isLanguageTest:true)]
     internal class Test_MeetNewSounds__Russian : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {
         public Test_MeetNewSounds__Russian(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime)

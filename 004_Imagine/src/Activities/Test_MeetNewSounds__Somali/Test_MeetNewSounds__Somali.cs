@@ -12,7 +12,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Somali
     /// Somali variant of the shared sound-introduction test in all-correct mode; no behaviour is
     /// overridden, so the base class constructor alone decides how the test is set up.
     /// </summary>
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Somali, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Somali, isLanguageTest:true)]
     [AutomationActivityTestAttribute]
     internal class Test_MeetNewSounds__Somali : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {

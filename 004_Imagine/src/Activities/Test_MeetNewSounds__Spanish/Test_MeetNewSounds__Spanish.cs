@@ -12,7 +12,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Spanish
     /// Spanish variant of the shared sound-introduction test in all-correct mode; it adds nothing
     /// but the language registration, and the constructor passes its dependencies straight through.
     /// </summary>
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Spanish, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Spanish, isLanguageTest:true)]
     [AutomationActivityTestAttribute]
     internal class Test_MeetNewSounds__Spanish : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {

@@ -12,7 +12,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Tagalog
     /// Tagalog variant of the shared sound-introduction test in all-correct mode; only the
     /// attributes differ from the other languages, and the body has no behaviour of its own.
     /// </summary>
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Tagalog, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Tagalog, isLanguageTest:true)]
     [AutomationActivityTestAttribute]
     internal class Test_MeetNewSounds__Tagalog : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {

@@ -14,7 +14,7 @@ namespace Imagine.Activities.Test_MeetNewSounds__Vietnamese
     /// unchanged.
     /// </summary>
     [AutomationActivityTestAttribute]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language.Vietnamese, isLanguageTest:true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language.Vietnamese, isLanguageTest:true)]
     internal class Test_MeetNewSounds__Vietnamese : Imagine.Activities.Test_MeetNewSounds.Test_MeetNewSounds
     {
         public Test_MeetNewSounds__Vietnamese(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime)

@@ -482,7 +482,7 @@ namespace  Imagine.Activities.Test_MonsterBlend
             case 1:
                     // Centre of the destination, e.g. a plate at screen x 100 with width 60 gives
                     // x 130.
-                    _automation.Controller.SetMousePosition(new Common.Point(clickMeDest.ScreenX + (clickMeDest.Width/2), clickMeDest.ScreenY + (clickMeDest.Height/2)));
+                    _automation.Controller.SetMousePosition(new QuaviTix.Point(clickMeDest.ScreenX + (clickMeDest.Width/2), clickMeDest.ScreenY + (clickMeDest.Height/2)));
                     _automation.State++;
                 break;
             case 2:

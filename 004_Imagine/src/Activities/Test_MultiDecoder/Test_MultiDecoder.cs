@@ -17,7 +17,6 @@ using Imagine.Iterator;
 using Imagine.Parsers.Json;
 using JetBrains.Annotations;
 using UnityEngine;
-using Vectrosity;
 using IScript = Imagine.Interface.Script.IScript;
 using Path = System.IO.Path;
 using Point = QuaviTix.Point;

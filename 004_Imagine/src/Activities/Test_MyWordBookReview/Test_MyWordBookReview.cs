@@ -18,7 +18,7 @@ namespace Imagine.Activities.Test_MyWordBookReview
     [AutomationActivityTest]
     [AutomationMode(TestModes.Default)]
     [AutomationMode(TestModes.Random)]
-    public sealed class Test_MyWordBookReview : MyWordBookReview
+    public sealed class Test_MyWordBookReview : MyWordBookReview.MyWordBookReview
     {
         /// <summary>
         /// Incremented by clickObject_Pressed for each correct object that is pressed. It is only
@@ -352,7 +352,7 @@ namespace Imagine.Activities.Test_MyWordBookReview
         /// </summary>
         /// <param name="obj">The falling object to check.</param>
         /// <returns>True if the object's center point is within the screen bounds.</returns>
-        private bool IsOnScreen(FallingObject obj)
+        private bool IsOnScreen(MyWordBookReview.FallingObject obj)
         {
             // grab the FallingObjects current CenterPoint
             QuaviTix.Point point = obj.CenterPoint;

@@ -21,7 +21,7 @@ namespace Imagine.Activities.Test_Newsbreak
     [AutomationActivityTest]
     [AutomationMode(TestModes.Lets_Go, true)]
     [AutomationMode(TestModes.Show_Answers, true)]
-    public class Test_Newsbreak : Activities.Newsbreak.Newsbreak
+    public class Test_Newsbreak : Imagine.Activities.Newsbreak.Newsbreak
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

@@ -3,7 +3,7 @@ using Imagine.Activities.PutItThere;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
-using QuaviTix.Utilities;
+using QuaviTix.Util;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;

@@ -32,8 +32,8 @@ namespace Imagine.Activities.Test_RecognizeLetterSounds
         private bool posted = false;
         int wrongSelectionCount = 0;
         int questionNum = 0;
-        private Common.Point walkingPoint;
-        private Common.Point dropSpot;
+        private QuaviTix.Point walkingPoint;
+        private QuaviTix.Point dropSpot;
 
         public Test_RecognizeLetterSounds(
             ActivityDependencies dependencies,
@@ -184,9 +184,9 @@ namespace Imagine.Activities.Test_RecognizeLetterSounds
                         // Drop the speakers
 
                         if ((DataSet % 2 == 0))
-                            dropSpot = new Common.Point(test_dropLocationMouth.X + (test_dropLocationMouth.Width / 2), test_dropLocationMouth.Y + (test_dropLocationMouth.Height / 2));
+                            dropSpot = new QuaviTix.Point(test_dropLocationMouth.X + (test_dropLocationMouth.Width / 2), test_dropLocationMouth.Y + (test_dropLocationMouth.Height / 2));
                         else
-                            dropSpot = new Common.Point(test_dropLocationLetter.X + (test_dropLocationLetter.Width / 2), test_dropLocationLetter.Y + (test_dropLocationLetter.Height / 2));
+                            dropSpot = new QuaviTix.Point(test_dropLocationLetter.X + (test_dropLocationLetter.Width / 2), test_dropLocationLetter.Y + (test_dropLocationLetter.Height / 2));
                         // Counts questions from 1. This number is the key used with `GetAnswer` in
                         // Both mode.
                         questionNum = questionNum + 1;
@@ -761,7 +761,7 @@ namespace Imagine.Activities.Test_RecognizeLetterSounds
 
                 // The walk starts from the centre of the chosen speaker. This point is passed by
                 // `ref` and moved step by step toward the drop spot.
-                walkingPoint = new Common.Point(test_speakers[speakerToPlay].X + test_speakers[speakerToPlay].Width / 2, test_speakers[speakerToPlay].Y + test_speakers[speakerToPlay].Height / 2);
+                walkingPoint = new QuaviTix.Point(test_speakers[speakerToPlay].X + test_speakers[speakerToPlay].Width / 2, test_speakers[speakerToPlay].Y + test_speakers[speakerToPlay].Height / 2);
                 _automation.Controller.ClickOnSprite(test_speakers[speakerToPlay], true, 0, 0, 0, 10);
 
                 _mousePressed = true;

@@ -93,10 +93,10 @@ namespace Imagine.Activities.Test_RecognizeLetters
                     case 1:
                         // The check requires the background to sit exactly at the origin. Any
                         // offset, however small, fails the whole run.
-                        if (this.GameBackground.Location != new Common.Point(0d, 0d))
+                        if (this.GameBackground.Location != new QuaviTix.Point(0d, 0d))
                         {
                             this._automation.Controller.DisableAutomation();
-                            this._logger.Error("**AUTOMATION TEST FAILED** - Game Background location (" + this.GameBackground.Location + ") Should be (" + new Common.Point(0d, 0d) + ").");
+                            this._logger.Error("**AUTOMATION TEST FAILED** - Game Background location (" + this.GameBackground.Location + ") Should be (" + new QuaviTix.Point(0d, 0d) + ").");
                             this._passed = false;
                         }
                         else

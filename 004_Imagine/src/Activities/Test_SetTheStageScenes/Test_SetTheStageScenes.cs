@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_SetTheStageScenes
     ///   It must play for no less than 1 second and no more than 30 seconds.  
     /// </remarks>
     [AutomationActivityTest]
-    public class Test_SetTheStageScenes : Activities.SetTheStageScenes.SetTheStageScenes
+    public class Test_SetTheStageScenes : Imagine.Activities.SetTheStageScenes.SetTheStageScenes
     {
         private readonly IDateTime _dateTime;
         private readonly IAutomationDetector _automationDetector;

@@ -21,7 +21,7 @@ namespace Imagine.Activities.Test_SolveIt
 	[AutomationModeAttribute(TestModes.Automated_Recording, true)]
 	[AutomationModeAttribute(TestModes.Automated_NoRecording, true)]
 	[AutomationActivityTest]
-	public class Test_SolveIt : Activities.SolveIt.SolveIt
+	public class Test_SolveIt : Imagine.Activities.SolveIt.SolveIt
 	{
 		private const int WaitTimeBeforeAction = 2000;
 		private readonly IAutomation _automation;

@@ -2,11 +2,11 @@ using Imagine.Interface.Attributes;
 
 namespace Imagine.Activities.Test_Songs
 {
-	using Common;
+	using QuaviTix;
 	using Extensions;
 
 	using Automation;
-	using Automation.Extension;
+	using Automation.Extensions;
 
 	using Interface;
 	using Interface.UI;
@@ -17,8 +17,8 @@ namespace Imagine.Activities.Test_Songs
 	using System;
 	using System.Linq;
 
-	using Activities.Songs;
-	using Activities.Collections;
+	using Imagine.Activities.Songs;
+	using Imagine.Activities.Collections;
 
 
 	/// <summary>

@@ -3,13 +3,13 @@ namespace Imagine.Activities.Test_SortItOut
 	using System;
 	using System.Collections.Generic;
 
-	using Activities.SortItOut;
+	using Imagine.Activities.SortItOut;
 
 	using Automation;
-	using Automation.Extension;
+	using Automation.Extensions;
 	using Automation.Interface;
 
-	using Common;
+	using QuaviTix;
 
 	using Interface;
 	using Interface.UI;

@@ -1,7 +1,7 @@
 namespace Imagine.Activities.Test_SpellBallShowdown
 {
     using Automation;
-    using Helper;
+    using Helpers;
     using Interface.Activities;
     using Interface.Attributes;
     using Interface.Framework;

@@ -10,7 +10,6 @@ using Imagine.Activities.SyllableCount;
 using Imagine.Interface.Enum;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Framework;
 using Imagine.Utilities.Extensions.SystemString;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ namespace Imagine.Activities.Test_SyllableSplit
     using Interface.Framework;
     using Interface.FrameworkProxy;
     using Interface.Sprites;
-    using Common;
+    using QuaviTix;
     using System;
     using Automation;
     using Automation.Commands;

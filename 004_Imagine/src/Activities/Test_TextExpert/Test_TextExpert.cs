@@ -4,7 +4,7 @@ using Imagine.Activities.Progression;
 using Imagine.Activities.SlideShow;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Enums;
+using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 using QuaviTix;
 using Imagine.Interface.Sprites;
@@ -15,6 +15,7 @@ using Imagine.Interface.State;
 
 namespace Imagine.Activities.Test_TextExpert
 {
+    using TextBook = Imagine.Activities.InformationalText.TextBook;
     [AutomationActivityTest]
     public class Test_TextExpert : TextExpert.TextExpert
     {

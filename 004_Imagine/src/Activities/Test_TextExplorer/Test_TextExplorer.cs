@@ -8,6 +8,7 @@ using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.Test_TextExplorer
 {
+    using TextBook = Imagine.Activities.InformationalText.TextBook;
     [AutomationActivityTest]
     public class Test_TextExplorer : TextExplorer.TextExplorer
     {

@@ -491,7 +491,7 @@ namespace Imagine.Activities.Test_TimeToRead
         public struct GlossaryWord
         {
             public string Word;
-            public Common.Rect Rect;
+            public QuaviTix.Rect Rect;
         }
         
         public void ClickOnWord(GlossaryWord glossaryRect)

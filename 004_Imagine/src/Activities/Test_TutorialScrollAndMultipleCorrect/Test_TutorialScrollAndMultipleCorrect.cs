@@ -838,7 +838,7 @@ namespace Imagine.Activities.Test_TutorialScrollAndMultipleCorrect
                 // The click point is the screen position of the character two places into the
                 // first match of the word, offset 7 units on Y. If the word is absent, IndexOf
                 // returns -1 and the point is taken at position 1.
-                Common.Point newWordLocation = test_paragraphText.ConvertPositionToLocation(test_paragraphText.GetTextMeshText().IndexOf(wordToClick) + 2) + test_paragraphText.ScreenLocation;
+                QuaviTix.Point newWordLocation = test_paragraphText.ConvertPositionToLocation(test_paragraphText.GetTextMeshText().IndexOf(wordToClick) + 2) + test_paragraphText.ScreenLocation;
                 newWordLocation.Y = newWordLocation.Y + 7;
 
                 _automation.Controller.ClickOnPoint(newWordLocation);

@@ -19,7 +19,7 @@ namespace Imagine.Activities.Test_VocrabIsland
     [AutomationModeAttribute(TestModes.LearnToSayIt, true)]
     [AutomationModeAttribute(TestModes.RandomAlgorithm, true)]
     [AutomationActivityTestAttribute]
-    public class Test_VocrabIsland : Activities.VocrabIsland.VocrabIsland
+    public class Test_VocrabIsland : Imagine.Activities.VocrabIsland.VocrabIsland
     {
         /// <summary>
         /// The time in milliseconds that SendToTeacher holds each press before releasing it.

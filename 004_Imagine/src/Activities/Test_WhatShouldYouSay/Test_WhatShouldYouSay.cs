@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
     [AutomationModeAttribute(TestModes.FullTest)]
     [AutomationActivityTestAttribute]
     [AutomationModeAttribute(TestModes.IncorrectAnswers)]
-    public class Test_WhatShouldYouSay : Activities.WhatShouldYouSay.WhatShouldYouSay
+    public class Test_WhatShouldYouSay : Imagine.Activities.WhatShouldYouSay.WhatShouldYouSay
     {
         private int _currentInteraction = -1;
         private bool _passed = true;

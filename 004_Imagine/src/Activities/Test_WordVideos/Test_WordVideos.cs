@@ -236,7 +236,7 @@ namespace Imagine.Activities.Test_WordVideos
         /// Builds an eight-digit RGBA hex string, with alpha last, for comparison against rich-text
         /// color tags.
         /// </summary>
-        private string ColorToHexString(Common.Color color)
+        private string ColorToHexString(QuaviTix.Color color)
         {
             var colorString = new StringBuilder("#");
             colorString.Append(color.R.ToString("X2"));

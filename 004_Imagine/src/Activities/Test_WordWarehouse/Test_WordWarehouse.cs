@@ -31,7 +31,7 @@ namespace Imagine.Activities.Test_WordWarehouse
     [AutomationMode(TestModes.GUIFree, true)]
     [AutomationActivityTest]
     [AutomationMode(TestModes.GUI, true)]
-    public class Test_WordWarehouse : WordWarehouse
+    public class Test_WordWarehouse : WordWarehouse.WordWarehouse
     {
         /// <summary>
         /// Drives the Word Warehouse activity by overriding each state method. The base logic runs

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using QuaviTix;
-using QuaviTix.DynamicDataPOCOs.English.ProblemSolutionData;
+using QuaviTix.DynamicDataPOCOs.English;
 using Imagine.Interface.Sprites;
 using Color = QuaviTix.Color;
 
@@ -22,7 +22,7 @@ namespace Imagine.Activities.SolveIt.Utilities {
         /// </summary>
         void Create(ISprite textAreaBackground, ISprite areaOneBackgournd, ISprite areaTwoBackground, ISprite arrowArt,
                     ISprite _listenButton, string popupMediaName, string exitMediaName, List<string> areaOneAnimationNames,
-                    List<string> areaTwoAnimationNames, Passage passage, Color highlightColor, Common.FontFamily defaultFont);
+                    List<string> areaTwoAnimationNames, ProblemSolutionData.Passage passage, Color highlightColor, QuaviTix.FontFamily defaultFont);
         /// <summary>
         /// Each interaction (clicking text, dropping on area one, dropping on area two) is enabled
         /// and disabled on its own.

@@ -1,4 +1,4 @@
-using QuaviTix.DynamicDataPOCOs.English.ProblemSolutionData;
+using QuaviTix.DynamicDataPOCOs.English;
 
 namespace Imagine.Activities.SolveIt.Utilities {
     /// <summary>

@@ -3,7 +3,7 @@ namespace Imagine.Activities.SolveIt.Utilities
     using System;
     using System.Collections.Generic;
     using QuaviTix;
-    using QuaviTix.DynamicDataPOCOs.English.ProblemSolutionData;
+    using QuaviTix.DynamicDataPOCOs.English;
     using QuaviTix.Extensions;
     using Imagine.Interface.Components;
     using Imagine.Interface.Enum;
@@ -60,7 +60,7 @@ namespace Imagine.Activities.SolveIt.Utilities
 
         private List<WaitEvent> _downloadWaitEvents = new List<WaitEvent>();
 
-        private Passage _passage;
+        private ProblemSolutionData.Passage _passage;
 
         private ISprite _areaTwoBackground;
 
@@ -166,7 +166,7 @@ namespace Imagine.Activities.SolveIt.Utilities
             string exitMediaName,
             List<string> areaOneAnimationNames,
             List<string> areaTwoAnimationNames,
-            Passage passage,
+            ProblemSolutionData.Passage passage,
             Color HighlightColor,
             FontFamily defaultFont)
         {

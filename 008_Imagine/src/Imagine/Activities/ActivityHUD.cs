@@ -92,7 +92,7 @@ namespace Imagine.Activities
         /// </summary>
         protected double ScaleFactor = .5;
 
-        private List<Common.Point> _buttonSocketLocations;
+        private List<QuaviTix.Point> _buttonSocketLocations;
 
         private double _buttonSize;
         private double _activityHUDX;
@@ -185,22 +185,22 @@ namespace Imagine.Activities
             }
         }
 
-        protected Common.Point ActivityHUDMinimized
+        protected QuaviTix.Point ActivityHUDMinimized
         {
             get
             {
                 // At ScaleFactor .5 ButtonContainerHeight is 65, so Y works out to 600 - Height +
                 // 55. That is 54 below the visible Y of 601 - Height. The outer padding is
                 // unscaled here but scaled inside ButtonContainerHeight.
-                return new Common.Point(_activityHUDX, 600 - (_navBarBackground.Height - ButtonContainerHeight + HUDHeightPadding));
+                return new QuaviTix.Point(_activityHUDX, 600 - (_navBarBackground.Height - ButtonContainerHeight + HUDHeightPadding));
             }
         }
 
-        protected Common.Point ActivityHUDVisible
+        protected QuaviTix.Point ActivityHUDVisible
         {
             get
             {
-                return new Common.Point(_activityHUDX, _activityHUDY);
+                return new QuaviTix.Point(_activityHUDX, _activityHUDY);
             }
         }
 
@@ -236,7 +236,7 @@ namespace Imagine.Activities
             _hudExtensionBase.Resize(800, 60);
             // Centres the base bar horizontally under the background and sits it on the
             // background's bottom edge.
-            _hudExtensionBase.Location = new Common.Point((_navBarBackground.Width / 2.0) - (_hudExtensionBase.Width / 2.0), _navBarBackground.Height - _hudExtensionBase.Height);
+            _hudExtensionBase.Location = new QuaviTix.Point((_navBarBackground.Width / 2.0) - (_hudExtensionBase.Width / 2.0), _navBarBackground.Height - _hudExtensionBase.Height);
 
             _navBarBackground.ZIndex = _zindex;
             // Places the base bar behind the background.
@@ -309,13 +309,13 @@ namespace Imagine.Activities
             var y = _navBarBackground.Height - (ButtonContainerHeight / 2) - (ButtonSize / 2) + (HUDHeightPadding * ScaleFactor);
             var startX = (_navBarBackground.Width / 2.0) - (BigButtonSize / 2) - (ButtonPadding / 2);
 
-            _buttonSocketLocations = new List<Common.Point>
+            _buttonSocketLocations = new List<QuaviTix.Point>
                 {
-                    new Common.Point(startX, _navBarBackground.Height - (ButtonContainerHeight / 2) - (BigButtonSize / 2)),
-                    new Common.Point(startX - buttonWithPaddingSize, y),
-                    new Common.Point(startX + BigButtonSize + ButtonPadding, y),
-                    new Common.Point(startX - buttonWithPaddingSize - buttonWithPaddingSize, y),
-                    new Common.Point(startX + BigButtonSize + ButtonPadding + buttonWithPaddingSize, y)
+                    new QuaviTix.Point(startX, _navBarBackground.Height - (ButtonContainerHeight / 2) - (BigButtonSize / 2)),
+                    new QuaviTix.Point(startX - buttonWithPaddingSize, y),
+                    new QuaviTix.Point(startX + BigButtonSize + ButtonPadding, y),
+                    new QuaviTix.Point(startX - buttonWithPaddingSize - buttonWithPaddingSize, y),
+                    new QuaviTix.Point(startX + BigButtonSize + ButtonPadding + buttonWithPaddingSize, y)
                 };
         }
 
@@ -442,7 +442,7 @@ namespace Imagine.Activities
 
                 var buttonImage = _graphicFactory.Create(MediaSet, imageName, button);
                 // Centres the icon on its button base.
-                buttonImage.Location = new Common.Point((button.Width / 2) - (buttonImage.Width / 2), (button.Height / 2) - (buttonImage.Height / 2));
+                buttonImage.Location = new QuaviTix.Point((button.Width / 2) - (buttonImage.Width / 2), (button.Height / 2) - (buttonImage.Height / 2));
                 _spritesUsed.Add(buttonImage);
 
                 // Dictionary.Add throws if the same NavBarButton is listed twice.
@@ -852,7 +852,7 @@ namespace Imagine.Activities
         #endregion
 
 
-        public bool IsIntersectingButton(Common.Point point, NavBarButton button)
+        public bool IsIntersectingButton(QuaviTix.Point point, NavBarButton button)
         {
             // Unknown buttons never count as hit.
             if (!_buttons.ContainsKey(button))
@@ -862,7 +862,7 @@ namespace Imagine.Activities
             return _buttons[button].HitTest(point);
         }
 
-        public bool IsOverBar(Common.Point point)
+        public bool IsOverBar(QuaviTix.Point point)
         {
             return _navBarBackground.HitTest(point);
         }

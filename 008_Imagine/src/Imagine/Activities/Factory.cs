@@ -1,6 +1,5 @@
 using System;
 using Imagine.Activities.Media;
-using Imagine.Activities.Primitives;
 using Imagine.Activities.Sprites;
 using Imagine.Interface.Factory;
 using Imagine.Framework.Sprites.Factories;

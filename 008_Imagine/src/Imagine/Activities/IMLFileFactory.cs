@@ -11,7 +11,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using ProblemType = Imagine.Interface.Framework.ProblemType;
-using UnityWebClient = Imagine.Framework.UnityWebClient;
+using UnityWebClient = Uniject.Impl.UnityWebClient;
 
 namespace Imagine.Activities
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using Uniject;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Managers;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Event;
 using Imagine.Interface.Sprites;

@@ -37,7 +37,7 @@ namespace Imagine.Activities
                     // well.
                     return imlFile.GetMediaSet(dataSet,Student.L1, Student.L2);
                 }
-            }, Common.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+            }, QuaviTix.Tasks.TaskContinuationOptions.ExecuteSynchronously);
         }
     }
 }

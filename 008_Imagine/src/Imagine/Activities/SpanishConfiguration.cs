@@ -47,9 +47,9 @@ namespace Imagine.Activities
 			get { return _translations; }
 		}
 
-		public override Common.Language L2
+		public override QuaviTix.Language L2
 		{
-			get { return Common.Language.Spanish; }
+			get { return QuaviTix.Language.Spanish; }
 		}
 
 		public override LoadingScreenType LoadingScreenType

@@ -90,14 +90,14 @@ namespace Imagine.Activities
             SendButton.Disable();
             SendButton.Gray();
             // Bold tags are stripped so the log gets plain text; the displayed text keeps them.
-            SendInfoToEngine(Common.Extensions.HtmlParse.RgxBoldTag.Replace(_troubleshootingText.GetText(), string.Empty));
+            SendInfoToEngine(QuaviTix.Extensions.HtmlParse.RgxBoldTag.Replace(_troubleshootingText.GetText(), string.Empty));
         }
 
         void OnStateManagerCaughtException( object sender, System.EventArgs args )
         {
             // Reads fresh info rather than the displayed text, which is only refreshed in
             // ShowWindow and may be stale or empty.
-            SendInfoToEngine(Common.Extensions.HtmlParse.RgxBoldTag.Replace(GetTroubleshootingInformation(), string.Empty));
+            SendInfoToEngine(QuaviTix.Extensions.HtmlParse.RgxBoldTag.Replace(GetTroubleshootingInformation(), string.Empty));
         }
 
         private void SendInfoToEngine(string text)

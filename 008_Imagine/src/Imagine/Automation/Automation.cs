@@ -30,6 +30,7 @@ using Newtonsoft.Json.Bson;
 using UnityEngine;
 using Debug = Imagine.Logging.Debug;
 using Object = UnityEngine.Object;
+using Activity = Imagine.Activities.Activity;
 
 
 

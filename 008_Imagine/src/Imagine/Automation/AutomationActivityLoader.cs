@@ -270,11 +270,11 @@ namespace Imagine.Automation
                 _preferences.GetString("ProductFeature").ToEnum(ref product);
                 if (product.ToString() == "Spanish")
                 {
-                    _preferences.SetString("MenuModeStudentL1", Common.Language.Spanish.ToString());
+                    _preferences.SetString("MenuModeStudentL1", QuaviTix.Language.Spanish.ToString());
                 }
                 else
                 {
-                    _preferences.SetString("MenuModeStudentL1", Common.Language.English.ToString());
+                    _preferences.SetString("MenuModeStudentL1", QuaviTix.Language.English.ToString());
                 }
             }
         }

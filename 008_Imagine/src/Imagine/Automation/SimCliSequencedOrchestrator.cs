@@ -14,7 +14,6 @@ using Imagine.Interface.Static;
 using Imagine.IO.DataStore;
 using Imagine.IO.Services;
 using Imagine.Services.RequestsAndResponses;
-using Imagine.Services.Framework;
 using QuaviTix.Extensions;
 
 namespace Imagine.Automation

@@ -1,4 +1,4 @@
-using Imagine.Business.Model.SessionState;
+using ProductFeature = Imagine.Business.Model.SessionState.ProductFeature;
 using Imagine.Interface.Enum;
 
 namespace Imagine.Framework

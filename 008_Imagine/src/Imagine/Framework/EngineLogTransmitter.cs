@@ -75,7 +75,7 @@ namespace Imagine.Framework
                     // Only the exception text survives; it is wrapped as a message, not the
                     // original exception.
                     var e = new Exception(logEntry.Exception);  
-                    rawLogEntry.DetailsException = new Common.Diagnostics.SerializableException(e, true);
+                    rawLogEntry.DetailsException = new QuaviTix.Diagnostics.SerializableException(e, true);
                 }
 
                 if (logEntry.Exception != null)
@@ -93,9 +93,9 @@ namespace Imagine.Framework
         /// Copies field by field and recurses into inner exceptions, so the chain depth is
         /// preserved.
         /// </summary>
-        public Common.Diagnostics.SerializableException ConvertSerailizableExceptionToCommonSerialzableException(SerializableException sE)
+        public QuaviTix.Diagnostics.SerializableException ConvertSerailizableExceptionToCommonSerialzableException(SerializableException sE)
         {
-            var commonSE = new Common.Diagnostics.SerializableException();
+            var commonSE = new QuaviTix.Diagnostics.SerializableException();
             commonSE.ExceptionType = sE.ExceptionType;
             commonSE.FullDetails = sE.FullDetails;
             commonSE.Message = sE.Message;

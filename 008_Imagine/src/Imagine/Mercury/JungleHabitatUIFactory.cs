@@ -7,7 +7,7 @@ using QuaviTix;
 using Imagine.Interface.Common;
 using Imagine.Interface.Mercury;
 using Imagine.Mercury;
-using Imagine.Mercury.Util;
+using Imagine.Mercury.Utility;
 using Imagine.Espanol.Mercury;
 using Imagine.Activities3D;
 using Imagine.Espanol3D.Mercury;

@@ -12,18 +12,6 @@ using ILogger = Imagine.Interface.Framework.ILogger;
 
 namespace Imagine.Mercury
 {
-	#region API
-
-	public interface IMonkeyData
-	{
-		event EventHandler<SuccessArgs> Downloaded;
-		string PatternName { get; set; }
-		Color ImagineColor { get; set; }
-		void Clear();
-	}
-
-	#endregion
-
 	public class MonkeyData : IDisposable, IMonkeyData
 	{
 		#region Fields

@@ -6,6 +6,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
 using Uniject;
+using Zenject;
 using UnityEngine;
 using ILogger = Imagine.Interface.Framework.ILogger;
 

@@ -1,11 +1,11 @@
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.MediaNames;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.MediaNames;
 
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {
 	/// <summary>
 	/// Builds booster bits from media named "Reward" plus the colour name.

@@ -1,22 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.Sprites;
+using Imagine.Activities.Sprites;
 using QuaviTix;
 using QuaviTix.Extensions;
-using QuaviTix.Media;
 using QuaviTix.Support;
 using QuaviTix.Timing;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
-using Lanvania.Interface.UI;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
+using Imagine.Interface.UI;
 using Zenject;
 
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {
 	///<summary>
 	///The NavBar class encapsulates a set of components: a "bar", "play audio" button, "l1 audio" button,

@@ -1,7 +1,7 @@
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {
-    using Common;
-    using Common.Extensions;
+    using QuaviTix;
+    using QuaviTix.Extensions;
     using Framework.ServerCommunication;
     using Interface;
     using Interface.Enum;

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {
 	/// <summary>
 	/// Overlay with retry and exit buttons over a full-screen background; it starts hidden and

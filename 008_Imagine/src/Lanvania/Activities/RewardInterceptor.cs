@@ -1,7 +1,7 @@
-using Lanvania.Framework;
-using Lanvania.Interface.Framework;
+using Imagine.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {
 	/// <summary>
 	/// Decides whether the student is sent to a reward activity once the current work ends.

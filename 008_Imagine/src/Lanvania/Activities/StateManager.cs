@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Activities.PopupWindow;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Activities.PopupWindow;
 
-namespace Lanvania.Activities
+namespace Imagine.Activities
 {    
     /// <summary>
     /// Drives an activity by calling the method mapped to the current state once per frame. It then

@@ -2,23 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Agatha.Common;
-using Lanvania.Activities;
-using Lanvania.Activities.PopupWindow;
-using Lanvania.Business.Model;
+using Imagine.Activities;
+using Imagine.Activities.PopupWindow;
+using Imagine.Business.Model;
 using QuaviTix;
-using Lanvania.Data.Runtime;
-using Lanvania.Interface;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Services.RequestsAndResponses;
+using Imagine.Data.Runtime;
+using Imagine.Interface;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Services.RequestsAndResponses;
 using QuaviTix.Extensions;
-using Lanvania.Framework.ServerCommunication;
+using Imagine.Framework.ServerCommunication;
 using Uniject;
 using Uniject.Impl;
 
-namespace Lanvania.Framework
+namespace Imagine.Framework
 {
     public class EngineFunctions : ComponentBase
     {
@@ -94,8 +94,8 @@ namespace Lanvania.Framework
                 // L2 is derived from the product feature: ProductA gets US English, and every
                 // other feature gets American Spanish.
                 Static.Student.L2 = value.FeatureID == Business.Model.SessionState.ProductFeature.ProductA
-                                        ? Common.Language.EnglishUS
-                                        : Common.Language.Americanspanish;
+                                        ? QuaviTix.Language.EnglishUS
+                                        : QuaviTix.Language.Americanspanish;
                 Static.Student.LanguageSupportOptions = value.LanguageSupportOption;
                 // Non-student sessions get placeholder names.
                 Static.Student.StudentName = (value is StudentSession) ? ((StudentSession) value).StudentName : "[Student Name]";
@@ -119,7 +119,7 @@ namespace Lanvania.Framework
 
                 _logger.Info("ActivityContainer: Terminate Session.");
 
-                LanvaniaRequest request = new SessionTerminatedRequest()
+                ImagineRequest request = new SessionTerminatedRequest()
                 {
                     Model = new SessionTerminatedInfo
                     {
@@ -315,7 +315,7 @@ namespace Lanvania.Framework
 
                 //Create new session info for new login with TestAdmin, Admin account without student login
                 var oralLAnguage = (FirstLanguage)(loginStudent.OralLanguage.HasValue ? loginStudent.OralLanguage.Value : FirstLanguage.EnglishUS);
-                var writtenLanguage = (Common.WrittenLanguage)(loginStudent.PrintoutLanguage.HasValue ? loginStudent.PrintoutLanguage.Value : Data.Runtime.WrittenLanguage.NoPrefrence);
+                var writtenLanguage = (QuaviTix.WrittenLanguage)(loginStudent.PrintoutLanguage.HasValue ? loginStudent.PrintoutLanguage.Value : Data.Runtime.WrittenLanguage.NoPrefrence);
 
                 var tmpSessionInfo = new StudentSession
                 {

@@ -1,10 +1,10 @@
 using System.Linq;
 
-using Lanvania.Interface.Media;
+using Imagine.Interface.Media;
 using QuaviTix;
-using Lanvania.Interface.Enum;
+using Imagine.Interface.Enum;
 
-namespace Lanvania.Framework
+namespace Imagine.Framework
 {
     public class Stub : IStub
     {

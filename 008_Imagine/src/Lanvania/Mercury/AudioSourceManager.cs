@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Owns the dialog, music and ambient sources plus every registered source. It pauses them as a
@@ -17,9 +17,9 @@ namespace Lanvania.Mercury
         private AudioSource _ambient;
         private bool _ducking;
         private List<AudioSourceInfo> _audioSources = new List<AudioSourceInfo>();
-        private Lanvania.Interface.Framework.ILogger _logger;
+        private Imagine.Interface.Framework.ILogger _logger;
 
-        public AudioSourceManager(IEventBus eventBus, IPauseableManager pauseableManager, Lanvania.Interface.Framework.ILogger logger)
+        public AudioSourceManager(IEventBus eventBus, IPauseableManager pauseableManager, Imagine.Interface.Framework.ILogger logger)
         {
             _logger = logger;
             _eventBus = eventBus;

@@ -1,9 +1,9 @@
-using Lanvania.Mercury.Extensions;
+using Imagine.Mercury.Extensions;
 using Uniject;
 using UnityEngine;
 using Zenject;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
 	/// <summary>
 	/// Opening and closing only play this tween forward or in reverse, so the slide positions live

@@ -1,8 +1,8 @@
-using Lanvania.Mercury.Extensions;
+using Imagine.Mercury.Extensions;
 using UnityEngine;
 using Zenject;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
 	/// <summary>
 	/// Shown by playing the tween forward and hidden by playing it in reverse.

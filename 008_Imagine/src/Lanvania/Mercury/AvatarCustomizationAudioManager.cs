@@ -1,7 +1,7 @@
 using UnityEngine;
 using Zenject;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
 	public class AvatarCustomizationAudioManager : MonoBehaviour, IDuckingManager, IPauseable
 	{

@@ -1,10 +1,10 @@
 using UnityEngine;
 using Zenject;
-using Lanvania.Interface.Manager;
+using Imagine.Interface.Manager;
 using Uniject;
-using Lanvania.Mercury.Extensions;
+using Imagine.Mercury.Extensions;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
 	public class AvatarCustomizationNavMenuController : MonoBehaviour, IAdminPasswordMenuTrigger
 	{

@@ -1,11 +1,11 @@
 using System;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using UnityEngine;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Base for buttons that buy something. The lock flags are recomputed on every student data

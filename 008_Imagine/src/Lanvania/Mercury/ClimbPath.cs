@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     public class ClimbPath : IClimbPath
     {

@@ -1,6 +1,6 @@
 using QuaviTix;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Palette for the reward area. Named base colours are given as three components in the 0–255

@@ -1,8 +1,8 @@
-using Lanvania;
+using Imagine;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Store buttons for the jungle habitat: each base button also gets a jungle store button that

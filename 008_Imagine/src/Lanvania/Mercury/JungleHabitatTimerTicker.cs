@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Ticks every registered timer once per frame from the hook's Update.

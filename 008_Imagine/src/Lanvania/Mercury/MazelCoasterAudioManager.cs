@@ -3,7 +3,7 @@ using UnityEngine;
 using QuaviTix.Unity;
 using Zenject;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     public class MazelCoasterAudioManager : MonoBehaviour, IDuckingManager, IPauseable
     {

@@ -1,6 +1,6 @@
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     public class MercuryCanWait : ICanWait
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Forwards Unity and NGUI callbacks on this GameObject to a plain C# receiver set through

@@ -1,15 +1,15 @@
 using System;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Manager;
-using Lanvania.Mercury;
+using Imagine.Interface.Manager;
+using Imagine.Mercury;
 using UnityEngine;
 using Uniject;
 using Uniject.Impl;
 using Zenject;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 using Object = UnityEngine.Object;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Start also expects a child named "Sprite" with a UISprite. Without it, Find returns null and

@@ -1,15 +1,15 @@
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
-using Lanvania.Mercury;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
+using Imagine.Mercury;
 using UnityEngine;
 using Uniject;
 using Uniject.Impl;
 using Zenject;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Nav menu button driven by bus requests. Only the button whose NavMenuButtons value matches a

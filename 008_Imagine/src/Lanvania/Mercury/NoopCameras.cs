@@ -1,20 +1,20 @@
 using Uniject;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Camera set with only Main ever built. Camera2D, CameraUI and CameraOverlayScreen are never
     /// assigned here and stay null.
     /// </summary>
-    public class NoopCameras : Lanvania.Interface.ICameras
+    public class NoopCameras : Imagine.Interface.ICameras
     {
-        private Lanvania.Interface.Primitives.ICamera _main;
+        private Imagine.Interface.Primitives.ICamera _main;
 
         public NoopCameras()
         {
         }
 
-        public Lanvania.Interface.Primitives.ICamera Main {
+        public Imagine.Interface.Primitives.ICamera Main {
             get {
                 // Created on first access from the name "SceneCamera" and reused after that.
                 return (this._main ?? (this._main = new UnityCamera("SceneCamera")));
@@ -24,10 +24,10 @@ namespace Lanvania.Mercury
             }
         }
 
-        public Lanvania.Interface.Primitives.ICamera Camera2D { get; private set; }
+        public Imagine.Interface.Primitives.ICamera Camera2D { get; private set; }
 
-        public Lanvania.Interface.Primitives.ICamera CameraUI { get; private set; }
+        public Imagine.Interface.Primitives.ICamera CameraUI { get; private set; }
 
-        public Lanvania.Interface.Primitives.ICamera CameraOverlayScreen { get; private set; }
+        public Imagine.Interface.Primitives.ICamera CameraOverlayScreen { get; private set; }
     }
 }

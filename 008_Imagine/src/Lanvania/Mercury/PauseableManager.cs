@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Forwards Pause and Unpause to each registered object in registration order. With no

@@ -1,12 +1,12 @@
 using System;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 using Uniject;
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 { 
     /// <summary>
     /// Runs three reward-area deadlines: a warning, a lock that asks the child to leave, and a

@@ -1,12 +1,12 @@
 using System;
-using Lanvania.Interface.Sprites;
-using Lanvania.Mercury;
+using Imagine.Interface.Sprites;
+using Imagine.Mercury;
 using Uniject;
 using Uniject.Impl;
 using UnityEngine;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Base for sprite-swapping buttons. It keeps the current state plus one step of history.

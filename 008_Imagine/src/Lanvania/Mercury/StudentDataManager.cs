@@ -1,6 +1,6 @@
 using QuaviTix.Extensions;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Relays student data to the event bus. Every change saves first and then broadcasts booster

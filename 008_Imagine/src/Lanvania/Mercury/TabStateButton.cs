@@ -1,13 +1,13 @@
 using QuaviTix;
-using Lanvania.Interface.Sprites;
-using Lanvania.Mercury;
+using Imagine.Interface.Sprites;
+using Imagine.Mercury;
 using UnityEngine;
 using Uniject;
 using Uniject.Impl;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 using Color = QuaviTix.Color;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Customizer tab button. The second sprite is optional and may be null.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// On top of the base pauseables, this also freezes and restores Unity's global time scale.

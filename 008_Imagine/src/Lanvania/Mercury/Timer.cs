@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Lanvania.Mercury
+namespace Imagine.Mercury
 {
     /// <summary>
     /// Counts unscaled time pushed in by the ticker and invokes the callback once the interval is

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activity.Framework;
+using Imagine.Activities.Framework;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;

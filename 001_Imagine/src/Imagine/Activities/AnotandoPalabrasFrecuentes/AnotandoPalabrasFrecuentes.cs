@@ -72,7 +72,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
             new Point(585, 260)
         };
 
-        private AnotandoPalabrasFrecuentesDatasetData _data;
+        private QuaviTix.DynamicDataPOCOs.AnotandoPalabrasFrecuentesDatasetData _data;
         private int _timesThroughRecordAudio;
         private int _timeThroughCorrectPlacement;
         private const int StickerArrangementTime = 8000;

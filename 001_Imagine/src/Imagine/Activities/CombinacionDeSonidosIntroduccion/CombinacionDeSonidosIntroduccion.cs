@@ -7,7 +7,7 @@ namespace Imagine.Activities.CombinacionDeSonidosIntroduccion
 {
 	[ProductFeature(Product.Espanol)]
 	[ActivityVisibility(ReleaseLevel.Candidate, ReleaseVisibility.Desktop)]
-	public class CombinacionDeSonidosIntroduccion : Activities.CombinacionDeSilabasIntroduccion.CombinacionDeSilabasIntroduccion
+	public class CombinacionDeSonidosIntroduccion : Imagine.Activities.CombinacionDeSilabasIntroduccion.CombinacionDeSilabasIntroduccion
 	{
 		public CombinacionDeSonidosIntroduccion(ActivityDependencies dependencies) : base(dependencies)
 		{

@@ -2,7 +2,7 @@ using Imagine.Activities.CombinacionDeSilabasPractica;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Component;
+using Imagine.Interface.Components;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
@@ -10,7 +10,7 @@ using Imagine.Interface.Factory;
 namespace Imagine.Activities.CombinacionDeSonidosPractica {
 	[ProductFeature(Product.Espanol)]
 	[ActivityVisibility(ReleaseLevel.Candidate, ReleaseVisibility.Desktop)]
-	public class CombinacionDeSonidosPractica : Activities.CombinacionDeSilabasPractica.CombinacionDeSilabasPractica {
+	public class CombinacionDeSonidosPractica : Imagine.Activities.CombinacionDeSilabasPractica.CombinacionDeSilabasPractica {
 
 	    public CombinacionDeSonidosPractica(ActivityDependencies dependencies, IProgressDotsFactory progressDotsFactory) : base(dependencies, progressDotsFactory) {
 

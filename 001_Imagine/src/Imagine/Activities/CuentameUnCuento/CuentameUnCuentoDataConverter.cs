@@ -46,10 +46,10 @@ namespace Imagine.Activities.CuentameUnCuento
             if (page.TextBoxLocations == null
                 && page.TextBoxes != null)
             {
-                page.TextBoxLocations = new List<Common.Point>();
+                page.TextBoxLocations = new List<QuaviTix.Point>();
                 for (int i = 0; i < page.TextBoxes.Count; i++)
                 {
-                    page.TextBoxLocations.Add(new Common.Point(0, 0));
+                    page.TextBoxLocations.Add(new QuaviTix.Point(0, 0));
                 }
             }
             // Only one width is supplied here. A page with more than one text box and no widths
@@ -97,7 +97,7 @@ namespace Imagine.Activities.CuentameUnCuento
             return string.Format("<graphicHighlightName>{0}</graphicHighlightName>", text);
         }
 
-        private string CreateGraphicHighlightLocationString(Common.Point? location)
+        private string CreateGraphicHighlightLocationString(QuaviTix.Point? location)
         {
             if (!location.HasValue)
             {
@@ -112,7 +112,7 @@ namespace Imagine.Activities.CuentameUnCuento
             return string.Format("<audioname>{0}</audioname>", text);
         }
 
-        private string CreateRolloverString(int rolloverNumber, Common.Point location, string graphicName, string graphicHighlightName, Common.Point? highlightLocation, string audioName)
+        private string CreateRolloverString(int rolloverNumber, QuaviTix.Point location, string graphicName, string graphicHighlightName, QuaviTix.Point? highlightLocation, string audioName)
         {
             return string.Format("<rollover number=\"{0}\">{1}{2}{3}{4}{5}</rollover>", rolloverNumber, this.CreateLocationString(location), CreateGraphicNameString(graphicName), CreateGraphicHighlightNameString(graphicHighlightName), CreateGraphicHighlightLocationString(highlightLocation), CreateAudioNameString(audioName));
         }
@@ -146,7 +146,7 @@ namespace Imagine.Activities.CuentameUnCuento
             return string.Format("<page number=\"{0}\">{1}</page>", page, text);
         }
 
-        private string CreateLocationString(Common.Point location)
+        private string CreateLocationString(QuaviTix.Point location)
         {
             var loc = string.Format("{0}, {1}", location.X, location.Y);
             return string.Format("<location>{0}</location>", loc);
@@ -157,13 +157,13 @@ namespace Imagine.Activities.CuentameUnCuento
             return string.Format("<width>{0}</width>", width.ToString());
         }
 
-        private string CreateTextColorString(Common.Color color)
+        private string CreateTextColorString(QuaviTix.Color color)
         {
             var textColor = string.Format("{0}, {1}, {2}", color.R.ToString(), color.G.ToString(), color.B.ToString());
             return string.Format("<textColor>{0}</textColor>", textColor);
         }
 
-        private string CreateTextHighlightColorString(Common.Color color)
+        private string CreateTextHighlightColorString(QuaviTix.Color color)
         {
             var textColor = string.Format("{0}, {1}, {2}", color.R.ToString(), color.G.ToString(), color.B.ToString());
             return string.Format("<highlightColor>{0}</highlightColor>", textColor);

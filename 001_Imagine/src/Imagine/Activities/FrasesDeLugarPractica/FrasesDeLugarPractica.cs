@@ -1,7 +1,7 @@
 namespace Imagine.Activities.FrasesDeLugarPractica
 {
     using System.Collections.Generic;
-    using Common;
+    using QuaviTix;
     using Interface;
     using Interface.Attributes;
     using Interface.Enum;
@@ -10,7 +10,7 @@ namespace Imagine.Activities.FrasesDeLugarPractica
     using Interface.Media;
     using Interface.Sprites;
     using Interface.Static;
-    using Common.DynamicDataPOCOs;
+    using QuaviTix.DynamicDataPOCOs;
     using System.Linq;
 
     [ProductFeature(Product.Espanol)]

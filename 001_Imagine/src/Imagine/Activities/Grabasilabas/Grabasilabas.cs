@@ -6,7 +6,7 @@ using Imagine.Activities.Extensions;
 using Imagine.Activities.Framework;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.Utility;
+using QuaviTix.Util;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

@@ -30,7 +30,7 @@ namespace Imagine.Activities.Grabasilabas
             // InvalidCastException here.
             var result =
                 ((Dictionary<string, object>[]) _dynamicDataProvider.GetDatasetObjects())[dataset - 1];
-            var data = new Common.DynamicDataPOCOs.GrabasilabasDatasetData
+            var data = new QuaviTix.DynamicDataPOCOs.GrabasilabasDatasetData
             {
                 DatasetNum = Convert.ToInt32(result["DatasetNum"]),
                 TargetLetter = Convert.ToString(result["TargetLetter"]),

@@ -8,8 +8,8 @@ namespace Imagine.Activities.JuegoDePalabras
     public class MovingItem : IDisposable
     {
         // Start and end points of each path
-        private readonly Common.Point[] _startingPoints;
-        private readonly Common.Point[] _endingPoints;
+        private readonly QuaviTix.Point[] _startingPoints;
+        private readonly QuaviTix.Point[] _endingPoints;
 
         // y coordinate for foreground offset
         private double _yForegroundOffset = 30;
@@ -33,7 +33,7 @@ namespace Imagine.Activities.JuegoDePalabras
         /// <summary>
         /// Constructor for the moving item class.
         /// </summary>
-        public MovingItem(IGraphic background, Common.Point[] startPoints, Common.Point[] endPoints,double yOffset = 0)
+        public MovingItem(IGraphic background, QuaviTix.Point[] startPoints, QuaviTix.Point[] endPoints,double yOffset = 0)
         {
             BackgroundImage = background;
             _startingPoints = startPoints;
@@ -72,7 +72,7 @@ namespace Imagine.Activities.JuegoDePalabras
 		/// <summary>
 		/// Returns the location of the item.
 		/// </summary>
-        public Common.Point GetLocation()
+        public QuaviTix.Point GetLocation()
         {
             return BackgroundImage.Location;
         }
@@ -124,7 +124,7 @@ namespace Imagine.Activities.JuegoDePalabras
 		/// <summary>
 		/// Set the item location.
 		/// </summary>
-        public void Location(Common.Point p)
+        public void Location(QuaviTix.Point p)
         {
             if (ForegroundImage != null)
             {
@@ -193,8 +193,8 @@ namespace Imagine.Activities.JuegoDePalabras
 
             // Start and end arrays are indexed together, so endPoints must be at least as long as
             // startPoints and _index must be in range.
-            Common.Point startingPoint = _startingPoints[_index];
-            Common.Point endingPoint = _endingPoints[_index];
+            QuaviTix.Point startingPoint = _startingPoints[_index];
+            QuaviTix.Point endingPoint = _endingPoints[_index];
 
             // index of the next start point
             if (_index + 2 >= _startingPoints.Length)
@@ -213,7 +213,7 @@ namespace Imagine.Activities.JuegoDePalabras
                 // The overlay is placed at a fixed offset point rather than the start point and is
                 // not moved with MoveTo, so it stays there unless the graphic library positions it
                 // relative to the background.
-                ForegroundImage.Location = new Common.Point(_xForegroundOffset, _yForegroundOffset);
+                ForegroundImage.Location = new QuaviTix.Point(_xForegroundOffset, _yForegroundOffset);
                 ForegroundImage.Enable();
             }
 

@@ -1,8 +1,8 @@
 namespace Imagine.Activities.PalabrasCompuestasIntroduccion
 {
     using System.Collections.Generic;
-    using Common;
-    using Common.DynamicDataPOCOs;
+    using QuaviTix;
+    using QuaviTix.DynamicDataPOCOs;
     using Extensions;
     using Interface;
     using Interface.Attributes;

@@ -54,18 +54,18 @@ namespace Imagine.Activities.SilabasIntroduccion
         /// </summary>
         private char _last, _last2;
 
-        private readonly Common.Point _animationLocation = new Common.Point(275,57);
-        private readonly Common.Point _vowelChosenLocation = new Common.Point(351,240);
-        private readonly Common.Point _vowelWithDragBoxLocation = new Common.Point(415,240);
-        private readonly Common.Point _specialCaseVowelISpinLocation = new Common.Point(400,240);
-        private readonly Common.Point _dragBoxLocation = new Common.Point(270,60);
-        private readonly Common.Point _dragBoxHiLocation = new Common.Point(252,42);
+        private readonly QuaviTix.Point _animationLocation = new QuaviTix.Point(275,57);
+        private readonly QuaviTix.Point _vowelChosenLocation = new QuaviTix.Point(351,240);
+        private readonly QuaviTix.Point _vowelWithDragBoxLocation = new QuaviTix.Point(415,240);
+        private readonly QuaviTix.Point _specialCaseVowelISpinLocation = new QuaviTix.Point(400,240);
+        private readonly QuaviTix.Point _dragBoxLocation = new QuaviTix.Point(270,60);
+        private readonly QuaviTix.Point _dragBoxHiLocation = new QuaviTix.Point(252,42);
         /// <summary>
         /// Top-left corners of the five vowel pieces, indexed the same as the vowel list in its
         /// unshuffled a, e, i, o, u order. Code that sets a vowel's position adds half its width
         /// and its full height to these, because its RegPoint is bottom-centre.
         /// </summary>
-        private readonly List<Common.Point> _vowelLocations = new List<Common.Point> { new Common.Point(80,349), new Common.Point(238,349), new Common.Point(385,311), new Common.Point(460,349), new Common.Point(615,350) };
+        private readonly List<QuaviTix.Point> _vowelLocations = new List<QuaviTix.Point> { new QuaviTix.Point(80,349), new QuaviTix.Point(238,349), new QuaviTix.Point(385,311), new QuaviTix.Point(460,349), new QuaviTix.Point(615,350) };
 
         protected List<IGraphic> test_lettersUpRight{ get { return _lettersUpRight; } }
         protected List<IGraphic> test_letterColliders{ get { return _letterColliders; } }
@@ -106,18 +106,18 @@ namespace Imagine.Activities.SilabasIntroduccion
                     InitializeInstructAudios();
                     break;
                 case 1:
-                    _splash.Location = Common.Point.Origin;
+                    _splash.Location = QuaviTix.Point.Origin;
                     StateManager.WaitFor(_splash.Play());
                     break;
                 case 2:
                     // The splash has finished playing by now because interaction 1 waited on it.
                     // _splashBg is shown in its place until PlaceLetters disposes it.
                     _splash.Dispose();
-                    _splashBg.Location = Common.Point.Origin;
+                    _splashBg.Location = QuaviTix.Point.Origin;
                     _video = InitializeVideo("video");
                     break;
                 case 3:
-                    _video.Location = Common.Point.Origin;
+                    _video.Location = QuaviTix.Point.Origin;
                     StateManager.WaitFor(_video.Play());
                     // These graphics are created hidden while the video plays, then placed at
                     // interaction 4. That keeps the next screen ready as soon as the video ends.
@@ -126,9 +126,9 @@ namespace Imagine.Activities.SilabasIntroduccion
                     _puzzle = InitializeGraphic("puzzle", visible:false);
                     break;
                 case 4:
-                    _background1.Location = Common.Point.Origin;
-                    _border.Location = Common.Point.Origin;
-                    _puzzle.Location = Common.Point.Origin;
+                    _background1.Location = QuaviTix.Point.Origin;
+                    _border.Location = QuaviTix.Point.Origin;
+                    _puzzle.Location = QuaviTix.Point.Origin;
                     // The border sits above the puzzle and the letters. The letters' own ZIndex is
                     // raised by only 3 while dragged.
                     _border.ZIndex = 10;
@@ -286,17 +286,17 @@ namespace Imagine.Activities.SilabasIntroduccion
 
                 if (currentSuffix.ToString() == "i")
                 {
-                    StateManager.WaitFor(_lettersUpRight[0].MoveTo(new Common.Point(378, _lettersUpRight[0].Y), 500));
+                    StateManager.WaitFor(_lettersUpRight[0].MoveTo(new QuaviTix.Point(378, _lettersUpRight[0].Y), 500));
                 }
                 else
                 {
-                    StateManager.WaitFor(_lettersUpRight[0].MoveTo(new Common.Point(290, _lettersUpRight[0].Y), 500));
+                    StateManager.WaitFor(_lettersUpRight[0].MoveTo(new QuaviTix.Point(290, _lettersUpRight[0].Y), 500));
                 }
                 // These indexes assume a word of at least four letters. Pieces 2 and 3 slide to x
                 // 825, which moves them out of view.
-                StateManager.WaitFor(_lettersUpRight[1].MoveTo(new Common.Point(430, _lettersUpRight[1].Y), 500));
-                StateManager.WaitFor(_lettersUpRight[2].MoveTo(new Common.Point(825, _lettersUpRight[2].Y), 500));
-                StateManager.WaitFor(_lettersUpRight[3].MoveTo(new Common.Point(825, _lettersUpRight[3].Y), 500));
+                StateManager.WaitFor(_lettersUpRight[1].MoveTo(new QuaviTix.Point(430, _lettersUpRight[1].Y), 500));
+                StateManager.WaitFor(_lettersUpRight[2].MoveTo(new QuaviTix.Point(825, _lettersUpRight[2].Y), 500));
+                StateManager.WaitFor(_lettersUpRight[3].MoveTo(new QuaviTix.Point(825, _lettersUpRight[3].Y), 500));
                 return;
             }
             
@@ -325,12 +325,12 @@ namespace Imagine.Activities.SilabasIntroduccion
                         _vowelsHiList[i].Visible = true;
                         // A bottom-centre RegPoint means Location is the middle of the vowel's
                         // base, which is why the tray positions add width/2 and height.
-                        _vowelsHiList[i].RegPoint = new Common.Point(_vowelsHiList[i].Width / 2.0, _vowelsHiList[i].Height);
+                        _vowelsHiList[i].RegPoint = new QuaviTix.Point(_vowelsHiList[i].Width / 2.0, _vowelsHiList[i].Height);
                     }
                     else
                     {
-                        _vowelsHiList[i].Location = new Common.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height); ;
-                        _vowelsHiList[i].RegPoint = new Common.Point(_vowelsHiList[i].Width / 2.0, _vowelsHiList[i].Height);
+                        _vowelsHiList[i].Location = new QuaviTix.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height); ;
+                        _vowelsHiList[i].RegPoint = new QuaviTix.Point(_vowelsHiList[i].Width / 2.0, _vowelsHiList[i].Height);
                         _vowelsHiList[i].Opacity = 0;
                         _vowelsHiList[i].Enable();
                     }
@@ -339,7 +339,7 @@ namespace Imagine.Activities.SilabasIntroduccion
                     // enabled here, so only the four tray vowels can be pressed.
                     _vowelsHiList[i].Pressed += OnPressed;
                 }
-                _vowels.Location = Common.Point.Origin;
+                _vowels.Location = QuaviTix.Point.Origin;
                 _vowels.Opacity = 0;
 
                 StateManager.WaitFor(AudioManager.Play(new AudioSequence(_instruct2, _mainVowelAudio, _instruct3)));
@@ -441,7 +441,7 @@ namespace Imagine.Activities.SilabasIntroduccion
                 _selectedLetter.Location = _vowelChosenLocation;
                 // Rather than being disposed, the replaced vowel is parked off-screen. It is still
                 // in _vowelsHiList and is repositioned by the second half.
-                _previousLetter.Location = new Common.Point(10000, 10000);
+                _previousLetter.Location = new QuaviTix.Point(10000, 10000);
                 StateManager.WaitFor(AudioManager.Play(_vowelList[_last2.ToString()]));
                 return;
             }
@@ -546,7 +546,7 @@ namespace Imagine.Activities.SilabasIntroduccion
 
                 for (int i = 0; i < _vowelsHiList.Count; i++)
                 {
-                    _vowelsHiList[i].Location = new Common.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height);
+                    _vowelsHiList[i].Location = new QuaviTix.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height);
 
                     _vowelsHiList[i].Visible = true;
                     _vowelsHiList[i].Enable();
@@ -765,11 +765,11 @@ namespace Imagine.Activities.SilabasIntroduccion
             {
                 _background2.Opacity = 0;
                 _background2.ZIndex = 2;
-                _background2.Location = Common.Point.Origin;
+                _background2.Location = QuaviTix.Point.Origin;
 
                 foreach (var review in _reviewSyllables)
                 {
-                    review.Location = Common.Point.Origin;
+                    review.Location = QuaviTix.Point.Origin;
                     review.Opacity = 0;
                     review.ZIndex = 2;
                     StateManager.WaitFor(review.FadeIn(500));
@@ -862,7 +862,7 @@ namespace Imagine.Activities.SilabasIntroduccion
                 syllable.Location = _vowelWithDragBoxLocation;
                 // While the vowel is in the box, its RegPoint is its bottom-right corner so it
                 // lines up with _vowelWithDragBoxLocation.
-                syllable.RegPoint = new Common.Point(syllable.Width, syllable.Height);
+                syllable.RegPoint = new QuaviTix.Point(syllable.Width, syllable.Height);
                 _selectedLetter = syllable;
                 string fileName = _selectedLetter.MediaName;
                 char last = fileName[fileName.Length - 1];
@@ -917,8 +917,8 @@ namespace Imagine.Activities.SilabasIntroduccion
             {
                 if (_vowelsHiList[i] == syllable)
                 {
-                    syllable.Location = new Common.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height);
-                    syllable.RegPoint = new Common.Point(syllable.Width / 2.0, syllable.Height);
+                    syllable.Location = new QuaviTix.Point(_vowelLocations[i].X + _vowelsHiList[i].Width / 2.0, _vowelLocations[i].Y + _vowelsHiList[i].Height);
+                    syllable.RegPoint = new QuaviTix.Point(syllable.Width / 2.0, syllable.Height);
                 }
             }
         }

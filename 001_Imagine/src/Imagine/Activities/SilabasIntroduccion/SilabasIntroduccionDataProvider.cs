@@ -16,14 +16,14 @@ namespace Imagine.Activities.SilabasIntroduccion
         {
             _dynamicDataProvider.LoadJson(json);
         }
-        public Common.DynamicDataPOCOs.SilabasIntroduccionDatasetData GetDatasetData(int dataset)
+        public QuaviTix.DynamicDataPOCOs.SilabasIntroduccionDatasetData GetDatasetData(int dataset)
         {
             var datasetJson = _dynamicDataProvider.GetDatasetJson(dataset);
             // The layout tables are chosen by the "Dataset" value inside the JSON, not by the
             // index passed in, so both must agree for the angles and positions to match the word.
             var datasetNum = Convert.ToInt32(datasetJson["Dataset"]);
 
-            var dataObj = new Common.DynamicDataPOCOs.SilabasIntroduccionDatasetData
+            var dataObj = new QuaviTix.DynamicDataPOCOs.SilabasIntroduccionDatasetData
             {
                 DatasetNum = datasetNum,
                 LetterRotation = GetRotationAngleForLetters(datasetNum),

@@ -68,7 +68,7 @@ namespace Imagine.Activities.TesoroDeLetrasSubmarinas
                 case 2:
                     // Sets the outro video's position, size and z-order for full-screen playback
                     // above the scene.
-                    _outroVid.Location = new Common.Point(0, -7);
+                    _outroVid.Location = new QuaviTix.Point(0, -7);
                     _outroVid.Resize(800, 614);
                     _outroVid.ZIndex = 10;
                     StateManager.WaitFor(_outroVid.Play());

@@ -975,7 +975,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             // supplies five positions.
             RandomMediaData.QuestionMarkData which = _selectedMediaData.QuestionMarkLocations[Random(_selectedMediaData.QuestionMarkLocations.Count)];
             _questionMarkText = InitializeText("?", 65);
-            _questionMarkText.FontFamily = Common.FontFamily.ArialBlackGlyph;
+            _questionMarkText.FontFamily = QuaviTix.FontFamily.ArialBlackGlyph;
             _questionMarkText.SetColor(which.Color);
             _questionMarkText.SetHighlightColor(which.Highlight);
             _questionMarkText.Location = which.Location;
@@ -999,7 +999,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             // the previous label before recreating it.
             _wordText.SafeDispose();
             _wordText = InitializeText(_targetWordEsp, 43);
-            _wordText.FontFamily = Common.FontFamily.ArialBlackGlyph;
+            _wordText.FontFamily = QuaviTix.FontFamily.ArialBlackGlyph;
             _wordText.FontSize = 36;
             _wordText.CenterRegPoint(false, true, false);
             _wordText.Location = new Point(400, 40);
@@ -1011,7 +1011,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
         private void CreateTextForQuestion()
         {
             _questionText = InitializeText(_personalQuestionEsp, 50);
-            _questionText.FontFamily = Common.FontFamily.ArialBlackGlyph;
+            _questionText.FontFamily = QuaviTix.FontFamily.ArialBlackGlyph;
             _questionText.FontSize = 36;
             _questionText.Width = 600;
             _questionText.CenterRegPoint(false, true, false);
@@ -1025,7 +1025,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
         private void CreateTextForDefinition()
         {
             _defText = InitializeText(_definition, 50);
-            _defText.FontFamily = Common.FontFamily.ArialBlackGlyph;
+            _defText.FontFamily = QuaviTix.FontFamily.ArialBlackGlyph;
             _defText.FontSize = 36;
             _defText.Width = 600;
             _defText.CenterRegPoint(false, true, false);
@@ -1039,7 +1039,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
         private void CreateTextForSentence()
         {
             _sentText = InitializeText(_contextSentenceEsp, 50);
-            _sentText.FontFamily = Common.FontFamily.ArialBlackGlyph;
+            _sentText.FontFamily = QuaviTix.FontFamily.ArialBlackGlyph;
             _sentText.FontSize = 36;
             _sentText.Width = 600;
             // Only the sentence is shrunk to fit 120 px, since it can run longer than the

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.Utilities;
+using QuaviTix.Util;
 using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.VocabularioDeLecturaIntroduccion

@@ -1,20 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
 using QuaviTix.Exceptions;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.AClasificarPractica
+namespace Imagine.Activities.AClasificarPractica
 {
     [ActivityVisibility(ReleaseLevel.PreProduction, ReleaseVisibility.Visible)]
     [ProductFeature(Product.Testing)]

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using  Lanvania.Interface.Framework;
+using  Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.CombinacionDeSilabasIntroduccion
+namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
 {
     public class CombinacionDeSilabasIntroduccionDataProvider
     {

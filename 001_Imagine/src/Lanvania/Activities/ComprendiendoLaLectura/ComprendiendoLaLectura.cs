@@ -1,21 +1,21 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.ComprendiendoLaLectura {
+namespace Imagine.Activities.ComprendiendoLaLectura {
   [ActivityVisibility(ReleaseLevel.Staging, ReleaseVisibility.Beta)]
   [ProductFeature(Product.Licensed)]
   public class ComprendiendoLaLectura : Activity {
@@ -222,7 +222,7 @@ namespace Lanvania.Activities.ComprendiendoLaLectura {
 
       // The data provider comes from the ConectandoLaLectura activity, so both activities read
       // their questions, page count and page-audio flag from the same dataset format.
-      var provider = new Activities.ConectandoLaLectura.ConectandoLaLecturaDataProvider(base.DynamicDataProvider);
+      var provider = new Imagine.Activities.ConectandoLaLectura.ConectandoLaLecturaDataProvider(base.DynamicDataProvider);
       _datasetData = provider.GetDatasetData(base.DataSet);
 
       _rewardScreenFactory = spanishRewardScreen;

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Core;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Core;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.FiccionYNoFiccionPractica
+namespace Imagine.Activities.FiccionYNoFiccionPractica
 {
     [ActivitySequenceName("FantasiaYRelidadAssessment")]
     [ActivityVisibility(ReleaseLevel.Stable, ReleaseVisibility.Both)]
@@ -46,31 +46,31 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
         private const double SmallSize = 0.4;
         private const double BigSize = 1.0;
 
-        private readonly Common.Point _cartLeftLocation = Common.Point.Origin;
-        private readonly Common.Point _cartRightLocation = Common.Point.Origin;
-        private readonly Common.Point _splashLocation = Common.Point.Origin;
-        private readonly Common.Point _fictionButton1Location = new Common.Point(22, 410);
-        private readonly Common.Point _nonfictionButton1Location = new Common.Point(420, 410);
-        private readonly Common.Point _fictionButton2Location = new Common.Point(22, 453);
-        private readonly Common.Point _nonfictionButton2Location = new Common.Point(420, 453);
-        private readonly Common.Point _fictionButton3Location = new Common.Point(22, 493);
-        private readonly Common.Point _nonfictionButton3Location = new Common.Point(420, 493);
-        private readonly Common.Point _bookLocation = new Common.Point(400, 150);
-        private readonly Common.Point _fictionLabelLocation = new Common.Point(125, 370);
-        private readonly Common.Point _nonfictionLabelLocation = new Common.Point(520, 370);
-        private readonly Common.Point _cursorStartLocation = new Common.Point(850, 150);
-        private readonly Common.Point _cursorEndLocation = new Common.Point(400, 150);
-        private readonly Common.Point _fictionLabelText1Location = new Common.Point(65, 12);
-        private readonly Common.Point _nonfictionLabelText1Location = new Common.Point(60, 12);
-        private readonly Common.Point _fictionLabelText2Location = new Common.Point(65, 7);
-        private readonly Common.Point _nonfictionLabelText2Location = new Common.Point(60, 7);
-        private readonly Common.Point _fictionLabelText3Location = new Common.Point(65, 7);
-        private readonly Common.Point _nonfictionLabelText3Location = new Common.Point(60, 7);
+        private readonly QuaviTix.Point _cartLeftLocation = QuaviTix.Point.Origin;
+        private readonly QuaviTix.Point _cartRightLocation = QuaviTix.Point.Origin;
+        private readonly QuaviTix.Point _splashLocation = QuaviTix.Point.Origin;
+        private readonly QuaviTix.Point _fictionButton1Location = new QuaviTix.Point(22, 410);
+        private readonly QuaviTix.Point _nonfictionButton1Location = new QuaviTix.Point(420, 410);
+        private readonly QuaviTix.Point _fictionButton2Location = new QuaviTix.Point(22, 453);
+        private readonly QuaviTix.Point _nonfictionButton2Location = new QuaviTix.Point(420, 453);
+        private readonly QuaviTix.Point _fictionButton3Location = new QuaviTix.Point(22, 493);
+        private readonly QuaviTix.Point _nonfictionButton3Location = new QuaviTix.Point(420, 493);
+        private readonly QuaviTix.Point _bookLocation = new QuaviTix.Point(400, 150);
+        private readonly QuaviTix.Point _fictionLabelLocation = new QuaviTix.Point(125, 370);
+        private readonly QuaviTix.Point _nonfictionLabelLocation = new QuaviTix.Point(520, 370);
+        private readonly QuaviTix.Point _cursorStartLocation = new QuaviTix.Point(850, 150);
+        private readonly QuaviTix.Point _cursorEndLocation = new QuaviTix.Point(400, 150);
+        private readonly QuaviTix.Point _fictionLabelText1Location = new QuaviTix.Point(65, 12);
+        private readonly QuaviTix.Point _nonfictionLabelText1Location = new QuaviTix.Point(60, 12);
+        private readonly QuaviTix.Point _fictionLabelText2Location = new QuaviTix.Point(65, 7);
+        private readonly QuaviTix.Point _nonfictionLabelText2Location = new QuaviTix.Point(60, 7);
+        private readonly QuaviTix.Point _fictionLabelText3Location = new QuaviTix.Point(65, 7);
+        private readonly QuaviTix.Point _nonfictionLabelText3Location = new QuaviTix.Point(60, 7);
 
-        private readonly Common.Point[] _fictionBookLocations = { new Common.Point(90, 318),
-            new Common.Point(200, 318), new Common.Point(310, 318) };
-        private readonly Common.Point[] _nonfictionBookLocations = { new Common.Point(470, 318),
-            new Common.Point(580, 318), new Common.Point(690, 318) };
+        private readonly QuaviTix.Point[] _fictionBookLocations = { new QuaviTix.Point(90, 318),
+            new QuaviTix.Point(200, 318), new QuaviTix.Point(310, 318) };
+        private readonly QuaviTix.Point[] _nonfictionBookLocations = { new QuaviTix.Point(470, 318),
+            new QuaviTix.Point(580, 318), new QuaviTix.Point(690, 318) };
 
         private readonly Rect _leftRec = new Rect(15, 300, 375, 300);
         private readonly Rect _rightRec = new Rect(415, 300, 375, 300);
@@ -1268,7 +1268,7 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
             var waitEvents = new WaitEvent[1];
             if (_randomEndAnimation != null)
             {
-                _randomEndAnimation.Location = Common.Point.Origin;
+                _randomEndAnimation.Location = QuaviTix.Point.Origin;
                 _randomEndAnimation.ZIndex = -1;
                 waitEvents[0] = _randomEndAnimation.Play();
                 AudioManager.Play(_randomEndAudio, dontLock);
@@ -1313,17 +1313,17 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
 
         private void HighlightButtonLocations()
         {
-            _fictionButton1.ButtonHighlight.Location = new Common.Point(-8, -4);
-            _nonfictionButton1.ButtonHighlight.Location = new Common.Point(-8, -3);
+            _fictionButton1.ButtonHighlight.Location = new QuaviTix.Point(-8, -4);
+            _nonfictionButton1.ButtonHighlight.Location = new QuaviTix.Point(-8, -3);
             if (DataSet > 2)
             {
-                _fictionButton2.ButtonHighlight.Location = new Common.Point(-8, -8);
-                _nonfictionButton2.ButtonHighlight.Location = new Common.Point(-8, -9);
+                _fictionButton2.ButtonHighlight.Location = new QuaviTix.Point(-8, -8);
+                _nonfictionButton2.ButtonHighlight.Location = new QuaviTix.Point(-8, -9);
             }
             if (DataSet > 4)
             {
-                _fictionButton3.ButtonHighlight.Location = new Common.Point(-8, -9);
-                _nonfictionButton3.ButtonHighlight.Location = new Common.Point(-8, -9);
+                _fictionButton3.ButtonHighlight.Location = new QuaviTix.Point(-8, -9);
+                _nonfictionButton3.ButtonHighlight.Location = new QuaviTix.Point(-8, -9);
             }
         }
 
@@ -1335,14 +1335,14 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
         {
             _background.ZIndex = -2;
             _fictionLabel.Location = _fictionLabelLocation;
-            _fictionLabel.GraySprite.Location = new Common.Point(_fictionLabelLocation.X + 6, _fictionLabelLocation.Y + 7);
+            _fictionLabel.GraySprite.Location = new QuaviTix.Point(_fictionLabelLocation.X + 6, _fictionLabelLocation.Y + 7);
             _nonfictionLabel.Location = _nonfictionLabelLocation;
-            _nonfictionLabel.GraySprite.Location = new Common.Point(_nonfictionLabelLocation.X + 6, _nonfictionLabelLocation.Y + 7);
+            _nonfictionLabel.GraySprite.Location = new QuaviTix.Point(_nonfictionLabelLocation.X + 6, _nonfictionLabelLocation.Y + 7);
             _fictionLabel.Enable();
             _nonfictionLabel.Enable();
             _fictionLabel.ZIndex = 1;
             _nonfictionLabel.ZIndex = 1;
-            _background.Location = Common.Point.Origin;
+            _background.Location = QuaviTix.Point.Origin;
             _fictionButton1.Location = _fictionButton1Location;
             _nonfictionButton1.Location = _nonfictionButton1Location;
             _fictionButton1.Enable();
@@ -1485,19 +1485,19 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
             private readonly IGraphic _bookHighlight;
             private readonly List<IGraphic> _bookAnimation;
 
-            private readonly Common.Point _page1Location = new Common.Point(67, 232);
-            private readonly Common.Point _page2Location = new Common.Point(330, 232);
-            private readonly Common.Point _bookInsideLocation = new Common.Point(67, 25);
-            private readonly Common.Point _bookCoverLocation = new Common.Point(35, 15);
-            private readonly Common.Point _bookCoverLocationSmall = new Common.Point(88, 91.5);
-            private readonly Common.Point _bookLocationSmall = new Common.Point(75, 85);
-            private readonly Common.Point _bookLocation = new Common.Point(400, 150);
-            private readonly Common.Point _openBookLocation = new Common.Point(215, 150);
-            private readonly Common.Point _bookHighlightLocation = new Common.Point(-25, -20);
-            private readonly Common.Point _bookHighlightSmallLocation = new Common.Point(65, 78);
-            private readonly Common.Point[] _animationFrameLocations = { new Common.Point(0, -5),
-                new Common.Point(0, -5), new Common.Point(-30, -5), new Common.Point(-98, -5),
-                new Common.Point(-190, -5) };
+            private readonly QuaviTix.Point _page1Location = new QuaviTix.Point(67, 232);
+            private readonly QuaviTix.Point _page2Location = new QuaviTix.Point(330, 232);
+            private readonly QuaviTix.Point _bookInsideLocation = new QuaviTix.Point(67, 25);
+            private readonly QuaviTix.Point _bookCoverLocation = new QuaviTix.Point(35, 15);
+            private readonly QuaviTix.Point _bookCoverLocationSmall = new QuaviTix.Point(88, 91.5);
+            private readonly QuaviTix.Point _bookLocationSmall = new QuaviTix.Point(75, 85);
+            private readonly QuaviTix.Point _bookLocation = new QuaviTix.Point(400, 150);
+            private readonly QuaviTix.Point _openBookLocation = new QuaviTix.Point(215, 150);
+            private readonly QuaviTix.Point _bookHighlightLocation = new QuaviTix.Point(-25, -20);
+            private readonly QuaviTix.Point _bookHighlightSmallLocation = new QuaviTix.Point(65, 78);
+            private readonly QuaviTix.Point[] _animationFrameLocations = { new QuaviTix.Point(0, -5),
+                new QuaviTix.Point(0, -5), new QuaviTix.Point(-30, -5), new QuaviTix.Point(-98, -5),
+                new QuaviTix.Point(-190, -5) };
 
             private const int PageTextWidth = 205;
             private const int OpenBookWidth = 590;
@@ -1548,7 +1548,7 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
                 Rectangle.CenterRegPoint(false, true, false);
                 foreach (var child in Rectangle.Children)
                 {
-                    child.RegPoint = Common.Point.Origin;
+                    child.RegPoint = QuaviTix.Point.Origin;
                 }
                 for (var i = 0; i < _bookAnimation.Count; i++)
                 {
@@ -1558,20 +1558,20 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
                 // animation does not jump in size.
                 _bookAnimation[0].Width = _bookAnimation[1].Width;
                 _bookAnimation[0].Height = _bookAnimation[1].Height;
-                _bookCover.RegPoint = Common.Point.Origin;
-                _bookInside.RegPoint = Common.Point.Origin;
+                _bookCover.RegPoint = QuaviTix.Point.Origin;
+                _bookInside.RegPoint = QuaviTix.Point.Origin;
                 _bookInside.Location = _bookInsideLocation;
-                _book.Location = Common.Point.Origin;
+                _book.Location = QuaviTix.Point.Origin;
                 _bookHighlight.Location = _bookHighlightLocation;
                 _bookHighlight.Visible = false;
                 _bookCover.Location = _bookCoverLocation;
                 ObjectToClick.CenterRegPoint(false, true, false);
                 ObjectToClick.Location = _bookLocation;
-                Page1.RegPoint = Common.Point.Origin;
-                Page2.RegPoint = Common.Point.Origin;
+                Page1.RegPoint = QuaviTix.Point.Origin;
+                Page2.RegPoint = QuaviTix.Point.Origin;
             }
 
-            public WaitEvent[] MoveTo(Common.Point position, int time)
+            public WaitEvent[] MoveTo(QuaviTix.Point position, int time)
             {
                 return new WaitEvent[] 
                 {
@@ -1676,7 +1676,7 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
                 _bookHighlight.Resize(scaleFactor);
                 _bookCover.Resize(scaleFactor);
                 _bookCover.Location = _bookCoverLocation;
-                _book.Location = Common.Point.Origin;
+                _book.Location = QuaviTix.Point.Origin;
                 _bookHighlight.Location = _bookHighlightLocation;
                 ObjectToClick.CenterRegPoint(false, true, false);
                 IsSmall = false;
@@ -1687,12 +1687,12 @@ namespace Lanvania.Activities.FiccionYNoFiccionPractica
                 get { return _bookAnimation.Count; }
             }
 
-            public Common.Point Location
+            public QuaviTix.Point Location
             {
                 set { SetLocation(value); }
             }
 
-            private void SetLocation(Common.Point value)
+            private void SetLocation(QuaviTix.Point value)
             {
                 Rectangle.Location = value;
             }

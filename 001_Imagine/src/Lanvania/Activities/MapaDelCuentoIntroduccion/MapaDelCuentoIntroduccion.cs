@@ -1,14 +1,14 @@
-using Lanvania.Activities;
+using Imagine.Activities;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
-namespace Lanvania.Activities.MapaDelCuentoIntroduccion
+namespace Imagine.Activities.MapaDelCuentoIntroduccion
 {
     /// <summary>
     /// Intro lesson for story maps. Intro video, then five map boxes opened strictly in order

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.MapaDelCuentoPractica
+namespace Imagine.Activities.MapaDelCuentoPractica
 {
     /// <summary>
     /// Turns question data from the dynamic data provider into per-category option lists for one

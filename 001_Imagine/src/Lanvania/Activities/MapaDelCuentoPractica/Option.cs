@@ -1,10 +1,10 @@
 using QuaviTix;
-using Lanvania.Interface.IO.Input;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface.IO.Input;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.MapaDelCuentoPractica
+namespace Imagine.Activities.MapaDelCuentoPractica
 {
     /// <summary>
     /// One draggable choice card. The box is a child of a clickable rectangle, so moving or
@@ -261,7 +261,7 @@ namespace Lanvania.Activities.MapaDelCuentoPractica
             if (UnhighlightAfterAudio)
                 Unhighlight();
 
-            if (Student.LanguageSupportOptions == Common.Support.LanguageSupportOptions.Escuchar && _timesPlayed == 0)
+            if (Student.LanguageSupportOptions == QuaviTix.Support.LanguageSupportOptions.Escuchar && _timesPlayed == 0)
             {
                 _timesPlayed += 1;
             }

@@ -1,7 +1,7 @@
 using QuaviTix;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.MapaDelCuentoPractica
+namespace Imagine.Activities.MapaDelCuentoPractica
 {
     /// <summary>
     /// A story map slot made of a frame, an icon inside it and an optional caption. The icon is a

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.PalabrasCompuestasIntroduccion
+namespace Imagine.Activities.PalabrasCompuestasIntroduccion
 {
   public class PalabrasCompuestasIntroduccionDataProvider
   {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.PruebaDePalabras
+namespace Imagine.Activities.PruebaDePalabras
 {
     //Contains functions to load a specific dataset from the dynamic data provider
     public class PruebaDePalabrasDataProvider

@@ -1,19 +1,18 @@
 using System;
 using System.Linq;
-using Lanvania.Activities.Extensions;
-using Lanvania.Activities.Framework;
+using Imagine.Activities.Extensions;
+using Imagine.Activities.Framework;
 using QuaviTix;
 using QuaviTix.Activities;
-using QuaviTix.DynamicDataPOCOLists;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.ReboteDeSilabas
+namespace Imagine.Activities.ReboteDeSilabas
 {
     [ActivitySequenceName("ReboteDeSílabas")]
     [ProductFeature(Product.LiteracyTablet_Edition1)]

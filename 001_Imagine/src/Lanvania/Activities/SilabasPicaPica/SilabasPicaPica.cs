@@ -1,18 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.Extensions;
-using Lanvania.Activities.Framework;
+using Imagine.Activities.Extensions;
+using Imagine.Activities.Framework;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 using Point = QuaviTix.Point;
 
-namespace Lanvania.Activities.SilabasPicaPica
+namespace Imagine.Activities.SilabasPicaPica
 {
     [ActivityVisibility(ReleaseLevel.Release, ReleaseVisibility.ExternalTrial)]
     [ActivitySequenceName("SílabasPicaPica")]
@@ -226,7 +226,7 @@ namespace Lanvania.Activities.SilabasPicaPica
 
                     _targetWordBlank = InitializeText(_dataProvider.GetPart1Blank(_data, _currentVowel));
                     _targetWordBlank.FontSize = Part1FontSize;
-                    _targetWordBlank.SetHighlightColor(Common.Colors.Red);
+                    _targetWordBlank.SetHighlightColor(QuaviTix.Colors.Red);
 
                     _answers.Shuffle(RandomFactory);
                     break;

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Lanvania.Activities.AlphabetBlackout;
+using Imagine.Activities.AlphabetBlackout;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Enum;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Event;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Enum;
 
-namespace Lanvania.Activities.SilabasPractica
+namespace Imagine.Activities.SilabasPractica
 {
     /// <summary>
     /// Reuses the timed blackout game with syllables as targets and records mastery per syllable.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.SilabasPractica
+namespace Imagine.Activities.SilabasPractica
 {
     /// <summary>
     /// Converts one dataset into the blackout game's data, with each target syllable mapped to its

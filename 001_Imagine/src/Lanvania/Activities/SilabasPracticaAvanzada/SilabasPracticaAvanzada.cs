@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Manager;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Event;
+using Imagine.Interface.Manager;
 using QuaviTix;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Enum;
+using Imagine.Interface.Media;
+using Imagine.Interface.Enum;
 using QuaviTix.DynamicDataPOCOs;
 
-namespace Lanvania.Activities.SilabasPracticaAvanzada
+namespace Imagine.Activities.SilabasPracticaAvanzada
 {
     [ProductFeature(Product.Espanol)]
     [ActivityVisibility(ReleaseLevel.InternalTestFailing, ReleaseVisibility.VisibleToCustomersCannotDownload)]

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.SilabasPracticaAvanzada
+namespace Imagine.Activities.SilabasPracticaAvanzada
 {
     /// <summary>
     /// Reads one dataset of the advanced syllable practice from dynamic data into question records

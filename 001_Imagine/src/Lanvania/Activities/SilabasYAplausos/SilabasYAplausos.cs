@@ -1,10 +1,10 @@
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.SilabasYAplausos
+namespace Imagine.Activities.SilabasYAplausos
 {
 	/// <summary>
 	/// Video activity: plays the clapping video, then gives instructions; the play-again button

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Lanvania.Activities.ActivityMenu;
+using Imagine.Activities.ActivityMenu;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.SpanishActivityMenu
+namespace Imagine.Activities.SpanishActivityMenu
 {
     public class SpanishActivityMenu_DisplayItem : ActivityMenu_DisplayItem
     {
@@ -178,17 +178,17 @@ namespace Lanvania.Activities.SpanishActivityMenu
         }
 
         /// <summary>
-        /// Looks for the activity type by naming convention, Lanvania.Activities.Name.Name, first
-        /// in Lanvania.Espanol and then in Lanvania.Espanol3D.
+        /// Looks for the activity type by naming convention, Imagine.Activities.Name.Name, first
+        /// in Imagine.Espanol and then in Imagine.Espanol3D.
         /// </summary>
         protected override bool IsActivityLabledIncomplete(string activityName)
         {
-            var activityType = Type.GetType("Lanvania.Activities." + activityName + "." + activityName + ", Lanvania.Espanol");
+            var activityType = Type.GetType("Imagine.Activities." + activityName + "." + activityName + ", Imagine.Activities");
 
             //if activity type is null, check Espanol3D Assembly as well
             if (activityType == null)
             {
-                activityType = Type.GetType("Lanvania.Activities." + activityName + "." + activityName + ", Lanvania.Espanol3D");
+                activityType = Type.GetType("Imagine.Activities." + activityName + "." + activityName + ", Imagine.Activities");
             }
 
             //if activityType is still null, the Activity is not available so mark as incomplete

@@ -1,18 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.Verbos;
+using Imagine.Activities.Verbos;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Util;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Util;
 
-namespace Lanvania.Activities.VocabularioComico
+namespace Imagine.Activities.VocabularioComico
 {
     [ProductFeature(Product.AbrazoInfinity)]
     [ActivitySequenceName("VocabularioCómico")]

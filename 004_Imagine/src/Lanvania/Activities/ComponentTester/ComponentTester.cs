@@ -1,24 +1,24 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Lanvania.Activities;
-using Lanvania.Activities.ProgressTimer;
-using Lanvania.Activities.SpanishReward;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities;
+using Imagine.Activities.ProgressTimer;
+using Imagine.Activities.SpanishReward;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
 using QuaviTix;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Event;
+using Imagine.Interface.Components;
+using Imagine.Interface.Event;
 using System.Diagnostics;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 
 #pragma warning disable 0108
 
-namespace Lanvania.Activities.ComponentTester
+namespace Imagine.Activities.ComponentTester
 {
     [AutomationActivityTest]
     public class ComponentTester : Activity {

@@ -1,17 +1,17 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix;
-using Lanvania.Interface.Framework;
-using Lanvania.Automation;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Graphics;
-using Lanvania.Interface.Audio;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Assets;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Framework;
+using Imagine.Automation;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Graphics;
+using Imagine.Interface.Audio;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Assets;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.Test_AlphabetAction
+namespace Imagine.Activities.Test_AlphabetAction
 {
 	/// <summary>
 	/// Drives the activity through its states with simulated clicks and traces, in correct-answer

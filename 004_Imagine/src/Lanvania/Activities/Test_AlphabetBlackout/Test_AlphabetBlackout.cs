@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using System;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Assets;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Graphics;
-using Lanvania.Automation;
-using Lanvania.Interface.Primitives;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Assets;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Graphics;
+using Imagine.Automation;
+using Imagine.Interface.Primitives;
 
-namespace Lanvania.Activities.Test_AlphabetBlackout
+namespace Imagine.Activities.Test_AlphabetBlackout
 {
 	/// <summary>
 	/// Plays the blackout game in correct-answer or wrong-answer mode and posts one pass or fail

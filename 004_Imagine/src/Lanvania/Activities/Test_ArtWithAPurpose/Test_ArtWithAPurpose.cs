@@ -1,13 +1,13 @@
 using System;
-using Lanvania.Activities.ArtWithAPurpose;
-using Lanvania.Automation;
+using Imagine.Activities.ArtWithAPurpose;
+using Imagine.Automation;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Sprites;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.Test_ArtWithAPurpose
+namespace Imagine.Activities.Test_ArtWithAPurpose
 {
     [AutomationActivityTest]
     public class Test_ArtWithAPurpose : ArtWithAPurpose.ArtWithAPurpose

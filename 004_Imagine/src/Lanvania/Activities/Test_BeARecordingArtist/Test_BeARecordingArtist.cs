@@ -1,14 +1,14 @@
-using Lanvania.Activities.BeARecordingArtist;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities.BeARecordingArtist;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.Test_BeARecordingArtist
+namespace Imagine.Activities.Test_BeARecordingArtist
 {
     /// <summary>
     /// Test driver for BeARecordingArtist: each State method runs the base activity's step, then
@@ -414,7 +414,7 @@ namespace Lanvania.Activities.Test_BeARecordingArtist
                                                                        "reward6", "reward7", "reward8", "reward9", "reward10" };
                 for (int i = 0; i < rewardAudioFileNames.Count; i++)
                 {
-                    InitializeAudio(rewardAudioFileNames[i], Lanvania.Interface.Enum.AudioType.Effect, Lanvania.Interface.Enum.AudioRequirement.Required, true);
+                    InitializeAudio(rewardAudioFileNames[i], Imagine.Interface.Enum.AudioType.Effect, Imagine.Interface.Enum.AudioRequirement.Required, true);
                 }
             }
         }

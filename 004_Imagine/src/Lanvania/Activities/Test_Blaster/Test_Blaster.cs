@@ -1,14 +1,14 @@
-using Lanvania.Activities.Blaster;
-using Lanvania.Automation;
-using Lanvania.Automation.Triggers;
+using Imagine.Activities.Blaster;
+using Imagine.Automation;
+using Imagine.Automation.Triggers;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 using System;
-namespace Lanvania.Activities.Test_Blaster
+namespace Imagine.Activities.Test_Blaster
 {
     /// <summary>
     /// Test driver for Blaster: picks a vehicle, then in the game loop shoots asteroids whose word

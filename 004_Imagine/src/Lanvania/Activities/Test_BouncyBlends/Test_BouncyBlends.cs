@@ -1,12 +1,12 @@
-using Lanvania.Activities.BouncyBlends;
-using Lanvania.Automation;
-using Lanvania.Automation.Triggers;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
+using Imagine.Activities.BouncyBlends;
+using Imagine.Automation;
+using Imagine.Automation.Triggers;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 using System;
 
-namespace Lanvania.Activities.Test_BouncyBlends
+namespace Imagine.Activities.Test_BouncyBlends
 {
     /// <summary>
     /// Test driver for BouncyBlends; the AutomationMode attributes list the modes it can run in,

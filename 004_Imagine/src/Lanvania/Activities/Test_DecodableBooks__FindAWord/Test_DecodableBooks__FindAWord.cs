@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities.Book.Models;
+using Imagine.Activities.Book.Models;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Static;
-using Lanvania.Activities.Book;
-using Lanvania.Interface.UI;
-using Lanvania.Interface.Error;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Static;
+using Imagine.Activities.Book;
+using Imagine.Interface.UI;
+using Imagine.Interface.Error;
 
 
-namespace Lanvania.Activities.Test_DecodableBooks__FindAWord
+namespace Imagine.Activities.Test_DecodableBooks__FindAWord
 {
     /// <summary>
     /// Automated run of the find-a-word book activity. Each state override runs the base activity's
@@ -27,7 +27,7 @@ namespace Lanvania.Activities.Test_DecodableBooks__FindAWord
     {
         #region State Variables
 
-        private readonly global::Lanvania.Automation.IAutomation _automation;
+        private readonly global::Imagine.Automation.IAutomation _automation;
 
         private readonly ILogger _logger;
 
@@ -70,7 +70,7 @@ namespace Lanvania.Activities.Test_DecodableBooks__FindAWord
 
         #region Constructor
 
-        public Test_DecodableBooks__FindAWord(ActivityDependencies dependencies, global::Lanvania.Automation.IAutomation auto, IDateTime dateTime, IPreviousActivityData previousActivityData)
+        public Test_DecodableBooks__FindAWord(ActivityDependencies dependencies, global::Imagine.Automation.IAutomation auto, IDateTime dateTime, IPreviousActivityData previousActivityData)
             : base(dependencies, dateTime, previousActivityData)
         {
             _automation = auto;

@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.CopyMatch;
-using Lanvania.Activities.FigurativeFinds;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.CopyMatch;
+using Imagine.Activities.FigurativeFinds;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Data;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Data;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.Test_FigurativeFinds
+namespace Imagine.Activities.Test_FigurativeFinds
 {
     [AutomationActivityTest]
     [AutomationMode(TestModes.DEMO)]

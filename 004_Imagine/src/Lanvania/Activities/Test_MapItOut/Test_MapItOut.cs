@@ -1,14 +1,14 @@
 using System;
-using Lanvania.Activities.MapItOut;
-using Lanvania.Automation;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sound;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities.MapItOut;
+using Imagine.Automation;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sound;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.Test_MapItOut
+namespace Imagine.Activities.Test_MapItOut
 {
     /// <summary>
     /// The class is picked up as an automated activity test and runs once per listed mode. In

@@ -1,15 +1,15 @@
 using System;
-using Lanvania.Activities;
-using Lanvania.Activities.PhonicsCommercials;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities;
+using Imagine.Activities.PhonicsCommercials;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.Test_PhonicsCommercials
+namespace Imagine.Activities.Test_PhonicsCommercials
 {
     /// <summary>
     /// PhonicsCommercials 

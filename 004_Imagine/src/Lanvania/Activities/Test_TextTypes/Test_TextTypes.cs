@@ -1,27 +1,27 @@
 using System;
-using Lanvania.Activities.ClosedCaptioning;
-using Lanvania.Activities.LittleBookLayout;
-using Lanvania.Activities._Common.Media;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Activities.Common;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Presets;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Events;
+using Imagine.Activities.ClosedCaptioning;
+using Imagine.Activities.LittleBookLayout;
+using Imagine.Activities._Common.Media;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Activities.Common;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Presets;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Event;
 
-namespace Lanvania.Activities.Test_TextTypes
+namespace Imagine.Activities.Test_TextTypes
 {
-    using Lanvania.Automation;
-    using Lanvania.Interface.UI;
-    using Lanvania.Interface.Framework;
+    using Imagine.Automation;
+    using Imagine.Interface.UI;
+    using Imagine.Interface.Framework;
 
     /// <summary>
     /// Automation test for the reading activity. Each state method hides the activity's own state,
     /// runs it, and then drives the next click for its current interaction.
     /// </summary>
     [AutomationActivityTestAttribute]
-    public class Test_TextTypes : Activities.TextTypes.TextTypes
+    public class Test_TextTypes : Imagine.Activities.TextTypes.TextTypes
     {
         #region Properties
         bool printDebug = false;
@@ -45,7 +45,7 @@ namespace Lanvania.Activities.Test_TextTypes
         IDateTime _dateTime;
         #endregion Properties
 
-        public Test_TextTypes(Lanvania.Interface.Framework.ActivityDependencies dependencies, IAutomation auto, IDateTime datetime)
+        public Test_TextTypes(ActivityDependencies dependencies, IAutomation auto, IDateTime datetime)
             : base(dependencies)
         {
             _automation = auto;

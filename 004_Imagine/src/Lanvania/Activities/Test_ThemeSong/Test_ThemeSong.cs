@@ -1,20 +1,20 @@
-using Lanvania.Activities.Notes;
-using Lanvania.Activities.ClosedCaptioning;
-using Lanvania.Activities._Common.Media;
-using Lanvania.Activities.Common;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Presets;
-using Lanvania.Interface.Analytics;
-using Lanvania.Interface.Primitives;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.Notes;
+using Imagine.Activities.ClosedCaptioning;
+using Imagine.Activities._Common.Media;
+using Imagine.Activities.Common;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Presets;
+using Imagine.Interface.Analytics;
+using Imagine.Interface.Primitives;
+using Imagine.Automation.Interface;
 
-namespace Lanvania.Activities.Test_ThemeSong
+namespace Imagine.Activities.Test_ThemeSong
 {
-    using Lanvania.Automation;
-    using Lanvania.Interface.UI;
-    using Lanvania.Interface.Framework;
+    using Imagine.Automation;
+    using Imagine.Interface.UI;
+    using Imagine.Interface.Framework;
 
     /// <summary>
     /// Automation test that checks the intro video plays for the expected length of time.

@@ -1,11 +1,11 @@
 using System;
-using Lanvania.Activities.TimeSeekers2;
-using Lanvania.Automation;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
+using Imagine.Activities.TimeSeekers2;
+using Imagine.Automation;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 
-namespace Lanvania.Activities.Test_TimeSeekers2
+namespace Imagine.Activities.Test_TimeSeekers2
 {
     /// <summary>
     /// Activity TimeSeekers2

@@ -1,18 +1,18 @@
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Graphics;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Tools;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Graphics;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Tools;
 using System;
 using System.Linq;
 
 
-namespace Lanvania.Activities.Test_VowelDrop
+namespace Imagine.Activities.Test_VowelDrop
 {
     [AutomationModeAttribute(TestModes.Full | TestModes.Specific, true)]
     [AutomationActivityTestAttribute()]

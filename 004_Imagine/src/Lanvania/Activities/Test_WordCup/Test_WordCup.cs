@@ -1,28 +1,28 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities;
-using Lanvania.Activities3D;
-using Lanvania.Automation;
+using Imagine.Activities;
+using Imagine.Activities3D;
+using Imagine.Automation;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Scripting;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
-using Lanvania.Interface.Types;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Scripting;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
+using Imagine.Interface.Types;
 using Color = QuaviTix.Color;
-using ActivityState = Lanvania.Activities3D.WordCup3D.WordCup3DActivityState;
-using Lanvania.Activities.WordCup;
-using Lanvania.Interface.Profiler;
+using ActivityState = Imagine.Activities3D.WordCup3D.WordCup3DActivityState;
+using Imagine.Activities.WordCup;
+using Imagine.Interface.Profiler;
 using UnityEngine;
 using Font = QuaviTix.Font;
-using Gender = Lanvania.Interface.Types.Gender;
+using Gender = Imagine.Interface.Types.Gender;
 using Rect = QuaviTix.Rect;
-using Resources = Lanvania.Interface.Static.Resources;
+using Resources = Imagine.Interface.Static.Resources;
 using System.Diagnostics;
 
-namespace Lanvania.Activities.Test_WordCup
+namespace Imagine.Activities.Test_WordCup
 {
     [AutomationActivityTest()]
     [AutomationModeAttribute(TestModes.NONE, true)]

@@ -7,7 +7,7 @@ namespace Imagine.Activities.Test_AnotandoPalabrasFrecuentes
     using QuaviTix;
     using Imagine.Interface.Animations.Movements;
     using Imagine.Interface.Attributes;
-    using Imagine.Interface.Component;
+    using Imagine.Interface.Components;
     using Imagine.Interface.Component.Sound;
     using Imagine.Interface.Collision;
     using Imagine.Interface.DataTypes;

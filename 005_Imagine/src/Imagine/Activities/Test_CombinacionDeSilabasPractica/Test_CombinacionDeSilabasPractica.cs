@@ -31,7 +31,7 @@ namespace Imagine.Activities.Test_CombinacionDeSilabasPractica
     [AutomationModeAttribute(TestModes.EndEarly, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.Easy, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.Demo, Language.Spanish, true)]
-    public class Test_CombinacionDeSilabasPractica : CombinacionDeSilabasPractica.CombinacionDeSilabasPractica
+    public class Test_CombinacionDeSilabasPractica : CombinacionDeSilabasPractica
     {
 
         /// <summary>

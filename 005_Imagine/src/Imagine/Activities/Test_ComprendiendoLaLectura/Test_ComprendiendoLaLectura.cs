@@ -19,7 +19,7 @@ namespace Imagine.Activities.Test_ComprendiendoLaLectura
     [AutomationModeAttribute(TestModes.AllCorrect2, false)]
 
     [AutomationActivityTest()]
-    public class Test_ComprendiendoLaLectura : Activities.ComprendiendoLaLectura.ComprendiendoLaLectura
+    public class Test_ComprendiendoLaLectura : Imagine.Activities.ComprendiendoLaLectura.ComprendiendoLaLectura
     {
         private readonly IAutomation _automation;
         private readonly ILogger _logger;

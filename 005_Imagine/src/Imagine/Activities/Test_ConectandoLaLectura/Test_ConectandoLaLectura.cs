@@ -23,10 +23,10 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
 {
     #region Automation modes
     [AutomationModeAttribute(TestModes.RandomIncorrect, 1, true)]
-    [AutomationModeAttribute(TestModes.Eventually, Common.Language._1_1_Espanol, true)]
+    [AutomationModeAttribute(TestModes.Eventually, QuaviTix.Language._1_1_Espanol, true)]
     [AutomationModeAttribute(TestModes.RandomEventually, 1, true)]
-    [AutomationModeAttribute(TestModes.AllCorrect, Common.Language._1_1_Espanol, true)]
-    [AutomationModeAttribute(TestModes.AllIncorrect, Common.Language._1_1_Espanol, true)]
+    [AutomationModeAttribute(TestModes.AllCorrect, QuaviTix.Language._1_1_Espanol, true)]
+    [AutomationModeAttribute(TestModes.AllIncorrect, QuaviTix.Language._1_1_Espanol, true)]
     [AutomationModeAttribute(TestModes.Define, false)]
     [AutomationModeAttribute(TestModes.Random, 1, true)]
     [AutomationActivityTestAttribute()]

@@ -9,7 +9,6 @@ using Imagine.Data;
 using Imagine.Graphics;
 using Imagine.Graphics.Drawing;
 using Imagine.Graphics.Transition;
-using Imagine.Primitives;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Primitives;

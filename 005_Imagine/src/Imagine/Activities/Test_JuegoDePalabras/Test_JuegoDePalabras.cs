@@ -16,7 +16,7 @@ namespace Imagine.Activities.Test_JuegoDePalabras
     [AutomationMode(TestModes.PlaySequence, 1, Language.ENGLISH, true)]
     [AutomationMode(TestModes.PrecedingNegative, 1, true)]
     [AutomationMode(TestModes.Specialcase1, 1, true)]
-    public class Test_JuegoDePalabras : JuegoDePalabras
+    public class Test_JuegoDePalabras : JuegoDePalabras.JuegoDePalabras
     {
         #region Additional dependencies
         private readonly IAutomation _automation;

@@ -23,11 +23,11 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
     [AutomationActivityTest]
     [AutomationMode(
         TestModes.AutomationTest,
-        Common.Language.SpanishSpain
+        QuaviTix.Language.SpanishSpain
         )]
     [AutomationMode(
         TestModes.AutomationCorrection,
-        Common.Language.SpanishSpain
+        QuaviTix.Language.SpanishSpain
         )]
     [AutomationMode(
         TestModes.ManualCorrection,

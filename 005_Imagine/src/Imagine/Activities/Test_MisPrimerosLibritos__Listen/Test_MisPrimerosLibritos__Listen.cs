@@ -23,7 +23,7 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Listen
   /// </summary>
   [AutomationModeAttribute(Interface.Attributes.TestModes.NoSensors, 1)]
   [AutomationActivityTestAttribute]
-  [AutomationModeAttribute(Interface.Attributes.TestModes.Normal, Common.Language.Spanish)]
+  [AutomationModeAttribute(Interface.Attributes.TestModes.Normal, QuaviTix.Language.Spanish)]
   public class Test_MisPrimerosLibritos__Listen : Imagine.Activities.MisPrimerosLibritos.MisPrimerosLibritos
   {
     #region Private Readonly Fields

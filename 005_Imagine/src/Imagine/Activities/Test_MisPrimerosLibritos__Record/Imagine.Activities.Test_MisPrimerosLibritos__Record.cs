@@ -18,7 +18,7 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Record
     /// long limit and once for a middle length, plays the recording back, then posts pass or fail
     /// after checking the state flow.
     /// </summary>
-    [AutomationActivityTest, AutomationMode(TestModes.Full, Common.Language.en), AutomationMode(TestModes.Short, 11)]
+    [AutomationActivityTest, AutomationMode(TestModes.Full, QuaviTix.Language.en), AutomationMode(TestModes.Short, 11)]
     public class Test_MisPrimerosLibritos__Record : MisPrimerosLibritos.MisPrimerosLibritos
     {
         private readonly IAutomation _automation;

@@ -11,7 +11,6 @@ using Imagine.Interface.UI;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
-using XnaFan.ImageStripper;
 using Imagine.Interface.Attributes;
 
 namespace Imagine.Activities.Test_NotitasEducativas
@@ -19,7 +18,7 @@ namespace Imagine.Activities.Test_NotitasEducativas
     /// <summary>
     /// Checks that the video plays for its own duration, give or take BUFFER, and only in GUI mode.
     /// </summary>
-    [AutomationActivityTest, AutomationMode(TestModes.Full, Common.Language.en),AutomationMode(TestModes.Short,1,2,3,4,5,6,7,8)]
+    [AutomationActivityTest, AutomationMode(TestModes.Full, QuaviTix.Language.en),AutomationMode(TestModes.Short,1,2,3,4,5,6,7,8)]
     public class Test_NotitasEducativas : Imagine.Activities.NotitasEducativas.NotitasEducativas
     {
         private readonly IAutomation _automation;

@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasPractica
     /// </summary>
     [AutomationActivityTest]
     [AutomationMode(TestModes.None, Language.English, true)]
-    public class Test_PalabrasCompuestasPractica : Activities.PalabrasCompuestasPractica.PalabrasCompuestasPractica
+    public class Test_PalabrasCompuestasPractica : Imagine.Activities.PalabrasCompuestasPractica.PalabrasCompuestasPractica
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

@@ -23,7 +23,7 @@ namespace Imagine.Activities.Test_PalabrasYSorpresas
     /// English runs the listening modes and Spanish runs the speaking modes. Select_Rebus_State
     /// chooses its drag sequence by these same four modes.
     /// </summary>
-    [AutomationModeAttribute(TestModes.ListeningAudio, Common.Language.English, true), AutomationModeAttribute(TestModes.ListeningText, Common.Language.English, true), AutomationActivityTestAttribute, AutomationModeAttribute(TestModes.SpeakingRead, Common.Language.Espanol, true), AutomationModeAttribute(TestModes.SpeakingWrite, Common.Language.Espanol, true)]
+    [AutomationModeAttribute(TestModes.ListeningAudio, QuaviTix.Language.English, true), AutomationModeAttribute(TestModes.ListeningText, QuaviTix.Language.English, true), AutomationActivityTestAttribute, AutomationModeAttribute(TestModes.SpeakingRead, QuaviTix.Language.Espanol, true), AutomationModeAttribute(TestModes.SpeakingWrite, QuaviTix.Language.Espanol, true)]
     public class Test_PalabrasYSorpresas : Imagine.Activities.PalabrasYSorpresas.PalabrasYSorpresas
     {
         private readonly IAutomation _automation;

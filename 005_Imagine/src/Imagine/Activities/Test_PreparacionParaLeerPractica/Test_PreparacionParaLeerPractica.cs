@@ -13,9 +13,9 @@ using Random = System.Random;
 namespace Imagine.Activities.Test_PreparacionParaLeerPractica
 {
 	[AutomationActivityTest]
-    [AutomationMode(TestModes.CorrectPassThrough, Common.Language.Espanol, true)]
+    [AutomationMode(TestModes.CorrectPassThrough, QuaviTix.Language.Espanol, true)]
 	[AutomationMode(TestModes.CorrectPassThrough_ES, 2, false)]
-	[AutomationMode(TestModes.SecondTryPassThrough, Common.Language.Espanol, true)]
+	[AutomationMode(TestModes.SecondTryPassThrough, QuaviTix.Language.Espanol, true)]
 	[AutomationMode(TestModes.SecondTryPassThrough_ES, 1, false)]
 
 

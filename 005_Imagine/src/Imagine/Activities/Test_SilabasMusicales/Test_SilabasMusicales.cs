@@ -1,7 +1,7 @@
 using System;
 using Imagine.Automation;
 using QuaviTix;
-using Imagine.Espanol.SilabasMusicales;
+using Imagine.Activities.SilabasMusicales;
 using Imagine.Interface.Activities;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;

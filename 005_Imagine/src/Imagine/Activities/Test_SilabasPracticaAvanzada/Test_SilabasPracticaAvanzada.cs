@@ -26,7 +26,7 @@ namespace Imagine.Activities.Test_SilabasPracticaAvanzada
     [AutomationMode(TestModes.ShowAllMedia, false)]
     [AutomationMode(TestModes.SoundsOnClick, 1, false)]
     [AutomationMode(TestModes.QuestionAndAnswer, Language.English, true)]
-    public class Test_SilabasPracticaAvanzada : Activities.SilabasPracticaAvanzada.SilabasPracticaAvanzada
+    public class Test_SilabasPracticaAvanzada : Imagine.Activities.SilabasPracticaAvanzada.SilabasPracticaAvanzada
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

@@ -16,8 +16,8 @@ namespace Imagine.Activities.Test_VocabularioAcademicoIntroduccion
     // This is the automation version of the VocabularioAcademicoIntroduccion activity
     [AutomationMode(TestModes.RunPanel, false)]
     [AutomationActivityTest]
-    [AutomationMode(TestModes.RunAll, Common.Language.Español, true)]
-    public class Test_VocabularioAcademicoIntroduccion : VocabularioAcademicoIntroduccion
+    [AutomationMode(TestModes.RunAll, QuaviTix.Language.Español, true)]
+    public class Test_VocabularioAcademicoIntroduccion : VocabularioAcademicoIntroduccion.VocabularioAcademicoIntroduccion
     {
         /// <summary>
         /// Set by ClickOn_Buttons_QuestionMark_Record to the screen a button should open (4, 5 or

@@ -16,8 +16,8 @@ namespace Imagine.Activities.Test_VocabularioComico
     // This is the automation version of the VocabularioComico activity
     [AutomationMode(TestModes.RunPanel, 1, true)]
     [AutomationActivityTest]
-    [AutomationMode(TestModes.RunAll, Common.Language.Español, true)]
-    public class Test_VocabularioComico : VocabularioComico
+    [AutomationMode(TestModes.RunAll, QuaviTix.Language.Español, true)]
+    public class Test_VocabularioComico : VocabularioComico.VocabularioComico
     {
         private readonly IAutomation _automation;
         private readonly ILogger _logger;

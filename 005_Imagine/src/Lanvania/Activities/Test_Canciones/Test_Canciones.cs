@@ -1,12 +1,12 @@
 using System;
-using Lanvania.Automation;
-using Lanvania.Activities.Canciones;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Attributes;
-using Lanvania.Activities;
+using Imagine.Automation;
+using Imagine.Activities.Canciones;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Attributes;
+using Imagine.Activities;
 using QuaviTix;
 
-namespace Lanvania.Activities.Test_Canciones
+namespace Imagine.Activities.Test_Canciones
 { 
     /// <summary>
     /// Test driver for the song activity: each state calls the product state, then clicks every
@@ -19,7 +19,7 @@ namespace Lanvania.Activities.Test_Canciones
     [AutomationModeAttribute(TestModes.SingleRound, Language.Spanish, true)]
 
     [AutomationActivityTestAttribute]
-    public class Test_Canciones : Canciones
+    public class Test_Canciones : Canciones.Canciones
     {
         #region Fields
         /// <summary>

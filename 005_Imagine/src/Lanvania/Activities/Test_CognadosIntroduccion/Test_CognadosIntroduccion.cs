@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Activities.CognadosIntroduccion;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Attributes;
-using Lanvania.Activities;
+using Imagine.Activities.CognadosIntroduccion;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Attributes;
+using Imagine.Activities;
 
-namespace Lanvania.Activities.Test_CognadosIntroduccion
+namespace Imagine.Activities.Test_CognadosIntroduccion
 { 
     /// <summary>
     /// Test driver for the cognate card game: it flips pairs like a learner, checks that the
@@ -21,7 +21,7 @@ namespace Lanvania.Activities.Test_CognadosIntroduccion
     [AutomationModeAttribute(TestModes.Family_v1, true)]
     [AutomationActivityTestAttribute]
     [AutomationModeAttribute(TestModes.Flow_1x, Language.Spanish, true)]
-    public class Test_CognadosIntroduccion : CognadosIntroduccion
+    public class Test_CognadosIntroduccion : CognadosIntroduccion.CognadosIntroduccion
     {
         #region Fields
         /// <summary>

@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using Lanvania.Activities.CombinacionDeSonidosIntroduccion;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.CombinacionDeSonidosIntroduccion;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Sprites;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.Test_CombinacionDeSonidosIntroduccion
+namespace Imagine.Activities.Test_CombinacionDeSonidosIntroduccion
 {
 	[AutomationModeAttribute(TestModes.Interactive)]
     [AutomationModeAttribute(TestModes.Visual, Language.Espanol)]

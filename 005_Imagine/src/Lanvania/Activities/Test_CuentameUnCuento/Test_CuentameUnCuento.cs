@@ -1,26 +1,26 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Interface.Attributes;
-using Lanvania.Activities.ListenToAStory;
+using Imagine.Interface.Attributes;
+using Imagine.Activities.ListenToAStory;
 using QuaviTix;
-using Lanvania.Activities;
-using Lanvania.Activities.Book;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Enum;
+using Imagine.Activities;
+using Imagine.Activities.Book;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Enum;
 using UnityEngine;
 using System.Text.RegularExpressions;
-using Lanvania.Activities.Book.Events;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.TestResults.Enum;
-using Lanvania.Interface.Input;
-using Lanvania.Activities.CuentameUnCuento;
+using Imagine.Activities.Book.Events;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.TestResults.Enum;
+using Imagine.Interface.Input;
+using Imagine.Activities.CuentameUnCuento;
 
-namespace Lanvania.Activities.Test_CuentameUnCuento
+namespace Imagine.Activities.Test_CuentameUnCuento
 {
     [AutomationActivityTest()]
-    [AutomationMode(TestModes.Network | TestModes.Activity, Common.Language.Spanish, toTest: true)]
+    [AutomationMode(TestModes.Network | TestModes.Activity, QuaviTix.Language.Spanish, toTest: true)]
     [AutomationMode(TestModes.Debug, toTest: false)]
     [AutomationMode(TestModes.ClientCapture, 1, toTest: true)]
     public class Test_CuentameUnCuento : CuentameUnCuento.CuentameUnCuento
@@ -173,7 +173,7 @@ namespace Lanvania.Activities.Test_CuentameUnCuento
 
         private void AccountForSpecialAudioFilesThatAreNotUsedYet()
         {
-            InitializeAudio("emptyaudio", Lanvania.Interface.Enum.AudioType.Story, Lanvania.Interface.Enum.AudioRequirement.RequiredOnlyIfDefined, true);
+            InitializeAudio("emptyaudio", Imagine.Interface.Enum.AudioType.Story, Imagine.Interface.Enum.AudioRequirement.RequiredOnlyIfDefined, true);
         }
 
         #endregion

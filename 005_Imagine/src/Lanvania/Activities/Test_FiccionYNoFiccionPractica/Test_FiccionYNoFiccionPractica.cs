@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.Test_FiccionYNoFiccionPractica
+namespace Imagine.Activities.Test_FiccionYNoFiccionPractica
 {
     
     
@@ -17,9 +17,9 @@ namespace Lanvania.Activities.Test_FiccionYNoFiccionPractica
 	/// fixed count or a language, and FixedSequence takes none.
 	/// </summary>
 	[ AutomationModeAttribute( TestModes.FixedWrong, 1, true ),
-	 AutomationModeAttribute( TestModes.MultipleCorrect, Common.Language.EN, true ),
+	 AutomationModeAttribute( TestModes.MultipleCorrect, QuaviTix.Language.EN, true ),
 	 AutomationModeAttribute( TestModes.FixedCorrect, 1, true ),
-	 AutomationModeAttribute( TestModes.MultipleWrong, Common.Language.EN, true ),
+	 AutomationModeAttribute( TestModes.MultipleWrong, QuaviTix.Language.EN, true ),
 	 AutomationModeAttribute( TestModes.FixedSequence, false ),
 	 AutomationActivityTestAttribute ]
 	
@@ -772,4 +772,4 @@ namespace Lanvania.Activities.Test_FiccionYNoFiccionPractica
         }// ActivityEnd_State
 		#endregion //ActivityStates
 	}// Test_FiccionYNoFiccionPractica
-}// Lanvania.Activities.Test_FiccionYNoFiccionPractica
+}// Imagine.Activities.Test_FiccionYNoFiccionPractica

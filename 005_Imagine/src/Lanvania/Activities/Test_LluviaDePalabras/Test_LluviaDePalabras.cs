@@ -1,15 +1,15 @@
-using Lanvania.Activities.LluviaDePalabras;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.LluviaDePalabras;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.UI;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.UI;
 
-namespace Lanvania.Activities.Test_LluviaDePalabras
+namespace Imagine.Activities.Test_LluviaDePalabras
 {
     /// <summary>
     /// Each AutomationMode attribute registers one test mode this script can run under, some

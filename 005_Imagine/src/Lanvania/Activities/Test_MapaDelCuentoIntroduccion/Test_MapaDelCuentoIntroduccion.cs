@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Lanvania.Activities.MapaDelCuentoIntroduccion;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.MapaDelCuentoIntroduccion;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 
-namespace Lanvania.Activities.Test_MapaDelCuentoIntroduccion
+namespace Imagine.Activities.Test_MapaDelCuentoIntroduccion
 {
     /// <summary>
     /// This script registers for PassLTSOneMinusOne and for PassLTSOne in Spanish; the same clicks

@@ -1,28 +1,29 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities.MapaDelCuentoPractica;
-using Lanvania.Activities.Test_MapaDelCuentoPractica;
-using Lanvania.Automation.Interface;
-using Lanvania.Automation.Interface.Sprites;
+using Imagine.Activities.MapaDelCuentoPractica;
+using Imagine.Activities.Test_MapaDelCuentoPractica;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
+using Imagine.Automation.Interface.Sprites;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Utilities;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Utilities;
 using UnityEngine;
-using Debug = Lanvania.Interface.Framework.Debug;
+using Debug = Imagine.Interface.Framework.Debug;
 
 // 2013-02-15 Test automation was crashing out at exit by having class namespace same as main class (webplayer only)
-namespace Lanvania.Activities.Test_MapaDelCuentoPractica
+namespace Imagine.Activities.Test_MapaDelCuentoPractica
 {
     [AutomationModeAttribute(TestModes.AllIncorrect_2, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.AllCorrect_1, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.Wrong_4, false)]
     [AutomationActivityTestAttribute]
 
-    public class Test_MapaDelCuentoPractica : MapaDelCuentoPractica
+    public class Test_MapaDelCuentoPractica : MapaDelCuentoPractica.MapaDelCuentoPractica
     {
         #region variables
         private int _currentAnswerIndex;

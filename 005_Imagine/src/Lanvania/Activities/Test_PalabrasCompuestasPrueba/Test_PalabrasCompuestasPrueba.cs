@@ -1,14 +1,14 @@
-using Lanvania.Activities.PalabrasCompuestasIntroduccion;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities.PalabrasCompuestasIntroduccion;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 using QuaviTix;
 using System;
 using System.Collections.Generic;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
-namespace Lanvania.Activities.Test_PalabrasCompuestasPrueba
+using Imagine.Automation;
+using Imagine.Automation.Interface;
+namespace Imagine.Activities.Test_PalabrasCompuestasPrueba
 {
 	/// <summary>
 	/// The attributes mark this class as an automated test and list the modes it runs in. POSITIVE
@@ -18,7 +18,7 @@ namespace Lanvania.Activities.Test_PalabrasCompuestasPrueba
 	[AutomationModeAttribute(TestModes.POSITIVE, Language.English, true)]
 	[AutomationModeAttribute(TestModes.NEGATIVE, Language.English, true)]
 	[AutomationActivityTestAttribute]
-	public class Test_PalabrasCompuestasPrueba : Lanvania.Activities.PalabrasCompuestasPrueba.PalabrasCompuestasPrueba
+	public class Test_PalabrasCompuestasPrueba : Imagine.Activities.PalabrasCompuestasPrueba.PalabrasCompuestasPrueba
 	{
 		/// <summary>
 		/// -1 means no state has run yet. Each state handler overwrites it with the interaction it
@@ -38,7 +38,7 @@ namespace Lanvania.Activities.Test_PalabrasCompuestasPrueba
 
 		private readonly IAutomationDetector _automationDetector;
 
-		private readonly Lanvania.Interface.Framework.ILogger _logger;
+		private readonly Imagine.Interface.Framework.ILogger _logger;
 
 		/// <summary>
 		/// Ensures the final result is posted only once. End_State can run its interaction 5 more

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
-using Lanvania.Activities.SilabasPractica;
-using Lanvania.Automation;
-using Lanvania.Automation.Interface;
+using Imagine.Activities.SilabasPractica;
+using Imagine.Automation;
+using Imagine.Automation.Interface;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Primitives;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Primitives;
 using UnityEngine;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using ILogger = Imagine.Interface.Framework.ILogger;
 using Random = UnityEngine.Random;
 
-namespace Lanvania.Activities.Test_SilabasPractica
+namespace Imagine.Activities.Test_SilabasPractica
 {
     [AutomationModeAttribute(TestModes.Interactive, Language.Español, true)]
     [AutomationModeAttribute(TestModes.Development, Language.Español, true)]

@@ -1,13 +1,13 @@
-using Lanvania.Activities.VocabularioDeLecturaIntroduccion;
-using Lanvania.Automation;
+using Imagine.Activities.VocabularioDeLecturaIntroduccion;
+using Imagine.Automation;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum.Automation;
-using Lanvania.Interface.Factory;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum.Automation;
+using Imagine.Interface.Factory;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.Test_VocabularioDeLecturaIntroduccion
+namespace Imagine.Activities.Test_VocabularioDeLecturaIntroduccion
 {
     /// <summary>
     /// Runs only in the modes listed below; KMR and MST type the correct letters, while KML, MCR
@@ -40,7 +40,7 @@ namespace Lanvania.Activities.Test_VocabularioDeLecturaIntroduccion
         /// post-incremented, so the first word logs as WordNumber (1).
         /// </summary>
         private int wordNum = 1;
-        private readonly Lanvania.Interface.Framework.ILogger _logger;
+        private readonly Imagine.Interface.Framework.ILogger _logger;
         /// <summary>
         /// Starts true and is only ever set to false by the letter-state checks; the final value is
         /// sent once from CloseBottle.
@@ -617,7 +617,7 @@ namespace Lanvania.Activities.Test_VocabularioDeLecturaIntroduccion
             {
                 // On touch, the key is found on the on-screen keyboard sprite from the key code of
                 // the character.
-                _automation.Controller.ClickOnSprite(test_keyboardSprite.GetKeyButton(c.ToLanvaniaKeyCode()));
+                _automation.Controller.ClickOnSprite(test_keyboardSprite.GetKeyButton(c.ToImagineKeyCode()));
             }
             else
             {

@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Lanvania.Activities.Book;
-using Lanvania.Activities.Book.Models;
+using Imagine.Activities.Book;
+using Imagine.Activities.Book.Models;
 using QuaviTix;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.DecodableBooks
+namespace Imagine.Activities.DecodableBooks
 {
 
     public partial class DecodableBooks : Activity

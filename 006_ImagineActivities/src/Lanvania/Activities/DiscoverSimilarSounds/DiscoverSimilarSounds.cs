@@ -1,16 +1,16 @@
 #region Using
 
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
 #endregion
 
-namespace Lanvania.Activities.DiscoverSimilarSounds
+namespace Imagine.Activities.DiscoverSimilarSounds
 {
     /// <summary>
     /// Same-sound discovery activity; the shared flow comes from DiscoverAndMeetSimilarSounds and

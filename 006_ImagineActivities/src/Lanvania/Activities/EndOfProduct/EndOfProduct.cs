@@ -1,18 +1,18 @@
 #region Using
 
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Reporting;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
-using When = Lanvania.Interface.Static.When;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Reporting;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
+using When = Imagine.Interface.Static.When;
 
 #endregion
 
-namespace Lanvania.Activities.EndOfProduct
+namespace Imagine.Activities.EndOfProduct
 {
     [ActivityVisibility(ReleaseLevel.Complete, ReleaseVisibility.Internal)]
     [ProductFeature(Product.Level1)]

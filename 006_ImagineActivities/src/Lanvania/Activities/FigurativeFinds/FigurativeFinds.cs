@@ -1,26 +1,26 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Lanvania.Activities.Extensions;
-using Lanvania.Activities.Factories;
+using Imagine.Activities.Extensions;
+using Imagine.Activities.Factories;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface;
-using Lanvania.Interface.Achievements;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Error;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Achievements;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Error;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 using QuaviTix;
 
-namespace Lanvania.Activities.FigurativeFinds
+namespace Imagine.Activities.FigurativeFinds
 {
    [ActivityVisibility(ReleaseLevel.Hidden)]
    [ProductFeature(Product.Fluent)]

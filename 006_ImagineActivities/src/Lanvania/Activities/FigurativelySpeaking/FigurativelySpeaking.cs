@@ -1,17 +1,17 @@
 using System;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.FigurativelySpeaking
+namespace Imagine.Activities.FigurativelySpeaking
 {
     #region Activity - Class
 

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Lanvania.Activities.Framework;
+using Imagine.Activities.Framework;
 using QuaviTix;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 using Color=QuaviTix.Color;
-using Lanvania.Interface.Attributes;
+using Imagine.Interface.Attributes;
 
-namespace Lanvania.Activities.FireBall
+namespace Imagine.Activities.FireBall
 {
     [ProductFeature(new[] { Product.PlayMaker })]
     [ActivityVisibility(ReleaseLevel.CAD_III, ReleaseVisibility.Invisible)]

@@ -1,7 +1,7 @@
 using System;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	/// <summary>
 	/// Carries the audio that belongs to a caption.

@@ -2,14 +2,14 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using QuaviTix.Extensions;
-using Lanvania.Interface;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface;
+using Imagine.Interface.Event;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	using QuaviTix;
 

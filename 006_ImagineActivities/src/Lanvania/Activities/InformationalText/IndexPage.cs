@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	/// <summary>
 	/// Page that shows an "Index" title followed by one text line per newline-separated line of the

@@ -1,6 +1,6 @@
 using QuaviTix;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	public static class PageDefaults
 	{
@@ -11,8 +11,8 @@ namespace Lanvania.Activities.InformationalText
 		/// Top-left corners of the left and right pages: 35 + 355 = 390, so there is a 20-pixel
 		/// gutter before 410.
 		/// </summary>
-		public static readonly Point DEFAULT_LEFT_PAGE_UL = new Common.Point(35, 13);
-		public static readonly Point DEFAULT_RIGHT_PAGE_UL = new Common.Point(410, 13);
+		public static readonly Point DEFAULT_LEFT_PAGE_UL = new QuaviTix.Point(35, 13);
+		public static readonly Point DEFAULT_RIGHT_PAGE_UL = new QuaviTix.Point(410, 13);
 
 		public static readonly Color TEXT_COLOR = new Color(255, 145, 0, 255);
 	}

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	/// <summary>
 	/// Holds no data; the event type alone is the message.

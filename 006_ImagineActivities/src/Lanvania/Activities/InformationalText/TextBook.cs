@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.TextBook;
-using Lanvania.Interface;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities.TextBook;
+using Imagine.Interface;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	/// <summary>
 	/// Two-page book: left and right readable pages, plus ToC, glossary and index pages shown on
@@ -169,7 +169,7 @@ namespace Lanvania.Activities.InformationalText
 			}
 		}
 
-		private List<TextBookImage> CreateVisualAids (List<IGraphic> graphics, List<Common.Point> locations, List<string> captions)
+		private List<TextBookImage> CreateVisualAids (List<IGraphic> graphics, List<QuaviTix.Point> locations, List<string> captions)
 		{
 			var images = new List<TextBookImage>();
 			for (int i = 0; i < graphics.Count; i++) {
@@ -184,7 +184,7 @@ namespace Lanvania.Activities.InformationalText
 		private TextBookImage CreateChart (IGraphic chart)
 		{
 			// An all-default ChartLoc means the book has no chart, and _chart stays null.
-			if (Data.ChartLoc != new Common.Point()) {
+			if (Data.ChartLoc != new QuaviTix.Point()) {
 				var image = new TextBookImage (_activity, chart, null, true);
 				image.PageLocation = Data.ChartLoc;
 				image.Visible = false;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Lanvania.Activities.TextBook;
+using Imagine.Activities.TextBook;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	/// <summary>
 	/// Headings are stored as single strings tagged with &lt;h1&gt; or &lt;h2&gt;.

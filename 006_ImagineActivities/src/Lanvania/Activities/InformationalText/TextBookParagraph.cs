@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.InformationalText
+namespace Imagine.Activities.InformationalText
 {
 	public class TextBookParagraph : IDisposable
 	{
@@ -15,12 +15,12 @@ namespace Lanvania.Activities.InformationalText
 		/// </summary>
 		private const double FONT_TO_PIXEL_RATIO = 1.3333333333333333;
 
-		private const Common.FontFamily BOLD_FONT = Common.FontFamily.Bold;
-		private const Common.FontFamily NORMAL_FONT = Common.FontFamily.Normal;
+		private const QuaviTix.FontFamily BOLD_FONT = QuaviTix.FontFamily.Bold;
+		private const QuaviTix.FontFamily NORMAL_FONT = QuaviTix.FontFamily.Normal;
 
 		private readonly Activity _activity;
 		private int _fontSize;
-		private Common.FontFamily _font;
+		private QuaviTix.FontFamily _font;
 		private readonly ReadablePage _parentPage;
 		private string _taggedText;
 		private string _plainText;
@@ -49,7 +49,7 @@ namespace Lanvania.Activities.InformationalText
 
 		public List<IText> Texts { get; private set; }
 
-		public Common.Point Location
+		public QuaviTix.Point Location
 		{
 			get
 			{
@@ -58,7 +58,7 @@ namespace Lanvania.Activities.InformationalText
 					return Texts[0].Location;
 				}
 				// Far off-screen point returned when no text lines exist yet.
-				return new Common.Point(-10000, -10000);
+				return new QuaviTix.Point(-10000, -10000);
 			}
 		}
 
@@ -163,7 +163,7 @@ namespace Lanvania.Activities.InformationalText
 
 			// Each aid's area is padded by 8 pixels on the left, 10 on the right and 4 above and
 			// below, so text keeps a margin around it.
-			var visualAidRects = visualAids.Select(image => new Common.Rect(image.PageLocation.X - 8, image.PageLocation.Y - 4,
+			var visualAidRects = visualAids.Select(image => new QuaviTix.Rect(image.PageLocation.X - 8, image.PageLocation.Y - 4,
 				image.Width + 18, image.Height + 8)).ToList();
 
 			// Puts one line box in place per pass and fills it with all the remaining text.
@@ -185,8 +185,8 @@ namespace Lanvania.Activities.InformationalText
 				}
 
 				paraText.Width = rect.Width + rightIndent;
-				paraText.Location = new Common.Point(rect.X, rect.Y);
-				paraText.SetColor(Common.Colors.Black);
+				paraText.Location = new QuaviTix.Point(rect.X, rect.Y);
+				paraText.SetColor(QuaviTix.Colors.Black);
 				paraText.FontSize = _fontSize;
 				paraText.FontFamily = _font;
 				paraText.SetText(remainingText);
@@ -216,14 +216,14 @@ namespace Lanvania.Activities.InformationalText
 		/// test runs again. A line that only overlaps an aid in part is narrowed by the first such
 		/// aid's width.
 		/// </summary>
-		private Common.Rect CalculateBoxDimensions(double startingX, double startingY, List<Common.Rect> imageRects, double lineHeight)
+		private QuaviTix.Rect CalculateBoxDimensions(double startingX, double startingY, List<QuaviTix.Rect> imageRects, double lineHeight)
 		{
 			var width = _parentPage.Background.Width - startingX - 4;
 			var height = lineHeight;
 
-			var rect = new Common.Rect(startingX, startingY, width, height);
+			var rect = new QuaviTix.Rect(startingX, startingY, width, height);
 
-			var point = new Common.Point(startingX, startingY);
+			var point = new QuaviTix.Point(startingX, startingY);
 
 			var visibleImageRect = IsFirstCharInRect(point, imageRects, lineHeight);
 
@@ -242,7 +242,7 @@ namespace Lanvania.Activities.InformationalText
 			return rect;
 		}
 
-		private Common.Rect? IsVerticalConflict(double startingY, double lineHeight, IEnumerable<Common.Rect> images)
+		private QuaviTix.Rect? IsVerticalConflict(double startingY, double lineHeight, IEnumerable<QuaviTix.Rect> images)
 		{
 			foreach (var image in images.Select(image => new {
 				image,
@@ -256,9 +256,9 @@ namespace Lanvania.Activities.InformationalText
 			return null;
 		}
 
-		private Common.Rect? IsFirstCharInRect(Common.Point p, IEnumerable<Common.Rect> rects, double lineHeight)
+		private QuaviTix.Rect? IsFirstCharInRect(QuaviTix.Point p, IEnumerable<QuaviTix.Rect> rects, double lineHeight)
 		{
-			foreach (var rect in rects.Where(rect => rect.Contains(p) || rect.Contains(new Common.Point(p.X, p.Y + lineHeight)))) {
+			foreach (var rect in rects.Where(rect => rect.Contains(p) || rect.Contains(new QuaviTix.Point(p.X, p.Y + lineHeight)))) {
 				return rect;
 			}
 			return null;

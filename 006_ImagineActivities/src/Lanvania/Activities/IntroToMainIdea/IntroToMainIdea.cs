@@ -1,28 +1,26 @@
-using Lanvania.Activity;
-using Lanvania.Event;
-using Lanvania.Interface;
-using Lanvania.Interface.Activity;
-using Lanvania.Interface.Audio;
-using Lanvania.Interface.Component;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities;
+using Imagine.Interface.Event;
+using Imagine.Interface;
+using Imagine.Interface.Activity;
+using Imagine.Interface.Audio;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 using QuaviTix;
-using Lanvania.Map;
-using Lanvania.Interface.Maps;
-using Lanvania.Interface.Tools;
-using Lanvania.Interface.Component.CMS;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Static;
-using Lanvania.Interface.Media.Audio;
-using Lanvania.Interface.Graphics;
+using Imagine.Map;
+using Imagine.Interface.Maps;
+using Imagine.Interface.Tools;
+using Imagine.Interface.Component.CMS;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Static;
+using Imagine.Interface.Media.Audio;
+using Imagine.Interface.Graphics;
 
-using Lanvania.Interface.Manager;
+using Imagine.Interface.Manager;
 
-namespace Lanvania.Activities.IntroToMainIdea
+namespace Imagine.Activities.IntroToMainIdea
 {
-    [ActivityVisibility(ReleaseLevel.Beta)]
-    [ProductFeature(Product.KinderGarten)]
     public partial class IntroToMainIdea : Activity
     {
         #region State 2

@@ -2,26 +2,26 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Timers;
-using Lanvania.Activities.Generic;
+using Imagine.Activities.Generic;
 using QuaviTix;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Classes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.ManagedComponents;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Objects;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
-using Lanvania.Interface.Tracker;
-using Lanvania.Interface.Tracker.Events;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Classes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.ManagedComponents;
+using Imagine.Interface.Media;
+using Imagine.Interface.Objects;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
+using Imagine.Interface.Tracker;
+using Imagine.Interface.Tracker.Events;
 using Timer = System.Timers.Timer;
 
-namespace Lanvania.Activities.LetsTalk {
+namespace Imagine.Activities.LetsTalk {
     /// <summary>
-    /// This Activity introduces a new way of working with Lanvania.
+    /// This Activity introduces a new way of working with Imagine.
     /// </summary>
     [ProductFeature(Product.Demo)]
     [ActivityVisibility(ReleaseLevel.Production, ReleaseVisibility.ReadyForValidation6)]

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.MonsterBlend
+namespace Imagine.Activities.MonsterBlend
 {
     /// <summary>
     /// Reads blending questions from dynamic data and turns them into question objects, one dataset

@@ -1,14 +1,14 @@
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.MonsterBlend
+namespace Imagine.Activities.MonsterBlend
 {
     /// <summary>
     /// One screen of the blending game: background, cloud, plate, a rock per sound, three draggable

@@ -1,19 +1,19 @@
-using Lanvania.Activities.MegaMazels;
+using Imagine.Activities.MegaMazels;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Sprites.DrawingElements;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Sprites.DrawingElements;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvania.Activities.MultiDecoder
+namespace Imagine.Activities.MultiDecoder
 {
     /// <summary>
     /// Syllable-division game built on MegaMazels: four robot choices, and a single skill is scored

@@ -1,10 +1,10 @@
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-namespace Lanvania.Activities.MultiDecoder
+namespace Imagine.Activities.MultiDecoder
 {
     public class MultiDecoderDataProvider
     {

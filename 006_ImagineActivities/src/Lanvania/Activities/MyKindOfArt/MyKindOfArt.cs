@@ -1,22 +1,22 @@
-namespace Lanvania.Activities.MyKindOfArt
+namespace Imagine.Activities.MyKindOfArt
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
 
-    using Lanvania.Activities.Book;
-    using Lanvania.Activities.Extensions;
+    using Imagine.Activities.Book;
+    using Imagine.Activities.Extensions;
     using QuaviTix;
     using QuaviTix.DynamicDataPOCOs;
 
-    using Lanvania.Interface;
-    using Lanvania.Interface.Attributes;
-    using Lanvania.Interface.Enum;
-    using Lanvania.Interface.Event;
-    using Lanvania.Interface.Manager;
-    using Lanvania.Interface.Primitives;
-    using Lanvania.Interface.Sprites;
-    using Lanvania.Interface.Static;
+    using Imagine.Interface;
+    using Imagine.Interface.Attributes;
+    using Imagine.Interface.Enum;
+    using Imagine.Interface.Event;
+    using Imagine.Interface.Manager;
+    using Imagine.Interface.Primitives;
+    using Imagine.Interface.Sprites;
+    using Imagine.Interface.Static;
 
     [ActivityVisibility(ReleaseLevel.Fill, ReleaseVisibility.All)]
     [ProductFeature(Product.A)]

@@ -2,21 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Extensions;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.NameThatWord
+namespace Imagine.Activities.NameThatWord
 {
     [ActivitySequenceName("VocabularyReview")]
     [ActivityVisibility(ReleaseLevel.STABLE, ReleaseVisibility.EXTERNAL)]

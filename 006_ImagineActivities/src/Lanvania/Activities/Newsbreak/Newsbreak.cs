@@ -4,24 +4,24 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Extensions;
 using QuaviTix.Interfaces;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
 
 #endregion
 
-namespace Lanvania.Activities.Newsbreak
+namespace Imagine.Activities.Newsbreak
 {
     //All activity classes must extend the Activity base class in order to work properly
     //with the QAAS framework

@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.WireEntities;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.WireEntities;
 
-namespace Lanvania.Activities.PreAndPlacementTest
+namespace Imagine.Activities.PreAndPlacementTest
 {
     /// <summary>
     /// Implements the special UI look for Lexile Test questions.

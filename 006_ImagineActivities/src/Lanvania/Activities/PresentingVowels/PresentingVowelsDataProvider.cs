@@ -1,8 +1,8 @@
 using System;
 using QuaviTix.DynamicDataPOCOs.English;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.PresentingVowels
+namespace Imagine.Activities.PresentingVowels
 {
     public class PresentingVowelsDataProvider
     {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using System.Text.RegularExpressions;
 
-namespace Lanvania.Activities.ProveThePoint
+namespace Imagine.Activities.ProveThePoint
 {
     /// <summary>
     /// Data provider class to handle the loading and manipulation of test data for the Prove the Point activity.

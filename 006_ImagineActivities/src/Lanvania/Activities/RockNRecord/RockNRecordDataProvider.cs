@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.RockNRecord
+namespace Imagine.Activities.RockNRecord
 {
     /// <summary>
     /// Builds RockNRecordData for one dataset from the JSON held by the shared dynamic data

@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using Lanvania.Activities.Dependencies;
+using Imagine.Activities.Dependencies;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 
-namespace Lanvania.Activities.RockNTalk
+namespace Imagine.Activities.RockNTalk
 {
     /// <summary>
     /// Each numbered state runs its Interaction cases in order; a case that calls WaitFor holds the

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.RockNTalk
+namespace Imagine.Activities.RockNTalk
 {
     /// <summary>
     /// Builds RockNTalkData for one dataset from the JSON held by the shared dynamic data provider.

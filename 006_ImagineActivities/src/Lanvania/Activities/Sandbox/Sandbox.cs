@@ -1,9 +1,9 @@
-using Lanvania.Activities.Dependencies;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
+using Imagine.Activities.Dependencies;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
 
-namespace Lanvania.Activities.Sandbox
+namespace Imagine.Activities.Sandbox
 {
     /// <summary>
     /// The all-bits product value marks the activity for every product; visibility is limited to

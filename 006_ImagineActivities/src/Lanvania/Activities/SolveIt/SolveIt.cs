@@ -3,20 +3,20 @@ using System.Linq;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs.English;
 using QuaviTix.Extensions;
-using Lanvania.Interface;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Activities.SolveIt.Utilities;
+using Imagine.Interface;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Activities.SolveIt.Utilities;
 using System;
 
-namespace Lanvania.Activities.SolveIt
+namespace Imagine.Activities.SolveIt
 {
     [ActivityVisibility(ReleaseLevel.Ga, ReleaseVisibility.ShowFullyInApp)]
     [ProductFeature(Product.Lti)]

@@ -1,8 +1,8 @@
 using System.Globalization;
 using System.Linq;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.SpellBallShowdown
+namespace Imagine.Activities.SpellBallShowdown
 {
     /// <summary>
     /// Be sure to feed the db and call the GetWordsForDataSetJson method
@@ -30,14 +30,14 @@ namespace Lanvania.Activities.SpellBallShowdown
         /// <summary>
         /// Get words for a data set differentiation.
         /// </summary>
-        public Common.DynamicDataPOCOs.SpellBallData[] GetWordsForDataSetJson(int dataSetNum)
+        public QuaviTix.DynamicDataPOCOs.SpellBallData[] GetWordsForDataSetJson(int dataSetNum)
         {
             // The set is looked up by its number written with the invariant culture, so the key
             // never depends on the machine's regional settings.
             var json5 = _dynamicDataProvider.Get<System.Collections.Generic.Dictionary<string, object>>(dataSetNum.ToString(CultureInfo.InvariantCulture));
             // A set without "Words", or a word lacking "Word" or "Letters", throws rather than
             // being skipped; non-string values fail the casts.
-            var data = _dynamicDataProvider.ToArrayOfDictionaries(json5["Words"]).Select(x => new Common.DynamicDataPOCOs.SpellBallData{Word = (string)x["Word"], Letters = (string)x["Letters"]}).ToArray();
+            var data = _dynamicDataProvider.ToArrayOfDictionaries(json5["Words"]).Select(x => new QuaviTix.DynamicDataPOCOs.SpellBallData{Word = (string)x["Word"], Letters = (string)x["Letters"]}).ToArray();
             return data;
         }
     }

@@ -3,13 +3,13 @@ using System.Linq;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
-using Lanvania.Interface;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.StoryCircles
+namespace Imagine.Activities.StoryCircles
 {
     /// <summary>
     /// One area of the diagram: its background, its highlight overlay, one or two icons, and two or

@@ -3,16 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs.English;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.SyllableDrop
+namespace Imagine.Activities.SyllableDrop
 {
     /// <summary>
     /// Question flow runs through numbered states. Each state method is called once per interaction

@@ -1,11 +1,11 @@
 using System;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Factory;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Factory;
 using QuaviTix;
 using QuaviTix.Extensions;
 
-namespace Lanvania.Activities.TimeSeekers
+namespace Imagine.Activities.TimeSeekers
 {
     /// <summary>
     /// Word tile that can be dragged; on release its text slides back and settles onto the button

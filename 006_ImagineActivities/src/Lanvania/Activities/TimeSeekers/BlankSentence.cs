@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Factory;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Factory;
 
-namespace Lanvania.Activities.TimeSeekers
+namespace Imagine.Activities.TimeSeekers
 {
     /// <summary>
     /// Sentence shown with a blank, with word-by-word highlighting of the completed sentence and a

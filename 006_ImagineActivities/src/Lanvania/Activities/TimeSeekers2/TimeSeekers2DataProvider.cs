@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.TimeSeekers2
+namespace Imagine.Activities.TimeSeekers2
 {
     /// <summary>
     /// Builds a typed dataset record from the dictionaries the dynamic data provider returns for

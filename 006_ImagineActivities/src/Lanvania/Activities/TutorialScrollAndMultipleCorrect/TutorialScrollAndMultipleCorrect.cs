@@ -1,21 +1,21 @@
 using System.Collections.Generic;
 using QuaviTix.Extensions;
-using Lanvania.Interface;
-using Lanvania.Activities.ReadingAce;
-using Lanvania.Activities.ReadingAce.QuestionManagers;
-using Lanvania.Activities.UIUtilities;
+using Imagine.Interface;
+using Imagine.Activities.ReadingAce;
+using Imagine.Activities.ReadingAce.QuestionManagers;
+using Imagine.Activities.UIUtilities;
 using System;
 using QuaviTix;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Components;
+using Imagine.Interface.Event;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
-namespace Lanvania.Activities.TutorialScrollAndMultipleCorrect
+namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 {
 	[ActivityVisibility(ReleaseLevel.development, default(ReleaseVisibility))]
 	public class TutorialScrollAndMultipleCorrect : Activity

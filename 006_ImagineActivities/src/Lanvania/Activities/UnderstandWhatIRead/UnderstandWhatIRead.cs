@@ -2,25 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Lanvania.Activities;
-using Lanvania.Activities.Activities.UnderstandWhatIRead;
-using Lanvania.Activities.Book;
+using Imagine.Activities;
+using Imagine.Activities.Activities.UnderstandWhatIRead;
+using Imagine.Activities.Book;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 using Debug = System.Diagnostics.Debug;
 using FontFamily = QuaviTix.FontFamily;
 
-namespace Lanvania.Activities.UnderstandWhatIRead
+namespace Imagine.Activities.UnderstandWhatIRead
 {
 	[ActivityVisibility(ReleaseLevel.A, ReleaseVisibility.Web)]
 	[ProductFeature(Product.ES)]

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Activities.UnderwaterAdventure
+namespace Imagine.Activities.UnderwaterAdventure
 {
 	/// <summary>
 	/// Turns dataset JSON from the dynamic data provider into typed letter-set objects; each call

@@ -1,14 +1,14 @@
-using Lanvania.Activities.ActivityMenu;
-using Lanvania.Activities.Framework;
-using Lanvania.Framework;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
+using Imagine.Activities.ActivityMenu;
+using Imagine.Activities.Framework;
+using Imagine.Framework;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 
-namespace Lanvania.Activities.UnityReviewMenu
+namespace Imagine.Activities.UnityReviewMenu
 {
 	[ActivityVisibility(ReleaseLevel.Production, ReleaseVisibility.Hidden)]
 	[ProductFeature(Product.Unity)]

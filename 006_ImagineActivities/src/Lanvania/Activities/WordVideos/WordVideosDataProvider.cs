@@ -1,13 +1,13 @@
 using System;
 using QuaviTix;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 using System.Collections.Generic;
-using Lanvania.Interface;
+using Imagine.Interface;
 using System.Linq;
 using System.Globalization;
 using QuaviTix.DynamicDataPOCOs;
 
-namespace Lanvania.Activities.WordVideos
+namespace Imagine.Activities.WordVideos
 {
     public class WordVideosDataProvider
     {

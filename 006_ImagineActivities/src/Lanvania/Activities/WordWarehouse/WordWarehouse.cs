@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.Effects;
 using QuaviTix.Ink.Extensions;
-using Lanvania.Interface.Attributes;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using Imagine.Interface.Static;
 using Language = QuaviTix.Language;
 
-namespace Lanvania.Activities.WordWarehouse
+namespace Imagine.Activities.WordWarehouse
 {
 	[ProductFeature(Product = Product.Core)]
 	[ActivityVisibility(releaseLevel = ReleaseLevel.Released, visibility = ReleaseVisibility.Visible)]

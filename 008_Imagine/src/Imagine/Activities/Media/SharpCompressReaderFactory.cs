@@ -1,7 +1,7 @@
 using System.IO;
 using QuaviTix;
 using SharpCompress.Common;
-using SharpCompress.Reader;
+using SharpCompress.Readers;
 
 namespace Imagine.Activities.Media
 {
@@ -22,7 +22,7 @@ namespace Imagine.Activities.Media
         {
             // KeepStreamsOpen leaves the archive stream open, so the caller keeps ownership and
             // must close it; MediaUnarchiver does this with its using block.
-            var reader = ReaderFactory.Open(archive, Options.KeepStreamsOpen);
+            var reader = ReaderFactory.Open(archive, new ReaderOptions { LeaveStreamOpen = true });
 
             return new SharpCompressReader(_localMediaDirectory, reader, _file, _directory);
         }

@@ -56,7 +56,7 @@ namespace Imagine.Activities.PopupWindow
 		public Uniject.CheckBox EnableHttps;
 		public Uniject.CheckBox DebugLogging;
 		
-		public PreferencesWindow(Interface.Primitives.IPreferences preferences, Common.Rect screenRect, float screenWidth, float screenHeight, IApplication application)
+		public PreferencesWindow(Interface.Primitives.IPreferences preferences, QuaviTix.Rect screenRect, float screenWidth, float screenHeight, IApplication application)
 		{
 			_preferences = preferences;
 
@@ -78,13 +78,13 @@ namespace Imagine.Activities.PopupWindow
 			// The window is inset by a tenth of the screen on each side and offset by the screen
 			// rectangle's origin. For example, with a 1000x600 screen, left=100, bottom=60,
 			// width=800 and height=480.
-			Rect = new Common.Rect(left + screenRect.Left, bottom + screenRect.Top, width, height);
+			Rect = new QuaviTix.Rect(left + screenRect.Left, bottom + screenRect.Top, width, height);
 			Content = new GuiContent() { Text = "Preferences" };
 
 			EngineLabel = new Label
 			{
 				Content = new GuiContent {Text = "Engine Address"},
-				Rect = new Common.Rect(spacingLength, heightile, titleLabelWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(spacingLength, heightile, titleLabelWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(EngineLabel);
@@ -92,7 +92,7 @@ namespace Imagine.Activities.PopupWindow
 			EngineAddress = new TextField
 			{
 				Text = _preferences.GetString("EngineAddress"),
-				Rect = new Common.Rect(EngineLabel.Rect.Right + spacingLength, EngineLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(EngineLabel.Rect.Right + spacingLength, EngineLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(EngineAddress);
@@ -100,7 +100,7 @@ namespace Imagine.Activities.PopupWindow
 			CloudSiteCodeLabel = new Label
 			{
 				Content = new GuiContent { Text = "Cloud Site Code" },
-				Rect = new Common.Rect(spacingLength, EngineAddress.Rect.Bottom, titleLabelWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(spacingLength, EngineAddress.Rect.Bottom, titleLabelWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(CloudSiteCodeLabel);
@@ -108,7 +108,7 @@ namespace Imagine.Activities.PopupWindow
 			CloudSiteCode = new TextField
 			{
 				Text = _preferences.GetString("CloudSiteCode"),
-				Rect = new Common.Rect(CloudSiteCodeLabel.Rect.Right + spacingLength, CloudSiteCodeLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(CloudSiteCodeLabel.Rect.Right + spacingLength, CloudSiteCodeLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(CloudSiteCode);
@@ -116,7 +116,7 @@ namespace Imagine.Activities.PopupWindow
 			CachingModeLabel = new Label
 			{
 				Content = new GuiContent { Text = "Caching Mode" },
-				Rect = new Common.Rect(spacingLength, CloudSiteCodeLabel.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(spacingLength, CloudSiteCodeLabel.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(CachingModeLabel);
@@ -131,7 +131,7 @@ namespace Imagine.Activities.PopupWindow
 			// wrong item.
 			CachingModeList = new SelectionList(GetCachingOptions())
 			{
-				Rect = new Common.Rect(CachingModeLabel.Rect.Right + spacingLength, CachingModeLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(CachingModeLabel.Rect.Right + spacingLength, CachingModeLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Enabled = true,
 				SelectedIndex = (int)cachingMode,
 				Columns = 3
@@ -141,7 +141,7 @@ namespace Imagine.Activities.PopupWindow
 			MenuLanguageLabel = new Label
 			{
 				Content = new GuiContent {Text = "Menu Language"},
-				Rect = new Common.Rect(spacingLength, CachingModeLabel.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
+				Rect = new QuaviTix.Rect(spacingLength, CachingModeLabel.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
 				Enabled = true
 			};
 			Children.Add(MenuLanguageLabel);
@@ -163,7 +163,7 @@ namespace Imagine.Activities.PopupWindow
 			// The rows below are placed from its bottom.
 			MenuLanguageList = new SelectionList(languageOptions)
 			{
-				Rect = new Common.Rect(MenuLanguageLabel.Rect.Right + spacingLength, CachingModeLabel.Rect.Bottom + spacingLength, fieldWidth,
+				Rect = new QuaviTix.Rect(MenuLanguageLabel.Rect.Right + spacingLength, CachingModeLabel.Rect.Bottom + spacingLength, fieldWidth,
 				                       tileHeight * 2),
 				Name = "LanguageSelectionList",
 				Enabled = true,
@@ -175,7 +175,7 @@ namespace Imagine.Activities.PopupWindow
 			ProductModeLabel = new Label
 			{
 				Content = new GuiContent {Text = "Product Mode"},
-				Rect = new Common.Rect(spacingLength, MenuLanguageList.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight * 2),
+				Rect = new QuaviTix.Rect(spacingLength, MenuLanguageList.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight * 2),
 				Enabled = true
 			};
 			Children.Add(ProductModeLabel);
@@ -183,7 +183,7 @@ namespace Imagine.Activities.PopupWindow
 			var productOptions = GetProductModes();
 			ProductModeList = new SelectionList(productOptions)
 			{
-				Rect = new Common.Rect(ProductModeLabel.Rect.Right + spacingLength, ProductModeLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(ProductModeLabel.Rect.Right + spacingLength, ProductModeLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Name = "ProductSelectionList",
 				Enabled = true,
 				SelectedIndex = (int)productMode,
@@ -197,7 +197,7 @@ namespace Imagine.Activities.PopupWindow
 			AlternateProductLabel = new Label
 			{
 				Content = new GuiContent { Text = "Other Product" },
-				Rect = new Common.Rect(spacingLength, ProductModeList.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
+				Rect = new QuaviTix.Rect(spacingLength, ProductModeList.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
 				Enabled = true
 			};
 			Children.Add(AlternateProductLabel);
@@ -205,7 +205,7 @@ namespace Imagine.Activities.PopupWindow
 			AlternateProduct = new TextField
 			{
 				Text = _preferences.GetString("AlternateProduct"),
-				Rect = new Common.Rect(AlternateProductLabel.Rect.Right + spacingLength, AlternateProductLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(AlternateProductLabel.Rect.Right + spacingLength, AlternateProductLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Enabled = true
 			};
 			Children.Add(AlternateProduct);
@@ -213,7 +213,7 @@ namespace Imagine.Activities.PopupWindow
 			MenuSupportLabel = new Label
 			{
 				Content = new GuiContent { Text = "Menu Support" },
-				Rect = new Common.Rect(spacingLength, AlternateProduct.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
+				Rect = new QuaviTix.Rect(spacingLength, AlternateProduct.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
 				Enabled = true
 			};
 			Children.Add(MenuSupportLabel);
@@ -225,7 +225,7 @@ namespace Imagine.Activities.PopupWindow
 
 			MenuSupportList = new SelectionList(GetLanguageSupportOptions())
 			{
-				Rect = new Common.Rect(MenuSupportLabel.Rect.Right + spacingLength, MenuSupportLabel.Rect.Y, fieldWidth, tileHeight / 2),
+				Rect = new QuaviTix.Rect(MenuSupportLabel.Rect.Right + spacingLength, MenuSupportLabel.Rect.Y, fieldWidth, tileHeight / 2),
 				Enabled = true,
 				SelectedIndex = (int) menuSupportOption,
 				Columns = 3
@@ -234,7 +234,7 @@ namespace Imagine.Activities.PopupWindow
 
 			EnableHttps = new CheckBox("Enable HTTPS")
 			{
-				Rect = new Common.Rect(spacingLength, MenuSupportLabel.Rect.Bottom + spacingLength, titleLabelWidth + 40f, tileHeight / 2),
+				Rect = new QuaviTix.Rect(spacingLength, MenuSupportLabel.Rect.Bottom + spacingLength, titleLabelWidth + 40f, tileHeight / 2),
 				Enabled = true,
 				Checked = _preferences.GetBoolean("EnableHttps")
 			};
@@ -242,7 +242,7 @@ namespace Imagine.Activities.PopupWindow
 
 			DebugLogging = new CheckBox("Send logs to server")
 			{
-				Rect = new Common.Rect(spacingLength, EnableHttps.Rect.Bottom + spacingLength, titleLabelWidth + 40f, tileHeight / 2),
+				Rect = new QuaviTix.Rect(spacingLength, EnableHttps.Rect.Bottom + spacingLength, titleLabelWidth + 40f, tileHeight / 2),
 				Enabled = true,
 				Checked = _preferences.GetBoolean("DebugLogging")
 			};
@@ -251,7 +251,7 @@ namespace Imagine.Activities.PopupWindow
 			PersistentDataLabel = new Label
 			{
 				Content = new GuiContent { Text = "Persistent Data Path:" },
-				Rect = new Common.Rect(spacingLength, DebugLogging.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
+				Rect = new QuaviTix.Rect(spacingLength, DebugLogging.Rect.Bottom + spacingLength, titleLabelWidth, tileHeight),
 				Enabled = true
 			};
 			Children.Add(PersistentDataLabel);
@@ -259,7 +259,7 @@ namespace Imagine.Activities.PopupWindow
 			PersistentDataPath = new Label
 			{
 				Content = new GuiContent { Text = application.PersistentDataPath },
-				Rect = new Common.Rect(PersistentDataLabel.Rect.Right + spacingLength, PersistentDataLabel.Rect.Top, fieldWidth, tileHeight),
+				Rect = new QuaviTix.Rect(PersistentDataLabel.Rect.Right + spacingLength, PersistentDataLabel.Rect.Top, fieldWidth, tileHeight),
 				Enabled = true
 			};
 			Children.Add(PersistentDataPath);
@@ -268,7 +268,7 @@ namespace Imagine.Activities.PopupWindow
 						{
 							Name = "SaveButton",
 							Content = new GuiContent {Text = "Save"},
-							Rect = new Common.Rect(CloseButton.Rect.Left - (CloseButton.Rect.Width), CloseButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
+							Rect = new QuaviTix.Rect(CloseButton.Rect.Left - (CloseButton.Rect.Width), CloseButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
 							Enabled = true
 						};
 			Children.Add(SaveButton);
@@ -277,7 +277,7 @@ namespace Imagine.Activities.PopupWindow
 									{
 										Name = "ClearPreferencesButton",
 										Content = new GuiContent {Text = "ClearPrefs"},
-										Rect = new Common.Rect(spacingLength, CloseButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
+										Rect = new QuaviTix.Rect(spacingLength, CloseButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
 										Enabled = true
 									};
 			Children.Add(ClearPreferencesButton);
@@ -286,7 +286,7 @@ namespace Imagine.Activities.PopupWindow
 								{
 									Name = "ClearLogsButton",
 									Content = new GuiContent {Text = "Clear Logs"},
-									Rect = new Common.Rect(ClearPreferencesButton.Rect.Right + spacingLength, ClearPreferencesButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
+									Rect = new QuaviTix.Rect(ClearPreferencesButton.Rect.Right + spacingLength, ClearPreferencesButton.Rect.Y, CloseButton.Rect.Width, CloseButton.Rect.Height),
 									Enabled = true
 								};
 			Children.Add(ClearLogsToUpload);

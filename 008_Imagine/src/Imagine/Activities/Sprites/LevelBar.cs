@@ -241,7 +241,7 @@ namespace Imagine.Activities.Sprites
 
                 _levelNum.TextAlignment = TextAlignment.Center;
                 _levelNum.CenterOnParent();
-                _levelNum.SetColor(Common.Colors.Goldenrod);
+                _levelNum.SetColor(QuaviTix.Colors.Goldenrod);
                 _levelNum.Visible = true;
                 _levelNum.FontSize = 22;
                 

@@ -23,13 +23,13 @@ namespace Imagine.Activities.Sprites
         /// <summary>
         /// Width, height and location are set from rect after the sprite is constructed.
         /// </summary>
-        public IRectangleSprite Create(Common.Rect rect, ISprite parent = null)
+        public IRectangleSprite Create(QuaviTix.Rect rect, ISprite parent = null)
         {
             return new RectangleSprite(parent, _rectangleControllerFactory.Create(), LayoutManager, _flashManager, TweenFactory, StateManager)
             {
                 Width = rect.Width,
                 Height = rect.Height,
-                Location = new Common.Point(rect.X, rect.Y)
+                Location = new QuaviTix.Point(rect.X, rect.Y)
             };
         }
 

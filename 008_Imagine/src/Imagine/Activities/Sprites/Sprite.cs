@@ -3,8 +3,8 @@ namespace Imagine.Activities.Sprites
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Common;
-    using Common.Extensions;
+    using QuaviTix;
+    using QuaviTix.Extensions;
     using Interface.Enum;
     using Interface.Event;
     using Interface.Framework;
@@ -13,10 +13,10 @@ namespace Imagine.Activities.Sprites
     using Interface.Sprites;
     using Uniject.ActivityFramework;
     using Uniject.Impl;
-    using Color = Common.Color;
+    using Color = QuaviTix.Color;
     using EventArgs = System.EventArgs;
-    using Point = Common.Point;
-    using Rect = Common.Rect;
+    using Point = QuaviTix.Point;
+    using Rect = QuaviTix.Rect;
 
     public abstract class Sprite : IDisposable, ISprite, IVisibleComponent
     {

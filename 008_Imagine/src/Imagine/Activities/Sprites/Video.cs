@@ -8,7 +8,7 @@ namespace Imagine.Activities.Sprites
 	using Imagine.Interface.Sprites;
 	using Uniject;
 	using Media;
-	using Common.Extensions;
+	using QuaviTix.Extensions;
 
 	/// <summary>
 	/// Only one undisposed Video may exist at a time. _numInitialized counts them across all

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.Activities.Media.AudioFiles;
-using ILogger = Lanvania.Interface.Framework.ILogger;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.Activities.Media.AudioFiles;
+using ILogger = Imagine.Interface.Framework.ILogger;
 
-namespace Lanvania.Activities.Media
+namespace Imagine.Activities.Media
 {
     public class AudioManager : ComponentBase, IAudioManager
     {

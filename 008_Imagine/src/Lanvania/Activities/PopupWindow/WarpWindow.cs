@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
 using QuaviTix;
-using Lanvania.Interface.Static;
+using Imagine.Interface.Static;
 using Uniject;
 using Button = Uniject.Button;
 using CheckBox = Uniject.CheckBox;
@@ -13,7 +13,7 @@ using ScrollView = Uniject.ScrollView;
 using TextField = Uniject.TextField;
 using Window = Uniject.Window;
 
-namespace Lanvania.Activities.PopupWindow
+namespace Imagine.Activities.PopupWindow
 {
     /// <summary>
     /// Developer pop-up for warping to an activity; it only raises events and leaves validating and

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvania.Framework.ServerCommunication
+namespace Imagine.Framework.ServerCommunication
 {
 	public static class TimespanExtensions
 	{

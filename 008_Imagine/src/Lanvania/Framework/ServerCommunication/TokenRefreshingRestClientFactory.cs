@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using QuaviTix.Tasks;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Framework;
 
-namespace Lanvania.Framework.ServerCommunication
+namespace Imagine.Framework.ServerCommunication
 {
 	/// <summary>
 	/// Decorator factory: every client it creates checks the shared token's age before executing,

@@ -1,15 +1,15 @@
 #region
 
 using QuaviTix;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 using Assets.Source.Framework.Components.Implementation;
 
 #endregion
 
-namespace Lanvania.Interface.Factory
+namespace Imagine.Interface.Factory
 {
     public class WordSplitterFactory : IWordSplitterFactory
     {

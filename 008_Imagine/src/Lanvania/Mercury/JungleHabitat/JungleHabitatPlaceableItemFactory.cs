@@ -1,15 +1,15 @@
-using Lanvania.Automation;
+using Imagine.Automation;
 using QuaviTix;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Primitives;
-using Lanvania.LatitudeLongitude.Unity;
-using Lanvania.Mercury.Utility;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using Imagine.LatitudeLongitude.Unity;
+using Imagine.Mercury.Utility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
 
-namespace Lanvania.Mercury.JungleHabitat
+namespace Imagine.Mercury.JungleHabitat
 {
     /// <summary>
     /// Builds every placed habitat item and wires the extra behaviour that volcanoes, flytraps and
@@ -28,7 +28,7 @@ namespace Lanvania.Mercury.JungleHabitat
         private readonly ITutorialStateData _tutorialStateData;
         private readonly IAudioSourceFactory _audioSourceFactory;
         private readonly Interface.Primitives.ITime _time;
-        private readonly Lanvania.Interface.Framework.ILogger _logger;
+        private readonly Imagine.Interface.Framework.ILogger _logger;
         private readonly IStorePrefabFactory _prefabFactory;
         private readonly IPauseableManager _pauseableManager;
         private readonly IClimbableTreeManager _treeManager;
@@ -57,7 +57,7 @@ namespace Lanvania.Mercury.JungleHabitat
             ITutorialStateData tutorialStateData,
             IAudioSourceFactory audioSourceFactory,
             Interface.Primitives.ITime time,
-            Lanvania.Interface.Framework.ILogger logger,
+            Imagine.Interface.Framework.ILogger logger,
             IStorePrefabFactory prefabFactory,
             IPauseableManager pauseableManager,
             IClimbableTreeManager treeManager,

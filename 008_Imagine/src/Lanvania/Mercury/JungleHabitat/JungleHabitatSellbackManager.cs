@@ -1,10 +1,10 @@
-using Lanvania;
+using Imagine;
 using System;
 using Zenject;
 using QuaviTix.Extensions;
 using UnityEngine;
 
-namespace Lanvania.Mercury.JungleHabitat
+namespace Imagine.Mercury.JungleHabitat
 {
     /// <summary>
     /// Prices the item being placed for selling back and refunds that amount when the student

@@ -1,21 +1,21 @@
-using Lanvania.Activities;
-using Lanvania.Activities.Target;
-using Lanvania.Automation;
+using Imagine.Activities;
+using Imagine.Activities.Target;
+using Imagine.Automation;
 using QuaviTix;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Primitives;
-using Lanvania.Interface.Sprites;
-using Lanvania.LatitudeLongitude.Unity;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
+using Imagine.LatitudeLongitude.Unity;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
-using Lanvania.Mercury;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Media;
+using Imagine.Mercury;
+using Imagine.Interface.Event;
+using Imagine.Interface.Media;
 
-namespace Lanvania.Mercury.JungleHabitat
+namespace Imagine.Mercury.JungleHabitat
 {
     /// <summary>
     /// Sets up the reward scene and starts its UI and audio only once every part it waits on

@@ -1,5 +1,5 @@
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Framework;
 
 namespace Assets.Source.Framework.Tweens
 {

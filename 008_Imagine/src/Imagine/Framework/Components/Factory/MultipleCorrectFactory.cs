@@ -8,7 +8,6 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Event;
 
 using QuaviTix;
-using Imagine.Framework.Media;
 using Imagine.Framework.Components.Implementation;
 
 using Imagine.Activities;

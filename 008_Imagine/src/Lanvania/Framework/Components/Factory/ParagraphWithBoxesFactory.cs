@@ -3,13 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class ParagraphWithBoxesFactory : IParagraphWithBoxesFactory
     {

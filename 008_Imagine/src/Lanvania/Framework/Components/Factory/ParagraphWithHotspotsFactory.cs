@@ -1,14 +1,14 @@
 #region
 
 using System.Collections.Generic;
-using Lanvania.Activities.Sprites;
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
+using Imagine.Activities.Sprites;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class ParagraphWithHotspotsFactory : IParagraphWithHotspotsFactory
     {

@@ -1,13 +1,13 @@
 #region
 
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Media;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class ProgressTimerFactory : IProgressTimerFactory
     {

@@ -3,15 +3,15 @@
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.Tasks;
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Media;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class SelectableTableFactory : ISelectableTableFactory
     {

@@ -1,13 +1,13 @@
 #region
 
-using Lanvania.Activities.Sprites;
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
+using Imagine.Activities.Sprites;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class SelectableTextFactory : ISelectableTextFactory
     {

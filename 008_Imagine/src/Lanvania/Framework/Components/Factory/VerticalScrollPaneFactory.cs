@@ -3,14 +3,14 @@
 using System;
 using Uniject;
 using QuaviTix;
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Sprites;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Sprites;
 
 #endregion
 
-namespace Lanvania.Framework.Components.Factory
+namespace Imagine.Framework.Components.Factory
 {
     public class VerticalScrollPaneFactory : IVerticalScrollPaneFactory
     {

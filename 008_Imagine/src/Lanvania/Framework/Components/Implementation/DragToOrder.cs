@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvania.Activities.Extensions;
+using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Media;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Components;
+using Imagine.Interface.Media;
 using Uniject.Impl;
 
 
-namespace Lanvania.Framework.Components.Implementation
+namespace Imagine.Framework.Components.Implementation
 {
     /// <summary>
     /// Keeps a list of draggable texts whose list position is the displayed slot, while each text's

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using QuaviTix;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 
-namespace Lanvania.Framework.Components.Implementation
+namespace Imagine.Framework.Components.Implementation
 {
     /// <summary>
     /// Exposes the internal text list to tests; it behaves the same as DragToOrder in every other

@@ -3,18 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Enum;
-using Lanvania.Interface.Event;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Manager;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
-using ActivityTimerEventArgs = Lanvania.Interface.Event.ActivityTimerEventArgs;
+using Imagine.Interface.Components;
+using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
+using ActivityTimerEventArgs = Imagine.Interface.Event.ActivityTimerEventArgs;
 using Color = QuaviTix.Color;
 
-namespace Lanvania.Framework.Components.Implementation
+namespace Imagine.Framework.Components.Implementation
 {
     public class FallingItemsComponent : IFallingItemsComponent
     {

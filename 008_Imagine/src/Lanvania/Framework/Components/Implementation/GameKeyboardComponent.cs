@@ -1,11 +1,11 @@
 using System;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Framework;
+using Imagine.Interface.Components;
+using Imagine.Interface.Framework;
 using Uniject;
 
-namespace Lanvania.Framework.Components.Implementation
+namespace Imagine.Framework.Components.Implementation
 {
     public class GameKeyboardComponent : IGameKeyboardComponent
     {

@@ -1,9 +1,9 @@
-using Lanvania.Framework.Components.Implementation;
-using Lanvania.Interface.Components;
-using Lanvania.Interface.Factory;
-using Lanvania.Interface.Framework;
-using Lanvania.Interface.Media;
-using Lanvania.Interface.Sprites;
+using Imagine.Framework.Components.Implementation;
+using Imagine.Interface.Components;
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
+using Imagine.Interface.Sprites;
 
 namespace Assets.Source.Framework.Components.Factory
 {

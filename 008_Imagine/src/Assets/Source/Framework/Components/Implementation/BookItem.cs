@@ -12,7 +12,7 @@ namespace Assets.Source.Framework.Components.Implementation
     /// Base for items placed on a page; wraps one sprite and forwards location, visibility and
     /// z-order to it.
     /// </summary>
-    public abstract class BookItem : IDisposable, IBookItem, IScalable
+    public abstract class BookItem : IDisposable, IBookItem, Imagine.Activities.Book.IScalable
     {
         protected BookItem(ISprite item, bool interactive = true)
         {
