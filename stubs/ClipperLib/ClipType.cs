@@ -1,0 +1,8 @@
+// Stand-in for ClipperLib.ClipType (old ClipperLib API): only the intersection is used.
+namespace ClipperLib
+{
+    public enum ClipType
+    {
+        ctIntersection
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the game engine's AssetBundle: headless, written from the callers.
+// The engine's bundle format cannot be read here, so a downloaded bundle holds no assets.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AssetBundle : Object
+    {
+        internal AssetBundle(string name)
+        {
+            this.name = name;
+        }
+
+        public bool Contains(string name)
+        {
+            return false;
+        }
+
+        public Object LoadAsset(string name, Type type)
+        {
+            return null;
+        }
+
+        public Object[] LoadAllAssets()
+        {
+            return new Object[0];
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+        }
+    }
+}
