@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Services.RequestsAndResponses;
-using QuaviTix.Network;
 
 /// <summary>
 /// Types the service serializer must know for polymorphic requests and responses; a message type

@@ -866,9 +866,33 @@ namespace Imagine.Activities
         #endregion
 
         #region Media_call_methods
-        public IGraphic InitializeGraphic(string mediaName, ISprite parent = null, bool readablePixels = false, bool waitForDownload = true)
+        public IGraphic InitializeGraphic(string mediaName, ISprite parent = null, bool readablePixels = false, bool waitForDownload = true,
+                                          bool autoLoad = true, bool? visible = null, bool? enable = null)
         {
-            return InitializeGraphic(MediaSet, mediaName, parent, readablePixels, waitForDownload);
+            // autoLoad: false leaves the download unwaited like waitForDownload: false. Visibility and
+            // the enabled state are changed only when the caller names them.
+            IGraphic graphic = InitializeGraphic(MediaSet, mediaName, parent, readablePixels, waitForDownload && autoLoad);
+            if (visible.HasValue)
+            {
+                graphic.Visible = visible.Value;
+            }
+            if (enable.HasValue)
+            {
+                if (enable.Value)
+                {
+                    graphic.Enable();
+                }
+                else
+                {
+                    graphic.Disable();
+                }
+            }
+            return graphic;
+        }
+
+        public IGraphic InitializeGraphic(string name)
+        {
+            return InitializeGraphic(name, null, false, true);
         }
 
         public IPageSprite InitializePageSprite(string mediaName, ISprite parent = null, bool waitForDownload = true)
@@ -1029,9 +1053,45 @@ namespace Imagine.Activities
         /// <param name="requirement">Audio requirement for the IAudio object</param>
         /// <param name="waitForDownload">Directs whether to wait on the download of this IAudio before continuing</param>
         /// <returns>Returns the newly initialized IAudio object</returns>
-        public virtual IAudio InitializeAudio(string mediaName, AudioType audioType, AudioRequirement requirement = AudioRequirement.None, bool waitForDownload = true)
+        public virtual IAudio InitializeAudio(string mediaName, AudioType audioType = AudioType.Unknown, AudioRequirement requirement = AudioRequirement.None, bool waitForDownload = true,
+                                              bool required = false, bool throwIfNull = false, bool looping = false, bool isLastInstruction = false)
         {
-            return InitializeAudio(MediaSet, mediaName, audioType, requirement, waitForDownload);
+            // required: true asks for AudioRequirement.Required; throwIfNull fails at once when no
+            // audio could be made; looping sets the audio to loop; isLastInstruction stores it as
+            // the instruction the Listen, L1 and timeout replays repeat.
+            IAudio audio = InitializeAudio(MediaSet, mediaName, audioType, required ? AudioRequirement.Required : requirement, waitForDownload);
+            if (throwIfNull && audio == null)
+            {
+                throw new InvalidOperationException(string.Format("Audio \"{0}\" could not be initialized", mediaName));
+            }
+            if (looping)
+            {
+                audio.SetLoop();
+            }
+            if (isLastInstruction)
+            {
+                AudioManager.SetLastInstruction(audio);
+            }
+            return audio;
+        }
+
+        /// <summary>
+        /// Initializes a new IAudio instance of unknown type from the activity's media set
+        /// </summary>
+        /// <param name="name">Name of the IAudio media</param>
+        public IAudio InitializeAudio(string name)
+        {
+            return InitializeAudio(name, AudioType.Unknown, AudioRequirement.None);
+        }
+
+        /// <summary>
+        /// Initializes a new IAudio instance of the given type from the activity's media set
+        /// </summary>
+        /// <param name="name">Name of the IAudio media</param>
+        /// <param name="type">Type of the IAudio media</param>
+        public IAudio InitializeAudio(string name, AudioType type)
+        {
+            return InitializeAudio(name, type, AudioRequirement.None);
         }
 
         /// <summary>
@@ -1189,7 +1249,7 @@ namespace Imagine.Activities
 		/// <param name="activityTimerEventHandler">The handler to call when the ActivityTimer event occurs.</param>
 		/// <param name="repeats">True if the timer event should be repeated.</param>
 		/// <returns>The newly created ActivityTimer</returns>
-		public IActivityTimer InitializeActivityTimer(int milliseconds, ActivityTimerEventHandler activityTimerEventHandler, bool repeats)
+		public IActivityTimer InitializeActivityTimer(int milliseconds, ActivityTimerEventHandler activityTimerEventHandler, bool repeats = false)
 		{
 			return Factory.ActivityTimerFactory.Create(milliseconds, activityTimerEventHandler, repeats);
 		}

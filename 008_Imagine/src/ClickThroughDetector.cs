@@ -1,4 +1,5 @@
 using Imagine.Mercury;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 using System;
 using UnityEngine;

@@ -7,6 +7,16 @@
 public interface IStudentData 
 {
 	/// <summary>
+	/// Raised when the student data download has finished, with whether it succeeded.
+	/// </summary>
+	event System.EventHandler<SuccessArgs> OnDownloadComplete;
+
+	/// <summary>
+	/// Raised whenever the booster bit count changes.
+	/// </summary>
+	event System.Action OnBoosterBitsChanged;
+
+	/// <summary>
 	/// The student's current amount of booster bits.
 	/// </summary>
 	int BoosterBits { get; }

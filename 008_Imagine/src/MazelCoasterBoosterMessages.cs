@@ -12,7 +12,7 @@ public class MazelCoasterBoosterMessages : BoosterMessages
     /// <summary>
     /// duration does not change the message.
     /// </summary>
-    public void TimeToRideExpiring(int duration)
+    public void TimeToRideExpiring(int duration = 0)
     {
         DisplayMessageAndPlayAudio("You're almost out of time to ride!", TimeToRideExpiringClip);
     }

@@ -6,6 +6,7 @@ using Imagine.Interface.Sprites;
 using Imagine.Mercury.Utility;
 using UnityEngine;
 using Zenject;
+using Color = UnityEngine.Color;
 
 /// <summary>
 /// Shared base for world-space and UI image sprites: blink timing, click forwarding and

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Imagine.Activities;
 using Imagine.Activities3D;
 using Imagine.Automation;
-using Imagine.Automation.Espanol;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;

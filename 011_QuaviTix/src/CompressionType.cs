@@ -10,10 +10,13 @@ namespace QuaviTix {
         PNG, JPG, SIL, TAR, PDF, ZIP, Other,
         OGG, OGV, SAB, MAB, NAB,
         MP3, MP4, WAB, IAB, AAB,
-        ImagePng, ImageJpeg, Animation, AudioPCM, VideoVP8, VideoH264,
+        AudioPCM, VideoVP8, VideoH264,
         AssetBundleBrotli, AssetBundleBrotliAndroid, AssetBundleBrotliIos, AssetBundleBrotliOsx,
         Map2dBundle, Map2dBundleAndroid,
-        zip = ZIP, Zip = ZIP, Ogg = OGG, Mp3 = MP3, mp3 = MP3, mp4 = MP4
+        zip = ZIP, Zip = ZIP, Ogg = OGG, Mp3 = MP3, mp3 = MP3, mp4 = MP4,
+        // The media-set kinds IMLFile sorts by are the same bytes as the file types IMLFileReader
+        // keeps (PNG, JPG, SIL); declared after them so the names (and extensions) stay png/jpg/sil.
+        ImagePng = PNG, ImageJpeg = JPG, Animation = SIL
     }
 
     //class that adds the FileExtension() method to CompressionType enums

@@ -16,6 +16,18 @@ namespace QuaviTix
         Arial,
         ArialBold,
         ArialItalic,
-        KGPrimaryPenmanship
+        KGPrimaryPenmanship,
+        AR_Delaney,
+        Andes,
+        Andika,
+        AppleSDGothicNeoICF,
+        ArialBlackGlyph,
+        Default,
+        FuturaLT,
+        HellenicaRegular,
+        HeySanzMediumV2,
+        LatinNormal,
+        LucidaSansRegular,
+        Pala
     }
 }

@@ -75,6 +75,21 @@ namespace QuaviTix
             return point1.Subtract(point2);
         }
 
+        /// <summary>
+        /// Reads a location written in data files as "X, Y", with or without the parentheses
+        /// that ToString puts around it. A text that is not two numbers throws FormatException.
+        /// </summary>
+        public static explicit operator Point(string text)
+        {
+            var parts = text.Trim().TrimStart('(').TrimEnd(')').Split(',');
+            if (parts.Length != 2)
+            {
+                throw new FormatException("Not a point: " + text);
+            }
+            return new Point(double.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture),
+                             double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         public static bool operator ==(Point point1, Point point2)
         {
             return point1.Equals(point2);

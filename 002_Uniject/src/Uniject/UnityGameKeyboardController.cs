@@ -1,6 +1,8 @@
 using System;
 using QuaviTix;
 using QuaviTix.Extensions;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 
 namespace Uniject
 {

@@ -1,3 +1,5 @@
+using Imagine.Interface.Factory;
+using Imagine.Interface.Framework;
 namespace Uniject
 {
     /// <summary>

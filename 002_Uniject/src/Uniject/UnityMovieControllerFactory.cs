@@ -1,4 +1,5 @@
 using Imagine.Interface.Framework;
+using Imagine.Interface.Factory;
 
 namespace Uniject
 {

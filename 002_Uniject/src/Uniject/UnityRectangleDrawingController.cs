@@ -2,6 +2,7 @@ using Uniject.ActivityFramework;
 using Uniject.Impl;
 using QuaviTix;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 
 namespace Uniject
 {

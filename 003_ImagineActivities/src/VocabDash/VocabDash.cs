@@ -20,7 +20,7 @@ namespace Imagine.Activities.VocabDash
 {
     [ActivityVisibility(ReleaseLevel.Release, ReleaseVisibility.Visible)]
     [ProductFeature(new[] { Product.Solo })]
-    public class VocabDash : Activity
+    public partial class VocabDash : Activity
     {
         #region Constructor
 

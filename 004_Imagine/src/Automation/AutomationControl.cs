@@ -16,6 +16,8 @@ namespace Imagine.Automation
     using Imagine.Interface.Primitives;
     using Imagine.Interface.Sprites;
     using Imagine.Interface.Xml;
+    using Imagine.Interface.Attributes;
+    using Imagine.Interface.UI;
     using UnityEngine;
     using Uniject;
     using Uniject.Impl;
@@ -117,7 +119,7 @@ namespace Imagine.Automation
                         case LoggingLevel.WARN:
                             _logger.Warning(filler);
                             break;
-                        case LoggingLevel.ERROR:
+                        case LoggingLevel.FATAL:
                             _logger.Error(filler);
                             break;
                         case LoggingLevel.DEBUG:
@@ -147,7 +149,7 @@ namespace Imagine.Automation
                 case PathType.Circle:
                     _path = new CirclePath(path.Speed, path.StartPoint.ToVector3(), path.MidPoint1.ToVector3());
                     break;
-                case PathType.CubicBezier:
+                case PathType.Bezier:
                     _path = new BezierPath(path.Speed, path.StartPoint.ToVector3(), path.MidPoint1.ToVector3(), path.MidPoint2.ToVector3(), path.EndPoint.ToVector3());
                     break;
                 case PathType.HorizontalLine:
@@ -302,6 +304,16 @@ namespace Imagine.Automation
             return _input.GetMouseButtonDown(buttonid);
         }
 
+        public bool IsMouseButtonPressed(MouseButtons button)
+        {
+            return IsMouseButtonPressed((int)button);
+        }
+
+        public bool IsMouseButtonPressed(MouseButton button)
+        {
+            return IsMouseButtonPressed((int)button);
+        }
+
         /// <summary>
         /// Released a mouse button.
         /// </summary>
@@ -312,6 +324,21 @@ namespace Imagine.Automation
         {
             _input.ReleaseMouseButton(buttonid);
             if (overrideProcessingFlag) IsProcessingClick = false;
+        }
+
+        public void ReleaseMouseButton(MouseButtons button, bool overrideProcessingFlag = false)
+        {
+            ReleaseMouseButton((int)button, overrideProcessingFlag);
+        }
+
+        public void ReleaseMouseButton(MouseButton button, bool overrideProcessingFlag = false)
+        {
+            ReleaseMouseButton((int)button, overrideProcessingFlag);
+        }
+
+        public void ReleaseMouseButton(AutomationMouseButton button, bool overrideProcessingFlag = false)
+        {
+            ReleaseMouseButton((int)button, overrideProcessingFlag);
         }
 
         public void LogSpriteScreenLocation(ISprite sprite)
@@ -681,7 +708,21 @@ namespace Imagine.Automation
             _input.PressMouseButton(mouseButton);
         }
 
-        public Point ClickOnSprite(ISprite sprite, bool findCenter = false, int buttonid = 0, float xoffset = 0, float yoffset = 0, int maxFindSteps = 10, Activity a = null)
+        /// <summary>
+        /// Clicks on the sprite with the given button, after waiting delayMilliSeconds.
+        /// </summary>
+        public Point ClickOnSprite(ISprite sprite, bool findCenter, AutomationMouseButton button, int delayMilliSeconds = 0)
+        {
+            return ClickOnSprite(sprite, findCenter, (int)button, waitTime: delayMilliSeconds);
+        }
+
+        /// <summary>
+        /// waitTime is a pause in milliseconds before the button is pressed. testEndCoordinates
+        /// logs an error when the point clicked is not inside the sprite's screen rectangle.
+        /// forceAutomationGUITest checks the point against the GUI screen bounds even when not in
+        /// GUI mode.
+        /// </summary>
+        public Point ClickOnSprite(ISprite sprite, bool findCenter = false, int buttonid = 0, float xoffset = 0, float yoffset = 0, int maxFindSteps = 10, Activity a = null, int waitTime = 0, bool testEndCoordinates = false, bool forceAutomationGUITest = false)
         {
             // The flag is set before the press is sent and is cleared only by sprite_PressEnded or
             // by ReleaseMouseButton with overrideProcessingFlag.
@@ -718,6 +759,17 @@ namespace Imagine.Automation
                 // Unable to find click point
                 _logger.Info(String.Format("Unable to find valid click point: {0}",point), false);
             }
+            if (testEndCoordinates && !sprite.ScreenRect.Contains(point))
+            {
+                _logger.Error(string.Format("ERROR: Click point {0} is outside of sprite {1} at {2}", point, sprite.MediaName, sprite.ScreenRect));
+            }
+            if (forceAutomationGUITest && !_automationDetector.IsGUIMode)
+            {
+                if (point.X < 0 || point.X > 800 || point.Y < 0 || point.Y > 600)
+                {
+                    _logger.Error(string.Format("ERROR: While in GUI mode, tried to set mouse position off screen at point: {0}", point));
+                }
+            }
             SetMousePosition(point);
 
             if (Verbose)
@@ -732,6 +784,10 @@ namespace Imagine.Automation
             sprite.Pressed += sprite_Pressed;
             sprite.PressEnded += sprite_PressEnded;
             if (Verbose) _logger.Debug(string.Format("Clicking point: {0}", point));
+            if (waitTime > 0)
+            {
+                System.Threading.Thread.Sleep(waitTime);
+            }
             _input.PressMouseButton(buttonid);
             return  point;
         }

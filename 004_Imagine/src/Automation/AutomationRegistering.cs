@@ -1,13 +1,13 @@
 namespace Imagine.Automation
 {
 	/// <summary>
-	/// The states of automation registration, with Waiting as the default value 0.
+	/// The states of automation registration, with Unknown (not yet answered by the server) as the default value 0.
 	/// </summary>
 	public enum AutomationRegistering
 	{
-		Waiting = 0,
+		Unknown = 0,
 
-		Success = 1,
+		Active = 1,
 
 		Failed = 2,
 

@@ -18,5 +18,15 @@ namespace Imagine.Automation
 		AnswersZero = 4,
 
 		AnswersHalf = 8,
+
+		/// <summary>
+		/// The names the automation checks: skip the mastery check, skip the percentage check, and
+		/// in AllIncorrect mode expect half the answers correct instead of none.
+		/// </summary>
+		SkipMasteryScore = DisableMastery,
+
+		SkipPercentageScore = DisableAnswers,
+
+		SkipAllIncorrectNumCorrectScore = AnswersHalf,
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
-using Imagine.Activities.Interface;
+using Imagine.Automation.Interface;
 using QuaviTix.Tasks;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;

@@ -5,6 +5,7 @@ using Imagine.Interface.Sprites;
 using Imagine.Activities;
 using System.Collections.Generic;
 using Imagine.Interface.Attributes;
+using Rect = UnityEngine.Rect;
 
 namespace Imagine.Automation
 {
@@ -250,7 +251,7 @@ namespace Imagine.Automation
         /// Reports the overall outcome of the test. TestPassed and Passed hold results separately,
         /// so implementations decide which one this reflects.
         /// </summary>
-        void PostFinalResult(bool passed);
+        void PostFinalResult(bool pass);
 
         /// <summary>
         /// Prepares automation for an activity. The timeout event is wired by default; pass false

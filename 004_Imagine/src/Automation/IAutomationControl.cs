@@ -4,6 +4,8 @@ using Imagine.Activities;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Enum.Automation;
+using Imagine.Interface.Attributes;
+using Imagine.Interface.UI;
 
 namespace Imagine.Automation
 {
@@ -34,7 +36,7 @@ namespace Imagine.Automation
         /// <param name="inputPoint"></param>
         /// <param name="layoutManager"></param>
         /// <param name="logLevel"></param>
-        void WhatsUnderPoint(Point inputPoint, ILayoutManager layoutManager = null, LoggingLevel logLevel = LoggingLevel.Ui);
+        void WhatsUnderPoint(Point inputPoint, ILayoutManager layoutManager = null, LoggingLevel logLevel = LoggingLevel.INFO);
 
         /// <summary>
         /// Adds an on-screen marker that follows the fake mouse, used for debugging like
@@ -86,12 +88,22 @@ namespace Imagine.Automation
         /// <returns></returns>
         bool IsMouseButtonPressed(int buttonid = 0);
 
+        bool IsMouseButtonPressed(MouseButtons button);
+
+        bool IsMouseButtonPressed(MouseButton button);
+
         /// <summary>
         /// Releases the mouse button
         /// </summary>
         /// <param name="buttonid"></param>
         /// <param name="overrideProcessingFlag"></param>
         void ReleaseMouseButton(int buttonid = 0, bool overrideProcessingFlag = false);
+
+        void ReleaseMouseButton(MouseButtons button, bool overrideProcessingFlag = false);
+
+        void ReleaseMouseButton(MouseButton button, bool overrideProcessingFlag = false);
+
+        void ReleaseMouseButton(AutomationMouseButton button, bool overrideProcessingFlag = false);
 
         /// <summary>
         /// Logs where the sprite lands in screen coordinates, for diagnosing clicks that miss.
@@ -158,7 +170,9 @@ namespace Imagine.Automation
         /// <param name="maxFindSteps"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        Point ClickOnSprite(ISprite sprite, bool findCenter = false, int buttonid = 0, float xoffset = 0.0f, float yoffset = 0.0f, int maxFindSteps = 10, Activity a = null);
+        Point ClickOnSprite(ISprite sprite, bool findCenter = false, int buttonid = 0, float xoffset = 0.0f, float yoffset = 0.0f, int maxFindSteps = 10, Activity a = null, int waitTime = 0, bool testEndCoordinates = false, bool forceAutomationGUITest = false);
+
+        Point ClickOnSprite(ISprite sprite, bool findCenter, AutomationMouseButton button, int delayMilliSeconds = 0);
 
         /// <summary>
         /// Automation helper inputs for the mouse to flip a page over

@@ -1,4 +1,5 @@
 using Imagine.Automation.Interface;
+using Imagine.Interface.Manager;
 
 namespace Imagine.Automation
 {

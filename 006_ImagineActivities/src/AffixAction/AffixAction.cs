@@ -17,7 +17,7 @@ namespace Imagine.Activities.AffixAction
 {
     [ProductFeature(Product.PhonicsInteractive)]
 	[ActivityVisibility(ReleaseLevel.Staging, ReleaseVisibility.GlobalAdministratorOnly)]
-    public class AffixAction : Activity
+    public partial class AffixAction : Activity
     {
         #region Data Member.
 

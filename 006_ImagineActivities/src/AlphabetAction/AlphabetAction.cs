@@ -23,7 +23,7 @@ namespace Imagine.Activities.AlphabetAction
     /// </summary>
     [ActivityVisibility(ReleaseLevel.BCKtrackR)]
     [ProductFeature(Product.AmberWorldOfStory)]
-    public class AlphabetAction : Activity
+    public partial class AlphabetAction : Activity
     {
         private const int Z_BCKG = 1;
         private const int Z_ITEM = 10;

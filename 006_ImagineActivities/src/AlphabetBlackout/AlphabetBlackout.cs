@@ -14,7 +14,7 @@ namespace Imagine.Activities.AlphabetBlackout
 {
     [ActivityVisibility(ReleaseLevel.Production, ReleaseVisibility.Live)]
     [ProductFeature(Product.BZB)]
-    public class AlphabetBlackout : Activity
+    public partial class AlphabetBlackout : Activity
     {
         protected const int ActivityCompleteState = 7;
         protected const int TimeIncrease = 300;

@@ -16,7 +16,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
 
     [ProductFeature(Product.StudentAssessor)]
     [ActivityVisibility(ReleaseLevel.Pangea2015, ReleaseVisibility.Stable)]
-    public class AnswerOnYourOwn : Activity
+    public partial class AnswerOnYourOwn : Activity
     {
         private const int ANSWER_BOX_Y_INCREMENT = 70;
         private const int ANSWER_BOX_VENN_Y_INCREMENT = 95;

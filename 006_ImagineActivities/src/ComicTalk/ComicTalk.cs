@@ -33,7 +33,7 @@ namespace Imagine.Activities.ComicTalk
     /// </summary>
     [ActivityVisibility(ReleaseLevel.Preview)]
     [ProductFeature(Product.ImagineEnglish)]
-    public class ComicTalk : Activity
+    public partial class ComicTalk : Activity
     {
         /// <summary>The introduction state</summary>
         protected const int IntroductionState = 1;

@@ -33,7 +33,7 @@ namespace Imagine.Activities.FixItUp
 {
     [ActivityVisibility(ReleaseLevel.Released, ReleaseVisibility.Default)]
     [ProductFeature(Product.Reader)]
-    public class FixItUp : Activity
+    public partial class FixItUp : Activity
     {
         #region CONSTANTS
         const char Bullet = '•';

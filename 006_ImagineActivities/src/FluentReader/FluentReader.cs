@@ -19,7 +19,7 @@ namespace Imagine.Activities.FluentReader
   /// </summary>
   [ProductFeature(Product.ReadingPen)]
   [ActivityVisibility(ReleaseLevel.Retired, ReleaseVisibility.LegacyOnly)]
-  public class FluentReader : Activity
+  public partial class FluentReader : Activity
   {
     /// <summary>
     /// The module currently running; State2 follows NextModule links until they run out.

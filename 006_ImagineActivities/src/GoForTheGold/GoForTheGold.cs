@@ -21,7 +21,7 @@ namespace Imagine.Activities.GoForTheGold
 {
 	[ActivityVisibility(ReleaseLevel.Live, ReleaseVisibility.All)]
 	[ProductFeature(Product.Imagine)]
-	public class GoForTheGold : Activity
+	public partial class GoForTheGold : Activity
 	{
 		readonly Point _zeroZero = new Point(0, 0);
 		readonly Point _zeroTen = new Point(0, 10);

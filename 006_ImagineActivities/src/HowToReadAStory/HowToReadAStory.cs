@@ -18,7 +18,7 @@ namespace Imagine.Activities.HowToReadAStory
 {
 	[ActivityVisibilityAttribute(ReleaseLevel.Testing, ReleaseVisibility.None)]
 	[ProductFeatureAttribute(Product.Global)]
-	public class HowToReadAStory : ListenToAStory.ListenToAStory
+	public partial class HowToReadAStory : ListenToAStory.ListenToAStory
 	{
 		private const string ClickHereMediaName = "Instruct5";
 

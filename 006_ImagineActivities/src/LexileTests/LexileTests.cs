@@ -17,7 +17,7 @@ using Imagine.Interface.Sprites;
 namespace Imagine.Activities.LexileTests
 {
     [ActivityVisibility(ReleaseLevel.Alpha)]
-    public class LexileTests : Activity
+    public partial class LexileTests : Activity
     {
         private const int SLIDE_TIME = 1000;       // ms
         private const int TOO_LONG_SPAN = 14;      // days

@@ -15,7 +15,7 @@ using Imagine.Interface.Enum;
 namespace Imagine.Activities.MatchItUp
 {
     [ActivityVisibilityAttribute(ReleaseLevel.Internal, ReleaseVisibility.Show), ProductFeatureAttribute(Product.AstroCharacter)]
-    public class MatchItUp : Activity
+    public partial class MatchItUp : Activity
     {
         
         #region Constants

@@ -14,7 +14,7 @@ namespace Imagine.Activities.MeetNewSounds
 	/// </summary>
 	[ActivityVisibility(ReleaseLevel.Live, ReleaseVisibility.Everyone)]
 	[ProductFeature(Product.AlneriaReading)]
-	public class MeetNewSounds : DiscoverAndMeetSimilarSounds
+	public partial class MeetNewSounds : DiscoverAndMeetSimilarSounds
 	{
 		protected override string SkillName
 		{

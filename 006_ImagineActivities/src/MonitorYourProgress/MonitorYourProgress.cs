@@ -18,7 +18,7 @@ namespace Imagine.Activities.MonitorYourProgress
     /// </summary>
     [ProductFeature(Product.ImaginePreschool)]
     [ActivityVisibility(ReleaseLevel.Incomplete, ReleaseVisibility.Hide)]
-    public class MonitorYourProgress : Activity
+    public partial class MonitorYourProgress : Activity
     {
         // CONSTANTS
         const int RightOffset = 550;

@@ -20,7 +20,7 @@ using Imagine.Interface.Sprites;
 namespace Imagine.Activities.ProveThePoint
 {
     [ActivityVisibility(ReleaseLevel.Beta, ReleaseVisibility.PublicDevelopment)]
-    public class ProveThePoint : Activity
+    public partial class ProveThePoint : Activity
     {
         private const string START_LOCATION_STRING = "startLocation";
 

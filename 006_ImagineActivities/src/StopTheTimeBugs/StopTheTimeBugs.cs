@@ -19,7 +19,7 @@ using QuaviTix.DynamicDataPOCOs;
 namespace Imagine.Activities.StopTheTimeBugs
 {
 	[ActivityVisibility(ReleaseLevel.Production), ProductFeature(Product.Fusion)]
-	public class StopTheTimeBugs: Activity 
+	public partial class StopTheTimeBugs: Activity 
 	{
         #region Constants
         protected const int Intro_State = 1;

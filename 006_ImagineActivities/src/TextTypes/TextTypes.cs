@@ -11,7 +11,7 @@ using Imagine.Interface.Sprites;
 namespace Imagine.Activities.TextTypes {
     [ProductFeatureAttribute(new Product[] { Product.Imagine })]
     [ActivityVisibilityAttribute(ReleaseLevel.Beta)]
-    public class TextTypes : Activity {
+    public partial class TextTypes : Activity {
 
         // Some variables used in multiple states
         private int _answered;

@@ -16,7 +16,7 @@ namespace Imagine.Activities.ThemeSong
 ActivityVisibility(ReleaseLevel.Alpha, ReleaseVisibility.Debug),
 ProductFeature(Product.Both)
 ]
-public class ThemeSong : Activity
+public partial class ThemeSong : Activity
 {
 	protected const int IntroVideo = 1;
 	IVideo _intro;

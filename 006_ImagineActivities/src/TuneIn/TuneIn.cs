@@ -25,7 +25,7 @@ namespace Imagine.Activities.TuneIn
     /// </summary>
     [ActivityVisibility(ReleaseLevel.Prerelease)]
     [ProductFeature(new Product[] { Product.LA })]
-    public class TuneIn : Activity
+    public partial class TuneIn : Activity
     {
         #region Test Accessors
         

@@ -15,6 +15,12 @@ namespace QuaviTix.DynamicDataPOCOs
     {
         public string SkillName { get; set; }
         /// <summary>
+        /// Skill scored when the child builds the word from its parts ("Skill Name 1"), and the
+        /// skill scored when the child picks its meaning ("Skill Name 2").
+        /// </summary>
+        public string SkillNameParts { get; set; }
+        public string SkillNameMeaning { get; set; }
+        /// <summary>
         /// TargetWord is the compound word, built from FirstWordPart followed by SecondWordPart.
         /// </summary>
         public string TargetWord { get; set; }

@@ -36,5 +36,10 @@ namespace QuaviTix.DynamicDataPOCOs
         public string SecondWordEng { get; set; }
         public string SecondWordAudio { get; set; }
         public string Explanation { get; set; }
+        /// <summary>
+        /// How each word part is shown: "Animation" or "Graphic".
+        /// </summary>
+        public string FirstWordType { get; set; }
+        public string SecondWordType { get; set; }
     }
 }

@@ -14,6 +14,7 @@ namespace QuaviTix.DynamicDataPOCOs {
         /// Page numbers are held as strings, not ints.
         /// </summary>
         public string PageNum { get; set; }
+        public string ImageNum { get; set; }
         public string ImageText { get; set; }
         /// <summary>
         /// English text shown alongside the Spanish ImageText.

@@ -4,7 +4,7 @@ namespace QuaviTix.Extensions
 {
     public static class EventHandlerExtensions
     {
-        public static void RaiseEvent(this EventHandler handler, object sender, EventArgs e)
+        public static void RaiseEvent(this EventHandler handler, object sender = null, EventArgs e = null)
         {
             // The handler is copied to a local before the null check, so the value that was
             // checked is the same one that gets invoked.

@@ -16,8 +16,6 @@ using Imagine.Interface.Primitives;
 using Imagine.Services.RequestsAndResponses;
 using Uniject;
 using Thread = System.Threading.Thread;
-using QuaviTix.Networking;
-using QuaviTix.Network;
 using Assets.Source.Framework.ServerCommunication;
 
 namespace Imagine.Activities

@@ -62,7 +62,7 @@ namespace Imagine.Activities
 				};
 		}
 
-		public static LoginResultEventArgs CreateFailureFormat(Exception ex, string messageId, object[] args)
+		public static LoginResultEventArgs CreateFailureFormat(Exception ex, string messageId, params object[] args)
 		{
 			return CreateFailureFormat(new ExceptionInfo(ex), messageId, args);
 		}
@@ -71,7 +71,7 @@ namespace Imagine.Activities
 		/// Failure carrying exception details plus arguments to format into the message named by
 		/// messageId.
 		/// </summary>
-		public static LoginResultEventArgs CreateFailureFormat(ExceptionInfo exInfo, string messageId, object[] args)
+		public static LoginResultEventArgs CreateFailureFormat(ExceptionInfo exInfo, string messageId, params object[] args)
 		{
 			return
 				new LoginResultEventArgs

@@ -1,5 +1,6 @@
 using QuaviTix;
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Framework;
 
 namespace Uniject.Impl
 {

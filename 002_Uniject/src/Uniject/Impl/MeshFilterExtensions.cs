@@ -1,4 +1,5 @@
 using System;
+using Imagine.Interface.Primitives;
 
 namespace Uniject.Impl
 {

@@ -1,5 +1,6 @@
 using Imagine.Interface.Framework;
 using Uniject.ActivityFramework;
+using Imagine.Interface.Factory;
 
 namespace Uniject.Impl
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using QuaviTix;
 using Imagine.Interface.Primitives;
 using UnityEngine;
+using Color = UnityEngine.Color;
 
 namespace Uniject.Impl
 { 

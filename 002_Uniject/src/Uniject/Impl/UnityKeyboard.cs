@@ -2,6 +2,7 @@ using System;
 using QuaviTix.Extensions;
 using Imagine.Interface.Framework;
 using UnityEngine;
+using Imagine.Interface.Primitives;
 
 namespace Uniject.Impl
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Imagine.Interface.Primitives;
 
 namespace Uniject.Impl
 {

@@ -1,5 +1,4 @@
 using System;
-using Uniject.Abstraction;
 using UnityEngine;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;

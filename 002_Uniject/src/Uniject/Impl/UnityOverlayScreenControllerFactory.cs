@@ -1,4 +1,5 @@
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Framework;
 
 namespace Uniject.Impl
 {

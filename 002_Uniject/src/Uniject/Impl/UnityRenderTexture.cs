@@ -1,4 +1,5 @@
 using UnityEngine;
+using Imagine.Interface.Primitives;
 
 namespace Uniject.Impl
 {

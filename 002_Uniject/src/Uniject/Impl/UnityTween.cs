@@ -2,6 +2,7 @@ using System.Collections;
 using Imagine.Interface.Primitives;
 using Uniject;
 using UnityEngine;
+using Imagine.Interface.Framework;
 
 namespace Uniject.Impl
 {

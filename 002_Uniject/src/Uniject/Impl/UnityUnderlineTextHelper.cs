@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using QuaviTix;
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Framework;
 
 namespace Uniject.Impl
 {

@@ -129,7 +129,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - VerticalScroll  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - VerticalScroll  @@@@", forceUpload: false);
                     if (printDebug == true){
                         _automation.Verbose = true;
                         _automation.Controller.CreateGrid(this);
@@ -159,7 +159,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     // Test Scrollbar buttons 
                     if (_verticalScrollRunTest1 == true  &&  clickTestComplete == false) {
                         if (_showOnce <= 5){
-                            _logger.Info("   ---------- Test scrolling using the up and down arrows ----------", isVerboseLogLevel:false);
+                            _logger.Info("   ---------- Test scrolling using the up and down arrows ----------", forceUpload: false);
                             _showOnce = 6;
                         }
                         if (moveScroll()){
@@ -174,7 +174,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     if (_verticalScrollRunTest2 == true){
                         if(testComplete == false){
                             if (_showOnce == 10){
-                                _logger.Info("   ---------- Test scrolling by dragging the scroll bar up and down ----------", isVerboseLogLevel:false);
+                                _logger.Info("   ---------- Test scrolling by dragging the scroll bar up and down ----------", forceUpload: false);
                                 _showOnce = 50;
                             }
                             if(dragScrollBar()){testComplete = true;}
@@ -267,7 +267,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 5:
-                    _logger.Info("          @@@@  ComponentTest - SelectableText  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - SelectableText  @@@@", forceUpload: false);
                     if (_automationDetector.IsGUIMode == false){
                          base.InitializeGraphic("graphicStub", null); // This isn't a real graphic, so we ensure that GUIMode == false
                     }
@@ -359,7 +359,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     }
                     break;
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - ProgressTimer  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - ProgressTimer  @@@@", forceUpload: false);
                     break;
                 case 3:
                     _startTime = _dateTime.Now;
@@ -574,7 +574,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     finishedTest = true;
                     break;
                 case 2:
-                    _logger.Info("          @@@@  ComponentTest - SpanishRewardScreen  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - SpanishRewardScreen  @@@@", forceUpload: false);
                     finishedTest = false;
                     if (NavBar.IsShowing == true){
                         // The second part begins only when the first-part correct count is 10.
@@ -633,7 +633,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - ParagraphWithBoxes  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - ParagraphWithBoxes  @@@@", forceUpload: false);
                     break;
                 case 3:
                     if (printDebug == true){
@@ -647,7 +647,7 @@ namespace Imagine.Activities.Test_ComponentTester
                 case 4:
                     clickBoxandWord();
                     if (isParagraphWithBoxesStateDone == true){validateParagraphWithBoxes();}
-                    _logger.Info("     ** Wrap up **", isVerboseLogLevel:false);
+                    _logger.Info("     ** Wrap up **", forceUpload: false);
                     if (validationIsDone == true){allDone();}
                     break;
             }
@@ -671,10 +671,10 @@ namespace Imagine.Activities.Test_ComponentTester
 					_logger.Warning(string.Format("   %%%%%%%%%%%%%%%% isParagraphWithBoxesStateDone value = ({0})",isParagraphWithBoxesStateDone));
 				}
 				if (_automation.Controller.IsMouseButtonPressed(0)){
-					_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+					_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 					_automation.State = 1;
 				}else{
-					_logger.Info("     ** Click on the box **", isVerboseLogLevel:false);
+					_logger.Info("     ** Click on the box **", forceUpload: false);
 					// The box is hit 40 px right and 10 px down from the on-screen position of the
 					// hotspot's first character.
 					_automation.Controller.ClickOnPoint(Test_pgraphWBoxes.CurrentParagraph.ConvertPositionToLocation(Test_pgraphWBoxes.HotSpots[currentWord].StartIndex) + Test_pgraphWBoxes.Location + new QuaviTix.Point(40,10));
@@ -682,10 +682,10 @@ namespace Imagine.Activities.Test_ComponentTester
 				break;
 			case 1:
 				if (_automation.Controller.IsMouseButtonPressed(0)){
-					_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+					_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 					_automation.State = 2;
 				}else{
-					_logger.Info("     ** Click on the word **", isVerboseLogLevel:false);
+					_logger.Info("     ** Click on the word **", forceUpload: false);
 					_automation.Controller.ClickOnSprite(Test_answerList[currentWord], waitTime:10);
 				}
 				break;
@@ -884,7 +884,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(_currentInteraction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - MultipleChoice  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - MultipleChoice  @@@@", forceUpload: false);
                     break;
                 case 5:
                     // count rises by one each time interaction 5 runs. Later interactions check
@@ -912,7 +912,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     }
                     break;
                 case 6:
-                    _logger.Info(string.Format("   @@@@@@@@@@@@@  In State and Interaction 6.6 - _currentQuestionNumber = ({0}) @@@@@@@@@@@@@",_currentQuestionNumber), isVerboseLogLevel:false);
+                    _logger.Info(string.Format("   @@@@@@@@@@@@@  In State and Interaction 6.6 - _currentQuestionNumber = ({0}) @@@@@@@@@@@@@",_currentQuestionNumber), forceUpload: false);
                     break;
                 case 9:
                     if (count == 1){
@@ -1053,7 +1053,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		  }
 		  switch(_currentInteraction){
 			 case 0:
-				_logger.Info("          @@@@  ComponentTest - SelectableTable  @@@@", isVerboseLogLevel:false);
+				_logger.Info("          @@@@  ComponentTest - SelectableTable  @@@@", forceUpload: false);
 				if(printDebug == true){
 				   _automation.Verbose = true;
 				   _automation.Controller.CreateGrid(this);
@@ -1333,7 +1333,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		  }
 		  switch(_currentInteraction){
 			 case 0:
-				_logger.Info("          @@@@  ComponentTest - DragToOrder  @@@@", isVerboseLogLevel:false);
+				_logger.Info("          @@@@  ComponentTest - DragToOrder  @@@@", forceUpload: false);
 			 	_startTime = _dateTime.Now;
 				break;
 			 case 2:
@@ -1539,7 +1539,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		  }
 		  switch(_currentInteraction){
 			 case 5:
-				_logger.Info("          @@@@  ComponentTest - FallingItems  @@@@", isVerboseLogLevel:false);
+				_logger.Info("          @@@@  ComponentTest - FallingItems  @@@@", forceUpload: false);
 				_regularColor = Test_FallingItems.InitialColor;
 				_startTime = _dateTime.Now;
 				break;
@@ -1634,11 +1634,11 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 6:
-                    _logger.Info("          @@@@  ComponentTest - MultipleCorrect  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - MultipleCorrect  @@@@", forceUpload: false);
                     // Once the play button has been clicked and released, the test ends.
                     if (Test_playTxt.IsClickable == true && _playAnimationDone == false) {playTheVideo();} 
                     if(_playAnimationDone == true){
-                        if(_automation.Controller.IsMouseButtonPressed(0)){_automation.Controller.ReleaseMouseButton(0, isFullClick:true);} // if you start command while button pressed, release it
+                        if(_automation.Controller.IsMouseButtonPressed(0)){_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);} // if you start command while button pressed, release it
                         allDone();
                     }
                     // Boxes 0-4 are clicked first. Then a grade click is made, the results are
@@ -1656,7 +1656,7 @@ namespace Imagine.Activities.Test_ComponentTester
                             if(_releaseGradeButton == false){ 
                                 if(_automation.Controller.IsMouseButtonPressed(0)){
                                     if (printDebug == true){_logger.Warning(string.Format("  ------- Release mouse click - 'Grade' button ------- "));}
-                                    _automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+                                    _automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
                                     _releaseGradeButton = true;
                                 }else{
                                     if (printDebug == true){_logger.Warning(string.Format("  ------- Click on the 'Grade' button ------- "));}
@@ -1682,7 +1682,7 @@ namespace Imagine.Activities.Test_ComponentTester
 			case 0:
 				if(_automation.Controller.IsMouseButtonPressed(0)){
 					if(printDebug == true){_logger.Warning(string.Format(" ------ Release the mouse button selectBoxMultCorrect ------ "));}
-					_automation.Controller.ReleaseMouseButton(mouseButton:0, isFullClick: true);
+					_automation.Controller.ReleaseMouseButton(buttonid:0, overrideProcessingFlag: true);
 					_multipleCorrectState = 1;
 				}else{
 					if(printDebug == true){_logger.Warning(string.Format(" ------  Click on box number ({0}) ------ ",_boxNumber));}
@@ -1703,11 +1703,11 @@ namespace Imagine.Activities.Test_ComponentTester
 		for (int i = 0; i < 5; i++) {
 			if (Test_multileCorrect.CorrectSprites.ElementAt(i)
 				.Visible == true) {
-				_logger.Info("   ---------- validate correct sprite (green checkmark):  Grade, PASS ----------", isVerboseLogLevel:false);
+				_logger.Info("   ---------- validate correct sprite (green checkmark):  Grade, PASS ----------", forceUpload: false);
 			}
 			else if (Test_multileCorrect.IncorrectSprites.ElementAt(i)
 				.Visible == true) {
-				_logger.Info("   ---------- validate incorrect sprite (red X):  Grade, PASS ----------", isVerboseLogLevel:false);
+				_logger.Info("   ---------- validate incorrect sprite (red X):  Grade, PASS ----------", forceUpload: false);
 			}
 			else {
 				_logger.Error("   ---------- Grade, FAIL ----------");
@@ -1722,7 +1722,7 @@ namespace Imagine.Activities.Test_ComponentTester
 	void playTheVideo(){// Play the video button
 		if(_automation.Controller.IsMouseButtonPressed(0)){
 			if(printDebug == true){_logger.Warning(string.Format("  ------- Release mouse click - 'Play Animation' button ------- "));}
-			_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+			_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 			_playAnimationDone = true;
 		}else{
 			if(printDebug == true){_logger.Warning(string.Format("  ------- Click on the 'Play Animation' button ------- "));}
@@ -1733,7 +1733,7 @@ namespace Imagine.Activities.Test_ComponentTester
 	void clickResetButton(){// Click the Reset Button
 		if(_automation.Controller.IsMouseButtonPressed(0)){
 			if(printDebug == true){_logger.Warning(string.Format("  ------- Release mouse click - 'Reset' button ------- "));}
-			_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+			_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 			_resetDone = true;
 			_doneGrading = false;
 		}else{
@@ -1745,7 +1745,7 @@ namespace Imagine.Activities.Test_ComponentTester
 	void clickShowNextButton(){// Click the Show Next Button
 		if(_automation.Controller.IsMouseButtonPressed(0)){
 			if(printDebug == true){_logger.Warning(string.Format("  ------- Release mouse click - 'Show next' button ------- "));}
-			_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+			_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 			_multipleCorrectState =0; 
 			_boxNumber=0;
 			_resetDone = false;
@@ -1782,7 +1782,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - ResizableBox  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - ResizableBox  @@@@", forceUpload: false);
                     break;
                 case 3:
                     if (_automationDetector.IsGUIMode == false){
@@ -1843,7 +1843,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - WordSplitter  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - WordSplitter  @@@@", forceUpload: false);
                     _startTime = _dateTime.Now;
                     break;
                 case 9:
@@ -1908,7 +1908,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 5:
-                    _logger.Info("          @@@@  ComponentTest - TickerTapeVisualizer  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - TickerTapeVisualizer  @@@@", forceUpload: false);
                     string sentence = test_sentenceText.GetTextMeshText(false);
                     // Commas and periods are stripped before splitting on space, tab and newline.
                     // Fewer than ten words throws on indexing, and the outer handler catches it.
@@ -2014,7 +2014,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		}else{
 			if(_automation.Controller.IsMouseButtonPressed(0)){
 				if(printDebug == true){_logger.Warning(string.Format(" ------ Release the mouse button ResizableBox - change to gray ------ "));}
-				_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+				_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 			}else{
 				
 				if(printDebug == true){_logger.Warning(string.Format(" ------  Click number ({0}) ------ ",test_pressCounter));}
@@ -2032,7 +2032,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		}else{
 			if(_automation.Controller.IsMouseButtonPressed(0)){
 				if(printDebug == true){_logger.Warning(string.Format(" ------ Release the mouse button ResizableBox - change to default ------ "));}
-				_automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+				_automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
 			}else{
 				
 				if(printDebug == true){_logger.Warning(string.Format(" ------  Click number ({0}) ------ ",test_pressCounter));}
@@ -2067,7 +2067,7 @@ namespace Imagine.Activities.Test_ComponentTester
             }
             switch(StateManager.Interaction){
                 case 0:
-                    _logger.Info("          @@@@  ComponentTest - BlurSlider  @@@@", isVerboseLogLevel:false);
+                    _logger.Info("          @@@@  ComponentTest - BlurSlider  @@@@", forceUpload: false);
                     break;
 				case 3:
 					switch(_switchBlurImage){
@@ -2096,7 +2096,7 @@ namespace Imagine.Activities.Test_ComponentTester
 								if(_automation.Controller.WalkToPoint(ref _beginPointBlurImage,_endPointBlurImage, 5, true)){
 									_mouseWalkDoneBlurImage = true;
 									_mousePressedBlurImage = false;
-									_automation.Controller.ReleaseMouseButton(mouseButton:0, isFullClick:false);
+									_automation.Controller.ReleaseMouseButton(buttonid:0, overrideProcessingFlag:false);
 								}else{
 									_blurImageNewStDev = Test_blurSlider.StDev;
 									if(printDebug == true){
@@ -2142,7 +2142,7 @@ namespace Imagine.Activities.Test_ComponentTester
                     if (printDebug == true){_logger.Warning(" Vertical Scroll %%%%%%%%%-moveScroll-%%%%%%%%% Changing automation state to 1 %%%%%%%%%%%%%%%%%%%%%%%%%");}
                     // PASS is logged only if _showOnce still holds the value set when this phase
                     // began.
-                    if (_showOnce == 6){_logger.Info("   ---------- Click test down, PASS ----------", isVerboseLogLevel:false);
+                    if (_showOnce == 6){_logger.Info("   ---------- Click test down, PASS ----------", forceUpload: false);
                         }else{         _logger.Error("   ---------- Click test down, FAIL ----------");}
                     _automation.State = 1;
                     _showOnce = 7;
@@ -2154,7 +2154,7 @@ namespace Imagine.Activities.Test_ComponentTester
                 }
                 if (Test_scroll.ScrollPercentage == 0 ){
                     if (printDebug == true){_logger.Warning(" Vertical Scroll %%%%%%%%%%%%%%%%%%%%%%%%% Changing automation state to 2 %%%%%%%%%%%%%%%%%%%%%%%%%");}
-                    if (_showOnce == 7){_logger.Info("   ---------- Click test up, PASS ----------", isVerboseLogLevel:false);
+                    if (_showOnce == 7){_logger.Info("   ---------- Click test up, PASS ----------", forceUpload: false);
                         }else{         _logger.Error("   ---------- Click test up, FAIL ----------");}
                     _showOnce = 8;
                     _automation.State = 2;
@@ -2170,7 +2170,7 @@ namespace Imagine.Activities.Test_ComponentTester
       //This method is called until the we have reached the top of the scroll bar. 
         if (printDebug == true){_logger.Warning(string.Format("Vertical Scroll ======clickUP====== Click the up icon"));}
         if(_automation.Controller.IsMouseButtonPressed(0)){
-            _automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+            _automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
        }else{_automation.Controller.ClickOnSprite(Test_scroll.UpButton, waitTime:10);}
     }
     //   ** CLICKUP METHOD  END **
@@ -2180,7 +2180,7 @@ namespace Imagine.Activities.Test_ComponentTester
     private void clickDown(){
         if (printDebug == true){_logger.Warning(string.Format("Vertical Scroll ======clickDown====== Click the down icon"));}
         if(_automation.Controller.IsMouseButtonPressed(0)){
-                _automation.Controller.ReleaseMouseButton(0, isFullClick:true);
+                _automation.Controller.ReleaseMouseButton(0, overrideProcessingFlag:true);
         }else{_automation.Controller.ClickOnSprite(Test_scroll.DownButton, waitTime:10);}
      }
     // **   CLICKDOWN METHOD END  **
@@ -2329,7 +2329,7 @@ namespace Imagine.Activities.Test_ComponentTester
                   if (_automation.Controller.IsMouseButtonPressed(0)){
                     if (printDebug == true){_logger.Debug(string.Format("@@@@ DEBUG @@@@ Vertical Scroll >>>>>  moveScrollBarByTouchScreen: EndPoint {0}",_EndPoint));}
                       if (_automation.Controller.WalkToPoint(ref _BeginPoint, _EndPoint, 10, true)){
-                         _automation.Controller.ReleaseMouseButton(mouseButton:0, isFullClick:false);
+                         _automation.Controller.ReleaseMouseButton(buttonid:0, overrideProcessingFlag:false);
                          _newScrollBarPercentage = Test_scroll.ScrollPercentage;
                          _newScrollBarPixelCount = Test_scroll.ScrollLocation;
                          // Success is judged on pixel location only; the percentage is recorded
@@ -2365,7 +2365,7 @@ namespace Imagine.Activities.Test_ComponentTester
 				}
 				else{
 					if(printDebug == true){_logger.Warning( string.Format (" ------ Click and turn the page ------ ") );}
-					_automation.Controller.ClickOnSprite(test_book.ForwardPageTurnIndicator.Item, centered:false);
+					_automation.Controller.ClickOnSprite(test_book.ForwardPageTurnIndicator.Item, findCenter:false);
 					_count ++;
 				}
 				break;
@@ -2397,7 +2397,7 @@ namespace Imagine.Activities.Test_ComponentTester
 					if(printDebug == true){_logger.Warning( string.Format (" ------ Click and turn the page ------ ") );}
 					// At page 0 no click is made, so the release branch never fires.
 					if(_count != 0){
-                        _automation.Controller.ClickOnSprite(test_book.BackPageTurnIndicator.Item, centered:false);
+                        _automation.Controller.ClickOnSprite(test_book.BackPageTurnIndicator.Item, findCenter:false);
                         _count --;
                     }
                 }
@@ -2481,7 +2481,7 @@ namespace Imagine.Activities.Test_ComponentTester
 				switch(StateManager.Interaction){
 						case 3:
 
-							_logger.Info("          @@@@  ComponentTest - AudioPlayer  @@@@", isVerboseLogLevel:false);
+							_logger.Info("          @@@@  ComponentTest - AudioPlayer  @@@@", forceUpload: false);
 								// Four audio tests in order: play time, click to seek, drag slider
 								// to end, and a second player being paused by the first. Results
 								// go into finishAudioTests[0..3].
@@ -2798,7 +2798,7 @@ namespace Imagine.Activities.Test_ComponentTester
 				case 1:
 					_pagecount = test_book.PageCount;
 					_logger.Info(string.Format("\tNumber of pages: {0}  ",_pagecount),false);
-					_logger.Info("          @@@@  ComponentTest - BookComponent  @@@@", isVerboseLogLevel:false);
+					_logger.Info("          @@@@  ComponentTest - BookComponent  @@@@", forceUpload: false);
 					if(_backwards == false){
 						ClickCornerPageTurnForward();
 					}else{

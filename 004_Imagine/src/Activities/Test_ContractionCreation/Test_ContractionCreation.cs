@@ -433,7 +433,7 @@ namespace Imagine.Activities.Test_ContractionCreation
                             // WalkToPoint moves _beginPoint toward _endPoint by reference at speed
                             // 5 per call. Stopping on IsHighlighted lets the drop happen as soon
                             // as the spot accepts the letter.
-                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint,speed:5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
+                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint,step: 5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
                             {
                                 _mouseWalkDone = false;
                                 _automation.Controller.ReleaseMouseButton();                                    //release the mouse button
@@ -596,7 +596,7 @@ namespace Imagine.Activities.Test_ContractionCreation
                             // _theCurrentDropSpot may still be the spot from an earlier drop when
                             // the target spot was occupied. Its highlight can then end the walk
                             // early.
-                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint, speed: 5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
+                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint, step: 5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
                             {
                                 _mouseWalkDone = false;
                                 _automation.Controller.ReleaseMouseButton();                             //release the mouse button
@@ -674,7 +674,7 @@ namespace Imagine.Activities.Test_ContractionCreation
                     {
                         if (_mousePressed && !_mouseWalkDone)
                         {
-                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint, speed: 5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
+                            if (_automation.Controller.WalkToPoint(ref _beginPoint, _endPoint, step: 5f) || _theCurrentDropSpot.IsHighlighted)    //walk the mouse to the drop spot location
                             {
                                 _mouseWalkDone = false;
                                 _automation.Controller.ReleaseMouseButton();                             //release the mouse button

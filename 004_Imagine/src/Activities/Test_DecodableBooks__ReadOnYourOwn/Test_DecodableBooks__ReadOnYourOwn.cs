@@ -19,6 +19,7 @@ using QuaviTix;
 using Imagine.Interface.UI;
 using UnityEngine;
 using Imagine.Interface.Input;
+using Imagine.Interface.Enum.Automation;
 using Switcher = Imagine.Activities.DecodableBooks.DecodableBooks;
 
 namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
@@ -103,7 +104,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
         [State((int)WordLookupState.InitializationState)]
         public void InitializationState()
         {
-            _automation.EmptyAutomationState(base.InitializationState);
+            _automation.EmptyAutomationState(base.InitializationState, StateManager.State, StateManager.Interaction);
         }
 
         [State((int)WordLookupState.IntroDecodableRAS)]
@@ -117,7 +118,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -125,13 +126,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         if (UtilBar.IsShowing ?? false)
                         {
                             UtilBar.Disable();
@@ -145,7 +146,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch(Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -215,7 +216,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
         [State((int)WordLookupState.DisplayCoverDecodableRAS)]
         public void DisplayCoverDecodableRAS()
         {
-            _automation.EmptyAutomationState(base.DisplayCoverDecodableRAS);
+            _automation.EmptyAutomationState(base.DisplayCoverDecodableRAS, StateManager.State, StateManager.Interaction);
         }
 
         [State((int)WordLookupState.ModelThoughtsDecodableRAS)]
@@ -229,7 +230,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
                 
                 try
                 {
@@ -237,13 +238,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
                 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 7:
                         _automation.State = 0;
@@ -270,7 +271,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -285,7 +286,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -293,13 +294,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 6:
                         _automation.State = 0;
@@ -387,7 +388,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -402,7 +403,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
                 
                 try
                 {
@@ -410,13 +411,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
                 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 1:
                         // When "timeout" stops, _letsGoAudioPlayed is set, which unblocks the word
@@ -489,7 +490,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
 
         }
@@ -502,7 +503,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
         [State((int)WordLookupState.SegmentedSetupDecodableRAS)]
         public void SegmentedSetupDecodableRAS()
         {
-            _automation.EmptyAutomationState(base.SegmentedSetupDecodableRAS);
+            _automation.EmptyAutomationState(base.SegmentedSetupDecodableRAS, StateManager.State, StateManager.Interaction);
         }
 
         [State((int)WordLookupState.ClickedWordDecodableRAS)]
@@ -516,7 +517,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
                 
                 try
                 {
@@ -524,13 +525,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
                 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 2:
                         // The Stopped handler is attached only while a word click is waiting (-2),
@@ -608,7 +609,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
 
         }
@@ -624,7 +625,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -632,13 +633,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         //The Navbar is not readable after the intro dialog
                         if (UtilBar.IsShowing ?? false)
                             UtilBar.Disable();
@@ -647,14 +648,14 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
         [State((int)WordLookupState.DisplayCoverReadableRAS)]
         public void DisplayCoverReadableRAS()
         {
-            _automation.EmptyAutomationState(base.DisplayCoverReadableRAS);
+            _automation.EmptyAutomationState(base.DisplayCoverReadableRAS, StateManager.State, StateManager.Interaction);
         }
 
         [State((int)WordLookupState.ModelThoughtsReadableRAS)]
@@ -668,7 +669,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -676,13 +677,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         // The page-turn wait is measured from here, the start of the state.
                         _pageTurnStartTime = _dateTime.Now;
                         break;
@@ -696,7 +697,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
         //This state needs to click on the * and - on the readable screen, and pass only processes the dialogue once.  This verifies the dialogue is not processed but still clicks on the glossary word.
@@ -711,7 +712,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -719,13 +720,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         _automation.State = 0;
                         break;
 
@@ -840,7 +841,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -855,7 +856,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -863,13 +864,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         _pageTurnStartTime = _dateTime.Now;
                         break;
                     case 2:
@@ -882,7 +883,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
 
         }
@@ -890,7 +891,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
         [State((int)WordLookupState.SegmentedSetupReadableRAS)]
         public void SegmentedSetupReadableRAS()
         {
-            _automation.EmptyAutomationState(base.SegmentedSetupReadableRAS);
+            _automation.EmptyAutomationState(base.SegmentedSetupReadableRAS, StateManager.State, StateManager.Interaction);
         }
 
         [State((int)WordLookupState.GlossaryWordTutorialReadable)]
@@ -904,7 +905,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -912,13 +913,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 5:
                         // A button still held from the previous tick is released before the next
@@ -932,7 +933,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -947,7 +948,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -955,13 +956,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 6:
                         if (!_automation.Controller.IsMouseButtonPressed(MouseButton.Left))
@@ -973,7 +974,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
         }
 
@@ -988,7 +989,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
 
             try
             {
-                _currentInteraction = Interaction;
+                _currentInteraction = StateManager.Interaction;
 
                 try
                 {
@@ -996,13 +997,13 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
                 }
                 catch (Exception e)
                 {
-                    _automation.LogActivityError(e, State, Interaction);
+                    _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                 }
 
                 switch (_currentInteraction)
                 {
                     case 0:
-                        _automation.VerifyFlow(State, _currentInteraction);
+                        _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 6:
                         // Both the click timer and the page-turn timer start here, so the 10
@@ -1019,7 +1020,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ReadOnYourOwn
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, State, Interaction);
+                _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction);
             }
 
         }

@@ -6,6 +6,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.UI;
+using Imagine.Interface.Enum.Automation;
 
 namespace Imagine.Activities.Test_IntroToMainIdea {
     /// <summary>

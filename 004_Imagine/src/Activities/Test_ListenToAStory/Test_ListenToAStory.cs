@@ -182,7 +182,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                         // in the image compared against the baseline.
                         if (UtilBar.IsShowing ?? false) {
                             if (_automation.Verbose && _automation.Verbose) {
-                                _logger.Info("**** DEBUG **** -- Disable the UtilBar!", logLevel: false);
+                                _logger.Info("**** DEBUG **** -- Disable the UtilBar!", forceUpload: false);
                             }
                             UtilBar.Disable();
                         }
@@ -452,12 +452,12 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                 _passed = _automation.VerifyFlowAtEnd(_passed);
 
                                 posted = true;
-                                _logger.Info("Automation Posting Results!", logLevel: false);
+                                _logger.Info("Automation Posting Results!", forceUpload: false);
                                 _automation.PostFinalResult(_passed);
                             }
 
                             if (!PlayAgainDone && (NavBar.IsShowing ?? false)) {
-                                _logger.Info("Pressing the MoveOn Button to play story again!", logLevel: false);
+                                _logger.Info("Pressing the MoveOn Button to play story again!", forceUpload: false);
                                 PlayAgainDone = true;
                                 _automation.State = 0;
                                 // Reset the word cursor so that the replay starts from a clean
@@ -541,7 +541,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                         break;
                     case 2:
                         if (lastPageWordClickDone) {
-                            _logger.Info("Pressing the MoveOn Button to play story again!", logLevel: false);
+                            _logger.Info("Pressing the MoveOn Button to play story again!", forceUpload: false);
                             PlayAgainDone = true;
                             _automation.State = 0;
                             groupIndex = 0;
@@ -807,7 +807,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
         private void FirstScreenshotDone(byte[] image) {
             imageCompareDone = false;
             if (_automation.Verbose) {
-                _logger.Info("Screenshot Done", logLevel: false);
+                _logger.Info("Screenshot Done", forceUpload: false);
             }
             List<string> assetNames = new List<string> { "Test_ListenToAStory_" + ImageName };
 
@@ -823,13 +823,13 @@ namespace Imagine.Activities.Test_ListenToAStory {
 
         private void ImageCompareDone(string result) {
             if (_automation.Verbose) {
-                _logger.Info("Compare Image Done: " + result, logLevel: false);
+                _logger.Info("Compare Image Done: " + result, forceUpload: false);
             }
             // Only "fail" and any result not listed here mark the test failed. Saving a new
             // baseline, a disabled compare, or no server connection still count as passing.
             switch (result.ToLower()) {
                 case "pass":
-                    _logger.Info("Image compare passed for (" + ImageBeingCompared + ")!", logLevel: false);
+                    _logger.Info("Image compare passed for (" + ImageBeingCompared + ")!", forceUpload: false);
                     break;
                 case "fail":
                     _logger.Error("Image compare failed for (" + ImageBeingCompared + ")!");
@@ -840,10 +840,10 @@ namespace Imagine.Activities.Test_ListenToAStory {
                     break;
                 case "disabled":
                 case "screenshots disabled":
-                    _logger.Info("Image compare disabled.", logLevel: false);
+                    _logger.Info("Image compare disabled.", forceUpload: false);
                     break;
                 case "not connected to automation server":
-                    _logger.Info("Not Connected to Automation Server.", logLevel: false);
+                    _logger.Info("Not Connected to Automation Server.", forceUpload: false);
                     break;
                 default:
                     _logger.Error("Unknown result returned from ImageCompare: " + result);
@@ -867,7 +867,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
 
         #region Event Handlers
         private void test_page_WordMouseLeftButtonClick(object sender, TextBoxWordEventArgs args) {
-            _logger.Info("Word Clicked by automation " + args.Word, logLevel: false);
+            _logger.Info("Word Clicked by automation " + args.Word, forceUpload: false);
             // The clicked word must match the intended word, ignoring case. For a word with an
             // apostrophe, only the part before it has to match, so "dog's" is accepted for "dog".
             if (workingWord.ToLower() != args.Word.ToLower()) {

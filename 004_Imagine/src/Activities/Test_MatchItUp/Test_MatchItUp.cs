@@ -7,6 +7,7 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
+using Imagine.Automation.Extensions;
 using AutomationScoring = Imagine.Automation.AutomationScoring;
 
 #endregion

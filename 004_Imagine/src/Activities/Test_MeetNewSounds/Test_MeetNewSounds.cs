@@ -8,6 +8,7 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
+using Imagine.Automation.Extensions;
 using AutomationScoring = Imagine.Automation.AutomationScoring;
 
 #endregion

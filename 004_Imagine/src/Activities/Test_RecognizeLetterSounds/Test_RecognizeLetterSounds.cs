@@ -615,7 +615,7 @@ namespace Imagine.Activities.Test_RecognizeLetterSounds
             // mouse-up is posted, otherwise a new press is made on the chosen button.
             if (_automation.Controller.IsProcessingClick) 
             {
-                _automation.Controller.ReleaseMouseButton(postMouseUpMessage: true);
+                _automation.Controller.ReleaseMouseButton(overrideProcessingFlag: true);
             }
             else
             {

@@ -10,6 +10,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using UnityEngine;
+using Imagine.Automation;
 
 namespace Imagine.Activities.Test_StoryCircles
 {

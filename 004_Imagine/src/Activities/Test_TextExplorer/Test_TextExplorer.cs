@@ -965,7 +965,7 @@ namespace Imagine.Activities.Test_TextExplorer
             }
             else
             {
-                _automation.Controller.ReleaseMouseButton(Buttons.Left);
+                _automation.Controller.ReleaseMouseButton(MouseButtons.Left);
             }
         }
 
@@ -984,7 +984,7 @@ namespace Imagine.Activities.Test_TextExplorer
             else
             {
                 _x = _x + 5; // to make sure it clicks on the whole word, incase letters in the word are of / rely heavily on parts of the texts below/above it. THIS MAY LONG TERM BE A PROBLEM.
-                _automation.Controller.ReleaseMouseButton(Buttons.Left);
+                _automation.Controller.ReleaseMouseButton(MouseButtons.Left);
             }
         }
 
@@ -998,7 +998,7 @@ namespace Imagine.Activities.Test_TextExplorer
             }
             else
             {
-                _automation.Controller.ReleaseMouseButton(Buttons.Left);
+                _automation.Controller.ReleaseMouseButton(MouseButtons.Left);
             }
         }
 
@@ -1058,7 +1058,7 @@ namespace Imagine.Activities.Test_TextExplorer
             else if (_mousePressed && !_mouseWalkDone && _automation.Controller.WalkToPoint(ref fromPoint, toPoint, 10))
             {
                 _mouseWalkDone = true;
-                _automation.Controller.ReleaseMouseButton(Buttons.Left);
+                _automation.Controller.ReleaseMouseButton(MouseButtons.Left);
             }
         }
 

@@ -9,6 +9,7 @@ using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using UnityEngine;
+using Imagine.Automation;
 
 namespace Imagine.Activities.Test_TimeToRead
 {

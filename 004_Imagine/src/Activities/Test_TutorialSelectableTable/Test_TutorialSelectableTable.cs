@@ -8,6 +8,7 @@ using Imagine.Activities.TutorialSelectableTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Imagine.Automation;
 
 namespace Imagine.Activities.Test_TutorialSelectableTable 
 {

@@ -10,6 +10,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Timing;
 using Imagine.Activities.WhatsYourEvidence;
+using Imagine.Interface.Enum.Automation;
 
 
 

@@ -8,6 +8,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Timing;
+using Imagine.Interface.Enum.Automation;
 
 
 namespace Imagine.Activities.Test_WordAlert

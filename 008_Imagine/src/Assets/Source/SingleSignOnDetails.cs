@@ -1,15 +1,12 @@
 using System;
 using Agatha.Common;
-using Agatha.Common.npLink;
 using Imagine.Activities;
 using QuaviTix.Tasks;
 using Imagine.Framework;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.Message;
 using Imagine.Services.RequestsAndResponses;
-using Imagine.Services.RequestsAndResponses.Requests;
 using Uniject;
 
 namespace Assets.Source

@@ -14,7 +14,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 using Debug = System.Diagnostics.Debug;
 using IRecordingManager = Imagine.Interface.Manager.IRecordingManager;
-using MicrophoneFactory = Imagine.Activities.Primitives.MicrophoneFactory;
+using MicrophoneFactory = Imagine.Interface.Primitives.MicrophoneFactory;
 
 namespace Imagine.Activities
 {

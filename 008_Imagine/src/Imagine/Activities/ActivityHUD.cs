@@ -1,3 +1,4 @@
+using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 namespace Imagine.Activities
 {
     using System;

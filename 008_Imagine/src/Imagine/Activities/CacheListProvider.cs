@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Framework;
-using Imagine.Business.Model.Static;
-using Imagine.Business.Model.Data;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Factory;
 

@@ -12,7 +12,6 @@ using Imagine.Interface.Primitives;
 using Imagine.Services.RequestsAndResponses;
 using Imagine.Services.RequestsAndResponses.Unity;
 using Imagine.Business.Model;
-using QuaviTix.Internationalization;
 using QuaviTix.Tasks;
 using QuaviTix.Extensions;
 namespace Imagine.Activities
@@ -119,7 +118,7 @@ namespace Imagine.Activities
 					var authResponse = authResponses.Get<AuthenticationResponse>();
 					// The password is checked on the client against the authentication response. A
 					// null teacher means the name or password did not match.
-					RequestsAndResponses.HandleAuthenticationResponse(authResponse, password, out teacher, out authenticationToken);
+					Imagine.Services.RequestsAndResponses.Unity.RequestsAndResponses.HandleAuthenticationResponse(authResponse, password, out teacher, out authenticationToken);
 
 					if (teacher != null)
 					{
@@ -371,7 +370,7 @@ namespace Imagine.Activities
                     StudentEx student;
 					byte[] authenticationToken;
 					var studentAuthResponse = responses.Get<StudentAuthenticationResponse>();
-					RequestsAndResponses.HandleStudentAuthenticationResponse(studentAuthResponse, password, out student, out authenticationToken);
+					Imagine.Services.RequestsAndResponses.Unity.RequestsAndResponses.HandleStudentAuthenticationResponse(studentAuthResponse, password, out student, out authenticationToken);
 
                     if (student != null)
                     {
@@ -474,7 +473,7 @@ namespace Imagine.Activities
 					StudentEx student;
 					byte[] authenticationToken;
 					var studentAuthResponse = responses.Get<StudentAuthenticationResponse>();
-					RequestsAndResponses.HandleStudentAuthenticationResponse(studentAuthResponse, password, out student, out authenticationToken);
+					Imagine.Services.RequestsAndResponses.Unity.RequestsAndResponses.HandleStudentAuthenticationResponse(studentAuthResponse, password, out student, out authenticationToken);
 
 					if (student != null)
 					{
@@ -844,6 +843,42 @@ namespace Imagine.Activities
                         }
                     }, 
                         QuaviTix.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+		}
+
+		/// <summary>
+		/// Checks that an engine answers at the given address, for the server-name field of the login
+		/// screen. No one is logged in: a reply means success, and a failure carries the same message
+		/// id as a failed login would.
+		/// </summary>
+		public Task<LoginResult> Ping(string engineAddress)
+		{
+			var taskCompletionSource = new TaskCompletionSource<LoginResult>();
+
+			try
+			{
+				_engineProxy.ServerName = engineAddress;
+
+				if (_application.InternetReachability == NetworkReachability.None)
+					throw new NoNetworkConnection();
+
+				_logger.InfoFormat("Pinging engine '{0}'", engineAddress);
+				_engineProxy.ProcessRequest(
+					new Request[] { new PingRequest() },
+					pingResponses => SetLoginResultSuccess(taskCompletionSource),
+					ex =>
+					{
+						taskCompletionSource.SetResult(TranslateConnectionFailureMessageToLoginResult(ex.ExceptionInfo));
+						_logger.ErrorFormat("PingRequest exception: type: {0}, message: {1}, stack: {2}",
+											 ex.ExceptionInfo.Type, ex.ExceptionInfo.Message, ex.ExceptionInfo.StackTrace);
+					});
+			}
+			catch (Exception ex)
+			{
+				taskCompletionSource.SetResult(TranslateConnectionFailureMessageToLoginResult(new ExceptionInfo(ex)));
+				_logger.Error("ProcessRequest exception: " + ex.Message + ", stack: " + ex.StackTrace);
+			}
+
+			return taskCompletionSource.Task;
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using QuaviTix;
-using QuaviTix.IO;
 using QuaviTix.Tasks;
 using QuaviTix.Web;
 using Imagine.Interface;

@@ -3,6 +3,7 @@ using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Manager;
 using Point = QuaviTix.Point;
+using Static = Imagine.Interface.Static;
 
 namespace Imagine.Activities
 {

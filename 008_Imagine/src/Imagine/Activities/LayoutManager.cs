@@ -6,6 +6,7 @@ using Imagine.Activities.Sprites;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
+using Animation = Imagine.Activities.Sprites.Animation;
 
 namespace Imagine.Activities
 {

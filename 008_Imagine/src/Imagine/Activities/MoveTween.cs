@@ -4,7 +4,6 @@ using System.Collections;
 using Imagine.Interface.Primitives;
 using UnityEngine;
 
-using Vector3 = QuaviTix.Vector3;
 
 namespace Imagine.Activities {
 

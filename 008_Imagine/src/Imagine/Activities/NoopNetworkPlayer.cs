@@ -1,4 +1,3 @@
-using Imagine.Business.Model.Interface;
 
 namespace Imagine.Activities
 {

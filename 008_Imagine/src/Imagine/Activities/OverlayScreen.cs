@@ -2,6 +2,7 @@ using Uniject.Impl;
 using Imagine.Interface;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
 
 namespace Imagine.Activities
 {

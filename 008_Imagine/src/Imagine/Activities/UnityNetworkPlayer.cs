@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Imagine.Business.Model.Interface;
 
 namespace Imagine.Activities
 {

@@ -10,6 +10,7 @@ using Imagine.Interface.Static;
 using Imagine.Interface.UI;
 using Imagine.Activities.PopupWindow;
 using Imagine.Activities.Sprites;
+using Imagine.Interface.Event;
 
 namespace Imagine.Activities
 {    

@@ -17,20 +17,18 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Authorization;
 using Imagine.Interface.Data;
 using Imagine.Interface.Enum;
-using Imagine.Interface.File;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Model;
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Sprites;
 using Imagine.Interface.UI;
-using Imagine.Logging;
-using Imagine.Server.Interface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using UnityEngine;
-using Debug = Imagine.Logging.Debug;
 using Object = UnityEngine.Object;
 using Activity = Imagine.Activities.Activity;
+using Rect = UnityEngine.Rect;
 
 
 
@@ -2568,7 +2566,50 @@ namespace Imagine.Automation
 
 		#endregion
 
+		#region Text Locations
+		/// <summary>
+		///     Gets the center of the first word of the given occurrence of textToFind, relative to
+		///     the text. (-1, -1) when the text is not found.
+		/// </summary>
+		public Point GetCenterOfFirstWordWithin(IText mainText, string textToFind, int occurrence = 1)
+		{
+			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence);
+			if (words == null || words.Count == 0)
+				return new Point(-1, -1);
+			return GetCenterOfWord(mainText, words[0]);
+		}
+
+		/// <summary>
+		///     Gets the center of the last word of the given occurrence of textToFind, relative to
+		///     the text. (-1, -1) when the text is not found.
+		/// </summary>
+		public Point GetCenterOfLastWordWithin(IText mainText, string textToFind, int occurrence = 1)
+		{
+			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence);
+			if (words == null || words.Count == 0)
+				return new Point(-1, -1);
+			return GetCenterOfWord(mainText, words[words.Count - 1]);
+		}
+
+		private static Point GetCenterOfWord(IText mainText, WordOccurrence word)
+		{
+			var rects = mainText.GetTextRects(word.Word, word.Occurrence);
+			if (rects == null || rects.Length == 0)
+				return new Point(-1, -1);
+			return rects[0].Center;
+		}
+		#endregion
+
 		#region logging voids
+		/// <summary>
+		///     Logs an informational message from a test.
+		/// </summary>
+		/// <param name="message">The message.</param>
+		public void AutomationInfo(string message)
+		{
+			Info(message);
+		}
+
 		/// <summary>
 		///     Infoes the specified message.
 		/// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities;
 using Imagine.Activities.Framework;
-using Imagine.Automation.Interface.Activity;
 using QuaviTix.Extensions;
 using Imagine.Framework;
 using Imagine.Interface;
@@ -267,7 +266,7 @@ namespace Imagine.Automation
                 // Activities without automation attributes fall back to the product feature:
                 // Spanish for the Spanish product, English otherwise.
                 var product = new Product();
-                _preferences.GetString("ProductFeature").ToEnum(ref product);
+                _preferences.GetString("ProductFeature").ToEnum(out product);
                 if (product.ToString() == "Spanish")
                 {
                     _preferences.SetString("MenuModeStudentL1", QuaviTix.Language.Spanish.ToString());

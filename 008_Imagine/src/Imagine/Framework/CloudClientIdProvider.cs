@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Framework.Configuration;
 using Imagine.Interface.Unity.Framework;
 
 namespace Imagine.Framework

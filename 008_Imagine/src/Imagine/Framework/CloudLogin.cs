@@ -8,6 +8,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 using Imagine.Framework.ServerCommunication;
+using WrittenLanguage = Imagine.Data.Runtime.WrittenLanguage;
 
 namespace Imagine.Framework
 {

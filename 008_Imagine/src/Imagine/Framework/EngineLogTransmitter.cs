@@ -8,6 +8,7 @@ using System.Linq;
 using Imagine.Interface.WireEntities;
 using Imagine.Services.RequestsAndResponses;
 using Uniject;
+using QuaviTix.Diagnostics;
 
 namespace Imagine.Framework
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.Tasks;
-using QuaviTix.Tasks.Ext;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;

@@ -10,6 +10,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
+using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 
 namespace Imagine.Framework
 {

@@ -37,12 +37,12 @@ namespace Imagine.Mercury
         private AvatarDataSerializable _defaults = new AvatarDataSerializable
         {
             SkinColor = new ImagineColor(123, 100, 78),
-            HairColor = Colors.White,
+            HairColor = QuaviTix.Colors.White,
             EyeColor = new ImagineColor(120, 124, 125),
-            ShirtColor = Colors.White,
-            ShirtColor2 = Colors.Black,
-            PantsColor = Colors.White,
-            PantsColor2 = Colors.Black,
+            ShirtColor = QuaviTix.Colors.White,
+            ShirtColor2 = QuaviTix.Colors.Black,
+            PantsColor = QuaviTix.Colors.White,
+            PantsColor2 = QuaviTix.Colors.Black,
             BodyThickness = 0.5f,
             ShirtType = ShirtType.ShortSleeve.ToString(),
             ShirtPattern = "Pattern17",
@@ -51,7 +51,7 @@ namespace Imagine.Mercury
             Hair = "none",
             Glasses = "none",
             Logo = "none",
-            ShoeColor = Colors.Black,
+            ShoeColor = QuaviTix.Colors.Black,
             PantsThickness = 1,
         };
 
@@ -80,6 +80,12 @@ namespace Imagine.Mercury
         /// or applied by Undo, Reset or Random.
         /// </summary>
         private LinkedList<AvatarDataSerializable> _history = new LinkedList<AvatarDataSerializable>();
+
+        /// <summary>
+        /// The look now shown: the one last loaded or set through SetAvatar, or the latest snapshot
+        /// SaveData built. Null until a look is loaded or set.
+        /// </summary>
+        private AvatarDataSerializable _currentAvatarData;
 
         #endregion
 
@@ -366,6 +372,7 @@ namespace Imagine.Mercury
                 if (data != null)
                 {
                     AssignData(data);
+                    _currentAvatarData = data;
                     // Loading replaces the look, so earlier entries, including any from edits made
                     // before the reply arrived, are dropped.
                     _history.Clear();
@@ -405,6 +412,7 @@ namespace Imagine.Mercury
                 ShoeColor = ShoeColor.ToImagineColor(),
                 PantsThickness = PantsThickness
             };
+            _currentAvatarData = dataObj;
             
             // History is oldest first and capped at MAX_UNDO_HISTORY here. With 21 entries the
             // oldest is dropped, leaving 20.
@@ -467,6 +475,22 @@ namespace Imagine.Mercury
         /// it. With one entry or none it does nothing, so the oldest entry always stays as the
         /// base.
         /// </summary>
+        public AvatarDataSerializable CurrentAvatarData
+        {
+            get { return _currentAvatarData; }
+        }
+
+        /// <summary>
+        /// Shows a whole saved look (the gallery's slots); null shows the defaults. The object
+        /// passed in becomes CurrentAvatarData as is, so the gallery can find it in its list.
+        /// </summary>
+        public void SetAvatar(AvatarDataSerializable data)
+        {
+            AvatarDataSerializable look = data ?? _defaults;
+            AssignData(look);
+            _currentAvatarData = look;
+        }
+
         public void Undo()
         {
             if (_history.Count > 1)

@@ -6,9 +6,7 @@ using UnityEngine.UI;
 using Zenject;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Imagine.Activities.VocabGame;
 using UnityEngine.Assertions;
-using Imagine.Activities.ILOV;
 
 namespace Imagine.Mercury {
 	public class AvatarGalleryButton : uStoreButton {

@@ -1,4 +1,3 @@
-using Imagine.Espanol3D;
 using Imagine.Mercury;
 using UnityEngine;
 using Zenject;

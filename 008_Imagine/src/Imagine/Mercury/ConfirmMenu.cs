@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Zenject;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 
 namespace Imagine.Mercury

@@ -35,6 +35,13 @@ namespace Imagine.Mercury {
 			_timerFactory.Create(DuckingOff, interval, false, true);
 		}
 
+		/// <summary>
+		/// Ducks every source, none kept at full volume.
+		/// </summary>
+		public void DuckingOn(float interval) {
+			DuckingOn(null, interval);
+		}
+
 		private void DuckingOff() {
 			for(int i = 0; i < _audioSources.Length; i++) {
 				_audioSources[i].volume = _volumes[i];

@@ -1,3 +1,4 @@
+using Imagine.Interface.Framework;
 using Imagine.Mercury.JungleHabitat;
 using System.Collections.Generic;
 using UnityEngine;

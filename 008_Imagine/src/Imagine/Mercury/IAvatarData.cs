@@ -28,6 +28,13 @@ namespace Imagine.Mercury
 		/// defaults.
 		/// </summary>
 		void Undo();
+
+		/// <summary>
+		/// The look now shown, and a way to show a whole saved look (null: the defaults).
+		/// </summary>
+		AvatarDataSerializable CurrentAvatarData { get; }
+		void SetAvatar(AvatarDataSerializable data);
+
 		void Reset();
 		void Random();
 	}

@@ -18,6 +18,10 @@ namespace Imagine.Mercury
 		bool AtIgnoreY (Vector3 destination);
 		bool AtIgnoreY (Vector3 destination, float offset);
 		void MoveTowards(Vector3 point);
-		void MoveTowards(Vector3 point, float speed, bool applyGravity);
+		/// <summary>
+		/// Without applyGravity the character moves along the direction to the point, up or down
+		/// included, as when climbing.
+		/// </summary>
+		void MoveTowards(Vector3 point, float speed, bool applyGravity = false);
 	}
 }

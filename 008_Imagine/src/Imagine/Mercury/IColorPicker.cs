@@ -7,8 +7,8 @@ namespace Imagine.Mercury
 	{
 		event EventHandler<TwoToneColorEventArgs> ColorSelected;
 		/// <summary>
-		/// colorType defaults to Base, so one-argument calls set the base tone.
+		/// colorType defaults to Color1, so one-argument calls set the base tone.
 		/// </summary>
-		void SelectColor(Color color, TwoToneColorType colorType = TwoToneColorType.Base);
+		void SelectColor(Color color, TwoToneColorType colorType = TwoToneColorType.Color1);
 	}
 }

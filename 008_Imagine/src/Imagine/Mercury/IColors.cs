@@ -26,6 +26,10 @@ namespace Imagine.Mercury
 		Color InsufficientBitsTextColor { get; }
 		Color LevelLockedBitsTextColor { get; }
 		Color EquipHatTextColor { get; }
+		Color EquipTextColor { get; }
+		Color PopupMenuYesColor { get; }
+		Color PopupMenuNoColor { get; }
+		Color DisabledTabSpriteColor { get; }
 		/// <summary>
 		/// Tab and tutorial arrow colours come in pairs: normal with highlight, default with
 		/// pressed.

@@ -12,5 +12,10 @@ namespace Imagine.Mercury
         void Sell();
 
         int SellbackValue();
+
+        /// <summary>
+        /// Raised when SellbackValue may have changed, e.g. a different item was selected.
+        /// </summary>
+        event System.Action SellbackValueChanged;
     }
 }

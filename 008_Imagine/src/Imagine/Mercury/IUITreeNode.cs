@@ -11,5 +11,13 @@ namespace Imagine.Mercury
         event EventHandler<UITreeNodeSelectedEventArgs> OnChildSelected;
         string NodeName { get; }
         void ChildSelected(IUITreeNode child);
+
+        /// <summary>
+        /// Selects this node through its parent (Activate, Toggle(true)) or clears the parent's
+        /// selection (Deactivate, Toggle(false)).
+        /// </summary>
+        void Activate();
+        void Deactivate();
+        void Toggle(bool active);
     }
 }

@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
 
 namespace Imagine.Mercury {
-	public class Instantiator : IInstantiator {
+	public class Instantiator : IInstantiator, Imagine.Interface.IInstantiator {
 
 		private DiContainer _container;
 
@@ -26,6 +27,17 @@ namespace Imagine.Mercury {
 			MonoBehaviour.Destroy (gameObject);
 		}
 
+		/// <summary>
+		/// Adds a component of type T to go and injects it, like the components of an
+		/// instantiated prefab.
+		/// </summary>
+		public T AddComponent<T> (GameObject go)
+		{
+			Component component = go.AddComponent (typeof(T));
+			_container.Inject (component);
+			return (T)(object)component;
+		}
+
 		public T GetComponent<T> (GameObject go)
 		{
 			// Only MonoBehaviours are searched, and the first match wins. With no match it logs
@@ -38,6 +50,21 @@ namespace Imagine.Mercury {
 			}
 			Debug.LogWarning ("Unable to find Component of type " + typeof(T) + " attached to " + go.name);
 			return default(T);
+		}
+
+		/// <summary>
+		/// Every MonoBehaviour on go that is a T, in component order; empty when none.
+		/// </summary>
+		public List<T> GetComponents<T> (GameObject go)
+		{
+			List<T> found = new List<T> ();
+			object[] component = go.GetComponents<MonoBehaviour> ();
+			for (int i = 0; i < component.Length; i++) {
+				if (component [i] is T) {
+					found.Add ((T)component [i]);
+				}
+			}
+			return found;
 		}
 
 		private void InjectThese(MonoBehaviour[] toInject)

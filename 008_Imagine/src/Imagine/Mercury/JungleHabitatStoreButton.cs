@@ -1,7 +1,6 @@
 using QuaviTix.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
-using Imagine.Mercury.VirtualGoods;
 using Uniject.Impl;
 using Zenject;
 

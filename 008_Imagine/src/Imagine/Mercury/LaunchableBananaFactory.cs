@@ -1,6 +1,5 @@
 using UnityEngine;
 using Imagine.Interface.Mercury;
-using Imagine.Services.Wrapper.Unity;
 using Imagine.Mercury;
 namespace Imagine.Mercury
 {

@@ -1,4 +1,5 @@
 using System;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 using UnityEngine;
 using Zenject;

@@ -22,6 +22,8 @@ namespace Imagine.Mercury
 
         public float SellbackRate { get { return SELLBACK_RATE; } }
 
+        public event Action SellbackValueChanged;
+
         public void Start()
         {
             TrackManager.TrackPieceSelected += TrackPieceSelected;
@@ -46,6 +48,9 @@ namespace Imagine.Mercury
         private void SetItem(ISellable sellable)
         {
             SelectedItem = sellable;
+            // A new selection has a new price, so listeners refresh the shown value.
+            var handler = SellbackValueChanged;
+            if (handler != null) handler();
         }
 
         public int SellbackValue()

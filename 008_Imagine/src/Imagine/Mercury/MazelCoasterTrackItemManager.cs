@@ -1,5 +1,4 @@
 using Imagine.Interface;
-using Imagine.WLF;
 
 namespace Imagine.Mercury
 {

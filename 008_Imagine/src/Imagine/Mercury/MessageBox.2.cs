@@ -30,6 +30,10 @@ namespace Imagine.Mercury
 	public enum TwoToneColorType
 	{
 		Color1,
-		Color2
+		Color2,
+		/// <summary>
+		/// No particular tone; drivers that match on Color1 or Color2 ignore it.
+		/// </summary>
+		None
 	}
 }

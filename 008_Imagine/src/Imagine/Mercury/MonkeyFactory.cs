@@ -5,8 +5,6 @@ namespace Imagine.Mercury
 
 	using QuaviTix;
 	using QuaviTix.Extensions;
-	using Imagine.Services.Interface.Activity;
-	using Imagine.Services.Unity2D.Async.Activity;
 	using Imagine.Interface.Framework;
 	using Uniject.Impl;
 

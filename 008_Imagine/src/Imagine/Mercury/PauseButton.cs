@@ -2,6 +2,7 @@ using System;
 using Imagine.Interface.Manager;
 using UnityEngine;
 using Zenject;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 
 namespace Imagine.Mercury

@@ -8,7 +8,7 @@ namespace Imagine.Mercury
 	/// Pulses a colored outline around the selected Renderers. 
 	/// </summary>
 
-	public class ShaderPulse : IShaderPulse
+	public class ShaderPulse : IShaderPulse, IMonoBehaviourHookReceiver
 	{
 		#region Instance Variables
 

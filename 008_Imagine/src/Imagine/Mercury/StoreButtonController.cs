@@ -1,5 +1,6 @@
 using QuaviTix.Extensions;
 using Imagine.Interface.Framework;
+using Uniject.Impl;
 using Imagine.Mercury.JungleHabitat;
 
 namespace Imagine.Mercury

@@ -1,5 +1,6 @@
 using System;
 using Imagine.Interface.Framework;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 using UnityEngine;
 using Zenject;

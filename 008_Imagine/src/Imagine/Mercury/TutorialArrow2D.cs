@@ -1,5 +1,6 @@
 using QuaviTix.Extensions;
 using Imagine.Mercury.Utility;
+using Uniject.Impl;
 using UnityEngine;
 
 namespace Imagine.Mercury

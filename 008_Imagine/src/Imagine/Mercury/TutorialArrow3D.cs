@@ -1,5 +1,6 @@
 using System;
 using Imagine.Mercury.Utility;
+using Uniject.Impl;
 using UnityEngine;
 
 namespace Imagine.Mercury

@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 
 // THIS CLASS PROVIDES AN INTERFACE FOR TWO-TONE SHADER MATERIAL SETUP

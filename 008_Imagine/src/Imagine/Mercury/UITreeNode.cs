@@ -94,6 +94,34 @@ namespace Imagine.Mercury
             OnChildSelected.RaiseEvent(null, new UITreeNodeSelectedEventArgs(child));
         }
 
+        /// <summary>
+        /// Selects this node among its siblings, as a press would. Requires Parent.
+        /// </summary>
+        public void Activate()
+        {
+            Parent.ChildSelected(this);
+        }
+
+        /// <summary>
+        /// Clears the parent's selection, so this node and all its siblings deactivate.
+        /// </summary>
+        public void Deactivate()
+        {
+            Parent.ChildSelected(null);
+        }
+
+        public void Toggle(bool active)
+        {
+            if (active)
+            {
+                Activate();
+            }
+            else
+            {
+                Deactivate();
+            }
+        }
+
         // warning NGUI magic here
         // OnPress calls the closest ancestor with a collider and bubbles up to the root.
         // so pressing one node makes a path from it to the root where all but the root would return falls

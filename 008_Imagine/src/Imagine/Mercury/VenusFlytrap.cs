@@ -1,7 +1,6 @@
 using System;
 using Imagine.Mercury.JungleHabitat;
 using UnityEngine;
-using Rewardables;
 
 namespace Imagine.Mercury
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix.Extensions;
-using Rewardables;
 using UnityEngine;
 
 namespace Imagine.Mercury

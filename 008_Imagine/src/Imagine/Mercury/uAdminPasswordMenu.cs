@@ -8,6 +8,7 @@ using Zenject;
 using Uniject;
 using Imagine.Interface.Manager;
 using UnityEngine.UI;
+using InputField = UnityEngine.UI.InputField;
 
 namespace Imagine.Mercury {
     /// <summary>

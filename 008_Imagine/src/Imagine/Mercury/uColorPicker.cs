@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+using Imagine.Interface.Framework;
 using Imagine.Mercury.Utility;
 using Zenject;
 

@@ -136,6 +136,14 @@ namespace Imagine.Mercury
 				DisplayBoosterBits();
 		}
 
+		/// <summary>
+		/// This box draws into its own DisplayText, set in the inspector, so an NGUI label handed
+		/// over here is not used.
+		/// </summary>
+		public void SetLabel(IUILabel label)
+		{
+		}
+
 		public void ShowMessage(string message, float fillTime, float displayTime)
 		{
 			_messageText = message;

@@ -5,7 +5,6 @@ using Imagine.Activities.Sprites;
 using QuaviTix;
 using QuaviTix.Extensions;
 using QuaviTix.Support;
-using QuaviTix.Timing;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Manager;
@@ -14,6 +13,7 @@ using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using Imagine.Interface.UI;
 using Zenject;
+using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 
 namespace Imagine.Activities
 {

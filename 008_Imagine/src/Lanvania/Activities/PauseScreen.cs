@@ -1,8 +1,8 @@
+using Imagine.Framework.ServerCommunication;
 namespace Imagine.Activities
 {
     using QuaviTix;
     using QuaviTix.Extensions;
-    using Framework.ServerCommunication;
     using Interface;
     using Interface.Enum;
     using Interface.Factory;

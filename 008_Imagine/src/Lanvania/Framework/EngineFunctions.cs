@@ -17,6 +17,7 @@ using QuaviTix.Extensions;
 using Imagine.Framework.ServerCommunication;
 using Uniject;
 using Uniject.Impl;
+using Static = Imagine.Interface.Static;
 
 namespace Imagine.Framework
 {

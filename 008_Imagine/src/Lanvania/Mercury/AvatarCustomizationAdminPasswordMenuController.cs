@@ -1,3 +1,4 @@
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 using UnityEngine;
 using Zenject;

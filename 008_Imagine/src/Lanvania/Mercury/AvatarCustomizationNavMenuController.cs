@@ -2,6 +2,7 @@ using UnityEngine;
 using Zenject;
 using Imagine.Interface.Manager;
 using Uniject;
+using QuaviTix.Extensions;
 using Imagine.Mercury.Extensions;
 
 namespace Imagine.Mercury

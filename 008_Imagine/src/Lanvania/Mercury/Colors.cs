@@ -38,6 +38,19 @@ namespace Imagine.Mercury
         public QuaviTix.Color InsufficientBitsTextColor { get { return BostonUniversityRed; } }
         public QuaviTix.Color LevelLockedBitsTextColor { get { return AquamarineBlue; } }
         public QuaviTix.Color EquipHatTextColor { get { return MediumGreen; } }
+        /// <summary>
+        /// Equip labels of any item (hats, avatar gallery) share the hat equip colour.
+        /// </summary>
+        public QuaviTix.Color EquipTextColor { get { return EquipHatTextColor; } }
+        /// <summary>
+        /// Popup buttons: green for yes, red for no.
+        /// </summary>
+        public QuaviTix.Color PopupMenuYesColor { get { return MediumGreen; } }
+        public QuaviTix.Color PopupMenuNoColor { get { return BostonUniversityRed; } }
+        /// <summary>
+        /// A disabled customizer tab is darkened like a silhouette.
+        /// </summary>
+        public QuaviTix.Color DisabledTabSpriteColor { get { return Gray20; } }
         public QuaviTix.Color TutorialArrowBGNormalColor { get { return OxfordBlue; } }
         public QuaviTix.Color TutorialArrowBGHighlightColor { get { return SunYellow; } }
         /// <summary>

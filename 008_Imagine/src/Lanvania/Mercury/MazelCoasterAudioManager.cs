@@ -1,6 +1,5 @@
 using QuaviTix;
 using UnityEngine;
-using QuaviTix.Unity;
 using Zenject;
 
 namespace Imagine.Mercury

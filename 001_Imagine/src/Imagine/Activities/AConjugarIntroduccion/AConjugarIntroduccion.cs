@@ -9,6 +9,7 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
 using Imagine.Interface.Helpers;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;

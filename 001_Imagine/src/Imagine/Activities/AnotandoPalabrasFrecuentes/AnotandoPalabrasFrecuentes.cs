@@ -22,7 +22,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
     [ProductFeature(Product.SpanishReadingAndYou)]
     [ActivityVisibility(ReleaseLevel.Public, ReleaseVisibility.Show)]
     [ActivitySequenceName("AnotandoPalabrasFrecuentes")]
-    public class AnotandoPalabrasFrecuentes : NoteThis.NoteThis
+    public partial class AnotandoPalabrasFrecuentes : NoteThis.NoteThis
     {
         private readonly AnotandoPalabrasFrecuentesDataProvider _dataProvider;
         /// <summary>

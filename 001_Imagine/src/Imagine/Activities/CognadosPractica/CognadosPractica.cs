@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.LessonPlanPOCOs;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

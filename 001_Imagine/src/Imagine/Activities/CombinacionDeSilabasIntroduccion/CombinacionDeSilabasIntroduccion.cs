@@ -14,7 +14,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
 {
     [ActivityVisibility(ReleaseLevel.Two, ReleaseVisibility.None)]
     [ProductFeature(Product.Espanol)]
-    public class CombinacionDeSilabasIntroduccion : Activity
+    public partial class CombinacionDeSilabasIntroduccion : Activity
     {
         /// <summary>
         /// State ids. Elsewhere, Transition is also entered with the literal 3.

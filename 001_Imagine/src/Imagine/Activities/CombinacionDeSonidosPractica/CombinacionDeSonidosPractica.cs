@@ -10,7 +10,7 @@ using Imagine.Interface.Factory;
 namespace Imagine.Activities.CombinacionDeSonidosPractica {
 	[ProductFeature(Product.Espanol)]
 	[ActivityVisibility(ReleaseLevel.Candidate, ReleaseVisibility.Desktop)]
-	public class CombinacionDeSonidosPractica : Imagine.Activities.CombinacionDeSilabasPractica.CombinacionDeSilabasPractica {
+	public partial class CombinacionDeSonidosPractica : Imagine.Activities.CombinacionDeSilabasPractica.CombinacionDeSilabasPractica {
 
 	    public CombinacionDeSonidosPractica(ActivityDependencies dependencies, IProgressDotsFactory progressDotsFactory) : base(dependencies, progressDotsFactory) {
 

@@ -19,7 +19,7 @@ namespace Imagine.Activities.ConectandoLaLectura
 	[ProductFeature(Product.Imagine_018_2018)]
 	[ActivityVisibility(ReleaseLevel.Unfinished_018_2018)]
 	[ActivitySequenceName("EvaluaciónOpciónMúltiple")]
-	public class ConectandoLaLectura : Activity
+	public partial class ConectandoLaLectura : Activity
 	{
 		// CONSTANTS
 		protected const int Intro = 1;

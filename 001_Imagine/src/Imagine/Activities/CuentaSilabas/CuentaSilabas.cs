@@ -357,12 +357,12 @@ namespace Imagine.Activities.CuentaSilabas
                     // the word prompt.
                     if (_timesThrough == 0)
                     {
-                        StateManager.WaitFor(AudioManager.Play(_instruct2, _instruct3));
+                        StateManager.WaitFor(AudioManager.Play(new AudioSequence(_instruct2, _instruct3)));
                     }
                     break;
                 case 4:                    
                     // The word is played three times, around the "say" and "how many" prompts.
-                    StateManager.WaitFor(AudioManager.Play(_wordAudio, _instruct4, _wordAudio, _instruct5, _wordAudio));
+                    StateManager.WaitFor(AudioManager.Play(new AudioSequence(_wordAudio, _instruct4, _wordAudio, _instruct5, _wordAudio)));
                     break;     
                 case 5:
                     _illustrateHi.Visible = true;
@@ -382,7 +382,7 @@ namespace Imagine.Activities.CuentaSilabas
 
                     // Sets what the repeat-instruction control replays for this word: "how many"
                     // followed by the word itself.
-                    AudioManager.SetLastInstruction(_instruct5, _wordAudio);
+                    AudioManager.SetLastInstruction(new AudioSequence(_instruct5, _wordAudio));
                     break;              
                 case 7:
                     EnableUserInput();                    
@@ -601,7 +601,7 @@ namespace Imagine.Activities.CuentaSilabas
                     _isInIncorrectState = true;
                     break;
                 case 1:
-                    StateManager.WaitFor(AudioManager.Play(_instruct9, _instruct10, _wordAudio));
+                    StateManager.WaitFor(AudioManager.Play(new AudioSequence(_instruct9, _instruct10, _wordAudio)));
                     _illustrateHi.Visible = true;
                     _syllableCount = 0;
                     break;

@@ -8,7 +8,6 @@ using Imagine.Activities.ListenToAStory;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
-using Imagine.Extensions;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

@@ -1,4 +1,3 @@
-using QuaviTix.DataSets;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Components;
 using Imagine.Interface.Sprites;

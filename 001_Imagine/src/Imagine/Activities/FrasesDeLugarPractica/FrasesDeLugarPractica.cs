@@ -15,7 +15,7 @@ namespace Imagine.Activities.FrasesDeLugarPractica
 
     [ProductFeature(Product.Espanol)]
     [ActivityVisibility(ReleaseLevel.Common, ReleaseVisibility.Verbose)]
-    public class FrasesDeLugarPractica : Activity
+    public partial class FrasesDeLugarPractica : Activity
     {
         #region Dynamic Data
 

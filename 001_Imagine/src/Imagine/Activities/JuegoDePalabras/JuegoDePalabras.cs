@@ -5,7 +5,6 @@ using Imagine.Activities;
 using Imagine.Activities.Extensions;
 using Imagine.Activities.JuegoDePalabras;
 using QuaviTix;
-using QuaviTix.ActivityData;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;

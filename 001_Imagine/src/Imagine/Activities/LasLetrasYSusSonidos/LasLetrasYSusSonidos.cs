@@ -26,6 +26,7 @@ namespace Imagine.Activities.LasLetrasYSusSonidos
     protected IGraphic _tracingBackground;
     protected IGraphic _gFirstLetterHi;
     protected AudioSequence _tracingIntroduction;
+    protected AudioSequence _aLSAS_8;
     protected AudioSequence _aLSAS_9;
     protected List<AudioSequence> _aRewardPossibilities;
     protected IGraphic _gLetterHi;

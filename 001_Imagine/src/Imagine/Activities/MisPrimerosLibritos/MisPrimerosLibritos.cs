@@ -23,7 +23,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
     /// </summary>
     [ActivityVisibility( ReleaseLevel.Beta,ReleaseVisibility.UserDisplay )]
     [ProductFeature(Interface.Enum.Product.ImagineTouch)]
-    public class MisPrimerosLibritos : DecodableBooks.DecodableBooks
+    public partial class MisPrimerosLibritos : DecodableBooks.DecodableBooks
     {
         #region Public constants
 

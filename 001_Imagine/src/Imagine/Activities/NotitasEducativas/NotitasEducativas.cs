@@ -9,7 +9,7 @@ namespace Imagine.Activities.NotitasEducativas
 {
     [ProductFeature(Product.Imagine)]
     [ActivityVisibility(ReleaseLevel.Private, ReleaseVisibility.Off)]
-    public class NotitasEducativas : Activity
+    public partial class NotitasEducativas : Activity
     {
         #region Constants
         protected const int ActivityState = 1;

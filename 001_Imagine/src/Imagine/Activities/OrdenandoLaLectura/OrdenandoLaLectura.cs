@@ -27,7 +27,7 @@ namespace Imagine.Activities.OrdenandoLaLectura
     
     [ProductFeature(Product.Imagine)]
     
-    public class OrdenandoLaLectura : Activity
+    public partial class OrdenandoLaLectura : Activity
     {
         #region Fields
 

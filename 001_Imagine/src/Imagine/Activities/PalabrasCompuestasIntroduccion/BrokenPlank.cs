@@ -1,6 +1,5 @@
 using QuaviTix;
 using Imagine.Interface.Event;
-using Imagine.Interface.Input;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Enum;
 

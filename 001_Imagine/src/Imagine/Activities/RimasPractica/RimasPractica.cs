@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Data;
 using Imagine.Activities.Extensions;
 using QuaviTix;
-using QuaviTix.DataManager;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

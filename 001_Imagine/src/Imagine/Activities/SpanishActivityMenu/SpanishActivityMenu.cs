@@ -2,22 +2,21 @@ using System;
 using System.Linq;
 
 using Imagine.Activities.ActivityMenu;
-using Imagine.Activities.ActivityMenu.Sprite;
 using Imagine.Activities.Framework;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Plugin;
 using Imagine.Framework;
 
 namespace Imagine.Activities.SpanishActivityMenu
 {
-  [ActivityVisibility(release: ReleaseLevel.AllChannels, visibility: ReleaseVisibility.DeveloperTeacher)]
+  [ActivityVisibility(releaseLevel: ReleaseLevel.AllChannels, releaseVisibility: ReleaseVisibility.DeveloperTeacher)]
   [ProductFeature(Product.Imagine)]
   public class SpanishActivityMenu : ActivityMenu.ActivityMenu
   {

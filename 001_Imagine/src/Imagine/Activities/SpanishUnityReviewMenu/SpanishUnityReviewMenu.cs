@@ -3,16 +3,16 @@ using Imagine.Activities.Framework;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
+using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
-using Imagine.Plugin;
 using Imagine.Framework;
 
 namespace Imagine.Activities.SpanishUnityReviewMenu
 {
-  [ActivityVisibility(release: ReleaseLevel.AllChannels, visibility: ReleaseVisibility.None)]
+  [ActivityVisibility(releaseLevel: ReleaseLevel.AllChannels, releaseVisibility: ReleaseVisibility.None)]
   [ProductFeature(Product.Imagine)]
   public class SpanishUnityReviewMenu : SpanishActivityMenu.SpanishActivityMenu
   {

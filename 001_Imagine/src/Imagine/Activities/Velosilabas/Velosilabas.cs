@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities.Extensions;
-using Imagine.Activities.Survey;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface;

@@ -4,7 +4,6 @@ using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
-using QuaviTix.Exceptions;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

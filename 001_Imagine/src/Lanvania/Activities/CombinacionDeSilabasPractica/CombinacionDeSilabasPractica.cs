@@ -16,7 +16,7 @@ namespace Imagine.Activities.CombinacionDeSilabasPractica
 {
     [ActivityVisibility(ReleaseLevel.Public)]
     [ProductFeature(Product.DYNAMIC)]
-    public class CombinacionDeSilabasPractica : Activity
+    public partial class CombinacionDeSilabasPractica : Activity
     {
         #region constants/variables
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Imagine.Activities.Extensions;
 using Imagine.Activities.Framework;
 using QuaviTix;
-using QuaviTix.Activities;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

@@ -868,7 +868,7 @@ namespace Imagine.Activities.SilabasPracticaAvanzada
             {
                 for (int j = 0; j < _buttonTextList[i].Count; j++)
                 {
-                    _buttonTextList[i][j].TextAlignment = TextAlignment.Centre;
+                    _buttonTextList[i][j].TextAlignment = TextAlignment.Center;
                     _buttonTextList[i][j].Resize(125, 110);
                     _buttonTextList[i][j].FontFamily = FontFamily.HellenicaRegular;
                     _buttonTextList[i][j].FontSize = 90;

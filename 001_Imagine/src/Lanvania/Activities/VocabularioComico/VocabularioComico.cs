@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Verbos;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Attributes;

@@ -25,5 +25,21 @@ namespace Imagine.Interface.Enum.Automation
 
         Hide = 1 << 3,
 
+        /// <summary>
+        /// Names the keyboard and the tests use: the On* names are the events the automation
+        /// keyboard raises; a key press raises the changed event.
+        /// </summary>
+        OnChanged = Changed,
+
+        OnComplete = Completed,
+
+        OnNextInput = Next,
+
+        Press = Changed,
+
+        KeyPress = Changed,
+
+        PressAndRelease = Changed,
+
     }
 }

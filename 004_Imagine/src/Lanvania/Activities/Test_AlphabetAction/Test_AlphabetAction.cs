@@ -563,7 +563,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 				case (int)ActivityStates.EverythingCleared:
 					// The press is offset by 149 by 210 from the shape, so the redrawn stroke
 					// starts away from the centre it walks to.
-					_startingPoint = _automation.Controller.ClickOnSprite((IVisibleComponent)base.test_drawShape, false, xOffset: 149f, yOffset: 210f);
+					_startingPoint = _automation.Controller.ClickOnSprite((IVisibleComponent)base.test_drawShape, false, xoffset: 149f, yoffset: 210f);
 					_endingPoint = _automation.Controller.GetCenterPoint(base.test_drawShape);
 					_automation.State = (int)ActivityStates.StartingPointDefined;
 					break;

@@ -97,7 +97,7 @@ namespace Imagine.Activities.Test_FrasesDeLugarPractica
 
                         // The script dictionary is kept only when the run is not JSON-validation
                         // based.
-                        if (_automation.Script != null && (_automation.TestType & TestModes.valJson) != TestModes.valJson)
+                        if (_automation.Script != null && _automation.TestMode != TestModes.valJson)
                         {
                             _logger.Info("@@@@ DEBUG @@@@ - Automation.Automation.Script NOT NULL", false);
                             listScriptString = _automation.Script;

@@ -284,7 +284,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
                     case 10:
 
                         // Ends the drag right away and stops the per-tick walk in case -1.
-                        _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: true);
+                        _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: true);
                         startDraw = false; 
                         
                         break;
@@ -426,7 +426,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
                         {
                             if (_automation.Controller.IsMouseButtonPressed(MouseButtons.LeftButton))
                             {
-                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: false);
+                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: false);
                             }
                         }
                         else
@@ -495,7 +495,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
                             {
                                 if (_automation.Controller.IsMouseButtonPressed(MouseButtons.LeftButton))
                                 {
-                                    _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: false);
+                                    _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: false);
                                 }
                             }
                             else
@@ -615,7 +615,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
                         {
                             if (_automation.Controller.IsMouseButtonPressed(MouseButtons.LeftButton))
                             {
-                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: false);
+                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: false);
                             }
                         }
                         else
@@ -658,7 +658,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
         {
             if (_automation.Controller.IsMouseButtonPressed(MouseButtons.LeftButton))
             {
-                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: true);
+                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: true);
                 return true;
             }
             _automation.Controller.ClickOnSprite(sprite, center);
@@ -692,7 +692,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
             s.PressBegan -= Test_LetterShapesAndSounds_PressBegan;
             // The release is not immediate, so the lesson sees a full press before the button goes
             // up.
-            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, immediate: false);
+            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton, overrideProcessingFlag: false);
 
         }
 

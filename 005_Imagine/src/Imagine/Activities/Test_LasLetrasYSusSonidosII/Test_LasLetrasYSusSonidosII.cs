@@ -485,7 +485,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
                         {
                             if (_automation.Controller.IsMouseButtonPressed())
                             {
-                                _automation.Controller.ReleaseMouseButton(releaseAtPointPressed: false);
+                                _automation.Controller.ReleaseMouseButton(overrideProcessingFlag: false);
                             }
                         }
                         else
@@ -568,7 +568,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
                             {
                                 if (_automation.Controller.IsMouseButtonPressed())
                                 {
-                                    _automation.Controller.ReleaseMouseButton(releaseAtPointPressed: false);
+                                    _automation.Controller.ReleaseMouseButton(overrideProcessingFlag: false);
                                 }
                             }
                             else if (CorrectClicks != 2)
@@ -685,7 +685,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
                         {
                             if (_automation.Controller.IsMouseButtonPressed())
                             {
-                                _automation.Controller.ReleaseMouseButton(releaseAtPointPressed: false);
+                                _automation.Controller.ReleaseMouseButton(overrideProcessingFlag: false);
                             }
                         }
                         else
@@ -755,7 +755,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
         {
             var s = sender as ISprite;
             s.PressBegan -= Test_LetterShapesAndSounds_PressBegan;
-            _automation.Controller.ReleaseMouseButton(releaseAtPointPressed: false);
+            _automation.Controller.ReleaseMouseButton(overrideProcessingFlag: false);
         }
 
         private void Test_LetterShapesAndSounds_PressEnded(object sender, PressEventArgs e)

@@ -8,6 +8,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Activities.LetrasYColores;
 using Imagine.Activities;
+using Imagine.Interface.Enum.Automation;
 
 
     namespace Imagine.Activities.Test_LetrasYColores
@@ -318,7 +319,7 @@ using Imagine.Activities;
                                                 // lines × (2×radius − radius/2), i.e. 1.5×radius per
                                                 // row. With radius 10, row 0 is forced to 0.5 so it
                                                 // lands 7.5 down, and row 2 lands at 30.
-                                                _startingPoint = _automation.Controller.ClickOnSprite( CurrentImage, false, offsetX: Convert.ToSingle(CurrentImage.Width*.03 ), offsetY: _numOfLinesPainted * (CurrentImage.BrushRadius*2 - (CurrentImage.BrushRadius/2) ));
+                                                _startingPoint = _automation.Controller.ClickOnSprite( CurrentImage, false, xoffset: Convert.ToSingle(CurrentImage.Width*.03 ), yoffset: _numOfLinesPainted * (CurrentImage.BrushRadius*2 - (CurrentImage.BrushRadius/2) ));
                                                 // Restores the counter so the later increment still
                                                 // steps 0, 1, 2, … and the line limit counts whole
                                                 // rows.

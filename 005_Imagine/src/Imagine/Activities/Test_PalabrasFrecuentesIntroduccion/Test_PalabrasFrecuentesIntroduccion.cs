@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Espanol;
-using headlong.professions.Automation;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
@@ -657,7 +656,7 @@ namespace Imagine.Activities.Test_PalabrasFrecuentesIntroduccion
         {
             // A script is taken only when the TestMatrix flag is not set in TestType. In matrix
             // runs, answers come from GetAnswer per question instead.
-            if (_automation.Script != null && (_automation.TestType & headlong.professions.Automation.TestTypes.TestMatrix) != headlong.professions.Automation.TestTypes.TestMatrix)
+            if (_automation.Script != null && (_automation.TestType & Imagine.Automation.TestTypes.TestMatrix) != Imagine.Automation.TestTypes.TestMatrix)
             {
                 _logger.Info(string.Format("@@@@ DEBUG @@@@ - Automation.Automation.Script NOT NULL"));
                 listScriptString = _automation.Script;

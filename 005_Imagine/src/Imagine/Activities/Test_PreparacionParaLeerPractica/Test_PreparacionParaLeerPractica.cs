@@ -92,7 +92,7 @@ namespace Imagine.Activities.Test_PreparacionParaLeerPractica
 
                         // The script is used only when one exists and the test type does not have
                         // the NoScriptUsed flag set.
-                        if (_automation.Script != null && (_automation.TestType & Imagine.Interface.Attributes.TestTypes.NoScriptUsed) != Imagine.Interface.Attributes.TestTypes.NoScriptUsed )
+                        if (_automation.Script != null && (_automation.TestType & Imagine.Automation.TestTypes.NoScriptUsed) != Imagine.Automation.TestTypes.NoScriptUsed )
                         {
                             _logger.Info("@@@@ DEBUG @@@@ - Automation.Atuomation.Script NOT NULL");
                             listScriptString = _automation.Script;

@@ -8,6 +8,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Imagine.Interface.Enum.Automation;
 
 namespace Imagine.Activities.Test_SilabasIntroduccion
 {

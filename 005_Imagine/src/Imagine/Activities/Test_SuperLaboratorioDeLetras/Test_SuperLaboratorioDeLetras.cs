@@ -626,7 +626,7 @@ namespace Imagine.Activities.Test_SuperLaboratorioDeLetras
                                 // drop point each frame; the mouse is released and the question
                                 // counted only once it reports arrival, so until then this state
                                 // re-enters with the button still held.
-                                if (_automation.Controller.WalkToPoint(ref _startingIconPoint, _dropPoint, Speed, wait: true))
+                                if (_automation.Controller.WalkToPoint(ref _startingIconPoint, _dropPoint, Speed, autowalk: true))
                                 {
                                     _automation.Controller.ReleaseMouseButton();
                                     _questionNumber++;

@@ -152,7 +152,7 @@ namespace Imagine.Activities.Test_CombinacionDeSonidosIntroduccion
 
 						// The script is kept only when the Interactive flag is absent from
 						// TestType, which is tested bitwise because TestType can combine modes.
-						if (_automation.Script != null && (_automation.TestType & TestModes.Interactive) != TestModes.Interactive)
+						if (_automation.Script != null && _automation.TestMode != TestModes.Interactive)
 						{
 							_logger.Info("@@@@ DEBUG @@@@ - Automation.Automation.Script NOT NULL");
 							listScriptString = _automation.Script;

@@ -11,7 +11,7 @@ namespace Imagine.Activities.InformationalText
 	/// Two-page book: left and right readable pages, plus ToC, glossary and index pages shown on
 	/// the right beside a shared blank left page. Call BuildTabs and BuildAllPages before TurnTo.
 	/// </summary>
-	public class TextBook
+	public partial class TextBook
 	{
 		private readonly Activity _activity;
 		private readonly List<TextBookImage> _leftPageImages;

@@ -21,7 +21,7 @@ namespace Imagine.Activities.MultiDecoder
     /// </summary>
     [ProductFeature(Product.AllProduct)]
     [ActivityVisibility(ReleaseLevel.Release, ReleaseVisibility.Public)]
-    public class MultiDecoder : MegaMazels.MegaMazels
+    public partial class MultiDecoder : MegaMazels.MegaMazels
     {
         private readonly Dictionary<string, ActivityPercentageData> _percentageData;
         private string _skillName;

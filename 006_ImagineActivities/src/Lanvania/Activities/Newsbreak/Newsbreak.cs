@@ -27,7 +27,7 @@ namespace Imagine.Activities.Newsbreak
     //with the QAAS framework
     [ProductFeature(Product.Both)]
     [ActivityVisibility(ReleaseLevel.Level2, ReleaseVisibility.Developers)]
-    public class Newsbreak : Activity
+    public partial class Newsbreak : Activity
     {
         protected const int IntroductionState = 1;
         protected const int ReadArticleState = 2;

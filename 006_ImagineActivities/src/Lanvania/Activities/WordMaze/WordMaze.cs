@@ -20,7 +20,7 @@ namespace Imagine.Activities.WordMaze
 {
     [ProductFeature(Product.Premium)]
     [ActivityVisibility(ReleaseLevel.Beta, ReleaseVisibility.Preproduction)]
-    public class WordMaze : Activity
+    public partial class WordMaze : Activity
     {
         #region States
 

@@ -18,7 +18,7 @@ namespace Imagine.Activities.WordWarehouse
 {
 	[ProductFeature(Product = Product.Core)]
 	[ActivityVisibility(releaseLevel = ReleaseLevel.Released, visibility = ReleaseVisibility.Visible)]
-	public class WordWarehouse : Activity
+	public partial class WordWarehouse : Activity
 	{
 		protected const int IntroVideoStateIndex = 1;
 		protected const int MoveCratesStateIndex = 2;

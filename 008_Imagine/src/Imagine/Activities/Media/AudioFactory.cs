@@ -23,7 +23,7 @@ namespace Imagine.Activities.Media
         /// Every audio is added to the pause manager and removed again when it is disposed, so
         /// paused state follows audio that is still alive.
         /// </summary>
-        public IAudio Create(IMediaSet mediaSet, string mediaName, AudioType audioType, AudioRequirement requirement = AudioRequirement.Required)
+        public IAudio Create(IMediaSet mediaSet, string mediaName, AudioType audioType = AudioType.Unknown, AudioRequirement requirement = AudioRequirement.Required)
         {
             var audio = new Audio(_mediaElementLoaderFactory, mediaSet, mediaName, audioType, requirement);
             audio.Disposed += OnAudioDisposed;

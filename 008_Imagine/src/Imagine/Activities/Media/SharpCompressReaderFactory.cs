@@ -20,7 +20,7 @@ namespace Imagine.Activities.Media
 
         public IReader Create(Stream archive)
         {
-            // KeepStreamsOpen leaves the archive stream open, so the caller keeps ownership and
+            // LeaveStreamOpen leaves the archive stream open, so the caller keeps ownership and
             // must close it; MediaUnarchiver does this with its using block.
             var reader = ReaderFactory.Open(archive, new ReaderOptions { LeaveStreamOpen = true });
 

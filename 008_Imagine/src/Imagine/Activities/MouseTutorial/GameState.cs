@@ -1,4 +1,3 @@
-using Imagine.Framework.ActivityComponent;
 
 namespace Imagine.Activities.MouseTutorial
 {

@@ -2,6 +2,7 @@ using Imagine.Mercury;
 using Imagine.Interface;
 using UnityEngine;
 using Zenject;
+using IInstantiator = Imagine.Interface.IInstantiator;
 
 namespace Imagine.Activities.MouseTutorial
 {

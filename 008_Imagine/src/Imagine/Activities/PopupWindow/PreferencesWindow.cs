@@ -20,6 +20,7 @@ using TextField = Uniject.TextField;
 using Window = Uniject.Window;
 using SelectionList = Uniject.SelectionList;
 using SelectionListHandler = Imagine.Interface.Primitives.Handlers.SelectionListHandler;
+using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 
 namespace Imagine.Activities.PopupWindow
 {

@@ -11,6 +11,7 @@ using Logger = Imagine.Interface.Framework.Logger;
 using Translator = Imagine.Interface.Framework.Translator;
 using Uniject;
 using IRectangleController = Uniject.ActivityFramework.IRectangleController;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -8,6 +8,7 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Uniject.ActivityFramework;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -6,6 +6,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Uniject.ActivityFramework;
 using Uniject.Impl;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -1,6 +1,5 @@
 using QuaviTix;
 using QuaviTix.Data;
-using QuaviTix.Media2D;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Factory;

@@ -6,6 +6,7 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Uniject;
 using Uniject.ActivityFramework;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -5,6 +5,7 @@ using QuaviTix;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Uniject.ActivityFramework;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -1,11 +1,8 @@
-using Imagine.Activities.State;
 using Imagine.Activities.Media;
 using UnityEngine;
-using QuaviTix.Tasks.Extensions;
 using QuaviTix;
 using QuaviTix.Tasks;
 using Imagine.Activities.Media.AudioFiles;
-using Imagine.Activities.State.Content;
 using Zenject;
 using Imagine.Activities.Sprites;
 

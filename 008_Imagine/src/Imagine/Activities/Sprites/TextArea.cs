@@ -1,3 +1,4 @@
+using Imagine.Interface.Primitives;
 namespace Imagine.Activities.Sprites
 {
 	using System;

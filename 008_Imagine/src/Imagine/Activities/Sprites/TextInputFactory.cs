@@ -2,6 +2,7 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Sprites;
 using Uniject;
 using Uniject.Impl;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.Sprites
 {

@@ -1,3 +1,4 @@
+using Imagine.Interface.Factory;
 namespace Imagine.Activities.Sprites
 {
 	using System;

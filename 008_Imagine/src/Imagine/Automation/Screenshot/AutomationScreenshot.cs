@@ -5,6 +5,7 @@ using QuaviTix.Extensions;
 using Imagine.Interface.Framework;
 using QuaviTix;
 using System.Collections;
+using Rect = UnityEngine.Rect;
 
 namespace Imagine.Automation.Screenshot
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine.Scripting;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Framework.ServerCommunication
 {

@@ -2,6 +2,7 @@ using QuaviTix.Tasks;
 using Imagine.Activities;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Framework.ServerCommunication
 {

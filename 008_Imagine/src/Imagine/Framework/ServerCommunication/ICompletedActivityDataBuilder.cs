@@ -1,5 +1,6 @@
 using Imagine.Interface.Static;
 using Imagine.Interface.WireEntities.ActivityCompleted;
+using Imagine.Business.Model;
 
 namespace Imagine.Framework.ServerCommunication
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using QuaviTix.Extensions;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.Mercury.Audio;
 using Imagine.Mercury.Utility;
 using UnityEngine;
 using ILogger = Imagine.Interface.Framework.ILogger;

@@ -3,6 +3,7 @@ using UnityEngine;
 using Imagine.Mercury.AI.BehaviorTree;
 using Imagine.Unity3D.SimplyAStar;
 using QuaviTix.Extensions;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Mercury.JungleHabitat
 {

@@ -1,7 +1,6 @@
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Mercury.AI.BehaviorTree;
-using Imagine.Mercury.Automation;
 using Imagine.Unity3D.SimplyAStar;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Rewardables;
 
 namespace Imagine.Mercury.JungleHabitat
 {

@@ -2,8 +2,6 @@ using Imagine.Interface;
 using UnityEngine;
 using Zenject;
 using UnityEngine.SceneManagement;
-using Imagine.Business.Model.Unity;
-using QuaviTix.Unity;
 
 namespace Imagine.Mercury.MazelCannon
 {

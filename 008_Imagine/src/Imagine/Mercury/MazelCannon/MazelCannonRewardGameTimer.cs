@@ -1,4 +1,3 @@
-using Imagine.Business.Model.Unity;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Imagine.Mercury.Utility
 {
@@ -57,6 +59,46 @@ namespace Imagine.Mercury.Utility
             // Layer 14 surfaces more than 100 units above the position are missed.
             Ray ray = new Ray(position + 100 * Vector3.up, 100 * Vector3.up * -1);
             return GetImpactPoint(ray, 14);
+        }
+
+        /// <summary>
+        /// Unity screen pixels (origin bottom-left) to a point on the framework's 800 by 600
+        /// screen (origin top-left). Example: on a 1600x1200 screen, (400, 1000) gives (200, 100).
+        /// </summary>
+        public static QuaviTix.Point ILScreenPosition(Vector3 screenPosition)
+        {
+            float x = RatioMapping.Map(screenPosition.x, 0, Screen.width, 0, 800);
+            float y = RatioMapping.Map(screenPosition.y, 0, Screen.height, 600, 0);
+            return new QuaviTix.Point(x, y);
+        }
+
+        /// <summary>
+        /// The reverse of ILScreenPosition: a point on the 800 by 600 framework screen to Unity
+        /// screen pixels, with z 0.
+        /// </summary>
+        public static Vector3 ActualScreenPosition(QuaviTix.Point point)
+        {
+            float x = RatioMapping.Map((float)point.X, 0, 800, 0, Screen.width);
+            float y = RatioMapping.Map((float)point.Y, 600, 0, 0, Screen.height);
+            return new Vector3(x, y, 0.0f);
+        }
+
+        /// <summary>
+        /// True while the mouse is over an interface graphic of the current EventSystem, so a
+        /// click there is not also taken as a click in the scene. False with no EventSystem.
+        /// </summary>
+        public static bool InputOverUI()
+        {
+            EventSystem eventSystem = EventSystem.current;
+            if (eventSystem == null)
+            {
+                return false;
+            }
+            PointerEventData pointerData = new PointerEventData(eventSystem);
+            pointerData.position = Input.mousePosition;
+            List<RaycastResult> results = new List<RaycastResult>();
+            eventSystem.RaycastAll(pointerData, results);
+            return results.Count > 0;
         }
 
         static void SetWorldMousePoint()

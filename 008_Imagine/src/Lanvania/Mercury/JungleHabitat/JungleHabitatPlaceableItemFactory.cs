@@ -2,7 +2,6 @@ using Imagine.Automation;
 using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.LatitudeLongitude.Unity;
 using Imagine.Mercury.Utility;
 using System;
 using System.Collections.Generic;

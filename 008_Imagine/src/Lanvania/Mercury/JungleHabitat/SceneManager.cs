@@ -1,12 +1,10 @@
 using Imagine.Activities;
-using Imagine.Activities.Target;
 using Imagine.Automation;
 using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.LatitudeLongitude.Unity;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

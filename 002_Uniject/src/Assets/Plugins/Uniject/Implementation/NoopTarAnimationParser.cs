@@ -1,5 +1,6 @@
 using QuaviTix.Tasks;
 using Uniject;
+using Imagine.Interface.Media;
 
 
 namespace Assets.Plugins.Uniject.Implementation

@@ -7,6 +7,8 @@ using Imagine.Interface.Primitives;
 using UnityEngine;
 using Uniject;
 using Uniject.Impl;
+using Color = UnityEngine.Color;
+using Rect = UnityEngine.Rect;
 
 
 namespace Assets.Plugins.Uniject.Implementation

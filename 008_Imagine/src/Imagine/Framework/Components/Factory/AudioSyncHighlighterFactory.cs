@@ -25,7 +25,7 @@ namespace Imagine.Framework.Components.Factory
         /// <param name="text">The text we will highlight.</param>
         /// <param name="isCuePointsNamed">True if cuepoints are named, false otherwise.</param>
         /// <returns>A newly created <see cref="IAudioSyncHighlighter"/> object.</returns>
-        public IAudioSyncHighlighter Create(IAudio audio, IText text, bool isCuePointsNamed)
+        public IAudioSyncHighlighter Create(IAudio audio, IText text, bool isCuePointsNamed = true)
         {
             // A single audio clip is wrapped in a one-item AudioSequence. No delimiters are
             // passed, and highlighting starts at cue index 0.

@@ -1,5 +1,4 @@
 using System;
-using Imagine.Framework.Events;
 using Imagine.Interface.Components;
 using Imagine.Interface.Event;
 using Imagine.Interface.Factory;

@@ -10,7 +10,7 @@ using Imagine.Interface.Sprites;
 
 namespace Imagine.Framework.Components.Implementation
 {
-    public class MultipleCorrect : MultipleChoice
+    public class MultipleCorrect : MultipleChoice, Imagine.Interface.Components.IMultipleCorrect
     {
         private const string CORRECT_BOX_KEY = "correct";
         private const string INCORRECT_BOX_KEY = "incorrect";

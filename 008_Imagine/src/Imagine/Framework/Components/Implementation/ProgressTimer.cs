@@ -8,7 +8,7 @@ using Imagine.Interface.Sprites;
 
 namespace Imagine.Framework.Components.Implementation
 {
-    public class ProgressTimer : IProgressTimer
+    public class ProgressTimer : IProgressTimer, IDownloadable
     {
         private readonly bool _vertical;
 

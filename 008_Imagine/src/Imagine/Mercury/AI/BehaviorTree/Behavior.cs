@@ -16,6 +16,7 @@ namespace Imagine.Mercury.AI.BehaviorTree
     public interface IBehavior
     {
         Status Tick(IBehaviorTree tree);
+        Status Tick(IBehaviorParent parent);
         void Reset();
         void Dispose();
 

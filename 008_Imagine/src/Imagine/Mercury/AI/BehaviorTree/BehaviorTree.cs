@@ -12,7 +12,7 @@ namespace Imagine.Mercury.AI.BehaviorTree
         IBehavior CurrentNode { get; set; }
     }
 
-    public class BehaviorTree :  IBehaviorTree, System.IDisposable
+    public class BehaviorTree :  IBehaviorTree, global::IAI, System.IDisposable
     {
         public BehaviorTree(IBehavior root)
         {

@@ -1,7 +1,7 @@
 using Imagine.Interface.Factory;
 using Imagine.Mercury;
 using Imagine.Mercury.AI.BehaviorTree;
-using Imagine.Unity3D.BehaviorTree;
+using Imagine.Interface.Framework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

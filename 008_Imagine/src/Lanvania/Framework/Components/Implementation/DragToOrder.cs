@@ -20,7 +20,7 @@ namespace Imagine.Framework.Components.Implementation
     /// CorrectIndex is its target slot. The answer is right when every position equals its
     /// CorrectIndex.
     /// </summary>
-    public class DragToOrder : IDragToOrder
+    public class DragToOrder : IDragToOrder, Imagine.Interface.Sprites.IDownloadable
     {
         private int _lineSpacing = 2;
         private Color _backgroundColor = Colors.White;

@@ -15,6 +15,7 @@ using Imagine.Interface.Sprites;
 using Assets.Source.Framework.Sprites;
 using UnityEngine;
 using Point = QuaviTix.Point;
+using AudioType = Imagine.Interface.Enum.AudioType;
 
 namespace Assets.Source.Framework.Components.Implementation
 {

@@ -22,7 +22,7 @@ namespace Assets.Source.Framework.Components.Implementation {
     /// full-screen container. Media is requested in the constructor, and layout runs on the first
     /// Update after everything reports downloaded.
     /// </summary>
-    public class Page : ComponentBase, IPage {
+    public class Page : ComponentBase, IPage, IDownloadable {
 
         public const double DefaultPageWidth = 800;
         public const double DefaultPageHeight = 600;

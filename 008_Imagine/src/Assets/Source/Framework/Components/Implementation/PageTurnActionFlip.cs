@@ -5,6 +5,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using QuaviTix.Extensions;
 using Imagine.Activities;
+using Imagine.Interface.Factory;
 
 namespace Assets.Source.Framework.Components.Implementation {
     /// <summary>

@@ -22,7 +22,7 @@ namespace Assets.Source.Framework.Components.Implementation
     /// Shows the lesson lines as one selectable text, plays one audio clip per line and highlights
     /// lines or words while it plays.
     /// </summary>
-    public class TextBox : ComponentBase, ITextBox
+    public class TextBox : ComponentBase, ITextBox, IDownloadable
     {
         private readonly ILogger _logger;
         private readonly TextBoxData _textBoxData;

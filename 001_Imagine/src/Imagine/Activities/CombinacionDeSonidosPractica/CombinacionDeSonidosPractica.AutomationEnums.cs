@@ -1,0 +1,33 @@
+namespace Imagine.Activities.CombinacionDeSonidosPractica
+{
+    public partial class CombinacionDeSonidosPractica
+    {
+        /// <summary>
+        /// The activity's states, as the automation test names them.
+        /// </summary>
+        public enum GameStates
+        {
+            ACTIVITY_START = ActivityStart,
+            TUTORIAL_A = TutorialA,
+            TUTORIAL_B = TutorialB,
+            RECORD_SETUP = RecordSetup,
+            QUICK_RECORDING = RecordStart,
+            ASSESSMENT_START = AssessmentStart,
+            ASSESSMENT_FINISH = AssessmentFinish,
+            ACTIVITY_END = ActivityEnd
+        }
+
+        /// <summary>
+        /// Interaction numbers the test looks for: the first and last interaction of a state, the
+        /// assessment's choice and input interactions, and the record setup's recording interaction.
+        /// </summary>
+        public static class GlobalInteractionIDs
+        {
+            public const int INTERACTION_START = 0;
+            public const int INTERACTION_FINISH = 1;
+            public const int LISTENING = 9;
+            public const int WAITING_FOR_INPUT = 10;
+            public const int RECORDING_AUDIO = 10;
+        }
+    }
+}

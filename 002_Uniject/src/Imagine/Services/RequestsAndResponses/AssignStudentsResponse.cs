@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to AssignStudentsRequest.
+	/// </summary>
+	public class AssignStudentsResponse : ImagineResponse
+	{
+	}
+}

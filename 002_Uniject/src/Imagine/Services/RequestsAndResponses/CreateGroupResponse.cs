@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to CreateGroupRequest.
+	/// </summary>
+	public class CreateGroupResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Creates an institution (management call; known type only).
+	/// </summary>
+	public class CreateInstitutionRequest : ImagineRequest
+	{
+	}
+}

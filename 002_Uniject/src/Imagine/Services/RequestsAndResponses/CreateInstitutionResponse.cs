@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to CreateInstitutionRequest.
+	/// </summary>
+	public class CreateInstitutionResponse : ImagineResponse
+	{
+	}
+}

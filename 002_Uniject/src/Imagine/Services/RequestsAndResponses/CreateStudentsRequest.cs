@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Creates students (management call; known type only).
+	/// </summary>
+	public class CreateStudentsRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to CreateStudentsRequest.
+	/// </summary>
+	public class CreateStudentsResponse : ImagineResponse
+	{
+	}
+}

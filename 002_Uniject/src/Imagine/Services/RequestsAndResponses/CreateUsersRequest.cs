@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Creates users (management call; known type only).
+	/// </summary>
+	public class CreateUsersRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to CreateUsersRequest.
+	/// </summary>
+	public class CreateUsersResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Deletes a group (management call; known type only).
+	/// </summary>
+	public class DeleteGroupRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Deletes users (management call; known type only).
+	/// </summary>
+	public class DeleteUsersRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to GetActivityPrintoutRequest.
+	/// </summary>
+	public class GetActivityPrintoutResponse : ImagineResponse
+	{
+	}
+}

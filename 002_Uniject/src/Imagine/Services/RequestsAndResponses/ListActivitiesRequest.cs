@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Lists activities (known type only).
+	/// </summary>
+	public class ListActivitiesRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListActivitiesRequest.
+	/// </summary>
+	public class ListActivitiesResponse : ImagineResponse
+	{
+	}
+}

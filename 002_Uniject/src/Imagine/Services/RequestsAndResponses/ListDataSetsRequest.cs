@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Lists data sets (known type only).
+	/// </summary>
+	public class ListDataSetsRequest : ImagineRequest
+	{
+	}
+}

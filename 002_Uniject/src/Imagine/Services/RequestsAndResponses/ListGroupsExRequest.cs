@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Lists groups with details (management call; known type only).
+	/// </summary>
+	public class ListGroupsExRequest : ImagineRequest
+	{
+	}
+}

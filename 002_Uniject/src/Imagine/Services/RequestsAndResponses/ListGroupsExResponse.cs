@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListGroupsExRequest.
+	/// </summary>
+	public class ListGroupsExResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListInstitutionsExRequest.
+	/// </summary>
+	public class ListInstitutionsExResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListPhotosRequest.
+	/// </summary>
+	public class ListPhotosResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListSequenceLogEntriesRequest.
+	/// </summary>
+	public class ListSequenceLogEntriesResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListStrandPositionRequest.
+	/// </summary>
+	public class ListStrandPositionResponse : ImagineResponse
+	{
+	}
+}

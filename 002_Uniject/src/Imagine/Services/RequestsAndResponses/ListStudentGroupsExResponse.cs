@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListStudentGroupsExRequest.
+	/// </summary>
+	public class ListStudentGroupsExResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Lists students with details (management call; known type only).
+	/// </summary>
+	public class ListStudentsExRequest : ImagineRequest
+	{
+	}
+}

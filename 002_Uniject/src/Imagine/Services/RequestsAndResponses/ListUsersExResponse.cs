@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to ListUsersExRequest.
+	/// </summary>
+	public class ListUsersExResponse : ImagineResponse
+	{
+	}
+}

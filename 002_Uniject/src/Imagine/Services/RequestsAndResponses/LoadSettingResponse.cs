@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to LoadSettingRequest.
+	/// </summary>
+	public class LoadSettingResponse : ImagineResponse
+	{
+	}
+}

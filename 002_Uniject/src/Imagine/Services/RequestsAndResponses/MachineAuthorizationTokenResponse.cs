@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to MachineAuthorizationTokenRequest.
+	/// </summary>
+	public class MachineAuthorizationTokenResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to PingRequest.
+	/// </summary>
+	public class PingResponse : ImagineResponse
+	{
+	}
+}

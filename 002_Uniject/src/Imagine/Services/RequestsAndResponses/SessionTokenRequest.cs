@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Asks for a session token (known type only).
+	/// </summary>
+	public class SessionTokenRequest : ImagineRequest
+	{
+	}
+}

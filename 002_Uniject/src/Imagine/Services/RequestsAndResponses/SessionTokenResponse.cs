@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to SessionTokenRequest.
+	/// </summary>
+	public class SessionTokenResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Asks for the student import definition file (management call; known type only).
+	/// </summary>
+	public class StudentImportDefFileRequest : ImagineRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Services.RequestsAndResponses
+{
+	/// <summary>
+	/// Answer to StudentImportDefFileRequest.
+	/// </summary>
+	public class StudentImportDefResponse : ImagineResponse
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Uniject
+{
+    public interface IWindowControllerFactory
+    {
+        IWindowController Create();
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Imagine.Interface.Factory;
+
+namespace Imagine.Activities.Extensions
+{
+    public static class ListExtensions
+    {
+        /// <summary>
+        /// Shuffles the list in place (Fisher-Yates), drawing from the activity's random factory so
+        /// every order is equally likely. Arrays work too, since they are lists.
+        /// </summary>
+        public static void Shuffle<T>(this IList<T> list, IRandomFactory randomFactory)
+        {
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = randomFactory.Next(i + 1);
+                T temp = list[i];
+                list[i] = list[j];
+                list[j] = temp;
+            }
+        }
+
+        /// <summary>
+        /// Shuffles three lists of the same length in place with one and the same permutation, so
+        /// index i in all three still refers to the same item afterwards.
+        /// </summary>
+        public static void Shuffle<T1, T2, T3>(this IList<T1> list, IList<T2> second, IList<T3> third, IRandomFactory randomFactory)
+        {
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = randomFactory.Next(i + 1);
+                Swap(list, i, j);
+                Swap(second, i, j);
+                Swap(third, i, j);
+            }
+        }
+
+        private static void Swap<T>(IList<T> list, int i, int j)
+        {
+            T temp = list[i];
+            list[i] = list[j];
+            list[j] = temp;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Mercury
+{
+    public enum ShirtType
+    {
+        ShortSleeve,
+        TankTop,
+        LongSleeve
+    }
+}

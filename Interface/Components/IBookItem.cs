@@ -1,0 +1,6 @@
+namespace Imagine.Interface.Components
+{
+    public interface IBookItem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Imagine.Interface.Components
+{
+    public interface IDragToOrderForTest
+    {
+        List<DraggableOrderedText> TextList();
+    }
+}

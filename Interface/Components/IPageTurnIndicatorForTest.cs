@@ -1,0 +1,9 @@
+using Imagine.Interface.Sprites;
+
+namespace Imagine.Interface.Components
+{
+    public interface IPageTurnIndicatorForTest
+    {
+        ISprite Item { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Components
+{
+    public interface ITickerTapeVisualizer
+    {
+        void Dispose();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Imagine.Interface.Enum.Automation
+{
+    public enum MouseButton
+    {
+        Left,
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    /// <summary>
+    /// The code spells some members more than one way; each later spelling is the same member.
+    /// </summary>
+    public enum EaseType
+    {
+        Linear,
+        None,
+        In,
+        EaseNone,
+        SlowInOut,
+        OutSine,
+        EaseIn,
+        EaseOutCubic,
+        EaseOutBack,
+        QuadOut,
+        QuarticOut,
+        SineInOut,
+        LinearInOut,
+        LinearTween,
+        EaseOut,
+        Decelerate,
+        BackOut,
+        QuadraticOut,
+        LinearEaseNone,
+        QuadInOut,
+        CubicIn,
+        EaseInOutAll,
+        Default,
+        QuadraticEaseOut,
+        InOut,
+        QuadraticBoth,
+        QuadraticIn,
+        EaseOutQuadratic,
+        Simple,
+        SineEaseOut,
+        QuadIn,
+        ExpoIn,
+        StrongEaseInOut,
+        ExpoOut,
+        ElasticIn,
+        SinusoidalIn,
+        SinusoidalOut,
+        SineOut,
+        EaseOutQuad,
+        SlowExpo,
+        Out,
+        Auto,
+        LINEAR_EASE,
+        EaseInCubic,
+        EaseInOut,
+        Sinusoidal,
+        EaseOutBounce,
+        Exponential2Out,
+        BounceIn,
+        Rubber,
+        CubicOut,
+        linear = Linear,
+    }
+}

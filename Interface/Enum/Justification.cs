@@ -1,0 +1,10 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    public enum Justification
+    {
+        Left,
+        Center,
+    }
+}

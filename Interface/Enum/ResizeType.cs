@@ -1,0 +1,9 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    public enum ResizeType
+    {
+        ByScale,
+    }
+}

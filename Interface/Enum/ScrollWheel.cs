@@ -1,0 +1,11 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    public enum ScrollWheel
+    {
+        Disabled,
+        Vertical,
+        Horizontal,
+    }
+}

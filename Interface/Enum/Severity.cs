@@ -1,0 +1,13 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    public enum Severity
+    {
+        Error,
+        Debug,
+        Warning,
+        Fatal,
+        Info,
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Imagine.Interface.Enum
+{
+    public enum SkipType
+    {
+        ToSurvey,
+        ToVisitStep,
+        Correct,
+        PressWarpWithIncorrectOffline,
+        Ignored,
+    }
+}

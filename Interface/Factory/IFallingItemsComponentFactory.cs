@@ -1,0 +1,10 @@
+using Imagine.Interface.Components;
+
+namespace Imagine.Interface.Factory
+{
+    public interface IFallingItemsComponentFactory
+    {
+        IFallingItemsComponent CreateWithGraphicForeground();
+        IFallingItemsComponent CreateWithTextForeground();
+    }
+}

@@ -1,0 +1,9 @@
+using Imagine.Interface.Framework;
+
+namespace Imagine.Interface.Factory
+{
+    public interface IGameKeyboardControllerFactory
+    {
+        IGameKeyboardController Create();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Imagine.Interface.Factory
+{
+    public interface ILevelBarFactory
+    {
+    }
+}

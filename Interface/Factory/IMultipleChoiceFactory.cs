@@ -1,0 +1,10 @@
+using Imagine.Interface.Components;
+using Imagine.Interface.Event;
+
+namespace Imagine.Interface.Factory
+{
+    public interface IMultipleChoiceFactory
+    {
+        TaskWaitEvent<IMultipleChoice> Create(MultChoiceData data);
+    }
+}

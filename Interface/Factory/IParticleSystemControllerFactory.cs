@@ -1,0 +1,10 @@
+using Imagine.Interface.Framework;
+
+namespace Imagine.Interface.Factory
+{
+    public interface IParticleSystemControllerFactory
+    {
+        IParticleSystemController Create();
+        IParticleSystemController Create(string mediaName);
+    }
+}

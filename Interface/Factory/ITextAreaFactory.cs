@@ -1,0 +1,9 @@
+using Imagine.Interface.Sprites;
+
+namespace Imagine.Interface.Factory
+{
+    public interface ITextAreaFactory
+    {
+        ITextArea Create();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Imagine.Interface.Framework
+{
+    /// <summary>
+    /// One response to a question: which question, which attempt, and the response given.
+    /// </summary>
+    public class ActivityQuestionInfo
+    {
+        public short QuestionNumber { get; set; }
+        public short AttemptNumber { get; set; }
+        public short Response { get; set; }
+    }
+}

@@ -1,0 +1,56 @@
+namespace Imagine.Interface.Framework
+{
+    /// <summary>
+    /// State ids for automation test states; each member is one state.
+    /// </summary>
+    public enum AutomationState
+    {
+        ButtonReleased,
+        Start,
+        BackUpState,
+        DraggingStopped,
+        VerifyFlow,
+        ClickOnEachPart,
+        End,
+        HighlightAction,
+        SaveStateTimer,
+        ReplyVideo,
+        MarkResult,
+        OverrideMouseState,
+        AfterWord,
+        WhichPartFirst,
+        PostFinalResult,
+        LetsGo,
+        WrongAnswer,
+        DataSetQuestion,
+        LoopBackOnRewindReply,
+        CheckReplyCount,
+        QuitState,
+        AfterHighlight,
+        ClickOnRightBase,
+        ClickOnRightSufix,
+        ClickOnCheckMark,
+        TestSoundAction,
+        ClickOnBasePart,
+        ClickOnSufixPart,
+        AfterEach,
+        BeginLoop,
+        LoopIncrement,
+        BeginLoop2,
+        LoopIncrement2,
+        SelectingProps,
+        SelectingProps2,
+        SelectingProps3,
+        SelectingProps4,
+        SelectingProps5,
+        SelectingProps6,
+        SelectingProps7,
+        SelectingProps8,
+        SelectingProps9,
+        SelectingProps10,
+        SelectingDistractor,
+        FillingBubble1,
+        FillingBubble2,
+        FillingBubble3
+    }
+}

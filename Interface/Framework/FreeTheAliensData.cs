@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using QuaviTix;
+
+namespace Imagine.Interface.Framework
+{
+    /// <summary>
+    /// The layout of FreeTheAliens' twelve doors, in door order: doors 1-4 on the back planet
+    /// layer, 5-7, 8-10, then 11 and 12 on the front layer. The poof and the alien of a door
+    /// appear at the door's location.
+    /// </summary>
+    /// <remarks>
+    /// The coordinates are a working layout for this client: one row of doors per planet layer,
+    /// rows lower down the screen for layers nearer the front.
+    /// </remarks>
+    public class FreeTheAliensData
+    {
+        private static readonly Point LetterOffset = new Point(8, 8);
+
+        public FreeTheAliensData()
+        {
+            Doors = new List<DoorData>
+            {
+                Door(1, 140, 180, 0), Door(2, 360, 170, 0), Door(3, 580, 170, 0), Door(4, 800, 180, 0),
+                Door(5, 220, 290, 1), Door(6, 470, 280, 1), Door(7, 720, 290, 1),
+                Door(8, 170, 400, 2), Door(9, 470, 390, 2), Door(10, 770, 400, 2),
+                Door(11, 300, 510, 3),
+                Door(12, 640, 510, 3)
+            };
+            PoofLocations = Doors.ConvertAll(d => d.Location);
+            AlienLocations = Doors.ConvertAll(d => d.Location);
+        }
+
+        public List<DoorData> Doors { get; private set; }
+        public List<Point> PoofLocations { get; private set; }
+        public List<Point> AlienLocations { get; private set; }
+
+        private static DoorData Door(int number, int x, int y, int layer)
+        {
+            // The reward plays just above its door, on a layer that rises towards the front.
+            return new DoorData(number, new Point(x, y), LetterOffset, new Point(x - 20, y - 60), layer);
+        }
+    }
+}

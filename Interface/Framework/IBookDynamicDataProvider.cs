@@ -1,0 +1,9 @@
+namespace Imagine.Interface.Framework
+{
+    /// <summary>
+    /// Provides the data of a book.
+    /// </summary>
+    public interface IBookDynamicDataProvider
+    {
+    }
+}

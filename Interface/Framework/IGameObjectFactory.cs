@@ -1,0 +1,9 @@
+using Imagine.Interface.Primitives;
+
+namespace Imagine.Interface.Framework
+{
+    public interface IGameObjectFactory
+    {
+        GameObjectBase Create(bool guiEnabled = false);
+    }
+}

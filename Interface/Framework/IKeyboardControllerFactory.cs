@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface IKeyboardControllerFactory
+    {
+        IKeyboardController Create();
+    }
+}

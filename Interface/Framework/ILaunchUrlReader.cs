@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface ILaunchUrlReader
+    {
+        string LaunchUrl { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface ILayerMask
+    {
+        int NameToLayer(string name);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface IMeasurementReporter
+    {
+        void Report(int measurement, MeasurementStandards standards);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Imagine.Interface.Framework
+{
+    public interface IProgress
+    {
+        LanguageString CurrentTask { get; }
+        float PercentDone { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface IRecordingsUploader
+    {
+        void QueueRecording(params RecordingInfo[] recordingInfos);
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Imagine.Interface.Framework
+{
+    public interface IRewardScreen
+    {
+        void Dispose();
+        void DoRewardPresentation(List<IBoosterBit> boosterBits);
+        bool RewardsPresented { get; }
+        void RewardScreenState();
+    }
+}

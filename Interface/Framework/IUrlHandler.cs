@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Framework
+{
+    public interface IUrlHandler
+    {
+        void HandleUrl(string url);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Imagine.Interface.Framework
+{
+    /// <summary>
+    /// Stages of a press. PRESSED is the same as Pressed.
+    /// </summary>
+    public enum PressType
+    {
+        PressBegan,
+        PressEnded,
+        Pressed,
+        PRESSED = Pressed
+    }
+}

@@ -1,0 +1,7 @@
+namespace Imagine.Interface.Manager
+{
+    public interface IAutomationInterrupter
+    {
+        void Dispose();
+    }
+}

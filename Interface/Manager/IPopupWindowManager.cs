@@ -1,0 +1,6 @@
+namespace Imagine.Interface.Manager
+{
+    public interface IPopupWindowManager
+    {
+    }
+}

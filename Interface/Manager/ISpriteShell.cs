@@ -1,0 +1,8 @@
+using Imagine.Interface.Sprites;
+
+namespace Imagine.Interface.Manager
+{
+    public interface ISpriteShell : ISprite
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using Imagine.Interface.Event;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+
+namespace Imagine.Interface.Manager
+{
+    public interface IStateManager : IPausable
+    {
+        IActivity Activity { get; set; }
+        GameObjectBase GameObject { get; }
+        int Interaction { get; }
+        Boolean IsWaiting { get; }
+        int LoadingScreenWaitTime { get; set; }
+        int State { get; }
+        int WaitInteraction { get; }
+        void ClearWaitEvents();
+        void CreateStateMappings();
+        void GoToInteraction(int interaction);
+        void GoToNextInteraction();
+        void GoToNextState();
+        void GoToState(int state);
+        void GoToState(int state, int interaction);
+        void Interrupt();
+        void RegisterAction(System.Action a);
+        void RepeatInteraction();
+        void Start();
+        void UnRegisterAction(System.Action a);
+        void WaitFor(params WaitEvent[] waitEvents);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Imagine.Interface.Manager
+{
+    public enum SpinDirection
+    {
+        Left,
+        Right,
+    }
+}

@@ -1,0 +1,14 @@
+using Imagine.Interface.Enum;
+using Imagine.Interface.Sprites;
+using System.Collections.Generic;
+
+namespace Imagine.Interface.Media
+{
+    public interface IAudioAssetManager : IDictionary<string, IAudio>
+    {
+        void Add(string key, string mediaName, AudioType type = AudioType.Unknown, IMediaSet mediaSet = null, bool waitForDownload=true);
+        void Add(string mediaName, bool waitForDownload=true);
+        void Add(string mediaName, AudioType type, bool waitForDownload=true);
+        void ChangeTargetMediaSet(IMediaSet newMediaSet);
+    }
+}

@@ -1,0 +1,11 @@
+using Imagine.Interface.Sprites;
+using UnityEngine;
+
+namespace Imagine.Interface.Media
+{
+    public interface IScene : IDownloadable
+    {
+        void Dispose();
+        void UnloadBundle();
+    }
+}

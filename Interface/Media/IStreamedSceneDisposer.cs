@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Imagine.Interface.Media
+{
+    public interface IStreamedSceneDisposer
+    {
+        void SceneToDispose(IScene scene);
+    }
+}

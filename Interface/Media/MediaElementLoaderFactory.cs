@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using Imagine.Activities.Media;
+using Imagine.Interface.Primitives;
+
+namespace Imagine.Interface.Media
+{
+    /// <summary>
+    /// Makes the loader for a media record: asset bundles are downloaded; audio, graphics, video
+    /// and animations are loaded from the built-in resources. Recordings the student made are
+    /// registered with <see cref="CreateRecording"/> and later loads of that record give the
+    /// recorded clip. The factory counts the bytes of completed downloads.
+    /// </summary>
+    public class MediaElementLoaderFactory : IMediaElementLoaderFactory
+    {
+        private readonly MediaElementLoaderDependencies _dependencies;
+        private readonly Dictionary<AudioRecord, IAudioClip> _recordings = new Dictionary<AudioRecord, IAudioClip>();
+        private long _bytesDownloaded;
+
+        public MediaElementLoaderFactory(MediaElementLoaderDependencies dependencies)
+        {
+            _dependencies = dependencies;
+        }
+
+        public IMediaElementLoader Create(MediaRecord record, MediaElementCreationFlags flags = MediaElementCreationFlags.None)
+        {
+            IMediaElementLoader loader;
+            var audioRecord = record as AudioRecord;
+            if (audioRecord != null && _recordings.ContainsKey(audioRecord))
+            {
+                loader = new RecordingLoader(_recordings[audioRecord]);
+            }
+            else if (record is AssetBundleRecord)
+            {
+                var downloader = new AssetBundleDownloader(_dependencies, (AssetBundleRecord)record);
+                downloader.LoadCompleted += (sender, e) => { _bytesDownloaded += record.FileSize; };
+                loader = downloader;
+            }
+            else if (audioRecord != null)
+            {
+                loader = new EmbeddedAudioLoader(_dependencies, audioRecord);
+            }
+            else if (record is GraphicRecord)
+            {
+                loader = new EmbeddedGraphicLoader(_dependencies, (GraphicRecord)record);
+            }
+            else if (record is VideoRecord)
+            {
+                loader = new EmbeddedVideoLoader(_dependencies, (VideoRecord)record);
+            }
+            else
+            {
+                loader = new EmbeddedAnimationLoader(_dependencies, (AnimationRecord)record);
+            }
+
+            if ((flags & MediaElementCreationFlags.LoadImmediately) == MediaElementCreationFlags.LoadImmediately)
+                loader.Load();
+
+            return loader;
+        }
+
+        /// <summary>
+        /// Registers a student recording under its record and returns a loader that holds it.
+        /// </summary>
+        public IMediaElementLoader CreateRecording(AudioRecord record, IAudioClip recording)
+        {
+            _recordings[record] = recording;
+            return new RecordingLoader(recording);
+        }
+
+        /// <summary>
+        /// The total size of the media downloaded so far.
+        /// </summary>
+        public long GetBytesDownloaded()
+        {
+            return _bytesDownloaded;
+        }
+
+        /// <summary>
+        /// A loader whose element, a recorded clip, is there from the start.
+        /// </summary>
+        private class RecordingLoader : MediaElementLoader
+        {
+            public RecordingLoader(IAudioClip recording)
+            {
+                MediaElement = new AudioElement(recording, null);
+            }
+
+            public override void Load()
+            {
+                FireDownloadCompletedEvent();
+            }
+
+            public override bool CheckDownloadStatus()
+            {
+                return true;
+            }
+
+            public override void EnsureCached()
+            {
+            }
+
+            public override void MarkForRedownload()
+            {
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                // The recording manager owns the clip.
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Imagine.Interface.Primitives
+{
+    public interface IDateTime
+    {
+        DateTime Now { get; }
+        DateTime UtcNow { get; }
+    }
+}

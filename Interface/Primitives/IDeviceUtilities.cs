@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Imagine.Interface.Primitives
+{
+    public interface IDeviceUtilities
+    {
+        void PreventSleep();
+        void EnableSleep();
+        double GetTotalFreeSpace();
+    }
+}

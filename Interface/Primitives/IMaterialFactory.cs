@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Imagine.Interface.Primitives
+{
+    public interface IMaterialFactory
+    {
+        IMaterial Create(string materialPath);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Imagine.Interface.Primitives
+{
+    public interface IMeshFilter
+    {
+        IMesh Mesh { get; set; }
+    }
+}

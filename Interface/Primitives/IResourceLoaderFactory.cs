@@ -1,0 +1,8 @@
+
+namespace Imagine.Interface.Primitives
+{
+    public interface IResourceLoaderFactory
+    {
+        IResourceLoader Create();
+    }
+}

@@ -1,0 +1,9 @@
+using QuaviTix.Tasks;
+
+namespace Imagine.Interface.Primitives
+{
+    public interface ISettingsProcessor
+    {
+        Task GetAndProcessSettingsBundle();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Imagine.Interface.Sprites
+{
+    public interface IGrayable
+    {
+        bool IsGrayed { get; set; }
+        void _Gray();
+        void _Ungray();
+    }
+}

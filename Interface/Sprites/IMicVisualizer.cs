@@ -1,0 +1,8 @@
+namespace Imagine.Interface.Sprites
+{
+    public interface IMicVisualizer : ISprite
+    {
+        void Start();
+        void Stop();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Imagine.Interface.Sprites
+{
+    public interface IRectangleSprite : ISprite, IHighlightable
+    {
+    }
+}

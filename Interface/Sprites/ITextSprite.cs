@@ -1,0 +1,6 @@
+namespace Imagine.Interface.Sprites
+{
+    public interface ITextSprite
+    {
+    }
+}

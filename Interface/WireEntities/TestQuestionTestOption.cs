@@ -1,0 +1,17 @@
+using Imagine.Business.Model;
+
+namespace Imagine.Interface.WireEntities
+{
+    /// <summary>
+    /// One answer option of a placement-test question: its text, whether it is the right answer
+    /// (Target), its id and its media.
+    /// </summary>
+    public class TestQuestionTestOption : MediaOwner
+    {
+        public string TestOptionId { get; set; }
+
+        public string Text { get; set; }
+
+        public bool Target { get; set; }
+    }
+}
