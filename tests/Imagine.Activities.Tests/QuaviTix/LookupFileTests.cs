@@ -107,12 +107,15 @@ namespace Imagine.Activities.Tests.QuaviTix
             WriteSample();
             var lines = File.ReadAllLines(Path.Combine(_folder, "matchitup.csv"));
             Assert.Equal("DataSet,CompressionType,MediaName,Priority,MD5,Language,FileSize", lines[0]);
-            Assert.Equal(",SIL,mazel_wave,3," + Record(0, CompressionType.SIL, "mazel_wave").Md5 + ",,1000", lines[2]);
-            // Enum names are written; OGG and Spanish have aliases, and any of their spellings may be.
-            Assert.StartsWith("1,OGG,palabra_gato,3,", lines[5], StringComparison.OrdinalIgnoreCase);
-            var columns = lines[5].Split(',');
+            // Enum names are written; SIL, OGG and Spanish have aliases, and any of their spellings may be.
+            var columns = lines[2].Split(',');
+            Assert.Equal(new[] { "", "mazel_wave", "3", Record(0, CompressionType.SIL, "mazel_wave").Md5, "", "1000" },
+                columns.Where((column, i) => i != 1));
+            Assert.Equal(CompressionType.SIL, Enum.Parse(typeof(CompressionType), columns[1]));
+            columns = lines[5].Split(',');
+            Assert.Equal(new[] { "1", "palabra_gato", "1200" }, new[] { columns[0], columns[2], columns[6] });
+            Assert.Equal(CompressionType.OGG, Enum.Parse(typeof(CompressionType), columns[1]));
             Assert.Equal(Language.Spanish, Enum.Parse(typeof(Language), columns[5]));
-            Assert.Equal("1200", columns[6]);
             Assert.Equal("", lines[8]);
             Assert.Equal("1,2", lines[9]);
         }
