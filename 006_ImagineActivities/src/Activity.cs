@@ -17,6 +17,7 @@ using Imagine.Interface.Static;
 using Imagine.Interface.UI;
 using Point = QuaviTix.Point;
 using QuaviTix.Tasks;
+using UnityEngine.Profiling;
 
 namespace Imagine.Activities
 {
@@ -392,6 +393,30 @@ namespace Imagine.Activities
 		/// Gets the random factory.
 		/// </summary>
 		protected IRandomFactory RandomFactory { get; private set; }
+
+        /// <summary>
+        /// Gets the state manager's current interaction, or -1 while it waits on events
+        /// </summary>
+        protected int Interaction
+        {
+            get { return StateManager.Interaction; }
+        }
+
+        /// <summary>
+        /// Makes the state manager wait for the given events before the next interaction
+        /// </summary>
+        protected void WaitFor(params WaitEvent[] waitEvents)
+        {
+            StateManager.WaitFor(waitEvents);
+        }
+
+        /// <summary>
+        /// Runs the current interaction again on the next update
+        /// </summary>
+        protected void RepeatInteraction()
+        {
+            StateManager.RepeatInteraction();
+        }
         
         public virtual void PerformActivitySpecificAction()
         {
@@ -1019,9 +1044,15 @@ namespace Imagine.Activities
             return video;
         }
 
-        public IButtonSprite InitializeButtonSprite(string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parent = null, bool waitForDownload = true)
+        public IButtonSprite InitializeButtonSprite(string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parent = null, bool waitForDownload = true, bool? visible = null)
         {
-            return InitializeButtonSprite(MediaSet, mediaNameNormal, mediaNameHighlight, mediaNameDepressed, parent, waitForDownload);
+            IButtonSprite button = InitializeButtonSprite(MediaSet, mediaNameNormal, mediaNameHighlight, mediaNameDepressed, parent, waitForDownload);
+            // Visibility is changed only when the caller names it.
+            if (visible.HasValue)
+            {
+                button.Visible = visible.Value;
+            }
+            return button;
         }
 
         public IButtonSprite InitializeButtonSprite(IMediaSet mediaSet, string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parent = null, bool waitForDownload = true)
@@ -1103,7 +1134,7 @@ namespace Imagine.Activities
         /// <param name="requirement">Audio requirement for the IAudio object</param>
         /// <param name="waitForDownload">Directs whether to wait on the download of this IAudio before continuing</param>
         /// <returns>Returns the newly initialized IAudio object</returns>
-        public virtual IAudio InitializeAudio(IMediaSet mediaSet, string mediaName, AudioType audioType, AudioRequirement requirement = AudioRequirement.None, bool waitForDownload = true)
+        public virtual IAudio InitializeAudio(IMediaSet mediaSet, string mediaName, AudioType audioType = AudioType.Unknown, AudioRequirement requirement = AudioRequirement.None, bool waitForDownload = true)
         {
             IAudio audio = Factory.AudioFactory.Create(mediaSet, mediaName, audioType, requirement);
             if (waitForDownload)
@@ -1723,6 +1754,20 @@ namespace Imagine.Activities
 
             TimeOutManager.Start(timeOutIntervalMs);
             NavBar.LegacyShow(showNavBarMinimized, false);
+        }
+
+        /// <summary>
+        /// Enables user input; with willTimeout false the timeout checking stays off
+        /// </summary>
+        /// <param name="willTimeout">Whether the student can time out while input is enabled</param>
+        public void EnableUserInput(bool willTimeout)
+        {
+            EnableUserInput();
+
+            if (!willTimeout)
+            {
+                TimeOutManager.Stop();
+            }
         }
 
         #endregion

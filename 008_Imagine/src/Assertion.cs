@@ -106,7 +106,7 @@ public class Assertion : MonoBehaviour
 		Vector3 matchPosition = Vector3.zero;
 		string failureMessage = string.Empty;
 
-		if (PositionMatchType == MatchType.ComparisonGameObject)
+		if (PositionMatchType == MatchType.CompareToGameObject)
 		{
 			GameObject matchTestSubjectGO = GameObject.Find(ComparisonGameObjectPosition);
 			if (matchTestSubjectGO == null)
@@ -143,7 +143,7 @@ public class Assertion : MonoBehaviour
 		Vector3 matchRotation = Vector3.zero;
 		string failureMessage = string.Empty;
 
-		if (RotationMatchType == MatchType.ComparisonGameObject)
+		if (RotationMatchType == MatchType.CompareToGameObject)
 		{
 			GameObject ComparisonGameObject = GameObject.Find(ComparisonGameObjectRotation);
 			if (ComparisonGameObject == null)

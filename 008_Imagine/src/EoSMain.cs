@@ -1,5 +1,6 @@
 using UnityEngine;
 using Zenject;
+using Imagine.Interface.Framework;
 
 public class EoSMain : MonoBehaviour
 {

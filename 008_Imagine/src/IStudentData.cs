@@ -17,6 +17,11 @@ public interface IStudentData
 	event System.Action OnBoosterBitsChanged;
 
 	/// <summary>
+	/// A teacher or sales-demo user rather than a student: no student data is downloaded.
+	/// </summary>
+	bool IsTeacherOrDemoUser { get; }
+
+	/// <summary>
 	/// The student's current amount of booster bits.
 	/// </summary>
 	int BoosterBits { get; }

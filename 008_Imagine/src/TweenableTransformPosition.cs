@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -84,6 +85,100 @@ public class TweenableTransformPosition : MonoBehaviour, ITweenable
                 "easetype", EaseType,
                 "delay", delay,
                 "ignoretimescale", true
+            )
+        );
+    }
+
+    public void StartTweenLoop()
+    {
+        StartTweenLoop (TweenTime);
+    }
+
+    /// <summary>
+    /// As in the UI version: a time of zero makes it blink instead of slide, jumping between From
+    /// and To every half period, using TweenTime, or 0.5 seconds if that is also zero.
+    /// </summary>
+    public void StartTweenLoop(float time)
+    {
+        _trans.localPosition = From;
+
+        if (time == 0)
+        {
+            if (TweenTime == 0)
+            {
+                time = .5f;
+            }
+            else
+            {
+                time = TweenTime;
+            }
+
+            StartCoroutine ("WaitForBlinkIn", time);
+            return;
+        }
+
+        // OnLoopOutComplete and OnLoopInComplete call each other through iTween's oncomplete
+        // until StopTween.
+        OnLoopOutComplete (time);
+    }
+
+    private IEnumerator WaitForBlinkIn(float seconds)
+    {
+        yield return new WaitForSeconds (seconds);
+        _trans.localPosition = To;
+        StartCoroutine ("WaitForBlinkOut", seconds);
+    }
+
+    private IEnumerator WaitForBlinkOut(float seconds)
+    {
+        yield return new WaitForSeconds (seconds);
+        _trans.localPosition = From;
+        StartCoroutine ("WaitForBlinkIn", seconds);
+    }
+
+    /// <summary>
+    /// Resets to From and stops both the blink coroutines and any iTween on this object.
+    /// </summary>
+    public void StopTween()
+    {
+        _trans.localPosition = From;
+
+        StopCoroutine ("WaitForBlinkIn");
+        StopCoroutine ("WaitForBlinkOut");
+
+        iTween.Stop (gameObject);
+    }
+
+    public void OnLoopInComplete(float time)
+    {
+        iTween.MoveTo(
+            gameObject,
+            iTween.Hash(
+                "position", From,
+                "islocal", true,
+                "time", time,
+                "easetype", EaseType,
+                "ignoretimescale", true,
+                "oncomplete", "OnLoopOutComplete",
+                "oncompletetarget", gameObject,
+                "oncompleteparams", time
+            )
+        );
+    }
+
+    public void OnLoopOutComplete(float time)
+    {
+        iTween.MoveTo(
+            gameObject,
+            iTween.Hash(
+                "position", To,
+                "islocal", true,
+                "time", time,
+                "easetype", EaseType,
+                "ignoretimescale", true,
+                "oncomplete", "OnLoopInComplete",
+                "oncompletetarget", gameObject,
+                "oncompleteparams", time
             )
         );
     }

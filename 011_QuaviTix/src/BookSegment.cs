@@ -9,6 +9,7 @@ namespace QuaviTix
         Mid,
         End,
         Full,
-        Invalid
+        Invalid,
+        ReadThinkRead
     }
 }

@@ -15,8 +15,9 @@ namespace QuaviTix {
         Map2dBundle, Map2dBundleAndroid,
         zip = ZIP, Zip = ZIP, Ogg = OGG, Mp3 = MP3, mp3 = MP3, mp4 = MP4,
         // The media-set kinds IMLFile sorts by are the same bytes as the file types IMLFileReader
-        // keeps (PNG, JPG, SIL); declared after them so the names (and extensions) stay png/jpg/sil.
-        ImagePng = PNG, ImageJpeg = JPG, Animation = SIL
+        // keeps (PNG, JPG, SIL). Which alias Enum.GetName (so FileExtension) gives for a shared
+        // value depends on declaration order; in this order PNG and SIL read back as "PNG" and "SIL".
+        Animation = SIL, ImageJpeg = JPG, ImagePng = PNG
     }
 
     //class that adds the FileExtension() method to CompressionType enums

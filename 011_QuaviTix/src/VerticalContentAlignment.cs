@@ -1,11 +1,15 @@
 namespace QuaviTix
 {
     /// <summary>
-    /// Top is zero, so an unset value means top alignment.
+    /// Top is zero, so an unset value means top alignment. Middle and MIDDLE are the code's other
+    /// spellings of Center, the one vertical setting the text layout centres on.
     /// </summary>
     public enum VerticalContentAlignment
     {
         Top,
-        Center
+        Center,
+        Bottom,
+        Middle = Center,
+        MIDDLE = Center
     }
 }

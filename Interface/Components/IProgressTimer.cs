@@ -18,6 +18,8 @@ namespace Imagine.Interface.Components
         void Pause();
         void Resume(int millis);
         WaitEvent Start(int millis = 20000);
+        void StartFlashing();
+        void StopFlashing();
         void ZIndex(int index);
     }
 }

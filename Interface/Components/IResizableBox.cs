@@ -10,6 +10,8 @@ namespace Imagine.Interface.Components
         event EventHandler<PressEventArgs> Pressed;
         DownloadWaitEvent Download();
         void Enable();
+        void Gray();
+        void Ungray();
         void Init();
         bool IsDefault();
         bool IsGray();

@@ -43,7 +43,7 @@ namespace Imagine.Interface.Components
         void RemoveChoice(string choice, int instance = 1);
         bool SelectChoice(WordOccurrence wordOccurrence);
         bool SelectChoice(int choiceNum);
-        bool SelectChoice(string word, int occurrence);
+        bool SelectChoice(string word, int occurrence = 1);
         void UnHighlightChoice(string word, int occurrence = 1);
     }
 }

@@ -5,6 +5,6 @@ namespace Imagine.Interface.Factory
 {
     public interface IButtonFactory
     {
-        IButtonSprite Create(IMediaSet mediaSet, string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parent = null);
+        IButtonSprite Create(IMediaSet mediaSet, string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parentSprite = null);
     }
 }

@@ -11,7 +11,7 @@ namespace Imagine.Interface.Factory
         IDrawableGraphic CreateDrawable(IMediaSet mediaSet, string mediaName, bool invert, Point drawOffset, ISprite parent = null);
         IGraphicalClock CreateGraphicalClock(IMediaSet mediaSet, bool countUp = true, bool showHours = false, int zIndex = 5);
         IGraphicalCounter CreateGraphicalCounter(IMediaSet mediaSet, string mediaName, Point startLocation, int number = 0, int digitOffset = 16, int minimumNumberOfDigits = 0, bool visibility = true, bool waitForDownload = true);
-        IPage CreatePage(IMediaSet mediaSet, string mediaName, ISprite parent = null);
+        IPageSprite CreatePage(IMediaSet mediaSet, string mediaName, ISprite parent = null);
         IPointer CreatePointer(IMediaSet mediaSet, string mediaName, ISprite parent = null);
     }
 }

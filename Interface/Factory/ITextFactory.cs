@@ -6,6 +6,7 @@ namespace Imagine.Interface.Factory
     {
         IText Create(ISprite parentSprite);
         IText Create(string text = "", ISprite parentSprite = null);
+        IText Create(string text, double fontSize);
         ISeparableText CreateSeparableText(string text, int fontSize);
     }
 }

@@ -5,6 +5,17 @@ namespace Imagine.Interface.Framework
     /// </summary>
     public class ActivityQuestionInfo
     {
+        public ActivityQuestionInfo()
+        {
+        }
+
+        public ActivityQuestionInfo(short attemptNumber, short questionNumber, short response)
+        {
+            AttemptNumber = attemptNumber;
+            QuestionNumber = questionNumber;
+            Response = response;
+        }
+
         public short QuestionNumber { get; set; }
         public short AttemptNumber { get; set; }
         public short Response { get; set; }

@@ -4,7 +4,7 @@ using QuaviTix;
 
 namespace Imagine.Interface.Framework
 {
-    public interface IKeyboardController
+    public interface IKeyboardController : ISpriteController
     {
         event EventHandler<InputArgs> InputComplete;
         event EventHandler<InputArgs> InputChanged;

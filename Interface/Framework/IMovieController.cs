@@ -3,7 +3,7 @@ using Imagine.Interface.Primitives;
 
 namespace Imagine.Interface.Framework
 {
-    public interface IMovieController
+    public interface IMovieController : ISpriteController
     {
         event EventHandler MoviePlayRequested;
         event EventHandler MovieFinished;

@@ -1,4 +1,5 @@
 using QuaviTix;
+using Uniject.ActivityFramework;
 
 namespace Imagine.Interface.Framework
 {

@@ -1,3 +1,4 @@
+using System;
 using Imagine.Interface.Enum;
 
 namespace Imagine.Interface.Framework
@@ -12,6 +13,8 @@ namespace Imagine.Interface.Framework
         bool PrintingEnabled { get; set; }
         MediaServerInfo MediaServerInfo { get; }
         bool FromReviewMenu { get; set; }
+        EndOfSessionInfo EndOfSessionInfo { get; }
+        DateTime LastGetNextActivityTime { get; set; }
         void Reset();
     }
 }

@@ -9,6 +9,7 @@ namespace Imagine.Interface.Manager
         event EventHandler Resumed;
         void Add(IPausable pausable);
         void Pause();
+        void Resume();
         void Remove(IPausable pausable);
     }
 }

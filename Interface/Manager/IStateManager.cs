@@ -7,14 +7,19 @@ namespace Imagine.Interface.Manager
 {
     public interface IStateManager : IPausable
     {
+        event EventHandler<DateTimeEventArgs> FinishedDownloadingMedia;
         IActivity Activity { get; set; }
         GameObjectBase GameObject { get; }
+        bool Enabled { get; set; }
         int Interaction { get; }
         Boolean IsWaiting { get; }
+        int InitialDownloadingTime { get; }
+        int InitialLoadingTime { get; }
         int LoadingScreenWaitTime { get; set; }
         int State { get; }
         int WaitInteraction { get; }
         void ClearWaitEvents();
+        void OnUpdate();
         void CreateStateMappings();
         void GoToInteraction(int interaction);
         void GoToNextInteraction();
@@ -25,6 +30,7 @@ namespace Imagine.Interface.Manager
         void RegisterAction(System.Action a);
         void RepeatInteraction();
         void Start();
+        void StartTimingInitialLoad();
         void UnRegisterAction(System.Action a);
         void WaitFor(params WaitEvent[] waitEvents);
     }

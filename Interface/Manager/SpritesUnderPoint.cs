@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Imagine.Interface.Sprites;
 
 namespace Imagine.Interface.Manager
@@ -10,14 +9,14 @@ namespace Imagine.Interface.Manager
     {
         public SpritesUnderPoint(ISprite[] sprites)
         {
-            AllSprites = new List<ISprite>(sprites ?? new ISprite[0]);
+            AllSprites = sprites ?? new ISprite[0];
         }
 
-        public List<ISprite> AllSprites { get; private set; }
+        public ISprite[] AllSprites { get; private set; }
 
         public bool Any
         {
-            get { return AllSprites.Count > 0; }
+            get { return AllSprites.Length > 0; }
         }
 
         /// <summary>
@@ -25,7 +24,7 @@ namespace Imagine.Interface.Manager
         /// </summary>
         public ISprite TopSprite
         {
-            get { return AllSprites.Count > 0 ? AllSprites[0] : null; }
+            get { return AllSprites.Length > 0 ? AllSprites[0] : null; }
         }
 
         /// <summary>
@@ -33,7 +32,7 @@ namespace Imagine.Interface.Manager
         /// </summary>
         public ISprite NextSprite
         {
-            get { return AllSprites.Count > 1 ? AllSprites[1] : null; }
+            get { return AllSprites.Length > 1 ? AllSprites[1] : null; }
         }
     }
 }

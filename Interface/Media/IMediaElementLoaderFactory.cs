@@ -10,5 +10,6 @@ namespace Imagine.Interface.Media
         IMediaElementLoader Create(MediaRecord record, MediaElementCreationFlags flags = MediaElementCreationFlags.None);
         IMediaElementLoader CreateRecording(AudioRecord record, IAudioClip recording);
         long GetBytesDownloaded();
+        void Remove(AudioRecord record);
     }
 }

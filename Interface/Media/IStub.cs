@@ -7,6 +7,10 @@ namespace Imagine.Interface.Media
         GraphicRecord Graphic { get; }
         VideoRecord Video { get; }
         AnimationRecord Animation { get; }
+        IMediaElementLoader AudioElementLoader { get; }
+        IMediaElementLoader GraphicElementLoader { get; }
+        IMediaElementLoader VideoElementLoader { get; }
+        IMediaElementLoader AnimationElementLoader { get; }
         DownloadStubWaitEvent Download();
     }
 }

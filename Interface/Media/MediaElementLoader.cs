@@ -17,6 +17,11 @@ namespace Imagine.Interface.Media
         /// </summary>
         public MediaElement MediaElement { get; protected set; }
 
+        /// <summary>
+        /// Set when the element is another loader's (the stub's), which is not disposed here.
+        /// </summary>
+        protected bool SharesMediaElement { get; set; }
+
         public abstract void Load();
 
         public abstract bool CheckDownloadStatus();
@@ -46,7 +51,7 @@ namespace Imagine.Interface.Media
 
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing && MediaElement != null)
+            if (disposing && MediaElement != null && !SharesMediaElement)
             {
                 MediaElement.Dispose();
                 MediaElement = null;

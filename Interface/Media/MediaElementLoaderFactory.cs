@@ -31,25 +31,28 @@ namespace Imagine.Interface.Media
             }
             else if (record is AssetBundleRecord)
             {
-                var downloader = new AssetBundleDownloader(_dependencies, (AssetBundleRecord)record);
-                downloader.LoadCompleted += (sender, e) => { _bytesDownloaded += record.FileSize; };
-                loader = downloader;
+                loader = new AssetBundleDownloader(_dependencies, (AssetBundleRecord)record);
             }
             else if (audioRecord != null)
             {
-                loader = new EmbeddedAudioLoader(_dependencies, audioRecord);
+                loader = new AudioDownloader(_dependencies, audioRecord);
             }
             else if (record is GraphicRecord)
             {
-                loader = new EmbeddedGraphicLoader(_dependencies, (GraphicRecord)record);
+                loader = new GraphicDownloader(_dependencies, (GraphicRecord)record);
             }
             else if (record is VideoRecord)
             {
-                loader = new EmbeddedVideoLoader(_dependencies, (VideoRecord)record);
+                loader = new VideoDownloader(_dependencies, (VideoRecord)record);
             }
             else
             {
-                loader = new EmbeddedAnimationLoader(_dependencies, (AnimationRecord)record);
+                loader = new AnimationDownloader(_dependencies, (AnimationRecord)record);
+            }
+            var downloader = loader as MediaDownloader;
+            if (downloader != null)
+            {
+                downloader.LoadCompleted += (sender, e) => { _bytesDownloaded += record.FileSize; };
             }
 
             if ((flags & MediaElementCreationFlags.LoadImmediately) == MediaElementCreationFlags.LoadImmediately)
@@ -65,6 +68,15 @@ namespace Imagine.Interface.Media
         {
             _recordings[record] = recording;
             return new RecordingLoader(recording);
+        }
+
+        /// <summary>
+        /// Forgets a recording registered with <see cref="CreateRecording"/>, so that later loads of
+        /// the record no longer give the recorded clip.
+        /// </summary>
+        public void Remove(AudioRecord record)
+        {
+            _recordings.Remove(record);
         }
 
         /// <summary>

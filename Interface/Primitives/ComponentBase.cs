@@ -12,6 +12,7 @@ namespace Imagine.Interface.Primitives
         protected ComponentBase(GameObjectBase gameObject)
         {
             GameObject = gameObject;
+            Enabled = true;
             if (gameObject != null)
                 gameObject.RegisterComponent(this);
         }
@@ -20,6 +21,11 @@ namespace Imagine.Interface.Primitives
         /// The object this component is attached to.
         /// </summary>
         public GameObjectBase GameObject { get; private set; }
+
+        /// <summary>
+        /// A disabled component gets no <see cref="Update"/> calls from its object.
+        /// </summary>
+        public bool Enabled { get; set; }
 
         protected virtual void Update()
         {
@@ -46,9 +52,19 @@ namespace Imagine.Interface.Primitives
                 GameObject.UnregisterComponent(this);
         }
 
-        internal void DoUpdate()
+        /// <summary>
+        /// Runs one frame's <see cref="Update"/> now, whether or not the component is enabled (for
+        /// code that drives a component by hand).
+        /// </summary>
+        protected void OnUpdate()
         {
             Update();
+        }
+
+        internal void DoUpdate()
+        {
+            if (Enabled)
+                Update();
         }
     }
 }

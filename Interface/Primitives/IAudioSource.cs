@@ -5,6 +5,8 @@ namespace Imagine.Interface.Primitives
     public interface IAudioSource
     {
         event CuePointReachedEventHandler CuePointReached;
+        event System.EventHandler<AudioSampledEventArgs> VolumeLevelUpdated;
+        bool IsVolumeEventSubscribed { get; set; }
         void Play();
         bool IsPlaying { get; }
         bool IsPaused { get; }
@@ -14,6 +16,7 @@ namespace Imagine.Interface.Primitives
         float Time { get; set; }
         float TotalTime { get; }
         float Volume { get; set; }
+        void SetPitch(double pitch);
         bool Loop { get; set; }
         bool HasBeenPlayed { get; }
         bool Mute { get; set; }

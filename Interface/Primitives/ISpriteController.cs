@@ -28,6 +28,7 @@ namespace Imagine.Interface.Primitives
         void StopTweenByName(string name, bool includeChildren);
         void StopTween(object gameObject, string tweenType, bool includeChildren);
         void StopTween(bool includeChildren);
+        void StopTween(string tweenType);
         void StopTween(string tweenType, bool includeChildren);
         void PauseTween(string tweenType);
         void ResumeTween(string tweenType);

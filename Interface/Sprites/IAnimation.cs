@@ -10,6 +10,7 @@ namespace Imagine.Interface.Sprites
         event EventHandler Completed;
         event EventHandler Started;
         int CurrentFrame { get; }
+        ILogger Logger { get; }
         IEffect Effect { get; set; }
         double FPS { get; set; }
         ISprite HighlightSprite { get; set; }

@@ -12,6 +12,7 @@ namespace Imagine.Interface.Sprites
         event CuePointReachedEventHandler CuePointReached;
         event AudioEventHandler Started;
         event AudioEventHandler Stopped;
+        event EventHandler<AudioSampledEventArgs> VolumeLevelUpdated;
         List<IMediaElementLoader> AudioDownloaders { get; }
         string AudioName { get; }
         AudioRequirement AudioRequirement { get; }
@@ -25,5 +26,6 @@ namespace Imagine.Interface.Sprites
         void RaiseStoppedEvent(object sender, AudioEventArgs e);
         void SetAudioSource(IAudioSource audioSource);
         void SetLoop(bool loop = true);
+        void SetPitch(double pitch);
     }
 }

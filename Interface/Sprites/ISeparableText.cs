@@ -11,6 +11,7 @@ namespace Imagine.Interface.Sprites
         event EventHandler<LetterPressEventArgs> LetterPressEnded;
         event EventHandler<LetterPressEventArgs> LetterPressed;
         int Count { get; }
+        IText this[int i] { get; }
         IEnumerable<IText> Letters { get; }
         Point Location { get; set; }
         Point LocationOffset { get; set; }

@@ -75,10 +75,10 @@ namespace Imagine.Interface.Sprites
         WaitEvent MoveTo(Point point, float milliseconds = 500, EaseType easeType = EaseType.Linear, int delayMs = 0);
         void RemoveChild(ISprite sprite);
         void Resize(double newWidth, double newHeight);
-        void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true);
+        void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true, bool repositionChildren = false);
         void Resize(double scaleFactor, bool resizeChildren = true);
-        WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0);
-        WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0);
+        WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0, bool resizeChildren = true);
+        WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0, bool resizeChildren = true);
         WaitEvent ResizeToAroundCenter(double width, double height, float milliseconds, EaseType easeType = EaseType.QuarticOut, int delayMs = 0);
         void Rotate(double angle, Point point, bool stackRotation = true, Axis axis = Axis.Z);
         void Rotate(double angle, bool stackRotation = true, Axis axis = Axis.Z);

@@ -48,6 +48,7 @@ namespace Imagine.Interface.Sprites
         bool HideWord(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true, bool allowTrailingColons = true, int startIndex = 0);
         void HighlightAllText();
         bool HighlightSubstring(int startIndex, int length);
+        bool ChangeFontSizeForSubstring(int startIndex, int length, int size);
         bool HighlightText(string word, int occurrence = 1, bool ignoreCase = false, bool wholeWordOnly = true, bool allowTrailingColons = true, int startIndex = 0);
         bool IsBolded(string word, int occurrence = 1, bool ignoreCase = false);
         bool IsTextGrayed(string word, int occurrence = 1);

@@ -119,7 +119,7 @@ namespace SilenusMesh
         /// </summary>
         /// <param name="rectangle"> The rectangle that we want to find the ul and rr of</param>
         /// <returns> Item1 : index of ul, Item2 : index of rr</returns>
-        public QuaviTix.Tuple<int, int> FindULAndLRIndexOfRectangle(QuaviTix.Point[] rectangle)
+        public System.Tuple<int, int> FindULAndLRIndexOfRectangle(QuaviTix.Point[] rectangle)
         {
             // These starting values are replaced at index 0, so they matter only for an empty
             // array, where both indices stay -1.
@@ -150,7 +150,7 @@ namespace SilenusMesh
                 }
             }
 
-            return new QuaviTix.Tuple<int, int>(topLeftIndex, bottomRightIndex);
+            return new System.Tuple<int, int>(topLeftIndex, bottomRightIndex);
         }
     }
 }

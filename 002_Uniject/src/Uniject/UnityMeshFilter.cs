@@ -47,7 +47,7 @@ namespace Uniject
         {
             if (_meshFilter != null)
             {
-                GameObject.Destroy(_meshFilter);
+                UnityEngine.Object.Destroy(_meshFilter);
             }
 
             if (_mesh != null)

@@ -15,6 +15,9 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Sprites.Extensions;
 using UnityEngine;
+using Color = QuaviTix.Color;
+using AudioType = Imagine.Interface.Enum.AudioType;
+using TextAlignment = QuaviTix.TextAlignment;
 
 namespace Imagine.Activities.ListeningWithAPurpose
 {

@@ -4,8 +4,8 @@ namespace Imagine.Activities.MouseTutorial
     {
         /// <summary>
         /// A single method covers both directions: true switches the object on, false switches it
-        /// off.
+        /// off. With no argument it switches the object on.
         /// </summary>
-        void Enable(bool enable);
+        void Enable(bool enable = true);
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.Extensions;
 using Imagine.Activities;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;

@@ -1,6 +1,6 @@
-using QuaviTix.Enumerations;
 using UnityEngine; 
 using QuaviTix;
+using KeyCode = UnityEngine.KeyCode;
 
 namespace Imagine.Activities.VocabDash
 {

@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Uniject;
 using UnityEngine;
+using AudioType = Imagine.Interface.Enum.AudioType;
 
 namespace Imagine.Activities.VocabDash
 {

@@ -12,7 +12,6 @@ using UnityEngine;
 using Imagine.Interface.Tweening;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Framework.ExtensionMethods;
 using Imagine.Interface.Data.InfoBundle;
 using Imagine.Interface.BaseClasses;
 

@@ -19,6 +19,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.ActivityMenu
 {
@@ -27,6 +28,16 @@ namespace Imagine.Activities.ActivityMenu
     public class ActivityMenu : Activity
     {
         #region Constants
+
+        /// <summary>
+        /// The menu's state numbers, in the order of its State methods.
+        /// </summary>
+        protected static class States
+        {
+            public const int LoadMenu = 1;
+            public const int MenuChange = 2;
+            public const int HandleClick = 3;
+        }
 
         /// <summary>
         /// Sums the sidebar and its shadow (48 + 4 = 52 once set up); layout widths below subtract

@@ -23,7 +23,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum IntroStates
         {
-            WordGraphics
+            WordGraphics = 1
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum MainStates
         {
-            AfterCorrectTile
+            AfterCorrectTile = 1
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum ActionStates
         {
-            WaitingForPlayer
+            WaitingForPlayer = 1
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum PostStates
         {
-            WaitingForPlayer
+            WaitingForPlayer = 1
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum RewardStates
         {
-            AfterCorrectAnimation,
+            AfterCorrectAnimation = 1,
             Transition
         }
 
@@ -69,7 +69,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum TestStates
         {
-            DrawStarting,
+            DrawStarting = 1,
             DrawingLetters,
             WaitingForTrace
         }
@@ -80,7 +80,7 @@ namespace Imagine.Activities.AlphabetAction
         /// </summary>
         public enum EndStates
         {
-            CheckScreenAssets,
+            CheckScreenAssets = 1,
             TimeReset
         }
     }

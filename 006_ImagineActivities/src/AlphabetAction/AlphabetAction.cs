@@ -531,7 +531,7 @@ namespace Imagine.Activities.AlphabetAction
                     {
                         _audio.Add("instr_clickarrow", AudioType.Instruction, true);
                         _audio.Add("instr_clickhere", AudioType.Instruction, true);
-                        _arrowBtn = InitializeButtonSprite("arrow", resourceNameOn: "arrow_hi");
+                        _arrowBtn = InitializeButtonSprite("arrow", mediaNameHighlight: "arrow_hi");
                     }
                     else
                     { StateManager.GoToInteraction(2); break; }

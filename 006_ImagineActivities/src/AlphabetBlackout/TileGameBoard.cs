@@ -11,6 +11,7 @@ namespace Imagine.Activities.AlphabetBlackout
     using Imagine.Interface.Factory;
     using Imagine.Interface.Framework;
     using Imagine.Interface.Manager;
+    using Imagine.Interface.Media;
     using Imagine.Interface.Sprites;
 
     /// <summary>

@@ -211,7 +211,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 					_icons = new Icon[4];
 					for(var i = 0; i < NUM_ICONS; i++)
 					{
-						var m = InitializeGraphic(string.Format("mask{0}", i + 1), shouldPreload: true);
+						var m = InitializeGraphic(string.Format("mask{0}", i + 1), autoLoad: true);
 						var w = InitializeGraphic(string.Format("mwbf{0}", i + 1));
 						// All three AnimationWithSound wrappers share this one animation and
 						// differ only in their sound effect, so Anim1, Anim2 and Anim3 show the

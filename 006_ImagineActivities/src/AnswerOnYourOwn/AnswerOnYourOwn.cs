@@ -254,7 +254,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
                     break;
                 case 5:
                     // The dim sprite must be set before Gray() is called in the next interaction.
-                    _submitButton.GraySprite = (ISprite)InitializeGraphic("submitButtonDim", _submitButton, invisible: false, isStreaming: true);
+                    _submitButton.GraySprite = (ISprite)InitializeGraphic("submitButtonDim", _submitButton, visible: true);
                     Book_SetUpSizedPagesAndEvents();
                     break;
                 case 6:
@@ -267,7 +267,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
                 // The intro video is destroyed in finally, and Dispose is also called after it
                 // plays in interaction 11.
                 case 8://play video. Then we can show everything right away. Time to read and Go To Center should begin streaming as soon as the graphics download. 10-09-2013
-                    _introVideo = InitializeVideo("intro_anim", destroyInFinally: true);
+                    _introVideo = InitializeVideo("intro_anim");
                     _introAudio = InitializeAudio("intro_anim_audio", AudioType.Instruction, AudioRequirement.Required, true);
                     break;
                 case 9:
@@ -1186,8 +1186,8 @@ namespace Imagine.Activities.AnswerOnYourOwn
         {
             _graphics = new ResizablePassageGraphics(Factory.RectangleFactory, Factory.GraphicFactory, MediaSet);
             StateManager.WaitFor(_graphics.Download());
-            _background = (IGraphic)InitializeGraphic("background", invisible: false, isStreaming: true);
-            _questionBoxGraphic = (IGraphic)InitializeGraphic("qa_box", invisible: false, isStreaming: true);
+            _background = (IGraphic)InitializeGraphic("background", visible: true);
+            _questionBoxGraphic = (IGraphic)InitializeGraphic("qa_box", visible: true);
             _instruct1 = InitializeAudio("instruct1", AudioType.Instruction, AudioRequirement.Required, true);
             _instruct2 = InitializeAudio("instruct2", AudioType.Instruction, AudioRequirement.Required, true);
             _instruct3 = InitializeAudio("instruct3", AudioType.Instruction, AudioRequirement.Required, true);
@@ -1264,7 +1264,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
             if (DataSet < 1000)
             {
                 _questionSpeaker = InitializeButtonSprite("speakerButton", "speakerButtonDim", "speakerButtonDown", _questionBoxGraphic, true);
-                _questionInvisible = InitializeGraphic("question_box", _questionSpeaker, invisible: false, isStreaming: true);
+                _questionInvisible = InitializeGraphic("question_box", _questionSpeaker, visible: true);
             }
 
             _submitButton = InitializeButtonSprite("submitButton", "submitButtonHi", "submitButtonDown", _questionBoxGraphic, true);
@@ -1524,7 +1524,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
 
         private void GraphicFeedback_DownloadMedia()
         {
-            _overlayGraphic = (IGraphic)InitializeGraphic(_questionBoxes[_currentQuestion].Data.GraphicOverlay.GraphicName, invisible: false, isStreaming: true);
+            _overlayGraphic = (IGraphic)InitializeGraphic(_questionBoxes[_currentQuestion].Data.GraphicOverlay.GraphicName, visible: true);
             // Overlay audio is loaded only when a name is given. A null _overlayAudio skips the
             // audio in GraphicFeedbackState.
             if (_questionBoxes[_currentQuestion].Data.GraphicOverlay.AudioName != null)

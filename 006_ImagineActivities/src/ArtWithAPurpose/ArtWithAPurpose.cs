@@ -22,6 +22,65 @@ namespace Imagine.Activities.ArtWithAPurpose
     {
         #region Constants
 
+        /// <summary>
+        /// The activity's state numbers.
+        /// </summary>
+        private static class StateNumber
+        {
+            public const Int32 One = 1;
+            public const Int32 Two = 2;
+        }
+
+        /// <summary>
+        /// Interaction numbers, in the order the state methods run through them. Repeat is the
+        /// value StateManager.Interaction reads while wait events are pending.
+        /// </summary>
+        private static class Interactions
+        {
+            public const Int32 Repeat = -1;
+            public const Int32 Zero = 0;
+            public const Int32 One = 1;
+            public const Int32 Two = 2;
+            public const Int32 Three = 3;
+            public const Int32 Four = 4;
+            public const Int32 Five = 5;
+            public const Int32 APPFiveStroke = 6;
+            public const Int32 APPFiveStrokeZero = 7;
+            public const Int32 APPFiveStrokeOne = 8;
+            public const Int32 APPFiveStrokeTwo = 9;
+            public const Int32 APPFiveStrokeThree = 10;
+            public const Int32 APPFiveStrokeFour = 11;
+            public const Int32 APPFiveStrokeFive = 12;
+            public const Int32 APPFiveStrokeSix = 13;
+            public const Int32 APPFiveStrokeSeven = 14;
+            public const Int32 APPFiveStrokeEight = 15;
+            public const Int32 APPFiveStrokeNine = 16;
+            public const Int32 APPFiveStrokeTen = 17;
+            public const Int32 APPFiveStrokeEleven = 18;
+            public const Int32 APPFiveStrokeTwelve = 19;
+            public const Int32 APPFiveStrokeThirteen = 20;
+            public const Int32 APPFiveStrokeFourteen = 21;
+            public const Int32 APPFiveStrokeFifteen = 22;
+            public const Int32 APPFiveStrokeSixteen = 23;
+            public const Int32 APPFiveStrokeSeventeen = 24;
+            public const Int32 APPFiveStrokeEighteen = 25;
+            public const Int32 APPFiveStrokeNineteen = 26;
+            public const Int32 APPFiveStrokeTwenty = 27;
+            public const Int32 APPFiveStrokeTwentyOne = 28;
+            public const Int32 APPFiveStrokeTwentyTwo = 29;
+            public const Int32 APPFiveStrokeTwentyThree = 30;
+            public const Int32 APPFiveStrokeTwentyFour = 31;
+            public const Int32 APPFiveStrokeTwentyFive = 32;
+            public const Int32 APPFiveStrokeTwentySix = 33;
+            public const Int32 APPFiveStrokeTwentySeven = 34;
+            public const Int32 APPFiveStrokeTwentyEight = 35;
+            public const Int32 APPFiveStrokeTwentyNine = 36;
+            public const Int32 APPFiveStrokeThirty = 37;
+            public const Int32 APPFiveStrokeThirtyOne = 38;
+            public const Int32 APPFiveStrokeThirtyTwo = 39;
+            public const Int32 APPFifteenSecOutFirst = 40;
+        }
+
         private const Int32 IMAGE_ZINDEX = -1;
 
         private const Double SLIDER_MIN = 305;

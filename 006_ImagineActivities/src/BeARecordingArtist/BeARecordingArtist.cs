@@ -87,7 +87,7 @@ namespace Imagine.Activities.BeARecordingArtist
 					
 					_mikeIntro = InitializeVideo("mike_dialog_4");
 					
-					_karaokeRoom = InitializeGraphic("KaraokeRoom",hidden:true);
+					_karaokeRoom = InitializeGraphic("KaraokeRoom",visible: false);
 					break;
 				}
 				
@@ -99,7 +99,7 @@ namespace Imagine.Activities.BeARecordingArtist
 					_mikeIntro.Height = 600;
 					_mikeIntro.Visible = true;
 					
-					_karaokeScreen = InitializeGraphic("wallscreen", hidden:true);
+					_karaokeScreen = InitializeGraphic("wallscreen", visible: false);
 					_karaokeScreen.Pressed += (s, e) =>  
 					{
 						DisableUserInput(true);
@@ -252,20 +252,20 @@ namespace Imagine.Activities.BeARecordingArtist
 			{
 				case 0:
 				{
-					_karaokeBackground = InitializeGraphic("KaraokeBackground", hidden:true);
-					_karaokeCutout = InitializeGraphic("KaraokeCutout", hidden:true);
-					_movieStill = InitializeGraphic(MediaName: "movie_still", hidden:true);
-					_recordButton = InitializeButtonSprite("Record", "Record_Rollover", "Record_Depressed", hidden:true);
+					_karaokeBackground = InitializeGraphic("KaraokeBackground", visible: false);
+					_karaokeCutout = InitializeGraphic("KaraokeCutout", visible: false);
+					_movieStill = InitializeGraphic(mediaName: "movie_still", visible: false);
+					_recordButton = InitializeButtonSprite("Record", "Record_Rollover", "Record_Depressed", visible: false);
 					_instruct5 = InitializeAudio("instruct5");
   					_instruct15 = InitializeAudio("instruct15");
 										
 					_darkLines = new List<IGraphic>();
 					for(int i = 0; i < NUM_VOLUME_LINES; i++)
 					{
-						_darkLines.Add(InitializeGraphic("lineDark", hidden:true));
+						_darkLines.Add(InitializeGraphic("lineDark", visible: false));
 					}
 					
-					_line = InitializeGraphic("line", hidden:true);
+					_line = InitializeGraphic("line", visible: false);
 					
 					break;
 				}
@@ -442,7 +442,7 @@ namespace Imagine.Activities.BeARecordingArtist
 				{
 					if(_playButton == null)  
 					{
-						_playButton = InitializeButtonSprite("Play", "Play_Rollover", "Play_Depressed", hidden:true);
+						_playButton = InitializeButtonSprite("Play", "Play_Rollover", "Play_Depressed", visible: false);
 						_playButton.Pressed += (o,e) =>
 						{
 							UserInput.Disable();

@@ -510,10 +510,10 @@ namespace Imagine.Activities.Blaster
                     _letsgo.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.VPC);
 
                     _gameOverAnimation = InitializeAnimation("AsteroidGameOver");
-                    _wordMasteryFrame = InitializeGraphic("B_secondary_frame", hasCollision: true);
-                    _wordMasteryDivider = InitializeGraphic("B_secondary_frame_divider", _wordMasteryFrame, hasCollision: true);
-                    _greenBackground = InitializeGraphic("B_secondary_frame_green", _wordMasteryFrame, hasCollision: true);
-                    _redBackground = InitializeGraphic("B_secondary_frame_red", _wordMasteryFrame,  hasCollision: true);
+                    _wordMasteryFrame = InitializeGraphic("B_secondary_frame");
+                    _wordMasteryDivider = InitializeGraphic("B_secondary_frame_divider", _wordMasteryFrame);
+                    _greenBackground = InitializeGraphic("B_secondary_frame_green", _wordMasteryFrame);
+                    _redBackground = InitializeGraphic("B_secondary_frame_red", _wordMasteryFrame);
 
                     InitializePrintingAudios();
                     break;
@@ -1128,25 +1128,25 @@ namespace Imagine.Activities.Blaster
 
         private void InitializeVehicles()
         {
-            _vehicleSelectionFrame = InitializeGraphic("B_secondary_frame", hasCollision: true);
+            _vehicleSelectionFrame = InitializeGraphic("B_secondary_frame");
 
             _vehicleChoices = new List<Ship>
             {
-                new Ship(InitializeGraphic("Amethyst", hasCollision: true), AmethystLocation, AmethystYEnd,
+                new Ship(InitializeGraphic("Amethyst"), AmethystLocation, AmethystYEnd,
                     "Amethyst_blast",
                     new List<Point> {AmethystLaser1Location},
                     InitializeAudio("PSW_LaserStandard", AudioType.Sfx)),
 
-                new Ship(InitializeGraphic("AquaTiger", hasCollision: true), AquaTigerLocation, AquaTigerYEnd, "AquaTiger_blast", 
+                new Ship(InitializeGraphic("AquaTiger"), AquaTigerLocation, AquaTigerYEnd, "AquaTiger_blast", 
                     new List<Point> { AquaTigerLaser1Location, AquaTigerLaser2Location }, 
                     InitializeAudio("PSW_LaserCrackle", AudioType.Sfx)),
 
-                new Ship(InitializeGraphic("FireyTitan", hasCollision: true), FireyTitanLocation, FireyTitanYEnd,
+                new Ship(InitializeGraphic("FireyTitan"), FireyTitanLocation, FireyTitanYEnd,
                     "FireyTitan_blast", 
                     new List<Point> { FireyTitanLaser1Location }, 
                     InitializeAudio("PSW_LaserModulated", AudioType.Sfx)),
 
-                new Ship(InitializeGraphic("LadyFirefly", hasCollision: true), LadyFireflyLocation, LadyFireflyYEnd,
+                new Ship(InitializeGraphic("LadyFirefly"), LadyFireflyLocation, LadyFireflyYEnd,
                     "LadyFirefly_blast",
                     new List<Point> { LadyFireflyLaser1Location, LadyFireflyLaser2Location }, 
                     InitializeAudio("PSW_LaserRapid", AudioType.Sfx))
@@ -1174,15 +1174,15 @@ namespace Imagine.Activities.Blaster
 
         private void InitializeCopilots()
         {
-            _copilotSelectionFrame = InitializeGraphic("B_secondary_frame", hasCollision: true);
+            _copilotSelectionFrame = InitializeGraphic("B_secondary_frame");
             var copilotCount = MediaSet.Graphics.Count(graphicRecord => graphicRecord.Key.Contains(@"B_copilot_"));
             _copilotChoices = new Dictionary<int, IGraphic>();
             // Copilot art is numbered from 1, while CopilotRegPoints is indexed from 0. The count
             // of "B_copilot_" graphics must not exceed the ten registration points.
             for (int i = 1; i < copilotCount + 1; i++)
             {
-                var frame = InitializeGraphic("B_copilotFrame", hasCollision: true);
-                var copilot = InitializeGraphic(string.Format("B_copilot_{0}", i), frame, hasCollision: true);
+                var frame = InitializeGraphic("B_copilotFrame");
+                var copilot = InitializeGraphic(string.Format("B_copilot_{0}", i), frame);
 
                 copilot.RegPoint = CopilotRegPoints[i - 1];
 

@@ -8,6 +8,11 @@ namespace Imagine.Activities.Book {
         Record,
         ListenToStory,
         ReadStory,
-        Invalid
+        Invalid,
+        Play,
+        Explore,
+        Preview,
+        Book,
+        Both
     }
 }

@@ -5,6 +5,7 @@ namespace Imagine.Activities.Book {
     public enum BookType {
         Decodable,
         Readable,
-        Invalid
+        Invalid,
+        ElectronicBook
     }
 }

@@ -936,7 +936,7 @@ namespace Imagine.Activities.BrilliantBugs
 
         protected virtual void InitializeActivity()
         {
-            _introVideo = InitializeVideo("intro", visible: true);
+            _introVideo = InitializeVideo("intro");
 
             _background = InitializeGraphic("bkg");
 

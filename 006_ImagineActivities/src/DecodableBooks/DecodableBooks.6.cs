@@ -12,6 +12,7 @@ using ConfigSettings = Imagine.Interface.Static.ConfigSettings;
 using System;
 using System.Collections.Generic;
 using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.DecodableBooks
 {

@@ -73,7 +73,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         if (GetAudioMediaName(_lastClickedWordLower).CompareTo("la") == 0 || GetAudioMediaName(_lastClickedWordLower).CompareTo("danta") == 0)
                         {
-                            AUDIO.Add("word", "la_danta", AudioType.Voiceover, unique: true);
+                            AUDIO.Add("word", "la_danta", AudioType.Voiceover);
                             _lastClickedWord = "la danta";
                             // Each match breaks out early so the generic word audio below does not
                             // replace the combined clip.
@@ -86,7 +86,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         if (GetAudioMediaName(_lastClickedWordLower).CompareTo("num16") == 0 || GetAudioMediaName(_lastClickedWordLower).CompareTo("_year_old") == 0)
                         {
-                            AUDIO.Add("word", "num16_year_old", AudioType.Voiceover, unique: true);
+                            AUDIO.Add("word", "num16_year_old", AudioType.Voiceover);
                             _lastClickedWord = "16-year-old";
                             break;
                         }
@@ -96,7 +96,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         if (GetAudioMediaName(_lastClickedWordLower).CompareTo("united") == 0 || GetAudioMediaName(_lastClickedWordLower).CompareTo("states") == 0)
                         {
-                            AUDIO.Add("word", "united_states", AudioType.Voiceover, unique: true);
+                            AUDIO.Add("word", "united_states", AudioType.Voiceover);
                             _lastClickedWord = "united states";
                             break;
                         }
@@ -106,7 +106,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         if (GetAudioMediaName(_lastClickedWordLower).CompareTo("hong") == 0 || GetAudioMediaName(_lastClickedWordLower).CompareTo("kong") == 0)
                         {
-                            AUDIO.Add("word", "hong_kong", AudioType.Voiceover, unique: true);
+                            AUDIO.Add("word", "hong_kong", AudioType.Voiceover);
                             _lastClickedWord = "hong kong";
                             break;
                         }
@@ -122,7 +122,7 @@ namespace Imagine.Activities.DecodableBooks
                     }
 
                     // Audio for the clicked word
-                    AUDIO.Add("word", GetAudioMediaName(_lastClickedWordLower), AudioType.Voiceover, unique: true);
+                    AUDIO.Add("word", GetAudioMediaName(_lastClickedWordLower), AudioType.Voiceover);
                     break;
 
                 case 1:
@@ -365,7 +365,7 @@ namespace Imagine.Activities.DecodableBooks
                     if (IsTouchScreen)
                     {
                         SlideFingerIcon();
-                        AudioManager.SetLastInstruction(InitializeAudio(_mediaSet, "emptyaudio", requirement: AudioRequirement.Ignorable, unique: true));
+                        AudioManager.SetLastInstruction(InitializeAudio(_mediaSet, "emptyaudio", requirement: AudioRequirement.Ignorable));
                     }
                     else
                     {
@@ -590,7 +590,7 @@ namespace Imagine.Activities.DecodableBooks
                         // Touch screens get a silent ignorable instruction, because the sliding
                         // finger takes the place of the spoken prompt.
                         AudioManager.SetLastInstruction(IsTouchScreen ?
-                                                        InitializeAudio(_mediaSet, "emptyaudio", unique: true, requirement: AudioRequirement.Ignorable) :
+                                                        InitializeAudio(_mediaSet, "emptyaudio", requirement: AudioRequirement.Ignorable) :
                                                         AUDIO["DBS1"]);
                     }
                     break;
@@ -716,12 +716,12 @@ namespace Imagine.Activities.DecodableBooks
 
                 case 1:
                     // figure out which word was clicked
-                    AUDIO.Add("word", GetAudioMediaName(_lastClickedWordLower), AudioType.Voiceover, unique: true);
+                    AUDIO.Add("word", GetAudioMediaName(_lastClickedWordLower), AudioType.Voiceover);
                     // Only words listed as stretch words for this book have a _stretch clip;
                     // apostrophes are removed from its name.
                     if (_bookData.GetStretchWords(_bookNumber).Contains(_lastClickedWordLower))
                     {
-                        AUDIO.Add("stretchWord", _lastClickedWordLower.Replace("'", "") + "_stretch", AudioType.Voiceover, unique: true);
+                        AUDIO.Add("stretchWord", _lastClickedWordLower.Replace("'", "") + "_stretch", AudioType.Voiceover);
                     }
                     break;
 

@@ -324,7 +324,7 @@ namespace Imagine.Activities.EvidenceNeeded
 				case 4:
 					_checkBtn.Ungray();
 					_checkBtn.Enable();
-					EnableUserInput(timeout: _readingTimeout);
+					EnableUserInput(timeOutIntervalMs: _readingTimeout);
 					break;
 				default:
 					StateManager.RepeatInteraction();
@@ -1597,14 +1597,14 @@ namespace Imagine.Activities.EvidenceNeeded
 					break;
 				case STATE_SECTIONHASEVIDENCE:
 					_attempts++;
-					DisableUserInput(clearAudio: false);
+					DisableUserInput();
 					_noEvidenceClicked = false;
 					StateManager.GoToState(_allEvidence.Contains(_selection) ? STATE_CORRECT_SECTION : STATE_INCORRECT_SECTION);
 					break;
 				case STATE_INCORRECT_SECTION:
 				case STATE_HINTBUTTON:
 					_attempts++;
-					DisableUserInput(clearAudio: false);
+					DisableUserInput();
 					_noEvidenceClicked = false;
 					StateManager.GoToState(_allEvidence.Contains(_selection) ? STATE_CORRECT_SECTION : STATE_INCORRECT_SECTION);
 					break;

@@ -78,10 +78,10 @@ namespace Imagine.Activities.ExploreEverydayWords
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _splash = InitializeGraphic("splash_screen", null, declaredAsLocal: true);
+                    _splash = InitializeGraphic("splash_screen", null);
                     _splash.Location = new Point(0, 0);
                     _splash.Visible = true;
-                    _instruct17 = InitializeAudio("instruct17", AudioType.Instruction, AudioRequirement.NotRequired, declaredAsLocal: true);
+                    _instruct17 = InitializeAudio("instruct17", AudioType.Instruction, AudioRequirement.NotRequired);
                     break;
                 case 1:
                     // The splash stays on screen while instruct17 plays. The scene is built only
@@ -92,11 +92,11 @@ namespace Imagine.Activities.ExploreEverydayWords
                     // Input stays off while the scene and audio load, so nothing can be dragged
                     // half-built.
                     DisableUserInput();
-                    _background = InitializeGraphic("background", null, declaredAsLocal: true);
+                    _background = InitializeGraphic("background", null);
                     _background.Location = new Point(0, 0);
                     _background.Visible = true;
 
-                    _eraser = InitializeGraphic("eraser", null, declaredAsLocal: true);
+                    _eraser = InitializeGraphic("eraser", null);
                     _eraser.Location = new Point(155, 535);
                     _eraser.ZIndex = EraserZindex;
                     _eraser.Visible = false;
@@ -106,7 +106,7 @@ namespace Imagine.Activities.ExploreEverydayWords
                     // them. Any later use must allow for that.
                     if (DataSet != 3 && DataSet != 4 && DataSet != 9 && DataSet != 10)
                     {
-                        _whiteLeftSide = InitializeGraphic("extra1", null, declaredAsLocal: true);
+                        _whiteLeftSide = InitializeGraphic("extra1", null);
                         _whiteLeftSide.ZIndex = WhiteLeftSideZindex;
                         _whiteLeftSide.Location = new Point(0, 0);
 
@@ -114,7 +114,7 @@ namespace Imagine.Activities.ExploreEverydayWords
 
                     // The media name "Instruct1.2" must match the case labels in the AudioStarted
                     // and AudioStopped handlers, or the icon flashing will not start or stop.
-                    _cktAboutScene = InitializeAudio("Instruct1.2", AudioType.Instruction, AudioRequirement.NotRequired, declaredAsLocal: true);
+                    _cktAboutScene = InitializeAudio("Instruct1.2", AudioType.Instruction, AudioRequirement.NotRequired);
                     _instruct24 = InitializeAudio("Instruct24", AudioType.Narration);
                     _instruct3 = InitializeAudio("Instruct3", AudioType.Narration);
                     _instruct5 = InitializeAudio("Instruct5", AudioType.Narration);

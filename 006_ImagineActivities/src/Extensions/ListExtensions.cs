@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Imagine.Interface.Factory;
 
@@ -33,6 +34,21 @@ namespace Imagine.Activities.Extensions
                 Swap(second, i, j);
                 Swap(third, i, j);
             }
+        }
+
+        /// <summary>
+        /// Returns the index of the first item that matches the predicate, or -1 if none does.
+        /// </summary>
+        public static int IndexOf<T>(this IList<T> list, Func<T, bool> predicate)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (predicate(list[i]))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         private static void Swap<T>(IList<T> list, int i, int j)

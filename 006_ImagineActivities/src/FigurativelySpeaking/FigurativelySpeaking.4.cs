@@ -14,7 +14,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 	public partial class FigurativelySpeaking : Activity
 	{
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileSecondHalf)]
+        [State(SimileSecondHalfState)]
         public void SimileSecondHalf()
         {
             // StateManager.Interaction picks which step of this state runs. Each case does one
@@ -214,7 +214,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileSecondHalfCorrect)]
+        [State(SimileSecondHalfCorrectState)]
         public void SimileSecondHalfCorrect()
         {
             switch (StateManager.Interaction)
@@ -254,7 +254,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileSecondHalfIncorrect)]
+        [State(SimileSecondHalfIncorrect1State)]
         public void SimileSecondHalfIncorrect()
         {
             switch (StateManager.Interaction)
@@ -292,7 +292,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileSecondHalfIncorrect2)]
+        [State(SimileSecondHalfIncorrect2State)]
         public void SimileSecondHalfIncorrect2()
         {
             switch (StateManager.Interaction)
@@ -334,7 +334,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileQuiz)]
+        [State(SimileQuizState)]
         public void SimileQuiz()
         {
             switch (StateManager.Interaction)
@@ -480,7 +480,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileQuizCorrect)]
+        [State(SimileQuizCorrectState)]
         public void SimileQuizCorrect()
         {
             switch (StateManager.Interaction)
@@ -512,7 +512,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileQuizIncorrect1)]
+        [State(SimileQuizIncorrect1State)]
         public void SimileQuizIncorrect1()
         {
             switch (StateManager.Interaction)
@@ -563,7 +563,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [StateAttribute((int)FigurativelySpeakingStates.SimileQuizIncorrect2)]
+        [State(SimileQuizIncorrect2State)]
         public void SimileQuizIncorrect2()
         {
             switch (StateManager.Interaction)

@@ -156,7 +156,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                 case 3:
                     _metaphorText.Enable();
                     // Input stays open for 15000 ms, that is 15 seconds.
-                    EnableUserInput(duration: 15000);
+                    EnableUserInput(timeOutIntervalMs: 15000);
                     break;
 
                 default:
@@ -266,7 +266,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     _selectWhatWordText.TextObject.Pressed += WhatWordClicked;
 
                     _selectWhatWordText.Enable();
-                    EnableUserInput(duration: 15000);
+                    EnableUserInput(timeOutIntervalMs: 15000);
                     break;
 
                 default:
@@ -544,7 +544,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     _dragOptionFourText.Enable();
                     _dragOptionFiveText.Enable();
 
-                        EnableUserInput(duration: 15000);
+                        EnableUserInput(timeOutIntervalMs: 15000);
                     break;
 
             default:

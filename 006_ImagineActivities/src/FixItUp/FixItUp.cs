@@ -324,7 +324,7 @@ namespace Imagine.Activities.FixItUp
                             string.Format("FIU_wordblock_{0}_right", i + 1), null, false, true);
                         
                     }
-                    _introVideo = InitializeVideo("FIU_intro", autoCenter: true);
+                    _introVideo = InitializeVideo("FIU_intro");
 
                     _segueAnimation = InitializeAnimation("FIU_segue_1");
                     // NOTE: There is a "swirl" animation that plays preceding this spoken activity.

@@ -3,6 +3,7 @@ namespace Imagine.Activities.FluentReader
   using QuaviTix.Extensions;
   using Imagine.Interface.Factory;
   using Imagine.Interface.Framework;
+  using Imagine.Interface.Media;
   using Imagine.Interface.Manager;
   using Imagine.Interface.UI;
 

@@ -1,6 +1,7 @@
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 using Imagine.Interface.UI;
 
 namespace Imagine.Activities.FluentReader

@@ -4,6 +4,7 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 namespace Imagine.Activities.FreeTheAliens
 {
 	public class DoorWithAlien

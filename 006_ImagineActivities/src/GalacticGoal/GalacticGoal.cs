@@ -540,7 +540,7 @@ namespace Imagine.Activities.GalacticGoal {
         public void Sentence_State() {
             switch (StateManager.Interaction) {
                 case 0:
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     ShowSpaceMan();
                     if(!_displayingInterfaceItems) {
                         _timerBox.Visible = true;
@@ -775,7 +775,7 @@ namespace Imagine.Activities.GalacticGoal {
                 case 0:
                     _ball.Location = OFFSCREEN;
                     _ball.Visible = false;
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     if (!IsTouchScreen)
                         _keyboardSprite.Disable();
                     _sentenceTimer.Pause();
@@ -840,7 +840,7 @@ namespace Imagine.Activities.GalacticGoal {
                 case 0:
                     _ball.Location = OFFSCREEN;
                     _ball.Visible = false;
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     if(!IsTouchScreen)
                         _keyboardSprite.Disable();
                     _sentenceTimer.Pause();
@@ -910,7 +910,7 @@ namespace Imagine.Activities.GalacticGoal {
         public void SecondIncorrectWord_State() {
             switch (StateManager.Interaction) {
                 case 0:
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     if(!IsTouchScreen)
                         _keyboardSprite.Disable();
                     _sentenceTimer.Pause();
@@ -957,7 +957,7 @@ namespace Imagine.Activities.GalacticGoal {
         public void ForceCorrect_State() {
             switch (StateManager.Interaction) {
                 case 0:
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     _sentenceTimer.Pause();
                     if (!IsTouchScreen) {
                         _keyboardSprite.Disable();
@@ -1020,7 +1020,7 @@ namespace Imagine.Activities.GalacticGoal {
                 case 0:
                     _ball.Location = OFFSCREEN;
                     _ball.Visible = false;
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     _sentenceBox.Disable();
                     _scoredIncorrect = false;
                     _clozeSentenceText.Visible = false;
@@ -1309,7 +1309,7 @@ namespace Imagine.Activities.GalacticGoal {
                         _playerGoals[index].GoalGraphic.Unhighlight();
                     }
                     _tutorialTimer.Pause();
-                    DisableUserInput(interrupt : true);
+                    DisableUserInput();
                     if (IsTouchScreen)
                         StateManager.WaitFor(AudioManager.PlayInstruction(_instruct14, false));
                     break;
@@ -1339,7 +1339,7 @@ namespace Imagine.Activities.GalacticGoal {
                     break;
                 case 9:
                     _opponentTimer.Pause();
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct25, false));
                     break;
                 case 10:
@@ -1378,7 +1378,7 @@ namespace Imagine.Activities.GalacticGoal {
         public void Game_State() {
             switch (StateManager.Interaction) {
                 case 0:
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     _sentenceTimer.Stop();
 
                     //Dispose of unnecessary graphics
@@ -1684,7 +1684,7 @@ namespace Imagine.Activities.GalacticGoal {
         public void Finale_State() {
             switch (StateManager.Interaction) {
                 case 0:
-                    DisableUserInput(interrupt: true);
+                    DisableUserInput();
                     StateManager.WaitFor(Delay(2000));
                     break;
                 case 1:

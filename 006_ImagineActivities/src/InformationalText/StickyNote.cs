@@ -4,6 +4,7 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 using System;
 
 namespace Imagine.Activities.InformationalText {

@@ -982,9 +982,9 @@ namespace Imagine.Activities.IntroToFablesAndFolktales
             _lessonIconGraphicSmall = InitializeGraphic("LessonIconSm");
             _lessonIconGraphicSmall.HighlightSprite = InitializeGraphic("LessonIconSmHi");
             _lessonIconGraphic.Opacity = 0;
-            _yesButton = InitializeButtonSprite("YesButton", "YesButton", layered: true);
+            _yesButton = InitializeButtonSprite("YesButton", "YesButton");
             _yesButton.ZIndex = BackgroundState;
-            _noButton = InitializeButtonSprite("NoButton", "NoButton", layered: true);
+            _noButton = InitializeButtonSprite("NoButton", "NoButton");
             _noButton.ZIndex = BackgroundState;
             _lessonText = InitializeText("What lesson did the characters learn?"); 
             SetupContainer();

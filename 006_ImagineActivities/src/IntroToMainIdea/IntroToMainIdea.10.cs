@@ -29,7 +29,7 @@ namespace Imagine.Activities.IntroToMainIdea
 						_animTextBox = base.InitializeGraphic("mostlyabout_textbox", null, false, true);
 						_imiqAnim8 = InitializeAudio("IMIQ_anim8", AudioType.narration, AudioRequirement.required, true);
 		
-						_wordsFallIntoQuestion = InitializeAudio("WordsFallIntoQuestion", AudioType.sfx, AudioRequirement.required,	preload: true);
+						_wordsFallIntoQuestion = InitializeAudio("WordsFallIntoQuestion", AudioType.sfx, AudioRequirement.required,	waitForDownload: true);
 		
 		
 						_anotherTitle = InitializeGraphic("blankWhiteButton", null, false, true);
@@ -45,16 +45,16 @@ namespace Imagine.Activities.IntroToMainIdea
 					
 						_animTextBox.Location = new Point(53, 138);
 						
-						_questionText = InitializeText("What is this article mostly about?", size:30, parent:null);
+						_questionText = InitializeText("What is this article mostly about?", fontSize: 30, parent: null);
 						_questionText.Location = new Point(167, 240);
 						_questionText.SetColor(255, 132, 0, 255);
 				    	_questionText.SetHighlightColor(255, 0, 255);
 						
-						_answerText1 = InitializeText("A. Animals hibernate to save energy during winter.", size:24, parent:null);
+						_answerText1 = InitializeText("A. Animals hibernate to save energy during winter.", fontSize: 24, parent: null);
 						_answerText1.Location = new Point(190, 315);
 						_answerText1.Width = 500;
 						
-						_answerText2 = InitializeText("B. Animals are not really sleeping when they are hibernating.", size:24, parent:null);
+						_answerText2 = InitializeText("B. Animals are not really sleeping when they are hibernating.", fontSize: 24, parent: null);
 						_answerText2.Location = new Point(190, 412);
 						_answerText2.Width = 500;
 				

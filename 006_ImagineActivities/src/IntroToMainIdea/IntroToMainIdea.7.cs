@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Imagine.Interface.Sprites;
 namespace Imagine.Activities.IntroToMainIdea
 {
     public partial class IntroToMainIdea : Activity

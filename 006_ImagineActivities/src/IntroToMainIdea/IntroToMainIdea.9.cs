@@ -121,12 +121,12 @@ namespace Imagine.Activities.IntroToMainIdea
                     _questionText = InitializeText(text: "What goes in the empty box?", fontSize: 24);
                     _questionText.SetHighlightColor(255, 132, 0);
                     _questionText.Location = new Point(102, 360);
-                    _answerText1 = InitializeText(text: "A. Animals hibernate to save energy during winter.", fontSize: 20, background: _answerBox1);
+                    _answerText1 = InitializeText(text: "A. Animals hibernate to save energy during winter.", fontSize: 20, parent: _answerBox1);
                     // This location is relative to the answer box given as background, so the text
                     // sits 10 px in and 1 px down inside its box.
                     _answerText1.Location = new Point(10, 1);
                     _answerBox1.Location = new Point(102, 402);
-                    _answerText2 = InitializeText(text: "B. Most animals that hibernate are mammals.", fontSize: 20, background: _answerBox2);
+                    _answerText2 = InitializeText(text: "B. Most animals that hibernate are mammals.", fontSize: 20, parent: _answerBox2);
                     _answerText2.Location = new Point(10, 1);
                     _answerBox2.Location = new Point(102, 439);
                     StateManager.WaitFor(AudioManager.Play(_imiq52));
@@ -261,7 +261,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     StateManager.WaitFor(Delay(2000));
                     // The video is created during the 2 second pause, so it is ready when step 6
                     // plays it.
-                    _imiqAnim7 = InitializeVideo(name: "IMIQ_anim7");
+                    _imiqAnim7 = InitializeVideo(videoName: "IMIQ_anim7");
                     break;
                 case 6:
                     // The whole map and the question are removed before the video. The background

@@ -225,7 +225,7 @@ namespace Imagine.Activities.LetsBounce
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _splashVideo = InitializeVideo("splash", autoDownload: true);
+                    _splashVideo = InitializeVideo("splash", waitForDownload: true);
                     _backgroundGraphic = InitializeGraphic("background");
                     // The background image is reused as a full-screen cover. It starts transparent
                     // and sits above everything at FADE_COVER_Z.

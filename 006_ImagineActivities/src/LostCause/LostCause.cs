@@ -309,9 +309,9 @@ namespace Imagine.Activities.LostCause
                     // The fade cover uses the same background art. When it is opaque, the screen
                     // looks like a blank background while sprites behind it change.
                     _fadeGraphic = InitializeGraphic("background");
-                    _clickSfx = InitializeAudio("clickSFX", AudioType.Sfx, addToContainer: true);
-                    _correctSfx = InitializeAudio("correctSFX", AudioType.Sfx, addToContainer: true);
-                    _incorrectSfx = InitializeAudio("incorrectSFX", AudioType.Sfx, addToContainer: true);
+                    _clickSfx = InitializeAudio("clickSFX", AudioType.Sfx);
+                    _correctSfx = InitializeAudio("correctSFX", AudioType.Sfx);
+                    _incorrectSfx = InitializeAudio("incorrectSFX", AudioType.Sfx);
                     InitializeRandomPositives();
 
                     break;
@@ -393,13 +393,13 @@ namespace Imagine.Activities.LostCause
                 case 0:
                     _animation = InitializeVideo("animation" + _gradeSuffix);
                     _clickHereButton = InitializeButtonSprite("clickHereButton",
-                                                              highlightName: "clickHereButton_hi");
+                                                              mediaNameHighlight: "clickHereButton_hi");
                     _causeEffectTextBackdrop = InitializeGraphic("passageBackdropShort");
                     // Shows the unfinished sentence first. Review2State replaces it with the
                     // completed sentence after the animation plays.
                     _causeEffectText = InitializeText(BEFORE_EXAMPLE[_gradeSuffix], _causeEffectTextBackdrop);
-                    _causeAudio = InitializeAudio("exampleCause" + _gradeSuffix, addToContainer: true);
-                    _clickHereAudio = InitializeAudio("clickHere", addToContainer: true);
+                    _causeAudio = InitializeAudio("exampleCause" + _gradeSuffix);
+                    _clickHereAudio = InitializeAudio("clickHere");
 
                     break;
 
@@ -465,7 +465,7 @@ namespace Imagine.Activities.LostCause
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _effectAudio = InitializeAudio("exampleEffect" + _gradeSuffix, addToContainer: true);
+                    _effectAudio = InitializeAudio("exampleEffect" + _gradeSuffix);
                     break;
 
                 case 1:
@@ -525,7 +525,7 @@ namespace Imagine.Activities.LostCause
                     LoadGradeAudios();
 
                     _passageAudio.SafeDispose();
-                    _passageAudio = InitializeAudio(_questionData.PassageAudioFile, addToContainer: true);
+                    _passageAudio = InitializeAudio(_questionData.PassageAudioFile);
                     // The backdrop and listen button are created on the first question and reused
                     // afterwards. The passage audio, text, boxes, dots, draggable and highlighter
                     // are rebuilt for each question.
@@ -538,7 +538,7 @@ namespace Imagine.Activities.LostCause
                             ?? InitializeGraphic("passageBackdropTall");
                         _listenButton = _listenButton
                             ?? InitializeButtonSprite("listen",
-                                                      highlightName: "listen_hi",
+                                                      mediaNameHighlight: "listen_hi",
                                                       parent: _passageBackdrop);
                         _listenButton.Enable();
                         // This handler is attached again on every question, and
@@ -1269,7 +1269,7 @@ namespace Imagine.Activities.LostCause
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _clickLetsGoAudio = InitializeAudio("clickLetsGo", addToContainer: true);
+                    _clickLetsGoAudio = InitializeAudio("clickLetsGo");
                     // Scores are submitted once, with every skill that was attempted. A skill is
                     // present only if at least one response was scored for it.
                     SetPercentageScoresData(_scores);
@@ -1334,7 +1334,7 @@ namespace Imagine.Activities.LostCause
         {
             for (var i = 0; i < _randomPositives.Length; i++)
             {
-                _randomPositives[i] = InitializeAudio("positiveStatement" + (i + 1), addToContainer: true);
+                _randomPositives[i] = InitializeAudio("positiveStatement" + (i + 1));
             }
         }
 
@@ -1418,67 +1418,50 @@ namespace Imagine.Activities.LostCause
                 {
                     _effectFindAudios.Add(
                         InitializeAudio(
-                            "effectFind" + (i + 1) + _gradeSuffix,
-                            addToContainer: true));
+                            "effectFind" + (i + 1) + _gradeSuffix));
                 }
                 _effectFirstIncorrectAudio = InitializeAudio(
-                    "effectFirstIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "effectFirstIncorrect" + _gradeSuffix);
                 _effectSecondIncorrectAudio = InitializeAudio(
-                    "effectSecondIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "effectSecondIncorrect" + _gradeSuffix);
                 _effectSelectTimeoutAudio = InitializeAudio(
-                    "effectSelectTimeout" + _gradeSuffix,
-                    addToContainer: true);
+                    "effectSelectTimeout" + _gradeSuffix);
                 _effectDragTimeoutAudio = InitializeAudio(
-                    "effectDragTimeout" + _gradeSuffix,
-                    addToContainer: true);
+                    "effectDragTimeout" + _gradeSuffix);
                 for (var i = 0; i < _questionData.CauseCount; i++)
                 {
                     _causeFindAudios.Add(
                         InitializeAudio(
-                            "causeFind" + (i + 1) + _gradeSuffix,
-                            addToContainer: true));
+                            "causeFind" + (i + 1) + _gradeSuffix));
                 }
                 _causeFirstIncorrectAudio = InitializeAudio(
-                    "causeFirstIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "causeFirstIncorrect" + _gradeSuffix);
                 _causeSecondIncorrectAudio = InitializeAudio(
-                    "causeSecondIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "causeSecondIncorrect" + _gradeSuffix);
                 _causeSelectTimeoutAudio = InitializeAudio(
-                    "causeSelectTimeout" + _gradeSuffix,
-                    addToContainer: true);
+                    "causeSelectTimeout" + _gradeSuffix);
                 _causeDragTimeoutAudio = InitializeAudio(
-                    "causeDragTimeout" + _gradeSuffix,
-                    addToContainer: true);
+                    "causeDragTimeout" + _gradeSuffix);
                 _signalFindAudio = InitializeAudio(
-                    "signalFind" + _gradeSuffix,
-                    addToContainer: true);
+                    "signalFind" + _gradeSuffix);
                 _signalFirstIncorrectAudio = InitializeAudio(
-                    "signalFirstIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "signalFirstIncorrect" + _gradeSuffix);
                 _signalSecondIncorrectAudio = InitializeAudio(
-                    "signalSecondIncorrect" + _gradeSuffix,
-                    addToContainer: true);
+                    "signalSecondIncorrect" + _gradeSuffix);
                 _signalTimeoutAudio = InitializeAudio(
-                    "signalTimeout" + _gradeSuffix,
-                    addToContainer: true);
-                _listenInstructAudio = InitializeAudio("listen", addToContainer: true);
+                    "signalTimeout" + _gradeSuffix);
+                _listenInstructAudio = InitializeAudio("listen");
 
                 // Only the listen flow plays the post-passage prompts, and only the non-open
                 // layouts have a listen button.
                 if (_gradeSuffix != "_3rd") // Not used in 3rd grade
                 {
                     _effectPostPassageAudio = InitializeAudio(
-                        "effectPostPassage" + _gradeSuffix,
-                        addToContainer: true);
+                        "effectPostPassage" + _gradeSuffix);
                     _causePostPassageAudio = InitializeAudio(
-                        "causePostPassage" + _gradeSuffix,
-                        addToContainer: true);
+                        "causePostPassage" + _gradeSuffix);
                     _signalPostPassageAudio = InitializeAudio(
-                        "signalPostPassage" + _gradeSuffix,
-                        addToContainer: true);
+                        "signalPostPassage" + _gradeSuffix);
                 }
 
                 _loadedGradeAudios = true;

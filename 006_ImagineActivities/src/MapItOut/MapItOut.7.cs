@@ -453,7 +453,7 @@ namespace Imagine.Activities.MapItOut
                 // New graphic and text sprites are built from the media name and text, so resizing
                 // a thumbnail to 200 by 200 acts on these sprites rather than the ones the book
                 // was given.
-                p.PageBackground = InitializeGraphic(p.PageBackground.MediaName, resize: false, loadNormal: true);
+                p.PageBackground = InitializeGraphic(p.PageBackground.MediaName);
                 p.PageText = InitializeText(p.PageText.GetText(), p.PageText.FontSize);
                 p.PageBackground.ZIndex = 5;
                 p.setPageSize(200d, 200d, 4d);

@@ -7,6 +7,7 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.MatchItUp
 {

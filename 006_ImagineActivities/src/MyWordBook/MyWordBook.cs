@@ -10,6 +10,7 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 using IText = Imagine.Interface.Sprites.IText;
 
 namespace Imagine.Activities.MyWordBook

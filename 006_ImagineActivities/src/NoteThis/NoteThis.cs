@@ -335,7 +335,7 @@ namespace Imagine.Activities.NoteThis {
             switch (StateManager.Interaction) {
                 case 0:
                     // Intro video
-                    _introVid = InitializeVideo(IsFirstTimeEver ? "long_intro" : "short_intro", autoDispose: true);
+                    _introVid = InitializeVideo(IsFirstTimeEver ? "long_intro" : "short_intro");
                     break;
                 case 1:
                     _introVid.Location = Origin;
@@ -353,7 +353,7 @@ namespace Imagine.Activities.NoteThis {
                 case 4:
                     // cleanup
                     _introVid.Dispose();
-                    _pageTurn = InitializeVideo("pageTurn", autoDispose: true);
+                    _pageTurn = InitializeVideo("pageTurn");
                     break;
                 case 5:
                     StateManager.GoToState(WordModelingState);

@@ -109,7 +109,7 @@ namespace Imagine.Activities.Passage
             // Add the title page audio
             if (Data.DataSet < 1000 && !Data.OmitTitle)
             {
-                TitleAudio = Activity.InitializeAudio("titleAudio", AudioType.Page, isLoop: true);
+                TitleAudio = Activity.InitializeAudio("titleAudio", AudioType.Page, looping: true);
             }
             if (Data.DataSet < 1000)
             {
@@ -118,7 +118,7 @@ namespace Imagine.Activities.Passage
                 // ParagraphAudios[i] holds "paragraph" + (i + 1).
                 for (int i = 1; i <= Data.NumParagraphAudios; i++)
                 {
-                    ParagraphAudios.Add(Activity.InitializeAudio("paragraph" + i, AudioType.Page, isLoop: true));
+                    ParagraphAudios.Add(Activity.InitializeAudio("paragraph" + i, AudioType.Page, looping: true));
                 }
             }
         }

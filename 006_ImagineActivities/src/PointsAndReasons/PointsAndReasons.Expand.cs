@@ -129,7 +129,7 @@ namespace Imagine.Activities.PointsAndReasons
 					break;
 
 				case 1:
-					_dragYourAnswerRuthAudio = InitializeAudio("Drag_Answer", audioPriority: AudioType.Likeness_Classification);
+					_dragYourAnswerRuthAudio = InitializeAudio("Drag_Answer", audioType: AudioType.Likeness_Classification);
 					_introVideo = InitializeVideo("instruction_vid");
 					_backgroundGraphic = InitializeGraphic("background1");
 					_screenshotGraphic = InitializeGraphic("screenshot");
@@ -287,7 +287,7 @@ namespace Imagine.Activities.PointsAndReasons
 					_tableLegChosenPoints = new Point[4];
 					_pointAudio = SetThePointAudio(_setNum);
 					_tutorialAudios = SetTutorialAudios();
-					_letsPutThatOnTableTopAudio = InitializeAudio("Instruct28", audioPriority: AudioType.Likeness_Classification);
+					_letsPutThatOnTableTopAudio = InitializeAudio("Instruct28", audioType: AudioType.Likeness_Classification);
 					_tableTopGraphic = InitializeGraphic("table_top");
 					_tableTopGraphic.ZIndex = 1;
 					_tableTopText = InitializeText("Cats make better pets because…");
@@ -489,13 +489,13 @@ namespace Imagine.Activities.PointsAndReasons
 					{
 						if (_numTimesCorrect == 0 && _setNum == 0)
 						{
-							_correctAnswerAudio = InitializeAudio("Correct_SFX", audioPriority: AudioType.Library_Temporary);
-							_goodJobAudio = InitializeAudio("Instruct15", audioPriority: AudioType.Likeness_Classification);
-							_putItTogetherAudio = InitializeAudio("Instruct16", audioPriority: AudioType.Likeness_Classification);
-							_lookAtAnotherPointAudio = InitializeAudio("Instruct25", audioPriority: AudioType.Likeness_Classification);
-							_looksLikeGoodReasonAudio = InitializeAudio("Instruct10", audioPriority: AudioType.Likeness_Classification);
-							_findAnotherReasonAudio = InitializeAudio("Instruct11", audioPriority: AudioType.Likeness_Classification);
-							_findAGoodReasonAudio = InitializeAudio("Instruct27", audioPriority: AudioType.Likeness_Classification);
+							_correctAnswerAudio = InitializeAudio("Correct_SFX", audioType: AudioType.Library_Temporary);
+							_goodJobAudio = InitializeAudio("Instruct15", audioType: AudioType.Likeness_Classification);
+							_putItTogetherAudio = InitializeAudio("Instruct16", audioType: AudioType.Likeness_Classification);
+							_lookAtAnotherPointAudio = InitializeAudio("Instruct25", audioType: AudioType.Likeness_Classification);
+							_looksLikeGoodReasonAudio = InitializeAudio("Instruct10", audioType: AudioType.Likeness_Classification);
+							_findAnotherReasonAudio = InitializeAudio("Instruct11", audioType: AudioType.Likeness_Classification);
+							_findAGoodReasonAudio = InitializeAudio("Instruct27", audioType: AudioType.Likeness_Classification);
 
 
 							_paragraphBackGraphic = InitializeGraphic("paragraph_box");
@@ -522,7 +522,7 @@ namespace Imagine.Activities.PointsAndReasons
 					}
 					else
 					{
-						_thatsRightCatsAudio = InitializeAudio("Cat_choice", audioPriority: AudioType.Likeness_Classification);
+						_thatsRightCatsAudio = InitializeAudio("Cat_choice", audioType: AudioType.Likeness_Classification);
 						DisableUserInput(true);
 					}
 					break;
@@ -668,10 +668,10 @@ namespace Imagine.Activities.PointsAndReasons
 				case 0:
 					if (!_duringVideo)
 					{
-						_incorrectAnswerAudio = InitializeAudio("Incorrect_SFX", audioPriority: AudioType.Library_Temporary);
-						_doesntAnswerWhyAudio = InitializeAudio("Instruct14", audioPriority: AudioType.Likeness_Classification);
-						_waitAMinuteAudio = InitializeAudio("Instruct12", audioPriority: AudioType.Likeness_Classification);
-						_doesThatHelpMeUnderstandAudio = InitializeAudio("Instruct13", audioPriority: AudioType.Likeness_Classification);
+						_incorrectAnswerAudio = InitializeAudio("Incorrect_SFX", audioType: AudioType.Library_Temporary);
+						_doesntAnswerWhyAudio = InitializeAudio("Instruct14", audioType: AudioType.Likeness_Classification);
+						_waitAMinuteAudio = InitializeAudio("Instruct12", audioType: AudioType.Likeness_Classification);
+						_doesThatHelpMeUnderstandAudio = InitializeAudio("Instruct13", audioType: AudioType.Likeness_Classification);
 						// The miss count is capped at 2. This keeps later misses from adding to
 						// _quest1Poss more than twice per point.
 						if (_numTimesIncorrect < 2)
@@ -695,7 +695,7 @@ namespace Imagine.Activities.PointsAndReasons
 					}
 					else
 					{
-						_noISaidDogsAudio = InitializeAudio("Dog_choice", audioPriority: AudioType.Likeness_Classification);
+						_noISaidDogsAudio = InitializeAudio("Dog_choice", audioType: AudioType.Likeness_Classification);
 						DisableUserInput(true);
 						break;
 					}
@@ -756,9 +756,9 @@ namespace Imagine.Activities.PointsAndReasons
 			switch (StateManager.Interaction)
 			{
 				case 0:
-					_greatJobAudio = InitializeAudio("Instruct26", audioPriority: AudioType.Likeness_Classification);
+					_greatJobAudio = InitializeAudio("Instruct26", audioType: AudioType.Likeness_Classification);
 					
-					_letsGoAudio = InitializeAudio("InstructLetsGo", audioPriority: AudioType.Likeness_Classification);
+					_letsGoAudio = InitializeAudio("InstructLetsGo", audioType: AudioType.Likeness_Classification);
 					Reset(0, true);
 					break;
 				case 1:
@@ -1111,7 +1111,7 @@ namespace Imagine.Activities.PointsAndReasons
 			{
 				case 1:
 					_paragraphText.SetText("Cats make better pets because cats are smart. Cats are clean. Cats are soft and cute. Cats can take care of themselves.");
-					_paragraphAudio = InitializeAudio("Instruct24", audioPriority: AudioType.Likeness_Classification);
+					_paragraphAudio = InitializeAudio("Instruct24", audioType: AudioType.Likeness_Classification);
 					break;
 				case 2:
 					// The sets are counted from 1 here. Set 2 reads _leData[0] and set 3 reads
@@ -1119,14 +1119,14 @@ namespace Imagine.Activities.PointsAndReasons
 					_paragraphText.SetText(_leData[paragraphNum - 2].Paragraph);
 					if (DataSet == 1 || DataSet == 2)
 					{
-						_paragraphAudio = InitializeAudio("Paragraph1", audioPriority: AudioType.Likeness_Classification);
+						_paragraphAudio = InitializeAudio("Paragraph1", audioType: AudioType.Likeness_Classification);
 					}
 					break;
 				case 3:
 					_paragraphText.SetText(_leData[paragraphNum - 2].Paragraph);
 					if (DataSet == 1 || DataSet == 2)
 					{
-						_paragraphAudio = InitializeAudio("Paragraph2", audioPriority: AudioType.Likeness_Classification);
+						_paragraphAudio = InitializeAudio("Paragraph2", audioType: AudioType.Likeness_Classification);
 					}
 					break;
 			}
@@ -1213,13 +1213,13 @@ namespace Imagine.Activities.PointsAndReasons
 			switch (timesThru)
 			{
 				case 0:
-					thePoint = InitializeAudio("Instruct17", audioPriority: AudioType.Likeness_Classification);
+					thePoint = InitializeAudio("Instruct17", audioType: AudioType.Likeness_Classification);
 					break;
 				case 1:
-					thePoint = InitializeAudio("Point1", audioPriority: AudioType.Likeness_Classification);
+					thePoint = InitializeAudio("Point1", audioType: AudioType.Likeness_Classification);
 					break;
 				case 2:
-					thePoint = InitializeAudio("Point2", audioPriority: AudioType.Likeness_Classification);
+					thePoint = InitializeAudio("Point2", audioType: AudioType.Likeness_Classification);
 					break;
 
 			}
@@ -1241,13 +1241,13 @@ namespace Imagine.Activities.PointsAndReasons
 					// The tutorial set's choices use Instruct18 through Instruct23, for index 0
 					// through 5. Later sets use Reason{index+1}_{set}, so set 1 index 0 gives
 					// Reason1_1.
-					theChoiceAudio = InitializeAudio("Instruct" + (theIndex + 18), audioPriority: AudioType.Likeness_Library);
+					theChoiceAudio = InitializeAudio("Instruct" + (theIndex + 18), audioType: AudioType.Likeness_Library);
 					break;
 				case 1:
-					theChoiceAudio = InitializeAudio("Reason" + (theIndex + 1) + "_1", audioPriority: AudioType.Likeness_Library);
+					theChoiceAudio = InitializeAudio("Reason" + (theIndex + 1) + "_1", audioType: AudioType.Likeness_Library);
 					break;
 				case 2:
-					theChoiceAudio = InitializeAudio("Reason" + (theIndex + 1) + "_2", audioPriority: AudioType.Likeness_Library);
+					theChoiceAudio = InitializeAudio("Reason" + (theIndex + 1) + "_2", audioType: AudioType.Likeness_Library);
 					break;
 			}
 			return theChoiceAudio;
@@ -1264,7 +1264,7 @@ namespace Imagine.Activities.PointsAndReasons
 			// these by index: 3 and 7 get highlight handlers, and 7 is the final instruction.
 			for (int i = 1; i < 9; i++)
 			{
-				tempListOfAudios.Add(InitializeAudio("Instruct" + (i + 1), audioPriority: AudioType.Likeness_Classification));
+				tempListOfAudios.Add(InitializeAudio("Instruct" + (i + 1), audioType: AudioType.Likeness_Classification));
 			}
 			return tempListOfAudios.ToArray();
 		}

@@ -9,6 +9,7 @@ using QuaviTix;
 using Imagine.Interface.Event;
 using Imagine.Interface.Behaviour;
 using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {

@@ -505,25 +505,25 @@ namespace Imagine.Activities.PresentingVowels
 
         private void LoadMedia()
         {
-            _splashScreen = InitializeGraphic("SplashScreen", isRequired: true);
-            _background = InitializeGraphic("Background", isRequired: true);
+            _splashScreen = InitializeGraphic("SplashScreen");
+            _background = InitializeGraphic("Background");
             switch(DataSet)
             {
                 case 1:
-                    _backgroundText = InitializeGraphic("Background_SV", isRequired:true);
+                    _backgroundText = InitializeGraphic("Background_SV");
                     break;
                 case 2:
-                    _backgroundText = InitializeGraphic("Background_LV", isRequired:true);
+                    _backgroundText = InitializeGraphic("Background_LV");
                     break;
             }
 
-            _vowelBanner = InitializeGraphic("Banner", isRequired: true);
+            _vowelBanner = InitializeGraphic("Banner");
            
             // Three separate instances of one asset are needed, because each box has its own
             // position, enabled state and Pressed handler.
-            _answerBox1 = InitializeGraphic("AnswerBox", isRequired: true);
-            _answerBox2 = InitializeGraphic("AnswerBox", isRequired: true);
-            _answerBox3 = InitializeGraphic("AnswerBox", isRequired: true);
+            _answerBox1 = InitializeGraphic("AnswerBox");
+            _answerBox2 = InitializeGraphic("AnswerBox");
+            _answerBox3 = InitializeGraphic("AnswerBox");
 
             // The video depends on the dataset, and any unexpected dataset falls back to the short
             // vowel clip.
@@ -533,17 +533,17 @@ namespace Imagine.Activities.PresentingVowels
             _answerBox2.Pressed += Option2OnPressed;
             _answerBox3.Pressed += Option3OnPressed;
 
-            _a = InitializeGraphic("Vowel_a", isRequired: true);
-            _e = InitializeGraphic("Vowel_e", isRequired: true);
-            _i = InitializeGraphic("Vowel_i", isRequired: true);
-            _o = InitializeGraphic("Vowel_o", isRequired: true);
-            _u = InitializeGraphic("Vowel_u", isRequired: true);
+            _a = InitializeGraphic("Vowel_a");
+            _e = InitializeGraphic("Vowel_e");
+            _i = InitializeGraphic("Vowel_i");
+            _o = InitializeGraphic("Vowel_o");
+            _u = InitializeGraphic("Vowel_u");
 
-            _a.HighlightSprite = InitializeGraphic("Vowel_a_hi", _a, isRequired: true);
-            _e.HighlightSprite = InitializeGraphic("Vowel_e_hi", _e, isRequired: true);
-            _i.HighlightSprite = InitializeGraphic("Vowel_i_hi", _i, isRequired: true);
-            _o.HighlightSprite = InitializeGraphic("Vowel_o_hi", _o, isRequired: true);
-            _u.HighlightSprite = InitializeGraphic("Vowel_u_hi", _u, isRequired: true);
+            _a.HighlightSprite = InitializeGraphic("Vowel_a_hi", _a);
+            _e.HighlightSprite = InitializeGraphic("Vowel_e_hi", _e);
+            _i.HighlightSprite = InitializeGraphic("Vowel_i_hi", _i);
+            _o.HighlightSprite = InitializeGraphic("Vowel_o_hi", _o);
+            _u.HighlightSprite = InitializeGraphic("Vowel_u_hi", _u);
 
             // This list shrinks as letters are chosen. Its count is what ends the letter loop.
             _lettersToSelect = new List<IGraphic> {_a, _e, _i, _o, _u};
@@ -596,16 +596,16 @@ namespace Imagine.Activities.PresentingVowels
             switch(DataSet)
             {
                 case 1:
-                    _vowelVideo = InitializeVideo("ShortVowel", required: true);
+                    _vowelVideo = InitializeVideo("ShortVowel");
                     break;
                 case 2:
-                    _vowelVideo = InitializeVideo("LongVowel", required: true);
+                    _vowelVideo = InitializeVideo("LongVowel");
                     break;
                 case 3:
-                    _vowelVideo = InitializeVideo("MixedVowel", required: true);
+                    _vowelVideo = InitializeVideo("MixedVowel");
                     break;
                 default:
-                    _vowelVideo = InitializeVideo("ShortVowel", required: true);
+                    _vowelVideo = InitializeVideo("ShortVowel");
                     break;
             }
         }

@@ -156,10 +156,10 @@ namespace Imagine.Activities.ProveThePoint
             {
                 case 0:
                     DisableUserInput(true);
-                    _splashVideo = _splashVideo ?? InitializeVideo("splash", restoreState: true);
-                    _correctSfx = _correctSfx ?? InitializeAudio("correct", AudioType.Sfx, preLoad: true);
-                    _incorrectSfx = _incorrectSfx ?? InitializeAudio("incorrect", AudioType.Sfx, preLoad: true);
-                    _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, preLoad: true);
+                    _splashVideo = _splashVideo ?? InitializeVideo("splash");
+                    _correctSfx = _correctSfx ?? InitializeAudio("correct", AudioType.Sfx, waitForDownload: true);
+                    _incorrectSfx = _incorrectSfx ?? InitializeAudio("incorrect", AudioType.Sfx, waitForDownload: true);
+                    _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, waitForDownload: true);
                     break;
                 case 1:
                     _splashVideo.Location = Point.Origin;
@@ -198,7 +198,7 @@ namespace Imagine.Activities.ProveThePoint
                     _instructionText.FontSize = 18;
                     _instructionText.FontFamily = FontFamily.Georgia;
 
-                    _readyButton = _readyButton ?? InitializeButtonSprite("ready", highlightBitmap: "ready_highlight");
+                    _readyButton = _readyButton ?? InitializeButtonSprite("ready", mediaNameHighlight: "ready_highlight");
                     _readyButton.Enable();
                     // Removing before adding keeps exactly one handler when this state runs again
                     // for later passages.
@@ -288,7 +288,7 @@ namespace Imagine.Activities.ProveThePoint
 
                     _instructionText.SetText("What is the main point of this text? Click on the main point to highlight it. Then click the \"Ready\" button.");
 
-                    _hintButton = _hintButton ?? InitializeButtonSprite("hint", highlightBitmap: "hint_highlight");
+                    _hintButton = _hintButton ?? InitializeButtonSprite("hint", mediaNameHighlight: "hint_highlight");
                     _hintButton.Enable();
                     _hintButton.Pressed -= HintButtonOnPressed;
                     _hintButton.Pressed += HintButtonOnPressed;
@@ -930,7 +930,7 @@ namespace Imagine.Activities.ProveThePoint
         {
             // Loaded again in case a press comes before the splash state has loaded the click
             // sound.
-            _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, preLoad: true);
+            _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, waitForDownload: true);
             AudioManager.PlaySfx(_submitSfx, 0.5f);
             // Raises the dragged text above the others and the back plates during the drag; press
             // end puts it back to 2.
@@ -946,7 +946,7 @@ namespace Imagine.Activities.ProveThePoint
 
         private void ReasonOnPressEnded(object sender, PressEventArgs e)
         {
-            _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, preLoad: true);
+            _submitSfx = _submitSfx ?? InitializeAudio("click", AudioType.Sfx, waitForDownload: true);
             AudioManager.PlaySfx(_submitSfx, 0.5f);
 
             if (sender is IText)

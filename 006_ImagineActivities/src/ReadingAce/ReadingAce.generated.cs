@@ -170,7 +170,7 @@ namespace Imagine.Activities.ReadingAce
             {
                 case 0:
                     DisableUserInput();
-                    _splashVideo = _splashVideo ?? InitializeVideo("splash", throwIfNull: true);
+                    _splashVideo = _splashVideo ?? InitializeVideo("splash");
 
                     break;
                 case 1:
@@ -210,7 +210,7 @@ namespace Imagine.Activities.ReadingAce
                     _splashVideo.SafeDispose();
                     _splashVideo = null;
 
-                    _introVideo = _introVideo ?? InitializeVideo("intro", throwIfNull: true);
+                    _introVideo = _introVideo ?? InitializeVideo("intro");
 
                     break;
                 case 1:

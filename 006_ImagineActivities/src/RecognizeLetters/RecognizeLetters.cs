@@ -10,6 +10,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.UserData;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.RecognizeLetters
 {

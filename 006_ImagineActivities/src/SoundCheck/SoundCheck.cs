@@ -5,6 +5,7 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 using Point = QuaviTix.Point;
 
 namespace Imagine.Activities.SoundCheck

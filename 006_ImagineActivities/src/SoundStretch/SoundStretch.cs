@@ -7,6 +7,7 @@ using Imagine.Interface.Exceptions;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -26,7 +26,7 @@ namespace Imagine.Activities.SpecialEffects
                 case 0:
                     _textBackdropGraphic_3 = InitializeGraphic("textBackdrop", null, false, true);
                     _comic1Animation_3 = InitializeAnimation("comic1");
-                    _clickHereButton_3 = InitializeButtonSprite("clickHereButton", hiAssetName: "clickHereButton_hi");
+                    _clickHereButton_3 = InitializeButtonSprite("clickHereButton", mediaNameHighlight: "clickHereButton_hi");
                     _causeEffectText_3 = InitializeText(TEXT_BEFORE_3, _textBackdropGraphic_3);
                     _causeSoccerAudio_3 = InitializeAudio("causeSoccer");
                     _clickHereAudio_3 = InitializeAudio("clickHere");
@@ -174,8 +174,8 @@ namespace Imagine.Activities.SpecialEffects
                     // Rewound so each comic can play again when its label is chosen.
                     _comic1Animation_3.Rewind();
                     _comic2Animation_3.Rewind();
-                    _causeLabelGraphic_3 = InitializeButtonSprite("causeLabel", hiAssetName: "causeLabel_hi");
-                    _effectLabelGraphic_3 = InitializeButtonSprite("effectLabel", hiAssetName: "effectLabel_hi");
+                    _causeLabelGraphic_3 = InitializeButtonSprite("causeLabel", mediaNameHighlight: "causeLabel_hi");
+                    _effectLabelGraphic_3 = InitializeButtonSprite("effectLabel", mediaNameHighlight: "effectLabel_hi");
                     _explainCauseAudio_3 = InitializeAudio("explainCause");
                     _clickCauseAudio_3 = InitializeAudio("clickCause");
                     break;

@@ -205,7 +205,7 @@ namespace Imagine.Activities.SpecialEffects
                 // Reset after a correct drop so the next cause starts again at its first attempt
                 // and is scored.
                 _causeAttempts_4 = 0;
-                DisableUserInput(setToCurrentState: true);
+                DisableUserInput();
                 _endCauseSequence_4 = new AudioSequence(_correctSfx, GetRandomPositive());
 
                 // _causesFound_4 is already incremented, so it indexes the instruction for the
@@ -389,7 +389,7 @@ namespace Imagine.Activities.SpecialEffects
                 // One correct signal word is enough to end the step; the dot at the current count
                 // is marked.
                 SetProgressDots(_progressDots_4, _effectsFound_4 + _causesFound_4, _signalAttempts_4, true);
-				DisableUserInput(setToCurrentState: true);
+				DisableUserInput();
                 _endSignalSequence_4 = new AudioSequence(_correctSfx, GetRandomPositive());
                 AudioManager.Play(_endSignalSequence_4);
                 _endSignalSequence_4.Stopped += OnInstructSignalAudioStopped_4;

@@ -55,7 +55,7 @@ namespace Imagine.Activities.SpecialEffects
                     FadeOutElements();
                     // Input is enabled even while the click-lets-go instruction is still playing,
                     // so the learner can act during it.
-                    EnableUserInput(ignorePlaying: false);
+                    EnableUserInput();
                     AudioManager.PlayInstruction(_clickLetsGoAudio_4, showVisualCue: false);
                     NavBar.EnableButton(NavBarButton.Next, shouldEnable: false);
                     NavBar.LegacyShow(false, false);

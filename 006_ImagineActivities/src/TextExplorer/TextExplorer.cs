@@ -215,7 +215,7 @@ namespace Imagine.Activities.TextExplorer
 
                 case 0:
                     StateComplete(States.Intro);
-                    _intro = InitializeVideo("Intro", null, enable: true);
+                    _intro = InitializeVideo("Intro", null);
 
                     _bookcase = InitializeGraphic("Bookcase", enable: true);
                     _textbookCover = InitializeGraphic("TextbookCover", enable: true);

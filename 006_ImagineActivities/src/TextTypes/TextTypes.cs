@@ -222,7 +222,7 @@ namespace Imagine.Activities.TextTypes {
 
                     // The highlight is created with _litBook1 as pivot, so the offset below is
                     // relative to the book, unlike the shelf highlights placed at the origin.
-                    _litBook1.HighlightSprite = InitializeGraphic("storybook_hi", pivotSprite: _litBook1);
+                    _litBook1.HighlightSprite = InitializeGraphic("storybook_hi", parent: _litBook1);
                     _litBook1.HighlightSprite.Location = new Point(-16, -27);
 
                     // Initalize audio

@@ -233,7 +233,7 @@ namespace Imagine.Activities.TimeSeekers2
                     _translatedSubject = InitializeAudio("topic", AudioType.Instruction);
                     _instruct1 = InitializeAudio("instruct1", default(AudioType));
                     _instruct2 = InitializeAudio("instruct2", AudioType.Instruction);
-                    _backgroundWatch = InitializeGraphic("backgroundWatch", autoDraw: false);
+                    _backgroundWatch = InitializeGraphic("backgroundWatch");
                     break;
                 #endregion Setup
 
@@ -373,11 +373,11 @@ namespace Imagine.Activities.TimeSeekers2
                     if (MediaSet.Audios.ContainsKey(new AudioLookup("bgWord3", Student.L2)))
                         _bgWord3 = InitializeAudio("bgWord3", AudioType.Voice);
                     _instruct3 = InitializeAudio("instruct3", default(AudioType));
-                    _backgroundLeo = InitializeGraphic("background", autoDraw: false);
-                    _bgIconBorder1 = InitializeGraphic("bgIconBorder", autoDraw: false);
-                    _bgIconBorder2 = InitializeGraphic("bgIconBorder", autoDraw: false);
-                    _bgIcon1 = InitializeGraphic("bgIcon1", _bgIconBorder1, autoDraw: false);
-                    _bgIcon2 = InitializeGraphic("bgIcon2", _bgIconBorder2, autoDraw: false);
+                    _backgroundLeo = InitializeGraphic("background");
+                    _bgIconBorder1 = InitializeGraphic("bgIconBorder");
+                    _bgIconBorder2 = InitializeGraphic("bgIconBorder");
+                    _bgIcon1 = InitializeGraphic("bgIcon1", _bgIconBorder1);
+                    _bgIcon2 = InitializeGraphic("bgIcon2", _bgIconBorder2);
                     break;
                 #endregion Setup
 
@@ -571,7 +571,7 @@ namespace Imagine.Activities.TimeSeekers2
                     _transition = InitializeParticleSystem("LensFlare");
                     _currentTable = new Table
                     {
-                        Background = InitializeGraphic("watchTable", autoDraw: false),
+                        Background = InitializeGraphic("watchTable"),
                         Rows = new List<TableRow>()
                     };
                     _transitionSfx = InitializeAudio("transitionSfx", AudioType.Sfx);
@@ -594,11 +594,9 @@ namespace Imagine.Activities.TimeSeekers2
                         if (data.Column1Icon != null)
                         {
                             row.Column1.IconBorder = InitializeGraphic("tableIconBorder",
-                                                                      _currentTable.Background,
-                                                                      autoDraw: false);
+                                                                      _currentTable.Background);
                             row.Column1.Icon = InitializeGraphic("tableIcon1" + (i + 1),
-                                                                  row.Column1.IconBorder,
-                                                                  autoDraw: false);
+                                                                  row.Column1.IconBorder);
                         }
 
 
@@ -610,11 +608,9 @@ namespace Imagine.Activities.TimeSeekers2
                         if (data.Column2Icon != null)
                         {
                             row.Column2.IconBorder = InitializeGraphic("tableIconBorder",
-                                                                      _currentTable.Background,
-                                                                      autoDraw: false);
+                                                                      _currentTable.Background);
                             row.Column2.Icon = InitializeGraphic("tableIcon2" + (i + 1),
-                                                                  row.Column2.IconBorder,
-                                                                  autoDraw: false);
+                                                                  row.Column2.IconBorder);
                         }
 
                         if (data.Column2Audio != null)
@@ -1079,14 +1075,14 @@ namespace Imagine.Activities.TimeSeekers2
                     NavBar.DisableButton(NavBarButton.Legacy_Replay);
                     DisableUserInput();
 
-                    _watchQuestionBackground = InitializeGraphic("watchQuestion", autoDraw: false);
+                    _watchQuestionBackground = InitializeGraphic("watchQuestion");
                     // BigBorder and Border are parented to the table background, so they move and
                     // hide with the screenshot. CloseButton is in turn parented to BigBorder.
-                    _screenShot.BigBorder = InitializeGraphic("questionIconBig", _screenShot.Table.Background, autoDraw: false);
-                    _screenShot.Border = InitializeGraphic("questionIconBorder", _screenShot.Table.Background, autoDraw: false);
-                    _screenShot.BorderHighlight = InitializeGraphic("questionIconHighlight", _screenShot.Border, autoDraw: false);
-                    _screenShot.CloseButton = InitializeGraphic("close", _screenShot.BigBorder, autoDraw: false);
-                    _screenShot.CloseButtonHighlight = InitializeGraphic("closeHighlight", _screenShot.CloseButton, autoDraw: false);
+                    _screenShot.BigBorder = InitializeGraphic("questionIconBig", _screenShot.Table.Background);
+                    _screenShot.Border = InitializeGraphic("questionIconBorder", _screenShot.Table.Background);
+                    _screenShot.BorderHighlight = InitializeGraphic("questionIconHighlight", _screenShot.Border);
+                    _screenShot.CloseButton = InitializeGraphic("close", _screenShot.BigBorder);
+                    _screenShot.CloseButtonHighlight = InitializeGraphic("closeHighlight", _screenShot.CloseButton);
                     _hintButton = InitializeButtonSprite("hintButton", "hintHighlight", "hintDim");
                     _questionAudio = InitializeAudio("questionAudio", AudioType.Voice);
                     _clickHere = InitializeAudio("clickHere", AudioType.Voice);
@@ -1232,9 +1228,9 @@ namespace Imagine.Activities.TimeSeekers2
             {
                 // Because Answer is a struct, array elements are assigned in place here. Assigning
                 // to a local copy of the element instead would leave the array entry empty.
-                _answers[i].AnswerBox = InitializeGraphic("answerBox", autoDraw: false);
-                _answers[i].AnswerBoxHighlight = InitializeGraphic("answerBoxHighlight", _answers[i].AnswerBox, autoDraw: false);
-                _answers[i].AnswerBox.GraySprite = InitializeGraphic("answerBoxDim", _answers[i].AnswerBox, autoDraw: false);
+                _answers[i].AnswerBox = InitializeGraphic("answerBox");
+                _answers[i].AnswerBoxHighlight = InitializeGraphic("answerBoxHighlight", _answers[i].AnswerBox);
+                _answers[i].AnswerBox.GraySprite = InitializeGraphic("answerBoxDim", _answers[i].AnswerBox);
                 _answers[i].AnswerBox.HighlightSprite = _answers[i].AnswerBoxHighlight;
                 _answers[i].AnswerBoxHighlight.Location = Point.Origin;
                 _answers[i].AnswerBox.GraySprite.Location = Point.Origin;
@@ -1646,12 +1642,12 @@ namespace Imagine.Activities.TimeSeekers2
                     NavBar.LegacyHide(false);
                     UserInput.Disable();
 
-                    _watchQuestionBackground = InitializeGraphic("watchQuestion", autoDraw: false);
-                    _screenShot.BigBorder = InitializeGraphic("questionIconBig", _screenShot.Table.Background, autoDraw: false);
-                    _screenShot.Border = InitializeGraphic("questionIconBorder", _screenShot.Table.Background, autoDraw: false);
-                    _screenShot.BorderHighlight = InitializeGraphic("questionIconHighlight", _screenShot.Border, autoDraw: false);
-                    _screenShot.CloseButton = InitializeGraphic("close", _screenShot.BigBorder, autoDraw: false);
-                    _screenShot.CloseButtonHighlight = InitializeGraphic("closeHighlight", _screenShot.CloseButton, autoDraw: false);
+                    _watchQuestionBackground = InitializeGraphic("watchQuestion");
+                    _screenShot.BigBorder = InitializeGraphic("questionIconBig", _screenShot.Table.Background);
+                    _screenShot.Border = InitializeGraphic("questionIconBorder", _screenShot.Table.Background);
+                    _screenShot.BorderHighlight = InitializeGraphic("questionIconHighlight", _screenShot.Border);
+                    _screenShot.CloseButton = InitializeGraphic("close", _screenShot.BigBorder);
+                    _screenShot.CloseButtonHighlight = InitializeGraphic("closeHighlight", _screenShot.CloseButton);
                     _hintButton = InitializeButtonSprite("hintButton", "hintHighlight", "hintDim");
                     _clickHere = InitializeAudio("clickHere", default(AudioType));
                     _instruct7 = InitializeAudio("instruct7", default(AudioType));
@@ -1886,9 +1882,9 @@ namespace Imagine.Activities.TimeSeekers2
                     _numToReview = _data.NumberOfReviewItemsToDisplay;
                     _numToAnimate = _data.NumberOfWordsToAnimate;
 
-                    _boxGraphic = InitializeGraphic("animBox", autoDraw: false);
-                    _watchReviewBackground = InitializeGraphic("watchReview", autoDraw: false);
-                    _leoReview = InitializeGraphic("reviewGraphic", autoDraw: false);
+                    _boxGraphic = InitializeGraphic("animBox");
+                    _watchReviewBackground = InitializeGraphic("watchReview");
+                    _leoReview = InitializeGraphic("reviewGraphic");
                     // Arrays are sized from the dataset. The position tables hold 4 review slots,
                     // so NumberOfReviewItemsToDisplay must not exceed 4.
                     _reviewIconBorders = new IGraphic[_numToReview];
@@ -1896,8 +1892,8 @@ namespace Imagine.Activities.TimeSeekers2
 
                     for (int i = 0; i < _numToReview; i++)
                     {
-                        _reviewIconBorders[i] = InitializeGraphic("reviewIconBorder", autoDraw: false);
-                        _reviewIcons[i] = InitializeGraphic("reviewTextIcon" + (i + 1), autoDraw: false);
+                        _reviewIconBorders[i] = InitializeGraphic("reviewIconBorder");
+                        _reviewIcons[i] = InitializeGraphic("reviewTextIcon" + (i + 1));
                     }
 
                     _instruct10 = InitializeAudio("instruct10", AudioType.Voice);

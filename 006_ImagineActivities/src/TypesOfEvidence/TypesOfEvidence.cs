@@ -530,7 +530,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState:true);
+                    DisableUserInput();
                     _splashVideo = _splashVideo ?? InitializeVideo("splash");
                     break;
                 case 1:
@@ -562,7 +562,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     _introVideo = _introVideo ?? InitializeVideo("intro");
                     break;
                 case 1:
@@ -588,7 +588,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState:true);
+                    DisableUserInput();
                     _types1Audio = _types1Audio ?? InitializeAudio("types_1", type:AudioType.Instruction);
                     _types2Audio = _types2Audio ?? InitializeAudio("types_2", type: AudioType.Instruction);
                     _types3Audio = _types3Audio ?? InitializeAudio("types_3", type: AudioType.Instruction);
@@ -665,7 +665,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     _currentQuestionMedia.SafeDispose();
                     // _currentQuestionRaw must already be set, which OnPickType does before it
                     // changes state.
@@ -735,7 +735,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     _currentQuestionMedia.SafeDispose();
                     _currentQuestionMedia = new TOE_Question_Media(MediaSet, Factory, _currentQuestionRaw);
                     StateManager.WaitFor(_currentQuestionMedia.Download());
@@ -834,7 +834,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     _backgroundQuestionGraphic = _backgroundQuestionGraphic ?? InitializeGraphic("background_question");
                     _backgroundQuestionGraphic.ZIndex = BACKGROUND_ZINDEX;
 
@@ -910,7 +910,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState:true);
+                    DisableUserInput();
                     _yesOrNoAudio = _yesOrNoAudio ?? InitializeAudio("yes_or_no", type: AudioType.Instruction);
 
                     _yesButton = _yesButton ?? InitializeButtonSprite("yes", "yes_highlight", "yes_dim");
@@ -960,7 +960,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     // The sound plays while the overlay is removed, and interaction 1 waits for it
                     // before the feedback clip.
                     WaitForAudio(_correctSfx);
@@ -1019,7 +1019,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     break;
                 case 1:
                     // The rejected "no" is locked, leaving "yes" as the only way forward. TimedOut
@@ -1046,7 +1046,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     WaitForAudio(_incorrectSfx);
                     // This mirrors CorrectNoState: "yes" was wrong, so only "no" stays pressable,
                     // and TimedOut flashes it.
@@ -1072,7 +1072,7 @@ namespace Imagine.Activities.TypesOfEvidence
             switch (StateManager.Interaction)
             {
                 case 0:
-                    DisableUserInput(hidePreviousState: true);
+                    DisableUserInput();
                     break;
                 case 1:
                     SetVisibility(false, _currentQuestionMedia.CheckGraphic, _yesButton, _noButton);

@@ -38,18 +38,18 @@ namespace Imagine.Activities.UnderstandingContext
 
 			for (int i = 0; i < num; i++)
 			{
-				IGraphic newPoint = _activity.InitializeGraphic(_emptyName, null, enableHighlight: false, enableGray: true);
+				IGraphic newPoint = _activity.InitializeGraphic(_emptyName, null);
 
 				if (!string.IsNullOrEmpty(_correctName))
 				{
 					// Without a correct name no highlight sprite is set, so Highlight has nothing
 					// of its own to show.
-					newPoint.HighlightSprite = _activity.InitializeGraphic(_correctName, null, enableHighlight: false, enableGray: true);
+					newPoint.HighlightSprite = _activity.InitializeGraphic(_correctName, null);
 				}
 
 				if (!string.IsNullOrEmpty(_incorrectName))
 				{
-					newPoint.GraySprite = _activity.InitializeGraphic(_incorrectName, null, enableHighlight: false, enableGray: true);
+					newPoint.GraySprite = _activity.InitializeGraphic(_incorrectName, null);
 				}
 
 				_points.Add(newPoint);

@@ -19,6 +19,18 @@ namespace Imagine.Activities.UnderwaterAdventure
     [ProductFeature(Product.Imagine)]
     public class UnderwaterAdventure : Activity
     {
+        /// <summary>
+        /// The activity's state numbers, in the order of its State methods.
+        /// </summary>
+        protected static class States
+        {
+            public const int Initialization = 1;
+            public const int GameLoop = 2;
+            public const int FinalFail = 3;
+            public const int FinalTimeOut = 4;
+            public const int Final = 5;
+        }
+
         private const int BubbleDiameter = 102;
         private const int InitialTreasureYOffset = 555;
         private const int TotalGamePlayTimeInMillis = 90000;
@@ -269,7 +281,7 @@ namespace Imagine.Activities.UnderwaterAdventure
                     // video. This guard keeps it from loading a second time.
                     if (_outroVid == null)
                     {
-                        _outroVid = InitializeVideo("outro_anim", noAlpha: false);
+                        _outroVid = InitializeVideo("outro_anim");
                         _vidWait = _outroVid.Download();
                     }
 
@@ -884,7 +896,7 @@ namespace Imagine.Activities.UnderwaterAdventure
             _timesThrough++;
             if (_outroVid == null)
             {
-                _outroVid = InitializeVideo("outro_anim", noAlpha: false);
+                _outroVid = InitializeVideo("outro_anim");
                 _vidWait = _outroVid.Download();
             }
 

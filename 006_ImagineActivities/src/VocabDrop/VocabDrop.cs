@@ -8,6 +8,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -750,8 +750,8 @@ namespace Imagine.Activities.VocrabIsland
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _islandSceneGraphic = InitializeGraphic("IslandScene", useNaturalSize: false, useInSpriteBounds: true);
-                    _emptyIslandGraphic = InitializeGraphic("EmptyBeach", useNaturalSize: false, useInSpriteBounds: true);
+                    _islandSceneGraphic = InitializeGraphic("IslandScene");
+                    _emptyIslandGraphic = InitializeGraphic("EmptyBeach");
                     if (_waveAnimation == null)
                     {
                         _waveAnimation = InitializeAnimation("Wave");
@@ -874,7 +874,7 @@ namespace Imagine.Activities.VocrabIsland
             {
                 // Set sprites and audio
                 case 0:
-                    _bottleWithNoteGraphic = InitializeGraphic("BeachWithBottleNote", useNaturalSize: false, useInSpriteBounds: true);
+                    _bottleWithNoteGraphic = InitializeGraphic("BeachWithBottleNote");
                     _highlightBottleGraphic = InitializeGraphic("BottleGlow", _bottleWithNoteGraphic, false, true);
                     _bottleRectangleSprite = InitializeRectangleSprite(new Rect(135, 70, 250, 400));
                     _messageInBottleAudio1 = InitializeAudio("instruct_03", AudioType.Instruction, AudioRequirement.Required);
@@ -976,7 +976,7 @@ namespace Imagine.Activities.VocrabIsland
                         _openBottleVideo = InitializeVideo("OpenBottle");
                     }
 
-                    _paperGraphic = InitializeGraphic("Paper", useNaturalSize: false, useInSpriteBounds: true);
+                    _paperGraphic = InitializeGraphic("Paper");
                     _wordBoxRectangleSprite = InitializeRectangleSprite(new Rect(150, 75, 500, 50));
                     // Word numbers are 1-based, so _currentWord - 1 indexes QuestionData. The
                     // audio asset names below use the 1-based number, for example "word2".
@@ -1062,7 +1062,7 @@ namespace Imagine.Activities.VocrabIsland
                         _yesNoCrabInAnimation.Visible = true;
                     }
 
-                    _yesNoCrabGraphic = InitializeGraphic("Crab", useNaturalSize: false, useInSpriteBounds: true);
+                    _yesNoCrabGraphic = InitializeGraphic("Crab");
                     _yesBoxRectangleSprite = InitializeRectangleSprite(new Rect(250, 250, 160, 160));
                     _noBoxRectangleSprite = InitializeRectangleSprite(new Rect(460, 250, 160, 160));
                     _whatThisWordMeansAudio = InitializeAudio("instruct_06", AudioType.Instruction, AudioRequirement.Required);
@@ -1547,7 +1547,7 @@ namespace Imagine.Activities.VocrabIsland
                         _screenInCrabAnimation = InitializeAnimation("SignCrabIn");
                     }
 
-                    _signCrabGraphic = InitializeGraphic("SignCrab", useNaturalSize: false, useInSpriteBounds: true);
+                    _signCrabGraphic = InitializeGraphic("SignCrab");
 
                     if (_screenOutCrabAnimation == null)
                     {
@@ -1831,7 +1831,7 @@ namespace Imagine.Activities.VocrabIsland
 
                     if (_paperGraphic == null)
                     {
-                        _paperGraphic = InitializeGraphic("Paper", useNaturalSize: false, useInSpriteBounds: true);
+                        _paperGraphic = InitializeGraphic("Paper");
                         InitializeCheckMarkButton();
                     }
 
@@ -2021,7 +2021,7 @@ namespace Imagine.Activities.VocrabIsland
                     _sendToTeacherAudio = InitializeAudio("instruct_22", AudioType.Instruction, AudioRequirement.Required);
                     _rubricInstructionAudio = InitializeAudio("instruct_23", AudioType.Instruction, AudioRequirement.Required);
 
-                    _smallRubricGraphic = InitializeGraphic("Remember_inset", useNaturalSize: false, useInSpriteBounds: true);
+                    _smallRubricGraphic = InitializeGraphic("Remember_inset");
                     _instructionsButtonGraphic = InitializeGraphic("Instruction_button", _smallRubricGraphic, false, true);
                     _instructionsButtonDimGraphic = InitializeGraphic("Instruction_button_press", _instructionsButtonGraphic, false, true);
                     // The dim graphic is the gray sprite, shown while the button is held (see
@@ -2105,7 +2105,7 @@ namespace Imagine.Activities.VocrabIsland
                     _instructionHeaderSprite = InitializeRectangleSprite(new Rect(0, 0, 450, 25), _instructionSprite);
 
                     // Rubric
-                    _rubricGraphic = InitializeGraphic("Remember_inset", useNaturalSize: false, useInSpriteBounds: true);
+                    _rubricGraphic = InitializeGraphic("Remember_inset");
                     // The three check marks and the three boxes are created in the same order
                     // (use, spell, say). ChangeCheckVisibility maps a box to its check by list
                     // position.
@@ -2634,7 +2634,7 @@ namespace Imagine.Activities.VocrabIsland
         /// </summary>
         private void InitializeCheckMarkButton()
         {
-            _checkMarkButtonGraphic = InitializeGraphic("Check_button", useNaturalSize: false, useInSpriteBounds: true);
+            _checkMarkButtonGraphic = InitializeGraphic("Check_button");
             _checkMarkButtonHiGraphic = InitializeGraphic("Check_button_hi", _checkMarkButtonGraphic, false, true);
             _checkMarkButtonGraphic.HighlightSprite = _checkMarkButtonHiGraphic;
             // The button is scaled to 80% and kept hidden. Each state shows it when it needs it.

@@ -270,36 +270,36 @@ namespace Imagine.Activities.WordATron
                     _previousState = IntroVideoStateIndex;
                     _tronData = _dynamicDataProvider.GetWordATronDatasetData(DataSet);
                     
-                    _background = InitializeGraphic("dsv_background", autoLoad: true);
-                    _matchingBox = InitializeGraphic("dsv_match_box", autoLoad: true);
-                    _sentenceBox = InitializeGraphic("dsv_sentence_box", autoLoad: true);
-                    _sentenceBoxHighlight1 = InitializeGraphic("dsv_sentence_box_hi", autoLoad: true);
-                    _sentenceBoxHighlight2 = InitializeGraphic("dsv_sentence_box_hi", autoLoad: true);
-                    _wordHighlight = InitializeGraphic("dsv_word_hi", autoLoad: true);
-                    _definitionBox = InitializeGraphic("dsv_definition_box", autoLoad: true);
-                    _definitionBoxHi = InitializeGraphic("dsv_definition_box_hi", autoLoad: true);
-                    _definitionIconBox = InitializeGraphic("dsv_definition_icon_box", autoLoad: true);
-                    _definitionIconBox_DefHi = InitializeGraphic("dsv_definition_icon_box_defhi", autoLoad: true);
-                    _definitionIconBox_IconHi = InitializeGraphic("dsv_definition_icon_box_iconhi", autoLoad: true);
-                    _correctTileHi1 = InitializeGraphic("dsv_matching_tile_hi", autoLoad: true);
-                    _correctTileHi2 = InitializeGraphic("dsv_matching_tile_hi", autoLoad: true);
+                    _background = InitializeGraphic("dsv_background", waitForDownload: true);
+                    _matchingBox = InitializeGraphic("dsv_match_box", waitForDownload: true);
+                    _sentenceBox = InitializeGraphic("dsv_sentence_box", waitForDownload: true);
+                    _sentenceBoxHighlight1 = InitializeGraphic("dsv_sentence_box_hi", waitForDownload: true);
+                    _sentenceBoxHighlight2 = InitializeGraphic("dsv_sentence_box_hi", waitForDownload: true);
+                    _wordHighlight = InitializeGraphic("dsv_word_hi", waitForDownload: true);
+                    _definitionBox = InitializeGraphic("dsv_definition_box", waitForDownload: true);
+                    _definitionBoxHi = InitializeGraphic("dsv_definition_box_hi", waitForDownload: true);
+                    _definitionIconBox = InitializeGraphic("dsv_definition_icon_box", waitForDownload: true);
+                    _definitionIconBox_DefHi = InitializeGraphic("dsv_definition_icon_box_defhi", waitForDownload: true);
+                    _definitionIconBox_IconHi = InitializeGraphic("dsv_definition_icon_box_iconhi", waitForDownload: true);
+                    _correctTileHi1 = InitializeGraphic("dsv_matching_tile_hi", waitForDownload: true);
+                    _correctTileHi2 = InitializeGraphic("dsv_matching_tile_hi", waitForDownload: true);
 
-                    _definitionTitleOnBtn = InitializeButtonSprite("dsv_title_definition_on", autoLoad: true);
-                    _definitionTitleActiveBtn = InitializeButtonSprite("dsv_title_definition_active", "dsv_title_definition_hi", autoLoad: true);
+                    _definitionTitleOnBtn = InitializeButtonSprite("dsv_title_definition_on", waitForDownload: true);
+                    _definitionTitleActiveBtn = InitializeButtonSprite("dsv_title_definition_active", "dsv_title_definition_hi", waitForDownload: true);
 
-                    _matchingTitleOnBtn = InitializeButtonSprite("dsv_title_matching_on", autoLoad: true);
-                    _matchingTitleActiveBtn = InitializeButtonSprite("dsv_title_matching_active", "dsv_title_matching_hi", autoLoad: true);
+                    _matchingTitleOnBtn = InitializeButtonSprite("dsv_title_matching_on", waitForDownload: true);
+                    _matchingTitleActiveBtn = InitializeButtonSprite("dsv_title_matching_active", "dsv_title_matching_hi", waitForDownload: true);
 
-                    _sentenceTitleOnBtn = InitializeButtonSprite("dsv_title_sentence_on", autoLoad: true);
-                    _sentenceTitleActiveBtn = InitializeButtonSprite("dsv_title_sentence_active", "dsv_title_sentence_hi", autoLoad: true);
+                    _sentenceTitleOnBtn = InitializeButtonSprite("dsv_title_sentence_on", waitForDownload: true);
+                    _sentenceTitleActiveBtn = InitializeButtonSprite("dsv_title_sentence_active", "dsv_title_sentence_hi", waitForDownload: true);
 
-                    _wordTransBtn = InitializeButtonSprite("dsv_trans", "dsv_trans_hi", "dsv_trans_pressed", autoLoad: true);
-                    _defTransBtn = InitializeButtonSprite("dsv_transdef", "dsv_transdef_hi", "dsv_transdef_pressed", autoLoad: true);
-                    _definitionTitleHi = InitializeGraphic("dsv_title_hi", autoLoad: true);
+                    _wordTransBtn = InitializeButtonSprite("dsv_trans", "dsv_trans_hi", "dsv_trans_pressed", waitForDownload: true);
+                    _defTransBtn = InitializeButtonSprite("dsv_transdef", "dsv_transdef_hi", "dsv_transdef_pressed", waitForDownload: true);
+                    _definitionTitleHi = InitializeGraphic("dsv_title_hi", waitForDownload: true);
 
-                    _introAnimation = InitializeVideo("DSV_intro_animation", autoLoad: true);
-                    _doorOpenAnimation = InitializeAnimation("DSV_door_open", autoLoad: true);
-                    _doorCloseAnimation = InitializeAnimation("DSV_door_close", autoLoad: true);
+                    _introAnimation = InitializeVideo("DSV_intro_animation", waitForDownload: true);
+                    _doorOpenAnimation = InitializeAnimation("DSV_door_open", waitForDownload: true);
+                    _doorCloseAnimation = InitializeAnimation("DSV_door_close", waitForDownload: true);
 
                     // The array is sized so that the slot number equals the number in the audio
                     // name: _instructionalAudio[n] holds "DSV_Alex_n". Slots 0, 1, 9, 14 and 22-25
@@ -333,8 +333,8 @@ namespace Imagine.Activities.WordATron
                     // played right after slot 26 or 27 in PutWordInSentence.
                     _intoTheCorrectSentence = InitializeAudio("DSV_Alex_26b");
                     
-                    _doorOpenSfx = InitializeAudio("DSV_door_open_sfx", AudioType.Sfx, autoLoad: true);
-                    _doorCloseSfx = InitializeAudio("DSV_door_close_sfx", AudioType.Sfx, autoLoad: true);
+                    _doorOpenSfx = InitializeAudio("DSV_door_open_sfx", AudioType.Sfx, waitForDownload: true);
+                    _doorCloseSfx = InitializeAudio("DSV_door_close_sfx", AudioType.Sfx, waitForDownload: true);
                     _tronBellSfx = InitializeAudio("tronBellSFX", AudioType.Sfx);
                     _happyTronSfx = InitializeAudio("happyTron", AudioType.Sfx);
 
@@ -717,7 +717,7 @@ namespace Imagine.Activities.WordATron
                             _icon = null;
                         }
 
-                        _icon = InitializeGraphic(_tronData[_wordNum][DefinitionPicture], autoLoad: true);
+                        _icon = InitializeGraphic(_tronData[_wordNum][DefinitionPicture], waitForDownload: true);
                         _useIconBox = true;
                     }
                     else
@@ -2120,9 +2120,9 @@ namespace Imagine.Activities.WordATron
 
             for (int i = 0; i < 4; i++)
             {
-                _matchingTiles.Add(InitializeGraphic("dsv_matching_tile", autoLoad: true));
-                _matchingTilesHi.Add(InitializeGraphic("dsv_matching_tile_hi", autoLoad: true));
-                _matchingTilesDim.Add(InitializeGraphic("dsv_matching_tile_dim", autoLoad: true));
+                _matchingTiles.Add(InitializeGraphic("dsv_matching_tile", waitForDownload: true));
+                _matchingTilesHi.Add(InitializeGraphic("dsv_matching_tile_hi", waitForDownload: true));
+                _matchingTilesDim.Add(InitializeGraphic("dsv_matching_tile_dim", waitForDownload: true));
 
                 if (_itemsAreText)
                 {
@@ -2131,8 +2131,8 @@ namespace Imagine.Activities.WordATron
                 }
                 else
                 {
-                    _matchingItems.Add(InitializeGraphic(_tronData[_wordNum][_itemTypes[i]], autoLoad: true));
-                    _matchingItemsDim.Add(InitializeGraphic(_tronData[_wordNum][_itemTypes[i]], autoLoad: true));
+                    _matchingItems.Add(InitializeGraphic(_tronData[_wordNum][_itemTypes[i]], waitForDownload: true));
+                    _matchingItemsDim.Add(InitializeGraphic(_tronData[_wordNum][_itemTypes[i]], waitForDownload: true));
                 }
             }
         }

@@ -9,6 +9,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.WordAlert
 {

@@ -89,7 +89,7 @@ namespace Imagine.Activities.WordMaze
             _background = InitializeGraphic("background");
             _mazeGates = InitializeGraphic("maze_gates");
             _mazeWalls = InitializeGraphic("maze_walls");
-            _mazeWallsAlpha = _activity.InitializeGraphic("maze_walls_alpha", clickable: true);
+            _mazeWallsAlpha = _activity.InitializeGraphic("maze_walls_alpha", readablePixels: true);
             _start = InitializeGraphic("start");
             _finish = InitializeGraphic("finish");
             _mazeTimer = InitializeText("00:00:00");

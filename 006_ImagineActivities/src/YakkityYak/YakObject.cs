@@ -3,6 +3,7 @@ using QuaviTix;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.YakkityYak
 {

@@ -1098,10 +1098,10 @@ namespace Imagine.Activities.YakkityYak
 
                     // The parachute animations and stars are children of _backgroundClimb. Their
                     // coordinates are in background space and scroll with it.
-                    _parachutingYak = InitializeAnimation("parachuting_yak", sprite: _backgroundClimb);
-                    _parachuteLaunch = InitializeAnimation("parachute_launch", sprite: _backgroundClimb);
-                    _parachuteLanding = InitializeAnimation("parachute_landing", sprite: _backgroundClimb);
-                    _dancingYak = InitializeAnimation("dancing_yak", sprite: _backgroundClimb);
+                    _parachutingYak = InitializeAnimation("parachuting_yak", parent: _backgroundClimb);
+                    _parachuteLaunch = InitializeAnimation("parachute_launch", parent: _backgroundClimb);
+                    _parachuteLanding = InitializeAnimation("parachute_landing", parent: _backgroundClimb);
+                    _dancingYak = InitializeAnimation("dancing_yak", parent: _backgroundClimb);
 
                     _paraLaunchSfx = InitializeAudio("SFX_parachuteLaunch", AudioType.Sfx, AudioRequirement.Instant);
                     _paraLandSfx = InitializeAudio("SFX_parachuteLanding", AudioType.Sfx, AudioRequirement.Instant);
@@ -1111,7 +1111,7 @@ namespace Imagine.Activities.YakkityYak
                     _rewardStars = new List<IAnimation>();
                     for (int i = 0; i < REWARD_STARS; i++)
                     {
-                        var star = InitializeAnimation("spinning_star", sprite: _backgroundClimb);
+                        var star = InitializeAnimation("spinning_star", parent: _backgroundClimb);
                         _rewardStars.Add(star);
                     }
 

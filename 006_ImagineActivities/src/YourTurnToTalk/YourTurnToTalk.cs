@@ -9,6 +9,7 @@ namespace Imagine.Activities.YourTurnToTalk
     using Interface.Factory;
     using Interface.Framework;
     using Interface.Manager;
+    using Interface.Media;
     using Interface.Sprites;
     using Interface.Static;
     using System.Collections.Generic;

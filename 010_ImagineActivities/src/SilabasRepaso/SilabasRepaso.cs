@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Activities.Extensions;
-using Imagine.Activities3D.Inputs;
+using Imagine.Interface.Manager;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface;
@@ -11,9 +11,11 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
-using ImagineActivity.Script.InverseMV3Framework.Core;
+using Imagine.Interface.Media;
+using Imagine.Interface.Framework;
 using UnityEngine;
 using AudioType = Imagine.Interface.Enum.AudioType;
+using Color = UnityEngine.Color;
 
 namespace Imagine.Activities.SilabasRepaso
 {

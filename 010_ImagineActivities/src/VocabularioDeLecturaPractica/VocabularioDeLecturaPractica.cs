@@ -23,6 +23,7 @@ using Object = UnityEngine.Object;
 using KeyCode = UnityEngine.KeyCode;
 using AudioType = Imagine.Interface.Enum.AudioType;
 using Rect = QuaviTix.Rect;
+using TextAlignment = UnityEngine.TextAlignment;
 
 namespace Imagine.Activities.VocabularioDeLecturaPractica {
     [ActivityVisibility(ReleaseLevel.Sandbox, ReleaseVisibility.All)]
@@ -920,7 +921,7 @@ namespace Imagine.Activities.VocabularioDeLecturaPractica {
                 // A press shorter than 10 units is not treated as a swipe; a downward swipe
                 // cancels the swipe.
                 if (MyPlayer._couldBeSwipe && StartPos.DistanceFrom(EndPos) > 10) {
-                    MyPlayer._lastKeyPressed = GetMoveDirection(StartPos, EndPos);
+                    MyPlayer._lastKeyPressed = (UnityEngine.KeyCode)GetMoveDirection(StartPos, EndPos);
                     if (MyPlayer._lastKeyPressed != KeyCode.DownArrow) {
                         MyPlayer.IsNewInput = true;
                         if (_isInTutorial) {

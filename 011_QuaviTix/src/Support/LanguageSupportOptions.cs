@@ -7,6 +7,7 @@ namespace QuaviTix.Support
     {
         Immersion,
         AutotranslateFade,
-        L1Fade
+        L1Fade,
+        Escuchar
     }
 }

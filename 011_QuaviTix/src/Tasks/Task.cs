@@ -71,9 +71,14 @@ namespace QuaviTix.Tasks
             return new Task(System.Threading.Tasks.Task.WhenAll(tasks.Select(t => t._task)));
         }
 
+        /// <summary>
+        /// Continuations always run on the thread that completes the task (inline when it is
+        /// already complete), as on the game's single thread, never queued to the thread pool.
+        /// </summary>
         internal static System.Threading.Tasks.TaskContinuationOptions ToFramework(TaskContinuationOptions continuationOptions)
         {
-            return (System.Threading.Tasks.TaskContinuationOptions)continuationOptions;
+            return (System.Threading.Tasks.TaskContinuationOptions)continuationOptions
+                | System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously;
         }
     }
 }

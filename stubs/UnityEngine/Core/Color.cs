@@ -32,6 +32,29 @@ namespace UnityEngine
         public static Color yellow { get { return new Color(1f, 0.9215686f, 0.01568628f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
+        /// <summary>
+        /// Reads "RRGGBB" or "RRGGBBAA" (hexadecimal, no leading '#'; alpha 1 when left out).
+        /// Anything else gives false and a zero colour.
+        /// </summary>
+        public static bool TryParseHexString(string hex, out Color color)
+        {
+            color = new Color(0f, 0f, 0f, 0f);
+            if (hex == null || (hex.Length != 6 && hex.Length != 8))
+            {
+                return false;
+            }
+            byte[] parts = new byte[4] { 0, 0, 0, 255 };
+            for (int i = 0; i < hex.Length / 2; i++)
+            {
+                if (!byte.TryParse(hex.Substring(i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out parts[i]))
+                {
+                    return false;
+                }
+            }
+            color = new Color32(parts[0], parts[1], parts[2], parts[3]);
+            return true;
+        }
+
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);

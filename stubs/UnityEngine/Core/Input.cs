@@ -504,6 +504,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>True once standard input has ended and every event read from it has been applied.</summary>
+        internal static bool StandardInputUsedUp
+        {
+            get { return s_reader != null && !s_reader.IsAlive && s_queue.IsEmpty; }
+        }
+
         internal static void StartReadingStandardInput()
         {
             if (s_reader != null)

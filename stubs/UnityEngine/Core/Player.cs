@@ -169,15 +169,15 @@ namespace UnityEngine
 
         // ---- running ----
 
-        /// <summary>Runs frames until Application.Quit is called (or maxFrames frames when maxFrames > 0).</summary>
-        public static void Run(int maxFrames = 0)
+        /// <summary>Runs frames until Application.Quit is called (or maxFrames frames when maxFrames > 0, or until `until` says so).</summary>
+        public static void Run(int maxFrames = 0, Func<bool> until = null)
         {
             if (ReadStandardInput)
             {
                 Input.StartReadingStandardInput();
             }
             int frames = 0;
-            while (!QuitRequested && (maxFrames <= 0 || frames < maxFrames))
+            while (!QuitRequested && (maxFrames <= 0 || frames < maxFrames) && (until == null || !until()))
             {
                 float started = RealTime;
                 RunFrame();
@@ -199,6 +199,12 @@ namespace UnityEngine
                 }
                 PlayerPrefs.Save();
             }
+        }
+
+        /// <summary>True once standard input has ended and everything typed there has been applied.</summary>
+        public static bool InputUsedUp
+        {
+            get { return Input.StandardInputUsedUp; }
         }
 
         /// <summary>Runs one frame.</summary>

@@ -64,6 +64,24 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// With withChildren the particle systems below this one start too.
+        /// </summary>
+        public void Play(bool withChildren)
+        {
+            Play();
+            if (withChildren)
+            {
+                foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
+                {
+                    if (child != this)
+                    {
+                        child.Play();
+                    }
+                }
+            }
+        }
+
         public void Stop()
         {
             _running = false;

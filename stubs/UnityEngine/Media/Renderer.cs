@@ -156,7 +156,7 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        internal Sprite sprite { get; set; }
+        public Sprite sprite { get; set; }
 
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
 

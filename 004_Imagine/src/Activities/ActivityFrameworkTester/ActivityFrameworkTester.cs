@@ -14,7 +14,6 @@ using Imagine.Interface.Static;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Media;
 using Imagine.Automation;
-using Imagine.Interface.Automation;
 using Imagine.Interface;
 
 namespace Imagine.Activities.ActivityFrameworkTester

@@ -8,7 +8,6 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.InputDevices;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Activities.Modes;
 using Imagine.Interface.UIElements;
 
 namespace Imagine.Activities.Test_AffixAction

@@ -3,7 +3,6 @@ using System.Linq;
 using Imagine.Activities.AlphabetQuiz;
 using Imagine.Automation;
 using QuaviTix;
-using QuaviTix.UnityExtension;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Data;
 using Imagine.Interface.DI;
@@ -11,7 +10,6 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Activity;
 using UnityEngine;
 
 namespace Imagine.Activities.Test_AlphabetQuiz

@@ -1,8 +1,6 @@
 using Imagine.Activities.AnimatedEverydayWords;
-using Imagine.Activities.AnimatedEverydayWords.Config;
 using Imagine.Automation;
 using QuaviTix;
-using QuaviTix.UnityExtension;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Data;
 using Imagine.Interface.DI;
@@ -10,7 +8,6 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Primitives;
 using System;
 using UnityEngine;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Framework;
 

@@ -23,6 +23,24 @@ namespace Imagine.Activities.Test_AnswerOnYourOwn
 		const int TWO = 2;
 		const int THREE = 3;
 		const int FOUR = 4;
+		const int TEN = 10;
+		const int ELEVEN = 11;
+		const int TWELVE = 12;
+		const int THIRTEEN = 13;
+		const int TWENTY = 20;
+		const int THIRTY = 30;
+		const int THIRTY_ONE = 31;
+		const int FORTY = 40;
+		const int FIFTY = 50;
+		const int FIFTY_ONE = 51;
+		const int FIFTY_TWO = 52;
+		const int FIFTY_THREE = 53;
+		const int FIFTY_FOUR = 54;
+		const int SIXTY = 60;
+		const int SIXTY_ONE = 61;
+		const int SEVENTY = 70;
+		const int SEVENTY_ONE = 71;
+		const int EIGHTY = 80;
 
 		public Test_AnswerOnYourOwn(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime, IAutomationDetector automationDetector) : base(dependencies)
 		{

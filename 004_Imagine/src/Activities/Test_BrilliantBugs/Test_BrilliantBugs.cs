@@ -6,14 +6,10 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using QuaviTix;
 using QuaviTix.Extensions;
-using Imagine.Data.Enum;
-using Imagine.Activities.BrilliantBugs.Sprites;
-using Imagine.Activities.BrilliantBugs.Models.ActivityData;
 using Imagine.Interface.Enum.Automation;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Math;
 using Imagine.Interface.Primitives;
 using Imagine.Activities;
 

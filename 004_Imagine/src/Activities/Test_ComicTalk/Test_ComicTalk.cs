@@ -1,10 +1,7 @@
 using System;
 using Imagine.Activities.ComicTalk;
-using Imagine.Automation.Config;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Logging;
-using Imagine.Automation.Recorders;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;

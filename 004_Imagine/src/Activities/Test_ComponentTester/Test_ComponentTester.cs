@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Component;
 using Imagine.Activities.ComponentTester;
-using Imagine.Activities.TextFolder;
-using Imagine.Activities.LayoutWidget;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
@@ -16,7 +13,6 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Tween;
-using Imagine.Speech;
 using UnityEngine;
 
 

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Activities.CompoundBreakdown;
-using Imagine.Activities.Test_CompoundBreakdown.Framework;
-using Imagine.Activities.Test_CompoundBreakdown.StateManager;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.LMS.Interface.Enums;
-using ErrorLevel = Imagine.Interface.Enums.ErrorLevel;
 using Imagine.Automation.Interface;
 using Imagine.Interface.Images;
 using Imagine.Interface.Factory;
@@ -56,7 +52,7 @@ namespace Imagine.Activities.Test_CompoundBreakdown {
             _started = _dateTime.Now;
         }
 
-        [State((int)StateManager.GameState.Started)]
+        [State(IntroState)]
         public void State1() {
             // When automation asks to end, the activity is released before any interaction is
             // inspected.
@@ -141,7 +137,7 @@ namespace Imagine.Activities.Test_CompoundBreakdown {
 			//Flow is the order that things need to be processed in. Those things process and tell the automation that they are complete for the order to correctly go.
 
 			//Do not need to check if in automation.
-			_automation.Flow.Add(string.Format("{0}.{1}",(int)StateManager.GameState.Started, "0"));//"1.0"
+			_automation.Flow.Add(string.Format("{0}.{1}",IntroState, "0"));//"1.0"
 			//Exclude 2 is the timer start.
 			//Exclude 3 is the timer end and time verification.
 		}

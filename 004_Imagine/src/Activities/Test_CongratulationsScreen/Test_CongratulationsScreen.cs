@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Imagine.Activities;
 
-using Imagine.Interface.Analytics;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Numerics;
 using Imagine.Interface.Enum;
@@ -12,6 +11,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Framework;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
+using AudioType = Imagine.Interface.Enum.AudioType;
 
 
 namespace Imagine.Activities.Test_CongratulationsScreen

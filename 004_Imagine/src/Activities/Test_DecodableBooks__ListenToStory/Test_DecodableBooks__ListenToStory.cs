@@ -16,6 +16,7 @@ namespace Imagine.Activities.Test_DecodableBooks__ListenToStory
     using Imagine.Interface.Primitives;
     using Imagine.Interface.Sprites;
     using Sprites;
+    using Imagine.Interface.Framework;
 
     #endregion
 

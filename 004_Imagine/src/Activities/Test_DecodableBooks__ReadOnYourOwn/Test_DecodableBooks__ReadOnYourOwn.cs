@@ -18,7 +18,6 @@ using Imagine.Interface.Static;
 using QuaviTix;
 using Imagine.Interface.UI;
 using UnityEngine;
-using Imagine.Interface.Input;
 using Imagine.Interface.Enum.Automation;
 using Switcher = Imagine.Activities.DecodableBooks.DecodableBooks;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities.EvidenceNeeded;
-using Imagine.Activities.States;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;

@@ -1,13 +1,11 @@
 using Imagine.Activities.ExploreEverydayWords;
 using Imagine.Activities.Helpers;
 using QuaviTix;
-using Imagine.Graphics;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.Sprites;
 using System;
 using System.Collections.Generic;
 using Imagine.Automation;
@@ -197,8 +195,8 @@ namespace Imagine.Activities.Test_ExploreEverydayWords
                                                 {
                                                     _logger.Error(
                                                         "**AUTOMATION TEST FAILED** - Stamp Object did not move in StampGroup,Item - (" +
-                                                        (_stampGroupIndex - 1) + ",") + (_movingStampNum + "), Starting location = (" + startStampLocation +
-                                                        "), Ending location = (" + endStampLocation + ").");
+                                                        (_stampGroupIndex - 1) + "," + (_movingStampNum + "), Starting location = (" + startStampLocation +
+                                                        "), Ending location = (" + endStampLocation + ")."));
                                                     _passed = false;
                                                 }
                                             }
@@ -420,7 +418,7 @@ namespace Imagine.Activities.Test_ExploreEverydayWords
                                                 endStampLocation == emptyRec)
                                             {
                                                 _logger.Error("**AUTOMATION TEST FAILED** - Stamp Object did not move in StampGroup,Item - (" +
-                                                              (_stampGroupIndex - 1) + ",") + (_movingStampNum - 1 + "), Starting location = " + startStampLocation + ", Ending location = " + endStampLocation + ".");
+                                                              (_stampGroupIndex - 1) + "," + (_movingStampNum - 1 + "), Starting location = " + startStampLocation + ", Ending location = " + endStampLocation + "."));
                                                 _passed = false;
                                             }
                                         }

@@ -15,7 +15,7 @@ using System.Text.RegularExpressions;
 namespace Imagine.Activities.Test_FixItUp
 {
     [AutomationActivityTest]    
-    public class Test_FixItUp : FixItUp.FixItUp
+    public partial class Test_FixItUp : FixItUp.FixItUp
     {
         #region Instance Variables
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities.FreeTheAliens;
 using Imagine.Automation;
-using Imagine.Automation.Commands;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using UnityEngine;

@@ -13,7 +13,6 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Enum.Automation;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Primitives;

@@ -1,11 +1,9 @@
-using Imagine.Activities.Test;
 using Imagine.Activities.Book;
 using Imagine.Automation;
 using Imagine.Automation.Interface.Components;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Interface.Primitives;
 using System;
 using System.Linq;

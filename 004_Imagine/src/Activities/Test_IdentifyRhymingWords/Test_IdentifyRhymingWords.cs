@@ -1,5 +1,4 @@
 using Imagine.Activities.IdentifyRhymingWords;
-using Imagine.Activities.Test;
 using Imagine.Automation;
 using Imagine.Automation.Interface.Components;
 using QuaviTix;

@@ -4,7 +4,6 @@ namespace Imagine.Activities.Test_Initial
     using Imagine.Activities.Initial;
     using Imagine.Automation;
     using QuaviTix;
-    using QuaviTix.Commands;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Manager;
     using Imagine.Interface.Primitives;
@@ -173,7 +172,7 @@ namespace Imagine.Activities.Test_Initial
                                         automationData.Add("Test", "end");
                                     }
 
-                                    LetsGo("Test_Sequence", DataSet: 0, AutomationData: automationData);
+                                    LetsGo("Test_Sequence", dataset: 0, activitySpecific: automationData);
                                 }
                                 _automation.State += 1;
                                 // Starts the one second settle time that step 102 waits for before
@@ -253,7 +252,7 @@ namespace Imagine.Activities.Test_Initial
                                 {
                                     data.Add("Test", "end");
                                 }
-                                LetsGo("Test_Sequence", DataSet: 0, AutomationData: data);
+                                LetsGo("Test_Sequence", dataset: 0, activitySpecific: data);
                                 break;
                         }
                         break;
@@ -366,7 +365,7 @@ namespace Imagine.Activities.Test_Initial
                                         automationData.Add("Test", "end");
                                     }
 
-                                    LetsGo("Test_Sequence", DataSet: 0, AutomationData: automationData);
+                                    LetsGo("Test_Sequence", dataset: 0, activitySpecific: automationData);
                                 }
                                 _automation.State += 1;
                                 _started = _dateTime.Now;
@@ -496,7 +495,7 @@ namespace Imagine.Activities.Test_Initial
                                 {
                                     data.Add("Test", "end");
                                 }
-                                LetsGo("Test_Sequence", DataSet: 0, AutomationData: data);
+                                LetsGo("Test_Sequence", dataset: 0, activitySpecific: data);
                                 break;
                             case 110:
                                 _logger.Error("Unable to type in username at login.  Failing test.");

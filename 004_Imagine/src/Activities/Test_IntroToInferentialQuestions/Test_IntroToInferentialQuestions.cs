@@ -11,7 +11,6 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.UI;
-using Imagine.Interface.Utilities;
 using UnityEngine;
 
 namespace Imagine.Activities.Test_IntroToInferentialQuestions

@@ -4,7 +4,6 @@ namespace Imagine.Activities.Test_IntroductionToPointsAndReasons
     using Imagine.Activities.IntroductionToPointsAndReasons;
     using Imagine.Automation;
     using QuaviTix;
-    using QuaviTix.Commands;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Enum;
     using Imagine.Interface.Manager;
@@ -50,7 +49,7 @@ namespace Imagine.Activities.Test_IntroductionToPointsAndReasons
         {
             _automation = automation;
             _logger = dependencies.Logger;
-            _automation.SetupAutomation(this, normalActivity: true);
+            _automation.SetupAutomation(this, true);
             _automation.Verbose = false;
             SetFlow();
         }

@@ -4,7 +4,6 @@ namespace Imagine.Activities.Test_IntroductionToRhyme
     using Imagine.Activities.IntroductionToRhyme;
     using Imagine.Automation;
     using QuaviTix;
-    using QuaviTix.Commands;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Manager;
     using Imagine.Interface.Primitives;
@@ -15,6 +14,7 @@ namespace Imagine.Activities.Test_IntroductionToRhyme
     using Imagine.Interface.Framework;
     using Imagine.Interface.Enum.Automation;
     using Imagine.Interface.Events.Args;
+    using Rect = UnityEngine.Rect;
 
     // Test for Introduction To Rhyme activity - Step, Interaction, Dataset
 
@@ -58,7 +58,7 @@ namespace Imagine.Activities.Test_IntroductionToRhyme
             _started = _dateTime.Now;
             _automation = auto;
             _logger = dependencies.Logger;
-            _automation.SetupAutomation(this, normalActivity: true);
+            _automation.SetupAutomation(this, true);
 
             // Flow.Add adds a state to the expected flow - Validated against execution order of this class
             _automation.Flow.Add(String.Format("{0}.0", 1));

@@ -6,10 +6,7 @@ using Imagine.Automation;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.UI;
-using Imagine.Activities.Common;
-using Imagine.Scripting;
 using Imagine.Interface.Sprites;
-using Imagine.Activities.TraceTheLetter;
 using QuaviTix;
 using Imagine.Interface.Manager;
 

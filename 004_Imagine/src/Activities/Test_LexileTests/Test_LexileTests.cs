@@ -13,14 +13,12 @@ using Imagine.Activities.LexileTests;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Flowchart;
-using Imagine.Interface.Framework.Mode;
-using Imagine.Interface.Framework.ModeConfig;
 using Imagine.Interface.Sprites;
-using Imagine.VOD;
 
 using UnityEngine;
+using Random = System.Random;
+using Object = System.Object;
 
 #endregion
 
@@ -54,6 +52,7 @@ namespace Imagine.Activities.Test_LexileTests
 
         #region Fields
 
+        private const int IndexUndefined = -1;
         private int _currentInteraction = IndexUndefined;
         private readonly IAutomation _automation = null;
         private readonly IAutomationDetector _automationDetector = null;

@@ -14,6 +14,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.UI;
 using UnityEngine;
 using Rect = QuaviTix.Rect;
+using AudioType = Imagine.Interface.Enum.AudioType;
 
 namespace Imagine.Activities.Test_ListenToAStory {
 
@@ -197,7 +198,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                 _logger.Info(
                                     "@@@@ DEBUG @@@@ - 2.16 - automation.state = " + _automation.State +
                                     " ScreenShot - (" + ImageName + ")",
-                                    logLevel: false);
+                                    forceUpload: false);
                             }
                             // Taken once only. The state is bumped so later repeats of interaction
                             // 16 do not take it again.
@@ -320,7 +321,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                         _logger.Info(
                                             "@@@@ DEBUG @@@@ - 300.5 - automation.state = " + _automation.State +
                                             " ScreenShot - (" + ImageName + ")",
-                                            logLevel: false);
+                                            forceUpload: false);
                                     }
                                     snapshotDone = false;
                                     _automation.TakeScreenshot(FirstScreenshotDone);
@@ -410,7 +411,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                 _logger.Info(
                                     "@@@@ DEBUG @@@@ - 301.4 - automation.state = " + _automation.State +
                                     " ScreenShot - (" + ImageName + ")",
-                                    logLevel: false);
+                                    forceUpload: false);
                             }
                             snapshotDone = false;
                             _automation.TakeScreenshot(FirstScreenshotDone);
@@ -439,7 +440,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                     _logger.Info(
                                         "@@@@ DEBUG @@@@ - 301.7 - automation.state = " + _automation.State +
                                         " automation.TakeScreenshotnShot - (" + ImageName + ")",
-                                        logLevel: false);
+                                        forceUpload: false);
                                 }
                                 snapshotDone = false;
                                 _automation.TakeScreenshot(FirstScreenshotDone);
@@ -481,7 +482,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                                     _logger.Info(
                                         "@@@@ DEBUG @@@@ - 301.7 - automation.state = " + _automation.State +
                                         " ScreenShot - (" + ImageName + "), PlayAgainDone = (" + PlayAgainDone + ")",
-                                        logLevel: false);
+                                        forceUpload: false);
                                 }
                                 snapshotDone = false;
                                 _automation.TakeScreenshot(FirstScreenshotDone);
@@ -726,7 +727,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                     }
 
                     _logger.Info("Getting word: (" + workingWord + ") Index: " + wordIndex + " Instance in sentence: " +
-                                 instance, logLevel: false);
+                                 instance, forceUpload: false);
 
                     // GetWordRects is indexed at [0] with no check, so a word that is not found
                     // raises an exception. The outer catch then logs it as a script error and ends
@@ -737,7 +738,7 @@ namespace Imagine.Activities.Test_ListenToAStory {
                     var clickPoint = new Point(x, y);
                     if (_automation.Verbose) {
                         _logger.Info("@@@@ DEBUG @@@@ - Trying to click on: (" + workingWord + ") Beginning: " + rectangles[0].TopLeft +
-                                     " Ending: " + rectangles[0].TopRight + " Clicking at: " + clickPoint, logLevel: false);
+                                     " Ending: " + rectangles[0].TopRight + " Clicking at: " + clickPoint, forceUpload: false);
                     }
                     _automation.Controller.ClickOnPoint(clickPoint, null, 0);
 

@@ -1,4 +1,3 @@
-using Imagine.Activities.Utils;
 using System;
 
 namespace Imagine.Activities.Test_ListenUp
@@ -8,10 +7,7 @@ namespace Imagine.Activities.Test_ListenUp
     using System.Xml.Linq;
     using Imagine.Activities.ListenUp;
     using Imagine.Automation;
-    using Imagine.Automation.Robot;
     using QuaviTix;
-    using Imagine.Interface.Actions;
-    using Imagine.Interface.Activity;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Factory;
     using Imagine.Interface.Feedback;

@@ -6,7 +6,6 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Factories.States;
 using Imagine.Interface.ResourceManagement.LostCause;
 using Imagine.Interface.Sprites;
-using ImagineEngine.ResourceManagement;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Static;
@@ -15,7 +14,6 @@ using Imagine.Automation.Interface;
 using QuaviTix;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Primitives;
-using Imagine.Interface.Utilities.Random;
 
 namespace Imagine.Activities.Test_LostCause
 {

@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_MatchItUp
     [AutomationModeAttribute(TestModes.System)]
     [AutomationModeAttribute(TestModes.Bugzzz)]
     [AutomationModeAttribute(TestModes.OneWrong)]
-    public class Test_MatchItUp : MatchItUp.MatchItUp
+    public partial class Test_MatchItUp : MatchItUp.MatchItUp
     {
         private readonly IAutomation _automation;
         private readonly ILogger _logger;

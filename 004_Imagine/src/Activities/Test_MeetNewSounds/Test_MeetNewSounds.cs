@@ -22,7 +22,7 @@ namespace Imagine.Activities.Test_MeetNewSounds
     [AutomationActivityTest]
     [AutomationModeAttribute(TestModes.System)]
     [AutomationModeAttribute(TestModes.Bugzzz)]
-    internal class Test_MeetNewSounds : MeetNewSounds.MeetNewSounds
+    internal partial class Test_MeetNewSounds : MeetNewSounds.MeetNewSounds
     {
         protected readonly IAutomation _automation;
         private bool _passed = true;

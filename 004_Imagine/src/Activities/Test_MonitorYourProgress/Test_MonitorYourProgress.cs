@@ -1,7 +1,6 @@
 using System;
 
 using  Imagine.Activities.MonitorYourProgress;
-using  Imagine.Activities.Statics;
 
 using  Imagine.Automation;
 using  Imagine.Automation.Interface;
@@ -9,7 +8,6 @@ using  Imagine.Automation.Interface;
 using  Imagine.Interface.Enum;
 using  Imagine.Interface.Attributes;
 using  Imagine.Interface.Framework;
-using  Imagine.Interface.Animation;
 using  Imagine.Interface.Sprites;
 using  Imagine.Interface.Primitives;
 

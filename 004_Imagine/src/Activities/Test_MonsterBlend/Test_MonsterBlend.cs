@@ -8,7 +8,6 @@ using  Imagine.Interface.Attributes;
 using  Imagine.Interface.Factory;
 using  Imagine.Interface.Framework;
 
-using Imagine.Activities.Statics;
 
 namespace  Imagine.Activities.Test_MonsterBlend
 {

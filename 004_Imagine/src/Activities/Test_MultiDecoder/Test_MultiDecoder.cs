@@ -4,8 +4,6 @@ using Imagine.Activities;
 using Imagine.Activities.MegaMazels;
 using Imagine.Automation;
 using QuaviTix;
-using Imagine.Framework.Content;
-using Imagine.Framework.Content.Handles;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
@@ -13,16 +11,11 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Loaders;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Iterator;
-using Imagine.Parsers.Json;
 using JetBrains.Annotations;
 using UnityEngine;
 using IScript = Imagine.Interface.Script.IScript;
 using Path = System.IO.Path;
 using Point = QuaviTix.Point;
-using SeriesData = Imagine.Activities.MultiDecoder.SeriesData;
-using TextData = Imagine.Activities.MultiDecoder.TextData;
-using TrialData = Imagine.Activities.MultiDecoder.TrialData;
 using UnityColor = UnityEngine.Color;
 
 namespace Imagine.Activities.Test_MultiDecoder

@@ -6,12 +6,10 @@ namespace Imagine.Activities.Test_MyWordBook
     using QuaviTix;
     using QuaviTix.DynamicDataPOCOs;
     using Imagine.Interface.Attributes;
-    using Imagine.Interface.Automation;
     using Imagine.Interface.Framework;
     using Imagine.Interface.Primitives;
     using Imagine.Interface.Sprites;
     using Imagine.Interface.UI;
-    using Imagine.Providers.DynamicDataProvider;
     using UnityEngine;
 
     /// <summary>
@@ -20,7 +18,7 @@ namespace Imagine.Activities.Test_MyWordBook
     /// </summary>
     [AutomationActivityTest]
     [AutomationMode(TestModes.Default)]
-    public class Test_MyWordBook : MyWordBook
+    public partial class Test_MyWordBook : MyWordBook
     {
         private const int TWO = 2;
         private const int THREE = 3;

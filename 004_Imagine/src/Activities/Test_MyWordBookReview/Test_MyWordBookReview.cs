@@ -9,6 +9,7 @@ namespace Imagine.Activities.Test_MyWordBookReview
     using Imagine.Interface.Primitives;
     using Imagine.Interface.UI;
     using UnityEngine;
+    using FallingObject = Imagine.Activities.MyWordBookReview.FallingObject;
     using Object = System.Object;
 
     /// <summary>
@@ -18,7 +19,7 @@ namespace Imagine.Activities.Test_MyWordBookReview
     [AutomationActivityTest]
     [AutomationMode(TestModes.Default)]
     [AutomationMode(TestModes.Random)]
-    public sealed class Test_MyWordBookReview : MyWordBookReview.MyWordBookReview
+    public sealed partial class Test_MyWordBookReview : MyWordBookReview.MyWordBookReview
     {
         /// <summary>
         /// Incremented by clickObject_Pressed for each correct object that is pressed. It is only

@@ -288,7 +288,7 @@ namespace Imagine.Activities.Test_Newsbreak
 
                 switch (_currentInteraction)
                 {
-                    case (int)CorrectAnswer.Begin:
+                    case 0:
                         // In Show_Answers mode the test picks wrong answers first, so reaching
                         // this state before the forced correct choice means the activity accepted
                         // a wrong answer as right.
@@ -424,10 +424,10 @@ namespace Imagine.Activities.Test_Newsbreak
 
                 switch (_currentInteraction)
                 {
-                    case (int)LetsGo.Begin:
+                    case 0:
                         _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
-                    case (int)LetsGo.ReadingDetail3:
+                    case 2:
                         if (_debug)
                             _logger.Warning(String.Format("@@@@ DEBUG @@@@ TURN OFF DEBUG"));
                        

@@ -4,7 +4,6 @@ using Imagine.Activities.NoteThis;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
-using Imagine.Hosting;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Hosting;

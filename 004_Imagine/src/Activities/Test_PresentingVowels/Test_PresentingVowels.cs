@@ -2,20 +2,15 @@ using System;
 using Imagine.Activities.PresentingVowels;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.JoyStick;
-using Imagine.Automation.Mouse;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Rectangles;
 using Imagine.Interface.Static;
 using Imagine.Interface.Symbols;
-using Imagine.Interface.Text;
 using Imagine.Interface.Transition;
-using Imagine.Audio;
 
 namespace Imagine.Activities.Test_PresentingVowels
 {

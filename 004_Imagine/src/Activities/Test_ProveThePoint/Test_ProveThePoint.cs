@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Imagine.Activities.Base;
 using Imagine.Activities.ProveThePoint;
 using Imagine.Automation;
 using Imagine.Automation.Interface;

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using Imagine.Activities.ReadyToSpell;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
-using QuaviTix.Animation;
 using Imagine.Interface.Framework;
 using Imagine.Interface.DataSet;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
-using Imagine.Core;
 
 // ReSharper disable once CheckNamespace
 namespace Imagine.Activities.Test_ReadyToSpell

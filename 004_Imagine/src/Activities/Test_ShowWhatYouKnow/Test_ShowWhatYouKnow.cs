@@ -1,30 +1,22 @@
 using System;
 using Imagine.Automation;
-using Imagine.Automation.Data;
 using Imagine.Automation.Interface;
-using QuaviTix.Animation;
-using QuaviTix.Controllers;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Pel;
 using Imagine.Interface.Enum;
-using Imagine.Interface.Enum.Animation;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Controllers;
 using Imagine.Interface.Event;
 using Imagine.Interface.Event.Args;
 using Imagine.Interface.Utils.Animation;
 using Imagine.Interface.Utils.Processor;
-using Imagine.System;
-using Imagine.Services.Pel.Live;
 using UnityEngine;
 using Imagine.Interface.Sprites;
 using Math = System.Math;
 using Imagine.Interface.Services.Pel;
 using Imagine.Interface.Framework;
 
-using ActivityCommon = QuaviTix.ActivityCommon;
-using ControllerCommon = QuaviTix.Controllers.ControllerCommon;
 using Imagine.Interface.UI;
 
 namespace Imagine.Activities.Test_ShowWhatYouKnow

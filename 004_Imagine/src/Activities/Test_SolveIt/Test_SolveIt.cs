@@ -1,13 +1,9 @@
 using System;
-using Imagine.Activities.L2Activities3D.Activities.InferenceReadLearn.Enums;
-using Imagine.Activities.SolveIt.Data;
 using Imagine.Activities.SolveIt.Utilities;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Managers.AutomationControls;
 using QuaviTix;
 using Imagine.Interface;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Factory;
@@ -79,7 +75,7 @@ namespace Imagine.Activities.Test_SolveIt
 		[State(100)]
 		public new void Intro()
 		{
-			_automation.EmptyAutomationState(base.Intro, (InferenceReadLearnState) StateManager.State, StateManager.Interaction);
+			_automation.EmptyAutomationState(base.Intro, StateManager.State, StateManager.Interaction);
 		}
 
 		[State(200)]

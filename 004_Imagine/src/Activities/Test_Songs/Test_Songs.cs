@@ -18,7 +18,6 @@ namespace Imagine.Activities.Test_Songs
 	using System.Linq;
 
 	using Imagine.Activities.Songs;
-	using Imagine.Activities.Collections;
 
 
 	/// <summary>

@@ -40,7 +40,7 @@ namespace Imagine.Activities.Test_SoundStretch
             _automation = auto;
             _logger = dependencies.Logger;
             // Must run before SetFlow, which fills _automation.Flow.
-            _automation.SetupAutomation(this, networked: true);
+            _automation.SetupAutomation(this, true);
             _automationDetector = automationDetector;
             //Setting the flow of the activity in the constructor
             SetFlow();

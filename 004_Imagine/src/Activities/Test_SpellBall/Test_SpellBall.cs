@@ -12,7 +12,6 @@ namespace Imagine.Activities.Test_SpellBall
     using Imagine.Activities;
     using Imagine.Activities.SpellBall;
     using SpellBall;
-    using SpellBall.Sprites;
 
     /// <summary>
     /// Test driver for the spell ball game that wraps each base state, replays it, then drives the

@@ -12,7 +12,6 @@ namespace Imagine.Activities.Test_SpellBallShowdown
     using System;
     using Imagine.Activities;
     using Imagine.Activities.SpellBallShowdown;
-    using SpellBall.Sprites;
     using SpellBallShowdown;
 
     /// <summary>

@@ -11,6 +11,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using UnityEngine;
 using Imagine.Automation;
+using Rect = UnityEngine.Rect;
 
 namespace Imagine.Activities.Test_StoryCircles
 {

@@ -5,12 +5,10 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Globals;
 using Imagine.Interface.Messenger;
 using Imagine.Interface.Sprites;
-using Imagine.Utilities.FrameRate;
 using Imagine.Activities.SyllableCount;
 using Imagine.Interface.Enum;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Utilities.Extensions.SystemString;
 using UnityEngine;
 
 

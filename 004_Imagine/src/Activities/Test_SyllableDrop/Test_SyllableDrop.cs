@@ -17,7 +17,7 @@ namespace Imagine.Activities.Test_SyllableDrop
     [AutomationModeAttribute(TestModes.RandomCorrect, true)]
     [AutomationModeAttribute(TestModes.Random, true)]
     [AutomationActivityTestAttribute]
-	public class Test_SyllableDrop : Imagine.Activities.SyllableDrop.SyllableDrop
+	public partial class Test_SyllableDrop : Imagine.Activities.SyllableDrop.SyllableDrop
 	{
         private IAutomation _automation;
         private readonly ILogger _logger;

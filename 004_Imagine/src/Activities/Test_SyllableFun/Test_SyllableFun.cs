@@ -11,7 +11,7 @@ namespace Imagine.Activities.Test_SyllableFun
 	/// Learners tags syllables and have the option to record themselves as they say the word with the syllables.
 	/// </summary>
 	[AutomationActivityTestAttribute]
-	public class Test_SyllableFun : Imagine.Activities.SyllableFun.SyllableFun
+	public partial class Test_SyllableFun : Imagine.Activities.SyllableFun.SyllableFun
 	{
         /// <summary>
         /// Only Intro is automated: the activity is expected to reach the result through Intro

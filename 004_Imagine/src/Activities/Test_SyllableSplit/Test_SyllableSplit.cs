@@ -1,6 +1,5 @@
 namespace Imagine.Activities.Test_SyllableSplit
 {
-    using MultipleChoice;
     using Interface;
     using Interface.Framework;
     using Interface.FrameworkProxy;
@@ -8,7 +7,6 @@ namespace Imagine.Activities.Test_SyllableSplit
     using QuaviTix;
     using System;
     using Automation;
-    using Automation.Commands;
     using Automation.Interface;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Factory;

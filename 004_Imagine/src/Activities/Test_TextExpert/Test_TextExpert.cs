@@ -1,7 +1,5 @@
 using System;
 using Imagine.Activities.InformationalText;
-using Imagine.Activities.Progression;
-using Imagine.Activities.SlideShow;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
@@ -10,7 +8,6 @@ using QuaviTix;
 using Imagine.Interface.Sprites;
 using QuaviTix.Extensions;
 using Imagine.Activities.TextExpert;
-using Imagine.Interface.State;
 
 
 namespace Imagine.Activities.Test_TextExpert
@@ -119,7 +116,7 @@ namespace Imagine.Activities.Test_TextExpert
                         CheckActivityPath(ref activityPathIndex, StateManager.State);
                         break;
                     case 5:
-                        foreach (QuaviTix.Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
+                        foreach (Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
                         {
                             // Picks the first page number that is not the correct one. It is
                             // remembered in _previousAnswer so state 4 can choose a different
@@ -188,7 +185,7 @@ namespace Imagine.Activities.Test_TextExpert
                         CheckActivityPath(ref activityPathIndex, StateManager.State);
                         break;
                     case 4:
-                        foreach (QuaviTix.Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
+                        foreach (Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
                         {
                             // The second wrong page number must differ from the one chosen in
                             // state 2. _previousAnswer still holds that choice at this point.
@@ -226,7 +223,7 @@ namespace Imagine.Activities.Test_TextExpert
                         CheckActivityPath(ref activityPathIndex, StateManager.State);
                         break;
                     case 5:
-                        foreach (QuaviTix.Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
+                        foreach (Tuple<IText, IAudio> tuple in Test_Book.ToC.PageNumbers)
                         {
                             if (tuple.Item1.MediaName.Contains(Test_Data.ToCCorrect.ToString()))
                             {

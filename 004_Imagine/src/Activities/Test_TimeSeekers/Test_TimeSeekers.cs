@@ -1,18 +1,12 @@
 using System;
-using Imagine.Activities.DragnDrop;
 using Imagine.Activities.TimeSeekers;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using QuaviTix.Attributes.Dependencies;
-using QuaviTix.Extensions.System;
-using QuaviTix.Globals;
-using QuaviTix.Helpers;
 using Imagine.Interface.Attributes;
 using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Helpers;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Text;
 
 namespace Imagine.Activities.Test_TimeSeekers
 {

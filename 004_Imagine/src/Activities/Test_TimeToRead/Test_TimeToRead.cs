@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Imagine.Interface.Attributes;
 using Imagine.Activities.TimeToRead;
 using Imagine.Activities.Passage;
-using Imagine.Activities.Passage.Statics;
 using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;

@@ -15,7 +15,7 @@ namespace Imagine.Activities.Test_TutorialScrollAndMultipleCorrect
     /// branches on _automation.TestMode where the two runs differ.
     /// </summary>
     [AutomationActivityTest, AutomationMode(TestModes.AllCorrect, true), AutomationMode(TestModes.AllIncorrect, true)]
-    public class Test_TutorialScrollAndMultipleCorrect : TutorialScrollAndMultipleCorrect.TutorialScrollAndMultipleCorrect
+    public partial class Test_TutorialScrollAndMultipleCorrect : TutorialScrollAndMultipleCorrect.TutorialScrollAndMultipleCorrect
     {
         #region States
 

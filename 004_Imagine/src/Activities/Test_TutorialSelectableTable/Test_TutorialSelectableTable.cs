@@ -1,4 +1,3 @@
-using Imagine.Automation.FunctionTest;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

@@ -1,22 +1,18 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Imagine.WordGen.Containers;
 
 //
 //	ADD TO YOUr PROJECT IF NEEDED
 //
 using Imagine.Interface;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Text;
 using Imagine.Interface.Components;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Attributes;
 using Imagine.Activities.TypesOfEvidence;
 using Imagine.Automation;
 
-using Imagine.WordGen;
-using Imagine.GameData.API_Service;
 
 
 namespace Imagine.Activities.Test_TypesOfEvidence

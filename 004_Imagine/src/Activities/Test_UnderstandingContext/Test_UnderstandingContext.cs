@@ -3,12 +3,9 @@ using System.Linq;
 using Imagine.Activities.UnderstandingContext;
 using Imagine.Automation.Interface;
 using Imagine.Automation;
-using Imagine.Automation.Constants;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Sprites;
-using Imagine.Activities.Lists3d;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 

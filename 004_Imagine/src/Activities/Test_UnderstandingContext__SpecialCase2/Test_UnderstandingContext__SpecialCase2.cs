@@ -3,7 +3,6 @@ using Imagine.Activities;
 using QuaviTix;
 using Imagine.Interface.Activities;
 using Imagine.Interface.Primitives;
-using Imagine.Activities.API;
 
 using TestModes = Imagine.Interface.Attributes.TestModes;
 using AutomationActivityTestAttribute = Imagine.Interface.Attributes.AutomationActivityTestAttribute;
@@ -11,7 +10,6 @@ using AutomationModeAttribute = Imagine.Interface.Attributes.AutomationModeAttri
 using AutomationAttribute = Imagine.Interface.Attributes.AutomationAttribute;
 
 using Imagine.Activities.Test_UnderstandingContext;
-using Imagine.Activities.ActivityBase;
 using SpecialCase2 = Imagine.Activities.Test_UnderstandingContext__SpecialCase2;
 using Imagine.Automation;
 using Imagine.Automation.Interface;

@@ -5,15 +5,7 @@ using System.Linq;
 
 using Imagine.Activities;
 using Imagine.Activities.Book;
-using Imagine.Activities.Test_Book;
-using Imagine.Activities.Test_Contents;
-using Imagine.Activities.Test_Contents.Graphics;
-using Imagine.Activities.Test_Contents.Tools;
-using Imagine.Activities.Test_IndirectDictionary;
-using Imagine.Activities.Test_InspectionBoard;
 using Imagine.Activities.WhatsTheStory;
-using Imagine.Activities.WhatsTheStory.Graphics;
-using Imagine.Activities.WhatsTheStory.Learning_Questions;
 using Imagine.Automation;
 using QuaviTix;
 using QuaviTix.Extensions;
@@ -21,7 +13,6 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Input;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 #endregion

@@ -1,4 +1,3 @@
-using Imagine.Activities.Common;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using Imagine.Interface.Attributes;

@@ -1023,7 +1023,7 @@ namespace Imagine.Activities.Test_WordATron
             _automation.EmptyAutomationState((Action)base.WordTranslation, StateManager.State, StateManager.Interaction);
         }
 
-        [State(QuaviTix.Constants.RewardScreenStateIndex)]
+        [State(RewardScreenStateNumber)]
         public void RewardScreenState()
         {
             if (_automation.CheckToEndActivity())

@@ -2,7 +2,6 @@ using Imagine.Automation;
 using Imagine.Automation.Interface;
 using Imagine.Interface.Attributes;
 using System;
-using Imagine.Activities.Common;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;

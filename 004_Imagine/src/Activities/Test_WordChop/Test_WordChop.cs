@@ -1,5 +1,4 @@
 using System;
-using Imagine.Activities.Logic;
 using Imagine.Activities.WordChop;
 using Imagine.Automation;
 using Imagine.Data;
@@ -7,9 +6,6 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Priorities;
-using Imagine.Services.Core;
-using Imagine.Services.Core.Diagnostic;
 
 namespace Imagine.Activities.Test_WordChop
 {

@@ -5,7 +5,6 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Factory;
 using QuaviTix;
-using Imagine.Automation.Implementations;
 using System;
 using Imagine.Interface.Framework;
 
@@ -20,7 +19,7 @@ namespace Imagine.Activities.Test_WordMaze
    [AutomationMode(TestModes.BaseLine, true)]
    [AutomationMode(TestModes.DataPoints, true)]
    [AutomationMode(TestModes.Learning, true)]
-    public class Test_WordMaze : WordMaze.WordMaze
+    public partial class Test_WordMaze : WordMaze.WordMaze
     {
         private readonly IAutomation _automation;
         private readonly ILogger _logger;
@@ -603,7 +602,7 @@ namespace Imagine.Activities.Test_WordMaze
         }
 
 
-        [State(RewardScreenState.Dailog2)]
+        [State(RewardScreenStateNumber)]
          public void RewardScreenState2()
         {
             if (_automation.CheckToEndActivity())

@@ -1,4 +1,3 @@
-using Imagine.Activities.Common;
 using Imagine.Automation;
 using Imagine.Automation.Extensions;
 using Imagine.Automation.Interface;
@@ -16,7 +15,6 @@ using System;
 using QuaviTix.Settings;
 using Imagine.Interface.Settings;
 using System.ComponentModel;
-using Imagine.Variables;
 
 namespace Imagine.Activities.Test_WordWarehouse
 {

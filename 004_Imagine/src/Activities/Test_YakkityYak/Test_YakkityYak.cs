@@ -2,8 +2,6 @@ using System;
 
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Message;
-using Imagine.Automation.Utility;
 
 using QuaviTix;
 

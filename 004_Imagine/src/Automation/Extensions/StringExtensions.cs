@@ -12,5 +12,13 @@ namespace Imagine.Automation.Extensions
 		{
 			return string.Format(format, args);
 		}
+
+		/// <summary>
+		/// Same as Fmt.
+		/// </summary>
+		public static string ToFormat(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
 	}
 }

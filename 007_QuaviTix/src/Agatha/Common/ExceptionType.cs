@@ -9,6 +9,12 @@ namespace Agatha.Common
         Business = 1,
         Security = 2,
         EarlierRequestAlreadyFailed = 3,
-        Unknown = 4
+        Unknown = 4,
+
+        /// <summary>
+        /// The client could not reach the server (set by the client's request sender, not by the
+        /// server).
+        /// </summary>
+        NetworkError = 5
     }
 }

@@ -120,7 +120,9 @@ namespace Imagine.Activities
                     _logger, _mediaSetFactory, _mediaElementLoaderFactory, _randomFactory, _application, 
                     preferenceScreen, pauseScreen, rewardManager, printManager, _container.Resolve<ISequenceDataProvider>(),
                     _container.Resolve<ISessionData>(), _container.Resolve<Imagine.Framework.ServerCommunication.IAuthenticationInfo>(), 
-                    _container.Resolve<IBlinkManager>(), _container.Resolve<IRecordingsUploader>(), _container.Resolve<Imagine.Interface.Media.IStub>()));
+                    _container.Resolve<IBlinkManager>(), _container.Resolve<IRecordingsUploader>(), _container.Resolve<Imagine.Interface.Media.IStub>(),
+                    _container.Resolve<IMeasurementReporter>(), _container.Resolve<IClientNetworkInfo>(), _container.Resolve<IRewardInterceptor>(),
+                    _container.Resolve<GlobalMediaContainer>().MediaSet));
 
                 // The activity is resolved from the parent container, not from the scope.
                 activity = (Activity)_container.Resolve(type);

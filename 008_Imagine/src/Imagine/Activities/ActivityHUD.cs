@@ -1,4 +1,3 @@
-using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 namespace Imagine.Activities
 {
     using System;
@@ -15,6 +14,7 @@ namespace Imagine.Activities
     using Imagine.Interface.Sprites;
     using Imagine.Interface.UI;
     using Imagine.Interface.Static;
+    using LanguageSupportOptions = QuaviTix.Support.LanguageSupportOptions;
 
     /// <summary>
     /// Bottom navigation bar: up to five active buttons laid out round a big centre socket. It

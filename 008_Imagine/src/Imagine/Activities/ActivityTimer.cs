@@ -6,6 +6,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Event;
 using Uniject;
 using Imagine.Interface.Enum;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities
 {

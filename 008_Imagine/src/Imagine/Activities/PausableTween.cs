@@ -5,6 +5,7 @@ using System.Linq;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities {
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using QuaviTix.Extensions;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities
 {

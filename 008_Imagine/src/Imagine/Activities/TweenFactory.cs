@@ -19,7 +19,7 @@ namespace Imagine.Activities
         /// The start and end positions are single doubles; how they map to coordinates depends on
         /// MoveTween.
         /// </summary>
-        public MoveTween CreateMoveTween(ISpriteController spriteController, System.Action<object> updateCallback, string name, double startPosition, double endPosition, float time, bool isLocal, bool ignoreZ, EaseType easeType)
+        public MoveTween CreateMoveTween(ISpriteController spriteController, System.Action<object> updateCallback, string name, double startPosition, double endPosition, float time, bool isLocal, bool ignoreZ, EaseType easeType = EaseType.Linear)
         {
             return new MoveTween(spriteController, _pauseManager, updateCallback)
             {
@@ -36,7 +36,7 @@ namespace Imagine.Activities
         /// <summary>
         /// Size values are doubles, while time is a float.
         /// </summary>
-        public ResizeTween CreateResizeTween(ISpriteController spriteController, System.Action<object> updateCallback, float time, double startSize, double endSize, EaseType easeType, bool ignoreZ)
+        public ResizeTween CreateResizeTween(ISpriteController spriteController, System.Action<object> updateCallback, float time, double startSize, double endSize, EaseType easeType, bool ignoreZ = false)
         {
             return new ResizeTween(spriteController, _pauseManager, updateCallback)
             {

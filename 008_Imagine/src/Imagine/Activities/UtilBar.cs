@@ -14,7 +14,7 @@ using Imagine.Interface.Event;
 
 namespace Imagine.Activities
 {    
-    public class UtilBar : NavBar
+    public class UtilBar : NavBar, IUtilBar
     {
         public static readonly List<NavBarButton> StandardUtilBarButtons = new List<NavBarButton>
                                                                                {                                                                                    

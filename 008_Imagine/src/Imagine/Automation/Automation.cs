@@ -1643,7 +1643,7 @@ namespace Imagine.Automation
 			if (_detector.IsGUIMode)
 				_logger.LogToClientDb(MachineName, _currentActivity.ActivityName, _currentDataSet, TestMode.ToString(), Version,
 					AutomationClientMenu.ActivitiesLaunched == 0, AutomationClientMenu.Manualmode, LogFileName,
-					TestType.ToString(), recreateImageFile: true, uploadScreenshot: true);
+					TestType.ToString(), logtohttp: true, logtounity: true);
 		}
 
 		/// <summary>

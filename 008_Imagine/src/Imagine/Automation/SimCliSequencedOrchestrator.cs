@@ -11,8 +11,6 @@ using Imagine.Interface;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
-using Imagine.IO.DataStore;
-using Imagine.IO.Services;
 using Imagine.Services.RequestsAndResponses;
 using QuaviTix.Extensions;
 

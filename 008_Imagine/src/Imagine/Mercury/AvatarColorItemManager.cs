@@ -1,4 +1,4 @@
-using Imagine.Espanol3D;
+using Imagine.Interface;
 
 namespace Imagine.Mercury
 {

@@ -1,6 +1,7 @@
 using Zenject;
 using UnityEngine;
 using QuaviTix;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Mercury
 {

@@ -18,10 +18,6 @@ namespace Imagine.Mercury
         /// </summary>
         ITutorialArrow Create2D(UIWidget uiObject, TutorialArrowType arrowType, Vector2 positionOffset, Vector2 tweenOffset, float zRotation);
 
-        /// <remarks>
-        /// The 3D arrow follows its object through a MonoBehaviourHook, so callers hand it to
-        /// IMonoBehaviourHookFactory.Create.
-        /// </remarks>
-        TutorialArrow3D Create3D(GameObject sceneObject, TutorialArrowType arrowType, Vector2 positionOffset, Vector2 tweenOffset, float zRotation);
+        ITutorialArrow Create3D(GameObject sceneObject, TutorialArrowType arrowType, Vector2 positionOffset, Vector2 tweenOffset, float zRotation);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Imagine.Unity3D.Factory;
 using Imagine.Interface.Factory;
 using QuaviTix.Extensions;
 using Imagine.Services.RequestsAndResponses;
@@ -109,7 +108,7 @@ namespace Imagine.Mercury
 			// Tutorial Arrow
 			//
 			ITutorialArrow tutorialArrow = _tutorialArrowFactory.Create3D ( goBananaPult.transform.Find ( "Joint/BananaInstantiateLocation" ).gameObject, TutorialArrowType.Bananapult, new Vector2 ( 50.0f, 130.0f ), new Vector2 ( 0.0f, 0.0f ), -100.0f );
-			_hookFactory.Create ( tutorialArrow , goBananaPult );
+			_hookFactory.Create ( (IMonoBehaviourHookReceiver)tutorialArrow , goBananaPult );
 
 			// The bananapult receives these twelve slots in this order, Banana_1 first.
 			List<GameObject> loadableBananaGameObjects = new List<GameObject> () 
@@ -161,7 +160,7 @@ namespace Imagine.Mercury
 				// Tutorial Arrow
 				//
 				ITutorialArrow ta = _tutorialArrowFactory.Create3D ( bunchIndicatorGO, TutorialArrowType.BananaPlacement, new Vector2 ( 0.0f, 165.0f ), new Vector2 ( 0.0f, -10.0f ), -90.0f );
-				_hookFactory.Create ( ta , bunchIndicatorGO );
+				_hookFactory.Create ( (IMonoBehaviourHookReceiver)ta , bunchIndicatorGO );
 
 			return bananapult;
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuaviTix.Extensions;
-using Imagine.Unity3D.Factory;
 
 namespace Imagine.Mercury
 {

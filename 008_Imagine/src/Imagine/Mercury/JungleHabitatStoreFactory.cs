@@ -1,5 +1,4 @@
 using UnityEngine;
-using Imagine.Unity3D.Factory;
 using Imagine.Interface.Factory;
 using QuaviTix.Extensions;
 

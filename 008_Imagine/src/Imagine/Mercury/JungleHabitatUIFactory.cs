@@ -8,10 +8,8 @@ using Imagine.Interface.Common;
 using Imagine.Interface.Mercury;
 using Imagine.Mercury;
 using Imagine.Mercury.Utility;
-using Imagine.Espanol.Mercury;
+using Imagine.Interface.Manager;
 using Imagine.Activities3D;
-using Imagine.Espanol3D.Mercury;
-using Imagine.Espanol3D.Mercury.Ui;
 using Uniject;
 
 namespace Imagine.Mercury
@@ -107,7 +105,7 @@ namespace Imagine.Mercury
 			AudioClip storeTutorialAudioClip = _assetLoader.StoreTutorialAudioClip;
 			string storeTutorialMessage = _assetLoader.StoreTutorialMessage;
 			IInstruction instructionPlayer = _instructionFactory.GetInstructionPlayer();
-            IUnityCamera unityCamera = new UnityCamera(_camera);
+            Imagine.Interface.Primitives.ICamera unityCamera = new UnityCamera(_camera);
 
 			// Each tutorial clip is passed next to its message so voice-over and text stay paired.
 			return new JungleHabitatUIController(

@@ -89,6 +89,11 @@ namespace Imagine.Activities
 		///</summary>
 		public event EventHandler<LetsGoButtonPressedEventArgs> LetsGoButtonPressed;
 
+		/// <summary>
+		/// This bar has no museum button, so it never raises this event.
+		/// </summary>
+		public event EventHandler MuseumButtonPressed;
+
 		///<summary>
 		///Contains the graphical button playback buttons.
 		///</summary>
@@ -202,6 +207,50 @@ namespace Imagine.Activities
 				button.Disable();
 
 			HideHelper(minimized);
+		}
+
+		/// <summary>
+		/// Lays out the buttons that are visible now. The bar builds itself in its constructor, so
+		/// this is all that is left to do when an activity initialises it.
+		/// </summary>
+		public void Init()
+		{
+			Update();
+		}
+
+		/// <summary>
+		/// Shows the bar, or hides it when show is false.
+		/// </summary>
+		void INavBar.Show(bool show)
+		{
+			if (show)
+				Show();
+			else
+				Hide();
+		}
+
+		/// <summary>
+		/// Going to the museum ends the activity the way Let's Go does, so this raises LetsGo.
+		/// </summary>
+		public void FakeGoToMuseumPress()
+		{
+			LetsGoPressed();
+		}
+
+		/// <summary>
+		/// The older name of Show, kept for the activities that still call it.
+		/// </summary>
+		public void LegacyShow(bool minimized = false, bool pauseOnly = false)
+		{
+			Show(minimized, pauseOnly);
+		}
+
+		/// <summary>
+		/// The older name of Hide, kept for the activities that still call it.
+		/// </summary>
+		public void LegacyHide(bool minimized = false)
+		{
+			Hide(minimized);
 		}
 
 		#endregion
@@ -530,6 +579,15 @@ namespace Imagine.Activities
 				_buttons[navBarButton].Enable();
 				Update();
 			}
+		}
+
+		/// <summary>
+		///     Enables the given navBarButton. The older activities pass a second argument, which
+		///     this bar does not use.
+		/// </summary>
+		public void EnableButton(NavBarButton navBarButton, bool isPriorityButton)
+		{
+			EnableButton(navBarButton);
 		}
 
 		/// <summary>

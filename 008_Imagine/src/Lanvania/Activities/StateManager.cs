@@ -10,6 +10,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Activities.PopupWindow;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities
 {    
@@ -54,6 +55,15 @@ namespace Imagine.Activities
         private bool TimeLoading;
 
         public event EventHandler<ExceptionCaughtEventArgs> ExceptionCaught;
+
+        /// <summary>
+        /// Raised, with the time, each time the pending download waits have all finished.
+        /// </summary>
+        public event EventHandler<DateTimeEventArgs> FinishedDownloadingMedia;
+
+        private DateTime _initialLoadStart;
+        private bool _timingInitialLoad;
+        private DateTime? _downloadWaitStart;
 
         #endregion
 
@@ -181,6 +191,26 @@ namespace Imagine.Activities
         public void Start()
         {
             this._internal_Start();
+        }
+
+        /// <summary>
+        /// Gets the milliseconds from StartTimingInitialLoad until the first download waits finished.
+        /// </summary>
+        public int InitialLoadingTime { get; private set; }
+
+        /// <summary>
+        /// Gets the milliseconds the first download waits after StartTimingInitialLoad were pending.
+        /// </summary>
+        public int InitialDownloadingTime { get; private set; }
+
+        /// <summary>
+        /// Starts timing the activity's initial load. The timings are taken when the download waits
+        /// pending after this call have all finished.
+        /// </summary>
+        public void StartTimingInitialLoad()
+        {
+            _initialLoadStart = DateTime.Now;
+            _timingInitialLoad = true;
         }
 
         #endregion
@@ -383,6 +413,26 @@ namespace Imagine.Activities
                         }
                     }
                 }
+                if (waitingOnDownloads && _downloadWaitStart == null)
+                {
+                    _downloadWaitStart = DateTime.Now;
+                }
+                else if (!waitingOnDownloads && _downloadWaitStart != null)
+                {
+                    // Only the first finish after StartTimingInitialLoad is timed; every finish
+                    // is announced.
+                    var finished = DateTime.Now;
+                    if (_timingInitialLoad)
+                    {
+                        _timingInitialLoad = false;
+                        InitialLoadingTime = (int)(finished - _initialLoadStart).TotalMilliseconds;
+                        InitialDownloadingTime = (int)(finished - _downloadWaitStart.Value).TotalMilliseconds;
+                    }
+                    _downloadWaitStart = null;
+                    if (FinishedDownloadingMedia != null)
+                        FinishedDownloadingMedia(this, new DateTimeEventArgs(finished));
+                }
+
                 // The overlay is not hidden here while still in state 0.
                 if (!waitingOnDownloads && State != 0)
                 {

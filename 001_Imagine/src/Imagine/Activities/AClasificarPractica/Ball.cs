@@ -4,7 +4,9 @@ using QuaviTix;
 using QuaviTix.Effects;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
+using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.AClasificarPractica

@@ -173,8 +173,8 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
             {
                 case 0:
                     DisableUserInput();
-                    _stickerReward3Audio = InitializeAudio("sticker3", Required: true);
-                    _instruction17 = InitializeAudio("instruction17", Required: true);
+                    _stickerReward3Audio = InitializeAudio("sticker3", required: true);
+                    _instruction17 = InitializeAudio("instruction17", required: true);
                     // Sticker positions are saved while input is disabled, so nothing can move
                     // them between the save and the reward.
                     SaveStickerLocations();
@@ -207,51 +207,51 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
             // Loads reward1 to reward3, though PlayRandomRewardAudio only ever plays the first
             // two.
             _rewards =
-                Enumerable.Range(1, 3).Select(num => InitializeAudio($"reward{num}", Required: true)).ToList();
+                Enumerable.Range(1, 3).Select(num => InitializeAudio($"reward{num}", required: true)).ToList();
         }
 
         protected override void InitializeRecordingInstructions()
         {
-            _instruction22 = InitializeAudio("instruction22", Required: true);
-            _instruction8 = InitializeAudio("instruction8", Required: true);
-            _instruction18 = InitializeAudio("instruction18", Required: true);
-            _instruction21 = InitializeAudio("instruction21", Required: true);
-            _instruction24 = InitializeAudio("instruction24", Required: true);
+            _instruction22 = InitializeAudio("instruction22", required: true);
+            _instruction8 = InitializeAudio("instruction8", required: true);
+            _instruction18 = InitializeAudio("instruction18", required: true);
+            _instruction21 = InitializeAudio("instruction21", required: true);
+            _instruction24 = InitializeAudio("instruction24", required: true);
         }
 
         protected override void InitializeInstruct9And10()
         {
-            _instruction9 = InitializeAudio("instruction9", Required: true);
-            _instruction10 = InitializeAudio("instruction10", Required: true);
+            _instruction9 = InitializeAudio("instruction9", required: true);
+            _instruction10 = InitializeAudio("instruction10", required: true);
         }
 
         protected override void InitializeInstruct13And14()
         {
-            _instruction13 = InitializeAudio("instruction13", Required: true);
-            _instruction14 = InitializeAudio("instruction14", Required: true);
+            _instruction13 = InitializeAudio("instruction13", required: true);
+            _instruction14 = InitializeAudio("instruction14", required: true);
         }
 
         protected override void InitializeInstruct4()
         {
-            _instruction4 = InitializeAudio("instruction4", Required: true);
+            _instruction4 = InitializeAudio("instruction4", required: true);
         }
 
         protected override void InitializeInstruct15And16And19()
         {
-            _instruction15 = InitializeAudio("instruction15", Required: true);
-            _instruction16 = InitializeAudio("instruction16", Required: true);
-            _instruction19 = InitializeAudio("instruction19", Required: true);
+            _instruction15 = InitializeAudio("instruction15", required: true);
+            _instruction16 = InitializeAudio("instruction16", required: true);
+            _instruction19 = InitializeAudio("instruction19", required: true);
         }
 
         protected override void InitializeInstruct5()
         {
-            _instruction5 = InitializeAudio("instruction5", Required: true);
+            _instruction5 = InitializeAudio("instruction5", required: true);
         }
 
         protected override void InitializeInstruct1And2()
         {
-            _instruction1 = InitializeAudio("instruction1", Required: true);
-            _instruction2 = InitializeAudio("instruction2", Required: true);
+            _instruction1 = InitializeAudio("instruction1", required: true);
+            _instruction2 = InitializeAudio("instruction2", required: true);
         }
 
         protected override void StickerPressMoved(object sender, PressEventArgs e)
@@ -349,7 +349,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
             {
                 _wordIndex.Add(word, 1);
             }
-            _blankSentence.HighlightText(word, _wordIndex[word], highlight: true);
+            _blankSentence.HighlightText(word, _wordIndex[word]);
         }
 
         protected override void InitializeStickerRewardAudios()
@@ -358,7 +358,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
             // Next(1, 3) returns 1 or 2, so only sticker1 or sticker2 is picked; sticker3 is kept
             // for state 18.
             i += RandomFactory.Next(1, 3);
-            _stickerReward = InitializeAudio(i, Required: true);
+            _stickerReward = InitializeAudio(i, required: true);
         }
 
         protected override void PlayRandomRewardAudio()
@@ -393,7 +393,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
         {
             // instruction23 is loaded only when instruction11 was never set up.
             if (_instruction11 == null)
-                _instruction23 = InitializeAudio("instruction23", Required: true);
+                _instruction23 = InitializeAudio("instruction23", required: true);
         }
 
         protected override void PlayInstruction11()

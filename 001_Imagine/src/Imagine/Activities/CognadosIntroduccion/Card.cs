@@ -60,8 +60,8 @@ namespace Imagine.Activities.CognadosIntroduccion
             // Front, picture and text start hidden and the front and picture are squashed to zero
             // height, ready for the flip to open them.
             _cardText.FadeOut(1f);
-            _cardFront.ResizeTo(_cardFront.NaturalWidth, 0, 1, applyToChildren:true);
-            _cardGraphic.ResizeTo(_cardGraphic.NaturalWidth, 0, 1, applyToChildren: true);
+            _cardFront.ResizeTo(_cardFront.NaturalWidth, 0, 1, resizeChildren: true);
+            _cardGraphic.ResizeTo(_cardGraphic.NaturalWidth, 0, 1, resizeChildren: true);
             _cardText.TextAlignment = TextAlignment.Center;
             _cardText.Resize(45, 20);
             _cardText.FontFamily = FontFamily.Arial;
@@ -160,25 +160,25 @@ namespace Imagine.Activities.CognadosIntroduccion
                         _cardGraphic.Location = (loc + _graphicLoc + new Point(0, _cardGraphic.NaturalHeight / 2d));
                     }
                 }
-                events.Add(_cardBack.ResizeTo(_cardBack.Width, 0, TileFlipTime, applyToChildren: true));
+                events.Add(_cardBack.ResizeTo(_cardBack.Width, 0, TileFlipTime, resizeChildren: true));
                 events.Add(_cardBack.MoveTo(loc3, 200));
                 // waitTime equal to TileFlipTime starts the front only after the back has fully
                 // collapsed.
-                events.Add(_cardFront.ResizeTo(_cardFront.Width, _cardFront.NaturalHeight, TileFlipTime, waitTime: TileFlipTime, applyToChildren: true));
+                events.Add(_cardFront.ResizeTo(_cardFront.Width, _cardFront.NaturalHeight, TileFlipTime, delayMs: TileFlipTime, resizeChildren: true));
                 if (round == 1)
                 {
-                    events.Add(_cardGraphic.ResizeTo(_cardGraphic.NaturalWidth, _cardGraphic.NaturalHeight, TileFlipTime, waitTime: TileFlipTime, applyToChildren: true));
+                    events.Add(_cardGraphic.ResizeTo(_cardGraphic.NaturalWidth, _cardGraphic.NaturalHeight, TileFlipTime, delayMs: TileFlipTime, resizeChildren: true));
                 }
-                events.Add(_cardFront.MoveTo(loc, 200, waitTime: TileFlipTime));
+                events.Add(_cardFront.MoveTo(loc, 200, delayMs: TileFlipTime));
                 if (round == 1)
                 {
                     if (_cardText.GetText().Equals("astronauta") || _cardText.GetText().Equals("astronaut"))
                     {
-                        events.Add(_cardGraphic.MoveTo((loc + _graphicLoc),200,waitTime:250));
+                        events.Add(_cardGraphic.MoveTo((loc + _graphicLoc),200,delayMs: 250));
                     }
                     else
                     {
-                        events.Add(_cardGraphic.MoveTo((loc + _graphicLoc),200,waitTime:TileFlipTime));
+                        events.Add(_cardGraphic.MoveTo((loc + _graphicLoc),200,delayMs: TileFlipTime));
                     }
                 }
                 // The text fades in after 280, after the front's 200 delay plus part of its
@@ -202,9 +202,9 @@ namespace Imagine.Activities.CognadosIntroduccion
                 var loc2 = loc + new Point(0, -30);
                 var loc3 = loc + new Point(0, _cardFront.NaturalHeight / 2d);
                 _cardBack.Location = (loc3);
-                events.Add(_cardFront.ResizeTo(_cardFront.Width, 0, TileFlipTime, applyToChildren: true));
+                events.Add(_cardFront.ResizeTo(_cardFront.Width, 0, TileFlipTime, resizeChildren: true));
                 events.Add(_cardFront.MoveTo(loc3, 200));
-                events.Add(_cardGraphic.ResizeTo(_cardGraphic.Width, 0, TileFlipTime, applyToChildren: true));
+                events.Add(_cardGraphic.ResizeTo(_cardGraphic.Width, 0, TileFlipTime, resizeChildren: true));
                 if (_cardText.GetText().Equals("astronauta") || _cardText.GetText().Equals("astronaut"))
                 {
                     events.Add(_cardGraphic.MoveTo((loc2 + _graphicLoc + new Point(0, _cardGraphic.NaturalHeight / 2d)),150));
@@ -216,8 +216,8 @@ namespace Imagine.Activities.CognadosIntroduccion
                 events.Add(_cardText.FadeOut(100f));
                 // Sized from the front's width and natural height so the back ends up exactly the
                 // size the front had.
-                events.Add(_cardBack.ResizeTo(_cardFront.Width, _cardFront.NaturalHeight, TileFlipTime, waitTime: TileFlipTime, applyToChildren: true));
-                events.Add(_cardBack.MoveTo(loc, 200, waitTime: TileFlipTime));
+                events.Add(_cardBack.ResizeTo(_cardFront.Width, _cardFront.NaturalHeight, TileFlipTime, delayMs: TileFlipTime, resizeChildren: true));
+                events.Add(_cardBack.MoveTo(loc, 200, delayMs: TileFlipTime));
             }
             return events.ToArray();
         }

@@ -341,7 +341,7 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
                     _fictionTitle.Disable();
                     // LetsGo audio is loaded only here. DisposeAll assumes this state has run,
                     // because _letsGoAudio is disposed without a null check.
-                    _letsGoAudio = InitializeAudio("LetsGo", AudioType.Feedback, required : AudioRequirement.Required);
+                    _letsGoAudio = InitializeAudio("LetsGo", AudioType.Feedback, requirement: AudioRequirement.Required);
                     StateManager.WaitFor(AudioManager.Play(_instruct7));
                     _libHeadSad.Dispose();
                     _libHeadHappy.Location = Point.Origin;
@@ -352,7 +352,7 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
                     SetMasteryScoresData(_scoring);
                     EnableUserInput(15000);
                     AudioManager.PlayInstruction(_letsGoAudio);
-                    NavBar.LegacyShow(enableletsgo: false);
+                    NavBar.LegacyShow();
                     break;
                 default:
                     StateManager.RepeatInteraction();
@@ -384,10 +384,10 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
             // because a session with no mistakes never creates them.
             if (_instruct4 == null)
             {
-                _incorrectAudio = InitializeAudio("Incorrect", AudioType.Response, required: AudioRequirement.Required);
-                _instruct4 = InitializeAudio("Instruct4", AudioType.Instruction, required: AudioRequirement.Required);
-                _instruct5 = InitializeAudio("Instruct5", AudioType.Instruction, required: AudioRequirement.Required);
-                _instruct6 = InitializeAudio("Instruct6", AudioType.Instruction, required: AudioRequirement.Required);
+                _incorrectAudio = InitializeAudio("Incorrect", AudioType.Response, requirement: AudioRequirement.Required);
+                _instruct4 = InitializeAudio("Instruct4", AudioType.Instruction, requirement: AudioRequirement.Required);
+                _instruct5 = InitializeAudio("Instruct5", AudioType.Instruction, requirement: AudioRequirement.Required);
+                _instruct6 = InitializeAudio("Instruct6", AudioType.Instruction, requirement: AudioRequirement.Required);
             }    
             // Rebuilt each time because the last clip depends on which label was dropped.
             _wrongAudioSequence = new AudioSequence(_incorrectAudio, _instruct4, l.LabelAudio);
@@ -471,13 +471,13 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
 
         void InitAudio()
         {
-            _correctAudio = InitializeAudio("Correct", AudioType.Response, required: AudioRequirement.Required);
-            _instruct1 = InitializeAudio("Instruct1", AudioType.Feedback, required: AudioRequirement.Required);
-            _instruct2 = InitializeAudio("Instruct2", AudioType.Instruction, required: AudioRequirement.Required);
-            _instruct3 = InitializeAudio("Instruct3", AudioType.Instruction, required: AudioRequirement.Required);
-            _instruct7 = InitializeAudio("Instruct7", AudioType.Feedback, required: AudioRequirement.Required);
-            _cartAudioFiction = InitializeAudio("CartFiction", AudioType.Feedback, required: AudioRequirement.Required);
-            _cartAudioNonfiction = InitializeAudio("CartNonfiction", AudioType.Feedback, required: AudioRequirement.Required); 
+            _correctAudio = InitializeAudio("Correct", AudioType.Response, requirement: AudioRequirement.Required);
+            _instruct1 = InitializeAudio("Instruct1", AudioType.Feedback, requirement: AudioRequirement.Required);
+            _instruct2 = InitializeAudio("Instruct2", AudioType.Instruction, requirement: AudioRequirement.Required);
+            _instruct3 = InitializeAudio("Instruct3", AudioType.Instruction, requirement: AudioRequirement.Required);
+            _instruct7 = InitializeAudio("Instruct7", AudioType.Feedback, requirement: AudioRequirement.Required);
+            _cartAudioFiction = InitializeAudio("CartFiction", AudioType.Feedback, requirement: AudioRequirement.Required);
+            _cartAudioNonfiction = InitializeAudio("CartNonfiction", AudioType.Feedback, requirement: AudioRequirement.Required); 
         }
 
         void InitVariables()
@@ -687,7 +687,7 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
             for (int i = 0; i < 6; i++)
             {
                 // Produces clip names Label1..Label6, in the same order as _labels.
-                IAudio audio = InitializeAudio("Label" + (i + 1), AudioType.Instruction, required: AudioRequirement.Required);
+                IAudio audio = InitializeAudio("Label" + (i + 1), AudioType.Instruction, requirement: AudioRequirement.Required);
                 list.Add(audio);
             }
 

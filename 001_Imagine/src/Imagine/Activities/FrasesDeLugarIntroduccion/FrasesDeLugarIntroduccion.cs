@@ -580,7 +580,7 @@ namespace Imagine.Activities.FrasesDeLugarIntroduccion
                         {
                             // At half scale, the four boxes tile the screen at
                             // _reviewboxLocations.
-                            _reviewBoxes[i].Resize(scale: .5, proportional: true);
+                            _reviewBoxes[i].Resize(.5);
                             _reviewBoxes[i].Location = _reviewboxLocations[i];
                             StateManager.WaitFor(_reviewBoxes[i].FadeIn(FadeTime));
                         }

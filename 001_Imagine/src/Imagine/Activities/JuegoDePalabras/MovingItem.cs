@@ -173,6 +173,50 @@ namespace Imagine.Activities.JuegoDePalabras
         }
 
 		/// <summary>
+		/// Puts a picture on the item. The picture rides on the background as its child, centred
+		/// across it at the vertical offset, and the item counts as correct when the picture is the
+		/// target picture.
+		/// </summary>
+        public void SetForegroundImage(IGraphic foregroundImage, string targetMediaName)
+        {
+            ForegroundImage = foregroundImage;
+            IsCorrect = ForegroundImage.MediaName == targetMediaName;
+
+            BackgroundImage.AddChild(ForegroundImage);
+            _xForegroundOffset = (BackgroundImage.Width - ForegroundImage.Width) / 2;
+            ForegroundImage.Location = new QuaviTix.Point(_xForegroundOffset, _yForegroundOffset);
+            ForegroundImage.ZIndex = _zindex;
+
+            if (IsCorrect)
+            {
+                ForegroundImage.Pressed += CorrectOnPressed;
+            }
+            else
+            {
+                ForegroundImage.Pressed += WrongOnPressed;
+            }
+        }
+
+		/// <summary>
+		/// Takes the picture off the item and readies it for the next word: the fade at the end of
+		/// a word is undone and the item stays hidden until it is launched again.
+		/// </summary>
+        public void Reset()
+        {
+            Opacity = 1;
+            Visible(false);
+            if (ForegroundImage != null)
+            {
+                ForegroundImage.Pressed -= CorrectOnPressed;
+                ForegroundImage.Pressed -= WrongOnPressed;
+                BackgroundImage.RemoveChild(ForegroundImage);
+                ForegroundImage = null;
+            }
+            IsCorrect = false;
+            IsMoving = false;
+        }
+
+		/// <summary>
 		/// Start moving the item.
 		/// </summary>
         public void StartMoving(int prevIndex)

@@ -634,7 +634,7 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                     {
                         StateManager.WaitFor(
                             _tramaClickables[_selectedTramaOption].MoveTo(new Point(_tramaTargetLocations[_numTries].X - 2, _tramaTargets[_numTries].Y - 2),
-                                                                    duration: 500));
+                                                                    milliseconds: 500));
                     }
                     break;
                 case 3:
@@ -795,7 +795,7 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                     StateManager.WaitFor(AudioManager.PlaySfx(_wrongSfx));
                     break;
                 case 2:
-                    StateManager.WaitFor(_tramaClickables[_selectedTramaOption].MoveTo(_tramaGraphicsLocations[_selectedTramaOption], duration: 500));
+                    StateManager.WaitFor(_tramaClickables[_selectedTramaOption].MoveTo(_tramaGraphicsLocations[_selectedTramaOption], milliseconds: 500));
                     break;
                 case 3:
                     _tramaOptions[_selectedTramaOption].GetRectangle.ZIndex = 1;
@@ -812,7 +812,7 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                     break;
                 case 5:
                     _tramaOptions[_rightOptionIndex].Unhighlight();
-                    StateManager.WaitFor(_tramaClickables[_rightOptionIndex].MoveTo(new Point(_tramaTargetLocations[_numTries].X - 2, _tramaTargets[_numTries].Y - 2), duration: 500));
+                    StateManager.WaitFor(_tramaClickables[_rightOptionIndex].MoveTo(new Point(_tramaTargetLocations[_numTries].X - 2, _tramaTargets[_numTries].Y - 2), milliseconds: 500));
                     break;
                 case 6:
                     _tramaOptions[_rightOptionIndex].GetRectangle.ZIndex = 1;
@@ -891,7 +891,7 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                     DisableUserInput();
                     break;
                 case 1:
-                    StateManager.WaitFor(_tramaClickables[_selectedTramaOption].MoveTo(_tramaGraphicsLocations[_selectedTramaOption], duration: 500));
+                    StateManager.WaitFor(_tramaClickables[_selectedTramaOption].MoveTo(_tramaGraphicsLocations[_selectedTramaOption], milliseconds: 500));
                     break;
                 case 2:
                     _tramaOptions[_selectedTramaOption].GetRectangle.ZIndex = 1;

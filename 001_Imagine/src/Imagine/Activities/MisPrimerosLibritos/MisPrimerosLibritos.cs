@@ -792,7 +792,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                         NavBar.EnableButton(NavBarButton.DutchClose);
                         if( NavBar.IsShowing != true )
                         {
-                            NavBar.LegacyShow( enableHighlight: false, appDisable: false );
+                            NavBar.LegacyShow();
                         }
                         _sequence = new AudioSequence();
                         _sequence.Audios.Add(AUDIO["GMPL_13"]);
@@ -897,7 +897,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                             NavBar.EnableButton(NavBarButton.DutchClose);
                             if( NavBar.IsShowing != true )
                             {
-                                NavBar.LegacyShow( enableHighlight: false, appDisable: false );
+                                NavBar.LegacyShow();
                             }
                             _sequence.Audios.Add( AUDIO[ "GMPL_13" ] );
                         }

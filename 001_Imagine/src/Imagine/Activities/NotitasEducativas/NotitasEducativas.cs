@@ -3,6 +3,7 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.NotitasEducativas

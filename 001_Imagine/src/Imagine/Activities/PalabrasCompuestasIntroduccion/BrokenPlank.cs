@@ -190,7 +190,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
         /// Fades the background, which carries the text and icon as children; icon-only planks fade
         /// the icon.
         /// </summary>
-        public WaitEvent FadeOut(float millis, int delayMs = 0)
+        public WaitEvent FadeOut(float millis = 500, int delayMs = 0)
         {
             if (BackgroundGraphic != null)
             {
@@ -199,7 +199,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
             return Icon.FadeOut(millis,delayMs);
         }
 
-        public WaitEvent FadeIn(float millis, int delayMs = 0)
+        public WaitEvent FadeIn(float millis = 500, int delayMs = 0)
         {
             if (BackgroundGraphic != null)
             {

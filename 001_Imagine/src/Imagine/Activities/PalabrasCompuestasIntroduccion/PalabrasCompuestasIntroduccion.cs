@@ -10,6 +10,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
     using Interface.Enum;
     using Interface.Framework;
     using Interface.Manager;
+    using Interface.Media;
     using Interface.Primitives;
     using Interface.Sprites;
     using Interface.Static;

@@ -5,8 +5,10 @@ using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
+using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 

@@ -57,8 +57,8 @@ namespace Imagine.Activities.TesoroDeLetrasSubmarinas
                     StateManager.WaitFor(_vidWait);
                     StateManager.WaitFor(Delay(1000));
                     // Optional clips let the sequence go on when a recording is absent.
-                    _rewardAudio = InitializeAudio("TS_9", audioRequirement: AudioRequirement.Optional);
-                    _lg39B = InitializeAudio("TS_9b", audioRequirement: AudioRequirement.Optional);
+                    _rewardAudio = InitializeAudio("TS_9", requirement: AudioRequirement.Optional);
+                    _lg39B = InitializeAudio("TS_9b", requirement: AudioRequirement.Optional);
                     break;
 
                 case 1:
@@ -93,8 +93,8 @@ namespace Imagine.Activities.TesoroDeLetrasSubmarinas
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _lg311 = InitializeAudio("TS_6", audioRequirement: AudioRequirement.Optional);
-                    _lg311B = InitializeAudio("TS_6b", audioRequirement: AudioRequirement.Optional);
+                    _lg311 = InitializeAudio("TS_6", requirement: AudioRequirement.Optional);
+                    _lg311B = InitializeAudio("TS_6b", requirement: AudioRequirement.Optional);
                     StateManager.WaitFor(Delay(1000));
                     break;
 
@@ -166,7 +166,7 @@ namespace Imagine.Activities.TesoroDeLetrasSubmarinas
             // highlights its own nav button while it plays. Later runs only use _lg313.
             if (_timesThrough == 0)
             {
-                _lg37 = InitializeAudio("TS_7", audioRequirement: AudioRequirement.Optional);
+                _lg37 = InitializeAudio("TS_7", requirement: AudioRequirement.Optional);
                 _lg37.Started += (s, e) => NavBar.Highlight(NavBarButton.NextDown);
                 _lg37.Stopped += (s, e) => NavBar.Unhighlight(NavBarButton.NextDown);
 

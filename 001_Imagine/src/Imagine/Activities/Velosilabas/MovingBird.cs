@@ -93,6 +93,49 @@ public class MovingBird
             BackgroundImage.Dispose();
         }
 
+        /// <summary>
+        /// Puts a syllable on the bird. The text rides on the background as its child at the
+        /// offsets the bird was made with, and the bird counts as correct when the text is the
+        /// target syllable.
+        /// </summary>
+        public void SetForegroundText(IText foregroundText, string targetWord)
+        {
+            _foregroundImage = foregroundText;
+            IsCorrect = _foregroundImage.GetText() == targetWord;
+
+            BackgroundImage.AddChild(_foregroundImage);
+            _xForegroundOffset = _xOffset;
+            _yForegroundOffset = _yOffset;
+            _foregroundImage.Location = new Point(_xForegroundOffset, _yForegroundOffset);
+
+            if (IsCorrect)
+            {
+                _foregroundImage.Pressed += CorrectOnPressed;
+            }
+            else
+            {
+                _foregroundImage.Pressed += WrongOnPressed;
+            }
+        }
+
+        /// <summary>
+        /// Takes the syllable off the bird and readies it for the next word: the fade at the end of
+        /// a word is undone and the bird stays hidden until it is launched again.
+        /// </summary>
+        public void Reset()
+        {
+            Opacity = 1;
+            Visible(false);
+            if (_foregroundImage != null)
+            {
+                _foregroundImage.Pressed -= CorrectOnPressed;
+                _foregroundImage.Pressed -= WrongOnPressed;
+                BackgroundImage.RemoveChild(_foregroundImage);
+                _foregroundImage = null;
+            }
+            IsCorrect = false;
+        }
+
         public void StartMoving(int prevIndex)
         {
             _index = prevIndex;

@@ -11,6 +11,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Manager = Imagine.Interface.Manager;
 
 namespace Imagine.Activities.CombinacionDeSilabasPractica
 {

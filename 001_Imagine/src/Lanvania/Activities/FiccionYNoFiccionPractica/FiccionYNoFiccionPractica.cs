@@ -11,6 +11,7 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.FiccionYNoFiccionPractica
 {

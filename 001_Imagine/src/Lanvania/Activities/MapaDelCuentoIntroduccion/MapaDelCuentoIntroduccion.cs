@@ -238,7 +238,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                         EnableUserInput();
                         NavBar.EnableButton(NavBarButton.FinishNext);
                         NavBar.StartFlashing(NavBarButton.FinishNext);
-                        NavBar.LegacyShow(showStop: false);
+                        NavBar.LegacyShow();
                     }
                     break;
 
@@ -336,7 +336,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     // The scale is reapplied from the original size so the zoom always starts at
                     // 0.49. ResizeTo(1) then grows it to full size, and the zoom-out in case 5
                     // returns it to the same 0.49.
-                    _mapBox1Zoom.Resize(0.49, useOriginalPointSize: true);
+                    _mapBox1Zoom.Resize(0.49);
 
                     // Adjust Frames
                     _personajesFrameLg.Location = _framePointLg;
@@ -444,7 +444,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     _escenarioIconSm.Height = 126;
                     // Same 0.49 start scale as the other single-video boxes. Only the plot box
                     // uses 0.92.
-                    _mapBox2Zoom.Resize(0.49, useOriginalPointSize: true);
+                    _mapBox2Zoom.Resize(0.49);
 
                     // Adjust Frames
                     _escenarioFrameLg.Location = _framePointLg;
@@ -543,7 +543,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     // Hide All Icons/VOs
                     _problemaVideo.Opacity = 0;
                     _problemaIconSm.Opacity = 0;
-                    _mapBox3Zoom.Resize(0.49, useOriginalPointSize: true);
+                    _mapBox3Zoom.Resize(0.49);
                     _problemaIconSm.Width = 124;
                     _problemaIconSm.Height = 126;
 
@@ -707,7 +707,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     _tramaIconEndLg.Opacity = 0;
                     // The plot box zooms from 0.92, not 0.49, and moves to (313,66) rather than
                     // (233,66).
-                    _mapBox4Zoom.Resize(0.92, useOriginalPointSize: true);
+                    _mapBox4Zoom.Resize(0.92);
 
                     // Then Zoom In
                     _mapBox4Zoom.Disable();
@@ -875,7 +875,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     _solucionIconSm.Opacity = 0;
                     // The solution box zooms from 0.49 and lands at (600,118), with its video and
                     // icon at (627,178).
-                    _mapBox5Zoom.Resize(0.49, useOriginalPointSize: true);
+                    _mapBox5Zoom.Resize(0.49);
                     _solucionIconSm.Width = 124;
                     _solucionIconSm.Height = 126;
 
@@ -979,7 +979,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     EnableUserInput();
                     NavBar.EnableButton(NavBarButton.FinishNext);
                     NavBar.StartFlashing(NavBarButton.FinishNext);
-                    NavBar.LegacyShow(showStop: false);
+                    NavBar.LegacyShow();
                     break;
 
                 default:
@@ -1085,18 +1085,18 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
             _mapBox5Zoom.HighlightSprite.ZIndex = Layer4;
 
             // resize zoom gfx
-            _mapBox1Zoom.Resize(0.49, useOriginalPointSize: true);
-            _mapBox2Zoom.Resize(0.49, useOriginalPointSize: true);
-            _mapBox3Zoom.Resize(0.49, useOriginalPointSize: true);
-            _mapBox4Zoom.Resize(0.92, useOriginalPointSize: true);
-            _mapBox5Zoom.Resize(0.49, useOriginalPointSize: true);
+            _mapBox1Zoom.Resize(0.49);
+            _mapBox2Zoom.Resize(0.49);
+            _mapBox3Zoom.Resize(0.49);
+            _mapBox4Zoom.Resize(0.92);
+            _mapBox5Zoom.Resize(0.49);
 
             // resize highlight zooms
-            _mapBox1Zoom.HighlightSprite.Resize(0.49, useOriginalPointSize: true);
-            _mapBox2Zoom.HighlightSprite.Resize(0.49, useOriginalPointSize: true);
-            _mapBox3Zoom.HighlightSprite.Resize(0.49, useOriginalPointSize: true);
-            _mapBox4Zoom.HighlightSprite.Resize(0.92, useOriginalPointSize: true);
-            _mapBox5Zoom.HighlightSprite.Resize(0.49, useOriginalPointSize: true);
+            _mapBox1Zoom.HighlightSprite.Resize(0.49);
+            _mapBox2Zoom.HighlightSprite.Resize(0.49);
+            _mapBox3Zoom.HighlightSprite.Resize(0.49);
+            _mapBox4Zoom.HighlightSprite.Resize(0.92);
+            _mapBox5Zoom.HighlightSprite.Resize(0.49);
 
             // hide all zoom graphics
             _mapBox1Zoom.Opacity = 0.01;

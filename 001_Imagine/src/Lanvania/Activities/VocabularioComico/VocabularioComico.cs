@@ -6,6 +6,7 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Imagine.Activities;
-using Imagine.Activities.ProgressTimer;
-using Imagine.Activities.SpanishReward;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Manager;

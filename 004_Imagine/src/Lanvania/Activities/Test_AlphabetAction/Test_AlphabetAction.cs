@@ -4,8 +4,6 @@ using QuaviTix;
 using Imagine.Interface.Framework;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Graphics;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Assets;
 using Imagine.Automation.Interface;
@@ -107,7 +105,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 						else
 						{
 							// Select an answer the is INcorrect should produce logged error
-							_automation.Controller.ClickOnSprite(base.test_wordLetters[0] as IVisibleComponent, true);
+							_automation.Controller.ClickOnSprite(base.test_wordLetters[0], true);
 							// In Incorrect mode, the first letter clicked here counts as the wrong
 							// pick that must come before any correct answer.
 							if (_automation.TestMode == TestModes.Incorrect)
@@ -227,11 +225,11 @@ namespace Imagine.Activities.Test_AlphabetAction
 						}
 						else if (_incorrectIndexes.Count > 0)
 						{
-							_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_wordLetters[_incorrectIndexes[0]]);
+							_automation.Controller.ClickOnSprite(base.test_wordLetters[_incorrectIndexes[0]]);
 						}
 						else
 						{
-							_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_wordLetters[correctLetterIndexNumber]);
+							_automation.Controller.ClickOnSprite(base.test_wordLetters[correctLetterIndexNumber]);
 						}
 						break;
 				}
@@ -277,7 +275,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 						}
 						else
 						{
-							_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_arrowBtn);
+							_automation.Controller.ClickOnSprite(base.test_arrowBtn);
 						}
 						break;
 				}
@@ -348,7 +346,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 							}
 							else
 							{
-								_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_graphics[base.test_currword]);
+								_automation.Controller.ClickOnSprite(base.test_graphics[base.test_currword]);
 							}
 						}
 						else if (_automation.TestMode == TestModes.Correct)
@@ -359,7 +357,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 							}
 							else
 							{
-								_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_wordLetters[correctLetterIndexNumber]);
+								_automation.Controller.ClickOnSprite(base.test_wordLetters[correctLetterIndexNumber]);
 							}
 						}
 						else
@@ -373,7 +371,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 							}
 							else
 							{
-								_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_wordLetters[_incorrectIndexes[0]]);
+								_automation.Controller.ClickOnSprite(base.test_wordLetters[_incorrectIndexes[0]]);
 							}
 						}
 						break;
@@ -432,7 +430,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 							}
 							else
 							{
-								_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_checkBtn);
+								_automation.Controller.ClickOnSprite(base.test_checkBtn);
 							}
 						}
 						else
@@ -525,7 +523,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 		public void startDrawingPoint()
 		{
 			// The trace starts where the click landed and ends at the shape's Location.
-			_startingPoint = _automation.Controller.ClickOnSprite((IVisibleComponent)base.test_drawShape);
+			_startingPoint = _automation.Controller.ClickOnSprite(base.test_drawShape);
 			_endingPoint = ((IVisibleComponent)base.test_drawShape).Location;
 		}
 		#endregion
@@ -558,12 +556,12 @@ namespace Imagine.Activities.Test_AlphabetAction
 						_automation.State = (int)ActivityStates.EverythingCleared;
 					}
 					else
-						_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_cancelBtn);
+						_automation.Controller.ClickOnSprite(base.test_cancelBtn);
 					break;
 				case (int)ActivityStates.EverythingCleared:
 					// The press is offset by 149 by 210 from the shape, so the redrawn stroke
 					// starts away from the centre it walks to.
-					_startingPoint = _automation.Controller.ClickOnSprite((IVisibleComponent)base.test_drawShape, false, xoffset: 149f, yoffset: 210f);
+					_startingPoint = _automation.Controller.ClickOnSprite(base.test_drawShape, false, xoffset: 149f, yoffset: 210f);
 					_endingPoint = _automation.Controller.GetCenterPoint(base.test_drawShape);
 					_automation.State = (int)ActivityStates.StartingPointDefined;
 					break;
@@ -582,7 +580,7 @@ namespace Imagine.Activities.Test_AlphabetAction
 					}
 					else
 					{
-						_automation.Controller.ClickOnSprite((IVisibleComponent)base.test_checkBtn);
+						_automation.Controller.ClickOnSprite(base.test_checkBtn);
 					}
 					break;
 			}

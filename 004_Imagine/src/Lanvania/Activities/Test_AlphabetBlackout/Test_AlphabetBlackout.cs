@@ -4,7 +4,6 @@ using Imagine.Automation.Interface;
 using Imagine.Interface.Assets;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Automation;
 using Imagine.Interface.Primitives;
 

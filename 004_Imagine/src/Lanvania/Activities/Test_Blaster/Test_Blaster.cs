@@ -1,6 +1,5 @@
 using Imagine.Activities.Blaster;
 using Imagine.Automation;
-using Imagine.Automation.Triggers;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;

@@ -1,6 +1,5 @@
 using Imagine.Activities.BouncyBlends;
 using Imagine.Automation;
-using Imagine.Automation.Triggers;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.CopyMatch;
 using Imagine.Activities.FigurativeFinds;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
@@ -166,7 +165,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                     // again while a press is held is never attempted.
                     case 9:
                         if (_automation.Controller.IsProcessingClick)
-                            _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
                         else
                         {
                             // Read to Me is pressed once per passage, and only in DEMO mode.
@@ -181,7 +180,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                         break;
                     case 11:
                         if (_automation.Controller.IsProcessingClick)
-                            _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
                         else
                         {
                             _automation.Controller.ClickOnSprite(test_check);
@@ -245,7 +244,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                                 if (_debug)
                                     _logger.Info("@@@@@@@@ INFO @@@@@@@@ - Release Mouse Button");
 
-                                _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
 
                                 // GUI mode steps the offset by 5 and headless mode by 1. These
                                 // follow the base values set by ResetOffsets for each mode.
@@ -393,7 +392,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                     case 5:
                         if (_automation.Controller.IsProcessingClick)
                         {
-                            _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
                         }
                         else
                         {
@@ -547,7 +546,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                                 if (_debug)
                                     _logger.Info("@@@@@@@@ INFO @@@@@@@@ - Release Mouse Button");
 
-                                _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
                                 _sentenceSelected = false;
 
                                 if (_automationDetector.IsGUIMode)
@@ -675,7 +674,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
                             // on the piece. Steps are 10 in GUI mode and 2 in headless mode.
                             if (test_picPieces.Count < _picCount || (_dateTime.Now - _startTime).TotalMilliseconds > WaitTimeBeforeAction)
                             {
-                                _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                                _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
 
                                 if (_automationDetector.IsGUIMode)
                                 {
@@ -758,7 +757,7 @@ namespace Imagine.Activities.Test_FigurativeFinds
 
                     case 5:
                         if (_automation.Controller.IsProcessingClick)
-                            _automation.Controller.ReleaseMouseButton(Constants.Mouse.LeftButton);
+                            _automation.Controller.ReleaseMouseButton(MouseButtons.LeftButton);
                         else
                         {
                             if (!_pressingArrowsCompleted)

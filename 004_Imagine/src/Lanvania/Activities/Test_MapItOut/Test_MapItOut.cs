@@ -5,7 +5,6 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
-using Imagine.Interface.Sound;
 using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.Test_MapItOut

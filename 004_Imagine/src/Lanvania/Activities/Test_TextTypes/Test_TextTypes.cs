@@ -1,10 +1,6 @@
 using System;
-using Imagine.Activities.ClosedCaptioning;
-using Imagine.Activities.LittleBookLayout;
-using Imagine.Activities._Common.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Activities.Common;
 using Imagine.Automation.Interface;
 using Imagine.Interface.Presets;
 using Imagine.Interface.Attributes;
@@ -54,7 +50,7 @@ namespace Imagine.Activities.Test_TextTypes
             // Setup must run before State and setFlow, because both write into the automation
             // object that this call prepares.
             _automation.SetupAutomation(this, true);
-            _automation.State = AutomationState.Start;
+            _automation.State = (int)AutomationState.Start;
             _dateTime = datetime;
             // The expected flow has to be built before any state method runs, since each Start
             // interaction is checked against it by VerifyFlow.
@@ -121,11 +117,11 @@ namespace Imagine.Activities.Test_TextTypes
                             {
                                 _logger.Warning(string.Format("   ~~~~~~~~~~ Dataset: ({0}), answer incorrectly ~~~~~~~~~~ ", DataSet));
                             }
-                            _automation.State = AutomationState.WrongAnswer;
+                            _automation.State = (int)AutomationState.WrongAnswer;
                         }
                         else
                         {
-                            _automation.State = AutomationState.DataSetQuestion;
+                            _automation.State = (int)AutomationState.DataSetQuestion;
                         }
                         break;
                 }
@@ -474,7 +470,7 @@ namespace Imagine.Activities.Test_TextTypes
                         // Picks the literature shelf on the second pass or in DataSetQuestion
                         // mode, and the informational shelf otherwise.
                         if (_testPass == 2) clickSomethingNow(test_litShelf);
-                        else if (_automation.State == AutomationState.DataSetQuestion) clickSomethingNow(test_litShelf);
+                        else if (_automation.State == (int)AutomationState.DataSetQuestion) clickSomethingNow(test_litShelf);
                         else clickSomethingNow(test_infoShelf);
                         break;
                 }
@@ -575,7 +571,7 @@ namespace Imagine.Activities.Test_TextTypes
                             {
                                 clickSomethingNow(test_litShelf);
                                 _testPass = 2;
-                                _automation.State = AutomationState.WrongAnswer; 
+                                _automation.State = (int)AutomationState.WrongAnswer; 
                             }
                             else clickSomethingNow(test_infoShelf);
 

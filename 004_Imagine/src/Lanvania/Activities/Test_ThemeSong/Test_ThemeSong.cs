@@ -1,12 +1,7 @@
-using Imagine.Activities.Notes;
-using Imagine.Activities.ClosedCaptioning;
-using Imagine.Activities._Common.Media;
-using Imagine.Activities.Common;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Media;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Presets;
-using Imagine.Interface.Analytics;
 using Imagine.Interface.Primitives;
 using Imagine.Automation.Interface;
 

@@ -4,7 +4,6 @@ using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Tools;

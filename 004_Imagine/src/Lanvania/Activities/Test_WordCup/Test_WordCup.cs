@@ -16,7 +16,6 @@ using ActivityState = Imagine.Activities3D.WordCup3D.WordCup3DActivityState;
 using Imagine.Activities.WordCup;
 using Imagine.Interface.Profiler;
 using UnityEngine;
-using Font = QuaviTix.Font;
 using Gender = Imagine.Interface.Types.Gender;
 using Rect = QuaviTix.Rect;
 using Resources = Imagine.Interface.Static.Resources;

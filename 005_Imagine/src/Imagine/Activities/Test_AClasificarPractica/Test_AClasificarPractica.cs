@@ -5,7 +5,6 @@ using Imagine.Automation.Interface;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Input;
 using Imagine.Interface.Primitives;
 
 namespace Imagine.Activities.Test_AClasificarPractica

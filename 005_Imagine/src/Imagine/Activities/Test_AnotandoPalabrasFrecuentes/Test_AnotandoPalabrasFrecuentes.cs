@@ -8,8 +8,6 @@ namespace Imagine.Activities.Test_AnotandoPalabrasFrecuentes
     using Imagine.Interface.Animations.Movements;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Components;
-    using Imagine.Interface.Component.Sound;
-    using Imagine.Interface.Collision;
     using Imagine.Interface.DataTypes;
     using Imagine.Interface.Framework;
     using Imagine.Interface.Primitives;

@@ -2,7 +2,6 @@ namespace Imagine.Activities.Test_CombinacionDeSilabasPractica
 {
     using CombinacionDeSilabasPractica;
 
-    using Framework.Debugging;
 
     using Imagine.Automation;
     using Imagine.Automation.Interface;
@@ -616,7 +615,7 @@ namespace Imagine.Activities.Test_CombinacionDeSilabasPractica
                     // The grab point is offset inside the sprite by 0.1 of the sprite's X location
                     // across and half its height down. ClickOnSprite returns that point, which
                     // becomes the start of the walk.
-                    _startingPoint = _automation.Controller.ClickOnSprite(carToDrag, false, 0, carToDrag.Location.X * 0.1f, carToDrag.Height * .5f);
+                    _startingPoint = _automation.Controller.ClickOnSprite(carToDrag, false, 0, (float)(carToDrag.Location.X * 0.1f), (float)(carToDrag.Height * .5f));
                     _automation.State++;
                     break;
                 case 1:

@@ -5,7 +5,6 @@ using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Cursors;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Localization;
@@ -13,9 +12,7 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Recording;
 using Imagine.Interface.Sprites;
 using Imagine.Activities;
-using Imagine.Activities.Common;
 using Imagine.Interface.Framework;
-using Imagine.Automation.Base;
 
 namespace Imagine.Activities.Test_CombinacionDeSonidosPractica
 {
@@ -636,7 +633,7 @@ namespace Imagine.Activities.Test_CombinacionDeSonidosPractica
                     // The press point is offset from the sprite by 10% of its X location and half
                     // of its height, and that point becomes the start of the walk.
                     _startingPoint = _automation.Controller.ClickOnSprite(carToDrag, false, 0,
-                                                    carToDrag.Location.X * 0.1f, carToDrag.Height * 0.5f);
+                                                    (float)(carToDrag.Location.X * 0.1f), (float)(carToDrag.Height * 0.5f));
                     _automation.State++;
                     break;
 

@@ -4,20 +4,15 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Activities;
-using Imagine.Activities.Espanol;
 using Imagine.Automation;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Space;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using Imagine.Interface.UI;
-using Imagine.Interface.Utilities;
 using UnityEngine;
-using BaseState = Imagine.Activities.Espanol.BaseState;
-using State = Imagine.Activities.Espanol.State3D;
 
 namespace Imagine.Activities.Test_ConectandoLaLectura
 {
@@ -79,7 +74,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #region States
 
         #region Intro
-        [StateAttribute(INTRO_STATE)]
+        [StateAttribute(Intro)]
         public void Intro_State()
         {
             // After the automation has decided to end, each state skips its own logic and only
@@ -99,7 +94,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.Intro_State();
+                    base.IntroState();
                     // Facade end
                 }
                 catch (Exception e)
@@ -142,7 +137,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #endregion
 
         #region Question
-        [StateAttribute(QUESTION_STATE)]
+        [StateAttribute(Question)]
         public void Question_State()
         {
             if (_automation.CheckToEndActivity())
@@ -157,7 +152,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.Question_State();
+                    base.QuestionState();
                     // Facade end
                 }
                 catch (Exception e)
@@ -232,7 +227,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #endregion
 
         #region Correct
-        [StateAttribute(CORRECT_STATE)]
+        [StateAttribute(Correct)]
         public void Correct_State()
         {
             if (_automation.CheckToEndActivity())
@@ -247,7 +242,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.Correct_State();
+                    base.CorrectState();
                     // Facade end
                 }
                 catch (Exception e)
@@ -285,7 +280,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #endregion
 
         #region First incorrect
-        [StateAttribute(FIRSTINCORRECT_STATE)]
+        [StateAttribute(FirstIncorrect)]
         public void FirstIncorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -300,7 +295,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.FirstIncorrect_State();
+                    base.FirstIncorrectState();
                     // Facade end
                 }
                 catch (Exception e)
@@ -371,7 +366,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #endregion
 
         #region Second Incorrect
-        [StateAttribute(SECONDINCORRECT_STATE)]
+        [StateAttribute(SecondIncorrect)]
         public void SecondIncorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -386,7 +381,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.SecondIncorrect_State();
+                    base.SecondIncorrectState();
                     // Facade end
                 }
                 catch (Exception e)
@@ -434,7 +429,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
         #endregion
 
         #region Reward
-        [StateAttribute(REWARD_STATE)]
+        [StateAttribute(Reward)]
         public void Reward_State()
         {
             if (_automation.CheckToEndActivity())
@@ -449,7 +444,7 @@ namespace Imagine.Activities.Test_ConectandoLaLectura
                 try
                 {
                     // Facade start
-                    base.Reward_State();
+                    base.RewardState();
                     // Facade end
                 }
                 catch (Exception e)

@@ -6,6 +6,7 @@ using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
+using Static = Imagine.Interface.Static;
 
 namespace Imagine.Activities.Test_FiccionYNoFiccionIntroduccion
 {

@@ -21,7 +21,7 @@ namespace Imagine.Activities.Test_FiccionYNoFiccionPrueba
     [AutomationModeAttribute(TestModes.FirstIncorrectRestCorrect, 1, true)]
     [AutomationModeAttribute(TestModes.AllCorrect, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.AllIncorrect, Language.Spanish, true)]
-    public class Test_FiccionYNoFiccionPrueba : FiccionYNoFiccionPrueba.FiccionYNoFiccionPrueba
+    public partial class Test_FiccionYNoFiccionPrueba : FiccionYNoFiccionPrueba.FiccionYNoFiccionPrueba
     {
         /// <summary>
         /// Starts at -1 so that no interaction branch matches until a state handler has read the

@@ -21,7 +21,7 @@ namespace Imagine.Activities.Test_FrasesDeLugarIntroduccion
     [AutomationModeAttribute(TestModes.FirstCorrectRestIncorrect, 1, true)]
     [AutomationModeAttribute(TestModes.AllCorrect, Language.Spanish, true)]
     [AutomationModeAttribute(TestModes.AllIncorrect, Language.Spanish, true)]
-    public class Test_FrasesDeLugarIntroduccion : FrasesDeLugarIntroduccion.FrasesDeLugarIntroduccion
+    public partial class Test_FrasesDeLugarIntroduccion : FrasesDeLugarIntroduccion.FrasesDeLugarIntroduccion
     {
         /// <summary>
         /// Stays at -1 until a state handler reads the current interaction from the StateManager.

@@ -5,7 +5,6 @@ using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;
 using Imagine.Interface.Attributes;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;

@@ -4,16 +4,10 @@ using Imagine.Interface;
 using Imagine.Automation;
 using Imagine.Interface.Framework;
 using Imagine.Interface.UI;
-using Imagine.XDocumentImplimentation;
 using QuaviTix;
 using Imagine.Automation.Interface;
 using Imagine.Interface.Sprites;
-using Imagine.Sprites2D.Primitives;
-using Imagine.Sprites2D.Types;
 using Imagine.Interface.Attributes;
-using Imagine.Sprites3D.Primitives;
-using Imagine.Sprites3D.Types;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 

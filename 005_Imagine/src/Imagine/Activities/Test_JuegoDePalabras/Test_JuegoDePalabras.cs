@@ -6,6 +6,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Factory;
+using Imagine.Automation.Extensions;
 
 namespace Imagine.Activities.Test_JuegoDePalabras
 {

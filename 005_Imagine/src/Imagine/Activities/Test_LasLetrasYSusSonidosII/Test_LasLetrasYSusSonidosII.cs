@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Espanol;
 using Imagine.Automation;
 using QuaviTix;
 using Imagine.Interface.Attributes;

@@ -14,7 +14,6 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Listen
   using Imagine.Interface.Primitives;
   using Imagine.Interface.Sprites;
   using Imagine.Interface.UI;
-  using Imagine.Interface.Utilities;
   using Imagine.Automation;
   using Imagine.Activities.MisPrimerosLibritos;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Activities.MisPrimerosLibritos;
-using Imagine.Activities.Sprites.Group.AudioRecord;
 using Imagine.Automation;
 using QuaviTix;
 using Imagine.Interface.Enum;

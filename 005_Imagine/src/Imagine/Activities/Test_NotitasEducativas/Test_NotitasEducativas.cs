@@ -1,5 +1,4 @@
 using System;
-using Imagine.Activities.Sprites.Base;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Imagine.Concepts;
 using Imagine.Activities.OrdenandoLaLectura;
 using Imagine.Interface.Framework;
 using Imagine.Automation;
 using Imagine.Interface.Attributes;
-using Imagine.Sprites;
 using Imagine.Interface.Sprites;
 using QuaviTix;
 using UnityEngine;
@@ -18,7 +16,7 @@ namespace Imagine.Activities.Test_OrdenandoLaLectura
     [AutomationModeAttribute(TestModes.Abbreviated, Language.English, true)]
     [AutomationModeAttribute(TestModes.Random, Language.English, true)]
     [AutomationActivityTest]
-    public class Test_OrdenandoLaLectura : OrdenandoLaLectura.OrdenandoLaLectura
+    public partial class Test_OrdenandoLaLectura : OrdenandoLaLectura.OrdenandoLaLectura
     {
         #region Regular Variables
 

@@ -58,14 +58,14 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             _automation.State = 0; // after SplashScreen
 
             //////////////  1. Status Flow //////////////
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.SplashscreenState), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.IntroState), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.KarateKidAnim1State), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.CorrectPlankAnswerState), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.KarateKidAnim2State), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.AddIconsState), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.CorrectIconAnswerState), false);
-            _automation.Flow.Add(string.Format("{0}.0", StateManager.EndState), false);
+            _automation.Flow.Add(string.Format("{0}.0", SplashScreen), false);
+            _automation.Flow.Add(string.Format("{0}.0", Intro), false);
+            _automation.Flow.Add(string.Format("{0}.0", KarateKidAnim1), false);
+            _automation.Flow.Add(string.Format("{0}.0", Correct), false);
+            _automation.Flow.Add(string.Format("{0}.0", KarateKidAnim2), false);
+            _automation.Flow.Add(string.Format("{0}.0", PutPictures), false);
+            _automation.Flow.Add(string.Format("{0}.0", IconCorrect), false);
+            _automation.Flow.Add(string.Format("{0}.0", EndofActivity), false);
             // States 100 and 101 are the place-into-position states handled further down by
             // SetIntoPlace_State and SetIconIntoPlace_State.
             _automation.Flow.Add(string.Format("{0}.0", 100), false);
@@ -76,14 +76,14 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             // are not in the flow list.
             if (_automation.TestMode == TestModes.PositiveFail || _automation.TestMode == TestModes.PositiveFail3D)
             {
-                _automation.Flow.Add(string.Format("{0}.0", StateManager.InCorrectPlankAnswerState), false);
-                _automation.Flow.Add(string.Format("{0}.0", StateManager.InCorrectIconAnswerState), false);
+                _automation.Flow.Add(string.Format("{0}.0", Incorrect), false);
+                _automation.Flow.Add(string.Format("{0}.0", IconIncorrect), false);
             }
 
 
         }
         #region Pre_Activity
-        [State(StateManager.SplashscreenState)]
+        [State(SplashScreen)]
         public void SplashScreen_State()
         {
 
@@ -129,7 +129,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             }
         }
 
-        [State(StateManager.IntroState)]
+        [State(Intro)]
         public void Intro_State()
         {
             if (_automation.CheckToEndActivity())
@@ -169,7 +169,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
         #endregion
         #region Repertoire
         // Interactive state with an interaction
-        [State(StateManager.KarateKidAnim1State)]
+        [State(KarateKidAnim1)]
         public void KarateKidAnim1_State()
         {
             if (_automation.CheckToEndActivity())
@@ -235,7 +235,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
         }
 
         // Click To Continue/Fail State
-        [State(StateManager.CorrectPlankAnswerState)]
+        [State(Correct)]
         public void Correct_State()
         {
             if (_automation.CheckToEndActivity())
@@ -286,7 +286,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
         }
 
         // Click To Continue/Fail State
-        [State(StateManager.InCorrectPlankAnswerState)]
+        [State(Incorrect)]
         public void Incorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -337,7 +337,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             }
         }
 
-        [State(StateManager.KarateKidAnim2State)]
+        [State(KarateKidAnim2)]
         public void KarateKidAnim2_State()
         {
             if (_automation.CheckToEndActivity())
@@ -381,7 +381,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             }
         }
 
-        [State(StateManager.AddIconsState)]
+        [State(PutPictures)]
         public void AddIcons_State()
         {
             if (_automation.CheckToEndActivity())
@@ -423,7 +423,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             }
         }
 
-        [State(StateManager.CorrectIconAnswerState)]
+        [State(IconCorrect)]
         public void IconCorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -471,7 +471,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
             }
         }
 
-        [State(StateManager.InCorrectIconAnswerState)]
+        [State(IconIncorrect)]
         public void IconIncorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -524,7 +524,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasIntroduccion
         #region FinishActivity
 
         // END State
-        [State(StateManager.EndState)]
+        [State(EndofActivity)]
         public void End_State()
         {
 

@@ -41,7 +41,7 @@ namespace Imagine.Activities.Test_PalabrasCompuestasPractica
 			// Automation must be set up and given its initial state before the flow keys are
 			// registered below.
 			this._automation.SetupAutomation(this, true);
-			this._automation.State = State.S0;
+			this._automation.State = 0;
 			
 			// Expected step order, one key per state as "state.interaction" (state 1 gives "1.0").
 			// Each starts false and is expected to be marked by VerifyFlow when that state reaches

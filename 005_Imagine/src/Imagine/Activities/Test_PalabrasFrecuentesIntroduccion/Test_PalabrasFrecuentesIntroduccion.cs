@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Espanol;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
 using QuaviTix;

@@ -10,7 +10,6 @@ using UnityEngine;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Espanol;
-using Imagine.Espanol3D;
 using Imagine.Automation;
 using Imagine.Interface.UI;
 using Imagine.Interface.Sprites;

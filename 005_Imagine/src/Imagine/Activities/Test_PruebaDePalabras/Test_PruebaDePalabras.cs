@@ -19,7 +19,7 @@ namespace Imagine.Activities.Test_PruebaDePalabras
 	[AutomationMode(TestModes.IndividualInstruction_AllIncorrect)]
 	[AutomationMode(TestModes.RandomPerformance)]
 
-	public class Test_PruebaDePalabras : PruebaDePalabras.PruebaDePalabras
+	public partial class Test_PruebaDePalabras : PruebaDePalabras.PruebaDePalabras
 	{
 		private const string DEFAULT = "true";
 		private readonly IAutomation _automation;

@@ -1,7 +1,6 @@
 using Imagine.Activities.ReboteDeSilabas;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Test.Common;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;

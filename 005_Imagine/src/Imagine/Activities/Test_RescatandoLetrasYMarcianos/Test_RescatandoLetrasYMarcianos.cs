@@ -1,7 +1,6 @@
 using Imagine.Activities.FreeTheAliens;
 using Imagine.Activities.RescatandoLetrasYMarcianos;
 using Imagine.Automation;
-using Imagine.Automation.Test.Common;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;

@@ -17,7 +17,7 @@ namespace Imagine.Activities.Test_RimasIntroduccion
     [AutomationModeAttribute(TestModes.Interface,Language.English, true)]
     [AutomationModeAttribute(TestModes.Regression,Language.English, true)]
     [AutomationModeAttribute(TestModes.Stress,1, false)]
-    public class Test_RimasIntroduccion : RimasIntroduccion.RimasIntroduccion
+    public partial class Test_RimasIntroduccion : RimasIntroduccion.RimasIntroduccion
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

@@ -20,7 +20,7 @@ namespace Imagine.Activities.Test_RimasPractica
     [AutomationModeAttribute(TestModes.Interface,Language.English, true)]
     [AutomationModeAttribute(TestModes.Stress,1, false)]
     [AutomationModeAttribute(TestModes.Regression,Language.English, true)]
-    public class Test_RimasPractica : RimasPractica.RimasPractica
+    public partial class Test_RimasPractica : RimasPractica.RimasPractica
     {
         private readonly IAutomation _automation;
         private readonly IAutomationDetector _automationDetector;

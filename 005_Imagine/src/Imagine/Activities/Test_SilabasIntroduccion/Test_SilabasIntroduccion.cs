@@ -577,7 +577,7 @@ namespace Imagine.Activities.Test_SilabasIntroduccion
 
             if (_automation.Controller.IsMouseButtonPressed(MouseButton.Left))
             {
-                _automation.Controller.ReleaseMouseButton(true);
+                _automation.Controller.ReleaseMouseButton(0, true);
                 return;
             }
             else
@@ -621,7 +621,7 @@ namespace Imagine.Activities.Test_SilabasIntroduccion
                             else
                                 _incorrectCount++;
 
-                            _automation.Controller.ReleaseMouseButton(true);
+                            _automation.Controller.ReleaseMouseButton(0, true);
                             return;
 
                         }
@@ -670,7 +670,7 @@ namespace Imagine.Activities.Test_SilabasIntroduccion
                         {
 
                             _automation.State++;
-                            _automation.Controller.ReleaseMouseButton(true);
+                            _automation.Controller.ReleaseMouseButton(0, true);
                             return;
 
                         }

@@ -5,12 +5,10 @@ using Imagine.Activities.SilabasMusicales;
 using Imagine.Interface.Activities;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
-using Imagine.Interface.Graphics;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using UnityEngine;
-using KeyCode = Imagine.Interface.TextInput.KeyCode;
 using Imagine.Automation.Interface;
 
 namespace Imagine.Activities.Test_SilabasMusicales

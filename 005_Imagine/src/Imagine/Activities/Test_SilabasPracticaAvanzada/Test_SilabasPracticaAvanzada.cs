@@ -1,7 +1,6 @@
 using Imagine.Activities;
 using Imagine.Activities.SilabasPracticaAvanzada;
 using Imagine.Automation;
-using Imagine.Automation.Connection;
 using Imagine.Automation.Interface;
 using QuaviTix;
 using Imagine.Interface;

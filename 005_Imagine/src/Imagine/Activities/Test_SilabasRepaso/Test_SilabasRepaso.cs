@@ -26,7 +26,7 @@ namespace Imagine.Activities.Test_SilabasRepaso
     [AutomationMode(TestModes.Test4, Language.ES)]
     [AutomationMode(TestModes.Test5, 1, Language.EN, true)]
 
-    public class Test_SilabasRepaso : global::Imagine.Activities.SilabasRepaso.SilabasRepaso
+    public partial class Test_SilabasRepaso : global::Imagine.Activities.SilabasRepaso.SilabasRepaso
     {
         readonly IAutomation _automation;
         readonly IAutomationDetector _automationDetector;

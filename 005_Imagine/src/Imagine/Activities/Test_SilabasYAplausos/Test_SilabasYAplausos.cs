@@ -20,7 +20,7 @@ namespace Imagine.Activities.Test_SilabasYAplausos
     [AutomationMode(TestModes.Default, Language.ES)]
     [AutomationMode(TestModes.Test3, 1, true)]
 
-    public class Test_SilabasYAplausos : global::Imagine.Activities.SilabasYAplausos.SilabasYAplausos
+    public partial class Test_SilabasYAplausos : global::Imagine.Activities.SilabasYAplausos.SilabasYAplausos
     {
         private readonly IAutomation _automation;
         private readonly ILogger _logger;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Imagine.Automation;
-using Imagine.Automation.Utilities;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;

@@ -260,7 +260,7 @@ namespace Imagine.Activities.Test_Velosilabas
                                     break;
                                 case 1:
                                     // DataSet may be null, in which case it is logged as empty.
-                                    _logger.Info("Final result: " + _passed + ", TestMode: " + _automation.TestMode + ", Dataset: " + (DataSet ?? ""));
+                                    _logger.Info("Final result: " + _passed + ", TestMode: " + _automation.TestMode + ", Dataset: " + DataSet);
                                     _automation.State++;
                                     break;
                                 case 2:

@@ -5,7 +5,6 @@ using Imagine.Automation;
 using Imagine.Interface.Static;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Factory;
-using Imagine.Sprites;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Activities;

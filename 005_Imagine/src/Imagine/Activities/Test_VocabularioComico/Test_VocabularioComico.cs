@@ -3,7 +3,6 @@ using Imagine.Activities.VocabularioComico;
 using Imagine.Automation;
 using Imagine.Interface.Static;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Audio;
 using Imagine.Interface.UI;
 using Imagine.Interface.Data;
 using Imagine.Interface.Framework;

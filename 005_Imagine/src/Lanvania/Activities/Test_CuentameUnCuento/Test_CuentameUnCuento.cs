@@ -14,7 +14,6 @@ using System.Text.RegularExpressions;
 using Imagine.Activities.Book.Events;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.TestResults.Enum;
-using Imagine.Interface.Input;
 using Imagine.Activities.CuentameUnCuento;
 
 namespace Imagine.Activities.Test_CuentameUnCuento
@@ -83,7 +82,7 @@ namespace Imagine.Activities.Test_CuentameUnCuento
             _automation = auto;
             _logger = dependencies.Logger;
 
-            _automation.SetupAutomation(this, allowWordClicks: true);
+            _automation.SetupAutomation(this, true);
 
             // The expected state order checked by VerifyFlow, written as "state.interaction".
             _automation.Flow.Add(string.Format("{0}.{1}", 1, 0)); // SETUP INTRO PAGE
@@ -625,9 +624,9 @@ namespace Imagine.Activities.Test_CuentameUnCuento
                             // is pressed so that the story plays once more without word clicks.
                             if (!PlayAgainDone)
                             {
-                                bool? isShowing = NavBar.IsShowing;
+                                bool? isNavBarShowing = NavBar.IsShowing;
 
-                                if (isShowing == true)
+                                if (isNavBarShowing == true)
                                 {
                                     _logger.Info("Pressing the MoveOn Button to play story again!");
                                     PlayAgainDone = true;

@@ -4,16 +4,13 @@ using Imagine.Activities.MapaDelCuentoPractica;
 using Imagine.Activities.Test_MapaDelCuentoPractica;
 using Imagine.Automation;
 using Imagine.Automation.Interface;
-using Imagine.Automation.Interface.Sprites;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Utilities;
 using UnityEngine;
-using Debug = Imagine.Interface.Framework.Debug;
 
 // 2013-02-15 Test automation was crashing out at exit by having class namespace same as main class (webplayer only)
 namespace Imagine.Activities.Test_MapaDelCuentoPractica
@@ -620,13 +617,13 @@ namespace Imagine.Activities.Test_MapaDelCuentoPractica
                         }
 
                         // Add new expected states for the possibility of reporting incorrect answers.
-                        if (!_automation.Flow.ContainsKey(String.Format("{0}.0", (int)StateManager.States.FirstIncorrect_State)))
+                        if (!_automation.Flow.ContainsKey(String.Format("{0}.0", (int)FirstIncorrect)))
                         {
                             // Both incorrect states are added together under a single key check,
                             // so a second wrong answer does not try to add duplicate keys, which
                             // Dictionary.Add would reject with an exception.
-                            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.FirstIncorrect_State), false);
-                            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.SecondIncorrect_State), false);
+                            _automation.Flow.Add(String.Format("{0}.0", (int)FirstIncorrect), false);
+                            _automation.Flow.Add(String.Format("{0}.0", (int)SecondIncorrect), false);
                         }
                         // Cleared here so the Correct state handler treats reaching Correct after
                         // this pick as a test failure.
@@ -689,11 +686,11 @@ namespace Imagine.Activities.Test_MapaDelCuentoPractica
                         }
 
                         // Add new expected state for the possibility of reporting incorrect answers.
-                        if (!_automation.Flow.ContainsKey(String.Format("{0}.0", (int)StateManager.States.TramaIncorrect_State)))
+                        if (!_automation.Flow.ContainsKey(String.Format("{0}.0", (int)TramaIncorrect)))
                         {
                             // Only TramaIncorrect_State is added here; the key check keeps
                             // repeated wrong drops from adding it twice.
-                            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.TramaIncorrect_State), false);
+                            _automation.Flow.Add(String.Format("{0}.0", (int)TramaIncorrect), false);
                         }
                         _correctAnswerExpected = false;
                     }
@@ -776,21 +773,21 @@ namespace Imagine.Activities.Test_MapaDelCuentoPractica
         /// </summary>
         private void SetFlow()
         {
-            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.SetUp_State), false);
-            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.StoryMap_State), false);
-            _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.Question_State), false);
+            _automation.Flow.Add(String.Format("{0}.0", (int)SetUp), false);
+            _automation.Flow.Add(String.Format("{0}.0", (int)StoryMap), false);
+            _automation.Flow.Add(String.Format("{0}.0", (int)Question), false);
             // Only datasets above 13 contain the ordering question, so its states are expected
             // only there.
             if (DataSet > 13)
             {
-                _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.OrderingQuestion_State), false);
-                _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.WaitOnDragging_State), false);
+                _automation.Flow.Add(String.Format("{0}.0", (int)OrderingQuestion), false);
+                _automation.Flow.Add(String.Format("{0}.0", (int)WaitOnDraggingState), false);
             }
             // The right-answer modes always expect Correct_State.
             if ((_automation.TestMode == TestModes.AllCorrect_1) ||
                     (_automation.TestMode == TestModes.Right_3))
             {
-                _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.Correct_State), false);
+                _automation.Flow.Add(String.Format("{0}.0", (int)Correct), false);
             }
             if ((_automation.TestMode == TestModes.AllIncorrect_2) ||
                     (_automation.TestMode == TestModes.Wrong_4))
@@ -800,10 +797,10 @@ namespace Imagine.Activities.Test_MapaDelCuentoPractica
                 // by SelectAnswerOption.
                 if (DataSet > 13)
                 {
-                    _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.Correct_State), false);
+                    _automation.Flow.Add(String.Format("{0}.0", (int)Correct), false);
                 }
             }
-             _automation.Flow.Add(String.Format("{0}.0", (int)StateManager.States.End_State), false);
+             _automation.Flow.Add(String.Format("{0}.0", (int)End), false);
         }
     }
 }

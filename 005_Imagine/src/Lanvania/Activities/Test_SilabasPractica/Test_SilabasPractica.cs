@@ -8,6 +8,7 @@ using Imagine.Interface.Primitives;
 using UnityEngine;
 using ILogger = Imagine.Interface.Framework.ILogger;
 using Random = UnityEngine.Random;
+using Rect = UnityEngine.Rect;
 
 namespace Imagine.Activities.Test_SilabasPractica
 {

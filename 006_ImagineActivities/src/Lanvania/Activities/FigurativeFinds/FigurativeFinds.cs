@@ -95,14 +95,14 @@ namespace Imagine.Activities.FigurativeFinds
          {
             case 0:
                DetermineSkills();
-               _background = InitializeGraphic("Background", loadLocalized: true);
+               _background = InitializeGraphic("Background");
                _individualizedPsgs = DetermineIfPsgsAreSeparate();
                _splashScreen = InitializeVideo("Splash_Screen", null, true);
                _instructAudios = SetUpInstructs();
                SetUpPassage();
-               _check = InitializeGraphic("Check_lo", loadLocalized: true);
-               _clickSFX = InitializeAudio("Click_SFX", AudioType.SFX, loadLocalized: true);
-               _correctSFX = InitializeAudio("Correct_SFX", AudioType.SFX, loadLocalized: true);
+               _check = InitializeGraphic("Check_lo");
+               _clickSFX = InitializeAudio("Click_SFX", AudioType.SFX);
+               _correctSFX = InitializeAudio("Correct_SFX", AudioType.SFX);
                // Two dots per passage, one for finding the sentence and one for choosing the
                // meaning.
                _progressBar = _progressDotsFactory.Create(_leData.Count * 2, 3);
@@ -227,7 +227,7 @@ namespace Imagine.Activities.FigurativeFinds
                   DisableUserInput(true);
                   TimeOutManager.ChangeInterval(15000);
                   _correctSentence = SetCorrectSentence();
-                  _currentFigLang = InitializeAudio("Passage" + (_timesThru + 1) + "_FigLang", AudioType.VoiceOver, loadLocalized: true);
+                  _currentFigLang = InitializeAudio("Passage" + (_timesThru + 1) + "_FigLang", AudioType.VoiceOver);
                   // Highlight audio and the banner retract run only on a fresh attempt. They are
                   // skipped when the step is repeated after a wrong answer.
                   if (_timesIncorrect == 0)
@@ -298,12 +298,12 @@ namespace Imagine.Activities.FigurativeFinds
                   if (_leData[_timesThru].FigurativeType == "Simile")
                   {
                      _chooseMeaningAudio = _instructAudios[15];
-                     _understandFigLangAudio = InitializeAudio("Simile_Ques", loadLocalized: true);
+                     _understandFigLangAudio = InitializeAudio("Simile_Ques");
                   }
                   else
                   {
                      _chooseMeaningAudio = _instructAudios[14];
-                     _understandFigLangAudio = InitializeAudio("Metaphor_Ques", loadLocalized: true);
+                     _understandFigLangAudio = InitializeAudio("Metaphor_Ques");
                   }
                   _thePassage.TextObject.UnHighlightAllText();
                   _thePassage.HighlightChoice(_correctSentence, 1);
@@ -317,7 +317,7 @@ namespace Imagine.Activities.FigurativeFinds
                      _theMeanings = SetUpMeaningChoices();
                      _correctMeaning = SetCorrectMeaning();
                      _meaningAudios = SetUpMeaningAudios();
-                     _meansAudio = InitializeAudio("Means", loadLocalized: true);
+                     _meansAudio = InitializeAudio("Means");
                      StateManager.WaitFor(_currentSelectedBg.FadeOut(500), _pennantPole.FadeOut(500));
                   }
                }
@@ -455,7 +455,7 @@ namespace Imagine.Activities.FigurativeFinds
                   _timesIncorrect++;
                   DisableUserInput();
                   DetermineIfScoringIncorrect();
-                  _incorrectSFX = InitializeAudio("Incorrect_SFX", AudioType.SFX, loadLocalized: true);
+                  _incorrectSFX = InitializeAudio("Incorrect_SFX", AudioType.SFX);
                   if (_selectingSentence)
                   {
                      // A wrong sentence is remembered, grayed out and removed from the choices.
@@ -491,7 +491,7 @@ namespace Imagine.Activities.FigurativeFinds
                      // The comparison clip is loaded only on the first wrong meaning, because only
                      // that branch plays it.
                      if (_timesIncorrect == 1)
-                        _currentComparison = InitializeAudio("Passage" + (_timesThru + 1) + "_Comparison", AudioType.VoiceOver, loadLocalized: true);
+                        _currentComparison = InitializeAudio("Passage" + (_timesThru + 1) + "_Comparison", AudioType.VoiceOver);
                   }
                }
                break;
@@ -909,13 +909,13 @@ namespace Imagine.Activities.FigurativeFinds
          int lines = Convert.ToInt32(_leData[_timesThru].NumOfLines);
          if (_title.Visible)
          {
-            audios.Add(InitializeAudio(GetThePassageTitle(_leData[_timesThru].Title), AudioType.VoiceOver, loadLocalized: true));
+            audios.Add(InitializeAudio(GetThePassageTitle(_leData[_timesThru].Title), AudioType.VoiceOver));
             audios.Add(_instructAudios[36]);
-            audios.Add(InitializeAudio(_leData[_timesThru].Author.Split(' ')[0], AudioType.VoiceOver, loadLocalized: true));
+            audios.Add(InitializeAudio(_leData[_timesThru].Author.Split(' ')[0], AudioType.VoiceOver));
          }
          for (int line = 1; line < lines + 1; line++)
          {
-            audios.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Line" + line, AudioType.VoiceOver, loadLocalized: true));
+            audios.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Line" + line, AudioType.VoiceOver));
          }
          return audios.ToArray();
       }
@@ -926,7 +926,7 @@ namespace Imagine.Activities.FigurativeFinds
       /// </summary>
       private void SetUpFinalPassage()
       {
-         _finalPsgBg = InitializeGraphic("Passage_Bg", loadLocalized: true);
+         _finalPsgBg = InitializeGraphic("Passage_Bg");
          _leftArrow = InitializeGraphic("Arrow", _finalPsgBg, false);
          _leftArrow.HighlightSprite = InitializeGraphic("Arrow_hi", _leftArrow, false);
          _rightArrow = InitializeGraphic("Arrow", _finalPsgBg, false);
@@ -1119,7 +1119,7 @@ namespace Imagine.Activities.FigurativeFinds
       {
          var instructs = new List<IAudio>();
          for (int i = 1; i < 45; i++)
-            instructs.Add(InitializeAudio("Instruct" + i, AudioType.VoiceOver, loadLocalized: true));
+            instructs.Add(InitializeAudio("Instruct" + i, AudioType.VoiceOver));
          return instructs.ToArray();
       }
 
@@ -1127,7 +1127,7 @@ namespace Imagine.Activities.FigurativeFinds
       {
          var answers = new List<IAudio>();
          for (int i = 1; i < 5; i++)
-            answers.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Answer" + i, AudioType.VoiceOver, loadLocalized: true));
+            answers.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Answer" + i, AudioType.VoiceOver));
          return answers.ToArray();
       }
 
@@ -1135,7 +1135,7 @@ namespace Imagine.Activities.FigurativeFinds
       {
          var answers = new List<IAudio>();
          for (int i = 1; i < 5; i++)
-            answers.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Highlight" + i, AudioType.VoiceOver, loadLocalized: true));
+            answers.Add(InitializeAudio("Passage" + (_timesThru + 1) + "_Highlight" + i, AudioType.VoiceOver));
          return answers.ToArray();
       }
 
@@ -1146,14 +1146,14 @@ namespace Imagine.Activities.FigurativeFinds
       /// </summary>
       private void SetUpPassage()
       {
-         _passageBg = InitializeGraphic("Passage_Bg", loadLocalized: true);
+         _passageBg = InitializeGraphic("Passage_Bg");
          _thePassage = _paragraphTextFactory.Create(_leData[_timesThru].Passage);
          _passageSelections = _leData[_timesThru].Choices;
-         _passageType = InitializeGraphic(_leData[_timesThru].PassageType.Replace(" ", ""), loadLocalized: true);
+         _passageType = InitializeGraphic(_leData[_timesThru].PassageType.Replace(" ", ""));
          if (_timesThru < 1)
          {
-            _readToMe = InitializeGraphic("ReadPsg", loadLocalized: true);
-            _readToMe.HighlightSprite = InitializeGraphic("ReadPsg_hi", _readToMe, loadLocalized: true);
+            _readToMe = InitializeGraphic("ReadPsg");
+            _readToMe.HighlightSprite = InitializeGraphic("ReadPsg_hi", _readToMe);
          }
          for (int i = 0; i < _passageSelections.Count; i++)
          {
@@ -1180,8 +1180,8 @@ namespace Imagine.Activities.FigurativeFinds
                _author.Visible = false;
             }
          }
-         _pennantPole = InitializeGraphic("Pennant_pole", loadLocalized: true);
-         _currentSelectedBg = InitializeGraphic("Choice_Bg", loadLocalized: true);
+         _pennantPole = InitializeGraphic("Pennant_pole");
+         _currentSelectedBg = InitializeGraphic("Choice_Bg");
          _currentSelected = InitializeText("", _currentSelectedBg);
       }
 
@@ -1416,7 +1416,7 @@ namespace Imagine.Activities.FigurativeFinds
          {
             meanings.Add(InitializeText(_leData[_timesThru].Meanings[i]));
             meanings[i].SetHighlightColor(new Color(65, 150, 225));
-            InitializeGraphic("Choice_Bg", meanings[i], loadLocalized: true);
+            InitializeGraphic("Choice_Bg", meanings[i]);
             meanings[i].Opacity = 0;
          }
          return meanings.ToArray();

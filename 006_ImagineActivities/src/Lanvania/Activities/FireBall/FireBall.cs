@@ -11,6 +11,7 @@ using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using Color=QuaviTix.Color;
 using Imagine.Interface.Attributes;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.FireBall
 {

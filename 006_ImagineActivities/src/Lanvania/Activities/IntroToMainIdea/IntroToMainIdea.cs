@@ -65,48 +65,48 @@ namespace Imagine.Activities.IntroToMainIdea
 
                 // VO
                 this._imiq2 = this.InitializeAudio("IMIQ_2", AudioType.VO, AudioRequirement.ThreadsOnExit, true);
-                this._imiq3 = this.InitializeAudio("IMIQ_3", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq4 = this.InitializeAudio("IMIQ_4", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq5 = this.InitializeAudio("IMIQ_5", AudioType.VO, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq3 = this.InitializeAudio("IMIQ_3", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq4 = this.InitializeAudio("IMIQ_4", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq5 = this.InitializeAudio("IMIQ_5", AudioType.VO, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
                 this._imiq6 = this.InitializeAudio("IMIQ_6", AudioType.VO, AudioRequirement.Blocking, true);
                 this._imiq6b = this.InitializeAudio("IMIQ_6b", AudioType.VO, AudioRequirement.Blocking, true);
 
-                this._imiq8 = this.InitializeAudio("IMIQ_8", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq9 = this.InitializeAudio("IMIQ_9", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq10 = this.InitializeAudio("IMIQ_10", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq11 = this.InitializeAudio("IMIQ_11", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq12 = this.InitializeAudio("IMIQ_12", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq8 = this.InitializeAudio("IMIQ_8", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq9 = this.InitializeAudio("IMIQ_9", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq10 = this.InitializeAudio("IMIQ_10", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq11 = this.InitializeAudio("IMIQ_11", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq12 = this.InitializeAudio("IMIQ_12", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._imiq13 = this.InitializeAudio("IMIQ_13", AudioType.VO, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq13 = this.InitializeAudio("IMIQ_13", AudioType.VO, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._imiq14 = this.InitializeAudio("IMIQ_14", AudioType.VO, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq15 = this.InitializeAudio("IMIQ_15", AudioType.VO, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq14 = this.InitializeAudio("IMIQ_14", AudioType.VO, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq15 = this.InitializeAudio("IMIQ_15", AudioType.VO, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
                 this._imiq16 = this.InitializeAudio("IMIQ_16", AudioType.VO, AudioRequirement.Blocking, true);
                 this._imiq16b = this.InitializeAudio("IMIQ_16b", AudioType.VO, AudioRequirement.Blocking, true);
 
-                this._imiq17 = this.InitializeAudio("IMIQ_17", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq18 = this.InitializeAudio("IMIQ_18", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq17 = this.InitializeAudio("IMIQ_17", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq18 = this.InitializeAudio("IMIQ_18", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
                 this._imiq19 = this.InitializeAudio("IMIQ_19", AudioType.VO, AudioRequirement.Blocking, true);
                 this._imiq19b = this.InitializeAudio("IMIQ_19b", AudioType.VO, AudioRequirement.Blocking, true);
 
-                this._imiq20 = this.InitializeAudio("IMIQ_20", AudioType.VO, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq20 = this.InitializeAudio("IMIQ_20", AudioType.VO, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._imiq29 = this.InitializeAudio("IMIQ_29", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq29 = this.InitializeAudio("IMIQ_29", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._imiq90 = this.InitializeAudio("IMIQ_90", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiq91 = this.InitializeAudio("IMIQ_91", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiq90 = this.InitializeAudio("IMIQ_90", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiq91 = this.InitializeAudio("IMIQ_91", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._circleTopicEff = this.InitializeAudio("Circletopic", AudioType.SFX, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._circleTopicEff = this.InitializeAudio("Circletopic", AudioType.SFX, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._imiqSorryTitle = this.InitializeAudio("IMIQ_sorry_title", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiqSorryLine1 = this.InitializeAudio("IMIQ_sorry_line1", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiqSorryLine2 = this.InitializeAudio("IMIQ_sorry_line2", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiqSorryLine3 = this.InitializeAudio("IMIQ_sorry_line3", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiqSorryLine4 = this.InitializeAudio("IMIQ_sorry_line4", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
-                this._imiqSorryLine5 = this.InitializeAudio("IMIQ_sorry_line5", AudioType.VO_Option, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._imiqSorryTitle = this.InitializeAudio("IMIQ_sorry_title", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiqSorryLine1 = this.InitializeAudio("IMIQ_sorry_line1", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiqSorryLine2 = this.InitializeAudio("IMIQ_sorry_line2", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiqSorryLine3 = this.InitializeAudio("IMIQ_sorry_line3", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiqSorryLine4 = this.InitializeAudio("IMIQ_sorry_line4", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
+                this._imiqSorryLine5 = this.InitializeAudio("IMIQ_sorry_line5", AudioType.VO_Option, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
 
-                this._incorrect = this.InitializeAudio("Incorrect", AudioType.SFX, require: AudioRequirement.ThreadsOnExit, track: true);
+                this._incorrect = this.InitializeAudio("Incorrect", AudioType.SFX, requirement: AudioRequirement.ThreadsOnExit, waitForDownload: true);
             }
 
             // Positioning and display

@@ -10,6 +10,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.WireEntities;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {

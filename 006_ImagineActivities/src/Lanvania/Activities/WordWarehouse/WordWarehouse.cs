@@ -245,8 +245,8 @@ namespace Imagine.Activities.WordWarehouse
 						_rollerpin.Add(InitializeGraphic("WW_rollerpin"));
 					}
 
-					_rollerPinSfx = InitializeAudio("WW_conveyor_sfx", AudioType.Sfx, SoundChannel: true);
-					_backgroundNoise = InitializeAudio("WW_background_noise", AudioType.Sfx, SoundChannel: true);
+					_rollerPinSfx = InitializeAudio("WW_conveyor_sfx", AudioType.Sfx);
+					_backgroundNoise = InitializeAudio("WW_background_noise", AudioType.Sfx);
 				}
 				break;
 			case 1:
@@ -417,10 +417,10 @@ namespace Imagine.Activities.WordWarehouse
 				// picks which recording is used.
 				if (_lastClickedCrate == Crates.Crate1) { _vocabWord = InitializeAudio("TargetWord" + indexSuffix[0], AudioType.MainInstruction); _vocabWordL1 = InitializeAudio("TargetWord" + indexSuffix[0], AudioType.NativeLanguageInstruction); }
 				else { _vocabWord = InitializeAudio("TargetWord" + indexSuffix[1], AudioType.MainInstruction); _vocabWordL1 = InitializeAudio("TargetWord" + indexSuffix[1], AudioType.NativeLanguageInstruction); }
-				_zoomBackSfx = InitializeAudio("WW_zoom_back_sfx", AudioType.Sfx, SoundChannel: true);
-				_zoomForwardSfx = InitializeAudio("WW_zoom_forward_sfx", AudioType.Sfx, SoundChannel: true);
-				_instruct3 = InitializeAudio("WW_12", AudioType.MainInstruction, SoundChannel: true);
-				_instruct5 = InitializeAudio("WW_5", AudioType.MainInstruction, SoundChannel: true);
+				_zoomBackSfx = InitializeAudio("WW_zoom_back_sfx", AudioType.Sfx);
+				_zoomForwardSfx = InitializeAudio("WW_zoom_forward_sfx", AudioType.Sfx);
+				_instruct3 = InitializeAudio("WW_12", AudioType.MainInstruction);
+				_instruct5 = InitializeAudio("WW_5", AudioType.MainInstruction);
 				InitKeyboard();
 				_underscores = new List<IGraphic>();
 				_numLettersInVocabWord = _wordToSpell.Length;
@@ -432,14 +432,14 @@ namespace Imagine.Activities.WordWarehouse
 					_underscores[i].HighlightSprite = InitializeGraphic("WW_underscore_hi", _underscores[i]);
 					_underscores[i].HighlightSprite.RegPoint = new Point(6, 7);
 				}
-				_incorrectSfx = InitializeAudio("WW_incorrect_sfx", AudioType.Sfx, SoundChannel: true);
-				_correctLetterAudio = InitializeAudio("WW_4", AudioType.MainInstruction, SoundChannel: true);
-				_correctSfx = InitializeAudio("WW_correct", AudioType.Sfx, SoundChannel: true);
+				_incorrectSfx = InitializeAudio("WW_incorrect_sfx", AudioType.Sfx);
+				_correctLetterAudio = InitializeAudio("WW_4", AudioType.MainInstruction);
+				_correctSfx = InitializeAudio("WW_correct", AudioType.Sfx);
 				_rewards = new List<IAudio>
 				{
-					InitializeAudio("WW_Reward1", AudioType.MainInstruction, SoundChannel: true),
-					InitializeAudio("WW_Reward2", AudioType.MainInstruction, SoundChannel: true),
-					InitializeAudio("WW_Reward3", AudioType.MainInstruction, SoundChannel: true)
+					InitializeAudio("WW_Reward1", AudioType.MainInstruction),
+					InitializeAudio("WW_Reward2", AudioType.MainInstruction),
+					InitializeAudio("WW_Reward3", AudioType.MainInstruction)
 				};
 				break;
 			case 1:
@@ -592,7 +592,7 @@ namespace Imagine.Activities.WordWarehouse
 				DisableUserInput(true);
 				_videoPlayCount = 0;
 				_instruct6 = InitializeAudio("WW_6", AudioType.MainInstruction);
-				_crateOpenSfx = InitializeAudio("WW_crateOpenSfx", AudioType.Sfx, SoundChannel: true);
+				_crateOpenSfx = InitializeAudio("WW_crateOpenSfx", AudioType.Sfx);
 				_playButton = InitializeGraphic("WW_playbutton");
 				_playButtonHi = InitializeGraphic("WW_playbutton_hi", _playButton);
 				_playButton.HighlightSprite = _playButtonHi;

@@ -58,6 +58,7 @@ namespace Imagine.Activities.Media
         public event CuePointReachedEventHandler CuePointReached;
         public event AudioEventHandler Started;
         public event AudioEventHandler Stopped;
+        public event EventHandler<AudioSampledEventArgs> VolumeLevelUpdated;
         public event EventHandler Disposed;
        
         public Activity Activity { get; protected set; }
@@ -138,7 +139,20 @@ namespace Imagine.Activities.Media
                 // RaiseStartedEvent must be matched by a RaiseStoppedEvent, or the handler is
                 // attached more than once and cues are forwarded repeatedly.
                 _audioSource.CuePointReached += AudioSourceMarkerReached;
+                // Volume levels are only measured while someone listens, and, like cues, are
+                // forwarded between Started and Stopped.
+                if (VolumeLevelUpdated != null)
+                {
+                    _audioSource.IsVolumeEventSubscribed = true;
+                    _audioSource.VolumeLevelUpdated += AudioSourceVolumeLevelUpdated;
+                }
             }
+        }
+
+        private void AudioSourceVolumeLevelUpdated(object sender, AudioSampledEventArgs e)
+        {
+            if (VolumeLevelUpdated != null)
+                VolumeLevelUpdated(sender, e);
         }
 
         private void AudioSourceMarkerReached(object sender, CuePointReachedEventArgs e)
@@ -157,6 +171,20 @@ namespace Imagine.Activities.Media
             if (_audioSource != null)
             {
                 _audioSource.CuePointReached -= AudioSourceMarkerReached;
+                _audioSource.VolumeLevelUpdated -= AudioSourceVolumeLevelUpdated;
+                _audioSource.IsVolumeEventSubscribed = false;
+            }
+        }
+
+        /// <summary>
+        /// Changes the pitch of the channel this audio plays on; before it has a channel there is
+        /// nothing to change.
+        /// </summary>
+        public void SetPitch(double pitch)
+        {
+            if (_audioSource != null)
+            {
+                _audioSource.SetPitch(pitch);
             }
         }
 

@@ -547,7 +547,7 @@ namespace Imagine.Activities.Sprites
 		public void OnStart()
 		{
 			FireStarted();
-			this.StartAnimating();
+			_StartAnimating();
 		}
 
 		/// <summary>

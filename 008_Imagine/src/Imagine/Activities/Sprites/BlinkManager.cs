@@ -5,6 +5,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.Sprites
 {

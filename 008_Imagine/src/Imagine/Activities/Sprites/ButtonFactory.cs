@@ -28,9 +28,9 @@ namespace Imagine.Activities.Sprites
         /// <summary>
         /// Highlight and depressed names may be null; they are passed to the button unchanged.
         /// </summary>
-        public IButtonSprite Create(IMediaSet mediaSet, string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parent = null)
+        public IButtonSprite Create(IMediaSet mediaSet, string mediaNameNormal, string mediaNameHighlight = null, string mediaNameDepressed = null, ISprite parentSprite = null)
         {
-            return new ButtonSprite(mediaSet, mediaNameNormal, mediaNameHighlight, mediaNameDepressed, parent,
+            return new ButtonSprite(mediaSet, mediaNameNormal, mediaNameHighlight, mediaNameDepressed, parentSprite,
                  RectangleControllerFactory.Create(), LayoutManager, FlashManager, GraphicFactory, TweenFactory, StateManager);
         }
 

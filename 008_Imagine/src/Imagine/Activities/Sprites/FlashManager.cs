@@ -4,6 +4,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.Sprites
 {

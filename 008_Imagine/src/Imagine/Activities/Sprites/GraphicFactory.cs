@@ -71,7 +71,7 @@ namespace Imagine.Activities.Sprites
             return pointer;
         }
 
-        public IPage CreatePage(IMediaSet mediaSet, string mediaName, ISprite parent = null)
+        public IPageSprite CreatePage(IMediaSet mediaSet, string mediaName, ISprite parent = null)
         {
             return new PageSprite(mediaSet, mediaName, _imageControllerFactory.CreatePage(), parent, LayoutManager, _blinkManager, _flashManager, _mediaElementLoaderFactory, TweenFactory, StateManager);
         }

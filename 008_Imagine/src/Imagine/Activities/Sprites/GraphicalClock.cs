@@ -14,7 +14,7 @@ namespace Imagine.Activities.Sprites
     /// Clock made of three digit counters, with colon images between them, advanced once per second
     /// by a timer.
     /// </summary>
-    public class GraphicalClock : IGraphicalClock
+    public class GraphicalClock : IGraphicalClock, IDownloadable
     {
         private List<IGraphicalCounter> _currentCounters;
         private readonly TintEffect _highlightEffect = new TintEffect { TintColor = new Color(255, 255, 0) };

@@ -1,4 +1,3 @@
-using Imagine.Activities.Common;
 using Imagine.Activities.Media;
 using QuaviTix;
 using QuaviTix.Extensions;
@@ -13,7 +12,7 @@ namespace Imagine.Activities.Sprites
 	/// <summary>
 	/// A page graphic whose curl and stacking are handled by its page controller.
 	/// </summary>
-	public class PageSprite : Graphic, IPage
+	public class PageSprite : Graphic, IPageSprite
 	{
 		private readonly IPageController _pageController;
 
@@ -37,7 +36,7 @@ namespace Imagine.Activities.Sprites
 		{
 			get
 			{
-				return _pageController.IsInFront;
+				return _pageController.IsInFront.GetValueOrDefault();
 			}
 
 			set

@@ -1,5 +1,4 @@
 using System;
-using Imagine.Activities.Common;
 using Imagine.Activities.Media;
 using QuaviTix;
 using Imagine.Interface.Media;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Common;
 using Imagine.Activities.Media;
 using QuaviTix;
 using Imagine.Interface.Event;

@@ -8,7 +8,7 @@ namespace Imagine.Activities.Sprites
     /// </summary>
     public enum PressEventRegionType
     {
-        BoundingBox,
+        Sprite,
         OpaquePixels
     }
 }

@@ -11,7 +11,7 @@ namespace Imagine.Activities.Sprites
     /// A row of dots, one per answer, inside a container rectangle. Each dot shows one result
     /// status.
     /// </summary>
-    public class ProgressDots : IProgressDots
+    public class ProgressDots : IProgressDots, IDownloadable
     {
         private readonly int _dotGap;
         private readonly ProgressDot[] _dots;

@@ -719,9 +719,9 @@ namespace Imagine.Activities.Sprites
             return FadeTo(milliseconds, 0, delayMs);
         }
 
-        public WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0)
+        public WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0, bool resizeChildren = true)
         {
-            foreach (var child in Children)
+            foreach (var child in resizeChildren ? Children : new List<ISprite>())
             {
                 // Children keep their proportion to this sprite, measured before this sprite's own
                 // tween starts. For example, a child 50 wide in a parent 100 wide going to 200
@@ -736,9 +736,9 @@ namespace Imagine.Activities.Sprites
         /// Scales from the natural size, not the current one, so a factor of 2 on a sprite with
         /// natural width 100 always targets 200.
         /// </summary>
-        public WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0)
+        public WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.QuadOut, int delayMs = 0, bool resizeChildren = true)
         {
-            foreach (var child in Children)
+            foreach (var child in resizeChildren ? Children : new List<ISprite>())
             {
                 child.ResizeTo(child.NaturalWidth * scaleFactor, child.NaturalHeight * scaleFactor, milliseconds, easeType, delayMs);
             }
@@ -806,7 +806,7 @@ namespace Imagine.Activities.Sprites
             return tween.BeginAndWait();
         }
 
-        public virtual void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true)
+        public virtual void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true, bool repositionChildren = false)
         {
             if (newWidth < 0 || newHeight < 0)
                 Logger.WarnFormat("Resize called with negative size(s). Width: {0}, Height: {1}", newWidth, newHeight);
@@ -835,6 +835,11 @@ namespace Imagine.Activities.Sprites
                 foreach (var child in Children)
                 {
                     child.Resize(child.Width * xFactor, child.Height * yFactor, maintainAspectRatio);
+                    // Repositioning keeps each child at the same place relative to the new size.
+                    if (repositionChildren)
+                    {
+                        child.Location = new Point(child.X * xFactor, child.Y * yFactor);
+                    }
                 }
             }
 

@@ -641,6 +641,42 @@ namespace Imagine.Activities.Sprites
             return HighlightText(substring, occurrence, wholeWordOnly: false);
         }
 
+        /// <summary>
+        /// Sets the font size of the characters from startIndex for length characters, with the
+        /// same range rules as HighlightSubstring: the range is found again as an occurrence of its
+        /// text, and may lie inside a word.
+        /// </summary>
+        public bool ChangeFontSizeForSubstring(int startIndex, int length, int size)
+        {
+            if (startIndex < 0 || startIndex >= GetText().Length)
+            {
+                return false;
+            }
+
+            if (length < 0 || startIndex + length > GetText().Length)
+            {
+                return false;
+            }
+
+            var substring = GetText().Substring(startIndex, length);
+
+            if (substring != substring.Trim())
+            {
+                return false;
+            }
+
+            var occurrence = 0;
+            var ndx = 0;
+            do
+            {
+                ndx = GetText().IndexOf(substring, ndx, StringComparison.Ordinal);
+                ndx++;
+                occurrence++;
+            } while (ndx < startIndex);
+
+            return _textController.SizeSubText(substring, occurrence, size, wholeWordOnly: false);
+        }
+
         public bool UnHighlightText(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true, int startIndex = 0)
         {
             return _textController.DeColorizeSubText(word, occurrence, ignoreCase, wholeWordOnly, startIndex);

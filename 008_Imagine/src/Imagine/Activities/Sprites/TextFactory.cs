@@ -53,6 +53,16 @@ namespace Imagine.Activities.Sprites
         }
 
         /// <summary>
+        /// A text with no parent, in the given font size.
+        /// </summary>
+        public IText Create(string text, double fontSize)
+        {
+            var created = Create(text, (ISprite)null);
+            created.FontSize = fontSize;
+            return created;
+        }
+
+        /// <summary>
         /// The separable text is given this factory along with its string and font size.
         /// </summary>
         public ISeparableText CreateSeparableText(string text, int fontSize)

@@ -7,7 +7,7 @@ using QuaviTix.Tasks;
 using Imagine.Interface;
 using Imagine.Interface.Framework;
 using Imagine.Interface.WireEntities;
-using Imagine.Services.RequestsAndResponses;
+using ActivityCompleted = Imagine.Interface.WireEntities.ActivityCompleted;
 
 namespace Imagine.Framework.ServerCommunication
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.WireEntities.ActivityCompleted;
-using Imagine.Business.Model;
 
 namespace Imagine.Framework.ServerCommunication
 {

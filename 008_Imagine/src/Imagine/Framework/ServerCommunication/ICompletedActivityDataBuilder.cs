@@ -1,6 +1,5 @@
 using Imagine.Interface.Static;
 using Imagine.Interface.WireEntities.ActivityCompleted;
-using Imagine.Business.Model;
 
 namespace Imagine.Framework.ServerCommunication
 {

@@ -1,5 +1,4 @@
 using Imagine.Interface.WireEntities.ActivityCompleted;
-using Imagine.Business.Model;
 
 namespace Imagine.Framework.ServerCommunication
 {

@@ -1,3 +1,4 @@
+using System;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 
@@ -12,6 +13,7 @@ namespace Imagine.Framework.ServerCommunication
         public SessionData()
         {
             MediaServerInfo = new MediaServerInfo();
+            EndOfSessionInfo = new EndOfSessionInfo();
         }
 
         public string StudentName { get; set; }
@@ -25,6 +27,10 @@ namespace Imagine.Framework.ServerCommunication
 
         public bool FromReviewMenu { get; set; }
 
+        public EndOfSessionInfo EndOfSessionInfo { get; private set; }
+
+        public DateTime LastGetNextActivityTime { get; set; }
+
         public void Reset()
         {
             StudentName = null;
@@ -35,6 +41,8 @@ namespace Imagine.Framework.ServerCommunication
             PrintingEnabled = false;
             MediaServerInfo.Reset();
             FromReviewMenu = false;
+            EndOfSessionInfo = new EndOfSessionInfo();
+            LastGetNextActivityTime = default(DateTime);
         }
     }
 }

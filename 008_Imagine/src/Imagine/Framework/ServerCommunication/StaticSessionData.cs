@@ -1,3 +1,4 @@
+using System;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Framework;
 
@@ -74,6 +75,17 @@ namespace Imagine.Framework.ServerCommunication
         {
             get { return Instance.FromReviewMenu; }
             set { Instance.FromReviewMenu = value; }
+        }
+
+        public EndOfSessionInfo EndOfSessionInfo
+        {
+            get { return Instance.EndOfSessionInfo; }
+        }
+
+        public DateTime LastGetNextActivityTime
+        {
+            get { return Instance.LastGetNextActivityTime; }
+            set { Instance.LastGetNextActivityTime = value; }
         }
 
         public void Reset()

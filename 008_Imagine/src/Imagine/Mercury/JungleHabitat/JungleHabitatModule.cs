@@ -2,6 +2,7 @@
 
 using Imagine.Mercury.Utility;
 using Imagine.Unity3D.SimplyAStar;
+using Imagine.Interface;
 using UnityEngine;
 using Zenject;
 

@@ -4,7 +4,11 @@ using UnityEngine.EventSystems;
 
 namespace Imagine.Mercury.Utility
 {
-    public static class Utilities
+    /// <summary>
+    /// All members are static. The class itself is not, because the jungle habitat scene binds one
+    /// instance (JungleHabitatModule) and hands it to the placeable item factory and items.
+    /// </summary>
+    public class Utilities
     {
         static Vector3 _worldMousePoint;
 

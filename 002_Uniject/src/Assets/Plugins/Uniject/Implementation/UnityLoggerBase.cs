@@ -72,11 +72,11 @@ namespace Assets.Plugins.Uniject.Implementation
 
         public override void Exception(Exception exception)
         {
-            Debug.LogException(exception);
+            UnityEngine.Debug.LogException(exception);
         }
 
         /// <summary>
-        /// forceToEngine has no effect here. Any level other than Error or Warn goes to Debug.Log.
+        /// forceToEngine has no effect here. Any level other than Error or Warn goes to UnityEngine.Debug.Log.
         /// </summary>
         public override void Log(LogLevel level, string message, bool forceToEngine, int? measurement = null)
         {
@@ -88,15 +88,15 @@ namespace Assets.Plugins.Uniject.Implementation
             switch (level)
             {
                 case LogLevel.Error:
-                    Debug.LogError(message);
+                    UnityEngine.Debug.LogError(message);
                     break;
 
                 case LogLevel.Warn:
-                    Debug.LogWarning(message);
+                    UnityEngine.Debug.LogWarning(message);
                     break;
 
                 default:
-                    Debug.Log(message);
+                    UnityEngine.Debug.Log(message);
                     break;
             }
         }

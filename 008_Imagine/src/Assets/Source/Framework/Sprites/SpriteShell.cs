@@ -118,11 +118,11 @@ namespace Assets.Source.Framework.Sprites
 		/// </summary>
 		public bool IsClickable => _sprite.IsClickable;
 
-		public WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.Default, int delayMs = 0) { return null; }
-		public WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.Default, int delayMs = 0) { return null; }
+		public WaitEvent ResizeTo(double width, double height, int milliseconds, EaseType easeType = EaseType.Default, int delayMs = 0, bool resizeChildren = true) { return null; }
+		public WaitEvent ResizeTo(double scaleFactor, int milliseconds, EaseType easeType = EaseType.Default, int delayMs = 0, bool resizeChildren = true) { return null; }
 		public WaitEvent ResizeToAroundCenter(double width, double height, float milliseconds, EaseType easeType = EaseType.Default, int delayMs = 0) { return null; }
 		public void Resize(double scaleFactor, bool resizeChildren = true) { }
-		public void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true) { }
+		public void Resize(double newWidth, double newHeight, bool maintainAspectRatio, bool resizeChildren = true, bool repositionChildren = false) { }
 		public void Resize(double newWidth, double newHeight) { }
 
 

@@ -114,5 +114,14 @@ namespace Imagine.Framework.Components.Implementation
         {
             Enabled = false;
         }
+
+        /// <summary>
+        /// Rewinds the word index, as the whole sequence stopping does, so a replay highlights
+        /// from the first word again.
+        /// </summary>
+        public void ResetCuePointIndex()
+        {
+            _cuePointIndex = 0;
+        }
     }
 }

@@ -1,0 +1,66 @@
+using Imagine.Activities;
+using Imagine.Automation.Interface;
+using Imagine.Framework.ServerCommunication;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Static;
+using UnityEngine;
+using Zenject;
+
+namespace Imagine.Framework
+{
+    /// <summary>
+    /// The start-up behaviour of scene "ILE". Once the root container is installed it finishes the
+    /// logging set-up, lets a launch URL name the activity, loads the global media, creates the
+    /// activity that Persistent names and hands it to the orchestrator of the current mode. When
+    /// that activity ends, the loader reloads "ILE" and the next one starts here again.
+    /// </summary>
+    public class Bootstrap : MonoBehaviour
+    {
+        /// <summary>
+        /// The first activity of a run: the login.
+        /// </summary>
+        public const string FirstActivity = "Initial";
+
+        [Inject]
+        public DiContainer Container;
+
+        public ActivityOrchestrator Orchestrator { get; private set; }
+
+        void Start()
+        {
+            Container.Resolve<LoggingModule.Finisher>().Finish();
+            Container.Resolve<UrlDelegator>().Start();
+
+            if (string.IsNullOrEmpty(Persistent.NextActivity))
+            {
+                Persistent.NextActivity = FirstActivity;
+            }
+
+            Container.Resolve<GlobalMediaContainer>().DownloadGlobalMediaAndPrepareStubs()
+                .ContinueWith(task => StartActivity());
+        }
+
+        private void StartActivity()
+        {
+            var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
+
+            using (var scope = Container.CreateScope())
+            {
+                scope.Bind<IActivity>().ToInstance(activity);
+                scope.Bind<Activity>().ToInstance(activity);
+                if (Container.Resolve<IAutomationDetector>().IsAutomation)
+                {
+                    Orchestrator = Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>();
+                }
+                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
+                {
+                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
+                }
+                else
+                {
+                    Orchestrator = Container.Resolve<MenuOrchestrator>();
+                }
+            }
+        }
+    }
+}
