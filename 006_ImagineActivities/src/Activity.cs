@@ -409,14 +409,6 @@ namespace Imagine.Activities
         {
             StateManager.WaitFor(waitEvents);
         }
-
-        /// <summary>
-        /// Runs the current interaction again on the next update
-        /// </summary>
-        protected void RepeatInteraction()
-        {
-            StateManager.RepeatInteraction();
-        }
         
         public virtual void PerformActivitySpecificAction()
         {
@@ -920,6 +912,11 @@ namespace Imagine.Activities
             return InitializeGraphic(name, null, false, true);
         }
 
+        public IGraphic InitializeGraphic(string mediaName, bool readablePixels)
+        {
+            return InitializeGraphic(mediaName, null, readablePixels, true);
+        }
+
         public IPageSprite InitializePageSprite(string mediaName, ISprite parent = null, bool waitForDownload = true)
         {
             IPageSprite page = Factory.GraphicFactory.CreatePage(MediaSet, mediaName, parent);
@@ -1085,11 +1082,13 @@ namespace Imagine.Activities
         /// <param name="waitForDownload">Directs whether to wait on the download of this IAudio before continuing</param>
         /// <returns>Returns the newly initialized IAudio object</returns>
         public virtual IAudio InitializeAudio(string mediaName, AudioType audioType = AudioType.Unknown, AudioRequirement requirement = AudioRequirement.None, bool waitForDownload = true,
-                                              bool required = false, bool throwIfNull = false, bool looping = false, bool isLastInstruction = false)
+                                              bool required = false, bool throwIfNull = false, bool looping = false, bool isLastInstruction = false,
+                                              bool showCaptionInViewer = false)
         {
             // required: true asks for AudioRequirement.Required; throwIfNull fails at once when no
             // audio could be made; looping sets the audio to loop; isLastInstruction stores it as
-            // the instruction the Listen, L1 and timeout replays repeat.
+            // the instruction the Listen, L1 and timeout replays repeat. showCaptionInViewer has no
+            // effect: nothing in the client shows audio captions in a viewer.
             IAudio audio = InitializeAudio(MediaSet, mediaName, audioType, required ? AudioRequirement.Required : requirement, waitForDownload);
             if (throwIfNull && audio == null)
             {
@@ -1169,7 +1168,7 @@ namespace Imagine.Activities
             return audioSequence;
         }
 
-        public AudioSequence InitializeAudioSequence(string mediaName, AudioType audioType, bool waitForDownload = true)
+        public AudioSequence InitializeAudioSequence(string mediaName, AudioType audioType = AudioType.Unknown, bool waitForDownload = true)
         {
             var audioSequence = new AudioSequence(MediaSet, mediaName, audioType, Factory.AudioFactory);
             if (waitForDownload)
@@ -1211,7 +1210,7 @@ namespace Imagine.Activities
             return newText;
         }
 
-        public IText InitializeText(string text, double fontSize, bool wordWrap, ISprite parent, int r = 0, int g = 0, int b = 0)
+        public IText InitializeText(string text, double fontSize, bool wordWrap, ISprite parent = null, int r = 0, int g = 0, int b = 0)
         {
             IText newText = Factory.TextFactory.Create(text, parent);
 
@@ -1232,7 +1231,7 @@ namespace Imagine.Activities
             return newText;
         }
 
-        public IText InitializeText(string text, ISprite parent = null)
+        public IText InitializeText(string text = "", ISprite parent = null)
         {
             IText newText = Factory.TextFactory.Create(text, parent);
 
@@ -1280,7 +1279,7 @@ namespace Imagine.Activities
 		/// <param name="activityTimerEventHandler">The handler to call when the ActivityTimer event occurs.</param>
 		/// <param name="repeats">True if the timer event should be repeated.</param>
 		/// <returns>The newly created ActivityTimer</returns>
-		public IActivityTimer InitializeActivityTimer(int milliseconds, ActivityTimerEventHandler activityTimerEventHandler, bool repeats = false)
+		public IActivityTimer InitializeActivityTimer(int milliseconds, ActivityTimerEventHandler activityTimerEventHandler = null, bool repeats = false)
 		{
 			return Factory.ActivityTimerFactory.Create(milliseconds, activityTimerEventHandler, repeats);
 		}
@@ -1442,7 +1441,7 @@ namespace Imagine.Activities
 
         protected IRecordingsUploader _recordingsUploader;
 
-        public void StoreRecordings(RecordingInfo[] recordingData)
+        public void StoreRecordings(params RecordingInfo[] recordingData)
         {
             // An empty array, or any call when no student is logged in, queues nothing.
             if (recordingData.Length <= 0 || !IsStudentMode)

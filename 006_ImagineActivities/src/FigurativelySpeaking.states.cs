@@ -1,5 +1,4 @@
 using Imagine.Activities.EvidenceNeeded;
-using Imagine.Activities.FigurativelySpeaking.RiverOfWords;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
@@ -14,6 +13,18 @@ namespace Imagine.Activities
     {
         public partial class FigurativelySpeaking
         {
+            /// <summary>
+            /// Where a dataset starts: datasets up to SimileSentenceMeaning are simile lessons, and
+            /// MetaphorIdentify through MetaphorImage are metaphor lessons (the dataset is the start
+            /// point).
+            /// </summary>
+            private enum StartingPoint
+            {
+                SimileSentenceMeaning = 2,
+                MetaphorIdentify = 3,
+                MetaphorImage = 4
+            }
+
             /// <summary>
             /// Each case is one interaction step, and StateManager.Interaction selects which step
             /// runs. Steps that call WaitFor hold the state until the audio, video or animation

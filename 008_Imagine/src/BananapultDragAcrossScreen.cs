@@ -40,7 +40,7 @@ public class BananapultDragAcrossScreen : MonoBehaviour, IEnable
 
 	void StateChanged()
 	{
-		if (_game.State != MouseTutorialGame.MouseTutorialState.Tutorial)
+		if (_game.State != GameState.PreGame)
 		{
 			// Leaving the tutorial any other way still places the launcher at its in-game position
 			// before this helper is removed.

@@ -19,4 +19,8 @@ public class NoopRewardScreen : IRewardScreen
     public void RewardScreenState()
     {
     }
+
+    public void ShowMuseumMenu()
+    {
+    }
 }

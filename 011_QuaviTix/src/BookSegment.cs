@@ -10,6 +10,7 @@ namespace QuaviTix
         End,
         Full,
         Invalid,
-        ReadThinkRead
+        ReadThinkRead,
+        FullySupported
     }
 }

@@ -9,6 +9,7 @@ namespace QuaviTix
         Email,
         Numbers,
         Password,
-        Url
+        URL,
+        ASCIICapableEnglish
     }
 }

@@ -45,6 +45,32 @@ namespace QuaviTix
             return new Point(X * factor, Y * factor);
         }
 
+        public Point ScaleX(double factor)
+        {
+            return new Point(X * factor, Y);
+        }
+
+        public Point ScaleY(double factor)
+        {
+            return new Point(X, Y * factor);
+        }
+
+        /// <summary>
+        /// The offset that moves this point onto the other one.
+        /// </summary>
+        public Point GetOffset(Point other)
+        {
+            return other.Subtract(this);
+        }
+
+        /// <summary>
+        /// Keeps the point inside the rect, edges included.
+        /// </summary>
+        public Point Clamp(Rect rect)
+        {
+            return new Point(Math.Min(Math.Max(X, rect.Left), rect.Right), Math.Min(Math.Max(Y, rect.Top), rect.Bottom));
+        }
+
         public double DistanceFrom(Point other)
         {
             var dx = X - other.X;
@@ -73,6 +99,16 @@ namespace QuaviTix
         public static Point operator -(Point point1, Point point2)
         {
             return point1.Subtract(point2);
+        }
+
+        public static Point operator *(Point point, double factor)
+        {
+            return point.Scale(factor);
+        }
+
+        public static Point operator /(Point point, double divisor)
+        {
+            return new Point(point.X / divisor, point.Y / divisor);
         }
 
         /// <summary>

@@ -25,6 +25,7 @@ namespace Imagine.Interface.Components
         int DropWordHitTest(Point pressedPoint, string heldWord);
         void Enable();
         void HighlightContextWordsAndCorrectlyPlacedWords();
+        void Highlight();
         void HighlightText(string text, int occurrence);
         void HighlightWrongWords();
         void LockCorrectAnswers();
@@ -32,5 +33,6 @@ namespace Imagine.Interface.Components
         void SetParagraphToCorrect(string correctParagraph = null);
         void SetUpHotSpots();
         Rect getHotspotRectAtIndex(int i);
+        void Unhighlight();
     }
 }

@@ -6,10 +6,10 @@ using QuaviTix;
 
 namespace Imagine.Interface.Components
 {
-    public interface ISelectableText
+    public interface ISelectableText : IDisposable
     {
         event EventHandler<ChoicePressEventArgs> ChoicePressed;
-        double Height { get; }
+        double Height { get; set; }
         bool HighlightChoiceWhenSelected { get; set; }
         Color HighlightColor { get; set; }
         bool IsEnabled { get; }
@@ -27,7 +27,7 @@ namespace Imagine.Interface.Components
         double Y { get; set; }
         int ZIndex { get; set; }
         void AddAllWordsAsChoices();
-        void AddChoice(string choice, int instance = 1, bool wholeInstance = true);
+        void AddChoice(string choice, int instance = 1, bool wholeInstance = true, bool ignoreCase = false);
         void ChangeChoicePressedEventType(PressType pressType);
         void ChangeParentTo(ISprite parentSprite, bool forceImmediateSpriteReorder = false);
         void ClearSelections();

@@ -9,6 +9,7 @@ namespace Imagine.Interface.Framework
         event EventHandler<BoosterBitCollectedEventArgs> Collected;
         ISprite Sprite { get; }
         Interface.Enum.BoosterBitColor Color { get; }
+        Interface.Enum.BoosterBitColor CollectionColor { get; }
         int Value { get; }
         void Appear();
         void PrepForDisplay();

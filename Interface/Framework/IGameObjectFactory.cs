@@ -5,5 +5,6 @@ namespace Imagine.Interface.Framework
     public interface IGameObjectFactory
     {
         GameObjectBase Create(bool guiEnabled = false);
+        GameObjectBase FindOrCreate(string gameObjectName, bool guiEnabled = false);
     }
 }

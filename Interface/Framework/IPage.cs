@@ -25,6 +25,7 @@ namespace Imagine.Interface.Framework
         void ClearHighlights(int box);
         PageReadWaitEvent ReadPage(AudioHighlightOption audioHighlightOption);
         AudioWaitEvent ReadTextBox(int box, AudioHighlightOption audioHighlightOption);
+        AudioWaitEvent ReadLine(int box, int line, AudioHighlightOption audioHighlightOption);
         DownloadWaitEvent Download();
         void Dispose();
         void Scale(double scalar);

@@ -8,5 +8,6 @@ namespace Imagine.Interface.Framework
         void DoRewardPresentation(List<IBoosterBit> boosterBits);
         bool RewardsPresented { get; }
         void RewardScreenState();
+        void ShowMuseumMenu();
     }
 }

@@ -15,6 +15,7 @@ namespace Imagine.Interface.Framework
         bool FromReviewMenu { get; set; }
         EndOfSessionInfo EndOfSessionInfo { get; }
         DateTime LastGetNextActivityTime { get; set; }
+        Guid SessionId { get; set; }
         void Reset();
     }
 }

@@ -29,6 +29,7 @@ namespace Imagine.Interface.Framework
         double Scale { get; set; }
         WordOccurrence GetWordAtPoint(Point point);
         WordBounds WordOccurrenceBounds { get; }
+        Rect[] GetTextRects(string text, int occurrence, int startIndex, bool ignoreCase = false);
         bool SizeSubText(string word, int occurrence, int fontSize, bool ignoreCase = false, bool wholeWordOnly = true);
         bool DeSizeSubText(string word, int occurrence, bool ignoreCase = false, bool wholeWordsOnly = true, bool includePunctuations = false);
         bool ColorizeSubText(string word, int occurrence, Color color, bool ignoreCase = false, bool wholeWordsOnly = true, bool allowTrailingColons = true, int startIndex = 0);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QuaviTix.Data.Persistence.LocalStore.POCO.DTO;
 
 namespace Imagine.Interface.Framework
 {

@@ -23,6 +23,23 @@ namespace Imagine.Interface.Framework
             return new Point(position.x, -position.y);
         }
 
+        /// <summary>
+        /// An engine world position as a common (QuaviTix) point; same as ToPoint.
+        /// </summary>
+        public static Point ToCommonPoint(this Vector3 position, bool isRoot = false)
+        {
+            return ToPoint(position, isRoot);
+        }
+
+        /// <summary>
+        /// A click point given from the top left as a point counted from the bottom of an area
+        /// of the given height, as engine surfaces count rows from the bottom.
+        /// </summary>
+        public static Point AdjustClickPointToBeUnityStyle(this Point point, int height)
+        {
+            return new Point(point.X, height - point.Y);
+        }
+
         public static Vector3 PointToVector(this Point point)
         {
             return new Vector3((float)point.X, -(float)point.Y, 0);

@@ -13,5 +13,6 @@ namespace Imagine.Interface.Manager
         void SaveRewards();
         void SetPurpleBoosterBitChance(float percent);
         void ShowRewardScreen();
+        void ShowMuseumMenu();
     }
 }

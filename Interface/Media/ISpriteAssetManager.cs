@@ -10,6 +10,7 @@ namespace Imagine.Interface.Media
         void Add(string key, string mediaName, ISprite parent = null, IMediaSet mediaSet = null, bool loop = false);
         bool ContainsKey(string key);
         void Dispose(IEnumerable<string> keys = null);
+        void Dispose(params string[] keys);
         void ChangeTargetMediaSet(IMediaSet newMediaSet);
     }
 }

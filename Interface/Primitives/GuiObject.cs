@@ -18,5 +18,10 @@ namespace Imagine.Interface.Primitives
         public virtual Rect Rect { get; set; }
 
         public bool Enabled { get; set; }
+
+        /// <summary>
+        /// The name the window gives this object.
+        /// </summary>
+        public string Name { get; set; }
     }
 }

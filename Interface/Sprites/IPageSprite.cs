@@ -2,7 +2,7 @@ namespace Imagine.Interface.Sprites
 {
     public interface IPageSprite : IGraphic
     {
-        bool IsInFront { get; set; }
+        bool? IsInFront { get; set; }
         void SetCurlAmount(float t);
     }
 }

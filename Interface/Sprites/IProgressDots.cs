@@ -1,9 +1,10 @@
+using System;
 using Imagine.Interface.Event;
 using QuaviTix;
 
 namespace Imagine.Interface.Sprites
 {
-    public interface IProgressDots
+    public interface IProgressDots : IDisposable
     {
         Point Location { get; set; }
         double Width { get; }

@@ -5,7 +5,7 @@ using QuaviTix;
 
 namespace Imagine.Interface.Sprites
 {
-    public interface ISeparableText
+    public interface ISeparableText : IHighlightable
     {
         event EventHandler<LetterPressEventArgs> LetterPressBegan;
         event EventHandler<LetterPressEventArgs> LetterPressEnded;

@@ -87,6 +87,8 @@ namespace Imagine.Interface.Sprites
         void SetLayer(int layer);
         WaitEvent SlideTo(Point point, float milliseconds = 500, int delayMs = 0);
         void StopAllTweens(bool includeChildren = true);
+        bool IsMoveTweening();
+        bool IsValueTweening();
         void StopFading();
         void StopMovement();
     }

@@ -23,7 +23,7 @@ namespace Imagine.Interface.Sprites
         bool BackdropUnhighlight(WordOccurrence occurrence);
         bool BackdropUnhighlight(string phrase, int occurrence);
         void BoldAllText();
-        bool BoldText(string word, int occurrence, bool ignoreCase = false);
+        bool BoldText(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true);
         void Center();
         void CenterAndLeftJustifyOnParent(uint minMargin = 0);
         void CenterOnParent();
@@ -62,9 +62,10 @@ namespace Imagine.Interface.Sprites
         void SetHighlightColor(int r, int g, int b);
         void SetText(string text);
         bool ShowWord(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true, int startIndex = 0, bool includePunctuation = false);
-        bool SizeText(string word, int occurrence, int size);
+        bool ShowWord(string word, bool softFail, int startIndex = 0);
+        bool SizeText(string word, int occurrence, int size, bool ignoreCase = false, bool wholeWordOnly = true);
         void UnBoldAllText();
-        bool UnBoldText(string word, int occurrence, bool ignoreCase = false);
+        bool UnBoldText(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true);
         void UnHighlightAllText();
         bool UnHighlightText(string word, int occurrence = 1, bool ignoreCase = false, bool wholeWordOnly = true, int startIndex = 0);
         bool UnderlineText(string word, int occurrence);

@@ -69,6 +69,30 @@ namespace Imagine.Interface.Sprites
             }
         }
 
+        /// <summary>
+        /// Highlights the visible sprite, when it can be highlighted.
+        /// </summary>
+        public virtual void Highlight()
+        {
+            var highlightable = VisibleElement as IHighlightable;
+            if (highlightable != null)
+            {
+                highlightable.Highlight();
+            }
+        }
+
+        /// <summary>
+        /// Takes the highlight off the visible sprite, when it can be highlighted.
+        /// </summary>
+        public virtual void Unhighlight()
+        {
+            var highlightable = VisibleElement as IHighlightable;
+            if (highlightable != null)
+            {
+                highlightable.Unhighlight();
+            }
+        }
+
         public abstract void Scale(double scalar);
 
         public abstract WaitEvent ScaleTo(double scalar, int milliseconds, EaseType easeType);

@@ -7,7 +7,7 @@ namespace Imagine.Interface.Sprites
     /// </summary>
     public class Question
     {
-        public Question(string text, string audioMediaName = null, string graphicMediaName = null,
+        public Question(string text = null, string audioMediaName = null, string graphicMediaName = null,
             IGraphic graphicMedia = null, string animationMediaName = null, IAnimation animationMedia = null,
             string videoMediaName = null, IVideo videoMedia = null, string additionalText = null)
         {

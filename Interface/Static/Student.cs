@@ -1,4 +1,5 @@
 using QuaviTix;
+using WrittenLanguage = Imagine.Data.Runtime.WrittenLanguage;
 
 namespace Imagine.Interface.Static
 {

@@ -35,6 +35,7 @@ namespace Imagine.Interface.UI
         void StopFlashing(NavBarButton navBarButton);
         void Resize(double scaleFactor, bool resizeChildren = true);
         void FakeGoToMuseumPress();
+        void LetsGoPressed();
         ISprite GetButtonSprite(NavBarButton navBarButton);
     }
 }

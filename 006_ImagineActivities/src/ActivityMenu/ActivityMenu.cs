@@ -2120,7 +2120,7 @@ namespace Imagine.Activities.ActivityMenu
                     _simpleSequence.Visible = true;
                     _simpleSequence.Enable();
                 }
-                _topBarSectionIcon.CenterRegPoint(xAxis: false, yAxis: true);
+                _topBarSectionIcon.CenterRegPoint();
                 _topBarSectionIcon.Location = new Point(40, (_topBar.Height - _topBarShadow.Height) / 2);
                 // Strip out formatting for Title
                 currentDisplayHeading = currentDisplayHeading.Replace("\n", " ");

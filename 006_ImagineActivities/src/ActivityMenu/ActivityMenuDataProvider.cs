@@ -7,7 +7,6 @@ using Imagine.Interface.Basic;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
-using Imagine.Interface.Path;
 using Imagine.Interface.Static;
 using Imagine.Interface.Enum;
 using QuaviTix.Extensions;

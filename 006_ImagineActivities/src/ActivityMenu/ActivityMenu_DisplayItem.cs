@@ -5,7 +5,6 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
-using Imagine.Interface.Path;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 

@@ -2022,7 +2022,9 @@ namespace Imagine.Activities.AffixAction
             Orange,
             Green,
             Blue,
-            Black
+            Black,
+            Purple,
+            Brown
         }
 
         private Belt CalculateBeltRank()

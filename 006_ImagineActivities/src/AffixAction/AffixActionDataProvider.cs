@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Framework;
+using Belt = Imagine.Activities.AffixAction.AffixAction.Belt;
 
 namespace Imagine.Activities.AffixAction
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.AdditionAction.Enum;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.Enum;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

@@ -10,5 +10,29 @@ namespace Imagine.Activities.AlphabetBlackout
             DataSet1,
             DataSet2
         }
+
+        /// <summary>
+        /// Interactions of the answer-correct state, in the order they run.
+        /// </summary>
+        public enum GotItCorrectStates
+        {
+            FeedbackSfx,
+            UpdateSkills,
+            Flip,
+            Done
+        }
+
+        /// <summary>
+        /// Interactions of the answer-incorrect state, in the order they run.
+        /// </summary>
+        public enum GotItWrongStates
+        {
+            FeedbackSfx,
+            SetupMarkIncorrectAsync,
+            MarkTilesIncorrect,
+            Flip,
+            UpdateSkills,
+            FindWhereToGo
+        }
     }
 }

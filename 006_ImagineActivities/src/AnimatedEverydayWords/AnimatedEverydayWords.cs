@@ -923,7 +923,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 					// The review picture is centred on its own midpoint, so the Location set below
 					// is the picture's centre. The words are then placed at the same X to sit
 					// centred beneath it.
-					_icons[_count].MWBF.Resize(105, 115, enableResize_Imagine_CheckResize_This_Before_Enabling: true);
+					_icons[_count].MWBF.Resize(105, 115);
 					_icons[_count].MWBF.RegPoint = new Point(_icons[_count].MWBF.Width / 2, _icons[_count].MWBF.Height / 2);
 					AudioSequence play = null;
 					//add adjectives

@@ -221,7 +221,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
                     _glossary = new Glossary(this, "", "", "", "", "");
                     // The TimeToRead media set loads as a stream. Interaction 1 reads its Value,
                     // so the WaitFor here must finish first.
-                    _mediaSetWaitEvent = LoadMediaSet("TimeToRead", DataSet, isStreaming: true);
+                    _mediaSetWaitEvent = LoadMediaSet("TimeToRead", DataSet);
                     StateManager.WaitFor(_mediaSetWaitEvent);
                     _questionBoxes = new List<QuestionBox>();
                     _currentQuestion = 0;
@@ -1147,22 +1147,22 @@ namespace Imagine.Activities.AnswerOnYourOwn
                 case PassageType.Informational:
                     skillName = "InfoText";
                     break;
-                case PassageType.ComparisonFiction:
+                case PassageType.CCFiction:
                     skillName = "CompareContrast_Fiction";
                     break;
-                case PassageType.ComparisonNonFiction:
+                case PassageType.CCNonfiction:
                     skillName = "CompareContrast_NonFiction";
                     break;
             }
             switch (_book.Data.Difficulty)
             {
-                case PassageDifficulty.BeyondBasic:
+                case PassageDifficulty.BelowBasic:
                     skillName += "_BB";
                     break;
-                case PassageDifficulty.Benchmark:
+                case PassageDifficulty.Basic:
                     skillName += "_B";
                     break;
-                case PassageDifficulty.Partial:
+                case PassageDifficulty.Proficient:
                     skillName += "_P";
                     break;
             }

@@ -460,7 +460,7 @@ namespace Imagine.Activities.ArtWithAPurpose
                         {
                             _thumbnails[i].Location = THUMBNAILS_POS[i];
                         }
-                        _thumbnails[i].Resize(0.25, maintainProportions: true);
+                        _thumbnails[i].Resize(0.25);
                         // Five thumbnail audios always exist, but the tutorial image takes index 0
                         // when the tutorial plays. Shifting by one keeps picture i paired with
                         // Audio i, and the tutorial thumbnail reuses the first audio.

@@ -163,7 +163,7 @@ namespace Imagine.Activities.BeARecordingArtist
 				
 				case 6:
 				{
-					NavBar.LegacyShow(instant:false);
+					NavBar.LegacyShow();
 					// If the child does not touch the screen within 15000 ms (15 s), the timeout
 					// manager takes over.
 					TimeOutManager.Start(15000);

@@ -250,7 +250,7 @@ namespace Imagine.Activities.Book
         /// On touch screens this plays a short curl hint; otherwise the turnPage audio is played
         /// instead, when one is given.
         /// </summary>
-        public void CurlCorner(IAudio turnPage, bool forced = true)
+        public void CurlCorner(IAudio turnPage = null, bool forced = true)
         {
             if (Activity.IsTouchScreen)
             {
@@ -365,7 +365,7 @@ namespace Imagine.Activities.Book
 					FlippableBackgroundImage.IsInFront = false;
 
                     if (_flipCompleted != null)
-                        _flipCompleted(this, new FlipEventArgs(_startedMoving ? FlipType.DragTap : FlipType.HotSpot));
+                        _flipCompleted(this, new FlipEventArgs(_startedMoving ? FlipType.Swipe : FlipType.Press));
 
                     _elapsedTimeInMillis = 0;
                 }

@@ -6,7 +6,6 @@ using QuaviTix;
 using QuaviTix.Extensions;
 using Imagine.Interface.Event;
 using Imagine.Interface.Sprites;
-using QuaviTix.Miscellaneous;
 using Imagine.Activities.Book.Events;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;

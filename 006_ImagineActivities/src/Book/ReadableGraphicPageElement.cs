@@ -138,7 +138,7 @@ namespace Imagine.Activities.Book
 
         public void Stop()
         {
-            VisibleElement.Unhighlight();
+            ((IHighlightable)VisibleElement).Unhighlight();
         }
 
         public override void Dispose() {

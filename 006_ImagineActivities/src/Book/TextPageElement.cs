@@ -12,7 +12,7 @@ namespace Imagine.Activities.Book
 	public class TextPageElement : PageElement
 	{
 		#region Constructors
-		public TextPageElement(Activity activity, IText visibleElement, int boxNumber, bool interactive = false)
+		public TextPageElement(Activity activity, IText visibleElement, int boxNumber = 0, bool interactive = false)
 			: base(activity, visibleElement, interactive)
 		{
             OnlySelectBoldWords = false;
@@ -101,14 +101,14 @@ namespace Imagine.Activities.Book
             // word.
             var isWord = !text.Length.Equals(1) || !char.IsPunctuation(text[0]);
 
-            ((IText)VisibleElement).HighlightText(text, instance, isWord: isWord);
+            ((IText)VisibleElement).HighlightText(text, instance, wholeWordOnly: isWord);
         }
 
         public void UnHighlightText(string text, int instance = 1, bool ignoreCase = false)
         {
             var isWord = !text.Length.Equals(1) || !char.IsPunctuation(text[0]);
 
-            ((IText)VisibleElement).UnHighlightText(text, instance, ignoreCase: ignoreCase, isWord: isWord);
+            ((IText)VisibleElement).UnHighlightText(text, instance, ignoreCase: ignoreCase, wholeWordOnly: isWord);
         }
 
         public void BoldText(string text = null, int instance = 1)

@@ -198,10 +198,10 @@ namespace Imagine.Activities.BrilliantBugs
                         int i = 0;
                         foreach (var box in _wordBoxes)
                         {
-                            box.ChangeParentTo(_bugs[i], keepAbsoluteLocation: false);
+                            box.ChangeParentTo(_bugs[i]);
                             box.Location = new Point(_bugs[i].X + 10, _bugs[i].Y + (_bugs[i].Height / 2) - (_wordBoxes[i].Height / 2));
 
-                            _wordTexts[i].ChangeParentTo(_bugs[i], keepAbsoluteLocation: false);
+                            _wordTexts[i].ChangeParentTo(_bugs[i]);
                             // The text is centred inside its box by natural size. The i++ in the
                             // last expression moves on to the next word, so no other use of i may
                             // come after it in this loop.
@@ -544,7 +544,7 @@ namespace Imagine.Activities.BrilliantBugs
                     _bugTimer.Start();
                     _spellWordCloze.Visible = false;
                     _spellWordCloze.Dispose();
-                    StateManager.WaitFor(_leaf.ResizeTo(1, 1000, resetTweenOnGo: true));
+                    StateManager.WaitFor(_leaf.ResizeTo(1, 1000));
                     StateManager.WaitFor(_leaf.MoveTo(_leafPosition, 1000));
                     GenerateWords();
                     break;
@@ -909,7 +909,7 @@ namespace Imagine.Activities.BrilliantBugs
                         {
                             // Bugs are moved onto the background before it slides, so they scroll
                             // with it to the positions listed in _endingPositions.
-                            bug.ChangeParentTo(_background, keepAbsoluteLocation: false);
+                            bug.ChangeParentTo(_background);
                             bug.Location = _endingPositions[i++];
                         }
 
@@ -970,7 +970,7 @@ namespace Imagine.Activities.BrilliantBugs
             _leaf = InitializeGraphic("leaf");
 
             _keyboardSprite = InitializeKeyboard("keyboard_base", "keyboard_key", "keyboard_key", "keyboard_key",
-                                null, null, null, visible: true);
+                                null, null, null, visibility: true);
 
             _sentenceTexts = new List<IText>();
             for (int i = 0; i < _numWords; i++)
@@ -1048,7 +1048,7 @@ namespace Imagine.Activities.BrilliantBugs
         {
             // There are two dots per word, one for typing and one for finding the word in the
             // sentence. With 6 words that makes 12 dots in rows of up to 5.
-            _progressDots = _progressDotsFactory.Create(totalDots : _numWords*2, maxDotsPerRow: 5);
+            _progressDots = _progressDotsFactory.Create(numberDots : _numWords*2);
         }
 
         /// <summary>

@@ -274,7 +274,7 @@ namespace Imagine.Activities.ClozePassage
                     _finishedDim.Pressed += FinishedBtn_Disabled_AnswerState_Handler;
 
                     _optionsTitle = InitializeText("Options", 168, 40, new Point(629, 5),  null, DefaultFontSize);
-                    _optionsTitle.TextAlignment = TextAlignment.Centered;
+                    _optionsTitle.TextAlignment = TextAlignment.Center;
 
                     #endregion
 
@@ -286,7 +286,7 @@ namespace Imagine.Activities.ClozePassage
                     _scrollPane.Location = new Point(11, 47);
 
                     _title.Width = 614;
-                    _title.TextAlignment = TextAlignment.Centered;
+                    _title.TextAlignment = TextAlignment.Center;
                     _title.Location = new Point(20, 5);
                     _titleBkgd.Location = new Point(5, 0);
                     _titleOptions_bkgd.Location = new Point(629, 0);
@@ -304,7 +304,7 @@ namespace Imagine.Activities.ClozePassage
 
                     foreach (var option in _options)
                     {
-                        option.TextAlignment = TextAlignment.Centered;
+                        option.TextAlignment = TextAlignment.Center;
                         option.Pressed += OptionBoxHandler;
                     }
 
@@ -478,7 +478,7 @@ namespace Imagine.Activities.ClozePassage
 
                     _results = InitializeText(_passage.NumCorrectlyFilledBoxes + " out of " + _passage.NumBoxes, 203, 48, new Point(264, 550),  null, DefaultFontSize);
                     _results.ZIndex = 6;
-                    _results.TextAlignment = TextAlignment.Centered;
+                    _results.TextAlignment = TextAlignment.Center;
 
                     _finishedButtonSprite.Disable();
                     _finishedButtonSprite.ButtonNormal.Pressed -= CheckAnswersState;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QuaviTix.Database;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Framework;
 using System.Linq;

@@ -1,6 +1,5 @@
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.Labeling.Report;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Sprites;
@@ -44,7 +43,7 @@ namespace Imagine.Activities.CompoundBreakdown
                     _splashScreen.Location = Point.Origin;
                     // The audio call returns at once, but WaitFor holds the next interaction until
                     // the handle it returns completes.
-                    StateManager.WaitFor(AudioManager.Play(_splashAudio, waitForCompletion: false));
+                    StateManager.WaitFor(AudioManager.Play(_splashAudio));
                     break;
                 }
                 case 2:
@@ -58,7 +57,7 @@ namespace Imagine.Activities.CompoundBreakdown
                 }
                 case 3:
                 {
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio, waitForCompletion: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio));
                     // User input is turned on only after the intro finishes; the arguments are
                     // 15000 and false.
                     EnableUserInput(15000,false);

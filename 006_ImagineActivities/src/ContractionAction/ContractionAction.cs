@@ -14,6 +14,14 @@ namespace Imagine.Activities.ContractionAction
         #region Member Variables
 
         protected const int PlayVid = 1;
+
+        /// <summary>
+        /// Named interactions of the video state.
+        /// </summary>
+        private enum Interaction
+        {
+            Initialize
+        }
         
         private IVideo _contractVid;
         private IAudio _letsGo;

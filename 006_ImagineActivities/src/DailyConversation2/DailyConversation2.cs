@@ -90,9 +90,9 @@ namespace Imagine.Activities.DailyConversation2
                     // videos is chosen.
                     int num = RandomFactory.Next(0, 2);
                     if (num == 0)
-                        _mikeIntro = InitializeVideo("MikeIntro", (string)null, true);
+                        _mikeIntro = InitializeVideo("MikeIntro", null, true);
                     else
-                        _mikeIntro = InitializeVideo("MikeIntro2", (string)null, true);
+                        _mikeIntro = InitializeVideo("MikeIntro2", null, true);
                     _background = InitializeGraphic("mikeBackground", null, false, true);
                     _recorderBackground = InitializeGraphic("background", null, false, true);
                     _recordHighlight = InitializeGraphic("purpleHighlight", null, false, true);
@@ -149,7 +149,7 @@ namespace Imagine.Activities.DailyConversation2
                     // This is the first video of the block, matching the thumbnails: DataSet 2
                     // gives Video4. Each later video takes _videoNumber + 1.
                     _videoNumber = DataSet * 3 - 2;
-                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, (string)null, true);
+                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, null, true);
                     _instruct1 = InitializeAudio("Instruct1", (AudioType)0, (AudioRequirement)0, true);
                     _instruct2 = InitializeAudio("Instruct2", (AudioType)0, (AudioRequirement)0, true);
                     break;
@@ -328,7 +328,7 @@ namespace Imagine.Activities.DailyConversation2
                     // This loads the next video in the block ahead of time, so it is ready when
                     // SecondVideoState lets the learner press the second thumbnail.
                     _videoNumber++;
-                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, (string)null, true);
+                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, null, true);
                     break;
                 }
                 case 4:
@@ -631,7 +631,7 @@ namespace Imagine.Activities.DailyConversation2
                     // This preloads the third video of the block for PlayVideo3State. No further
                     // video is loaded after that.
                     _videoNumber++;
-                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, (string)null, true);
+                    _dailyConVideo = InitializeVideo("Video" + _videoNumber, null, true);
                     break;
                 }
                 case 4:

@@ -292,7 +292,7 @@ namespace Imagine.Activities.DecodableBooks
             return string.Format("RecordingPage{0}", pageNumber);
         }
 
-        protected virtual PageModel InitPageModelAndBackground(int pageNumber, bool removeBold, int bookNumber = 0, IPageSprite background = null)
+        protected virtual PageModel InitPageModelAndBackground(int pageNumber, bool removeBold = false, int bookNumber = 0, IPageSprite background = null)
         {
             // A book number of 0 means the current book.
             if (bookNumber == 0)

@@ -3,9 +3,7 @@ namespace Imagine.Activities.DecodableBooks
     using Book;
     using Book.Events;
     using Book.Models;
-    using Book.SkeletonKey;
 
-    using Imagine.Activities.MasteryScores;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Enum;
     using Imagine.Interface.Event;
@@ -13,7 +11,6 @@ namespace Imagine.Activities.DecodableBooks
     using Imagine.Interface.Media;
     using Imagine.Interface.Sprites;
     using Imagine.Interface.Static;
-    using Imagine.Activities.SkeletonKey;
     using QuaviTix;
 
     using System;

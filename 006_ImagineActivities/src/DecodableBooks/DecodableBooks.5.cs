@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Imagine.Activities.Book;
 using Imagine.Activities.Book.Models;
 using Imagine.Activities.Book.Events;
-using Imagine.Activities.DecodableReader;
 using QuaviTix;
 using QuaviTix.Extensions;
 using Imagine.Interface;
@@ -14,7 +13,6 @@ using Imagine.Interface.Static;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Helpers;
 using Imagine.Interface.Media;
-using Imagine.Interface.NavBar;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 
@@ -376,7 +374,7 @@ namespace Imagine.Activities.DecodableBooks
                     _glossaryWords = GlossaryData.GetGlossaryWords(_bookNumber, false);
                     break;
                 case 1:
-                    if (_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Beginning)
+                    if (_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
                     {
                         // The glossary tutorial runs only on the first run ever of this book, and
                         // afterwards returns to the cover through _returnToState.

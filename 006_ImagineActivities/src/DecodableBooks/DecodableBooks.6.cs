@@ -182,7 +182,7 @@ namespace Imagine.Activities.DecodableBooks
                 case 0:
                     if (!AUDIO.ContainsKey("timeout"))
                     {
-                        if (_bookSegment == BookSegment.SEGMENT_3)
+                        if (_bookSegment == BookSegment.Mid)
                         {
                             AUDIO.Add("timeout", "DBS_129");
                             AUDIO["timeout"].Started += delegate(object sender, AudioEventArgs args)
@@ -231,10 +231,10 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         // The help button is disabled while the glossary box is open and enabled
                         // again below. The button used depends on the segment.
-                        NavBar.DisableButton(_bookSegment == BookSegment.SEGMENT_3 ? NavBarButton.HELP : NavBarButton.CUSTOM9, true);
+                        NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.HELP : NavBarButton.CUSTOM9, true);
                     };
                     _page.UserCanFlip = false;
-                    NavBar.EnableButton(_bookSegment == BookSegment.SEGMENT_3 ? NavBarButton.HELP : NavBarButton.CUSTOM9);
+                    NavBar.EnableButton(_bookSegment == BookSegment.Mid ? NavBarButton.HELP : NavBarButton.CUSTOM9);
                     EnableInput();
                     break;
                 default:

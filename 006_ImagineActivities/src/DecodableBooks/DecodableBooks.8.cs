@@ -48,7 +48,7 @@ namespace Imagine.Activities.DecodableBooks
                     // The Star button is turned on but the bar stays hidden, with a 15 second
                     // timeout.
                     NavBar.EnableButton(NavBarButton.Star, false);
-                    NavBar.LegacyShow(showNavBar: false);
+                    NavBar.LegacyShow();
                     UserInput.Enable();
                     break;
 
@@ -164,7 +164,7 @@ namespace Imagine.Activities.DecodableBooks
                 case 2:
                     // Unsegmented books and the second segment start at the cover; other segments
                     // skip it and go to segmented setup.
-                    if(_bookSegment == BookSegment.None || _bookSegment == BookSegment.Two)
+                    if(_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
                     {
                         // Only on a first-ever run of this book is the glossary tutorial shown,
                         // which returns to the cover afterwards.
@@ -199,7 +199,7 @@ namespace Imagine.Activities.DecodableBooks
                 case 0:
                     GRAPH.Add("background", "cover", null, _mediaSet);
                     GRAPH.Add("title", "title", null, _mediaSet);
-                    _pageSprite = InitializePageSprite("cover", _mediaSet, isBackgroundPage: true);
+                    _pageSprite = InitializePageSprite("cover", _mediaSet);
                     GRAPH.Add("titleHighlight", "title_highlight", null, _mediaSet);
                     AUDIO.Add("title", "title", AudioType.Voiceover, _mediaSet);
                     AUDIO.Add("DBS3", "DBS_3", AudioType.Voiceover);
@@ -236,7 +236,7 @@ namespace Imagine.Activities.DecodableBooks
 
                     // With no segment and an end page of 0 the book has only a cover, so no page
                     // is built behind it.
-                    if (_bookSegment != BookSegment.None || _endPage != 0)   // don't init background pages if there are no pages
+                    if (_bookSegment != BookSegment.Full || _endPage != 0)   // don't init background pages if there are no pages
                     {
                         _nextPageModel = InitPageModelAndBackground(_currentPage);
                     }
@@ -244,7 +244,7 @@ namespace Imagine.Activities.DecodableBooks
 
                 case 2:
                     _page.Location = _bookLocation;
-                    if (_bookSegment != BookSegment.None || _endPage != 0)
+                    if (_bookSegment != BookSegment.Full || _endPage != 0)
                     {
                         _nextPage = InitPageView(_nextPageModel);
                         foreach (var word in _glossaryWords.Keys)
@@ -292,12 +292,12 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         GRAPH.Add("countryOfOrigin", "countryOfOrigin", null, _mediaSet);
                     }
-                    if (_bookSegment == BookSegment.None && IsFirstTimeEver)
+                    if (_bookSegment == BookSegment.Full && IsFirstTimeEver)
                     {
                         AUDIO.Add("DBS117", "DBS_117", AudioType.Voiceover);
                     }
 
-                    if (_bookSegment == BookSegment.Two && DataSet == 1)
+                    if (_bookSegment == BookSegment.Mid && DataSet == 1)
                     {
                         AUDIO.Add("DBS2Intro1", "DBS_2_intro1", AudioType.Voiceover);
                     }
@@ -306,11 +306,11 @@ namespace Imagine.Activities.DecodableBooks
 
                 // Narration
                 case 1:
-                    if (_bookSegment == BookSegment.Two && DataSet == 1)
+                    if (_bookSegment == BookSegment.Mid && DataSet == 1)
                     {
                         StateManager.WaitFor(AudioManager.Play(AUDIO["DBS2Intro1"]));
                     }
-                    if (_bookSegment == BookSegment.None && IsFirstTimeEver)
+                    if (_bookSegment == BookSegment.Full && IsFirstTimeEver)
                     {
                         StateManager.WaitFor(AudioManager.Play(AUDIO["DBS117"]));
                     }
@@ -347,7 +347,7 @@ namespace Imagine.Activities.DecodableBooks
                     }
                     // A cover-only book goes straight to the move-on prompt, so interaction 5
                     // never runs for it.
-                    if(_bookSegment == BookSegment.None && _endPage == 0)
+                    if(_bookSegment == BookSegment.Full && _endPage == 0)
                     {
                         StateManager.GoToState(DECODABLE_RAS_STATE_LETS_GO);
                     }
@@ -399,7 +399,7 @@ namespace Imagine.Activities.DecodableBooks
         {
             _page.Enable();
             UserInput.Enable();
-            NavBar.LegacyShow(showNavBar: false);
+            NavBar.LegacyShow();
             TimeOutManager.Start(15000);
         }
 
@@ -459,7 +459,7 @@ namespace Imagine.Activities.DecodableBooks
             {
                 // Prepare of the current page and filling in data for the next page
                 case 0:
-                    if (_bookSegment == BookSegment.None || _bookSegment == BookSegment.Two)
+                    if (_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
                     {
                         if (!AUDIO.ContainsKey("DBS124"))
                         {
@@ -563,7 +563,7 @@ namespace Imagine.Activities.DecodableBooks
                 case 3:
                     if (_isFirstPage)
                     {
-                        if (_bookSegment == BookSegment.None || _bookSegment == BookSegment.Two)
+                        if (_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
                         {
                             StateManager.WaitFor(AudioManager.Play(InitializeAudioSequence(AUDIO["DBS124"], AUDIO["DBS107"])));
                         }
@@ -651,7 +651,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         // The second segment uses the Star button; every other case makes a
                         // Question button that calls OnLetsGoButton.
-                        if (_bookSegment == BookSegment.Two)    //legacy state segmented Decodables
+                        if (_bookSegment == BookSegment.Mid)    //legacy state segmented Decodables
                         {
                             AUDIO.Add("timeout", "DBS_129", AudioType.Voiceover);
                             AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Star);
@@ -659,7 +659,7 @@ namespace Imagine.Activities.DecodableBooks
                         }
                         else //active state
                         {
-                            StateManager.WaitFor(NavBar.CreateCustomButton(mediaSet: _mediaSet, iconName: "question", onPressHandler: (sender, args) => OnLetsGoButton()));
+                            StateManager.WaitFor(NavBar.CreateCustomButton(mediaSet: _mediaSet, buttonMediaName: "question", handler: (sender, args) => OnLetsGoButton()));
                             AUDIO.Add("timeout", "DBS_116", AudioType.Voiceover);
                             AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Question);
                             AUDIO["timeout"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.Question);
@@ -681,8 +681,8 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         AudioManager.PlayInstruction(AUDIO["timeout"]);
                         NavBar.EnableButton
-                        ((_bookSegment == BookSegment.Two) ? NavBarButton.Star : NavBarButton.Question, false);
-                        NavBar.LegacyShow(showNavBar: false);
+                        ((_bookSegment == BookSegment.Mid) ? NavBarButton.Star : NavBarButton.Question, false);
+                        NavBar.LegacyShow();
                         // The timer fires once: it stops and disposes itself here, so the prompt
                         // and the 15 second timeout start only after the minimum reading time has
                         // passed.

@@ -67,7 +67,7 @@ namespace Imagine.Activities.DecodableBooks {
                 case 2:
 					// Only the first segment, or an unknown one, starts from the cover; other
 					// segments start directly at a page.
-					if(_bookSegment == BookSegment.White_StoryComp_1 || _bookSegment == BookSegment.Unknown)
+					if(_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
 					{
 	                    if(IsFirstTimeEver && _bookNumber == DECODABLE_FTW_STATE_INTRO) {
 	                        // The tutorial goes to _returnToState when it finishes, so the cover
@@ -148,14 +148,14 @@ namespace Imagine.Activities.DecodableBooks {
 
                     // The first segment with _endPage 0 has only the cover, so no page is
                     // preloaded; later steps check _nextPage for null.
-                    if(_bookSegment != BookSegment.White_StoryComp_1 || _endPage != 0) {
+                    if(_bookSegment != BookSegment.Full || _endPage != 0) {
 						_nextPageModel = InitPageModelAndBackground(_currentPage, false);
 					}
 
                     break;
                 case 2:
                     _page.Location = _bookLocation;
-					if(_bookSegment != BookSegment.White_StoryComp_1 || _endPage != 0) {
+					if(_bookSegment != BookSegment.Full || _endPage != 0) {
 	                    _nextPage = InitPageView(_nextPageModel);
 						foreach (string boldWord in _glossaryWords.Keys) {
 	                        _nextPage.BoldText(boldWord);
@@ -190,14 +190,14 @@ namespace Imagine.Activities.DecodableBooks {
                 case 0:
                     // The cover counts as the current page during thought modelling.
                     _isCoverPage = true;
-                    if (_bookSegment == BookSegment.White_StoryComp_1 && IsFirstTimeEver) {
+                    if (_bookSegment == BookSegment.Full && IsFirstTimeEver) {
 						AUDIO.Add("DBS117", "DBS_117", AudioType.Instructional);
                     }
                     
                     AUDIO.Add("thoughtModelling", "thought_mod", AudioType.Enthusiasm, _mediaSet);
                     break;
                 case 1:
-                    if (_bookSegment == BookSegment.White_StoryComp_1 && IsFirstTimeEver) {
+                    if (_bookSegment == BookSegment.Full && IsFirstTimeEver) {
                         StateManager.WaitFor(AudioManager.Play(AUDIO["DBS117"]));
                     }
                     break;
@@ -212,7 +212,7 @@ namespace Imagine.Activities.DecodableBooks {
 				case 4:
 					// A cover-only first segment skips the page-turn prompt and goes straight to
 					// the closing state.
-					if(_bookSegment == BookSegment.White_StoryComp_1 && _endPage == 0) {
+					if(_bookSegment == BookSegment.Full && _endPage == 0) {
 						StateManager.GoToState(READABLE_RAS_STATE_LETS_GO);
 					}
 					break;
@@ -312,7 +312,7 @@ namespace Imagine.Activities.DecodableBooks {
 
                     // DBS120 is loaded once; the key check keeps later pages from adding it again
                     // on re-entry.
-                    if((_bookSegment == BookSegment.White_StoryComp_1 || _bookSegment == BookSegment.Unknown) && !AUDIO.ContainsKey("DBS120"))
+                    if((_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid) && !AUDIO.ContainsKey("DBS120"))
 					{
 						AUDIO.Add("DBS120", "DBS_120", AudioType.Instructional);
 					}
@@ -356,7 +356,7 @@ namespace Imagine.Activities.DecodableBooks {
                             // In book 3014, page 4, the glossary word "rights" is bolded at its
                             // second occurrence rather than the first.
                             if ((_bookNumber == 3014) && (_currentPage == 4) && (boldWord.CompareTo("rights") == 0)) {
-                                _nextPage.BoldText(boldWord, occurrence: 2);
+                                _nextPage.BoldText(boldWord, instance: 2);
                             } else {
                                 _nextPage.BoldText(boldWord);
                             }
@@ -381,8 +381,8 @@ namespace Imagine.Activities.DecodableBooks {
                         foreach (string matchingWord in matchingWords) {
                             // Book 3014 also accepts the second occurrence, matching the
                             // occurrence bolded for "rights" when the page is built.
-                            if (_page.SpecifiedWordAndWordOccurrenceMatchesWordAndWordOccurrenceInTarget(matchingWord, occurrenceInTarget: 1, word: clickedWord, occurrenceInClick: clickedInstance) ||
-                                ((_bookNumber == 3014) && _page.SpecifiedWordAndWordOccurrenceMatchesWordAndWordOccurrenceInTarget(matchingWord, occurrenceInTarget: 2, word: clickedWord, occurrenceInClick: clickedInstance))) {
+                            if (_page.SpecifiedWordAndWordOccurrenceMatchesWordAndWordOccurrenceInTarget(matchingWord, targetOccurrence: 1, word: clickedWord, wordOccurrence: clickedInstance) ||
+                                ((_bookNumber == 3014) && _page.SpecifiedWordAndWordOccurrenceMatchesWordAndWordOccurrenceInTarget(matchingWord, targetOccurrence: 2, word: clickedWord, wordOccurrence: clickedInstance))) {
 
                                 _lastClickedWordLower = clickedWord;
                                 // The reading timer is paused while the glossary box is open, so
@@ -448,7 +448,7 @@ namespace Imagine.Activities.DecodableBooks {
                 case 3:
                     if(_isFirstPage)
                     {
-                        if(_bookSegment == BookSegment.White_StoryComp_1 || _bookSegment == BookSegment.Unknown)
+                        if(_bookSegment == BookSegment.Full || _bookSegment == BookSegment.Mid)
 						{
 							StateManager.WaitFor(AudioManager.Play(AUDIO["DBS120"]));
 						}
@@ -498,7 +498,7 @@ namespace Imagine.Activities.DecodableBooks {
                     // The timeout audio and its button are created once, because a closed glossary
                     // box re-enters this state.
                     if (!AUDIO.ContainsKey("timeout")) {
-                        if(_bookSegment == BookSegment.Unknown) {
+                        if(_bookSegment == BookSegment.Mid) {
                             AUDIO.Add("timeout", "DBS_129", AudioType.Instructional);
                             AUDIO["timeout"].Started += delegate {
                                 NavBar.StartFlashing(NavBarButton.Next);
@@ -528,9 +528,9 @@ namespace Imagine.Activities.DecodableBooks {
                     // Closing the glossary box returns here so the prompt and button are set up
                     // again.
                     _glossaryBox.Closed += (param0, param1) => StateManager.GoToState(READABLE_RAS_STATE_LETS_GO);
-                    _glossaryBox.Opened += (param0, param1) => NavBar.DisableButton(_bookSegment == BookSegment.Unknown ? NavBarButton.Next : NavBarButton.Info, true);
+                    _glossaryBox.Opened += (param0, param1) => NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Next : NavBarButton.Info, true);
                     _page.UserCanFlip = false;
-                    NavBar.EnableButton(_bookSegment == BookSegment.Unknown ? NavBarButton.Next : NavBarButton.Info);
+                    NavBar.EnableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Next : NavBarButton.Info);
                     // Disposed here because no further pages are read in this activity.
                     if (_minimumReadingTimer != null) _minimumReadingTimer.Dispose();
                     EnableInput();

@@ -376,21 +376,21 @@ namespace Imagine.Activities.DecodableBooks
             {
                 switch (_bookSegment)
                 {
-                    case BookSegment.Segment1:
+                    case BookSegment.Pre:
                         _currentPage = 1;
                         // Segment1 ends on the page just before Segment2 starts; for example, if
                         // Segment2 starts on page 9, pages 1 to 8 are shown.
-                        _endPage = _bookData.GetStartPage(_bookNumber, BookSegment.Segment2) - 1;
+                        _endPage = _bookData.GetStartPage(_bookNumber, BookSegment.Mid) - 1;
                         break;
-                    case BookSegment.Segment2:
-                        _currentPage = _bookData.GetStartPage(_bookNumber, BookSegment.Segment2);
+                    case BookSegment.Mid:
+                        _currentPage = _bookData.GetStartPage(_bookNumber, BookSegment.Mid);
                         // Segment2 runs up to the page before Segment3 starts, so the data must
                         // give Segment3 a later start page than Segment2 or the range is empty or
                         // reversed.
-                        _endPage = _bookData.GetStartPage(_bookNumber, BookSegment.Segment3) - 1;
+                        _endPage = _bookData.GetStartPage(_bookNumber, BookSegment.End) - 1;
                         break;
-                    case BookSegment.Segment3:
-                        _currentPage = _bookData.GetStartPage(_bookNumber, BookSegment.Segment3);
+                    case BookSegment.End:
+                        _currentPage = _bookData.GetStartPage(_bookNumber, BookSegment.End);
                         // Segment3 runs to the last page of the book.
                         _endPage = _bookData.GetPageCount(_bookNumber);
                         break;
@@ -463,9 +463,9 @@ namespace Imagine.Activities.DecodableBooks
                     // mode it is switched to ListenToStory after loading.
                     switch (_bookSegment)
                     {
-                        case BookSegment.Segment1:
-                        case BookSegment.Segment2:
-                        case BookSegment.Segment3:
+                        case BookSegment.Pre:
+                        case BookSegment.Mid:
+                        case BookSegment.End:
                             _extraMediaSetWaitEvents.Add(LoadMediaSet("Books_ListenToAStory", _bookNumber, false));
                             break;
                     }

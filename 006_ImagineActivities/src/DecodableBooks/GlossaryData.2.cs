@@ -4,9 +4,6 @@ namespace Imagine.Activities.DecodableBooks
 	using System.Linq;
 
 	using QuaviTix;
-	using QuaviTix.FileAndBlobIO;
-	using QuaviTix.Sound;
-	using QuaviTix.Track;
 
 	public partial class GlossaryData
 	{

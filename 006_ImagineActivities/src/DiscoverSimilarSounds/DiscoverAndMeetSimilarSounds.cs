@@ -10,6 +10,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Manager;
 
 namespace Imagine.Activities.DiscoverSimilarSounds
 {
@@ -137,7 +138,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
 
                         // Each cloud keeps its own index in Vars, so the handlers read it from the
                         // sender and do not capture the loop variable.
-                        Clouds[i].PressBegan += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].PressBegan += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];
@@ -145,7 +146,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                             InstructionGraphics[index].Highlight();
                         };
 
-                        Clouds[i].PressEnded += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].PressEnded += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];
@@ -153,7 +154,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                             InstructionGraphics[index].Unhighlight();
                         };
 
-                        Clouds[i].Pressed += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].Pressed += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];
@@ -355,7 +356,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                         Clouds[i].HighlightEffect = TintEffect;
                         ExplorationItems[i].IGraphic.HighlightEffect = TintEffect;
 
-                        Clouds[i].PressBegan += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].PressBegan += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];
@@ -363,7 +364,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                             ExplorationItems[index].IGraphic.Highlight();
                         };
 
-                        Clouds[i].PressEnded += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].PressEnded += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];
@@ -371,7 +372,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                             ExplorationItems[index].IGraphic.Unhighlight();
                         };
 
-                        Clouds[i].Pressed += (object s, Manager.PressEventArgs e) =>
+                        Clouds[i].Pressed += (object s, PressEventArgs e) =>
                         {
                             var cloud = (IAnimation)s;
                             int index = (int)cloud.Vars["index"];

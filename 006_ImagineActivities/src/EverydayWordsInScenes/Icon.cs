@@ -1,5 +1,4 @@
 using Imagine.Interface.Sprites;
-using QuaviTix.Miscellaneous;
 
 namespace Imagine.Activities.EverydayWordsInScenes
 {

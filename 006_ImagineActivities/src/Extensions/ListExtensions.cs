@@ -37,11 +37,12 @@ namespace Imagine.Activities.Extensions
         }
 
         /// <summary>
-        /// Returns the index of the first item that matches the predicate, or -1 if none does.
+        /// Returns the index of the first item from startIndex on that matches the predicate, or -1
+        /// if none does.
         /// </summary>
-        public static int IndexOf<T>(this IList<T> list, Func<T, bool> predicate)
+        public static int IndexOf<T>(this IList<T> list, Func<T, bool> predicate, int startIndex = 0)
         {
-            for (int i = 0; i < list.Count; i++)
+            for (int i = startIndex; i < list.Count; i++)
             {
                 if (predicate(list[i]))
                 {

@@ -4,7 +4,6 @@ using Imagine.Interface.Sprites;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Manager;
 using QuaviTix;
-using QuaviTix.Interface;
 using Imagine.Interface.Media;
 using Color = QuaviTix.Color;
 using Imagine.Interface.Event;

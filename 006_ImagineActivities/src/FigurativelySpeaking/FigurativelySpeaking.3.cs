@@ -9,7 +9,6 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
-using Imagine.Utility.Data;
 
 namespace Imagine.Activities.FigurativelySpeaking
 {

@@ -13,6 +13,17 @@ namespace Imagine.Activities.FigurativelySpeaking
 {
 	public partial class FigurativelySpeaking : Activity
 	{
+		/// <summary>
+		/// Disposes the object when there is one.
+		/// </summary>
+		private static void DisposeObject(System.IDisposable disposable)
+		{
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+
 
         [State(SimileSecondHalfState)]
         public void SimileSecondHalf()

@@ -1,6 +1,5 @@
 using System.Linq;
 using Imagine.Activities.EvidenceNeeded;
-using Imagine.Activities.Utility;
 using QuaviTix;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Components;

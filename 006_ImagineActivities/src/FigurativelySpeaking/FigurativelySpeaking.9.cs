@@ -8,7 +8,6 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Utilities;
 
 namespace Imagine.Activities.FigurativelySpeaking
 {

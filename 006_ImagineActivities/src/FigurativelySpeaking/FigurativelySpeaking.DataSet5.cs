@@ -1,5 +1,3 @@
-using Imagine.Activities.CollaborativeMythologyLessonOne;
-using Imagine.Activities.CollaborativeMythologyLessonTwo;
 using Imagine.Activities.Media;
 using QuaviTix;
 using Imagine.Interface.Attributes;

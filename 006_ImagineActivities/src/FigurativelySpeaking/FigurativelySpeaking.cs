@@ -1,5 +1,4 @@
 using System;
-using QuaviTix.Enum;
 using Imagine.Interface;
 using QuaviTix;
 using Imagine.Interface.Attributes;

@@ -4,6 +4,7 @@ using Imagine.Interface.Manager;
 namespace Imagine.Activities.FluentReader
 {
     using Interface.UI;
+    using Imagine.Interface.Factory;
 
     class ActivityEndModule : BaseMultiStateActivityModule
     {

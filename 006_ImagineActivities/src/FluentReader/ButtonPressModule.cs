@@ -6,7 +6,6 @@ namespace Imagine.Activities.FluentReader
   using Imagine.Interface.Factory;
   using Imagine.Interface.Framework;
   using Imagine.Interface.Manager;
-  using Imagine.Interface.Player;
   using Imagine.Interface.Sprites;
   using Imagine.Interface.Enum;
   using Imagine.Interface.Logging;

@@ -5,6 +5,7 @@ using Imagine.Interface.Sprites;
 namespace Imagine.Activities.FluentReader
 {
     using Interface.UI;
+    using Imagine.Interface.Factory;
 
     /// <summary>
     /// Disposes Sprites in interaction 0, then continues to OnSpritesDisposed in interaction 1; any

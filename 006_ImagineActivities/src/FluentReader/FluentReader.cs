@@ -8,9 +8,7 @@ namespace Imagine.Activities.FluentReader
   using Imagine.Interface.Factory;
   using Imagine.Interface.Framework;
   using Imagine.Interface.Manager;
-  using Imagine.Interface.Player;
   using Imagine.Interface.Sprites;
-  using Imagine.Interface.Task;
   using Imagine.Interface.UI;
 
   /// <summary>

@@ -9,6 +9,7 @@ using System;
 namespace Imagine.Activities.FluentReader
 {
     using Interface.Sprites.Extensions;
+    using Imagine.Interface.Factory;
 
     class MoveSpritesModule : BaseMultiStateActivityModule
     {

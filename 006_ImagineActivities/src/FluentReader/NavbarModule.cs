@@ -3,6 +3,7 @@ namespace Imagine.Activities.FluentReader
   using Imagine.Interface.Enum;
   using Imagine.Interface.Manager;
   using Imagine.Interface.UI;
+  using Imagine.Interface.Factory;
 
   /// <summary>
   /// Applies enable and disable lists to the navbar, then shows or hides it and finishes.

@@ -4,6 +4,7 @@ namespace Imagine.Activities.FluentReader
   using Imagine.Interface.Event;
   using Imagine.Interface.Manager;
   using Imagine.Interface.UI;
+  using Imagine.Interface.Factory;
 
   /// <summary>
   /// Module for playing a recording taken by an earlier module.

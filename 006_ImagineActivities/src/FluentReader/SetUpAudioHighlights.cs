@@ -7,6 +7,7 @@ namespace Imagine.Activities.FluentReader
   using System;
   using System.Collections.Generic;
   using System.Linq;
+  using Imagine.Interface.Factory;
 
   internal class SetUpAudioHighlights : BaseMultiStateActivityModule
   {

@@ -3,6 +3,7 @@ using QuaviTix;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.UI;
+using Imagine.Interface.Factory;
 
 namespace Imagine.Activities.FluentReader
 {

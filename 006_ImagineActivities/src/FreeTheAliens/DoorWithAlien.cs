@@ -112,7 +112,7 @@ namespace Imagine.Activities.FreeTheAliens
 		public void AlienDropped(object sender, EventArgs e)
 		{
 			Alien.Location = AlienPositionData;
-			Alien.Seek(0, wait: true);
+			Alien.Seek(0);
 			Alien.MoveCompleted -= AlienDropped;
 			CloseDoorAndHideAlien();
 		}
@@ -124,7 +124,7 @@ namespace Imagine.Activities.FreeTheAliens
 			_poof.Visible = true;
 			_poof.Play();
 			// Jumps to the last frame before relocating, so the freed alien shows its end pose.
-			Alien.Seek(Alien.TotalFrames, wait: true);
+			Alien.Seek(Alien.TotalFrames);
 			Freed = true;
 			Alien.Location = AlienPositionData; // Change the position of the alien so when it plays its animation whilst moving, it gets to the right place
 		}

@@ -1,5 +1,4 @@
 using Imagine.Activities.Extensions;
-using Imagine.Activities.Utility;
 using QuaviTix;
 using QuaviTix.Effects;
 using QuaviTix.Extensions;

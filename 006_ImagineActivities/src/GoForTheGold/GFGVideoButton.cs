@@ -78,7 +78,7 @@ namespace Imagine.Activities.GoForTheGold
 			return new[] { _button.Download(), _play.Download() };
 		}
 
-		public WaitEvent SetWord(string word, bool isAnswer)
+		public WaitEvent SetWord(string word, bool isAnswer = false)
 		{
 			IsCorrectAnswer = isAnswer;
 

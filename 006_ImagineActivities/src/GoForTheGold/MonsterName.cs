@@ -9,5 +9,6 @@ namespace Imagine.Activities.GoForTheGold {
         mummy,
         orangeThing,
         redDevil,
+        linusGirl,
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
 using QuaviTix.Extensions;
-using QuaviTix.Helpers;
 using Imagine.Interface;
 using Imagine.Interface.Extensions;
 using Imagine.Interface.Manager;
@@ -694,7 +693,7 @@ namespace Imagine.Activities.InformationalText
             return headings;
         }
 
-        public void ShowPageHeading(bool show)
+        public void ShowPageHeading(bool show = true)
         {
             if (PageHeading == null)
                 return;

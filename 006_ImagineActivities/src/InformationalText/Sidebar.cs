@@ -63,7 +63,7 @@ namespace Imagine.Activities.InformationalText {
             // The heading sits 8 above the background's top and takes half its height; both texts
             // start hidden and must be shown by the caller.
             Heading = activity.InitializeText(head, bg.Width, bg.Height / 2, new Point(0, -8), bg,
-                HEAD_FONT_SIZE, 0, 0, 0, centered: true);
+                HEAD_FONT_SIZE, 0, 0, 0);
             Heading.TextAlignment = TextAlignment.Center;
             Heading.VerticalContentAlignment = VerticalContentAlignment.Middle;
             Heading.SetHighlightColor(PageDefaults.TEXT_COLOR);
@@ -72,7 +72,7 @@ namespace Imagine.Activities.InformationalText {
             // Content starts 26 above the bottom of the heading, so the two overlap; with a
             // 100-high background the heading is 50 high and content starts at 24.
             Content = activity.InitializeText(body, bg.Width, bg.Height / 1.5, new Point(0, Heading.Height - 26), bg,
-                CONTENT_FONT_SIZE, 0, 0, 0, centered: true);
+                CONTENT_FONT_SIZE, 0, 0, 0);
             Content.TextAlignment = TextAlignment.Center;
             Content.VerticalContentAlignment = VerticalContentAlignment.Middle;
             Content.FontFamily = FontFamily.Arial;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using QuaviTix.Extensions;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 

@@ -394,22 +394,22 @@ namespace Imagine.Activities.IntroToFablesAndFolktales
 					{
 						new Answer(
                             isCorrect: true, 
-                            displayText: _activityData.Question.CorrectAnswer, 
+                            text: _activityData.Question.CorrectAnswer, 
                             audioMediaName: "Instruct20"
                             ),
 						new Answer(
                             isCorrect: false, 
-                            displayText: _activityData.Question.Distractor1,
+                            text: _activityData.Question.Distractor1,
                             audioMediaName: "Instruct18"
                             ),
 						new Answer(
                             isCorrect: false, 
-                            displayText: _activityData.Question.Distractor2,
+                            text: _activityData.Question.Distractor2,
                             audioMediaName: "Instruct19"
                             ),
 						new Answer(
                             isCorrect: false, 
-                            displayText: _activityData.Question.Distractor3,
+                            text: _activityData.Question.Distractor3,
                             audioMediaName: "Instruct21"
                             )
 					};

@@ -111,21 +111,21 @@ namespace Imagine.Activities.IntroToInferentialQuestions
                                         // creates the page with showText true, so later items for
                                         // that page only overwrite their own field and never reset
                                         // the others.
-                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(page: 1, showText: true);
+                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 1, showText: true);
                                         data.Pages["Page1"].Text = t;
                                     }
                                     break;
                                 case "Page 2 text":
                                     {
                                         var t = qi["Text"] as string;
-                                        if (!data.Pages.ContainsKey("Page2")) data.Pages["Page2"] = new IntroToInferentialQuestionsData.PageInfo(page: 2, showText: true);
+                                        if (!data.Pages.ContainsKey("Page2")) data.Pages["Page2"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 2, showText: true);
                                         data.Pages["Page2"].Text = t;
                                     }
                                     break;
                                 case "Page 3 text":
                                     {
                                         var t = qi["Text"] as string;
-                                        if (!data.Pages.ContainsKey("Page3")) data.Pages["Page3"] = new IntroToInferentialQuestionsData.PageInfo(page: 3, showText: true);
+                                        if (!data.Pages.ContainsKey("Page3")) data.Pages["Page3"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 3, showText: true);
                                         data.Pages["Page3"].Text = t;
                                     }
                                     break;
@@ -135,21 +135,21 @@ namespace Imagine.Activities.IntroToInferentialQuestions
                                         // "True"/"False" in any case; any other string throws a
                                         // FormatException that ends the whole load.
                                         var text = Converter.ToBoolean(qi["Text"]);
-                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(page: 1, showText: true);
+                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 1, showText: true);
                                         data.Pages["Page1"].ReadPage = text;
                                     }
                                     break;
                                 case "Read page 2 to student":
                                     {
                                         var text = Converter.ToBoolean(qi["Text"]);
-                                        if (!data.Pages.ContainsKey("Page2")) data.Pages["Page2"] = new IntroToInferentialQuestionsData.PageInfo(page: 2, showText: true);
+                                        if (!data.Pages.ContainsKey("Page2")) data.Pages["Page2"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 2, showText: true);
                                         data.Pages["Page2"].ReadPage = text;
                                     }
                                     break;
                                 case "Read page 3 to student":
                                     {
                                         var text = Converter.ToBoolean(qi["Text"]);
-                                        if (!data.Pages.ContainsKey("Page3")) data.Pages["Page3"] = new IntroToInferentialQuestionsData.PageInfo(page: 3, showText: true);
+                                        if (!data.Pages.ContainsKey("Page3")) data.Pages["Page3"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 3, showText: true);
                                         data.Pages["Page3"].ReadPage = text;
                                     }
                                     break;
@@ -158,7 +158,7 @@ namespace Imagine.Activities.IntroToInferentialQuestions
                                         // Only page 1 has a show-text flag, so pages 2 and 3 keep
                                         // the showText true they were created with.
                                         var text = Converter.ToBoolean(qi["Text"]);
-                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(page: 1, showText: true);
+                                        if (!data.Pages.ContainsKey("Page1")) data.Pages["Page1"] = new IntroToInferentialQuestionsData.PageInfo(pageNumber: 1, showText: true);
                                         data.Pages["Page1"].ShowText = text;
                                     }
                                     break;

@@ -361,7 +361,7 @@ namespace Imagine.Activities.IntroToLiteralQuestions
                         _answersText[i].Width = AnswerWidth + AnswerLetterWidth;
                         _answersText[i].SetColor(Colors.Black);
                         _answersText[i].SetHighlightColor(_textHighlightColor);
-                        _answersText[i].VerticalContentAlignment = VerticalContentAlignment.Centered;
+                        _answersText[i].VerticalContentAlignment = VerticalContentAlignment.Center;
                     }
                     break;
 

@@ -48,8 +48,8 @@ namespace Imagine.Activities.IntroToMainIdea
 						_answerText2.Location = new Point(164, 418);
 						_answerText2.Width = 540;
 						_answerText2.Visible = true;
-						StateManager.WaitFor(_authorsPurposeText.MoveTo(new Point(279, 247), easetype: EaseType.Linear));
-						StateManager.WaitFor(_authorsPurposeText.ResizeTo(238, 30, easetype: EaseType.Linear));
+						StateManager.WaitFor(_authorsPurposeText.MoveTo(new Point(279, 247), easeType: EaseType.Linear));
+						StateManager.WaitFor(_authorsPurposeText.ResizeTo(238, 30, easeType: EaseType.Linear));
 						// The handler fires on every cue point of this narration, but only the cue
 						// "author's" highlights the phrase and fades the moving label.
 						_imiqAnim14.CuePointReached += (s, e) =>

@@ -77,7 +77,7 @@ namespace Imagine.Activities.IntroToMainIdea
 							{
 								// The highlight is applied on the cue, then the flown word fades
 								// out, so the learner sees the words join the question.
-								_questionText.HighlightText("mostly about", 1, false, removeCue:true);
+								_questionText.HighlightText("mostly about", 1, false);
 								_mostlyAboutText.FadeOut(1000f, 0);
 							}
 						};
@@ -235,7 +235,7 @@ namespace Imagine.Activities.IntroToMainIdea
 						{
 							if (e.Text.ToLower().Equals("another"))
 							{
-								_questionText.HighlightText("another title", 1, false, removeCue:true);
+								_questionText.HighlightText("another title", 1, false);
 								_anotherTitleText.FadeOut(1000f, 0);
 							}
 						};
@@ -390,7 +390,7 @@ namespace Imagine.Activities.IntroToMainIdea
 							// cue. Other cues are ignored.
 							if (e.Text.ToLower().Equals("summary"))
 							{
-								_questionText.HighlightText("summary", 1, false, removeCue:true);
+								_questionText.HighlightText("summary", 1, false);
 								_summaryText.FadeOut(1000f, 0);
 							}
 						};

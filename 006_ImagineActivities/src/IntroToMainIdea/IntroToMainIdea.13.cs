@@ -70,7 +70,7 @@ namespace Imagine.Activities.IntroToMainIdea
 							};
 					// Sound effects are not passed to WaitFor, so the step lasts as long as the
 					// narration, not the effect.
-					AudioManager.PlaySfx(_wordsFallIntoQuestion, startMuffled: false);
+					AudioManager.PlaySfx(_wordsFallIntoQuestion);
 					StateManager.WaitFor(AudioManager.Play(_imiqAnim12));
 					break;
 				case 2:
@@ -100,7 +100,7 @@ namespace Imagine.Activities.IntroToMainIdea
 				case 4:
 					_imiqAnim13.Location = new Point(0,0);
 					StateManager.WaitFor(_imiqAnim13.Play(true, -1, -1));
-					AudioManager.PlaySfx(_poofEff, startMuffled: false);
+					AudioManager.PlaySfx(_poofEff);
 					
 					break;
 				case 5:				
@@ -183,7 +183,7 @@ namespace Imagine.Activities.IntroToMainIdea
 															_authorsPurposeText.FadeOut(1000);
 														}
 													};
-					AudioManager.PlaySfx(_wordsFallIntoQuestion, startMuffled: false);
+					AudioManager.PlaySfx(_wordsFallIntoQuestion);
 					StateManager.WaitFor(AudioManager.Play(_imiqAnim14));
 					
 					    break;
@@ -209,7 +209,7 @@ namespace Imagine.Activities.IntroToMainIdea
 				
 					_imiqAnim15.Location = new Point (0, 0);
 					StateManager.WaitFor(_imiqAnim15.Play(true,-1,-1));
-					AudioManager.PlaySfx(_bloopbloopbloopbloop, startMuffled: false);
+					AudioManager.PlaySfx(_bloopbloopbloopbloop);
 				
 					    break;
 				case 4:				

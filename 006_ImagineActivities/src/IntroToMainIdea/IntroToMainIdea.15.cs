@@ -60,7 +60,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 				// up, so the words look as if they merged into the question.
 				_imiqAnim8.CuePointReached += (object s, CuePointReachedEventArgs e) => {
 					if (e.Text.ToLower().Equals("mostly")) {
-						_questionText.HighlightText("mostly about", textIndex: 1, scrollToText: false);
+						_questionText.HighlightText("mostly about", occurrence: 1);
 						_mostlyAboutText.FadeOut(1000f);
 					}
 				};
@@ -180,7 +180,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 				StateManager.WaitFor(_anotherTitleText.ResizeTo(171, 23, 900));
 				_imiqAnim10.CuePointReached += (object s, CuePointReachedEventArgs e) => {
 					if (e.Text.ToLower().Equals("another")) {
-						_questionText.HighlightText("another title", textIndex: 1, scrollToText: false);
+						_questionText.HighlightText("another title", occurrence: 1);
 						_anotherTitleText.FadeOut(1000f);
 					}
 				};
@@ -289,7 +289,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 				StateManager.WaitFor(_summaryText.ResizeTo(134, 23, 1000));
 				_imiqAnim12.CuePointReached += (object s, CuePointReachedEventArgs e) => {
 					if (e.Text.ToLower().Equals("summary")) {
-						_questionText.HighlightText("summary", textIndex: 1, scrollToText: false);
+						_questionText.HighlightText("summary", occurrence: 1);
 						_summaryText.FadeOut(1000f);
 					}
 				};

@@ -5,9 +5,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Enum;
-using QuaviTix.Storage;
 using QuaviTix;
-using Imagine.Activities.CommonCode;
 
 namespace Imagine.Activities.IntroToMainIdea
 {

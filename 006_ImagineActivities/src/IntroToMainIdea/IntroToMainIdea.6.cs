@@ -53,7 +53,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     // The label moves and resizes over 1000 ms each, and both waits must finish
                     // before the interaction moves on.
                     StateManager.WaitFor (_authorsPurposeText.MoveTo(new Point(279, 247), 1000));
-                    StateManager.WaitFor (_authorsPurposeText.ResizeTo(238, 30, 1000, throwIfNotComplete: true));
+                    StateManager.WaitFor (_authorsPurposeText.ResizeTo(238, 30, 1000));
 
                     // The handler is attached before the cue file starts playing, so the
                     // "author's" cue point is not missed; the cue text is lowercased before it is

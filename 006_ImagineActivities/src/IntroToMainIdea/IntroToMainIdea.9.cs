@@ -1,5 +1,4 @@
 using QuaviTix;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

@@ -10,6 +10,7 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Layout;
 using QuaviTix;
 using QuaviTix.Effects;
+using Imagine.Interface.Static;
 
 
 namespace Imagine.Activities.IntroductionToRhyme

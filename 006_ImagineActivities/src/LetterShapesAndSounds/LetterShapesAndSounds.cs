@@ -11,7 +11,6 @@ using System.Threading;
 using Imagine.Interface.Event;
 using Imagine.Interface.Manager;
 using Imagine.Activities.Extensions;
-using Imagine.Activities.Drawing;
 using QuaviTix.Effects;
 
 namespace Imagine.Activities.LetterShapesAndSounds

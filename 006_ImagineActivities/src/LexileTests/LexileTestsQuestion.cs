@@ -463,8 +463,8 @@ namespace Imagine.Activities.LexileTests
                 // Never shrinks below the current height; grows when the wrapped text needs more
                 // room.
                 text.Height = Math.Max(text.Height, text.NaturalHeight);
-                text.TextAlignment = TextAlignment.LEFT;
-                text.VerticalContentAlignment = VerticalContentAlignment.CENTER;
+                text.TextAlignment = TextAlignment.Left;
+                text.VerticalContentAlignment = VerticalContentAlignment.Center;
             }
 
             // Loop through the sprites in the answers, and set their

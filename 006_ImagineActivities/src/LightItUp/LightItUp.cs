@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities.Extensions;
 using QuaviTix;
-using QuaviTix.Enum;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

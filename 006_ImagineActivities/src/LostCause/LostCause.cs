@@ -583,7 +583,7 @@ namespace Imagine.Activities.LostCause
                     // which GetCorrectedFromRawSelectable and GetRawFromCorrectedSelectable
                     // convert.
                     foreach (var choice in _questionData.SelectablesRaw)
-                        _passageText.AddChoice(id: choice);
+                        _passageText.AddChoice(choice: choice);
                     _passageText.Enable();
                     // This handler is attached to the new passage text. The signal state leaves
                     // OnChoicePressedFromSignal attached, and SafeDispose releases it on the next
@@ -936,7 +936,7 @@ namespace Imagine.Activities.LostCause
                     // an effect dropped on a cause box counts as a wrong cause.
                     _passageText.RemoveAllChoices();
                     foreach (var choice in _questionData.SelectablesRaw)
-                        _passageText.AddChoice(id: choice);
+                        _passageText.AddChoice(choice: choice);
 // ReSharper disable once RedundantJumpStatement
                     break;
 

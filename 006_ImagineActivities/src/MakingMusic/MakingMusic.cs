@@ -520,7 +520,7 @@ namespace Imagine.Activities.MakingMusic
                         var o = sender as Option;
                         if (o != null)
                         {
-                            o.Media.HighlightSprite = _stageGraphics.PressedStyleButton;
+                            ((IGraphic)o.Media).HighlightSprite = _stageGraphics.PressedStyleButton;
                             _chooseMusicType.StopFlashing();
                             _chooseMusicType.Options[1].Unhighlight();
                             _chooseMusicType.Options[2].Unhighlight();
@@ -534,7 +534,7 @@ namespace Imagine.Activities.MakingMusic
                         var o = sender as Option;
                         if (o != null)
                         {
-                            o.Media.HighlightSprite = _drumsetGraphics.PressedStyleButton;
+                            ((IGraphic)o.Media).HighlightSprite = _drumsetGraphics.PressedStyleButton;
                             _chooseMusicType.StopFlashing();
                             _chooseMusicType.Options[0].Unhighlight();
                             _chooseMusicType.Options[2].Unhighlight();
@@ -548,7 +548,7 @@ namespace Imagine.Activities.MakingMusic
                         var o = sender as Option;
                         if (o != null)
                         {
-                            o.Media.HighlightSprite = _keyboardGraphics.PressedStyleButton;
+                            ((IGraphic)o.Media).HighlightSprite = _keyboardGraphics.PressedStyleButton;
                             _chooseMusicType.StopFlashing();
                             _chooseMusicType.Options[0].Unhighlight();
                             _chooseMusicType.Options[1].Unhighlight();
@@ -776,7 +776,7 @@ namespace Imagine.Activities.MakingMusic
                         _currentScene.BlueOverlay[i].Width = _currentScene.TargetIcon.Width;
                         _currentScene.BlueOverlay[i].Height = _currentScene.TargetIcon.Height;
                         _currentScene.BlueOverlay[i].Opacity = 0.25;
-                        _chooseCorrectSound.Options[i].Media.HighlightSprite = _currentScene.BlueOverlay[i];
+                        ((IGraphic)_chooseCorrectSound.Options[i].Media).HighlightSprite = _currentScene.BlueOverlay[i];
                     }
                     
                     // The decision is disabled and the timeout is reset at once, so a second tap

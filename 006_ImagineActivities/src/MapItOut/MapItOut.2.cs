@@ -6,9 +6,9 @@ using Imagine.Interface.Components;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Time;
 using QuaviTix;
 using Imagine.Interface.Exceptions;
+using Imagine.Activities.Sprites;
 
 namespace Imagine.Activities.MapItOut
 {

@@ -3,19 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
 
-using Imagine.Utility;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Media;
 using Imagine.Interface.Exceptions;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
-using Imagine.Sprites;
 using Imagine.Interface.Event;
 using QuaviTix;
 using Imagine.Services;
-using Imagine.Generators;
-using BelteBex;
 using Imagine.Interface.Services;
 using Imagine.Interface.AssessmentData;
 
@@ -88,7 +84,7 @@ namespace Imagine.Activities.MapItOut
                 // The handlers are added back after case 0 removed them; if this piece kept its
                 // handlers there, these lines would make each press fire twice.
                 case 2: //only the correct piece stays active
-                    ITextSprite correctText = _testText[_selectedIndex];
+                    IText correctText = _testText[_selectedIndex];
                     HighlightableHelperMethods.StartFlashing(correctText);
                     correctText.PressBegan += TestTextPressBegan;
                     correctText.Pressed += TestTextPressed;

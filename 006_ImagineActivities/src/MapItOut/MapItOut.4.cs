@@ -8,12 +8,13 @@ using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Manager;
 using Imagine.Activities;
+using Point = QuaviTix.Point;
 
 namespace Imagine.Activities.MapItOut
 {
 	public partial class MapItOut : Activity
 	{
-		[State(PI3_WAIT_FOR_ANSWER_ANOTHER)]
+		[State(ISMQ3_WAIT_FOR_ANSWER_ANOTHER)]
 		public void WaitForAnswerAnother3()
 		{
 			// Every state steps through its interaction cases in order. Any interaction past the
@@ -32,7 +33,7 @@ namespace Imagine.Activities.MapItOut
 			}
 		}
 
-		[State(PI3_INCORRECT_ANOTHER)]
+		[State(ISMQ3_INCORRECT_ANOTHER)]
 		public void IncorrectAnother3()
 		{
 			switch (StateManager.Interaction)
@@ -87,7 +88,7 @@ namespace Imagine.Activities.MapItOut
 			}
 		}
 
-		[State(PI3_CORRECT_ANOTHER)]
+		[State(ISMQ3_CORRECT_ANOTHER)]
 		public void CorrectAnother3()
 		{
 			switch (StateManager.Interaction)
@@ -157,7 +158,7 @@ namespace Imagine.Activities.MapItOut
 			}
 		}
 
-		[State(ISMQ4_START)]
+		[State(ISMQ4_INTRO)]
 		public void State1_4()
 		{
 			switch (StateManager.Interaction)
@@ -204,7 +205,7 @@ namespace Imagine.Activities.MapItOut
 			}
 		}
 
-		[State(ISMQ4_CLICK_A_PIECE)]
+		[State(ISMQ4_CHOOSE_PIECE_TO_EXPLAIN)]
 		public void ClickAPiece4()
 		{
 			switch (StateManager.Interaction)

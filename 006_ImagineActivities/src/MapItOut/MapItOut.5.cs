@@ -1,10 +1,7 @@
-using Imagine.Activities.Video;
 using QuaviTix;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.States.JumpState;
-using Imagine.Interface.States.SimpleState;
 using StringDictionary = System.Collections.Generic.Dictionary<string, object>;
 using IntCollection = System.Collections.Generic.IEnumerable<int>;
 

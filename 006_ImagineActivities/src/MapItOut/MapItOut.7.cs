@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix;
-using Imagine.Interface.Action;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
@@ -9,7 +8,6 @@ using Imagine.Interface.Sprites;
 using IAudio = Imagine.Interface.Sprites.IAudio;
 using Imagine.Interface.Media;
 using Imagine.Interface.Event;
-using Imagine.Activities.Resources;
 using Imagine.Interface.Primitives;
 using System.Linq;
 using Language = QuaviTix.Language;

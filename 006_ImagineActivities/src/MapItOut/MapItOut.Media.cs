@@ -5,9 +5,7 @@ using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Extensions;
 using Imagine.Interface.Log;
-using Imagine.Interface.Math;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Text;
 
 namespace Imagine.Activities.MapItOut
 {

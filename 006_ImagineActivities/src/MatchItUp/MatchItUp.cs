@@ -242,7 +242,7 @@ namespace Imagine.Activities.MatchItUp
                     _background.ZIndex = 0;
                     _introScreen.Location = new Point();
                     _introScreen.ZIndex = IntroZIndex;
-                    AudioManager.PlaySfx(_backgroundMusic, volume: 1f, loop: true, loadFromResource: false);
+                    AudioManager.PlaySfx(_backgroundMusic, volume: 1f, loop: true);
                 }
                     break;
                 

@@ -26,6 +26,14 @@ namespace Imagine.Activities.MegaMazels
 			IAudio = audio;
 			StartLocation = startLocation;
 		}
+
+		/// <summary>
+		/// Options for a mazel without audio of its own.
+		/// </summary>
+		public MazelOptions(string mediaNameNormal, string mediaNameDrag, string mediaNameDepressed, IGraphic shadow, Point startLocation)
+			: this(mediaNameNormal, mediaNameDrag, mediaNameDepressed, shadow, null, startLocation)
+		{
+		}
 	}
 
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Imagine.Activities.Extensions;
 using QuaviTix;
-using QuaviTix.Dialogs;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
 using QuaviTix.Extensions;

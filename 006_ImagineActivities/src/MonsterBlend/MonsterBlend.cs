@@ -6,7 +6,6 @@ using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
-using Imagine.Interface.Graphics.ColorFilters;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Media;

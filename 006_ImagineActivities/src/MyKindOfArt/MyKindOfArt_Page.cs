@@ -150,7 +150,7 @@ namespace Imagine.Activities.MyKindOfArt
 
             cue.Instance = _titleWordInstances[cue.Text];
 
-            Title.HighlightText(cue.Text, cue.Instance, useTextBounds: true);
+            Title.HighlightText(cue.Text, cue.Instance);
         }
 
         public void PlayTextAudio()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Sprites;
 
 namespace Imagine.Activities.MyWordBook
 {

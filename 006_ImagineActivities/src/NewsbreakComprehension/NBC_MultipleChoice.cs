@@ -18,7 +18,7 @@ namespace Imagine.Activities.NewsbreakComprehension
         public NBC_MultipleChoice(NbComprehensionQuestionData questionData, IMediaSet mediaSet, IFactory componentFactory, uint questionWidth, IMultipleCorrectFactory multipleCorrectFactory, string mainIdea = null) : base(questionData, mediaSet, componentFactory, questionWidth, multipleCorrectFactory, mainIdea)
         {
             ComprehensionQuestionType = mainIdea == null ? NewsbreakComprehensionQuestionType.MultipleChoice 
-                : NewsbreakComprehensionQuestionType.MultipleChoiceSupportingDetail;
+                : NewsbreakComprehensionQuestionType.SupportingDetail;
         }
 
         protected override void SelectAnswer(int index)

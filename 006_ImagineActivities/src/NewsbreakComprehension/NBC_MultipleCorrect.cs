@@ -9,6 +9,7 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Event;
 
 namespace Imagine.Activities.NewsbreakComprehension
 {
@@ -28,7 +29,7 @@ namespace Imagine.Activities.NewsbreakComprehension
             : base(questionData, componentFactory, questionWidth, mainIdea)
         {
             ComprehensionQuestionType = mainIdea == null ? NewsbreakComprehensionQuestionType.MultipleCorrect 
-                : NewsbreakComprehensionQuestionType.MultCorrectSupportingDetail;
+                : NewsbreakComprehensionQuestionType.SupportingDetails;
             _questionWidth = questionWidth;
 
             var correctAnswers = questionData.CorrectAnswers;

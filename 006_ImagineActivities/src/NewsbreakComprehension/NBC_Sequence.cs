@@ -53,7 +53,7 @@ namespace Imagine.Activities.NewsbreakComprehension
 				{
 					// Marks are sorted by correct index so position i matches answer i regardless
 					// of the current on-screen order.
-					return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => x.CorrectMarkGraphic).ToList();
+					return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => (ISprite)x.CorrectMarkGraphic).ToList();
 				}
 				else
 				{
@@ -88,7 +88,7 @@ namespace Imagine.Activities.NewsbreakComprehension
 				{
 					throw new System.Exception("In order to protect the DragToOrder object and its subcomponents, this accessor is only available from within testing environments.");
 				}
-				return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => x.CorrectMarkGraphic).ToList();
+				return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => (ISprite)x.CorrectMarkGraphic).ToList();
 			}
 		}
 
@@ -100,7 +100,7 @@ namespace Imagine.Activities.NewsbreakComprehension
 				{
 					throw new System.Exception("In order to protect the DragToOrder object and its subcomponents, this accessor is only available from within testing environments.");
 				}
-				return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => x.IncorrectMarkGraphic).ToList();
+				return (_dragToOrderComponent as IDragToOrderForTest).TextList().OrderBy((DraggableOrderedText x) => x.CorrectIndex).Select((DraggableOrderedText x) => (ISprite)x.IncorrectMarkGraphic).ToList();
 			}
 		}
 

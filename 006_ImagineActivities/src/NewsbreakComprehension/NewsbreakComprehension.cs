@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.Framework.Foundation;
 using QuaviTix;
-using QuaviTix.AssetClasses;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Extensions;
 using Imagine.Interface.Attributes;

@@ -8,5 +8,6 @@ namespace Imagine.Activities.NewsbreakComprehension {
         SupportingDetail,
         SupportingDetails,
         Sequence,
+        Unknown,
     }
 }

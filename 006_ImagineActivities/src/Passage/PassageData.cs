@@ -262,9 +262,9 @@ namespace Imagine.Activities.Passage
                 case "Informational":
                     return PassageType.Informational;
                 case "C&C Fiction":
-                    return PassageType.CampphorAndCriticalFiction;
+                    return PassageType.CCFiction;
                 case "C&C Nonfiction":
-                    return PassageType.CampphorAndCriticalNonfiction;
+                    return PassageType.CCNonfiction;
                 default:
                     throw new ArgumentException("The passage type is invalid: " + type + ".");
             }

@@ -1,6 +1,5 @@
 using Imagine.Interface;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.State;
 using QuaviTix;
 using Imagine.Data;
 using Imagine.Interface.Gui;

@@ -5,7 +5,6 @@ using Imagine.Interface.Sprites;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Manager;
-using Imagine.Activities.Common;
 using QuaviTix.Extensions;
 using Imagine.Activities.AnswerOnYourOwn;
 

@@ -5,7 +5,6 @@ using Imagine.Interface.Sprites;
 using Imagine.Interface.Gui;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Enum;
-using Imagine.Interface.State;
 
 namespace Imagine.Activities.Passage
 {

@@ -98,15 +98,15 @@ namespace Imagine.Activities.Passage
                 return FirstPageBkgd.IsDownloaded
                     && TwoPageBkgd.IsDownloaded
                     && RightArrow.IsDownloaded
-                    && RightArrow.HighlightSprite.IsDownloaded
+                    && ((IDownloadable)RightArrow.HighlightSprite).IsDownloaded
                     && LeftArrow.IsDownloaded
-                    && LeftArrow.HighlightSprite.IsDownloaded
+                    && ((IDownloadable)LeftArrow.HighlightSprite).IsDownloaded
                     && CloseButton.IsDownloaded
-                    && CloseButton.HighlightSprite.IsDownloaded
+                    && ((IDownloadable)CloseButton.HighlightSprite).IsDownloaded
                     && RightCurl.IsDownloaded
-                    && RightCurl.HighlightSprite.IsDownloaded
+                    && ((IDownloadable)RightCurl.HighlightSprite).IsDownloaded
                     && LeftCurl.IsDownloaded
-                    && LeftCurl.HighlightSprite.IsDownloaded;
+                    && ((IDownloadable)LeftCurl.HighlightSprite).IsDownloaded;
             }
         }
 

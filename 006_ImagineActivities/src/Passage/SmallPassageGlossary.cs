@@ -1,6 +1,5 @@
 using Imagine.Interface.Sprites;
 using QuaviTix;
-using Imagine.Interface.State;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Gui;
 

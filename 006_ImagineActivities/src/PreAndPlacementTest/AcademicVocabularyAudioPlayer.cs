@@ -37,8 +37,8 @@ namespace Imagine.Activities.PreAndPlacementTest
             var height = Options[0].Height / 2;
             
             // Spreads the boxes across 0 to 800 pixels wide, centring them vertically on y = 300.
-            Options.EvenlyDistribute(offsetUntilFirstElement: new Point(0, 300 - height),
-                offsetAfterLastElement: new Point(800, 300 - height));
+            Options.EvenlyDistribute(begin: new Point(0, 300 - height),
+                end: new Point(800, 300 - height));
 
             var containingFrame = Factory.RectangleFactory.Create(Options.BoundingRect(15));
             containingFrame.SetColor(BoxBackgoundColor);

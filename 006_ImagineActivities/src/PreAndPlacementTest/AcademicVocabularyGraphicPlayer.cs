@@ -37,7 +37,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
             // Single throws unless the question has exactly one graphic media item.
             _questionIcon = Factory.GraphicFactory.Create(MediaSet, Data.MediaItems.GetGraphicNames().Single(), useOverrideDimensions: false);
-            _questionIconFrame = Factory.GraphicFactory.Create(MediaSet, "image_icon_frame", useOverrideDimensions: false);
+            _questionIconFrame = Factory.GraphicFactory.Create(MediaSet, "image_icon_frame");
 
             QuestionDisposables.Add(_questionIcon);
             QuestionDisposables.Add(_questionIconFrame);
@@ -62,8 +62,8 @@ namespace Imagine.Activities.PreAndPlacementTest
             var height = Options[0].Height / 2;
             
             // Answer boxes are centred on y = 395, below the picture placed at y = 150.
-            Options.EvenlyDistribute(offsetUntilFirstElement: new Point(0, 395 - height),
-                offsetAfterLastElement: new Point(800, 395 - height));
+            Options.EvenlyDistribute(begin: new Point(0, 395 - height),
+                end: new Point(800, 395 - height));
 
             var containingFrame = Factory.RectangleFactory.Create(Options.BoundingRect(15));
             containingFrame.SetColor(BoxBackgoundColor);

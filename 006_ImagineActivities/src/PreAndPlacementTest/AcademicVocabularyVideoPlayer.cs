@@ -7,9 +7,9 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using QuaviTix;
 using Imagine.Interface.Event;
-using Imagine.Interface.Behaviour;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
+using Imagine.Activities.Framework;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {
@@ -37,8 +37,8 @@ namespace Imagine.Activities.PreAndPlacementTest
         {
             IEnumerable<WaitEvent> initializeEvents = base.Initialize();
                 
-            _videoFrame = Factory.GraphicFactory.Create(MediaSet, "Video_screen", useOverrideDimensions: false);
-            _videoFrameHi = Factory.GraphicFactory.Create(MediaSet, "Video_screen_hi", useOverrideDimensions: false);
+            _videoFrame = Factory.GraphicFactory.Create(MediaSet, "Video_screen");
+            _videoFrameHi = Factory.GraphicFactory.Create(MediaSet, "Video_screen_hi");
             // Single throws unless the question has exactly one video media item.
             _questionVideo = Factory.VideoFactory.Create(AudioManager, MediaSet, Data.MediaItems.GetVideoNames().Single());
             _replayButton = Factory.ButtonFactory.Create(MediaSet, "play_button", "play_button_hi");
@@ -81,8 +81,8 @@ namespace Imagine.Activities.PreAndPlacementTest
             Options = SetUpAnswerTextBoxes(Data.TestQuestionTestOptions.ToList(), 32);
             var height = Options[0].Height / 2;
 
-            Options.EvenlyDistribute(offsetUntilFirstElement: new Point(0, 448 - height),
-                offsetAfterLastElement: new Point(800, 448 - height));
+            Options.EvenlyDistribute(begin: new Point(0, 448 - height),
+                end: new Point(800, 448 - height));
                          
             var containingFrame = Factory.RectangleFactory.Create(Options.BoundingRect(15));
             containingFrame.SetColor(BoxBackgoundColor);

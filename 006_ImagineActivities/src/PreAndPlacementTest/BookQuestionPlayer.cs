@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Imagine.Activities.Framework;
-using Imagine.Activities.Question;
 using QuaviTix;
 using Imagine.Interface.BaseClasses;
 using Imagine.Interface.Enum;
@@ -12,7 +11,6 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using Imagine.Interface.WireEntities;
-using QuaviTix.Entities;
 using Imagine.Interface.Entities;
 
 namespace Imagine.Activities.PreAndPlacementTest

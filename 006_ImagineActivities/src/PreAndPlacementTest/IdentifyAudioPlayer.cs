@@ -306,8 +306,8 @@ namespace Imagine.Activities.PreAndPlacementTest
 			_questionText.SetColor(PPUTCommon.COLOR_LETTER);
 			_questionText.Width += 40;
 			_questionText.Height += 20;
-			_questionText.TextAlignment = TextAlignment.Centre;
-			_questionText.VerticalContentAlignment = VerticalContentAlignment.Centre;
+			_questionText.TextAlignment = TextAlignment.Center;
+			_questionText.VerticalContentAlignment = VerticalContentAlignment.Center;
 
 			_questionAudio = new AudioSequence(QuestionAudios.ToArray());
 			_questionAudio.Stopped += QuestionAudio_Stopped;

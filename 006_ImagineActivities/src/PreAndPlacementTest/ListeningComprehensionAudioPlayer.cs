@@ -7,6 +7,7 @@ using Imagine.Activities.Framework;
 using QuaviTix;
 using Imagine.Interface.WireEntities;
 using Imagine.Interface.Manager;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {

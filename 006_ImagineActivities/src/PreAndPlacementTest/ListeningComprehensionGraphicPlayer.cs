@@ -8,6 +8,7 @@ using QuaviTix;
 using Imagine.Interface.WireEntities;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {

@@ -7,7 +7,6 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Utilities;
 
 namespace Imagine.Activities.PreAndPlacementTest
 {

@@ -6,7 +6,6 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
-using Imagine.Interface.Utilities;
 using Imagine.Interface.Components;
 
 namespace Imagine.Activities.PreAndPlacementTest

@@ -618,10 +618,10 @@ namespace Imagine.Activities.PreAndPlacementTest
 
 		private void DownloadThePaneGraphics()
 		{
-			_upArrowA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button", hoverName:"PPT_slider_arrow_button_hi");
-			_downArrowA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button_down", hoverName:"PPT_slider_arrow_button_down_hi");
+			_upArrowA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button", mediaNameHighlight:"PPT_slider_arrow_button_hi");
+			_downArrowA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button_down", mediaNameHighlight:"PPT_slider_arrow_button_down_hi");
 			_sliderBarA = Factory.GraphicFactory.Create(MediaSet, "PPT_slider_bar");
-			_sliderButtonA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_button", hoverName:"PPT_slider_button_hi");
+			_sliderButtonA = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_button", mediaNameHighlight:"PPT_slider_button_hi");
 
 			QuestionDisposables.Add(_upArrowA);
 			QuestionDisposables.Add(_downArrowA);
@@ -630,10 +630,10 @@ namespace Imagine.Activities.PreAndPlacementTest
 
 			if (_thePassages.Count > 1)
 			{
-				_upArrowB = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button", hoverName:"PPT_slider_arrow_button_hi");
-				_downArrowB = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button_down", hoverName:"PPT_slider_arrow_button_down_hi");
+				_upArrowB = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button", mediaNameHighlight:"PPT_slider_arrow_button_hi");
+				_downArrowB = Factory.ButtonFactory.Create(MediaSet, "PPT_slider_arrow_button_down", mediaNameHighlight:"PPT_slider_arrow_button_down_hi");
 				_sliderBarB = Factory.GraphicFactory.Create(MediaSet, "PPT_slider_bar");
-				_sliderButtonB= Factory.ButtonFactory.Create(MediaSet, "PPT_slider_button", hoverName:"PPT_slider_button_hi");
+				_sliderButtonB= Factory.ButtonFactory.Create(MediaSet, "PPT_slider_button", mediaNameHighlight:"PPT_slider_button_hi");
 
 				QuestionDisposables.Add(_upArrowB);
 				QuestionDisposables.Add(_downArrowB);

@@ -623,7 +623,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 							break;
 
 						case UnitTestEnum.Posttest:
-						case UnitTestEnum.RetentionTest:
+						case UnitTestEnum.Retention:
 							if (_testResults.AnsweredQuestionIds.Any())
 							{
 								_testQuestions.Insert(0,

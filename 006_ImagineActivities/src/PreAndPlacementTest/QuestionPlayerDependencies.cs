@@ -4,7 +4,6 @@ using Imagine.Interface.WireEntities;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Media;
-using Imagine.Interface.Behaviour;
 using Imagine.Interface.Monitoring;
 
 namespace Imagine.Activities.PreAndPlacementTest

@@ -5,13 +5,10 @@ using QuaviTix;
 using QuaviTix.Data;
 using QuaviTix.Extensions;
 using Imagine.Interface;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
-using Imagine.Library;
-using Imagine.Services.Extensions.Speech;
 using Math = System.Math;
 
 namespace Imagine.Activities.PreAndPlacementTest

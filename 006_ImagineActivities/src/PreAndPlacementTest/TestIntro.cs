@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Imagine.Activities.Question;
 using QuaviTix;
 using Imagine.Interface.BaseClasses;
 using Imagine.Interface.Enum;

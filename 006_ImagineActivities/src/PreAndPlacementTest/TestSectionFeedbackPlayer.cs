@@ -7,6 +7,7 @@ namespace Imagine.Activities.PreAndPlacementTest
   using Imagine.Interface.Event;
   using Imagine.Interface.Sprites;
   using Imagine.Interface.Static;
+  using Imagine.Interface.Media;
 
   /// <summary>
   /// This class is the player for the section feedback question type.

@@ -28,7 +28,7 @@ namespace Imagine.Activities.PreAndPlacementTest
         {
             var baseElements = base.Initialize();
 
-            _pictureFrame = Factory.GraphicFactory.Create(MediaSet, "image_icon_frame", animate: false);
+            _pictureFrame = Factory.GraphicFactory.Create(MediaSet, "image_icon_frame");
 
             // Single() throws unless the passage carries exactly one graphic.
             var graphicName = Data.TestPassage.MediaItems.GetGraphicNames().Single();
@@ -52,7 +52,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
             // The icon becomes a child of the frame, so its location is set relative to the frame
             // and it moves with it.
-            _questionIcon.ChangeParentTo(_pictureFrame, preserveTransforms: false);
+            _questionIcon.ChangeParentTo(_pictureFrame);
             _questionIcon.Resize(150, 150);
             _questionIcon.Location = GetIconPointInFrame(_pictureFrame, _questionIcon);
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using QuaviTix;
-using QuaviTix.Assessment;
 using QuaviTix.DynamicDataPOCOs.English;
 using Imagine.Interface;
 using Imagine.Activities.Framework;
@@ -10,6 +9,7 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.PresentingVowels
 {

@@ -16,6 +16,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
+using ProveThePointData = QuaviTix.DynamicDataPOCOs.ProveThePointDataCollection.ProveThePointData;
 
 namespace Imagine.Activities.ProveThePoint
 {
@@ -711,7 +712,7 @@ namespace Imagine.Activities.ProveThePoint
                     // zone; the break stops at one match.
                     foreach (var reason in _reasonTexts.Where(i => i.GetText() == _data[_dataIndex].CorrectReason))
                     {
-                        StateManager.WaitFor(reason.SlideTo(_reasonDropZone.Location + REASON_DROP_ZONE_OFFSET, duration: 1000));
+                        StateManager.WaitFor(reason.SlideTo(_reasonDropZone.Location + REASON_DROP_ZONE_OFFSET, milliseconds: 1000));
                         break;
                     }
                     break;
@@ -1024,7 +1025,7 @@ namespace Imagine.Activities.ProveThePoint
 
         public WaitEvent SlideToStart(IText i)
         {
-            return i.SlideTo(GetStart(i), duration: 1000);
+            return i.SlideTo(GetStart(i), milliseconds: 1000);
         }
 
         private bool IsPractice()

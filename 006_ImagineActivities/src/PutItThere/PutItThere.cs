@@ -9,7 +9,6 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Event;
-using Imagine.Interface.Language;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Framework;
 
@@ -260,7 +259,7 @@ namespace Imagine.Activities.PutItThere
                         _artifactIcons.Add(artifactIcon);
 
                         StateManager.WaitFor(_artifactIcons[i - 1].Download());
-                        StateManager.WaitFor(_artifactIcons[i - 1].HighlightSprite.Download());
+                        StateManager.WaitFor(((IDownloadable)_artifactIcons[i - 1].HighlightSprite).Download());
                     }
                     
                     // Static pieces are optional; when the dataset gives no locations,
@@ -293,7 +292,7 @@ namespace Imagine.Activities.PutItThere
                         _correctArtifacts.Add(artifact);
 
                         StateManager.WaitFor(_correctArtifacts[i - 1].Download());
-                        StateManager.WaitFor(_correctArtifacts[i - 1].HighlightSprite.Download());
+                        StateManager.WaitFor(((IDownloadable)_correctArtifacts[i - 1].HighlightSprite).Download());
                     }
 
                     break;
@@ -500,7 +499,7 @@ namespace Imagine.Activities.PutItThere
                         _artifacts.Add(artifact);
 
                         StateManager.WaitFor(_artifacts[i - 1].Download());
-                        StateManager.WaitFor(_artifacts[i - 1].HighlightSprite.Download());
+                        StateManager.WaitFor(((IDownloadable)_artifacts[i - 1].HighlightSprite).Download());
                     }
 
                     for (int i = 0; i < _numArtifacts; i++)

@@ -14,7 +14,6 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using Imagine.Interface.T1Data;
-using Imagine.Activities.PutItTogether.Framework.DataAccess;
 
 namespace Imagine.Activities.PutItTogether
 {

@@ -3,7 +3,6 @@ using QuaviTix;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
 using Imagine.Interface.Sprites;
-using QuaviTix.DataProvider;
 using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.RecognizeEverydayWords

@@ -63,6 +63,12 @@ namespace Imagine.Activities.RecordingStudio
         private static readonly Point RECORD_LOCATION = new Point(299, 537);
         private static readonly Point CHANT_LOCATION = new Point(408, 259);
 
+        // Interactions shared by the states
+        protected const int BeforeDownload     = 0;
+        protected const int SetStageComponents = 1;
+        protected const int BeforeInstruct     = 2;
+        protected const int AfterInteract      = 3;
+
         // Instructions
         protected const int Introduction   = 1;
 
@@ -156,7 +162,7 @@ namespace Imagine.Activities.RecordingStudio
                         AudioManager.Play(sequence);
                     break;
 
-                case RepeatInteraction:
+                case BeforeInstruct:
                     AudioManager.SetLastInstruction(_instruct1);
                     EnableUserInput(15000);
                     break;

@@ -232,16 +232,16 @@ namespace Imagine.Activities.RockNRecord
                     _slider.Ungray();
                     _slider.Enable();
                     _instruct2 = InitializeAudio("RNR_2", AudioType.Instruction);
-                    StateManager.WaitFor(AudioManager.Play(_instruct1, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.Play(_instruct1));
                     break;
 
                 case 2:
                     _instruct3 = InitializeAudio("RNR_3", AudioType.Instruction);
-                    StateManager.WaitFor(AudioManager.Play(_instruct2, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.Play(_instruct2));
                     break;
 
                 case 3:
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct3, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct3));
                     break;
 
                 case 4:
@@ -286,7 +286,7 @@ namespace Imagine.Activities.RockNRecord
                 case 1:
                     if (_timesThrough != 0)
                     {
-                        AudioManager.Play(_targetPhrase, shouldQueue: false);
+                        AudioManager.Play(_targetPhrase);
                         _play.ShowNormal();
                         _play.Visible = true;
                         _play.Enable();
@@ -296,7 +296,7 @@ namespace Imagine.Activities.RockNRecord
                     }
                     else
                     {
-                        StateManager.WaitFor(AudioManager.Play(_targetPhrase, shouldQueue: false));
+                        StateManager.WaitFor(AudioManager.Play(_targetPhrase));
                     }
                     _instruct4 = InitializeAudio("RNR_4", AudioType.Instruction);
                     break;
@@ -304,11 +304,11 @@ namespace Imagine.Activities.RockNRecord
                 case 2:
                     if (_timesThrough == 0)
                     {
-                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct4, shouldQueue: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct4));
                     }
                     else
                     {
-                        AudioManager.PlayInstruction(_instruct4, shouldQueue: false);
+                        AudioManager.PlayInstruction(_instruct4);
                     }
                     break;
 
@@ -324,11 +324,11 @@ namespace Imagine.Activities.RockNRecord
                 case 4:
                     if (_timesThrough == 0)
                     {
-                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct5, shouldQueue: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct5));
                     }
                     else
                     {
-                        AudioManager.PlayInstruction(_instruct5, shouldQueue: false);
+                        AudioManager.PlayInstruction(_instruct5);
                     }
                     break;
 
@@ -407,7 +407,7 @@ namespace Imagine.Activities.RockNRecord
                     if (_timesPracticed <= 1)
                     {
                         AudioSequence A = new AudioSequence(_instruct6, _instruct7);
-                        StateManager.WaitFor(AudioManager.PlayInstruction(A, shouldQueue: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(A));
                     }
                     break;
 
@@ -415,7 +415,7 @@ namespace Imagine.Activities.RockNRecord
                     if (_timesPracticed > 1)
                     {
                         _play.Disable(true);
-                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct8, shouldQueue: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_instruct8));
                     }
                     break;
 
@@ -481,7 +481,7 @@ namespace Imagine.Activities.RockNRecord
                     _micVisualizer.Visible = false;
                     _micVisualizer.Dispose();
                     _micVisualizer = null;
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct9, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct9));
                     break;
 
                 case 4:
@@ -529,7 +529,7 @@ namespace Imagine.Activities.RockNRecord
                     break;
 
                 case 2:
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct10, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct10));
                     break;
 
                 case 3:
@@ -569,14 +569,14 @@ namespace Imagine.Activities.RockNRecord
                     _listenAgain.ShowNormal();
                     _listenAgain.Visible = true;
                     _listenAgain.Gray();
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct11, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_instruct11));
                     // The "_b" audio is the model phrase replayed after the learner hears their
                     // own recording.
                     _targetPhrase_b = InitializeAudio(_rockData.PhraseDatas[_timesThrough].PhraseAudio + "_b", AudioType.Phrase);
                     break;
 
                 case 3:
-                    StateManager.WaitFor(AudioManager.Play(_targetPhrase_b, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.Play(_targetPhrase_b));
                     break;
 
                 case 4:
@@ -688,7 +688,7 @@ namespace Imagine.Activities.RockNRecord
                     NavBar.LegacyShow(false, false);
                     _record.Ungray();
                     _record.Enable();
-                    StateManager.WaitFor(AudioManager.PlayInstruction(_finalInstruct, shouldQueue: false));
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_finalInstruct));
                     break;
 
                 case 2:

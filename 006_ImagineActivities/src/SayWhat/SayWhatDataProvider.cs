@@ -4,17 +4,11 @@ using System.Linq;
 using Imagine.Interface.Event;
 using Imagine.Interface.Notification;
 using Imagine.Interface.Sets;
-using QuaviTix.Assets;
 using QuaviTix.Data;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 using QuaviTix;
-using Imagine.Activities.Common;
-using Imagine.Activities.Common.Stage;
-using Imagine.Activities.Common.Sprites;
-using Imagine.Activities.Common.Exceptions;
 using QuaviTix.Data.Persistence.LocalStore.POCO.DTO;
-using QuaviTix.Data.Persistence.LocalStore.POCO.Exceptions;
 using QuaviTix.DynamicDataPOCOs;
 
 namespace Imagine.Activities.SayWhat

@@ -1,13 +1,7 @@
-using Imagine.Activities.Common;
-using Imagine.Activities.Common.Stage;
-using Imagine.Activities.Common.UserData;
 using QuaviTix;
-using QuaviTix.Assets;
-using QuaviTix.Data.Exceptions;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Display;
 using Imagine.Interface.Enum;
-using QuaviTix.Data.Persistence.LocalStore.POCO.Exceptions;
 
 namespace Imagine.Activities.SetTheStageScenes
 {

@@ -13,7 +13,6 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
 using QuaviTix.DynamicDataPOCOs;
-using QuaviTix.Data.SymbolManager;
 using System.Xml.Linq;
 
 namespace Imagine.Activities.ShowWhatYouKnow

@@ -12,11 +12,29 @@ namespace Imagine.Activities.SpecialEffects
     using Imagine.Interface.Manager;
     using Imagine.Interface.Media;
     using Imagine.Interface.Sprites;
-    using Imagine.Activities.SpecialEffects.HelperClasses;
     using Imagine.Interface.Attributes;
 
     public partial class SpecialEffects : Activity
     {
+        /// <summary>
+        /// The lesson-4 question states.
+        /// </summary>
+        private static class STATE
+        {
+            public const int QUESTION_CAUSE = QUESTION_CAUSE_STATE_4;
+            public const int QUESTION_SIGNAL = QUESTION_SIGNAL_STATE_4;
+        }
+
+        /// <summary>
+        /// Interactions of the lesson-4 question states, in the order they run.
+        /// </summary>
+        private static class INTERACTION
+        {
+            public const int INITIALIZE = 0;
+            public const int ENTRY = 1;
+            public const int MAIN = 2;
+        }
+
         private void OnDraggableClosedFromEffect_4(object sender, PressEventArgs e)
         {
             AudioManager.PlaySfx(_clickSfx, 0.5f);
@@ -69,7 +87,7 @@ namespace Imagine.Activities.SpecialEffects
             var removeChoices = _effectBoxes_4.Union(_causeBoxes_4).Where(x => !string.IsNullOrEmpty(x.GetText())).Select(x => _selectablesPairs_4.Single(y => x.GetText() == y.Value).Key).ToList();
             // Only choices not already used in a box are offered again.
             var available = choices.Except(removeChoices).ToList();
-            available.ForEach(x => _passageText_4.AddChoice(x, occurrence: 1));
+            available.ForEach(x => _passageText_4.AddChoice(x, instance: 1));
 
             EnableUserInput(15000);
         }
@@ -301,7 +319,7 @@ namespace Imagine.Activities.SpecialEffects
             var choices = SELECTABLES_4[_dataSetIndex][_questionNumber_4].ToList();
             var removeChoices = _effectBoxes_4.Union(_causeBoxes_4).Where(x => !string.IsNullOrEmpty(x.GetText())).Select(x => _selectablesPairs_4.Single(y => x.GetText() == y.Value).Key).ToList();
             var available = choices.Except(removeChoices).ToList();
-            available.ForEach(x => _passageText_4.AddChoice(x, occurrence: 1));
+            available.ForEach(x => _passageText_4.AddChoice(x, instance: 1));
 
             EnableUserInput(15000);
         }

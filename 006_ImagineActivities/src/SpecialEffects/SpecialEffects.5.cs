@@ -2,11 +2,8 @@ using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Linq;
-using Imagine.Activities.SpecialEffects.ActivityCommon;
 using QuaviTix;
 using QuaviTix.Extensions;
-using QuaviTix.Helpers;
-using QuaviTix.LiveNotes;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
@@ -20,6 +17,25 @@ namespace Imagine.Activities.SpecialEffects
 {
     public partial class SpecialEffects : Activity
     {
+        /// <summary>
+        /// The lesson-4 states named here.
+        /// </summary>
+        private enum States_4
+        {
+            Outro = OUTRO_STATE_4
+        }
+
+        /// <summary>
+        /// Interactions of the lesson-4 outro state, in the order they run.
+        /// </summary>
+        private enum OutroStateInteractions_4
+        {
+            Initialize,
+            Setup,
+            PlayVideo,
+            FinalizeActivity
+        }
+
         #region States
 
         #region Outro
@@ -56,8 +72,8 @@ namespace Imagine.Activities.SpecialEffects
                     // Input is enabled even while the click-lets-go instruction is still playing,
                     // so the learner can act during it.
                     EnableUserInput();
-                    AudioManager.PlayInstruction(_clickLetsGoAudio_4, showVisualCue: false);
-                    NavBar.EnableButton(NavBarButton.Next, shouldEnable: false);
+                    AudioManager.PlayInstruction(_clickLetsGoAudio_4);
+                    NavBar.EnableButton(NavBarButton.Next);
                     NavBar.LegacyShow(false, false);
                     break;
                 default:

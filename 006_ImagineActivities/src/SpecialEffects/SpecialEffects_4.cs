@@ -5,7 +5,6 @@ using Imagine.Interface;
 using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Activities.Extensions;
-using QuaviTix.Collection;
 using QuaviTix.Extensions;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Components;

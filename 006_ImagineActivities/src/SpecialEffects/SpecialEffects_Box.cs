@@ -40,7 +40,7 @@ namespace Imagine.Activities.SpecialEffects
                 ContainerSprite.Enable();
                 stateManager.WaitFor(ContainerSprite.Download());
 
-                Text = factory.TextFactory.Create(container: ContainerSprite);
+                Text = factory.TextFactory.Create(parentSprite: ContainerSprite);
                 Text.FontFamily = FontFamily.Cambria;
                 // Text.X and Text.Y double as padding: SetText uses them to size the text inside
                 // the container.

@@ -561,7 +561,7 @@ namespace Imagine.Activities.SpellBall
                 case 3:
                     // First-ever players go through the tutorial (State2) before the first real
                     // word.
-                    StateManager.GoToState(IsFirstTimeEver ? State2 : ShowLettersState);
+                    StateManager.GoToState(IsFirstTimeEver ? 2 : ShowLettersState);
                     break;
 
                 default:

@@ -10,7 +10,6 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
-using QuaviTix.Json;
 
 namespace Imagine.Activities.SpellBallShowdown
 {

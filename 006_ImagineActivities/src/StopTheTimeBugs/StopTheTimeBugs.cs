@@ -1781,7 +1781,7 @@ namespace Imagine.Activities.StopTheTimeBugs
             // question right ends at full natural size, and the starting size is 1/(N+1).
             // Second-round corrects also add to _correctCounter, so the landmark can grow past its
             // first-round share.
-            return _landmark.ResizeTo((_correctCounter + 1) * _landmark.NaturalWidth / (_datasetData.NumberOfQuestions + 1), (_correctCounter + 1) * _landmark.NaturalHeight / (_datasetData.NumberOfQuestions + 1), 2000, EaseType.InOut, resizeContents: true);
+            return _landmark.ResizeTo((_correctCounter + 1) * _landmark.NaturalWidth / (_datasetData.NumberOfQuestions + 1), (_correctCounter + 1) * _landmark.NaturalHeight / (_datasetData.NumberOfQuestions + 1), 2000, EaseType.InOut);
         }
 
         private void CreateReviewTextsModes2And3()

@@ -377,7 +377,7 @@ namespace Imagine.Activities.StoryCircles
                     StateManager.WaitFor(AudioManager.PlayInstruction(_finalCongrats));
                     // Next is shown but can't be clicked yet. enableForClick is false, and nothing
                     // here turns it back on except the final LegacyShow and EnableUserInput.
-                    NavBar.EnableButton(NavBarButton.Next, enableForClick:false);
+                    NavBar.EnableButton(NavBarButton.Next);
                     break;
 
                 case 2:
@@ -392,7 +392,7 @@ namespace Imagine.Activities.StoryCircles
 
                 case 3:
                     StateManager.WaitFor(AudioManager.PlayInstruction(_alexLetsGo));
-                    NavBar.LegacyShow(review: false, testPage: false);
+                    NavBar.LegacyShow();
                     EnableUserInput(willTimeout: false);
                     break;
 

@@ -1,5 +1,4 @@
 using System;
-using Imagine.Activities.Missing;
 using QuaviTix.DynamicDataPOCOs.English;
 using Imagine.Interface.Framework;
 

@@ -1,5 +1,4 @@
 using QuaviTix;
-using QuaviTix.Data.Models;
 using QuaviTix.DynamicDataPOCOs.English;
 
 using Imagine.Interface;

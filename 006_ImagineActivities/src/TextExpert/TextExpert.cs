@@ -20,6 +20,18 @@ namespace Imagine.Activities.TextExpert
 	[ProductFeature(Product.CorePhonics)]
     public class TextExpert : Activity
     {
+		/// <summary>
+		/// State numbers, named after the [State(n)] they match.
+		/// </summary>
+		enum Sequence
+		{
+			State2 = 2,
+			State3 = 3,
+			State6 = 6,
+			State7 = 7,
+			State19 = 19
+		}
+
 		enum BookQuestion
 		{
 			ToC,
@@ -663,7 +675,7 @@ namespace Imagine.Activities.TextExpert
 								if( paragraph != null && paragraph.IsBolded( word, 1 ) &&
 									paragraph.IsTextHighlighted( word, 1 ) )
 								{
-									paragraph.UnHighlightText( word, 1, unHighlightAll: 0 );
+									paragraph.UnHighlightText( word, 1);
 								}
 							};
 							page.ParagraphPressEnded += (s, e) =>
@@ -744,7 +756,7 @@ namespace Imagine.Activities.TextExpert
 
 		private void HandleIncorrectGlossaryWord(IText paragraph, string word)
 		{
-			paragraph.UnHighlightText( word, 1, unHighlightAll: 0 );
+			paragraph.UnHighlightText( word, 1);
 			_incorrectChosenGlossaryWords.Add(word);
 			_incorrectCount++;
 			StateManager.GoToState(GetStateForIncorrectAnswer());

@@ -355,14 +355,14 @@ namespace Imagine.Activities.TextExplorer
 
                 case 7:
                     StateManager.WaitFor(AudioManager.PlayInstruction(_clickSection1));
-                    _book.ToC.StartFlashingSectionHeading(sectionNum: 1);
-                    _book.ToC.StartFlashingPageNumber(sectionNum: 1);
+                    _book.ToC.StartFlashingSectionHeading(sectionNumber: 1);
+                    _book.ToC.StartFlashingPageNumber(sectionNumber: 1);
 
                     _book.ToC.SectionHeadingPressed += (s, e) => StateManager.GoToState((int)States.HomePage);
                     _book.ToC.PageNumberPressed += (s, e) => StateManager.GoToState((int)States.HomePage);
 
-                    _book.ToC.EnableSectionTitle(sectionNum: 1);
-                    _book.ToC.EnablePageNumber(sectionNum: 1);
+                    _book.ToC.EnableSectionTitle(sectionNumber: 1);
+                    _book.ToC.EnablePageNumber(sectionNumber: 1);
                     break;
 
                 case 8:
@@ -490,7 +490,7 @@ namespace Imagine.Activities.TextExplorer
                     if (_oldState == (int)States.TableOfContents)
                     {
                         AudioManager.InterruptAllAudio();
-                        _book.ToC.StopFlashingSectionHeading(sectionNum: 1);
+                        _book.ToC.StopFlashingSectionHeading(sectionNumber: 1);
                         _book.ToCTab.Unhighlight();
                         _tableOfContentsStickyNote.Visible = false;
                     }
@@ -576,7 +576,7 @@ namespace Imagine.Activities.TextExplorer
                     if (HasSidebar(DataSet))
                     {
                         StateManager.WaitFor(AudioManager.PlayInstruction(_instruct11));
-                        _book.ReadablePages.ToList().ForEach(page => page.HighlightSidebar(showSidebarStick: true));
+                        _book.ReadablePages.ToList().ForEach(page => page.HighlightSidebar());
                     }
                     break;
 

@@ -8,7 +8,6 @@ using QuaviTix;
 using Imagine.Interface.Drawables;
 using Imagine.Interface.GenericForms;
 using Drawing = Imagine.Interface.IResources.Drawing;
-using Imagine.Interface.Utilities;
 
 namespace Imagine.Activities.ThemeSong
 {

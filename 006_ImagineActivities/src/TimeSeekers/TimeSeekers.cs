@@ -14,6 +14,7 @@ using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Imagine.Interface.Framework;
 
 #pragma warning disable 0067
 #pragma warning disable 0108

@@ -18,7 +18,6 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
-using Imagine.Interface.Utilities;
 using Imagine.Activities.TimeSeekers2;
 
 namespace Imagine.Activities.TimeSeekers2
@@ -2455,9 +2454,9 @@ namespace Imagine.Activities.TimeSeekers2
                 // For this branch only, the word "you" is matched at its second occurrence as a
                 // whole word. Every other word uses the instance passed in.
                 if (DataSet == NO_ANIM_INTERACTION && word == "you")
-                    textToHighlight.HighlightText(word, 2, highlightWholeWordOnly:true);
+                    textToHighlight.HighlightText(word, 2, wholeWordOnly:true);
                 else
-                    textToHighlight.HighlightText(word, instance, highlightWholeWordOnly: wholeWordOnly);
+                    textToHighlight.HighlightText(word, instance, wholeWordOnly: wholeWordOnly);
             }
         }
         #endregion

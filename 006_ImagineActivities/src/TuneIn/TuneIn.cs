@@ -323,11 +323,11 @@ namespace Imagine.Activities.TuneIn
                     _bullet1Background.MoveTo(new Point(-_bullet1Background.Width, _bullet1Background.Location.Y),
                         BulletMoveTime, EaseType.OutSine);
                     _bullet2Background.MoveTo(new Point(-_bullet2Background.Width, _bullet2Background.Location.Y),
-                        BulletMoveTime, EaseType.OutSine, delay: 100); //LB3-349 here added delay
+                        BulletMoveTime, EaseType.OutSine, delayMs: 100); //LB3-349 here added delay
                     _bullet3Background.MoveTo(new Point(-_bullet3Background.Width, _bullet3Background.Location.Y),
-                        BulletMoveTime, EaseType.OutSine, delay: 200); //LB3-349 here added delay
+                        BulletMoveTime, EaseType.OutSine, delayMs: 200); //LB3-349 here added delay
                     StateManager.WaitFor(_bullet4Background.MoveTo(new Point(-_bullet4Background.Width,
-                        _bullet4Background.Location.Y), BulletMoveTime, EaseType.OutSine, delay: 300)); //LB3-349 here added delay
+                        _bullet4Background.Location.Y), BulletMoveTime, EaseType.OutSine, delayMs: 300)); //LB3-349 here added delay
                     break;
                 case 11:
                     StateManager.WaitFor(_mainIdeaBackground.MoveTo(_mainIdeaOnScreenLoc,
@@ -644,7 +644,7 @@ namespace Imagine.Activities.TuneIn
                     CleanUpEvents();
                     ScoreData();
                     NavBar.EnableButton(NavBarButton.HINT, false);
-                    NavBar.LegacyShow(false, hideOverride: false);
+                    NavBar.LegacyShow(false);
                     AudioManager.Play(_instruct27);
                     break;
                 default:

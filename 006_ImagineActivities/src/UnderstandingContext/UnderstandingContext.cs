@@ -20,6 +20,9 @@ namespace Imagine.Activities.UnderstandingContext
     [ProductFeature(Product.Plus)]
     public class UnderstandingContext : Activity
     {
+        // The activity screen is 800 wide.
+        private const int GameWidth = 800;
+
         /// <summary>
         /// State ids are spaced by 10. The numeric value passed to GoToState must match the [State]
         /// attribute on the handler method.

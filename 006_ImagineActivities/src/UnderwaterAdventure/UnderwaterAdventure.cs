@@ -5,8 +5,6 @@ namespace Imagine.Activities.UnderwaterAdventure
     using Imagine.Activities.Extensions;
     using QuaviTix;
     using QuaviTix.DynamicDataPOCOs;
-    using QuaviTix.Util.Extensions;
-    using QuaviTix.Util.RandomHelper;
     using Imagine.Interface.Attributes;
     using Imagine.Interface.Enum;
     using Imagine.Interface.Event;

@@ -287,7 +287,7 @@ namespace Imagine.Activities.VocabDrop
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _itemsInWindows[_currentIntroWordIndex].Highlight();
+                    ((IHighlightable)_itemsInWindows[_currentIntroWordIndex]).Highlight();
                     break;
 
                 case 1:
@@ -295,7 +295,7 @@ namespace Imagine.Activities.VocabDrop
                     break;
 
                 case 2:
-                    _itemsInWindows[_currentIntroWordIndex++].Unhighlight();
+                    ((IHighlightable)_itemsInWindows[_currentIntroWordIndex++]).Unhighlight();
                     _wordsLeftToIntroduce--;
 
                     // After every fourth introduced word, if any words remain, the current group

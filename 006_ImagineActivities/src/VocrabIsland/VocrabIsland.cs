@@ -1457,7 +1457,7 @@ namespace Imagine.Activities.VocrabIsland
                             wordFreq += choice.NumberOfInstances(word);
                         }
 
-                        _sentenceText.AddChoice(word, wordFreq, isCloseMatch: false, isValidChoice: true);
+                        _sentenceText.AddChoice(word, wordFreq);
                     }
 
                     // Separate in-sentence audio is loaded only when the sentence form of the word

@@ -8,7 +8,6 @@ using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using Imagine.Interface.Sprites;
-using Application = Imagine.Interface.Application;
 
 namespace Imagine.Activities.WhatsYourEvidence
 {
@@ -1212,13 +1211,13 @@ namespace Imagine.Activities.WhatsYourEvidence
                 case 1:
                     // Resize is called without keeping the centre, so the highlight grows from its
                     // origin and the Location set next fixes its place.
-                    this._examplesHighlight.Resize(60, 35, keepcentered: false);
+                    this._examplesHighlight.Resize(60, 35);
                     this._examplesHighlight.Location = new Point(490, 296);
                     this._examplesHighlightCounter++;
                     break;
 
                 case 2:
-                    this._examplesHighlight.Resize(140, 35, keepcentered: false);
+                    this._examplesHighlight.Resize(140, 35);
                     this._examplesHighlight.Location = new Point(259, 306);
                     this._examplesHighlightCounter++;
                     break;

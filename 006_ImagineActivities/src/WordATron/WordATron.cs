@@ -650,7 +650,7 @@ namespace Imagine.Activities.WordATron
                     break;
 
                 case IntroClickHereInteraction + 2:
-                    NavBar.LegacyShow(unhighlight: false);
+                    NavBar.LegacyShow();
                     break;
 
                 default:

@@ -120,7 +120,7 @@ namespace Imagine.Activities.WordCup
         {
             // Ready only when the board, every ball and both overlay sprites of each ball have
             // loaded.
-            get { return ScoreBoardGraphic.IsDownloaded && Balls.All(x => x.IsDownloaded && x.HighlightSprite.IsDownloaded && x.GraySprite.IsDownloaded); }
+            get { return ScoreBoardGraphic.IsDownloaded && Balls.All(x => x.IsDownloaded && ((IDownloadable)x.HighlightSprite).IsDownloaded && ((IDownloadable)x.GraySprite).IsDownloaded); }
         }
 
         public DownloadWaitEvent Download()

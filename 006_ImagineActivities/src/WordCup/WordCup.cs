@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QuaviTix;
-using Imagine.Interface.Activity;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;

@@ -209,7 +209,7 @@ namespace Imagine.Activities.WordMaze
         /// <param name="scale">The proportion that media will be resized by.</param>
         public void Resize(double scale)
         {
-            _sprite.Resize(scale, resizePhysicsData: true);
+            _sprite.Resize(scale);
         }
 
         /// <summary>

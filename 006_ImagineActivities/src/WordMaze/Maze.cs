@@ -169,7 +169,7 @@ namespace Imagine.Activities.WordMaze
                 }
             };
 
-            _keyboard.PrepareForKeyboardInput(KeyboardType.Default, "");
+            _keyboard.PrepareForKeyboardInput(KeyboardType.Normal, "");
             UserInput.Enable();
 
             _critter.GateCollision += delegate(object sender, GateCollisionEventArgs args)

@@ -1,8 +1,6 @@
-using Imagine.Activities.WordSceneComponent;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Effects;
-using QuaviTix.Localization.ScriptableStringFormatter;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
@@ -191,7 +189,7 @@ namespace Imagine.Activities.WordVideos
                 case 3:
                     if(!_dynamicDataProvider.HasIntroAnimation(DataSet))
                     {
-                        StateManager.WaitFor(AudioManager.PlayInstruction(_introAudio, disableUserInput: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_introAudio));
                     }
                     else
                     {
@@ -318,7 +316,7 @@ namespace Imagine.Activities.WordVideos
                     }
                     else
                     {
-                        StateManager.WaitFor(AudioManager.PlayInstruction(_ITV_7, disableUserInput: false));
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_ITV_7));
                     }
 
                     break;
@@ -418,13 +416,13 @@ namespace Imagine.Activities.WordVideos
                     _clip.Visible = false;
                     _clip.Dispose();
 
-                    StateManager.WaitFor(AudioManager.Play(_wordTest, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_wordTest));
                     break;
 
                 case 4:
                     // Word translation may not exist
                     if (_layoutData.VocabTypeNum != VocabType.Prep && Student.L1 != Language.English)
-                        StateManager.WaitFor(AudioManager.Play(_wordTestTranslation, disableUserInput: false));
+                        StateManager.WaitFor(AudioManager.Play(_wordTestTranslation));
 
                     break;
 
@@ -433,11 +431,11 @@ namespace Imagine.Activities.WordVideos
                     break;
 
                 case 6:
-                    StateManager.WaitFor(AudioManager.Play(_ITV_8, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_ITV_8));
                     break;
 
                 case 7:
-                    StateManager.WaitFor(AudioManager.Play(_wordTest, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_wordTest));
                     break;
 
                 case 8:
@@ -464,7 +462,7 @@ namespace Imagine.Activities.WordVideos
 
                     _text.HighlightText(word, 1, true, true);
 
-                    StateManager.WaitFor(AudioManager.Play(_contextSentence, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_contextSentence));
                     break;
 
                 case 10:
@@ -474,7 +472,7 @@ namespace Imagine.Activities.WordVideos
 
                     if (isPrepositionInEnglish)
                     {
-                        StateManager.WaitFor(AudioManager.Play(_contextSentenceTranslation, disableUserInput: false));
+                        StateManager.WaitFor(AudioManager.Play(_contextSentenceTranslation));
                     }
 
                     break;
@@ -503,7 +501,7 @@ namespace Imagine.Activities.WordVideos
                     _clipStill.Visible = true;
                     _replay.Visible = false;
 
-                    StateManager.WaitFor(AudioManager.Play(_wordTest, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_wordTest));
                     break;
 
                 case 14:
@@ -549,11 +547,11 @@ namespace Imagine.Activities.WordVideos
                     break;
 
                 case 1:
-                    StateManager.WaitFor(AudioManager.Play(_reward, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_reward));
                     break;
 
                 case 2:
-                    StateManager.WaitFor(AudioManager.Play(_ITV_9, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_ITV_9));
                     break;
 
                 case 3:
@@ -569,7 +567,7 @@ namespace Imagine.Activities.WordVideos
                     // highlighted only while its word is heard, then grayed again.
                     _clipSmallStillList[_finalWordsLearnedCounter - 1].Ungray();
                     _clipSmallStillList[_finalWordsLearnedCounter - 1].Highlight();
-                    StateManager.WaitFor(AudioManager.Play(_wordTest, disableUserInput: false));
+                    StateManager.WaitFor(AudioManager.Play(_wordTest));
                     break;
 
                 case 5:
@@ -601,7 +599,7 @@ namespace Imagine.Activities.WordVideos
                 case 11:
                     // This is not waited on; the following interactions fall to the default case
                     // and repeat while the student decides.
-                    AudioManager.PlayInstruction(_letsGo, disableUserInput: false);
+                    AudioManager.PlayInstruction(_letsGo);
                     break;
 
                 default:

@@ -4,6 +4,7 @@ using Imagine.Interface.Event;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Media;
+using Imagine.Interface.Factory;
 
 namespace Imagine.Activities.YakkityYak
 {

@@ -1610,20 +1610,20 @@ namespace Imagine.Activities.YakkityYak
             _yourScoreEquals = InitializeGraphic("big_equals", _yourScore);
             // Counter arguments follow the counter API. The "big_" digit graphics are shared, at
             // 43 px for the large counters and 28 px for the corner one.
-            _yourScoreCounter = InitializeGraphicalCounter("big_", new Point(522, 229), 0, 43, 0, true, visibility: false);
+            _yourScoreCounter = InitializeGraphicalCounter("big_", new Point(522, 229), 0, 43, 0, waitForDownload: true, visibility: false);
             _yourScoreCounter.Visible = false;
 
             _highScore = InitializeGraphic("high_score");
 
             _highScoreStar = InitializeGraphic("star_big", _highScore);
             _highScoreEquals = InitializeGraphic("big_equals", _highScore);
-            _highScoreCounter = InitializeGraphicalCounter("big_", new Point(522, 460), _highScoreNumber, 43, 0, true,
+            _highScoreCounter = InitializeGraphicalCounter("big_", new Point(522, 460), _highScoreNumber, 43, 0, waitForDownload: true,
                                                            visibility: false);
             _highScoreCounter.Visible = false;
 
             _cornerScoreStar = InitializeAnimation("spinning_star");
             _cornerScoreEquals = InitializeGraphic("big_equals", _cornerScoreStar);
-            _cornerScoreCounter = InitializeGraphicalCounter("big_", new Point(173, 40), 0, 28, 0, true, visibility: true);
+            _cornerScoreCounter = InitializeGraphicalCounter("big_", new Point(173, 40), 0, 28, 0, waitForDownload: true, visibility: true);
             _cornerScoreCounter.Visible = false;
             _cornerScoreStar.Visible = false;
 

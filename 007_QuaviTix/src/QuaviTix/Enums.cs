@@ -32,7 +32,11 @@ namespace QuaviTix
     {
         Immersion = 0,
         AutotranslateFade = 1,
-        L1Fade = 2
+        L1Fade = 2,
+        /// <summary>
+        /// The option of a new session: Immersion, the 0 value.
+        /// </summary>
+        Default = Immersion
     }
 
     public enum PlayedStatus

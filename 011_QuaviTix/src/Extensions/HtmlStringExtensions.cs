@@ -291,7 +291,7 @@ namespace QuaviTix.Extensions
         /*
          * Instead of escaping apostrophes (ie 'don\'t'), we replace it with a "fake" apostrophe which we don't care about escaping
          */
-        public static string ReplaceApostrophesWithFakes(string word)
+        public static string ReplaceApostrophesWithFakes(this string word)
         {
             word = word.Replace('\'', FakeApostrophe);
             word = word.Replace('’', FakeCurlyApostrophe);

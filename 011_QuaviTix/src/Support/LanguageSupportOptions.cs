@@ -8,6 +8,7 @@ namespace QuaviTix.Support
         Immersion,
         AutotranslateFade,
         L1Fade,
-        Escuchar
+        Escuchar,
+        None = Immersion
     }
 }

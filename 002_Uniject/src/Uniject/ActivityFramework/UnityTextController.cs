@@ -596,6 +596,55 @@ namespace Uniject.ActivityFramework
 
         public WordBounds WordOccurrenceBounds { get { return _layout.WordBounds; } }
 
+        /// <summary>
+        /// The rects, relative to the text and with the alignment offsets added, of the words of
+        /// the occurrence-th run of the text's words that matches <paramref name="text"/> word for
+        /// word. Callers pass in startIndex the character index of that same run, so the run is
+        /// found by its occurrence number. No match gives an empty array.
+        /// </summary>
+        public Rect[] GetTextRects(string text, int occurrence, int startIndex, bool ignoreCase = false)
+        {
+            RenderIfDirty();
+            var comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            var phraseWords = text.SplitSentence();
+            var words = Text.SplitSentence();
+            if (phraseWords.Length == 0)
+                return new Rect[0];
+
+            // Occurrence numbers are counted as in RecalculateWordBounds, lowercase and 1-based.
+            var occurrences = new Dictionary<string, int>();
+            var wordOccurrences = new List<WordOccurrence>();
+            foreach (var word in words)
+            {
+                var wordInLowercase = word.ToLowerInvariant();
+                if (occurrences.ContainsKey(wordInLowercase))
+                    occurrences[wordInLowercase]++;
+                else
+                    occurrences.Add(wordInLowercase, 1);
+                wordOccurrences.Add(new WordOccurrence(wordInLowercase, occurrences[wordInLowercase]));
+            }
+
+            var found = 0;
+            for (int i = 0; i + phraseWords.Length <= words.Length; i++)
+            {
+                var matches = true;
+                for (int j = 0; j < phraseWords.Length && matches; j++)
+                    matches = string.Equals(words[i + j], phraseWords[j], comparison);
+                if (!matches || ++found < occurrence)
+                    continue;
+
+                var rects = new List<Rect>();
+                for (int j = 0; j < phraseWords.Length; j++)
+                {
+                    List<Rect> wordRects;
+                    if (_layout.WordBounds.TryGetValue(wordOccurrences[i + j], out wordRects) && wordRects != null)
+                        rects.AddRange(AddAlignementOffsetsToWordRects(wordRects));
+                }
+                return rects.ToArray();
+            }
+            return new Rect[0];
+        }
+
 
 
         private void UpdateText(string formattedText)

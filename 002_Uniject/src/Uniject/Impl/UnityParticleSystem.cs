@@ -6,7 +6,6 @@ using Vector3 = UnityEngine.Vector3;
 using ParticleSystem = UnityEngine.ParticleSystem;
 using Color = UnityEngine.Color;
 using Color32 = UnityEngine.Color32;
-using Imagine.Interface.Sprites;
 
 namespace Uniject.Impl
 {

@@ -4,7 +4,6 @@ using Uniject.ActivityFramework;
 using Imagine.Interface.Framework;
 using QuaviTix;
 using Imagine.Interface.Primitives;
-using Imagine.Interface.Sprites;
 
 namespace Uniject.Impl
 {

@@ -5,7 +5,6 @@ using QuaviTix;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Primitives;
 using UnityEngine;
-using Imagine.Activities.Sprites;
 
 namespace Uniject.Impl
 {

@@ -40,14 +40,14 @@ namespace Imagine.Activities.Test_FluentReader
         }
 
 
-        [State((int)StateType.INIT)]
+        [State(STATE_BEGIN)]
         public new void State1()
         {
             // The init state needs no automation input; the wrapper only runs the base handler.
             _automation.EmptyAutomationState(base.State1, StateManager.State, StateManager.Interaction);
         }
 
-        [State((int)StateType.WAITTILLDONE)]
+        [State(STATE_RUN_MODULES)]
         public new void State2()
         {
             if (_automation.CheckToEndActivity())
@@ -118,7 +118,7 @@ namespace Imagine.Activities.Test_FluentReader
             }
         }
 
-        [State((int)StateType.REWARD)]
+        [State(RewardScreenStateNumber)]
         public new void RewardScreenState()
         {
             if (_automation.CheckToEndActivity())

@@ -99,59 +99,59 @@ namespace Imagine.Activities.Test_GalacticGoal
             _dateTime = dateTime;
             _automationDetector = automationDetector;
 
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.INTRODUCTION), false);
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.SENTENCE), false);
+            _automation.Flow.Add(string.Format("{0}.0", INTRODUCTION_STATE), false);
+            _automation.Flow.Add(string.Format("{0}.0", SENTENCE_STATE), false);
 
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.SPELLING), false);
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.CHECKSPELLING), false);
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.GAME), false);
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.FINALE), false);
+            _automation.Flow.Add(string.Format("{0}.0", SPELLING_STATE), false);
+            _automation.Flow.Add(string.Format("{0}.0", CHECK_SPELLING_STATE), false);
+            _automation.Flow.Add(string.Format("{0}.0", GAME_STATE), false);
+            _automation.Flow.Add(string.Format("{0}.0", FINALE_STATE), false);
             // The flow entries are keys of the form "state.interaction". The boolean passed with
             // each entry is handed to the flow list unchanged; GAMESCOREDGOAL is the only entry
             // marked true.
-            _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.GAMESCOREDGOAL), true);
+            _automation.Flow.Add(string.Format("{0}.0", GAME_SCORED_GOAL_STATE), true);
 
             // Only play runs and Windows touch runs expect the correct-answer path. Every other
             // mode expects the incorrect-word path, and setting _spellCorrect to false makes the
             // driver misspell on purpose.
             if (_automation.TestMode != TestModes.PlayAutomation && _automation.TestMode != TestModes.WindowsMFTouch)
             {
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.INCORRECTWORD), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.INCORRECTWORD, 10), false);
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.FORCECORRECT), false);
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.INCORRECTSPELLING), false);
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.SECONDINCORRECTWORD), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.SECONDINCORRECTWORD, 5), false);
+                _automation.Flow.Add(string.Format("{0}.0", INCORRECT_WORD_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", INCORRECT_WORD_STATE, 10), false);
+                _automation.Flow.Add(string.Format("{0}.0", FORCE_CORRECT_WORD_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.0", INCORRECT_SPELLING_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.0", SECOND_INCORRECT_WORD_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", SECOND_INCORRECT_WORD_STATE, 5), false);
                 _spellCorrect = false;
             }
             else
             {
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.ADDTIME), false);
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.CORRECTWORD), false);
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.CORRECTSPELLING), false);
+                _automation.Flow.Add(string.Format("{0}.0", ADD_TIME_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.0", CORRECT_WORD_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.0", CORRECT_SPELLING_STATE), false);
             }
 
             // The tutorial entries are registered only for a first play, using the desktop or the
             // tablet set to match the input mode that was already chosen.
             if (IsFirstTimeEver && !IsTouchScreen)
             {
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.TUTORIALDESKTOP), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.TUTORIALDESKTOP, 5), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.TUTORIALDESKTOP, 8), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.TUTORIALDESKTOP, 11), false);
+                _automation.Flow.Add(string.Format("{0}.0", TUTORIAL_DESKTOP_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", TUTORIAL_DESKTOP_STATE, 5), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", TUTORIAL_DESKTOP_STATE, 8), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", TUTORIAL_DESKTOP_STATE, 11), false);
             }
             if (IsFirstTimeEver && IsTouchScreen)
             {
-                _automation.Flow.Add(string.Format("{0}.0", (int)ActivityState.TUTORIALTABLET), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.TUTORIALTABLET, 4), false);
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.TUTORIALTABLET, 7), false);
+                _automation.Flow.Add(string.Format("{0}.0", TUTORIAL_TABLET_STATE), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", TUTORIAL_TABLET_STATE, 4), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", TUTORIAL_TABLET_STATE, 7), false);
             }
 
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.SENTENCE, 6), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.SPELLING, 5), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.CHECKSPELLING, 4), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.GAME, 7), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.FINALE, 7), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", SENTENCE_STATE, 6), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", SPELLING_STATE, 5), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", CHECK_SPELLING_STATE, 4), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", GAME_STATE, 7), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", FINALE_STATE, 7), false);
 
             _logger.Info(string.Format("TestMode: {0}", _automation.TestMode), false);
         }
@@ -642,14 +642,14 @@ namespace Imagine.Activities.Test_GalacticGoal
                 case 6:
                     // This step waits in place until the activity is back in the sentence state,
                     // and only then goes on to find the goals.
-                    if (state != (int)ActivityState.SENTENCE) return;
+                    if (state != SENTENCE_STATE) return;
                     _automation.State = 10;
                     break;
                 case 9:   // Play Game
                     // The "&&" means this step waits only while the state is not the sentence
                     // state and the interaction is also not 6. Either condition alone is enough to
                     // send the up key.
-                    if (state != (int)ActivityState.SENTENCE && interaction != 6) return;
+                    if (state != SENTENCE_STATE && interaction != 6) return;
                     _automation.Controller.SendKey(KeyCode.UpArrow, KeyboardEvent.Changed);  // moves player between top two goals
                     _started = _dateTime.Now;
                     _automation.State++;
@@ -758,7 +758,7 @@ namespace Imagine.Activities.Test_GalacticGoal
                     // Letter entry starts only once the spelling state is reached. Until then this
                     // step breaks without changing the counter, so it is simply retried on the
                     // next call.
-                    if (state != (int)ActivityState.SPELLING) break;
+                    if (state != SPELLING_STATE) break;
                     _started = _dateTime.Now;
                     _automation.State++;
                     break;
@@ -831,11 +831,11 @@ namespace Imagine.Activities.Test_GalacticGoal
                 case 16:
                     // If the activity is in none of the listed states, the counter stays at 16 and
                     // this step is retried on the next call.
-                    if (state == (int) ActivityState.SENTENCE) 
+                    if (state == SENTENCE_STATE) 
                         _automation.State = 10;
-                    else if (state == (int)ActivityState.GAME)
+                    else if (state == GAME_STATE)
                         _automation.State = 50;
-                    else if (state == (int) ActivityState.TUTORIALTABLET)
+                    else if (state == TUTORIAL_TABLET_STATE)
                         _automation.State = 30;
                     break;
                     #region Service Path
@@ -859,7 +859,7 @@ namespace Imagine.Activities.Test_GalacticGoal
                     if (e.TotalMilliseconds < 1000) return;
                     // Reaching the spelling state means a goal was accepted and the word flow has
                     // started. Step 22 then sends the driver on to letter entry.
-                    if (state == (int)ActivityState.SPELLING)  // Returned from Spelling state.
+                    if (state == SPELLING_STATE)  // Returned from Spelling state.
                     {
                         _automation.State++;
                         break; // Start check again.
@@ -904,19 +904,19 @@ namespace Imagine.Activities.Test_GalacticGoal
                     // check-spelling states go on to letter entry, and the second-incorrect-word
                     // state moves on to step 23 so that the correct goal is targeted. The
                     // incorrect-word state retargets at distractor 2 and returns to step 21.
-                    if (state == (int) ActivityState.CHECKSPELLING || state == (int) ActivityState.SPELLING)
+                    if (state == CHECK_SPELLING_STATE || state == SPELLING_STATE)
                     {   // Returned from CheckSpelling state & Spelling state
                         _automation.State = 14;
                         break; // Go to Letter state
                     }
-                    if (state == (int)ActivityState.SECONDINCORRECTWORD)
+                    if (state == SECOND_INCORRECT_WORD_STATE)
                     {
                         _started = _dateTime.Now;
                         _automation.State++;
                         break;
                     }
                     // Any other state leaves the counter unchanged, so this step simply waits.
-                    if (state != (int) ActivityState.INCORRECTWORD) return; // Don't proceed until back in incorrect word.
+                    if (state != INCORRECT_WORD_STATE) return; // Don't proceed until back in incorrect word.
                     if (!IsTouchScreen)
                         _targetPosistion = _distractor2Posistion;
                     else
@@ -953,7 +953,7 @@ namespace Imagine.Activities.Test_GalacticGoal
                 case 31:
                     var i = _dateTime.Now - _started;  // allow checking state to run a few times.
                     if (i.TotalMilliseconds < 500) return;
-                    if (state != (int) ActivityState.TUTORIALTABLET) break;
+                    if (state != TUTORIAL_TABLET_STATE) break;
                     _automation.State++;
                     break;
                 case 32:
@@ -974,7 +974,7 @@ namespace Imagine.Activities.Test_GalacticGoal
                     _automation.State = -1; // Force Return and Check for popup.
                     break;
                 case 33:
-                    if (state == (int) ActivityState.TUTORIALTABLET)
+                    if (state == TUTORIAL_TABLET_STATE)
                     {
                         _automation.State--; // state = 32;
                         break;

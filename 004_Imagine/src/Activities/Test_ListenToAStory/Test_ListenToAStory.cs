@@ -19,7 +19,7 @@ using AudioType = Imagine.Interface.Enum.AudioType;
 namespace Imagine.Activities.Test_ListenToAStory {
 
     [AutomationActivityTest]
-    public class Test_ListenToAStory : ListenToAStory.ListenToAStory {
+    public partial class Test_ListenToAStory : ListenToAStory.ListenToAStory {
         #region Members
 
         private readonly IAutomation _automation;

@@ -19,7 +19,7 @@ namespace  Imagine.Activities.Test_MonsterBlend
 	[AutomationModeAttribute(TestModes.NonInteractive, true)]
 	[AutomationModeAttribute(TestModes.GUI, 1, true)]
 	[AutomationModeAttribute(TestModes.Both, true)]
-	public class Test_MonsterBlend : Imagine.Activities.MonsterBlend.MonsterBlend
+	public partial class Test_MonsterBlend : Imagine.Activities.MonsterBlend.MonsterBlend
 	{
 		private readonly IAutomation _automation;
 		private readonly ILogger _logger;

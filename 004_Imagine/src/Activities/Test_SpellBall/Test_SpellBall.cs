@@ -70,14 +70,14 @@ namespace Imagine.Activities.Test_SpellBall
             this.SetFlow();
         }
 
-        [State((int)States.Intro)]
+        [State(IntroState)]
         public new void Intro()
         {
             // This state needs no input, so it is only replayed and checked.
             this._automation.EmptyAutomationState(() => base.Intro(), base.StateManager.State, base.StateManager.Interaction);
         }
 
-        [State((int)States.State2)]
+        [State(2)]
         public new void State2()
         {
             // Once automation asks to end, the state hands off to LetsGo and skips the base state
@@ -136,7 +136,7 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.State3)]
+        [State(3)]
         public new void State3()
         {
             if (this._automation.CheckToEndActivity())
@@ -182,7 +182,7 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.State4)]
+        [State(4)]
         public new void State4()
         {
             if (this._automation.CheckToEndActivity())
@@ -228,13 +228,13 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.State5)]
+        [State(5)]
         public new void State5()
         {
             this._automation.EmptyAutomationState(() => base.State5(), base.StateManager.State, base.StateManager.Interaction);
         }
 
-        [State((int)States.ShowLetters)]
+        [State(ShowLettersState)]
         public new void ShowLetters()
         {
             if (this._automation.CheckToEndActivity())
@@ -379,7 +379,7 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.Swoosh)]
+        [State(SwooshState)]
         public new void Swoosh()
         {
             if (this._automation.CheckToEndActivity())
@@ -421,7 +421,7 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.Miss)]
+        [State(MissState)]
         public new void Miss()
         {
             if (this._automation.CheckToEndActivity())
@@ -462,13 +462,13 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.GameOver)]
+        [State(GameOverState)]
         public new void GameOver()
         {
             this._automation.EmptyAutomationState(() => base.GameOver(), base.StateManager.State, base.StateManager.Interaction);
         }
 
-        [State((int)States.ActivityComplete)]
+        [State(ActivityCompleteState)]
         public new void ActivityComplete()
         {
             if (this._automation.CheckToEndActivity())
@@ -538,7 +538,7 @@ namespace Imagine.Activities.Test_SpellBall
             }
         }
 
-        [State((int)States.StateForceCorrect)]
+        [State(ForceCorrect)]
         public new void StateForceCorrect()
         {
             this._automation.EmptyAutomationState(() => base.StateForceCorrect(), base.StateManager.State, base.StateManager.Interaction);

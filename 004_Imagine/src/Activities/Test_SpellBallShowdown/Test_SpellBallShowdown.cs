@@ -65,13 +65,13 @@ namespace Imagine.Activities.Test_SpellBallShowdown
             this.SetFlow();
         }
 
-        [State((int)States.State1)]
+        [State(1)]
         public new void State1()
         {
             this._automation.EmptyAutomationState(() => base.State1(), base.StateManager.State, base.StateManager.Interaction);
         }
 
-        [State((int)States.WordPresented)]
+        [State(2)]
         public new void State2()
         {
             if (this._automation.CheckToEndActivity())
@@ -251,7 +251,7 @@ namespace Imagine.Activities.Test_SpellBallShowdown
             }
         }
 
-        [State((int)States.WordSpelled)]
+        [State(3)]
         public new void State3()
         {
             if (this._automation.CheckToEndActivity())
@@ -300,7 +300,7 @@ namespace Imagine.Activities.Test_SpellBallShowdown
                 this._automation.LogAutomationError(ex, base.StateManager.State, base.StateManager.Interaction);
             }
         }
-        [State((int)States.WordSpelledCorrect)]
+        [State(4)]
         public new void State4()
         {
             if (this._automation.CheckToEndActivity())
@@ -351,7 +351,7 @@ namespace Imagine.Activities.Test_SpellBallShowdown
             }
         }
 
-        [State((int)States.WordMissed)]
+        [State(5)]
         public new void State5()
         {
             if (this._automation.CheckToEndActivity())
@@ -387,7 +387,7 @@ namespace Imagine.Activities.Test_SpellBallShowdown
                 this._automation.LogAutomationError(ex, base.StateManager.State, base.StateManager.Interaction);
             }
         }
-        [State((int)States.RoundComplete)]
+        [State(6)]
         public new void State6()
         {
             if (this._automation.CheckToEndActivity())

@@ -46,7 +46,7 @@ namespace Imagine.Activities.Test_SyllableFun
 		}
         #region Test Methods
         //##################################################### state 1, Intro, Category 8  (i.e. dismiss intro)
-        [State((int)ActivityStates.Intro)]
+        [State(IntroState)]
         public new void Intro()
         {
             if (_automation.CheckToEndActivity()) { LetsGo(); return; }
@@ -102,7 +102,7 @@ namespace Imagine.Activities.Test_SyllableFun
             //Build Flow
 
             //**Intro
-            _automation.Flow.Add(String.Format("{0}.0", (int)ActivityStates.Intro), false);
+            _automation.Flow.Add(String.Format("{0}.0", IntroState), false);
         }//End of method setFlow
         #endregion
 	}//End of Test_SyllableFun

@@ -8,7 +8,7 @@ using System.Text;
 namespace Imagine.Activities.Test_WordVideos
 {
     [AutomationActivityTest]
-    public class Test_WordVideos : WordVideos.WordVideos
+    public partial class Test_WordVideos : WordVideos.WordVideos
     {
         #region Private Fields
 

@@ -386,7 +386,7 @@ namespace Imagine.Activities.Activities.UnderstandWhatIRead
 	    /// Greyed answers stay disabled even when input is enabled, so a disabled wrong answer
 	    /// cannot be chosen again.
 	    /// </summary>
-	    public void EnableInput(bool enable)
+	    public void EnableInput(bool enable = true)
 	    {
             if (PlaysQaAudio)
 	        {

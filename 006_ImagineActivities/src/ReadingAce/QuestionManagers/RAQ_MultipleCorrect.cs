@@ -77,8 +77,8 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
                 // instead of being clipped.
                 textpart.Height = Math.Max(textpart.Height, textpart.NaturalHeight);
 
-                textpart.TextAlignment = TextAlignment.TextAlignmentLeft;
-                textpart.VerticalContentAlignment = VerticalContentAlignment.VerticalContentAlignmentTop;
+                textpart.TextAlignment = TextAlignment.Left;
+                textpart.VerticalContentAlignment = VerticalContentAlignment.Top;
             }
 
             for (int i = 0; i < _subComponent.Answers().Count; i++)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaviTix;
 using Imagine.Interface.Components;
-using Imagine.Interface.Components.Queue;
 using Imagine.Interface.Event;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
@@ -51,7 +50,7 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
 				// These accessors only work when the drag component also implements
 				// IDragToOrderForTest; any other implementation throws.
 				if (_subComponent is IDragToOrderForTest)
-					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => x.CorrectMarkGraphic).ToList();
+					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => (ISprite)x.CorrectMarkGraphic).ToList();
 				throw new Exception(
 					"In order to protect the DragToOrder object and its subcomponents, this accessor is only available from within testing environments.");
 			}
@@ -77,7 +76,7 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
 			get
 			{
 				if (_subComponent is IDragToOrderForTest)
-					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => x.CorrectMarkGraphic).ToList();
+					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => (ISprite)x.CorrectMarkGraphic).ToList();
 				throw new Exception(
 					"In order to protect the DragToOrder object and its subcomponents, this accessor is only available from within testing environments.");
 			}
@@ -88,7 +87,7 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
 			get
 			{
 				if (_subComponent is IDragToOrderForTest)
-					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => x.IncorrectMarkGraphic).ToList();
+					return ((IDragToOrderForTest)_subComponent).TextList().OrderBy(x => x.CorrectIndex).Select(x => (ISprite)x.IncorrectMarkGraphic).ToList();
 				throw new Exception(
 					"In order to protect the DragToOrder object and its subcomponents, this accessor is only available from within testing environments.");
 			}

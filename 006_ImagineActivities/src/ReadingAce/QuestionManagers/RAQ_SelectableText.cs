@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Imagine.Interface.Components;
-using Imagine.Interface.Components.Queue;
 using Imagine.Interface.Event;
 using Imagine.Interface.Media;
 using Imagine.Interface.Framework;
@@ -42,7 +41,7 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
 			_subComponent.ChangeParentTo(ContainerSprite, false);
 			foreach (var answer in selectables)
 			{
-				_subComponent.AddChoice(answer.Word, answer.Occurrence, visible : false, correct : false);
+				_subComponent.AddChoice(answer.Word, answer.Occurrence);
 				Point indexLocation = _subComponent.TextObject.ConvertPositionToLocation(answerText.NthIndexOf(answer.Word, answer.Occurrence, true));
 				// Mark positions come from the on-screen location of the Nth occurrence of the
 				// word in the passage, offset by the answer text's own location.

@@ -10,8 +10,6 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Generic;
-using Imagine.Security;
-using Imagine.Tools;
 #endregion
 
 namespace Imagine.Activities.ReadingAce.QuestionManagers

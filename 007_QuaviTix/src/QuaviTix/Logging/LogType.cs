@@ -92,6 +92,10 @@ namespace QuaviTix.Logging
         /// <summary>
         /// This extended log type displays a watched object.
         /// </summary>
-        Watch = 21
+        Watch = 21,
+        /// <summary>
+        /// This log type is a plain message with no extended content.
+        /// </summary>
+        Normal = 22
     }
 }

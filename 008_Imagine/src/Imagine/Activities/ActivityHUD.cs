@@ -541,7 +541,7 @@ namespace Imagine.Activities
             if(Persistent.TimesThrough >= 1 && 
                 Persistent.TimesThrough < 3 && 
                 Student.L1 != Student.L2 && 
-                Student.LanguageSupportOptions != LanguageSupportOptions.None)
+                Student.LanguageSupportOptions != LanguageSupportOptions.Immersion)
             {
                 if (audioSequence.Audios.Any(a => a.AudioType == AudioType.Instruction))
                 {
@@ -874,6 +874,14 @@ namespace Imagine.Activities
         }
 
         public void FakeGoToMuseumPress()
+        {
+            LetsGoButtonPressed.RaiseEvent(this, new LetsGoButtonPressedEventArgs(new PressEventArgs(), null));
+        }
+
+        /// <summary>
+        /// Raises LetsGo directly, whether the bar is shown or not.
+        /// </summary>
+        public void LetsGoPressed()
         {
             LetsGoButtonPressed.RaiseEvent(this, new LetsGoButtonPressedEventArgs(new PressEventArgs(), null));
         }

@@ -52,9 +52,9 @@ namespace Imagine.Activities
             "Component_SpanishRewardScreen"
         };
 
-        private readonly global::IProductFeatureInfo _productFeatureInfo;
+        private readonly Imagine.Interface.Framework.IProductFeatureInfo _productFeatureInfo;
 
-        public CacheListProvider(global::IProductFeatureInfo productFeatureInfo)
+        public CacheListProvider(Imagine.Interface.Framework.IProductFeatureInfo productFeatureInfo)
         {
             _productFeatureInfo = productFeatureInfo;
         }

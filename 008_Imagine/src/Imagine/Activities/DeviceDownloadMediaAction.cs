@@ -55,7 +55,7 @@ namespace Imagine.Activities
             _preferences = preferences;
             // ESL products and all other products keep their media versions under separate
             // preference keys.
-            _mediaVersionKey = productFeatureInfo.ProductFeature == ProductFeature.Esl ? "MediaVersion" : "MediaVersionSpanish";
+            _mediaVersionKey = productFeatureInfo.ProductFeature == Imagine.Interface.Enum.Product.English ? "MediaVersion" : "MediaVersionSpanish";
         }
 
         public override void Start()

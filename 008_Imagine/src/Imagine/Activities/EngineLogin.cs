@@ -1069,7 +1069,7 @@ namespace Imagine.Activities
 			//is logged on, and the L2 language is in effect.
 			if (student.OralLanguage.HasValue)
 			{
-				Imagine.Interface.Static.Student.L1 = student.OralLanguage.Value;
+				Imagine.Interface.Static.Student.L1 = (QuaviTix.Language)Enum.Parse(typeof(QuaviTix.Language), student.OralLanguage.Value.ToString());
 			}
 
             //Remove log upload wait timer from previous session

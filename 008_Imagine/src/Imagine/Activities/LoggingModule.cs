@@ -104,7 +104,7 @@ namespace Imagine.Activities
             // level.
             if (automationDetector.IsAutomation)
             {
-                var automationLogger = new AutomationTestLogger(_localLogger, Container.Resolve<Imagine.Interface.Framework.IRestClientFactory>(), Container.Resolve<Imagine.Interface.Primitives.IDateTime>());
+                var automationLogger = new AutomationTestLogger(_localLogger, Container.Resolve<Imagine.Interface.Framework.IRestClientFactory>(), Container.Resolve<Imagine.Interface.Primitives.IDateTime>(), Container.Resolve<Imagine.Interface.Framework.IApplication>());
                 _remoteLogger.AddLogger(automationLogger);
             }
         }

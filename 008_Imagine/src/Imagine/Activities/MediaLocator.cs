@@ -65,7 +65,7 @@ namespace Imagine.Activities
 
                             // The archive is assumed to cover only ES and EN, so any other cached
                             // language also needs its language-only entries added.
-                            var additionalLanguages = cachableLanguages.Except(new[] { Language.ES, Language.EN }).ToHashSet();
+                            var additionalLanguages = Enumerable.ToHashSet(cachableLanguages.Except(new[] { Language.ES, Language.EN }));
                             if (additionalLanguages.Any())
                             {
 

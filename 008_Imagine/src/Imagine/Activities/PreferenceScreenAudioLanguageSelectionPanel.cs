@@ -159,7 +159,9 @@ namespace Imagine.Activities
             {
                 if (l.Item2 == language)
                 {
-                    (l.Item1.ToString()).ToEnum(ref selectedLanguage);
+                    Language parsedLanguage;
+                    if ((l.Item1.ToString()).ToEnum(out parsedLanguage))
+                        selectedLanguage = parsedLanguage;
                 }
             }
 
@@ -310,7 +312,9 @@ namespace Imagine.Activities
 
             foreach(var l in languageNames)
             {
-                l.ToEnum(ref language);
+                Language parsedLanguage;
+                if (l.ToEnum(out parsedLanguage))
+                    language = parsedLanguage;
                 options.Add(new Tuple<object, string>(language, language.ToShortFriendlyName()));
             }
             return options;

@@ -36,7 +36,7 @@ namespace Imagine.Activities
             Product productFeature = default(Product);
             // A cached product in preferences wins. The JSON is consulted only when that entry is
             // absent or doesn't parse to a Product.
-            if (!preferences.GetString("ProductFeature").ToEnum(ref productFeature))
+            if (!preferences.GetString("ProductFeature").ToEnum(out productFeature))
             {
                 productFeature = LoadProductFeature(dynamicDataProvider);
                 // Whatever was loaded, including Product.None, is written back, so later runs read
@@ -95,7 +95,9 @@ namespace Imagine.Activities
                 if (dynamicDataProvider.ParsedObjects.TryGetValue("ProductMode", out productModeObject) &&
                     !String.IsNullOrEmpty(productModeObject as String))
                 {
-                    productModeObject.ToString().ToEnum(ref productFeature);
+                    Product parsedProductFeature;
+                    if (productModeObject.ToString().ToEnum(out parsedProductFeature))
+                        productFeature = parsedProductFeature;
                 }
             }
             return productFeature;

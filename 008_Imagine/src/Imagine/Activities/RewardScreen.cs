@@ -194,7 +194,7 @@ namespace Imagine.Activities
 
                     SetBoosterBitTextReadout();
                     LayoutRewards();
-                    _stateManager.WaitFor(_audioManager.Play(_letsLookAtYourBoosterBits, endsPreMusic: false));
+                    _stateManager.WaitFor(_audioManager.Play(_letsLookAtYourBoosterBits));
                     // The appear counter is reset just before DisplayBoosterBits begins walking
                     // the bits. BoosterBitAppeared advances it, so it counts bits that have
                     // finished appearing, not bits that were asked to appear.
@@ -226,7 +226,7 @@ namespace Imagine.Activities
                     }
                     break;
                 case (int)States.FlashBoosterBits:
-                    _stateManager.WaitFor(_audioManager.Play(_collectYourBoosterBits, endsPreMusic: false));
+                    _stateManager.WaitFor(_audioManager.Play(_collectYourBoosterBits));
                     break;
                 case (int)States.CollectBoosterBits:
                     UserInput.Enable();
@@ -256,7 +256,7 @@ namespace Imagine.Activities
                     _forcedCollection = true;
                     _logger.Debug("Collect all coins");
                     _forceCollectionTimer?.Dispose();
-                    _stateManager.WaitFor(_audioManager.Play(_boosterBitForceCollection, endsPreMusic: false));
+                    _stateManager.WaitFor(_audioManager.Play(_boosterBitForceCollection));
                     foreach (var boosterBit in _boosterBits)
                     {
                         boosterBit.Collect();
@@ -282,7 +282,7 @@ namespace Imagine.Activities
                     if (_studentData.EarnedRewardVisit && _rewardInterceptor.RewardsActiveForThisUser())
                     {
                         EnableMuseumButton();
-                        _stateManager.WaitFor(_audioManager.Play(_earnedMuseumTrip, endsPreMusic: false));
+                        _stateManager.WaitFor(_audioManager.Play(_earnedMuseumTrip));
                     }
                     break;
                 case (int)States.ClickGoToMuseumOrLetsGo:
@@ -296,13 +296,13 @@ namespace Imagine.Activities
                     {
                         seqs = new AudioSequence(_clickLetsGo);
                     }
-                    _stateManager.WaitFor(_audioManager.PlayInstruction(seqs, endsPreMusic: false));
+                    _stateManager.WaitFor(_audioManager.PlayInstruction(seqs));
                     break;
                 case (int)States.AssertFlashLetsGo:
                     _navBar.EnableButton(NavBarButton.LetsGo);
                     // Starts a 15000 ms timeout once Let's Go is enabled. The same value is used
                     // when the museum menu is shown.
-                    _timeOutManager.Start((uint)15000);
+                    _timeOutManager.Start(15000);
                     break;
                 case (int)States.End:
                     UserInput.Disable();
@@ -322,7 +322,7 @@ namespace Imagine.Activities
                 case (int)States.Menu:
                     _museumMenu.Show();
                     UserInput.Enable();
-                    _timeOutManager.Start((uint)15000);
+                    _timeOutManager.Start(15000);
                     break;
                 default:
                     // Interactions with no case, including the gaps in the numbering, repeat in
@@ -345,6 +345,18 @@ namespace Imagine.Activities
 
             InitializeGraphics();
             InitializeAudio();
+        }
+
+        /// <summary>
+        /// The reward screen takes the nav bar over from the activity: every button is switched
+        /// off, and Let's Go is enabled again in AssertFlashLetsGo.
+        /// </summary>
+        private void ClaimTheNavBar()
+        {
+            foreach (NavBarButton navBarButton in Enum.GetValues(typeof(NavBarButton)))
+            {
+                _navBar.DisableButton(navBarButton);
+            }
         }
 
         private void MuseumExhibitSelected(object sender, RewardSelectionEventArgs e)
@@ -563,6 +575,15 @@ namespace Imagine.Activities
         }
 
         /// <summary>
+        /// Opens the museum menu without a reward presentation: the reward state is entered at End,
+        /// which prepares the menu, and Menu then shows it, as after a press of the museum button.
+        /// </summary>
+        public void ShowMuseumMenu()
+        {
+            _stateManager.GoToState((int)States.RewardPresentation, (int)States.End);
+        }
+
+        /// <summary>
         /// Restarted after every collection, so the remaining bits are collected automatically
         /// after 3000 ms without a pick. Any earlier timer is disposed first so only one is
         /// pending.
@@ -585,7 +606,7 @@ namespace Imagine.Activities
         private void BoosterBitAppeared(object sender, EventArgs e)
         {
             _boosterBitsAppearedIndex++;
-            _audioManager.Play(_boosterBitAppearance, endsPreMusic: false);
+            _audioManager.Play(_boosterBitAppearance);
             _logger.Debug("Next BoosterBit");
         }
 
@@ -598,7 +619,7 @@ namespace Imagine.Activities
                 boosterBit.EnableCollection();
             }
 
-            _updateMeterTimer = _timerFactory.Create(50, UpdateMeterFill, repeat: true);
+            _updateMeterTimer = _timerFactory.Create(50, UpdateMeterFill, repeats: true);
             _updateMeterTimer.Start();
         }
 
@@ -612,11 +633,11 @@ namespace Imagine.Activities
             {
                 if (e.BoosterBit.CollectionColor == BoosterBitColor.Purple)
                 {
-                    _audioManager.Play(_boosterBitPurpleCollection, endsPreMusic: false);
+                    _audioManager.Play(_boosterBitPurpleCollection);
                 }
                 else
                 {
-                    _audioManager.Play(_boosterBitCollection, endsPreMusic: false);
+                    _audioManager.Play(_boosterBitCollection);
                 }
             }
 

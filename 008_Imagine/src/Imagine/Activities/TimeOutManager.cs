@@ -127,7 +127,7 @@ namespace Imagine.Activities
 		/// </summary>
 		public void Start(int timeOutIntervalMs = 15000)
 		{
-		    _navBar.Show(visible:false, forceVisible:true);
+		    _navBar.Show(false);
             _hasStartBeenCalled = true;
 			_isStarted = true;
 		    _timedOutTimes = 0;

@@ -36,7 +36,7 @@ namespace Imagine.Framework
         private void LoadActivityMenu()
         {
             Product productFeature = default(Product);
-            if (!_preferences.GetString("ProductFeature").ToEnum(ref productFeature))
+            if (!_preferences.GetString("ProductFeature").ToEnum(out productFeature))
             {
                 productFeature = Product.licensed_imagine_english;
             }

@@ -6,12 +6,21 @@ namespace Imagine.Framework
     public static class EngineFunctionsExtensions
     {
         /// <summary>
-        /// Relies on an implicit conversion from ProductFeature to Product; no mapping logic lives
-        /// here.
+        /// The engine's product feature is either English or Spanish; Spanish maps to the Spanish
+        /// product and English to the English one.
         /// </summary>
         public static Product ToProduct(this ProductFeature productFeature)
         {
-            return productFeature;
+            return productFeature == ProductFeature.Spanish ? Product.Spanish : Product.English;
+        }
+
+        /// <summary>
+        /// The reverse of ToProduct: the Spanish product is the Spanish feature and every other
+        /// product is English.
+        /// </summary>
+        public static ProductFeature ToProductFeature(this Product product)
+        {
+            return product == Product.Spanish ? ProductFeature.Spanish : ProductFeature.English;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Imagine.Framework
                 {
                     studentL1 = Preferences.GetString("MenuModeStudentL1");
                     Language studentL1Language = default(Language);
-                    if (studentL1.ToEnum<Language>(ref studentL1Language))
+                    if (studentL1.ToEnum<Language>(out studentL1Language))
                     {
                         Student.L1 = studentL1Language;
                     }
@@ -45,7 +45,7 @@ namespace Imagine.Framework
                 {
                     studentLangSupport = Preferences.GetString("MenuModeStudentLanguageSupportOptions");
                     LanguageSupportOptions studentLangSupportOptions = default(LanguageSupportOptions);
-                    if (studentLangSupport.ToEnum(ref studentLangSupportOptions))
+                    if (studentLangSupport.ToEnum(out studentLangSupportOptions))
                     {
                         Student.LanguageSupportOptions = studentLangSupportOptions;
                     }
@@ -54,7 +54,7 @@ namespace Imagine.Framework
                 Product productLine = default(Product);
                 // A missing or unparsable product falls back to Imagine, which sets L2 to English;
                 // any other product sets L2 to Spanish.
-                if (!preferences.GetString("ProductFeature").ToEnum(ref productLine))
+                if (!preferences.GetString("ProductFeature").ToEnum(out productLine))
                 {
                     productLine = Product.Imagine;
                 }

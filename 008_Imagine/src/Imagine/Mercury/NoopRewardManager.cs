@@ -20,6 +20,11 @@ namespace Imagine.Mercury
             // noop;
         }
 
+        public void ShowMuseumMenu()
+        {
+            // noop;
+        }
+
         /// <summary>
         /// Counts are never set and always read as zero.
         /// </summary>

@@ -85,6 +85,12 @@ namespace Imagine.Activities
 			_rewardScreen.DoRewardPresentation(_newBoosterBits);
 		}
 
+		public void ShowMuseumMenu()
+		{
+			RewardScreenIsShowing = true;
+			_rewardScreen.ShowMuseumMenu();
+		}
+
 		public void AddBoosterBit(BoosterBitColor boosterBitColor)
 		{
 			AddBoosterBit(boosterBitColor, false);

@@ -91,13 +91,13 @@ namespace Imagine.Framework
             {
                 if (value == null) return;
                 _sessionState = value;
-                Static.Student.L1 = value.FirstLanguage;
+                Static.Student.L1 = (QuaviTix.Language)Enum.Parse(typeof(QuaviTix.Language), value.FirstLanguage.ToString());
                 // L2 is derived from the product feature: ProductA gets US English, and every
                 // other feature gets American Spanish.
-                Static.Student.L2 = value.FeatureID == Business.Model.SessionState.ProductFeature.ProductA
+                Static.Student.L2 = value.FeatureID == Business.Model.SessionState.ProductFeature.English
                                         ? QuaviTix.Language.EnglishUS
                                         : QuaviTix.Language.Americanspanish;
-                Static.Student.LanguageSupportOptions = value.LanguageSupportOption;
+                Static.Student.LanguageSupportOptions = (QuaviTix.Support.LanguageSupportOptions)value.LanguageSupportOption;
                 // Non-student sessions get placeholder names.
                 Static.Student.StudentName = (value is StudentSession) ? ((StudentSession) value).StudentName : "[Student Name]";
                 Static.Student.Nickname = (value is StudentSession) ? ((StudentSession) value).NickName : "[Name]";
@@ -315,8 +315,8 @@ namespace Imagine.Framework
                 Business.Model.StudentEx loginStudent = (Business.Model.StudentEx) Static.Persistent.SessionVariables[StudentKey];
 
                 //Create new session info for new login with TestAdmin, Admin account without student login
-                var oralLAnguage = (FirstLanguage)(loginStudent.OralLanguage.HasValue ? loginStudent.OralLanguage.Value : FirstLanguage.EnglishUS);
-                var writtenLanguage = (QuaviTix.WrittenLanguage)(loginStudent.PrintoutLanguage.HasValue ? loginStudent.PrintoutLanguage.Value : Data.Runtime.WrittenLanguage.NoPrefrence);
+                var oralLAnguage = (FirstLanguage)(loginStudent.OralLanguage.HasValue ? loginStudent.OralLanguage.Value : FirstLanguage.English);
+                var writtenLanguage = (Data.Runtime.WrittenLanguage)(loginStudent.PrintoutLanguage.HasValue ? loginStudent.PrintoutLanguage.Value : Data.Runtime.WrittenLanguage.NoPrefrence);
 
                 var tmpSessionInfo = new StudentSession
                 {
@@ -329,7 +329,7 @@ namespace Imagine.Framework
                     ClientHasPrinter = true,
                     FirstLanguage = oralLAnguage,
                     WrittenLanguage = (Data.Runtime.WrittenLanguage) (byte)writtenLanguage,
-                    FeatureID = _productConfigurator.ProductFeature,
+                    FeatureID = _productConfigurator.ProductFeature.ToProductFeature(),
                     LanguageSupportOption = LanguageSupportOptions.Default,
                     Platform = SessionState.ClientPlatform.Unity,
                     ClientSupportedActivities = ActivityNameMap.GetCompletedActivitiesOfProductMode(_productConfigurator.ProductFeature).Select(x => x.ToEngineEnum()).ToArray(),
@@ -398,7 +398,7 @@ namespace Imagine.Framework
         {
             if (SessionState is StudentSession)
             {
-                ((StudentSession)SessionState).TestResults = _previousActivityData.TestResults.ToLegacyTestSectionInstance();
+                ((StudentSession)SessionState).TestResults = _previousActivityData.TestResults;
             }
         }
 
@@ -516,7 +516,7 @@ namespace Imagine.Framework
             _sessionData.TimesThrough = activityResponse.Model.TimesThrough;
             Static.Persistent.TimesThrough = activityResponse.Model.TimesThrough;
             _previousActivityData.PreviousRecordings = ExtractRecordingInfo(activityResponse.Model.ActivitySpecificDataCollection);
-            _previousActivityData.PlacementTestSection = activityResponse.Model.TestSection.ToWireTestSection();
+            _previousActivityData.PlacementTestSection = activityResponse.Model.TestSection;
 
             Dictionary<string, string> activitySpecificData = null;
             if (activityResponse.Model.ActivitySpecificDataCollection != null)

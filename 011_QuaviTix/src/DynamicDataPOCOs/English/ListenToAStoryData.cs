@@ -51,6 +51,7 @@ namespace QuaviTix.DynamicDataPOCOs.English
         {
             public string Name { get; set; }
             public int Number { get; set; }
+            public string AudioName { get; set; }
             public Point Location { get; set; }
             public bool HasHighlightGraphic { get; set; }
             /// <summary>

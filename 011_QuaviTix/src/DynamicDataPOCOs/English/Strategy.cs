@@ -2,14 +2,15 @@ namespace QuaviTix.DynamicDataPOCOs.English
 {
     /// <summary>
     /// Implicit values follow declaration order, so reordering changes each strategy's stored
-    /// number.
+    /// number. The names are the ones media names are built from ("strat_SC1"): SC sentence
+    /// (nearby words), RD restatement or definition, E example, C comparison, CE cause and effect.
     /// </summary>
     public enum Strategy
     {
-        NearbyWords,
-        Restatement,
-        Example,
-        Comparison,
-        CauseEffect
+        SC,
+        RD,
+        E,
+        C,
+        CE
     }
 }

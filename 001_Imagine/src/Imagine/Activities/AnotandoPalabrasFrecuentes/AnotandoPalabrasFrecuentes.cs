@@ -192,7 +192,7 @@ namespace Imagine.Activities.AnotandoPalabrasFrecuentes
                     NavBar.LegacyShow(false, false);
                     // NavBar Help is disabled and input is enabled for 15 seconds after the final
                     // instruction.
-                    EnableUserInput(userSeconds: 15);
+                    EnableUserInput(15000);
                     break;
                 default:
                     StateManager.RepeatInteraction();

@@ -17,7 +17,7 @@ namespace Imagine.Activities.Test_TextTypes
     /// runs it, and then drives the next click for its current interaction.
     /// </summary>
     [AutomationActivityTestAttribute]
-    public class Test_TextTypes : Imagine.Activities.TextTypes.TextTypes
+    public partial class Test_TextTypes : Imagine.Activities.TextTypes.TextTypes
     {
         #region Properties
         bool printDebug = false;

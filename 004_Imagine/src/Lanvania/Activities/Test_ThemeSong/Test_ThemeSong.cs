@@ -46,7 +46,7 @@ namespace Imagine.Activities.Test_ThemeSong
         }
 
 
-        [StateAttribute((int)States.IntroVideo)]
+        [StateAttribute(IntroVideo)]
         public new void IntroVideo_State()
         {
             if (_automation.CheckToEndActivity())
@@ -132,7 +132,7 @@ namespace Imagine.Activities.Test_ThemeSong
         void SetFlow()
         {
             // Build the Flow list
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)States.IntroVideo, (int)IntroVideoInteractions.Start)); // 1.0
+            _automation.Flow.Add(string.Format("{0}.{1}", IntroVideo, (int)IntroVideoInteractions.Start)); // 1.0
         }
         #endregion Misc methods
 

@@ -61,30 +61,30 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			// Every flow entry starts as false (not yet visited); VerifyFlow marks an entry when
 			// its state reaches interaction 0.
 			_automation.State = 0;
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.Intro, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.IntroVideo, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.IntroduceConjugations, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.TeachConjugations, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.ReviewConjugationsHighlighter, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.ReviewConjugationsKeyBoard, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", Intro, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", IntroVideo, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", IntroduceConjugations, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", TeachConjugations, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", ReviewConjugationsHighlighter, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", ReviewConjugationsKeyBoard, 0), false);
 			
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.WaitingToType, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", WaitingToType, 0), false);
 			// Only MarkerPress types the correct letters, so CorrectLetter is registered as an
 			// expected step only in that mode; the other modes expect IncorrectLetter and
 			// HighlightIncorrect.
-			if(_automation.TestMode == TestModes.MarkerPress) _automation.Flow.Add(string.Format("{0}.{1}", (int)States.CorrectLetter, 0), false);
-			if(_automation.TestMode == TestModes.KeyboardPress || _automation.TestMode == TestModes.ExplicitComparison) _automation.Flow.Add(string.Format("{0}.{1}", (int)States.IncorrectLetter, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.NextWordToType, 0), false);
-			_automation.Flow.Add(string.Format("{0}.{1}", (int)States.End, 0), false);
+			if(_automation.TestMode == TestModes.MarkerPress) _automation.Flow.Add(string.Format("{0}.{1}", CorrectLetter, 0), false);
+			if(_automation.TestMode == TestModes.KeyboardPress || _automation.TestMode == TestModes.ExplicitComparison) _automation.Flow.Add(string.Format("{0}.{1}", IncorrectLetter, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", NextWordToType, 0), false);
+			_automation.Flow.Add(string.Format("{0}.{1}", End, 0), false);
 
 			// HighlightIncorrect is registered last, after End; the keys are "state.interaction"
 			// strings, as in the lines above.
-			if(_automation.TestMode == TestModes.KeyboardPress || _automation.TestMode == TestModes.ExplicitComparison) _automation.Flow.Add(string.Format("{0}.{1}", (int)States.HighlightIncorrect, 0), false);
+			if(_automation.TestMode == TestModes.KeyboardPress || _automation.TestMode == TestModes.ExplicitComparison) _automation.Flow.Add(string.Format("{0}.{1}", HighlightIncorrect, 0), false);
 		}
 
 		#region Base State Methods
 
-		[State((int)States.Intro)]
+		[State(Intro)]
 		new public void Intro_State()
 		{
 			// When the automation asks for the activity to end, the state hands off through LetsGo
@@ -149,7 +149,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.IntroVideo)]
+		[State(IntroVideo)]
 		new public void IntroVideo_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -201,7 +201,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.IntroduceConjugations)]
+		[State(IntroduceConjugations)]
 		new public void IntroduceConjugations_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -253,7 +253,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.TeachConjugations)]
+		[State(TeachConjugations)]
 		new public void TeachConjugations_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -305,7 +305,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.ReviewConjugationsHighlighter)]
+		[State(ReviewConjugationsHighlighter)]
 		new public void ReviewConjugationsHighlighter_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -358,7 +358,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.ReviewConjugationsKeyBoard)]
+		[State(ReviewConjugationsKeyBoard)]
 		new public void ReviewConjugationsKeyBoard_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -409,7 +409,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.WaitingToType)]
+		[State(WaitingToType)]
 		new public void WaitingToType_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -462,7 +462,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.CorrectLetter)]
+		[State(CorrectLetter)]
 		new public void CorrectLetter_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -521,7 +521,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.IncorrectLetter)]
+		[State(IncorrectLetter)]
 		new public void IncorrectLetter_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -579,7 +579,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.NextWordToType)]
+		[State(NextWordToType)]
 		new public void NextWordToType_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -629,7 +629,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.End)]
+		[State(End)]
 		new public void End_State()
 		{
 			if (_automation.CheckToEndActivity())
@@ -698,7 +698,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			}
 		}
 
-		[State((int)States.HighlightIncorrect)]
+		[State(HighlightIncorrect)]
 		new public void HighlightIncorrect_State()
 		{
 			if (_automation.CheckToEndActivity())

@@ -43,16 +43,16 @@ namespace Imagine.Activities.Test_ALeer {
             _automation.State = 0;
             // Each entry is "State.Interaction"; VerifyFlow at interaction 0 of each state marks
             // it, and the order here is the order expected.
-            _automation.Flow.Add($"{States.Intro}.0");
-            _automation.Flow.Add($"{States.PuzzleChosen}.0");
-            _automation.Flow.Add($"{States.PuzzleRecording}.0");
-            _automation.Flow.Add($"{States.SentenceStart}.0");
-            _automation.Flow.Add($"{States.SentenceRecording}.0");
-            _automation.Flow.Add($"{States.LetsGo}.0");
+            _automation.Flow.Add($"{Intro}.0");
+            _automation.Flow.Add($"{PuzzleChosenState}.0");
+            _automation.Flow.Add($"{PuzzleRecordingState}.0");
+            _automation.Flow.Add($"{SentenceStartState}.0");
+            _automation.Flow.Add($"{SentenceRecordingState}.0");
+            _automation.Flow.Add($"{LetsGoState}.0");
         }
 
 
-        [State((int)States.Intro)]
+        [State(Intro)]
         public void Intro_State()
         {
             // When automation asks to stop, skip the base state and the clicks and go straight to
@@ -97,7 +97,7 @@ namespace Imagine.Activities.Test_ALeer {
         }
 
 
-        [State((int)States.PuzzleChosen)]
+        [State(PuzzleChosenState)]
         public void PuzzleChosen_State()  {
             if (_automation.CheckToEndActivity()) {
                 LetsGo();
@@ -133,7 +133,7 @@ namespace Imagine.Activities.Test_ALeer {
         }
    
 
-        [State((int)States.PuzzleRecording)]
+        [State(PuzzleRecordingState)]
         public void PuzzleRecording_State()
         {
             if (_automation.CheckToEndActivity())
@@ -171,7 +171,7 @@ namespace Imagine.Activities.Test_ALeer {
         }
 
 
-        [State((int)States.SentenceStart)]
+        [State(SentenceStartState)]
         public void SentenceStart_State() {
             if (_automation.CheckToEndActivity()) {
                 LetsGo();
@@ -206,7 +206,7 @@ namespace Imagine.Activities.Test_ALeer {
         }
 
 
-        [State((int)States.SentenceRecording)]
+        [State(SentenceRecordingState)]
         public void SentenceRecording_State() {
             if (_automation.CheckToEndActivity())
             {
@@ -242,7 +242,7 @@ namespace Imagine.Activities.Test_ALeer {
         }
 
 
-        [State((int)States.LetsGo)]
+        [State(LetsGoState)]
         public void LetsGo_State() {
             if (_automation.CheckToEndActivity())
             {

@@ -114,17 +114,17 @@ namespace Imagine.Activities.Test_Grabasilabas
             /********************************************
             * Add Flows                                 *
             ********************************************/
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.Intro, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", IntroState, 0), false);
             // Each key has the form "state.interaction", for example "2.0" for Placement
             // interaction 0, and is added as false. Later VerifyFlow calls compare what appeared
             // against this list.
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.Placement, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.SetUpRecording, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.PracticeA, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.PracticeB, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.PlayButton, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.ListenRecordButton, 0), false);
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.Finish, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", PlacementState, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", SetUpRecordingState, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", RecordingAState, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", RecordingBState, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", ClickPlayButton, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", ListenToRecording, 0), false);
+            _automation.Flow.Add(string.Format("{0}.{1}", FinishActivity, 0), false);
 
             // The selection screens expected depend on the mode. Test01 and Assessment1Incorrect
             // drag only correct letters, so only the correct screen is added. The other modes
@@ -143,12 +143,12 @@ namespace Imagine.Activities.Test_Grabasilabas
                 if (_automation.TestMode == TestModes.Test01 ||
                     _automation.TestMode == TestModes.Assessment1Incorrect)
                 {
-                    _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0), false);
+                    _automation.Flow.Add(string.Format("{0}.{1}", CorrectSelectionState, 0), false);
                 }
                 else
                 {
-                    _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0), false);
-                    _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0), false);
+                    _automation.Flow.Add(string.Format("{0}.{1}", CorrectSelectionState, 0), false);
+                    _automation.Flow.Add(string.Format("{0}.{1}", IncorrectSelectionState, 0), false);
                 }                
             }
 
@@ -157,7 +157,7 @@ namespace Imagine.Activities.Test_Grabasilabas
             if (_automation.TestMode == TestModes.Test02 ||
                 _automation.TestMode == TestModes.Assessment2Incorrect)
             {
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0), false);
+                _automation.Flow.Add(string.Format("{0}.{1}", IncorrectSelectionState, 0), false);
             }
         }
 
@@ -167,7 +167,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_1:Intro
 
-		[State((int)StateNames.Intro)]
+		[State(IntroState)]
 		public void Intro_State()
 		{
             // Every state checks first whether the automation wants to stop, and then leaves
@@ -240,7 +240,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_2:Placement
 
-		[State((int)StateNames.Placement)]
+		[State(PlacementState)]
 		public void Placement_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -338,9 +338,9 @@ namespace Imagine.Activities.Test_Grabasilabas
                                         // Expected screens are added only when this mode first
                                         // picks that kind of answer. The ContainsKey check keeps
                                         // later rounds from adding the same key again.
-                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0)))
+                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", CorrectSelectionState, 0)))
                                         {
-                                            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0), false);
+                                            _automation.Flow.Add(string.Format("{0}.{1}", CorrectSelectionState, 0), false);
                                         }
 
                                     }
@@ -348,9 +348,9 @@ namespace Imagine.Activities.Test_Grabasilabas
                                     {
                                         GetNextWrongAssessmentAnswer();
                                         CurrentLetter = test_letterList[_currentAnswer];
-                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0)))
+                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", IncorrectSelectionState, 0)))
                                         {
-                                            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0), false);
+                                            _automation.Flow.Add(string.Format("{0}.{1}", IncorrectSelectionState, 0), false);
                                         }
                                     }
 
@@ -416,9 +416,9 @@ namespace Imagine.Activities.Test_Grabasilabas
                                     {
                                         _correctAnswerExpected = true;
                                         CurrentLetter = test_correctSecondLetter;
-                                        if (! _automation.Flow.ContainsKey(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0)))
+                                        if (! _automation.Flow.ContainsKey(string.Format("{0}.{1}", CorrectSelectionState, 0)))
                                         {
-                                            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.CorrectSelection, 0), false);
+                                            _automation.Flow.Add(string.Format("{0}.{1}", CorrectSelectionState, 0), false);
                                         }
 
                                     }
@@ -426,9 +426,9 @@ namespace Imagine.Activities.Test_Grabasilabas
                                     {
                                         GetNextWrongAssessmentAnswer();
                                         CurrentLetter = test_letterList[_currentAnswer];
-                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0)))
+                                        if (!_automation.Flow.ContainsKey(string.Format("{0}.{1}", IncorrectSelectionState, 0)))
                                         {
-                                            _automation.Flow.Add(string.Format("{0}.{1}", (int)StateNames.IncorrectSelection, 0), false);
+                                            _automation.Flow.Add(string.Format("{0}.{1}", IncorrectSelectionState, 0), false);
                                         }
                                     }
       
@@ -477,7 +477,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_3:Correct_Selection
 
-		[State((int)StateNames.CorrectSelection)]
+		[State(CorrectSelectionState)]
 		public void Correct_Selection_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -546,7 +546,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_4:Incorrect_Selection
 
-		[State((int)StateNames.IncorrectSelection)]
+		[State(IncorrectSelectionState)]
 		public void Incorrect_Selection_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -613,7 +613,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_5:Setting_Up_Recording
 
-		[State((int)StateNames.SetUpRecording)]
+		[State(SetUpRecordingState)]
 		public void Set_Up_Recording_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -661,7 +661,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_6:Recording_A
 
-		[State((int)StateNames.PracticeA)]
+		[State(RecordingAState)]
 		public void Recording_A_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -718,7 +718,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_7:Recording_B
 
-		[State((int)StateNames.PracticeB)]
+		[State(RecordingBState)]
 		public void Recording_B_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -771,7 +771,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_8:Click_Play_Button
 
-		[State((int)StateNames.PlayButton)]
+		[State(ClickPlayButton)]
 		public void Click_Play_Button()
 		{
             if (_automation.CheckToEndActivity())
@@ -824,7 +824,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region State_9:Listen_To_Recording
 
-		[State((int)StateNames.ListenRecordButton)]
+		[State(ListenToRecording)]
 		public void Listen_To_Recording()
 		{
             if (_automation.CheckToEndActivity())
@@ -877,7 +877,7 @@ namespace Imagine.Activities.Test_Grabasilabas
 
 		#region StateD:Finish_Activity
 
-		[State((int)StateNames.Finish)]
+		[State(FinishActivity)]
 		public void Finish_Activity()
 		{
             if (_automation.CheckToEndActivity())

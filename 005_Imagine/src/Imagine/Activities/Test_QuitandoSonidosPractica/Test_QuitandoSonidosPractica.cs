@@ -80,28 +80,28 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             _automation.State = 0;
 
             // ** SETUP AUTOMATION FLOW= states and interactions
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.ActivitySetup, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", ActivitySetup, 0));
             // The Demo state is expected only for data set 1, so the flow must match what the
             // product runs.
             if (this.DataSet == 1)
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.Demo, 0));
+                _automation.Flow.Add(string.Format("{0}.{1}", Demo, 0));
             // Each flow entry is the state number and the interaction, joined by a dot. For
             // example, state 3 at interaction 0 is written "3.0". VerifyFlow is called at
             // interaction 0 of each state, so every entry uses interaction 0.
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.SetupQuestion, 0));
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.Question, 0));
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.WaitForUser, 0));
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.Correct, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", SetupQuestion, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", Question, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", WaitForUser, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", Correct, 0));
             // The FirstIncorrect mode never gives a wrong answer, so the two incorrect states must
             // not be in its expected flow. The other modes go through both of them.
             if (_automation.TestMode != TestModes.HanlderOnFirstIncorrectResponse)
             {
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.FirstIncorrect, 0));
-                _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.SecondIncorrect, 0));
+                _automation.Flow.Add(string.Format("{0}.{1}", FirstIncorrect, 0));
+                _automation.Flow.Add(string.Format("{0}.{1}", SecondIncorrect, 0));
             }
             
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.DisplayNewWord, 0));
-            _automation.Flow.Add(string.Format("{0}.{1}", (int)ActivityState.EndActivity, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", DisplayNewWord, 0));
+            _automation.Flow.Add(string.Format("{0}.{1}", EndActivity, 0));
            
 
         }
@@ -114,7 +114,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
         /// test. At interaction 0 it records the state in the flow check. A separate outer catch
         /// fails the test on errors in the test script itself.
         /// </summary>
-        [State((int)ActivityState.ActivitySetup)]
+        [State(ActivitySetup)]
         public new void ActivitySetup_State()
         {
             // This runs before the product state. Once automation asks to end, the state logic is
@@ -167,7 +167,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.Demo)]
+        [State(Demo)]
         public new void Demo_State()
         {
             if (_automation.CheckToEndActivity())
@@ -214,7 +214,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.SetupQuestion)]
+        [State(SetupQuestion)]
         public new void SetupQuestion_State()
         {
             if (_automation.CheckToEndActivity())
@@ -263,7 +263,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.Question)]
+        [State(Question)]
         public new void Question_State()
         {
             if (_automation.CheckToEndActivity())
@@ -312,7 +312,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.WaitForUser)]
+        [State(WaitForUser)]
         public new void WaitForUser_State()
         {
             if (_automation.CheckToEndActivity())
@@ -452,7 +452,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.Correct)]
+        [State(Correct)]
         public new void Correct_State()
         {
             if (_automation.CheckToEndActivity())
@@ -508,7 +508,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.FirstIncorrect)]
+        [State(FirstIncorrect)]
         public new void FirstIncorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -562,7 +562,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.SecondIncorrect)]
+        [State(SecondIncorrect)]
         public new void SecondIncorrect_State()
         {
             if (_automation.CheckToEndActivity())
@@ -616,7 +616,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.DisplayNewWord)]
+        [State(DisplayNewWord)]
         public new void DisplayNewWord_State()
         {
             if (_automation.CheckToEndActivity())
@@ -665,7 +665,7 @@ namespace Imagine.Activities.Test_QuitandoSonidosPractica
             }
         }
 
-        [State((int)ActivityState.EndActivity)]
+        [State(EndActivity)]
         public new void EndActivity_State()
         {
             if (_automation.CheckToEndActivity())

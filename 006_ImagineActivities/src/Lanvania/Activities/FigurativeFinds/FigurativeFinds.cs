@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Imagine.Activities.Extensions;
-using Imagine.Activities.Factories;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface;

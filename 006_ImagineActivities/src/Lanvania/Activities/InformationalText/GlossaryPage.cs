@@ -12,6 +12,7 @@ using Imagine.Interface.Static;
 namespace Imagine.Activities.InformationalText
 {
 	using QuaviTix;
+	using Imagine.Interface.Enum;
 
 	/// <summary>
 	/// Page listing glossary terms with their definitions, ordered by term; each entry carries the

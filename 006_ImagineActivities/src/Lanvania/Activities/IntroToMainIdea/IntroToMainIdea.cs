@@ -1,21 +1,15 @@
 using Imagine.Activities;
 using Imagine.Interface.Event;
 using Imagine.Interface;
-using Imagine.Interface.Activity;
-using Imagine.Interface.Audio;
 using Imagine.Interface.Components;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using QuaviTix;
-using Imagine.Map;
 using Imagine.Interface.Maps;
 using Imagine.Interface.Tools;
-using Imagine.Interface.Component.CMS;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Static;
-using Imagine.Interface.Media.Audio;
-using Imagine.Interface.Graphics;
 
 using Imagine.Interface.Manager;
 

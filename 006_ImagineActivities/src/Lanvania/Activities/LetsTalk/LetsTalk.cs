@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Timers;
-using Imagine.Activities.Generic;
 using QuaviTix;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;

@@ -147,14 +147,14 @@ namespace Imagine.Activities.MonsterBlend
                 // Every graphic and audio must be downloaded; the loops below add the rocks, their
                 // highlights and the phoneme audios.
                 bool isDownloaded = Background.IsDownloaded && Cloud.IsDownloaded && Plate.IsDownloaded &&
-                                    Plate.HighlightSprite.IsDownloaded && Cloud.HighlightSprite.IsDownloaded &&
+                                    ((IDownloadable)Plate.HighlightSprite).IsDownloaded && ((IDownloadable)Cloud.HighlightSprite).IsDownloaded &&
                                     TargetIcon.IsDownloaded && DistractorIcon1.IsDownloaded && DistractorIcon2.IsDownloaded &&
                                     TargetAudio.IsDownloaded && TargetStretchAudio.IsDownloaded && DistractorAudio1.IsDownloaded && DistractorAudio2.IsDownloaded;
 
                 for (int i = 0; i < Rocks.Length; i++)
                 {
                     isDownloaded &= Rocks[i].IsDownloaded;
-                    isDownloaded &= Rocks[i].HighlightSprite.IsDownloaded;
+                    isDownloaded &= ((IDownloadable)Rocks[i].HighlightSprite).IsDownloaded;
                 }
 
                 for (int i = 0; i < PhonemeAudios.Count; i++)
@@ -234,7 +234,7 @@ namespace Imagine.Activities.MonsterBlend
         }
 
 
-        public WaitEvent MoveOnScreen(int milliseconds)
+        public WaitEvent MoveOnScreen(int milliseconds = 500)
         {
             return Background.MoveTo(new QuaviTix.Point(0, 0), (float)milliseconds);
         }
@@ -244,7 +244,7 @@ namespace Imagine.Activities.MonsterBlend
         /// Slides left by one screen width; PlaceOffScreen parks the stage at x = 800 so
         /// MoveOnScreen can slide it in from the right.
         /// </summary>
-        public WaitEvent MoveOffScreen(int milliseconds)
+        public WaitEvent MoveOffScreen(int milliseconds = 500)
         {
             return Background.MoveTo(new QuaviTix.Point(-800, 0), (float)milliseconds);
         }

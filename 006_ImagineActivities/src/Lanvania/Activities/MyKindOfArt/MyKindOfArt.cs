@@ -1340,7 +1340,7 @@ namespace Imagine.Activities.MyKindOfArt
                 y += 40;
                 _glossaryWordsDef.Add(InitializeText(_dataSetData.Stories[storyNum - 1].GlossaryWords[i - 1].Definition, 300, 200, new Point(x, y), null, 24, 0, 0, 0, true));
                 _glossaryWordsDef[i - 1].FontFamily = FontFamily.Write;
-                _glossaryWordsDef[i - 1].VerticalContentAlignment = VerticalContentAlignment.Left;
+                _glossaryWordsDef[i - 1].VerticalContentAlignment = VerticalContentAlignment.Top;
                 _glossaryWordsDef[i - 1].TextAlignment = TextAlignment.Left;
                 _glossaryWordsDef[i - 1].SetHighlightColor(Colors.Orange);
                 _glossaryWordsDef[i - 1].Visible = false;

@@ -718,8 +718,8 @@ namespace Imagine.Activities.NameThatWord
                         _words[i].FitTextToWidth(_wordBoxes[i].Width * WordBoxWidthProportion);
                         _words[i].Width = _wordBoxes[i].Width;
                         _words[i].Height = _wordBoxes[i].Height;
-                        _words[i].TextAlignment = TextAlignment.CENTER;
-                        _words[i].VerticalContentAlignment = VerticalContentAlignment.CENTER;
+                        _words[i].TextAlignment = TextAlignment.Center;
+                        _words[i].VerticalContentAlignment = VerticalContentAlignment.Center;
                         _words[i].FontFamily = FontFamily.TandyType;
                         _words[i].ZIndex = WordZIndex;
                         _words[i].Visible = true;

@@ -8,7 +8,6 @@ using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using QuaviTix.Extensions;
-using QuaviTix.Interfaces;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Components;

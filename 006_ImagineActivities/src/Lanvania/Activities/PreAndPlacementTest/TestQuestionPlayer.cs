@@ -22,6 +22,10 @@ namespace Imagine.Activities.PreAndPlacementTest
     {
         #region Things
 
+        // The activity screen is 800 by 600.
+        protected const int Width = 800;
+        protected const int Height = 600;
+
         protected const int LetterFontSize = 95;
         protected const int OptionFontSize = 32;
         protected const int QuestionFontSize = 24;

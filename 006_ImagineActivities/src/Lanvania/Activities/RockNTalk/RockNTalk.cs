@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Imagine.Activities.Dependencies;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface;
@@ -9,6 +8,7 @@ using Imagine.Interface.Enum;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
 using Imagine.Interface.Static;
+using Imagine.Interface.Framework;
 
 namespace Imagine.Activities.RockNTalk
 {

@@ -1,4 +1,3 @@
-using Imagine.Activities.Dependencies;
 using Imagine.Interface;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;

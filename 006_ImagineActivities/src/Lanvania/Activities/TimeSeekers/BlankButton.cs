@@ -89,7 +89,7 @@ namespace Imagine.Activities.TimeSeekers
             _text.Width = TextWidth;
             _text.Location = TextOffset; 
             _text.PassthroughEvents = true;
-            _text.TextAlignment = TextAlignment.Centered;
+            _text.TextAlignment = TextAlignment.Center;
             _text.SetHighlightColor(TextHighlightColor);
             _text.ChangeParentTo(_buttonRect);
 

@@ -3,7 +3,6 @@ using QuaviTix.Extensions;
 using Imagine.Interface;
 using Imagine.Activities.ReadingAce;
 using Imagine.Activities.ReadingAce.QuestionManagers;
-using Imagine.Activities.UIUtilities;
 using System;
 using QuaviTix;
 using Imagine.Interface.Enum;
@@ -527,7 +526,7 @@ namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 							WaitForAudio(_thatsRightAudio);
 							break;
 					}
-					AudioManager.PlaySfx(_correctSfx, finishOld: false);
+					AudioManager.PlaySfx(_correctSfx);
 					_question.ShowCorrectAnswers();
 					// Only after a third or later attempt, for example one reached through
 					// ForceCorrectAnswers, is the finished mark hidden after the correct answers
@@ -582,7 +581,7 @@ namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 					// The first miss plays the plain line. Every later miss plays the "still"
 					// variant.
 					WaitForAudio(_attempts == 1 ? _notQuiteCorrectAudio : _notQuiteCorrectStillAudio);
-					AudioManager.PlaySfx(_incorrectSfx, finishOld: false);
+					AudioManager.PlaySfx(_incorrectSfx);
 					// Grading comes before Disable so the marks are visible while the answers are
 					// locked.
 					_question.GradeAndReport();
@@ -700,7 +699,7 @@ namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 
 		private void OnReadyPressed(object sender, PressEventArgs e)
 		{
-			AudioManager.PlaySfx(_clickSfx, finishOld: false);
+			AudioManager.PlaySfx(_clickSfx);
 			switch(StateManager.State)
 			{
 				case MULTIPLE_CORRECT_TUTORIAL_1_STATE:
@@ -760,7 +759,7 @@ namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 
 		private void OnPopUpPressed(object sender, PressEventArgs e)
 		{
-			AudioManager.PlaySfx(_clickSfx, finishOld: false);
+			AudioManager.PlaySfx(_clickSfx);
 			_popUp.Visible = false;
 		}
 		#endregion
@@ -902,7 +901,7 @@ namespace Imagine.Activities.TutorialScrollAndMultipleCorrect
 
 		public override void OnMoveOnButton()
 		{
-			AudioManager.PlaySfx(_clickSfx, finishOld: false);
+			AudioManager.PlaySfx(_clickSfx);
 			switch(StateManager.State)
 			{
 				case SCROLL_TUTORIAL_3_STATE:

@@ -761,7 +761,7 @@ namespace Imagine.Activities.UnderstandWhatIRead
 					{
 						foreach (var text in hOnFb)
 						{
-							_curQuestion.QuestionText.HighlightText(text, scrollToText: false);
+							_curQuestion.QuestionText.HighlightText(text);
 						}
 					}
 

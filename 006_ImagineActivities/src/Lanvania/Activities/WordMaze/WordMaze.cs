@@ -587,7 +587,7 @@ namespace Imagine.Activities.WordMaze
                 case 1:
                     EnableUserInput(15000);
                     NavBar.EnableButton(NavBarButton.ForwardButton, false);
-                    NavBar.LegacyShow(animate: false);
+                    NavBar.LegacyShow();
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio));
                     break;
 
@@ -763,7 +763,7 @@ namespace Imagine.Activities.WordMaze
                     _sentenceBackground.Visible = false;
                     _sentenceBackground = _sentenceBackground2;
                     _sentenceBackground.Location = _sentenceLocation2;
-                    _paragraphWithHotspots.CurrentParagraph.ChangeParentTo(_sentenceBackground, hitTestHidden: false);
+                    _paragraphWithHotspots.CurrentParagraph.ChangeParentTo(_sentenceBackground);
                     _sentenceBackground.Visible = true;
                 }
                 _paragraphWithHotspots.SetParagraphToCorrect(_sentence.GetText());
@@ -912,7 +912,7 @@ namespace Imagine.Activities.WordMaze
             _progressDots.Initialize();
             _progressDots.CenterOnScreenAtY(555);
 
-            NavBar.LegacyShow(animate: false);
+            NavBar.LegacyShow();
             _progressDots.Hide();
             SetLocationAndHide(_questionMazelOpen, _questionMazelLocation);
             SetLocationAndHide(_questionClosedMazel, _questionMazelLocation);
@@ -1057,7 +1057,7 @@ namespace Imagine.Activities.WordMaze
             _paragraphWithHotspots.Enable();
             // The paragraph is parented to the chosen panel before centring and hotspot setup,
             // because both work relative to the panel.
-            _paragraphWithHotspots.CurrentParagraph.ChangeParentTo(_sentenceBackground, hitTestHidden: false);
+            _paragraphWithHotspots.CurrentParagraph.ChangeParentTo(_sentenceBackground);
             _paragraphWithHotspots.CurrentParagraph.CenterAndLeftJustifyOnParent();
             _paragraphWithHotspots.SetUpHotSpots();
             // The paragraph is drawn one layer above its panel so the text is not hidden behind

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Imagine.Activities.Extensions;
 using QuaviTix;
 using QuaviTix.Effects;
-using QuaviTix.Ink.Extensions;
 using Imagine.Interface.Attributes;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Event;
@@ -17,7 +16,7 @@ using Language = QuaviTix.Language;
 namespace Imagine.Activities.WordWarehouse
 {
 	[ProductFeature(Product = Product.Core)]
-	[ActivityVisibility(releaseLevel = ReleaseLevel.Released, visibility = ReleaseVisibility.Visible)]
+	[ActivityVisibility(ReleaseLevel.Released, ReleaseVisibility.Visible)]
 	public partial class WordWarehouse : Activity
 	{
 		protected const int IntroVideoStateIndex = 1;

@@ -22,6 +22,7 @@ namespace Imagine.Data.Runtime
         Tagalog = 0xd,
         Hmong = 0xe,
         Somali = 0xf,
+        NoPrefrence = 0xff,
     }
 
     /// <summary>
@@ -206,6 +207,10 @@ namespace Imagine.Data.Runtime
         UserTerminated = 3,
         Level2Termination = 5,
         StoppedOneSessionToRunAnother = 6,
+        Completed = 7,
+        ClosingApp = 8,
+        LaunchException = 9,
+        Aborted = 10,
     }
 
     /// <summary>

@@ -87,12 +87,12 @@ namespace Imagine.Activities.Media
                 if (audioType == AudioType.Dynamic)
                 {
                     if (_audioSequencePlayingMode == AudioSequencePlayingMode.PlayL2Only 
-                        || (_audioSequencePlayingMode == AudioSequencePlayingMode.PlayL1L2 && Student.LanguageSupportOptions != LanguageSupportOptions.AutoTranslateFade))
+                        || (_audioSequencePlayingMode == AudioSequencePlayingMode.PlayL1L2 && Student.LanguageSupportOptions != LanguageSupportOptions.AutotranslateFade))
                     {
                         // Use L1
                         audioType = AudioType.L1;
                     }
-                    else if (Student.LanguageSupportOptions == LanguageSupportOptions.AutoTranslateToL2)
+                    else if (Student.LanguageSupportOptions == LanguageSupportOptions.Immersion)
                     {
                         // Use L2
                         audioType = AudioType.L2;
@@ -100,7 +100,7 @@ namespace Imagine.Activities.Media
                     else if (_activityTimesThrough < 1)
                     {
                         // AutotranslateFade
-                        if (Student.LanguageSupportOptions == LanguageSupportOptions.AutoTranslateFade)
+                        if (Student.LanguageSupportOptions == LanguageSupportOptions.AutotranslateFade)
                         {
                             // On the first pass Dynamic plays L2, and on the appended pass
                             // (sequenceInterator 1) it plays L1, so the student hears L2 then L1.
@@ -166,7 +166,7 @@ namespace Imagine.Activities.Media
                     list.Clear();
                 }
             }
-            else if (Student.LanguageSupportOptions == LanguageSupportOptions.AutoTranslateFade && Student.L1 != Student.L2 && _activityTimesThrough < 1)
+            else if (Student.LanguageSupportOptions == LanguageSupportOptions.AutotranslateFade && Student.L1 != Student.L2 && _activityTimesThrough < 1)
             {
                 if (_audioSequencePlayingMode == AudioSequencePlayingMode.PlayL1L2 
                     || _audioSequencePlayingMode == AudioSequencePlayingMode.PlayL1

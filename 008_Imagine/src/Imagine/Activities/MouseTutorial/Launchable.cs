@@ -30,7 +30,7 @@ namespace Imagine.Activities.MouseTutorial
 			{
 				// The first mouse release in flight triggers the special ability, once, and never
 				// in the tutorial.
-				if (Input.GetMouseButtonUp(0) && _specialAbilityTriggred == false && _game.State != MouseTutorialGame.MouseTutorialState.Tutorial)
+				if (Input.GetMouseButtonUp(0) && _specialAbilityTriggred == false && _game.State != GameState.PreGame)
 				{
 					_specialAbilityTriggred = true;
 					SpecialAbilityTriggered();

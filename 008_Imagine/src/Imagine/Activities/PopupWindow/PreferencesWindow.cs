@@ -222,7 +222,7 @@ namespace Imagine.Activities.PopupWindow
 			LanguageSupportOptions menuSupportOption;
 			// If no valid saved value exists, the list defaults to L1_FADE.
 			if (!_preferences.GetString("MenuModeStudentLanguageSupportOptions").ToEnum(out menuSupportOption))
-				menuSupportOption = LanguageSupportOptions.L1_FADE;
+				menuSupportOption = LanguageSupportOptions.L1Fade;
 
 			MenuSupportList = new SelectionList(GetLanguageSupportOptions())
 			{
@@ -355,9 +355,9 @@ namespace Imagine.Activities.PopupWindow
 		{
 			return new List<Tuple<object, string>>
 			{
-				new Tuple<object, string>(LanguageSupportOptions.IMMERSION, "Immersion"),
-				new Tuple<object, string>(LanguageSupportOptions.AUTOTRANSLATE_FADE, "Autotranslate Fade"),
-				new Tuple<object, string>(LanguageSupportOptions.L1_FADE, "L1 Fade")
+				new Tuple<object, string>(LanguageSupportOptions.Immersion, "Immersion"),
+				new Tuple<object, string>(LanguageSupportOptions.AutotranslateFade, "Autotranslate Fade"),
+				new Tuple<object, string>(LanguageSupportOptions.L1Fade, "L1 Fade")
 			};
 		}
 

@@ -32,11 +32,11 @@ namespace Imagine.Activities.Sprites
 			_pageController = pageController;
 		}
 
-		public bool IsInFront
+		public bool? IsInFront
 		{
 			get
 			{
-				return _pageController.IsInFront.GetValueOrDefault();
+				return _pageController.IsInFront;
 			}
 
 			set

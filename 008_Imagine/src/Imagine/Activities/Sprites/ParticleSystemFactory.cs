@@ -3,6 +3,7 @@ using Imagine.Interface.Sprites;
 using Uniject;
 using Uniject.ActivityFramework;
 using Uniject.Impl;
+using IParticleSystem = Imagine.Interface.Sprites.IParticleSystem;
 
 namespace Imagine.Activities.Sprites
 {

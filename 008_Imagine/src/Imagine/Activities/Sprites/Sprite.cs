@@ -681,6 +681,23 @@ namespace Imagine.Activities.Sprites
             SpriteController.StopTween(includeChildren);
         }
 
+        /// <summary>
+        /// True while a move tween started by MoveTo, SlideTo, AccelerateTo or BounceTo runs.
+        /// </summary>
+        public bool IsMoveTweening()
+        {
+            return (XTween != null && !XTween.IsCompleted) || (YTween != null && !YTween.IsCompleted);
+        }
+
+        /// <summary>
+        /// True while any tween runs on the sprite; move, fade and resize tweens are all value
+        /// tweens.
+        /// </summary>
+        public bool IsValueTweening()
+        {
+            return SpriteController.IsTweening("valuefloat");
+        }
+
         public void SetLayer(int layer)
         {
             SpriteController.SetLayer(layer);

@@ -150,6 +150,14 @@ namespace Imagine.Activities.Sprites
 
 
 		/// <summary>
+		/// Destroys the named sprite resources.
+		/// </summary>
+		public void Dispose(params string[] keys)
+		{
+			Dispose((IEnumerable<string>)keys);
+		}
+
+		/// <summary>
 		/// Destroy all sprite resources or list of sprite resources
 		/// </summary>
 		/// <param name="keys"></param>

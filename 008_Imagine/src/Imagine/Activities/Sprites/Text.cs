@@ -712,14 +712,14 @@ namespace Imagine.Activities.Sprites
             return _textController.IsBolded(word, occurrence, ignoreCase);
         }
 
-        public bool BoldText(string word, int occurrence, bool ignoreCase = false)
+        public bool BoldText(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true)
         {
-            return _textController.BoldSubText(word, occurrence, ignoreCase);
+            return _textController.BoldSubText(word, occurrence, ignoreCase, wholeWordOnly);
         }
 
-        public bool UnBoldText(string word, int occurrence, bool ignoreCase = false)
+        public bool UnBoldText(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true)
         {
-            return _textController.UnBoldSubText(word, occurrence, ignoreCase);
+            return _textController.UnBoldSubText(word, occurrence, ignoreCase, wholeWordOnly);
         }
 
         public void BoldAllText()
@@ -732,9 +732,9 @@ namespace Imagine.Activities.Sprites
             _textController.UnBoldAllText();
         }
 
-        public bool SizeText(string word, int occurrence, int size)
+        public bool SizeText(string word, int occurrence, int size, bool ignoreCase = false, bool wholeWordOnly = true)
         {
-            return _textController.SizeSubText(word, occurrence, size);
+            return _textController.SizeSubText(word, occurrence, size, ignoreCase, wholeWordOnly);
         }
 
         public bool UnSizeText(string word, int occurrence)
@@ -760,6 +760,20 @@ namespace Imagine.Activities.Sprites
         public bool ShowWord(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true, int startIndex = 0, bool includePunctuation = false)
         {
             return _textController.DeColorizeSubText(word, occurrence, ignoreCase, wholeWordOnly, startIndex, includePunctuation);
+        }
+
+        /// <summary>
+        /// Shows the first occurrence of the word at or after startIndex. With softFail a word that
+        /// cannot be shown just returns false; without it, that throws.
+        /// </summary>
+        public bool ShowWord(string word, bool softFail, int startIndex = 0)
+        {
+            var shown = ShowWord(word, 1, startIndex: startIndex);
+            if (!shown && !softFail)
+            {
+                throw new ArgumentException(string.Format("Could not show word \"{0}\" at or after index {1}.", word, startIndex), "word");
+            }
+            return shown;
         }
 
         public bool HideWord(string word, int occurrence, bool ignoreCase = false, bool wholeWordOnly = true, bool allowTrailingColons = true, int startIndex = 0)

@@ -31,6 +31,14 @@ namespace Imagine.Framework.ServerCommunication
             get { return GetUrlForApiByName("logger"); }
         }
 
+        /// <summary>
+        /// Student data is served by the sequencer, as CloudStudentDataProvider's studentData calls show.
+        /// </summary>
+        public Uri StudentDataApi
+        {
+            get { return SequencerApi; }
+        }
+
 	    private Uri GetUrlForApiByName(string name)
 	    {
 			if (EnvironmentPrefix.EndsWith("_cloud"))

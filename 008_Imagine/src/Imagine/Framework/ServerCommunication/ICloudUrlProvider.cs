@@ -10,6 +10,7 @@ namespace Imagine.Framework.ServerCommunication
 		Uri SequencerApi { get; }
 		Uri ManagerApi { get; }
 		Uri LogApi { get; }
+		Uri StudentDataApi { get; }
 
 		/// <summary>
 		/// Used when this exhibit runs multiple physical environments and you need to know which

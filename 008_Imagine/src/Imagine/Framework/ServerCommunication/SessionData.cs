@@ -31,6 +31,8 @@ namespace Imagine.Framework.ServerCommunication
 
         public DateTime LastGetNextActivityTime { get; set; }
 
+        public Guid SessionId { get; set; }
+
         public void Reset()
         {
             StudentName = null;
@@ -43,6 +45,7 @@ namespace Imagine.Framework.ServerCommunication
             FromReviewMenu = false;
             EndOfSessionInfo = new EndOfSessionInfo();
             LastGetNextActivityTime = default(DateTime);
+            SessionId = Guid.Empty;
         }
     }
 }

@@ -88,6 +88,12 @@ namespace Imagine.Framework.ServerCommunication
             set { Instance.LastGetNextActivityTime = value; }
         }
 
+        public Guid SessionId
+        {
+            get { return Instance.SessionId; }
+            set { Instance.SessionId = value; }
+        }
+
         public void Reset()
         {
             Instance.Reset();

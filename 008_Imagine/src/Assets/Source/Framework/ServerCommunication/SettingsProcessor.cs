@@ -52,7 +52,7 @@ namespace Assets.Source.Framework.ServerCommunication
             _configReader = configReader;
 
             // Any product other than the math product uses the Spanish settings file.
-            _settingsFileName = productFeatureInfo.ProductFeature == ProductFeature.MathProduct
+            _settingsFileName = productFeatureInfo.ProductFeature == Product.English
                 ? "client_settings.json"
                 : "client_settings_espanol.json";
         }

@@ -184,6 +184,8 @@ namespace Assets.Source.Framework.Sprites
 		public bool IsCollidingWith(Rect rect) { return _sprite.IsCollidingWith( rect ); }
 		public bool IsCollidingWith(ISprite targetSprite) { return _sprite.IsCollidingWith( targetSprite ); }
 		public void StopAllTweens(bool includeChildren = true) { }
+		public bool IsMoveTweening() { return false; }
+		public bool IsValueTweening() { return false; }
 		public void SetLayer(int layer) { }
 	}
 }

@@ -793,7 +793,7 @@ namespace Imagine.Framework.Components.Implementation
 				var text = _textFactory.Create(answer.Text, screenElement);
 				text.Location = Point.Origin;
 				text.SetColor(AnswerColor);
-				((ISprite)text).CenterOnParent();
+				text.CenterOnParent();
 
 				// The gray sprite starts hidden and is shown through the button's Gray and Ungray.
 				if (_answerBoxDimName != null)

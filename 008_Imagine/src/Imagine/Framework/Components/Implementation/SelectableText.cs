@@ -112,7 +112,7 @@ namespace Imagine.Framework.Components.Implementation
         public Point Location { get { return _text.Location; } set { _text.Location = value; } }
         public double X { get { return Location.X; } set { Location = new Point(value, Location.Y); } }
         public double Y { get { return Location.Y; } set { Location = new Point(Location.X, value); } }
-        public double Height { get { return _text.Height; } }
+        public double Height { get { return _text.Height; } set { _text.Height = value; } }
         public int ZIndex { get { return _text.ZIndex; } set { _text.ZIndex = value; } }
         public double Width { get { return _text.Width; } set { _text.Width = value; } }
 
@@ -238,12 +238,15 @@ namespace Imagine.Framework.Components.Implementation
             }
         }
 
-        public void AddChoice(string choice, int instance = 1, bool wholeInstance = true)
+        public void AddChoice(string choice, int instance = 1, bool wholeInstance = true, bool ignoreCase = false)
         {
             // Throws ArgumentException when the requested instance is not in the text. Adding the
             // same phrase and instance twice creates duplicate entries, and both count in
             // NumChoices.
-            int index = wholeInstance ? _text.GetText().NthWholeIndexOf(choice, instance) : _text.GetText().NthIndexOf(choice, instance);
+            // With ignoreCase, both sides are searched lower-cased; the choice keeps its own spelling.
+            string text = ignoreCase ? _text.GetText().ToLowerInvariant() : _text.GetText();
+            string searched = ignoreCase ? choice.ToLowerInvariant() : choice;
+            int index = wholeInstance ? text.NthWholeIndexOf(searched, instance) : text.NthIndexOf(searched, instance);
             if (index < 0)
             {
                 throw new ArgumentException(string.Format("Instance {0} substring \"{1}\" was not found in the passage. (Make sure the substring begins and ends with a word character.)", instance, choice), "choice");
@@ -325,7 +328,7 @@ namespace Imagine.Framework.Components.Implementation
 
         public void HighlightChoice(string word, int occurrence)
         {
-            _text.HighlightText(word, occurrence, highlight: true);
+            _text.HighlightText(word, occurrence);
         }
 
         public void UnHighlightChoice(string word, int occurrence)
@@ -338,7 +341,7 @@ namespace Imagine.Framework.Components.Implementation
             _text.UnHighlightAllText();
             foreach (var c in _choices.Where(c => c.Chosen))
             {
-                _text.HighlightText(c.Phrase, c.Occurrence, highlight:true);
+                _text.HighlightText(c.Phrase, c.Occurrence);
             }
         }
 
@@ -387,7 +390,7 @@ namespace Imagine.Framework.Components.Implementation
             {
                 NumSelectedChoices--;
                 choice.Chosen = false;
-                _text.UnHighlightText(choice.Phrase, choice.Occurrence, wholeWord:choice.WholeWord);
+                _text.UnHighlightText(choice.Phrase, choice.Occurrence, wholeWordOnly:choice.WholeWord);
             }
             else if(canSelectMoreChoices)
             {
@@ -401,7 +404,7 @@ namespace Imagine.Framework.Components.Implementation
                 choice.Chosen = true;
                 if (HighlightChoiceWhenSelected)
                 {
-                    _text.HighlightText(choice.Phrase, choice.Occurrence, wholeWord: choice.WholeWord);
+                    _text.HighlightText(choice.Phrase, choice.Occurrence, wholeWordOnly: choice.WholeWord);
                 }
                 
             }

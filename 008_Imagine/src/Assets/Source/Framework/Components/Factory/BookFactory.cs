@@ -263,8 +263,8 @@ namespace Assets.Source.Framework.Components.Factory
     {
         public PageForTest(GameObjectBase gameObject, ILogger logger, QuaviTix.DynamicDataPOCOs.PageData pageData,
             Imagine.Interface.Media.IMediaSet mediaSet, Imagine.Interface.Factory.IGraphicFactory graphicFactory,
-            Imagine.Interface.Factory.ISelectableTextFactory selectableText, Imagine.Interface.Factory.IAudioFactory audioFactory, IAudioManager audioManager, IAudioSyncHighlighterFactory audioSyncHighlighterFactory, IRectangleFactory rectangleFactory, ITextFactory textFactory, bool allWordsClickable, Imagine.Interface.Sprites.ISprite parent)
-            : base(gameObject, logger, pageData, mediaSet, graphicFactory, selectableText, audioFactory, audioManager, audioSyncHighlighterFactory, rectangleFactory, textFactory, allWordsClickable, parent)
+            Imagine.Interface.Factory.ISelectableTextFactory selectableText, Imagine.Interface.Factory.IAudioFactory audioFactory, IAudioManager audioManager, IAudioSyncHighlighterFactory audioSyncHighlighterFactory, IRectangleFactory rectangleFactory, ITextFactory textFactory, bool allWordsClickable, Imagine.Interface.Sprites.ISprite parent, int numPagesInBook)
+            : base(gameObject, logger, pageData, mediaSet, graphicFactory, selectableText, audioFactory, audioManager, audioSyncHighlighterFactory, rectangleFactory, textFactory, allWordsClickable, parent, numPagesInBook)
         {
         }
 

@@ -23,7 +23,7 @@ using System.Collections.Generic;
 
 namespace Assets.Source.Framework.Components.Implementation
 {
-  public class Book : ComponentBase, IBook
+  public class Book : ComponentBase, IBook, IDownloadable
   {
     private const int Cover = 0;
     private const int FirstPage = 1;

@@ -57,6 +57,34 @@ namespace Assets.Source.Framework.Components.Implementation
         public abstract void Scale(double scalar);
         public abstract List<WaitEvent> ScaleTo(double scalar, int milliseconds, EaseType easeType);
 
+        /// <summary>
+        /// The scalable form returns one wait event, finished once every animation of the item is.
+        /// </summary>
+        WaitEvent Imagine.Activities.Book.IScalable.ScaleTo(double scalar, int milliseconds, EaseType easeType)
+        {
+            return new AllFinishedWaitEvent(ScaleTo(scalar, milliseconds, easeType));
+        }
+
+        private class AllFinishedWaitEvent : WaitEvent
+        {
+            private readonly List<WaitEvent> _waitEvents;
+
+            public AllFinishedWaitEvent(List<WaitEvent> waitEvents)
+            {
+                _waitEvents = waitEvents;
+            }
+
+            public override bool IsFinished
+            {
+                get { return _waitEvents.TrueForAll(waitEvent => waitEvent.IsFinished); }
+            }
+
+            public override void Interrupt()
+            {
+                _waitEvents.ForEach(waitEvent => waitEvent.Interrupt());
+            }
+        }
+
         public abstract void Dispose();
     }
 }
