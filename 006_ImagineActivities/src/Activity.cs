@@ -884,10 +884,11 @@ namespace Imagine.Activities
 
         #region Media_call_methods
         public IGraphic InitializeGraphic(string mediaName, ISprite parent = null, bool readablePixels = false, bool waitForDownload = true,
-                                          bool autoLoad = true, bool? visible = null, bool? enable = null)
+                                          bool autoLoad = true, bool? visible = null, bool? enable = null, bool createWhenParentCreates = true)
         {
             // autoLoad: false leaves the download unwaited like waitForDownload: false. Visibility and
-            // the enabled state are changed only when the caller names them.
+            // the enabled state are changed only when the caller names them. createWhenParentCreates
+            // has no effect: every graphic is created here, at once, under the parent it is given.
             IGraphic graphic = InitializeGraphic(MediaSet, mediaName, parent, readablePixels, waitForDownload && autoLoad);
             if (visible.HasValue)
             {
@@ -1785,15 +1786,19 @@ namespace Imagine.Activities
             return new TaskWaitEvent<IMediaSet>(mediaSet);
         }
 
-        public TaskWaitEvent<IMediaSet> AddMediaFromAnotherMediaSet(string mediaSetName, bool lookupType = true)
+        public TaskWaitEvent<IMediaSet> AddMediaFromAnotherMediaSet(string mediaSetName, bool lookupType = true, bool addItemsToMediaSetUsedByParent = true)
         {
             Task<IMediaSet> otherSet = _mediaSetFactory.LookupMedia(mediaSetName, DataSet, lookupType);
             otherSet.ContinueWith(task =>
             {
                 LoadedMediaSets.Add(task.Result);
                 // The other set's records are merged into the main MediaSet, so media from it can
-                // be created through the overloads that default to MediaSet.
-                MediaSet.AddMediaRecords(task.Result.GetMediaRecords());
+                // be created through the overloads that default to MediaSet, which is the set the
+                // parent activity class reads. addItemsToMediaSetUsedByParent: false only loads it.
+                if (addItemsToMediaSetUsedByParent)
+                {
+                    MediaSet.AddMediaRecords(task.Result.GetMediaRecords());
+                }
             }, TaskContinuationOptions.ExecuteSynchronously);
             return new TaskWaitEvent<IMediaSet>(otherSet);
         }

@@ -969,9 +969,8 @@ namespace Imagine.Activities.VocabularioDeLecturaPractica {
                 _wordIndex.Add(wordAtCursor, 1);
             }
             CurrentQues.HighlightText(wordAtCursor,
-                wordIndex: _wordIndex[wordAtCursor],
-                distinguishCase: true,
-                useRegex: true);
+                occurrence: _wordIndex[wordAtCursor],
+                ignoreCase: false);
         }
 
         private void TargetWordOnPressBegan(object sender, PressEventArgs pressEventArgs) {
