@@ -28,6 +28,32 @@ public static class Program
             Player.AbsoluteURL = args[0].StartsWith("?") || args[0].StartsWith("#") ? "http://localhost/" + args[0] : args[0];
         }
 
+        // The engine's prefabs are not in this tree: each is a blank placeholder object named after
+        // it, with a camera where it is one of the cameras.
+        Player.ResourceLoader = (path, type) =>
+        {
+            if (!path.StartsWith("Prefabs/"))
+            {
+                return null;
+            }
+            var placeholder = new GameObject(Path.GetFileName(path));
+            if (path.StartsWith("Prefabs/Cameras/"))
+            {
+                placeholder.AddComponent<Camera>();
+            }
+            else if (path.StartsWith("Prefabs/LoadingScreen"))
+            {
+                Part(placeholder, "LoadingText").AddComponent<TextMesh>();
+                Part(placeholder, "StatusText").AddComponent<TextMesh>();
+                Part(placeholder, "LoadingBarProgress").AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+            }
+            else if (path == "Prefabs/NetworkLoading" || path == "Prefabs/SlowNetworkMessage")
+            {
+                placeholder.AddComponent<Animation>();
+            }
+            return placeholder;
+        };
+
         var scenesLoaded = 0;
         Player.SceneLoader = name =>
         {
@@ -46,5 +72,12 @@ public static class Program
         Player.LoadScene("ILE");
         Player.Run(until: () => scenesLoaded > 1 && Player.InputUsedUp);
         return 0;
+    }
+
+    private static GameObject Part(GameObject parent, string name)
+    {
+        var part = new GameObject(name);
+        part.transform.parent = parent.transform;
+        return part;
     }
 }

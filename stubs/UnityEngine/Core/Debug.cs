@@ -38,7 +38,12 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
+            string message = exception.GetType().Name + ": " + exception.Message;
+            for (Exception inner = exception.InnerException; inner != null; inner = inner.InnerException)
+            {
+                message += " ---> " + inner.GetType().Name + ": " + inner.Message + "\n" + inner.StackTrace;
+            }
+            Write(LogType.Exception, message, exception.StackTrace);
         }
 
         private static void Write(LogType type, object message, string stackTrace)

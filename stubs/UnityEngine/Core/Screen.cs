@@ -17,6 +17,12 @@ namespace UnityEngine
             get { return s_height; }
         }
 
+        /// <summary>There is no device to turn, so the screen is never reported as turned.</summary>
+        public static ScreenOrientation orientation
+        {
+            get { return ScreenOrientation.Unknown; }
+        }
+
         internal static void SetSize(int width, int height)
         {
             s_width = width;

@@ -4,6 +4,7 @@ namespace UnityEngine
 {
     public enum ScreenOrientation
     {
-        LandscapeLeft
+        LandscapeLeft,
+        Unknown
     }
 }

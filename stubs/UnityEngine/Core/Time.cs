@@ -36,6 +36,12 @@ namespace UnityEngine
             get { return s_unscaledDeltaTime; }
         }
 
+        /// <summary>Real seconds since start-up, not scaled (the player's clock).</summary>
+        public static float realtimeSinceStartup
+        {
+            get { return Player.RealTime; }
+        }
+
         public static float fixedDeltaTime
         {
             get { return s_fixedDeltaTime; }

@@ -28,12 +28,18 @@ namespace Imagine.Framework
 
         void Start()
         {
-            Container.Resolve<LoggingModule.Finisher>().Finish();
-            Container.Resolve<UrlDelegator>().Start();
-
             if (string.IsNullOrEmpty(Persistent.NextActivity))
             {
                 Persistent.NextActivity = FirstActivity;
+            }
+
+            Container.Resolve<LoggingModule.Finisher>().Finish();
+            Container.Resolve<UrlDelegator>().Start();
+
+            // A launch URL that names an activity has the loader reload the scene for it.
+            if (Application.isLoadingLevel)
+            {
+                return;
             }
 
             Container.Resolve<GlobalMediaContainer>().DownloadGlobalMediaAndPrepareStubs()

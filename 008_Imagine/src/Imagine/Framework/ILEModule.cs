@@ -3,6 +3,9 @@ using Imagine.Activities;
 using Imagine.Activities.Framework;
 using Imagine.Activities.Media;
 using Imagine.Automation;
+using Imagine.Interface;
+using Imagine.Interface.UI;
+using Assets.Plugins.Uniject.Implementation;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
@@ -47,18 +50,129 @@ namespace Imagine.Framework
             Container.Bind<IDynamicDataProvider>().ToSingle<DynamicDataProvider>();
             Container.Bind<IMediaSet>().ToTransient<MediaSet>();
             Container.Bind<IActivitySpecificDataBuilder>().ToSingle<ActivitySpecificDataBuilder>();
+            Container.Bind<IProductFeatureInfo>().ToSingle<ProductConfigurator>();
+            Container.Bind<ProductConfigurator>().ToSingle();
+            Container.Bind<GlobalMediaContainer>().ToSingle();
+
+            // The managers an activity and the framework around it share.
+            Container.Bind<IStateManager>().ToSingle<StateManager>();
+            Container.Bind<StateManager>().ToSingle();
+            Container.Bind<IPauseManager>().ToSingle<PauseManager>();
+            Container.Bind<PauseManager>().ToSingle();
+            Container.Bind<IProtectedKeysManager>().ToSingle<ProtectedKeysManager>();
+            Container.Bind<ProtectedKeysManager>().ToSingle();
+            Container.Bind<ITimeOutManager>().ToSingle<TimeOutManager>();
+            Container.Bind<IRewardManager>().ToSingle<RewardManager>();
+            Container.Bind<IRewardInterceptor>().ToSingle<RewardInterceptor>();
+            Container.Bind<IInputManager>().ToSingle<InputManager>();
+            Container.Bind<IAudioManager>().ToSingle<AudioManager>();
+            Container.Bind<AudioManager>().ToSingle();
+            Container.Bind<IBlinkManager>().ToSingle<Imagine.Activities.Sprites.BlinkManager>();
+            Container.Bind<ILayoutManager>().ToSingle<LayoutManager>();
+            Container.Bind<IPauseScreen>().ToSingle<PauseScreen>();
+            Container.Bind<PauseScreen>().ToSingle();
+            Container.Bind<INavBar>().ToSingle<NavBar>();
+            Container.Bind<NavBar>().ToSingle();
+            Container.Bind<IUtilBar>().ToSingle<UtilBar>();
+            Container.Bind<UtilBar>().ToSingle();
+            Container.Bind<IFactory>().ToSingle<Factory>();
+            Container.Bind<Factory>().ToSingle();
+            Container.Bind<ICameras>().ToSingle<ILECameras>();
+            Container.Bind<IPrintManager>().ToSingle<PrintManager>();
+            Container.Bind<PrintManager>().ToSingle();
+            Container.Bind<Assets.Source.Framework.ClientDebugInfo>().ToSingle();
+            Container.Bind<ITroubleshootingInfo>().ToSingle<Assets.Source.Framework.ClientDebugInfo>();
+
+            // Media: the IML lists and lookup files, the media servers, the loaders.
+            Container.Bind<IImlFileList>().ToSingle<Assets.Source.Framework.Factories.IMLFileList>();
+            Container.Bind<IMediaElementLoaderFactory>().ToSingle<MediaElementLoaderFactory>();
+            Container.Bind<MediaElementLoaderFactory>().ToSingle();
+            Container.Bind<IMediaPathResolver>().ToSingle<MediaPathResolver>();
+            Container.Bind<MediaPathResolver>().ToSingle();
+            Container.Bind<IMediaServerChooser>().ToSingle<MediaServerChooser>();
+            Container.Bind<IMediaServerLocator>().ToSingle<MediaServerLocatorTaskAdapter>();
+            Container.Bind<IMediaCacher>().ToSingle<MediaCacher>();
+            Container.Bind<ICacheContainer>().ToSingle<CacheContainer>();
+            Container.Bind<IStub>().ToSingle<Stub>();
+            Container.Bind<ITarAnimationParser>().ToSingle<NoopTarAnimationParser>();
+            Container.Bind<IWebClientFactory>().ToSingle<WebClientFactorySwitcher>();
+            Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
+            Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
+            Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
+            Container.Bind<ISessionData>().ToSingle<SessionData>();
+
+            // The engine's own services.
+            Container.Bind<IGameObjectFactory>().ToSingle<UnityGameObjectFactory>();
+            Container.Bind<IInput>().ToSingle<UnityInput>();
+            Container.Bind<IMicrophone>().ToSingle<UnityMicrophone>();
+            Container.Bind<ILayerMask>().ToSingle<UnityLayerMask>();
+            Container.Bind<ITweener>().ToSingle<UnityTween>();
+            Container.Bind<IKeyboardControllerFactory>().ToSingle<Uniject.UnityKeyboardControllerFactory>();
+            Container.Bind<IDrawableSurfaceFactory>().ToSingle<DrawableSurfaceFactory>();
+            Container.Bind<IMoviePluginFactory>().ToSingle<UnityMoviePluginFactory>();
+            Container.Bind<IOverlayScreenController>().ToSingle<UnityOverlayScreenController>();
+            Container.Bind<IPaths>().ToSingle<UnityPaths>();
+            Container.Bind<IResourceLoaderFactory>().ToSingle<UnityResourceLoaderFactory>();
+            Container.Bind<Uniject.IInputController>().ToSingle<UnityInputController>();
+            Container.Bind<Uniject.IWindowControllerFactory>().ToSingle<UnityWindowControllerFactory>();
+            Container.Bind<IAnalytics>().ToSingle<Assets.Source.Framework.AnalyticsProxy>();
+            Container.Bind<IMeasurementReporter>().ToSingle<MeasurementReporter>();
+            Container.Bind<ILoadingScreen>().ToSingle<LoadingScreen>();
+            Container.Bind<ITime>().ToSingle<UnityTime>();
+            Container.Bind<IDelayHandler>().ToSingle<UnityDelayHandler>();
+            Container.Bind<IAnimationControllerFactory>().ToSingle<UnityAnimationControllerFactory>();
+            Container.Bind<IFontFactory>().ToSingle<UnityFontFactory>();
+            Container.Bind<IImageControllerFactory>().ToSingle<UnityImageControllerFactory>();
+            Container.Bind<IMovieControllerFactory>().ToSingle<Uniject.UnityMovieControllerFactory>();
+            Container.Bind<IRandomFactory>().ToSingle<RandomFactory>();
+            Container.Bind<IMaterialFactory>().ToSingle<UnityMaterialFactory>();
+            Container.Bind<IBoosterBitFactory>().ToSingle<BoosterBitFactory>();
+            Container.Bind<IRecordingManager>().ToSingle<RecordingManager>();
+            Container.Bind<IRewardScreen>().ToSingle<RewardScreen>();
+            Container.Bind<IProgress>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
+            Container.Bind<INetworkServer>().ToSingle<NoopNetworkServer>();
+            Container.Bind<IScreen>().ToSingle<UnityScreen>();
+            Container.Bind<ITextControllerFactory>().ToSingle<UnityTextControllerFactory>();
+            Container.Bind<IRectangleControllerFactory>().ToSingle<UnityRectangleControllerFactory>();
+            Container.Bind<ITextAreaControllerFactory>().ToSingle<UnityTextAreaControllerFactory>();
+            Container.Bind<IParticleSystemControllerFactory>().ToSingle<UnityParticleSystemControllerFactory>();
+            Container.Bind<ISoundChannelFactory>().ToSingle<UnitySoundChannelFactory>();
+            Container.Bind<IClientNetworkInfo>().ToSingle<UnityClientNetworkInfo>();
+            Container.Bind<IPreferenceScreen>().ToSingle<PreferenceScreen>();
 
             // Launch URLs: the preferences a URL carries are set before the activity it names is
             // looked at.
             Container.Bind<IUrlHandler>().ToSingle<SetUrlParameterPreferences>();
+            Container.Bind<QuaviTix.Web.IApplicationParameters>().ToSingle<SetUrlParameterPreferences>();
             Container.Bind<IUrlHandler>().ToSingle<ActivityLaunchingUrlParser>();
             Container.Bind<IUrlHandler>().ToSingle<SingleSignOnURLParser>();
             Container.Bind<IUrlHandler>().ToSingle<TokenLoginURLParser>();
             Container.Bind<UrlDelegator>().ToSingle();
 
             Container.Bind<ICloudDetector>().ToSingle<CloudDetector>();
-            Container.Bind<Imagine.Automation.Interface.IAutomationDetector>().ToSingle<AutomationDetector>();
+            Container.Bind<ICloudSiteCodeProvider>().ToSingle<PreferencesCloudSiteCodeProvider>();
+            Container.Bind<ICloudUrlProvider>().ToSingle<CloudUrlProvider>();
+            Container.Bind<IOAuthTokenInfo>().ToSingle<OAuthTokenInfo>();
+            Container.Bind<IAuthenticationInfo>().ToMethod(context => new EngineOrCloudAuthenticationInfoSwitcher(
+                context.Container.Resolve<ICloudDetector>(),
+                context.Container.Resolve<EngineAuthenticationInfo>(),
+                context.Container.Resolve<IOAuthTokenInfo>()));
+            Container.Bind<EngineAuthenticationInfo>().ToSingle();
+            // The cloud service is the one server communication the client has.
+            Container.Bind<IServerCommunication>().ToSingle<CloudCommunication>();
+            Container.Bind<ISequenceDataProvider>().ToSingle<SequenceDataProvider>();
             Container.Bind<ISessionTimes>().ToSingle<SessionTimes>();
+            Container.Bind<ITeacherSessionData>().ToSingle<TeacherSessionData>();
+            Container.Bind<IRecordingsUploader>().ToSingle<Assets.Source.Framework.ServerCommunication.RecordingsUploader>();
+            Container.Bind<Imagine.Services.RequestsAndResponses.IEngineProxy>().ToSingle<EngineProxy>();
+            Container.Bind<IStudentData>().ToSingle<StudentData>();
+            // Student data (the reward games' store) is kept by the cloud when the cloud is used,
+            // else locally.
+            Container.Bind<IStudentDataProvider>().ToMethod(context => context.Container.Resolve<ICloudDetector>().UseCloud
+                ? (IStudentDataProvider)context.Container.Resolve<Assets.Source.Framework.ServerCommunication.CloudStudentDataProvider>()
+                : context.Container.Resolve<Assets.Source.Framework.ServerCommunication.LocalStudentDataProvider>());
+            Container.Bind<AuthenticationManager>().ToSingle();
+            Container.Bind<Imagine.Automation.Interface.IAutomationDetector>().ToSingle<AutomationDetector>();
             Container.Bind<ApplicationGeneralEvents>().ToSingle();
         }
     }
