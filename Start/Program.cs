@@ -21,6 +21,9 @@ public static class Program
             root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
         }
         Player.ResourcesPath = Path.Combine(root ?? ".", "Resources");
+        // Each run starts from the client's preference defaults (request timeouts, product ...).
+        Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
+        File.Copy(Path.Combine(root ?? ".", "Start", "PlayerPrefs.txt"), Path.Combine(Player.PersistentDataPath, "PlayerPrefs.txt"));
         Player.Paced = false;
         if (args.Length > 0)
         {
@@ -32,6 +35,14 @@ public static class Program
         // it, with a camera where it is one of the cameras.
         Player.ResourceLoader = (path, type) =>
         {
+            if (path.StartsWith("Materials/"))
+            {
+                return new Material(Shader.Find("Diffuse")) { name = Path.GetFileName(path) };
+            }
+            if (path.StartsWith("Fonts/"))
+            {
+                return new Font { name = Path.GetFileName(path) };
+            }
             if (!path.StartsWith("Prefabs/"))
             {
                 return null;
@@ -54,23 +65,25 @@ public static class Program
             return placeholder;
         };
 
-        var scenesLoaded = 0;
+        Bootstrap bootstrap = null;
+        var activityEnded = false;
         Player.SceneLoader = name =>
         {
             if (name != "ILE")
             {
                 return;
             }
-            scenesLoaded++;
+            // Reloading after an activity has started means that activity has ended.
+            activityEnded |= bootstrap != null && bootstrap.Orchestrator != null;
             var injectionRoot = new GameObject("InjectionRoot");
             var compositionRoot = injectionRoot.AddComponent<CompositionRoot>();
             compositionRoot.Installers = new MonoInstaller[] { injectionRoot.AddComponent<ILEModule>() };
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            new GameObject("Bootstrap").AddComponent<Bootstrap>();
+            bootstrap = new GameObject("Bootstrap").AddComponent<Bootstrap>();
         };
 
         Player.LoadScene("ILE");
-        Player.Run(until: () => scenesLoaded > 1 && Player.InputUsedUp);
+        Player.Run(until: () => activityEnded && Player.InputUsedUp);
         return 0;
     }
 

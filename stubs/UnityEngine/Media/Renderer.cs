@@ -47,9 +47,10 @@ namespace UnityEngine
         {
             get
             {
-                if (_sharedMaterials.Length == 0)
+                if (_sharedMaterials.Length == 0 || _sharedMaterials[0] == null)
                 {
-                    return null;
+                    // A renderer with no material gets a default one, as the engine's do.
+                    sharedMaterial = new Material(Shader.Find("Diffuse"));
                 }
                 Instance(0);
                 return _sharedMaterials[0];

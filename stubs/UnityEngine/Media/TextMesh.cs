@@ -14,9 +14,12 @@ namespace UnityEngine
 
         private static readonly Regex RichTextTag = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.IgnoreCase);
 
+        public bool richText { get; set; } = true;
+
         public string text { get; set; } = string.Empty;
 
-        public Font font { get; set; }
+        /// <summary>The engine gives a new text mesh its built-in Arial font.</summary>
+        public Font font { get; set; } = new Font { name = "Arial" };
 
         public int fontSize { get; set; }
 

@@ -42,8 +42,19 @@ namespace Imagine.Framework
                 return;
             }
 
+            // A failure inside the continuation would only fault the task, so it is logged here.
             Container.Resolve<GlobalMediaContainer>().DownloadGlobalMediaAndPrepareStubs()
-                .ContinueWith(task => StartActivity());
+                .ContinueWith(task =>
+                {
+                    try
+                    {
+                        StartActivity();
+                    }
+                    catch (System.Exception exception)
+                    {
+                        Debug.LogException(exception);
+                    }
+                });
         }
 
         private void StartActivity()

@@ -12,6 +12,7 @@ using Imagine.Interface.Framework;
 using Imagine.Interface.Manager;
 using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
+using Imagine.Interface.Static;
 using QuaviTix;
 using Uniject.Impl;
 using UnityEngine;
@@ -48,7 +49,9 @@ namespace Imagine.Framework
             Container.Bind<IActivityLoader>().ToSingle<ActivityLoader>();
             Container.Bind<ActivityFactory>().ToSingle();
             Container.Bind<IDynamicDataProvider>().ToSingle<DynamicDataProvider>();
-            Container.Bind<IMediaSet>().ToTransient<MediaSet>();
+            // Each activity gets a media set of its own; the time-out screen uses the global one.
+            Container.Bind<IMediaSet>().ToTransient<MediaSet>().When(context => context.ObjectType != typeof(TimeOutManager));
+            Container.Bind<IMediaSet>().ToMethod(context => context.Container.Resolve<GlobalMediaContainer>().MediaSet).WhenInjectedInto<TimeOutManager>();
             Container.Bind<IActivitySpecificDataBuilder>().ToSingle<ActivitySpecificDataBuilder>();
             Container.Bind<IProductFeatureInfo>().ToSingle<ProductConfigurator>();
             Container.Bind<ProductConfigurator>().ToSingle();
@@ -67,6 +70,7 @@ namespace Imagine.Framework
             Container.Bind<IInputManager>().ToSingle<InputManager>();
             Container.Bind<IAudioManager>().ToSingle<AudioManager>();
             Container.Bind<AudioManager>().ToSingle();
+            Container.Bind<int>().ToMethod(context => Persistent.TimesThrough).WhenInjectedInto<AudioManager>();
             Container.Bind<IBlinkManager>().ToSingle<Imagine.Activities.Sprites.BlinkManager>();
             Container.Bind<ILayoutManager>().ToSingle<LayoutManager>();
             Container.Bind<IPauseScreen>().ToSingle<PauseScreen>();
@@ -94,12 +98,17 @@ namespace Imagine.Framework
             Container.Bind<IMediaCacher>().ToSingle<MediaCacher>();
             Container.Bind<ICacheContainer>().ToSingle<CacheContainer>();
             Container.Bind<IStub>().ToSingle<Stub>();
+            Container.Bind<Stub>().ToSingle();
             Container.Bind<ITarAnimationParser>().ToSingle<NoopTarAnimationParser>();
             Container.Bind<IWebClientFactory>().ToSingle<WebClientFactorySwitcher>();
             Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
             Container.Bind<ISessionData>().ToSingle<SessionData>();
+            Container.Bind<ISingleSignOnLoginDetails>().ToSingle<Assets.Source.Framework.Tweens.StaticSingleSignOn>();
+            Container.Bind<ICompletedActivityDataBuilder>().ToSingle<CompletedActivityDataBuilder>();
+            Container.Bind<IPreviousActivityData>().ToSingle<PreviousActivityData>();
+            Container.Bind<ISupportedActivitiesProvider>().ToSingle<SupportedActivitiesProvider>();
 
             // The engine's own services.
             Container.Bind<IGameObjectFactory>().ToSingle<UnityGameObjectFactory>();
