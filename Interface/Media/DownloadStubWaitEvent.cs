@@ -16,14 +16,23 @@ namespace Imagine.Interface.Media
             : base(null)
         {
             _stub = stub;
+            // Starting a load that has already started or finished does nothing.
+            foreach (var loader in Loaders.Where(loader => loader != null))
+            {
+                loader.Load();
+            }
+        }
+
+        private IMediaElementLoader[] Loaders
+        {
+            get { return new[] { _stub.AudioElementLoader, _stub.GraphicElementLoader, _stub.VideoElementLoader, _stub.AnimationElementLoader }; }
         }
 
         public override bool IsDownloaded
         {
             get
             {
-                return new[] { _stub.AudioElementLoader, _stub.GraphicElementLoader, _stub.VideoElementLoader, _stub.AnimationElementLoader }
-                    .All(loader => loader == null || loader.CheckDownloadStatus());
+                return Loaders.All(loader => loader == null || loader.CheckDownloadStatus());
             }
         }
     }

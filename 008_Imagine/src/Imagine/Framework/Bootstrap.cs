@@ -2,6 +2,7 @@ using Imagine.Activities;
 using Imagine.Automation.Interface;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Media;
 using Imagine.Interface.Static;
 using UnityEngine;
 using Zenject;
@@ -42,27 +43,29 @@ namespace Imagine.Framework
                 return;
             }
 
-            // A failure inside the continuation would only fault the task, so it is logged here.
+            // A failure inside a continuation would only fault its task, so it is logged here.
             Container.Resolve<GlobalMediaContainer>().DownloadGlobalMediaAndPrepareStubs()
-                .ContinueWith(task =>
-                {
-                    try
+                .ContinueWith(globalMedia => Container.Resolve<MediaSetFactory>()
+                    .LookupMedia(Persistent.NextActivity, Persistent.DataSet)
+                    .ContinueWith(mediaSet =>
                     {
-                        StartActivity();
-                    }
-                    catch (System.Exception exception)
-                    {
-                        Debug.LogException(exception);
-                    }
-                });
+                        try
+                        {
+                            StartActivity(mediaSet.Result);
+                        }
+                        catch (System.Exception exception)
+                        {
+                            Debug.LogException(exception);
+                        }
+                    }));
         }
 
-        private void StartActivity()
+        private void StartActivity(IMediaSet mediaSet)
         {
-            var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
-
             using (var scope = Container.CreateScope())
             {
+                scope.Bind<IMediaSet>().ToInstance(mediaSet).When(context => context.ObjectType != typeof(TimeOutManager));
+                var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
                 scope.Bind<IActivity>().ToInstance(activity);
                 scope.Bind<Activity>().ToInstance(activity);
                 if (Container.Resolve<IAutomationDetector>().IsAutomation)

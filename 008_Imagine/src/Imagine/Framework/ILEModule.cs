@@ -49,8 +49,8 @@ namespace Imagine.Framework
             Container.Bind<IActivityLoader>().ToSingle<ActivityLoader>();
             Container.Bind<ActivityFactory>().ToSingle();
             Container.Bind<IDynamicDataProvider>().ToSingle<DynamicDataProvider>();
-            // Each activity gets a media set of its own; the time-out screen uses the global one.
-            Container.Bind<IMediaSet>().ToTransient<MediaSet>().When(context => context.ObjectType != typeof(TimeOutManager));
+            // The activity's media set is bound while the activity is made (see Bootstrap); the
+            // time-out screen uses the global one.
             Container.Bind<IMediaSet>().ToMethod(context => context.Container.Resolve<GlobalMediaContainer>().MediaSet).WhenInjectedInto<TimeOutManager>();
             Container.Bind<IActivitySpecificDataBuilder>().ToSingle<ActivitySpecificDataBuilder>();
             Container.Bind<IProductFeatureInfo>().ToSingle<ProductConfigurator>();
@@ -73,6 +73,10 @@ namespace Imagine.Framework
             Container.Bind<int>().ToMethod(context => Persistent.TimesThrough).WhenInjectedInto<AudioManager>();
             Container.Bind<IBlinkManager>().ToSingle<Imagine.Activities.Sprites.BlinkManager>();
             Container.Bind<ILayoutManager>().ToSingle<LayoutManager>();
+            Container.Bind<LayoutManager>().ToSingle();
+            Container.Bind<Imagine.Activities.Sprites.BlinkManager>().ToSingle();
+            Container.Bind<Imagine.Activities.Sprites.FlashManager>().ToSingle();
+            Container.Bind<InputManager>().ToSingle();
             Container.Bind<IPauseScreen>().ToSingle<PauseScreen>();
             Container.Bind<PauseScreen>().ToSingle();
             Container.Bind<INavBar>().ToSingle<NavBar>();
