@@ -22,7 +22,14 @@ namespace Imagine.Interface.Media
             _tarAnimationParser = tarAnimationParser;
             _stub = stub;
             Data = data;
-            JsonText = ReadJsonEntry(data);
+            JsonText = ReadEntry(data, ".json", bytes => Encoding.UTF8.GetString(bytes));
+            // The frames are drawn from the atlas image the archive carries.
+            Texture = ReadEntry(data, ".png", bytes =>
+            {
+                var atlas = new UnityEngine.Texture2D(2, 2);
+                atlas.LoadImage(bytes);
+                return (ITexture2D)new UnityTexture2D(atlas);
+            });
         }
 
         public byte[] Data { get; private set; }
@@ -51,7 +58,10 @@ namespace Imagine.Interface.Media
         /// Walks the tar headers (name at 0, octal size at 124) and returns the first .json entry
         /// as UTF-8 text.
         /// </summary>
-        private static string ReadJsonEntry(byte[] data)
+        /// <summary>
+        /// The first archive entry whose name ends with the extension, read by the given function.
+        /// </summary>
+        private static T ReadEntry<T>(byte[] data, string extension, Func<byte[], T> read) where T : class
         {
             if (data == null)
                 return null;
@@ -68,8 +78,12 @@ namespace Imagine.Interface.Media
                 if (size < 0 || contentOffset + size > data.Length)
                     break;
 
-                if (name.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
-                    return Encoding.UTF8.GetString(data, contentOffset, (int)size);
+                if (name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                {
+                    var entry = new byte[size];
+                    Array.Copy(data, contentOffset, entry, 0, (int)size);
+                    return read(entry);
+                }
 
                 offset = contentOffset + (int)((size + TarBlockSize - 1) / TarBlockSize) * TarBlockSize;
             }

@@ -148,7 +148,7 @@ namespace UnityEngine
         }
 
         /// <summary>Replaces size and pixels with the image; false (and left as it was) when the bytes are no image.</summary>
-        internal bool LoadImage(byte[] data)
+        public bool LoadImage(byte[] data)
         {
             int w, h;
             Color32[] pixels;
