@@ -25,6 +25,7 @@ public static class Program
         Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
         File.Copy(Path.Combine(root ?? ".", "Start", "PlayerPrefs.txt"), Path.Combine(Player.PersistentDataPath, "PlayerPrefs.txt"));
         Player.Paced = false;
+        Player.SetScreenSize(800, 600);
         if (args.Length > 0)
         {
             // A web page's address carries the query or fragment the URL parsers read.
@@ -50,7 +51,11 @@ public static class Program
             var placeholder = new GameObject(Path.GetFileName(path));
             if (path.StartsWith("Prefabs/Cameras/"))
             {
-                placeholder.AddComponent<Camera>();
+                // The cameras look at the 800 by 600 stage, whose world y runs downwards from 0.
+                var camera = placeholder.AddComponent<Camera>();
+                camera.orthographic = true;
+                camera.orthographicSize = 300;
+                placeholder.transform.position = new Vector3(400, -300, -10);
             }
             else if (path.StartsWith("Prefabs/LoadingScreen"))
             {
