@@ -79,10 +79,11 @@ namespace Imagine.Interface.Framework
             GameObject.GetUtilities().SetPlaneColor(color.ToUnityColor());
         }
 
+        /// <summary>
+        /// Resizes the plane; the actual (natural) size stays the bitmap's.
+        /// </summary>
         public virtual void Resize(int width, int height)
         {
-            _width = width;
-            _height = height;
             GameObject.GetUtilities().ResizePlane(width, height);
         }
 
