@@ -38,7 +38,7 @@ namespace Imagine.Activities.Tests.Start
         }
 
         [Fact]
-        public void LaunchUrlStartsMatchItUpAndItsStatesRun()
+        public void LaunchUrlStartsMatchItUpAndTheExampleInputPlaysItToItsEndState()
         {
             var root = Root();
             using (var server = Run(root, "stubs/MediaServer", "--port 8080 --root Media"))
@@ -77,7 +77,7 @@ namespace Imagine.Activities.Tests.Start
                             {
                                 lines.Add(e.Data);
                             }
-                            if (e.Data.Contains("Going to interaction 2.0"))
+                            if (e.Data.Contains("Going to interaction 7.5"))
                             {
                                 reachedGame.Set();
                             }
@@ -85,17 +85,24 @@ namespace Imagine.Activities.Tests.Start
                         program.OutputDataReceived += read;
                         program.ErrorDataReceived += read;
                         program.BeginOutputReadLine();
+                        // The example input: the balloons clicked in turn until every example is answered.
+                        program.StandardInput.Write(File.ReadAllText(Path.Combine(root, "Start", "example-input.txt")));
+                        program.StandardInput.Close();
                         program.BeginErrorReadLine();
-                        var reached = reachedGame.Wait(TimeSpan.FromSeconds(120));
+                        var reached = reachedGame.Wait(TimeSpan.FromSeconds(300));
                         program.Kill(true);
 
                         var log = string.Join("\n", lines);
                         Assert.True(reached, log);
                         Assert.Contains("Launching activity 'MatchItUp' dataset '1'", log);
                         Assert.Contains("Finished getting Media Set: MatchItUp-1", log);
-                        // The intro state, then the definitions state, then the game.
-                        Assert.True(log.IndexOf("Going to interaction 0.3") < log.IndexOf("Going to interaction 1.0"));
-                        Assert.True(log.IndexOf("Going to interaction 1.4") < log.IndexOf("Going to interaction 2.0"));
+                        // The balloons take the presses, and the game runs through its examples
+                        // (state 4), the answers (5) and the review (6) to the end (7), where it
+                        // scores the activity and asks for Let's Go.
+                        Assert.Contains("Pressed: redBalloon", log);
+                        Assert.True(log.IndexOf("Going to interaction 4.0") < log.IndexOf("Going to interaction 5.0"));
+                        Assert.True(log.IndexOf("Going to interaction 5.0") < log.IndexOf("Going to interaction 7.0"));
+                        Assert.Contains("Playing audio letsgo", log);
                     }
                 }
                 finally
