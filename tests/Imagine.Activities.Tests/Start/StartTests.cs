@@ -100,6 +100,10 @@ namespace Imagine.Activities.Tests.Start
                         // (state 4), the answers (5) and the review (6) to the end (7), where it
                         // scores the activity and asks for Let's Go.
                         Assert.Contains("Pressed: redBalloon", log);
+                        // The audio manager reports the instruction finished before the state that
+                        // waits for it moves on.
+                        var finished = log.IndexOf("Finished playing audio");
+                        Assert.True(finished >= 0 && finished < log.IndexOf("Going to interaction 4.0"));
                         Assert.True(log.IndexOf("Going to interaction 4.0") < log.IndexOf("Going to interaction 5.0"));
                         Assert.True(log.IndexOf("Going to interaction 5.0") < log.IndexOf("Going to interaction 7.0"));
                         Assert.Contains("Playing audio letsgo", log);
