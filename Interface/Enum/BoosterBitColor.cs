@@ -2,9 +2,6 @@ using System;
 
 namespace Imagine.Interface.Enum
 {
-    /// <summary>
-    /// The code spells some members more than one way; each later spelling is the same member.
-    /// </summary>
     public enum BoosterBitColor
     {
         Green,
@@ -38,9 +35,5 @@ namespace Imagine.Interface.Enum
         SeeSolution,
         B,
         S,
-        WHITE = White,
-        GREEN = Green,
-        YELLOW = Yellow,
-        RED = Red,
     }
 }

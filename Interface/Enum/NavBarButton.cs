@@ -2,9 +2,6 @@ using System;
 
 namespace Imagine.Interface.Enum
 {
-    /// <summary>
-    /// The code spells some members more than one way; each later spelling is the same member.
-    /// </summary>
     public enum NavBarButton
     {
         LetsGo,
@@ -36,7 +33,6 @@ namespace Imagine.Interface.Enum
         Legacy_Replay,
         Speaker,
         Printer,
-        Star,
         ThisActivity,
         ReplayActivity,
         RepeatCurrentActivity,
@@ -151,14 +147,5 @@ namespace Imagine.Interface.Enum
         TestFlight,
         LogOnScreen,
         DebugStatus,
-        Letsgo = LetsGo,
-        Moveon = MoveOn,
-        PRINT = Print,
-        NEXT = Next,
-        CHECK = Check,
-        Lets_Go = LetsGo,
-        HELP = Help,
-        REPLAY = Replay,
-        PLAY_AGAIN = PlayAgain,
     }
 }

@@ -1389,7 +1389,7 @@ namespace Imagine.Activities.CompoundWorld
 
                 case 2:
                     EnableUserInput();
-                    NavBar.EnableButton(NavBarButton.Letsgo, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_readTheSentenceThenMoveOnAudio));
                     // After 15 seconds the activity moves on by itself, as if the learner pressed
@@ -1411,7 +1411,7 @@ namespace Imagine.Activities.CompoundWorld
             {
                 case 0:
                     DisableUserInput();
-                    NavBar.DisableButton(NavBarButton.Letsgo, true);
+                    NavBar.DisableButton(NavBarButton.LetsGo, true);
                     NavBar.LegacyShow(false, false);
                     _letsGoAudio = InitializeAudio("LetsGo");
                     _letsGoAudio.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Done);
@@ -1773,7 +1773,7 @@ namespace Imagine.Activities.CompoundWorld
             switch (e.AudioRecord.Name)
             {
                 case "Instruct25":
-                    NavBar.Highlight(NavBarButton.Letsgo);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
 
                 case "Instruct26":
@@ -1788,7 +1788,7 @@ namespace Imagine.Activities.CompoundWorld
             switch (e.AudioRecord.Name)
             {
                 case "Instruct25":
-                    NavBar.Unhighlight(NavBarButton.Letsgo);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
 
                 case "Instruct26":
@@ -1806,7 +1806,7 @@ namespace Imagine.Activities.CompoundWorld
         {
             _moveOnTimer.Stop();
             _currentQuestionIndex++;
-            NavBar.DisableButton(NavBarButton.Letsgo, true);
+            NavBar.DisableButton(NavBarButton.LetsGo, true);
             NavBar.LegacyShow(false, false);
             StateManager.GoToState(_currentQuestionIndex < _compoundWorldData.QuestionDatas.Count ? SelectCompoundWordState : RunOffState);
         }

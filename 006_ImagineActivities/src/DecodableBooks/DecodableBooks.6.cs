@@ -188,11 +188,11 @@ namespace Imagine.Activities.DecodableBooks
                             AUDIO["timeout"].Started += delegate(object sender, AudioEventArgs args)
                             {
                                 _hasTimedOut = true;
-                                NavBar.StartFlashing(NavBarButton.HELP);
+                                NavBar.StartFlashing(NavBarButton.Help);
                             };
                             AUDIO["timeout"].Stopped += delegate(object sender, AudioEventArgs args)
                             {
-                                NavBar.StopFlashing(NavBarButton.HELP);
+                                NavBar.StopFlashing(NavBarButton.Help);
                             };
                         }
                         else
@@ -231,10 +231,10 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         // The help button is disabled while the glossary box is open and enabled
                         // again below. The button used depends on the segment.
-                        NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.HELP : NavBarButton.CUSTOM9, true);
+                        NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Help : NavBarButton.CUSTOM9, true);
                     };
                     _page.UserCanFlip = false;
-                    NavBar.EnableButton(_bookSegment == BookSegment.Mid ? NavBarButton.HELP : NavBarButton.CUSTOM9);
+                    NavBar.EnableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Help : NavBarButton.CUSTOM9);
                     EnableInput();
                     break;
                 default:

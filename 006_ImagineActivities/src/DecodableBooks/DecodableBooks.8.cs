@@ -32,8 +32,8 @@ namespace Imagine.Activities.DecodableBooks
                     if (!AUDIO.ContainsKey("DBS129"))
                     {
                         AUDIO.Add("DBS129", "DBS_129", AudioType.Voiceover);
-                        AUDIO["DBS129"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Star);
-                        AUDIO["DBS129"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.Star);
+                        AUDIO["DBS129"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                        AUDIO["DBS129"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
                     }
                     AudioManager.SetLastInstruction(AUDIO["DBS129"]);
                     break;
@@ -47,7 +47,7 @@ namespace Imagine.Activities.DecodableBooks
                     TimeOutManager.Start(15000);
                     // The Star button is turned on but the bar stays hidden, with a 15 second
                     // timeout.
-                    NavBar.EnableButton(NavBarButton.Star, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow();
                     UserInput.Enable();
                     break;
@@ -654,8 +654,8 @@ namespace Imagine.Activities.DecodableBooks
                         if (_bookSegment == BookSegment.Mid)    //legacy state segmented Decodables
                         {
                             AUDIO.Add("timeout", "DBS_129", AudioType.Voiceover);
-                            AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Star);
-                            AUDIO["timeout"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.Star);
+                            AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                            AUDIO["timeout"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
                         }
                         else //active state
                         {
@@ -681,7 +681,7 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         AudioManager.PlayInstruction(AUDIO["timeout"]);
                         NavBar.EnableButton
-                        ((_bookSegment == BookSegment.Mid) ? NavBarButton.Star : NavBarButton.Question, false);
+                        ((_bookSegment == BookSegment.Mid) ? NavBarButton.LetsGo : NavBarButton.Question, false);
                         NavBar.LegacyShow();
                         // The timer fires once: it stops and disposes itself here, so the prompt
                         // and the 15 second timeout start only after the minimum reading time has

@@ -468,18 +468,18 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                                 cloud.Disable();
                             }
 
-                            NavBar.EnableButton(NavBarButton.Moveon, false);
+                            NavBar.EnableButton(NavBarButton.MoveOn, false);
                             NavBar.LegacyShow(false, false);
                             // These handlers are added each time a set is finished, so they pile
                             // up on Instruct9 when there are several letter sets.
                             Instruct9.Started += (s, e) =>
                             {
-                                NavBar.Highlight(NavBarButton.Moveon);
+                                NavBar.Highlight(NavBarButton.MoveOn);
                             };
 
                             Instruct9.Stopped += (s, e) =>
                             {
-                                NavBar.Unhighlight(NavBarButton.Moveon);
+                                NavBar.Unhighlight(NavBarButton.MoveOn);
                             };
 
                             AudioManager.PlayInstruction(Instruct9, false);
@@ -569,7 +569,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
         public override void OnMoveOnButton()
         {
             DisableUserInput(true);
-            NavBar.DisableButton(NavBarButton.Moveon, true);
+            NavBar.DisableButton(NavBarButton.MoveOn, true);
 
             // This disposes the current set's sprites before state 2 loads the next LetterSetIndex
             // assets. State 2 makes a new Clouds list.

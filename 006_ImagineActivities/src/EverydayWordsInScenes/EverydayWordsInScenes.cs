@@ -745,7 +745,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
             {
                 
                 case 0:
-                    NavBar.EnableButton(NavBarButton.PRINT, false);
+                    NavBar.EnableButton(NavBarButton.Print, false);
                     NavBar.LegacyShow(false, false);
                     break;
 
@@ -769,7 +769,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
                     // button.
                     var audioSequence = IsPrintingEnabled ? new AudioSequence(_aInstruct8, _aInstruct15)
                                                           : new AudioSequence(_aInstruct15);
-                    NavBar.EnableButton(NavBarButton.REPLAY, false);
+                    NavBar.EnableButton(NavBarButton.Replay, false);
                     NavBar.LegacyShow(false, false);
                     TimeOutManager.Start(15000);
                     AudioManager.PlayInstruction(audioSequence, false);
@@ -827,11 +827,11 @@ namespace Imagine.Activities.EverydayWordsInScenes {
             }
 
             if(e.Audio == _aInstruct8) {
-                NavBar.StartFlashing(NavBarButton.PRINT);
+                NavBar.StartFlashing(NavBarButton.Print);
             }
 
             if(e.Audio == _aInstruct15) {
-                NavBar.StartFlashing(NavBarButton.REPLAY);
+                NavBar.StartFlashing(NavBarButton.Replay);
             }
         }
 
@@ -841,7 +841,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
             }
 
             if(e.Audio == _aInstruct8) {
-                NavBar.StopFlashing(NavBarButton.PRINT);
+                NavBar.StopFlashing(NavBarButton.Print);
             }
         }
 

@@ -429,7 +429,7 @@ namespace Imagine.Activities.IntroductionToRhyme
                     // enable REWIND, the button that leads to the next pass through
                     // OnMoveOnButton.
                     if (_passPrefix == PRE_L22) {
-                        NavBar.EnableButton(NavBarButton.NEXT, false);
+                        NavBar.EnableButton(NavBarButton.Next, false);
                     }
                     else {
                         NavBar.EnableButton(NavBarButton.REWIND, false);
@@ -738,12 +738,12 @@ namespace Imagine.Activities.IntroductionToRhyme
 
         void _instruct9_Stopped(object sender, AudioEventArgs e)
         {
-            NavBar.Unhighlight(NavBarButton.NEXT);
+            NavBar.Unhighlight(NavBarButton.Next);
         }
 
         void _instruct9_Started(object sender, AudioEventArgs e)
         {
-            NavBar.Highlight(NavBarButton.NEXT);
+            NavBar.Highlight(NavBarButton.Next);
         }
 
         #endregion

@@ -820,7 +820,7 @@ namespace Imagine.Activities.MatchItUp
                 case 5:
                     {
                         EnableUserInput(15000, false);
-                        NavBar.EnableButton(NavBarButton.Star, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                         NavBar.LegacyShow(false, false);
                     }
                     break;

@@ -686,7 +686,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
                     _progressDots.SetStatus(ProgressDotStatus.IncorrectSecondTry, _currentTargetIndex);
                     // The red bit is awarded here, not in State6. State6 adds a bit only when
                     // there were no misses or exactly one.
-                    RewardManager.AddBoosterBit(BoosterBitColor.RED);
+                    RewardManager.AddBoosterBit(BoosterBitColor.Red);
                     StateManager.WaitFor(AudioManager.PlaySfx(_incorrectSfx, SfxVolume, false, false));
                     break;
 
@@ -770,12 +770,12 @@ namespace Imagine.Activities.RecognizeEverydayWords
                         // Each mastered word later grants exactly one mini-game turn. The games
                         // end when _numTries reaches this count.
                         _masteredWords++;
-                        RewardManager.AddBoosterBit(BoosterBitColor.GREEN);
+                        RewardManager.AddBoosterBit(BoosterBitColor.Green);
                         _progressDots.SetStatus(ProgressDotStatus.CorrectFirstTry, _currentTargetIndex);
                     }
                     else if(_numIncorrect == 1)
                     {
-                        RewardManager.AddBoosterBit(BoosterBitColor.YELLOW);
+                        RewardManager.AddBoosterBit(BoosterBitColor.Yellow);
                         _progressDots.SetStatus(ProgressDotStatus.IncorrectFirstTry, _currentTargetIndex);
                     }
                     // Reset per word, because the yellow branch above depends on this word's

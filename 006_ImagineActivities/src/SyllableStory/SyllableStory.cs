@@ -1900,7 +1900,7 @@ namespace Imagine.Activities.SyllableStory
         case 1:
           // The star button is disabled while the closing clip is prepared; its flashing starts
           // and stops with that clip.
-          NavBar.EnableButton(NavBarButton.Star, false);
+          NavBar.EnableButton(NavBarButton.LetsGo, false);
           break;
         case 2:
           NavBar.LegacyShow(false, false);
@@ -2088,7 +2088,7 @@ namespace Imagine.Activities.SyllableStory
       else if (e.Audio == _data124)
         _characters[5].Text.StartFlashing();
       else if (e.Audio == _letsGoAudio)
-        NavBar.StartFlashing(NavBarButton.Star);
+        NavBar.StartFlashing(NavBarButton.LetsGo);
     }
 
     /// <summary>
@@ -2219,7 +2219,7 @@ namespace Imagine.Activities.SyllableStory
       else if (e.Audio == _data124)
         _characters[5].Text.StopFlashing();
       else if (e.Audio == _letsGoAudio)
-        NavBar.StopFlashing(NavBarButton.Star);
+        NavBar.StopFlashing(NavBarButton.LetsGo);
     }
 
     public override void LetsGo()

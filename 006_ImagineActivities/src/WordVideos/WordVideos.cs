@@ -592,7 +592,7 @@ namespace Imagine.Activities.WordVideos
                 case 10:
                     // The Lets_Go button is enabled only after the review, so the activity can end
                     // only then.
-                    NavBar.EnableButton(NavBarButton.Lets_Go, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     EnableUserInput(15000);
                     break;
 
@@ -827,12 +827,12 @@ namespace Imagine.Activities.WordVideos
 
         private void Lets_Go_Started(object sender, AudioEventArgs e)
         {
-            NavBar.Highlight(NavBarButton.Lets_Go);
+            NavBar.Highlight(NavBarButton.LetsGo);
         }
 
         private void Lets_Go_Stopped(object sender, AudioEventArgs e)
         {
-            NavBar.Unhighlight(NavBarButton.Lets_Go);
+            NavBar.Unhighlight(NavBarButton.LetsGo);
         }
 
         private void _ITV_5_Started(object sender, AudioEventArgs e)

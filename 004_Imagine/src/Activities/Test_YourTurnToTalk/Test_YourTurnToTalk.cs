@@ -289,7 +289,7 @@ namespace Imagine.Activities.Test_YourTurnToTalk
 							_logger.Info("@@@@@ DEBUG @@@@@ - 6.4: OnMoveOnButton");
 							OnMoveOnButton();
 						}
-						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.PLAY_AGAIN))
+						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.PlayAgain))
 						{
 							if (!posted)
 							{

@@ -924,15 +924,15 @@ namespace Imagine.Activities.NameThatWord
                     switch (_incorrectGuesses)
                     {
                         case 0:
-                            RewardManager.AddBoosterBit(BoosterBitColor.GREEN);
+                            RewardManager.AddBoosterBit(BoosterBitColor.Green);
                             _score += 100;
                             break;
                         case 1:
-                            RewardManager.AddBoosterBit(BoosterBitColor.YELLOW);
+                            RewardManager.AddBoosterBit(BoosterBitColor.Yellow);
                             _score += 50;
                             break;
                         default:
-                            RewardManager.AddBoosterBit(BoosterBitColor.WHITE);
+                            RewardManager.AddBoosterBit(BoosterBitColor.White);
                             _score += 10;
                             break;
                     }
@@ -1389,7 +1389,7 @@ namespace Imagine.Activities.NameThatWord
             switch (StateManager.Interaction)
             {
                 case 0:
-                    RewardManager.AddBoosterBit(BoosterBitColor.WHITE);
+                    RewardManager.AddBoosterBit(BoosterBitColor.White);
                     DisableUserInput(true);
 
                     _sorryWordWas = InitializeAudio("NTW_17_host");
@@ -1625,7 +1625,7 @@ namespace Imagine.Activities.NameThatWord
                 case 9:
                     EnableUserInput(15000);
 
-                    NavBar.EnableButton(NavBarButton.CHECK, false);
+                    NavBar.EnableButton(NavBarButton.Check, false);
                     NavBar.LegacyShow(false);
                     break;
 
@@ -1899,7 +1899,7 @@ namespace Imagine.Activities.NameThatWord
             switch (e.Audio.AudioName)
             {
                 case "letsgo":
-                    NavBar.StartFlashing(NavBarButton.CHECK);
+                    NavBar.StartFlashing(NavBarButton.Check);
                     break;
             }
         }
@@ -1923,7 +1923,7 @@ namespace Imagine.Activities.NameThatWord
             switch (e.Audio.AudioName)
             {
                 case "letsgo":
-                    NavBar.StopFlashing(NavBarButton.CHECK);
+                    NavBar.StopFlashing(NavBarButton.Check);
                     break;
             }
         }
