@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Imagine.Framework;
+using Imagine.Interface.Framework;
 using UnityEngine;
 using Zenject;
 
@@ -8,8 +10,8 @@ using Zenject;
 /// Starts the client headless: scene "ILE" holds the root container ("InjectionRoot", installed by
 /// ILEModule) and the start-up behaviour; every activity change reloads it. The first argument is
 /// the launch URL (e.g. "?activity=MatchItUp&amp;dataset=1"); input comes as typed lines on standard
-/// input ("click 400 300", "key Space", "wait 60" ...). The run stops once the first activity has
-/// ended and the input is used up.
+/// input ("click 400 300", "key Space", "wait 60", "sleep 5" ...). The run prints the scores and stops
+/// once the first activity has ended and the input is used up.
 /// </summary>
 public static class Program
 {
@@ -78,8 +80,27 @@ public static class Program
             {
                 return;
             }
-            // Reloading after an activity has started means that activity has ended.
-            activityEnded |= bootstrap != null && bootstrap.Orchestrator != null;
+            // Reloading after an activity has started means that activity has ended (the old
+            // scene is gone by now, so the engine's null check would call its Bootstrap null).
+            if (!ReferenceEquals(bootstrap, null) && bootstrap.Orchestrator != null)
+            {
+                activityEnded = true;
+                // The ended activity's scores, as the framework keeps them for the engine.
+                var scores = bootstrap.Container.Resolve<ISequenceDataProvider>();
+                foreach (var mastery in scores.MasteryScores ?? new Dictionary<string, bool>())
+                {
+                    Console.WriteLine("Score: " + mastery.Key + (mastery.Value ? " mastered" : " not mastered"));
+                }
+                foreach (var percentage in scores.PercentageScores ?? new Dictionary<string, ActivityPercentageData>())
+                {
+                    Console.WriteLine("Score: " + percentage.Key + " " + percentage.Value.NumCorrect + "/" + percentage.Value.NumPossible);
+                }
+            }
+            if (activityEnded && Player.InputUsedUp)
+            {
+                // Nobody is left to play the next one: the run ends with the scene empty.
+                return;
+            }
             var injectionRoot = new GameObject("InjectionRoot");
             var compositionRoot = injectionRoot.AddComponent<CompositionRoot>();
             compositionRoot.Installers = new MonoInstaller[] { injectionRoot.AddComponent<ILEModule>() };

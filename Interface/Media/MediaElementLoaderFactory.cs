@@ -6,7 +6,8 @@ namespace Imagine.Interface.Media
 {
     /// <summary>
     /// Makes the loader for a media record: asset bundles are downloaded; audio, graphics, video
-    /// and animations are loaded from the built-in resources. Recordings the student made are
+    /// and animations are loaded from the built-in resources. An audio record keeps its loader,
+    /// so a later Create for it (a sound about to play) finds what was loaded. Recordings the student made are
     /// registered with <see cref="CreateRecording"/> and later loads of that record give the
     /// recorded clip. The factory counts the bytes of completed downloads.
     /// </summary>
@@ -14,6 +15,7 @@ namespace Imagine.Interface.Media
     {
         private readonly MediaElementLoaderDependencies _dependencies;
         private readonly Dictionary<AudioRecord, IAudioClip> _recordings = new Dictionary<AudioRecord, IAudioClip>();
+        private readonly Dictionary<AudioRecord, IMediaElementLoader> _loaders = new Dictionary<AudioRecord, IMediaElementLoader>();
         private long _bytesDownloaded;
 
         public MediaElementLoaderFactory(MediaElementLoaderDependencies dependencies)
@@ -28,6 +30,9 @@ namespace Imagine.Interface.Media
             if (audioRecord != null && _recordings.ContainsKey(audioRecord))
             {
                 loader = new RecordingLoader(_recordings[audioRecord]);
+            }
+            else if (audioRecord != null && TryGetLoader(audioRecord, out loader))
+            {
             }
             else if (record is AssetBundleRecord)
             {
@@ -50,7 +55,7 @@ namespace Imagine.Interface.Media
                 loader = new AnimationDownloader(_dependencies, (AnimationRecord)record);
             }
             var downloader = loader as MediaDownloader;
-            if (downloader != null)
+            if (downloader != null && (audioRecord == null || Remember(audioRecord, downloader)))
             {
                 downloader.LoadCompleted += (sender, e) => { _bytesDownloaded += record.FileSize; };
             }
@@ -59,6 +64,30 @@ namespace Imagine.Interface.Media
                 loader.Load();
 
             return loader;
+        }
+
+        private bool TryGetLoader(AudioRecord record, out IMediaElementLoader loader)
+        {
+            lock (_loaders)
+            {
+                return _loaders.TryGetValue(record, out loader);
+            }
+        }
+
+        /// <summary>
+        /// Keeps a new loader for its record; false when the record already has it.
+        /// </summary>
+        private bool Remember(AudioRecord record, IMediaElementLoader loader)
+        {
+            lock (_loaders)
+            {
+                if (_loaders.ContainsKey(record))
+                {
+                    return false;
+                }
+                _loaders[record] = loader;
+                return true;
+            }
         }
 
         /// <summary>

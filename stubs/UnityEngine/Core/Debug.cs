@@ -56,6 +56,7 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine(stackTrace);
             }
+            Input.NoteLog(text);
             Application.RaiseLog(text, trace, type);
         }
     }

@@ -2,7 +2,8 @@
 // input is fed by the program (Player.Click, Player.TapKey ...) or typed on standard input, one
 // command a line (coordinates are screen pixels as mousePosition gives them, origin bottom-left):
 //   click X Y | down X Y | up X Y | move X Y | touch X Y | key NAME | keydown NAME | keyup NAME |
-//   type TEXT | wait FRAMES | quit
+//   type TEXT | wait FRAMES | await TEXT (until a log line holding TEXT, after the last one awaited) |
+//   quit
 // Queued events are applied at the start of a frame; a press and its release fall in different
 // frames, so GetMouseButtonDown/GetKeyDown each see their frame.
 using System;
@@ -27,6 +28,7 @@ namespace UnityEngine
             TouchBegin,
             TouchEnd,
             EndFrame,
+            Await,
             Quit
         }
 
@@ -49,6 +51,8 @@ namespace UnityEngine
         private static Vector3 s_lastMousePosition;
         private static string s_inputString = string.Empty;
         private static Thread s_reader;
+        private static readonly List<string> s_logSince = new List<string>();
+        private static string s_awaiting;
 
         // ---- mouse ----
 
@@ -484,6 +488,9 @@ namespace UnityEngine
                     if (!int.TryParse(rest.Trim(), out frames)) { return false; }
                     FeedEndFrame(frames);
                     return true;
+                case "await":
+                    Enqueue(EventKind.Await, text: rest.Trim());
+                    return true;
                 case "quit":
                     Enqueue(EventKind.Quit);
                     return true;
@@ -507,7 +514,40 @@ namespace UnityEngine
         /// <summary>True once standard input has ended and every event read from it has been applied.</summary>
         internal static bool StandardInputUsedUp
         {
-            get { return s_reader != null && !s_reader.IsAlive && s_queue.IsEmpty; }
+            get { return s_reader != null && !s_reader.IsAlive && s_queue.IsEmpty && s_awaiting == null; }
+        }
+
+        /// <summary>Keeps the log lines standard input may await (see Debug).</summary>
+        internal static void NoteLog(string text)
+        {
+            if (s_reader == null)
+            {
+                return;
+            }
+            lock (s_logSince)
+            {
+                s_logSince.Add(text);
+            }
+        }
+
+        /// <summary>True while the awaited text has not been logged; once it has, the lines up to it are spent.</summary>
+        private static bool Awaiting()
+        {
+            if (s_awaiting == null)
+            {
+                return false;
+            }
+            lock (s_logSince)
+            {
+                int found = s_logSince.FindIndex(line => line.Contains(s_awaiting));
+                if (found < 0)
+                {
+                    return true;
+                }
+                s_logSince.RemoveRange(0, found + 1);
+            }
+            s_awaiting = null;
+            return false;
         }
 
         internal static void StartReadingStandardInput()
@@ -554,11 +594,16 @@ namespace UnityEngine
             }
 
             InputEvent e;
-            while (s_queue.TryDequeue(out e))
+            while (!Awaiting() && s_queue.TryDequeue(out e))
             {
                 if (e.Kind == EventKind.EndFrame)
                 {
                     break;
+                }
+                if (e.Kind == EventKind.Await)
+                {
+                    s_awaiting = e.Text;
+                    continue;
                 }
                 Apply(e);
             }

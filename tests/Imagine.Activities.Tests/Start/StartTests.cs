@@ -38,7 +38,7 @@ namespace Imagine.Activities.Tests.Start
         }
 
         [Fact]
-        public void LaunchUrlStartsMatchItUpAndTheExampleInputPlaysItToItsEndState()
+        public void LaunchUrlStartsMatchItUpAndTheExampleInputPlaysItToItsEndAndScore()
         {
             var root = Root();
             using (var server = Run(root, "stubs/MediaServer", "--port 8080 --root Media"))
@@ -63,7 +63,6 @@ namespace Imagine.Activities.Tests.Start
                     }
 
                     var lines = new List<string>();
-                    var reachedGame = new ManualResetEventSlim();
                     using (var program = Run(root, "Start", "\"?engineaddress=127.0.0.1&activity=MatchItUp&dataset=1\""))
                     {
                         // The client's log is the engine's debug output, on standard error.
@@ -77,23 +76,29 @@ namespace Imagine.Activities.Tests.Start
                             {
                                 lines.Add(e.Data);
                             }
-                            if (e.Data.Contains("Going to interaction 7.5"))
-                            {
-                                reachedGame.Set();
-                            }
                         };
                         program.OutputDataReceived += read;
                         program.ErrorDataReceived += read;
                         program.BeginOutputReadLine();
-                        // The example input: the balloons clicked in turn until every example is answered.
+                        // The example input: each word's balloon once, every example answered with the
+                        // red balloon, then Let's Go at the end and again on the reward screen.
                         program.StandardInput.Write(File.ReadAllText(Path.Combine(root, "Start", "example-input.txt")));
                         program.StandardInput.Close();
                         program.BeginErrorReadLine();
-                        var reached = reachedGame.Wait(TimeSpan.FromSeconds(300));
-                        program.Kill(true);
+                        // The program stops by itself once the activity has ended.
+                        var exited = program.WaitForExit(300000);
+                        if (!exited)
+                        {
+                            program.Kill(true);
+                        }
+                        program.WaitForExit();
 
-                        var log = string.Join("\n", lines);
-                        Assert.True(reached, log);
+                        string log;
+                        lock (lines)
+                        {
+                            log = string.Join("\n", lines);
+                        }
+                        Assert.True(exited, log);
                         Assert.Contains("Launching activity 'MatchItUp' dataset '1'", log);
                         Assert.Contains("Finished getting Media Set: MatchItUp-1", log);
                         // The balloons take the presses, and the game runs through its examples
@@ -107,6 +112,11 @@ namespace Imagine.Activities.Tests.Start
                         Assert.True(log.IndexOf("Going to interaction 4.0") < log.IndexOf("Going to interaction 5.0"));
                         Assert.True(log.IndexOf("Going to interaction 5.0") < log.IndexOf("Going to interaction 7.0"));
                         Assert.Contains("Playing audio letsgo", log);
+                        // Let's Go opens the reward screen; its Let's Go ends the activity with the
+                        // red balloon's word mastered (all its examples right) and the blue one's not.
+                        Assert.True(log.IndexOf("Pressed: ButtonSprite_NavBar_LetsGo") < log.IndexOf("Going to interaction -9999.0"));
+                        Assert.Contains("Score: Vocab_predict mastered", log);
+                        Assert.Contains("Score: Vocab_observe not mastered", log);
                     }
                 }
                 finally

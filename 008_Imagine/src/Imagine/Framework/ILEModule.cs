@@ -4,8 +4,8 @@ using Imagine.Activities.Framework;
 using Imagine.Activities.Media;
 using Imagine.Automation;
 using Imagine.Interface;
+using Imagine.Activities.Sprites;
 using Imagine.Interface.UI;
-using Assets.Plugins.Uniject.Implementation;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
@@ -79,8 +79,10 @@ namespace Imagine.Framework
             Container.Bind<InputManager>().ToSingle();
             Container.Bind<IPauseScreen>().ToSingle<PauseScreen>();
             Container.Bind<PauseScreen>().ToSingle();
-            Container.Bind<INavBar>().ToSingle<NavBar>();
-            Container.Bind<NavBar>().ToSingle();
+            // The learner's bar: the standard buttons, wired to its press events.
+            Container.Bind<NavBar>().ToSingleMethod(context => new NavBar(context.Container.Resolve<GraphicFactory>(),
+                context.Container.Resolve<ButtonFactory>(), context.Container.Resolve<GlobalMediaContainer>()));
+            Container.Bind<INavBar>().ToMethod(context => context.Container.Resolve<NavBar>());
             Container.Bind<IUtilBar>().ToSingle<UtilBar>();
             Container.Bind<UtilBar>().ToSingle();
             Container.Bind<IFactory>().ToSingle<Factory>();
