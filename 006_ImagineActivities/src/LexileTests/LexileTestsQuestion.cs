@@ -54,7 +54,7 @@ namespace Imagine.Activities.LexileTests
         /// <summary>
         /// Font family of the question and the answers.
         /// </summary>
-        private const FontFamily FONT_FAMILY = FontFamily.ARIAL;
+        private const FontFamily FONT_FAMILY = FontFamily.Arial;
 
         /// <summary>
         /// Dictionary Definition string to use.

@@ -51,7 +51,7 @@ namespace Imagine.Activities.NewsbreakComprehension
 		private const float BONUS_BIT_CHANCE = 0.1f;
 
 		private const FontFamily DEFAULT_FONT = FontFamily.OpenSans;
-		private const FontFamily DEFAULT_FONT_BOLD = FontFamily.OpenSans_Semibold;
+		private const FontFamily DEFAULT_FONT_BOLD = FontFamily.OpenSansSemibold;
 
 		private const string SUPPORTED_KEY = "Supported";
 		private const string MULTIPLE_CORRECT = "multiple correct";
@@ -503,7 +503,7 @@ namespace Imagine.Activities.NewsbreakComprehension
 		{
 			_titleText = InitializeText(_articleTitle);
 			_titleText.FontSize = TITLE_FONT_SIZE;
-			_titleText.FontFamily = FontFamily.OpenSans_Semibold;
+			_titleText.FontFamily = FontFamily.OpenSansSemibold;
 			_titleText.Width = ARTICLE_BODY_WIDTH;
 
 			_byLineText = InitializeText(_byLine);

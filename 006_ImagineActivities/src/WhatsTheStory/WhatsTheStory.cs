@@ -1626,7 +1626,7 @@ namespace Imagine.Activities.WhatsTheStory {
 
                 IText definitionBox = InitializeText("");
                 definitionBox.SetHighlightColor(GLOSSARY_TEXT_HIGHLIGHT_COLOR);
-                definitionBox.FontFamily = FontFamily.TIMES;
+                definitionBox.FontFamily = FontFamily.Times;
                 definitionBox.FontSize = 18;
                 definitionBox.ZIndex = TEXT_AND_GRAPHICS_ZINDEX;
                 definitionBox.Width = 334;
@@ -1684,7 +1684,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 string currentLeftWord = _data.GetPageLeftSideText(i + 1);
                 var leftPageText = InitializeText("");
                 leftPageText.SetHighlightColor(PAGE_TEXT_HIGHLIGHT_COLOR);
-                leftPageText.FontFamily = FontFamily.TIMES;
+                leftPageText.FontFamily = FontFamily.Times;
                 leftPageText.FontSize = 18;
                 leftPageText.Location = _data.GetPageLeftSideTextLocation(i + 1);
                 leftPageText.ZIndex = TEXT_AND_GRAPHICS_ZINDEX;
@@ -1698,7 +1698,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 string currentRightWord = _data.GetPageRightSideText(i + 1);
                 var rightPageText = InitializeText("");
                 rightPageText.SetHighlightColor(PAGE_TEXT_HIGHLIGHT_COLOR);
-                rightPageText.FontFamily = FontFamily.TIMES;
+                rightPageText.FontFamily = FontFamily.Times;
                 rightPageText.FontSize = 18;
                 rightPageText.Location = _data.GetPageRightSideTextLocation(i + 1);
                 rightPageText.ZIndex = TEXT_AND_GRAPHICS_ZINDEX;
