@@ -23,6 +23,14 @@ namespace QuaviTix {
         }
 
         /// <summary>
+        /// Channels given as fractions from 0 to 1, scaled to 0 to 255 and rounded; for example
+        /// 0.5 gives 128 and 1.0 gives 255.
+        /// </summary>
+        public Color(double r, double g, double b, double a)
+            : this((int)Math.Round(r * 255), (int)Math.Round(g * 255), (int)Math.Round(b * 255), (int)Math.Round(a * 255)) {
+        }
+
+        /// <summary>
         /// Expects exactly "RRGGBB" or "RRGGBBAA" hex digits, with no leading '#'. Alpha is 255
         /// unless the length is 8, e.g. "FF8000" gives R 255, G 128, B 0, A 255.
         /// </summary>

@@ -40,6 +40,25 @@ namespace QuaviTix
             return new Point(X, Y + y);
         }
 
+        public Point SubtractY(double y)
+        {
+            return new Point(X, Y - y);
+        }
+
+        /// <summary>
+        /// The point read as a direction, scaled to length 1. The zero point has no direction and
+        /// stays the zero point.
+        /// </summary>
+        public Point Normalize()
+        {
+            var length = Math.Sqrt(X * X + Y * Y);
+            if (length == 0)
+            {
+                return Origin;
+            }
+            return new Point(X / length, Y / length);
+        }
+
         public Point Scale(double factor)
         {
             return new Point(X * factor, Y * factor);

@@ -69,11 +69,34 @@ namespace QuaviTix
         }
 
         /// <summary>
+        /// True when the whole of the other rect lies inside this one; edges count as inside.
+        /// </summary>
+        public bool Contains(Rect rect)
+        {
+            return rect.Left >= Left && rect.Right <= Right && rect.Top >= Top && rect.Bottom <= Bottom;
+        }
+
+        /// <summary>
         /// Rectangles that only touch along an edge do not intersect.
         /// </summary>
         public bool IntersectsWith(Rect rect)
         {
             return rect.Left < Right && Left < rect.Right && rect.Top < Bottom && Top < rect.Bottom;
+        }
+
+        public double Area { get { return Width * Height; } }
+
+        /// <summary>
+        /// The overlap of the two rects. Rects that do not overlap, or only touch along an edge,
+        /// give a rect of zero width or height (and so zero area).
+        /// </summary>
+        public Rect Intersection(Rect rect)
+        {
+            var left = Math.Max(Left, rect.Left);
+            var top = Math.Max(Top, rect.Top);
+            var right = Math.Min(Right, rect.Right);
+            var bottom = Math.Min(Bottom, rect.Bottom);
+            return new Rect(left, top, Math.Max(0, right - left), Math.Max(0, bottom - top));
         }
 
         /// <summary>

@@ -8,5 +8,6 @@ namespace QuaviTix
         Left,      
         Center,    
         Right,     
+        Justified,
     }
 }

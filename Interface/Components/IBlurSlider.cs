@@ -3,7 +3,7 @@ using Imagine.Interface.Sprites;
 
 namespace Imagine.Interface.Components
 {
-    public interface IBlurSlider
+    public interface IBlurSlider : IDownloadable
     {
         IGraphic Slider { get; set; }
         IGraphic SliderBackground { get; set; }

@@ -13,6 +13,8 @@ namespace Imagine.Interface.Components
         int LineSpacing { get; set; }
         Point Location { get; set; }
         Color TextBackgroundColor { get; set; }
+        Color HighlightColor { get; set; }
+        bool HighlightOnDrag { get; set; }
         bool Visible { get; set; }
         void ChangeParentTo(Interface.Sprites.ISprite parent);
         bool CheckAnswers(bool showFeedback  = true, bool disableCorrectText = true);

@@ -6,7 +6,7 @@ using QuaviTix;
 
 namespace Imagine.Interface.Components
 {
-    public interface IParagraphWithBoxes
+    public interface IParagraphWithBoxes : IVisibleComponent
     {
         event EventHandler<BoxPressedEventArgs> BoxPressed;
         Color BoxColor { get; set; }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Imagine.Business.Model;
+using TestSection = Imagine.Interface.WireEntities.TestSection;
 
 namespace Imagine.Interface.Framework
 {

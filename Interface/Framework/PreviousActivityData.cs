@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Imagine.Business.Model;
+using Imagine.Interface.WireEntities;
 
 namespace Imagine.Interface.Framework
 {

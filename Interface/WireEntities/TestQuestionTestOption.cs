@@ -1,4 +1,4 @@
-using Imagine.Business.Model;
+using System.Collections.Generic;
 
 namespace Imagine.Interface.WireEntities
 {
@@ -6,12 +6,14 @@ namespace Imagine.Interface.WireEntities
     /// One answer option of a placement-test question: its text, whether it is the right answer
     /// (Target), its id and its media.
     /// </summary>
-    public class TestQuestionTestOption : MediaOwner
+    public class TestQuestionTestOption
     {
         public string TestOptionId { get; set; }
 
         public string Text { get; set; }
 
         public bool Target { get; set; }
+
+        public List<TestMedia> MediaItems { get; set; }
     }
 }

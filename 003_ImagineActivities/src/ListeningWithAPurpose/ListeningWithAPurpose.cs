@@ -725,15 +725,15 @@ namespace Imagine.Activities.ListeningWithAPurpose
 					if (PlayQuestionAnswerAudio) { InitializeQuestionAnswerAudio(0); }
 					_answerTexts = new List<IText>();
 					_letterTexts = new List<IText>();
-					_questionText = InitializeText(_data.Questions[0].Question, underSprite: _pencil);
+					_questionText = InitializeText(_data.Questions[0].Question, parent: _pencil);
 					for (var i = 0; i < 4; i++)
 					{
-						var answerTextObject = InitializeText("", underSprite: _pencil);
+						var answerTextObject = InitializeText("", parent: _pencil);
 						answerTextObject.SetHighlightColor(HIGHLIGHT_COLOR);
 						_answerTexts.Add(answerTextObject);
 
 						// Letters A to D, one per answer slot.
-						var letterTextObject = InitializeText(string.Format("{0}.", (char)(65 + i)), underSprite: _pencil);
+						var letterTextObject = InitializeText(string.Format("{0}.", (char)(65 + i)), parent: _pencil);
 						letterTextObject.SetHighlightColor(HIGHLIGHT_COLOR);
 						_letterTexts.Add(letterTextObject);
 					}

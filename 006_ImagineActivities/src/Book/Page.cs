@@ -169,7 +169,7 @@ namespace Imagine.Activities.Book
                 }
             }
                 
-            foreach(var readablePageElement in _readablePageElements)
+            foreach(var readablePageElement in _readablePageElements.Cast<PageElement>())
             {
                 // Readable text sits above every visible element, so it stays on top.
                 readablePageElement.VisibleElement.ZIndex = BackgroundImage.ZIndex + 200;

@@ -277,7 +277,7 @@ namespace Imagine.Activities.Book
                 ScrollablePage s = (sender as ScrollablePage);
                 // Only a thumbnail opens. Pressing a page that is already large just unhighlights
                 // it.
-                if (s.PageSize == ScrollablePage.Size.SMALL)
+                if (s.PageSize == ScrollablePage.Size.THUMB)
                 {
                     s.Location = new Point(80, 60);
                     // The submit button stays disabled while a page is open, and any pending

@@ -176,9 +176,26 @@ namespace Imagine.Activities.Book
             public Point ClickPoint {get;set;}
         }
         private ClickArgs _lastClickArgs;
+        private bool _defaultMouseHandlersRemoved;
+
+        /// <summary>
+        /// Turns off the word-click handling of presses, so presses no longer raise the word click
+        /// events and instead reach the plain PageElement handling, which raises Pressed for the
+        /// whole element. Callers use this to give the element a press handler of their own.
+        /// </summary>
+        public void RemoveDefaultMouseHandlers()
+        {
+            _defaultMouseHandlersRemoved = true;
+        }
 
         protected override void PressBeganHandler(object sender, PressEventArgs args)
         {
+            if (_defaultMouseHandlersRemoved)
+            {
+                base.PressBeganHandler(sender, args);
+                return;
+            }
+
             var element = ((TextPageElement)sender).VisibleElement as IText;
 
             if (element == null)
@@ -200,6 +217,12 @@ namespace Imagine.Activities.Book
 
         protected override void PressEndedHandler (object sender, PressEventArgs args)
         {
+            if (_defaultMouseHandlersRemoved)
+            {
+                base.PressEndedHandler(sender, args);
+                return;
+            }
+
             // A release with no earlier press leaves the struct at its default, and TextBox is
             // null.
             if (_lastClickArgs.TextBox == null)
@@ -217,6 +240,12 @@ namespace Imagine.Activities.Book
 
         protected override void PressedHandler(object sender, PressEventArgs args)
         {
+            if (_defaultMouseHandlersRemoved)
+            {
+                base.PressedHandler(sender, args);
+                return;
+            }
+
             var element = ((TextPageElement)sender).VisibleElement as IText;
 
             if (element == null)

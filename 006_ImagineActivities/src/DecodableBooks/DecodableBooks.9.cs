@@ -59,7 +59,7 @@ namespace Imagine.Activities.DecodableBooks {
 						};
 	
 
-					_glossaryWords      = QuaviTix.GlossaryData.GetGlossaryWords(_bookNumber, false);
+					_glossaryWords      = GlossaryData.GetGlossaryWords(_bookNumber, false);
                     break;
                 case 1:
                     SetUpCornerCurl();

@@ -147,7 +147,7 @@ namespace Imagine.Activities.IntroductionToRhyme
                     // icon scale.
                     if (Student.L1 == Language.FRENCH) {
                         foreach (IGraphic icon in _sIcons) {
-                            icon.ResizeTo(.5, ResizeType.ByScale, EaseType.LINEAR_EASE, 0.0, true);
+                            icon.ResizeTo(.5, 0, EaseType.LINEAR_EASE, 0, true);
                         }
                     }
 

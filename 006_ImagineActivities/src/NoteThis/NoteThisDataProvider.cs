@@ -4,6 +4,7 @@ using System.Linq;
 using QuaviTix;
 using QuaviTix.DynamicDataPOCOs;
 using Imagine.Interface.Framework;
+using QuestionItemType = QuaviTix.DynamicDataPOCOs.QuestionItemType;
 
 namespace Imagine.Activities.NoteThis
 {

@@ -36,7 +36,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             IEnumerable<WaitEvent> initializeEvents = base.Initialize();
 
             // Single throws unless the question has exactly one graphic media item.
-            _questionIcon = Factory.GraphicFactory.Create(MediaSet, Data.MediaItems.GetGraphicNames().Single(), useOverrideDimensions: false);
+            _questionIcon = Factory.GraphicFactory.Create(MediaSet, Data.MediaItems.GetGraphicNames().Single(), readable: false);
             _questionIconFrame = Factory.GraphicFactory.Create(MediaSet, "image_icon_frame");
 
             QuestionDisposables.Add(_questionIcon);

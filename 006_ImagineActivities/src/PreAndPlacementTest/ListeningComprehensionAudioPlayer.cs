@@ -107,7 +107,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             // The background box surrounds all options, the question text and the button, with a
             // 15-point margin.
             var box = Factory.RectangleFactory.Create(Options
-                                                        .Concat<ISprite>(new[] { _questionText, _listenAgainButton })
+                                                        .Concat<ISprite>(new ISprite[] { _questionText, _listenAgainButton })
                                                         .BoundingRect(15)
                                                         );
             box.SetColor(BoxBackgoundColor);

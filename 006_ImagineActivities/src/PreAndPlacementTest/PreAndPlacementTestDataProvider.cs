@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Imagine.Data.Static;
 using Imagine.Interface.Framework;
 using Imagine.Interface.WireEntities;
 

@@ -32,7 +32,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
             // Single() throws unless the passage carries exactly one graphic.
             var graphicName = Data.TestPassage.MediaItems.GetGraphicNames().Single();
-            _questionIcon = Factory.GraphicFactory.Create(MediaSet, graphicName, animate: false);
+            _questionIcon = Factory.GraphicFactory.Create(MediaSet, graphicName, readable: false);
 
             QuestionDisposables.Add(_pictureFrame);
             QuestionDisposables.Add(_questionIcon);

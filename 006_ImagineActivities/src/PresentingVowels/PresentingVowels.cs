@@ -200,7 +200,7 @@ namespace Imagine.Activities.PresentingVowels
                     // The banner starts just above the top edge, one banner height up. It is
                     // centred horizontally: an 800-wide view and a 600-wide banner give x = 100.
                     // Interaction 1 slides it down to y = 0.
-                    _vowelBanner.Location = new Point(Root.ViewWidth/2 - _vowelBanner.Width/2, 0 - _vowelBanner.Height);
+                    _vowelBanner.Location = new Point(Constants.ScreenWidth/2 - _vowelBanner.Width/2, 0 - _vowelBanner.Height);
                     break;
 
                 case 1:
@@ -228,7 +228,7 @@ namespace Imagine.Activities.PresentingVowels
                     EvenlyDistributeLetters();
 
                     // The slide starts alongside the instruction audio, so they run together.
-                    _vowelBanner.MoveTo(new Point(Root.ViewWidth/2 - _vowelBanner.Width/2, 0), 1500, EaseType.Linear);
+                    _vowelBanner.MoveTo(new Point(Constants.ScreenWidth/2 - _vowelBanner.Width/2, 0), 1500, EaseType.Linear);
                     break;
 
                 case 2:
@@ -236,7 +236,7 @@ namespace Imagine.Activities.PresentingVowels
                     _vowelVideo.Resize(800, 600);
                     //set video location
 
-                    _vowelVideo.Location = new Point(Root.ViewWidth/2 - _vowelVideo.Width/2, Root.ViewHeight/2 - _vowelVideo.Height/2);
+                    _vowelVideo.Location = new Point(Constants.ScreenWidth/2 - _vowelVideo.Width/2, Constants.ScreenHeight/2 - _vowelVideo.Height/2);
                     //play the video and wait for it to finish
                     StateManager.WaitFor(_vowelVideo.Play());
                     break;
@@ -308,7 +308,7 @@ namespace Imagine.Activities.PresentingVowels
                     // Detach from the banner only after the screen position is saved. From here
                     // on, MoveTo targets are in screen coordinates.
                     _chosenLetterGraphic.ChangeParentTo(null);
-                    _chosenLetterGraphic.MoveTo(new Point(Root.ViewWidth/2 - _chosenLetterGraphic.Width/2, Root.ViewHeight/2 - _chosenLetterGraphic.Height/2), 900);
+                    _chosenLetterGraphic.MoveTo(new Point(Constants.ScreenWidth/2 - _chosenLetterGraphic.Width/2, Constants.ScreenHeight/2 - _chosenLetterGraphic.Height/2), 900);
                     break;
 
                 case 1:

@@ -665,8 +665,8 @@ namespace Imagine.Activities.VowelDrop
                 2,
                 DROP_INTERVAL,
                 _correctNames,
-                foregroundItemNames: _foregroundItemNames,
-                wrongForegroundMaxSameTogether: MAX_ITEMS_BETWEEN_CORRECTS));
+                foregroundActualNames: _foregroundItemNames,
+                maxItemsBetweenCorrects: MAX_ITEMS_BETWEEN_CORRECTS));
 
             // Runs on a 1 ms interval, and each tick moves every layer by _scrollingSpeed pixels.
             _bkgScrollTimer = InitializeActivityTimer(1, ScrollBackground);

@@ -1579,7 +1579,7 @@ namespace Imagine.Activities.WhatsTheStory {
         }
 
         private void InitializeBookContents() {
-            var graphics = new SimplePassageGraphics {FirstPageBkgd = _titlepage, TwoPageBkgd = _openBook, RightCornerCurl = _pageButton, RightCornerHighlight = _pageButton.HighlightSprite};
+            var graphics = new SimplePassageGraphics {FirstPageBkgd = _titlepage, TwoPageBkgd = _openBook, RightCornerCurl = _pageButton, RightCornerHighlight = (IGraphic)_pageButton.HighlightSprite};
 
             var pageAudios = new List<IAudio>();
             var pages = new List<PassagePage>();

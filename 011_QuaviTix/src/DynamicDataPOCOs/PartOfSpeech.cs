@@ -1,11 +1,13 @@
 namespace QuaviTix.DynamicDataPOCOs
 {
     /// <summary>
-    /// There is no None value: an unset field reads as Adjective.
+    /// None comes last so the numbers in the data keep Adjective 0 and Verb 1; an unset field
+    /// still reads as Adjective.
     /// </summary>
     public enum PartOfSpeech
     {
         Adjective,
-        Verb
+        Verb,
+        None
     }
 }

@@ -13,6 +13,8 @@ namespace QuaviTix.DynamicDataPOCOs
         Scaffolding,
         Unknown,
         SkillName,
-        DatasetName
+        DatasetName,
+        PromptWord,
+        Text
     }
 }

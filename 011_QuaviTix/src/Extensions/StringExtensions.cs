@@ -176,5 +176,126 @@ namespace QuaviTix.Extensions
             System.Uri url;
             return System.Uri.TryCreate(text, System.UriKind.Absolute, out url) ? url : null;
         }
+
+        /// <summary>
+        /// How many times value appears in the text, counted without overlaps and compared
+        /// ordinally; any text, not only whole words. For example "A\n\nB\n\nC" has "\n\n" twice.
+        /// </summary>
+        public static int NumberOfInstances(this string text, string value)
+        {
+            if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(value))
+                return 0;
+            var count = 0;
+            var index = text.IndexOf(value, System.StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                count++;
+                index = text.IndexOf(value, index + value.Length, System.StringComparison.Ordinal);
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The start index of every occurrence of c in the text, in order.
+        /// </summary>
+        public static System.Collections.Generic.List<int> GetAllIndicesOf(this string text, char c)
+        {
+            var indices = new System.Collections.Generic.List<int>();
+            if (string.IsNullOrEmpty(text))
+                return indices;
+            var index = text.IndexOf(c);
+            while (index >= 0)
+            {
+                indices.Add(index);
+                index = text.IndexOf(c, index + 1);
+            }
+            return indices;
+        }
+
+        /// <summary>
+        /// The start index of every occurrence of value in the text, in order, counted without
+        /// overlaps and compared ordinally; the position of an index in the list, plus one, is the
+        /// occurrence number of that match.
+        /// </summary>
+        public static System.Collections.Generic.List<int> GetAllIndicesOf(this string text, string value)
+        {
+            var indices = new System.Collections.Generic.List<int>();
+            if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(value))
+                return indices;
+            var index = text.IndexOf(value, System.StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                indices.Add(index);
+                index = text.IndexOf(value, index + value.Length, System.StringComparison.Ordinal);
+            }
+            return indices;
+        }
+
+        /// <summary>
+        /// The occurrence number (1-based, see WholeWordIndexOf) of the whole-word match of word
+        /// that starts at or before charIndex and is the last such match: the number to pass to
+        /// the text sprites' occurrence arguments for the word found at charIndex. 0 when no
+        /// whole-word match starts at or before charIndex.
+        /// </summary>
+        public static int WholeWordInstanceNum(this string text, string word, int charIndex)
+        {
+            var count = 0;
+            var index = text.WholeWordIndexOf(word, 0);
+            while (index >= 0 && index <= charIndex)
+            {
+                count++;
+                index = text.WholeWordIndexOf(word, index + 1);
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The text without the punctuation at its start and end, e.g. "\"Run!\"" gives "Run";
+        /// punctuation inside stays ("don't"). Underscores are kept, since a run of them marks a
+        /// blank in a sentence.
+        /// </summary>
+        public static string StripBeginningAndEndingPunctuation(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            var start = 0;
+            var end = text.Length;
+            while (start < end && char.IsPunctuation(text[start]) && text[start] != '_')
+                start++;
+            while (end > start && char.IsPunctuation(text[end - 1]) && text[end - 1] != '_')
+                end--;
+            return text.Substring(start, end - start);
+        }
+
+        /// <summary>
+        /// Turns the nth (1-based) whole-word occurrence of word in the text into its occurrence
+        /// number among all matches of word, whole or part of a longer word, both counted ignoring
+        /// case: in "the other the", the second whole "the" is the third match. This is the number
+        /// the text sprites' substring lookups (GetBoldedPhraseFromSubstring) take. -1 when there
+        /// are fewer than n whole-word occurrences.
+        /// </summary>
+        public static int GetPartialIndexFromWholeIndex(this string text, string word, int n)
+        {
+            if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(word))
+                return -1;
+            var lowerText = text.ToLowerInvariant();
+            var lowerWord = word.ToLowerInvariant();
+            var charIndex = lowerText.NthWholeIndexOf(lowerWord, n);
+            if (charIndex < 0)
+                return -1;
+            return lowerText.GetAllIndicesOf(lowerWord).Count(index => index <= charIndex);
+        }
+
+        /// <summary>
+        /// The text with curly quotes and apostrophes made straight: ‘, ’ and ‛
+        /// become ' and “ and ” become ".
+        /// </summary>
+        public static string ReplaceCurlyPunctuation(this string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            return text.Replace('\u2018', '\'').Replace('\u2019', '\'').Replace('\u201B', '\'')
+                .Replace('\u201C', '"').Replace('\u201D', '"');
+        }
     }
 }

@@ -36,6 +36,9 @@ namespace Uniject.ActivityFramework
           return UnityEngine.TextAlignment.Center;
         case TextAlignment.Right:
           return UnityEngine.TextAlignment.Right;
+        case TextAlignment.Justified:
+          // The engine's text mesh has no justified mode; justified lines start flush left.
+          return UnityEngine.TextAlignment.Left;
         default:
           // Values outside the three handled members throw rather than silently becoming
           // left-aligned.

@@ -586,7 +586,7 @@ namespace Imagine.Activities.Test_IntroToMainIdea {
         /// </summary>
         private void AccountForSpecialAudioFilesThatAreNotUsedYet() {
             //** Do not remove ** These audio files are not being used yet in the SetupSprite() section of the Even DSs, but are planned to be incorporated in the future.  These are out-of-scope for this round of updates.  These method calls account for the audio files so that the tests do not recognize the audio files as orphans.
-            InitializeGraphic("circleTopic", null, shouldReuse: false, shouldAllowReinitialize: true);
+            InitializeGraphic("circleTopic", null, readablePixels: false, waitForDownload: true);
         }
 
         /// <summary>

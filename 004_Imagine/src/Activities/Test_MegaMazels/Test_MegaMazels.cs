@@ -897,7 +897,7 @@ namespace Imagine.Activities.Test_MegaMazels
 
             for (int i = 0; i < tempList.Count; i++)
             {
-                InitializeGraphic(tempList[i], null, show: false);
+                InitializeGraphic(tempList[i], null, visible: false);
             }
         }
 

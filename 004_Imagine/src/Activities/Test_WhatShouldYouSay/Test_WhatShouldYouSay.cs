@@ -677,71 +677,71 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
             // are always loaded.
             if(DataSet != 1 && DataSet != 3 && DataSet != 5)
             {
-                InitializeGraphic("Set8ThumbnailFGN", cacheAsset: true);
+                InitializeGraphic("Set8ThumbnailFGN", waitForDownload: true);
                 // Each video is created with caching on and then disposed right away; only the
                 // cached asset is kept.
-                tempVideo = InitializeVideo("Set8Vid1FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set8Vid1FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set8Vid2FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set8Vid2FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set8Vid3FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set8Vid3FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
             }
             if(DataSet != 5)
             {
-                InitializeGraphic("Set6ThumbnailFGN", cacheAsset: true);
-                InitializeGraphic("Set7ThumbnailFGN", cacheAsset: true);
-                tempVideo = InitializeVideo("Set6Vid1FGN", cacheAsset: true);
+                InitializeGraphic("Set6ThumbnailFGN", waitForDownload: true);
+                InitializeGraphic("Set7ThumbnailFGN", waitForDownload: true);
+                tempVideo = InitializeVideo("Set6Vid1FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set6Vid2FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set6Vid2FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set6Vid3FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set6Vid3FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set7Vid1FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set7Vid1FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set7Vid2FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set7Vid2FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
-                tempVideo = InitializeVideo("Set7Vid3FGN", cacheAsset: true);
+                tempVideo = InitializeVideo("Set7Vid3FGN", waitForDownload: true);
                 ((IDisposable)tempVideo).Dispose();
             }
             InitializeAudio("Instruct6", AudioType.Instruction, AudioRequirement.Mandatory, true);
             InitializeAudio("Instruct8MoveOn", AudioType.Instruction, AudioRequirement.Mandatory, true);
 
-            InitializeGraphic("Set1ThumbnailFGN", cacheAsset: true);
-            InitializeGraphic("Set2ThumbnailFGN", cacheAsset: true);
-            InitializeGraphic("Set3ThumbnailFGN", cacheAsset: true);
-            InitializeGraphic("Set4ThumbnailFGN", cacheAsset: true);
-            InitializeGraphic("Set5ThumbnailFGN", cacheAsset: true);
+            InitializeGraphic("Set1ThumbnailFGN", waitForDownload: true);
+            InitializeGraphic("Set2ThumbnailFGN", waitForDownload: true);
+            InitializeGraphic("Set3ThumbnailFGN", waitForDownload: true);
+            InitializeGraphic("Set4ThumbnailFGN", waitForDownload: true);
+            InitializeGraphic("Set5ThumbnailFGN", waitForDownload: true);
 
-            tempVideo = InitializeVideo("Set1Vid1FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set1Vid1FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set1Vid2FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set1Vid2FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set1Vid3FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set1Vid3FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set2Vid1FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set2Vid1FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set2Vid2FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set2Vid2FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set2Vid3FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set2Vid3FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set3Vid1FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set3Vid1FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set3Vid2FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set3Vid2FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set3Vid3FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set3Vid3FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set4Vid1FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set4Vid1FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set4Vid2FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set4Vid2FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set4Vid3FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set4Vid3FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set5Vid1FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set5Vid1FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set5Vid2FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set5Vid2FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
-            tempVideo = InitializeVideo("Set5Vid3FGN", cacheAsset: true);
+            tempVideo = InitializeVideo("Set5Vid3FGN", waitForDownload: true);
             ((IDisposable)tempVideo).Dispose();
         }
     }

@@ -6,17 +6,17 @@ namespace Imagine.Mercury
     // for their UI graphic, not an animation swatch.
     public class AvatarCustomizationShirtToggle : AvatarCustomizationToggle
     {
-        private AvatarShirtPicker _shirtPicker;
+        private AvatarCustomizationPicker _shirtPicker;
 
         private Image _graphic;
 
         /// <summary>
-        /// The cast yields null if the picker is not an AvatarShirtPicker, and selecting a shirt
-        /// then throws.
+        /// The picker bound for shirts; selecting a shirt hands it the item's id, as the pants
+        /// toggle does.
         /// </summary>
         public override void InjectPicker(AvatarCustomizationPicker picker)
         {
-            _shirtPicker = picker as AvatarShirtPicker;
+            _shirtPicker = picker;
         }
 
         public override void Initialize(ItemData data)

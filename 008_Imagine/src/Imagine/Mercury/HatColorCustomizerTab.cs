@@ -4,7 +4,7 @@ using Zenject;
 namespace Imagine.Mercury {
 	public class HatColorCustomizerTab : uCustomizerTab {
 		[Inject] private IAvatarData _avatarData;
-		[Inject("Hair")] private IItemManager _hairItemManager;
+		[Inject] private IHairList _hairList;
 
 		public override void Start() {
 			_avatarData.HairSet += HairSet;
@@ -15,11 +15,11 @@ namespace Imagine.Mercury {
 		/// Shows the tab only when the chosen hair item's prefab is tagged "Hat". An item with no
 		/// prefab hides it too.
 		/// </summary>
-		private void HairSet(object sender, IDEventArgs e) {
-			var data = _hairItemManager.FetchData(e.ID);
+		private void HairSet(object sender, HairEventArgs e) {
+			var prefab = _hairList.FetchHair(e.Name);
 		  
 			// If item is not a hat
-		    if (data.Prefab == null || !data.Prefab.CompareTag("Hat"))
+		    if (prefab == null || !prefab.CompareTag("Hat"))
 		    {
 		        Disable();
             }

@@ -55,7 +55,7 @@ namespace Imagine.Mercury
 								MuseumRewardsAnalyticsEventAction.ItemPurchased.ToString(),
 								_itemManager.FetchData((int)_placeableType).Prefab.name, 0, true);
 				
-				_eventBus.OnPlaceableItemPurchased.RaiseEvent(null, new IDEventArgs((int)_placeableType));
+				_eventBus.OnPlaceableItemPurchased.RaiseEvent(null, new PlaceableItemPurchasedArgs(_itemManager.FetchData((int)_placeableType).Prefab.name, _price, _placeableType));
 				
 				_storeTreeNode.Deactivate();
 			}

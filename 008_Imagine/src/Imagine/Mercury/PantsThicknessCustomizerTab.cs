@@ -17,11 +17,11 @@ namespace Imagine.Mercury
             base.Start();
         }
 
-        private void PantsTypeSet(object sender, IDEventArgs e)
+        private void PantsTypeSet(object sender, PantsEventArgs e)
         {
             // Only Pants shows the thickness tab; any value outside the three cases leaves the tab
             // unchanged.
-            PantsType type = (PantsType)e.ID;
+            PantsType type = e.Type;
 
             switch (type)
             {

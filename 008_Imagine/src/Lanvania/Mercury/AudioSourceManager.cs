@@ -36,7 +36,7 @@ namespace Imagine.Mercury
             // Every source goes into the pause and duck list whatever its type. A later source of
             // the same type replaces the named field, but the earlier one stays in the list.
             _audioSources.Add(new AudioSourceInfo(audioSource, audioSource.time, false));
-            if (type == AudioSourceType.Dialog)
+            if (type == AudioSourceType.InfoDialog)
             {
                 _dialog = audioSource;
             } 

@@ -15,6 +15,22 @@ namespace QuaviTix.DynamicDataPOCOs.English
         public List<QuestionData> QuestionDatas { get; private set; }
 
         /// <summary>
+        /// The QuestionItemType numbers of a question's items in the dataset JSON, in the shared
+        /// question item numbering (0 question, 1 answer, 2 correct choice, 3 distractor choice,
+        /// 4 other items told apart by their Description): the question text, the complete
+        /// sentence, the correct answer, the distractors ("Distractor 1", "Distractor 2") and the
+        /// other items (book title, question number and type, story text).
+        /// </summary>
+        public enum ItemType
+        {
+            QuestionText = 0,
+            CompleteSentenceText = 1,
+            AnswerText = 2,
+            Distractors = 3,
+            Other = 4
+        }
+
+        /// <summary>
         /// One question row. Which page-number field applies depends on QuestionType.
         /// </summary>
         public class QuestionData

@@ -439,7 +439,7 @@ namespace Imagine.Activities.AConjugarIntroduccion
             _highlighterPoint.Visible = false;
             _highlighterPoint.SetColor(Colors.Black);
 
-            _doneButton = InitializeButtonSprite("AC_btn_check", parent: null, overChild: true);
+            _doneButton = InitializeButtonSprite("AC_btn_check", parent: null, waitForDownload: true);
             _doneButton.ButtonHighlight = InitializeGraphic("AC_btn_check_hi");
             _doneButton.ButtonDepressed = InitializeGraphic("AC_btn_check_depressed");
         }

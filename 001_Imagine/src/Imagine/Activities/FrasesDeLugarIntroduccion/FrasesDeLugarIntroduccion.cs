@@ -513,7 +513,7 @@ namespace Imagine.Activities.FrasesDeLugarIntroduccion
                         string[] prepositions = _data.CrayonPointsList[i].Preposition.Split(' ');
                         foreach (string word in prepositions)
                         {
-                            _prepositionalPhrases[i].BoldText(word, 1, apply: true, clearBold: true);
+                            _prepositionalPhrases[i].BoldText(word, 1, ignoreCase: true, wholeWordOnly: true);
                         }
                     }
 

@@ -555,7 +555,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
             {
 
                 case 0:
-                    NavBar.DisableButton(NavBarButton.DutchClose, appDisabled: true);
+                    NavBar.DisableButton(NavBarButton.DutchClose, update: true);
                     AudioManager.InterruptAllAudio();
                     _page.Disable();
                     _page.UserCanFlip = false;

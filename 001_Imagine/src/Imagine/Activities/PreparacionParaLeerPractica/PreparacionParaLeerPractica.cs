@@ -8,7 +8,6 @@ using Imagine.Interface.Factory;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
 using Imagine.Interface.Sprites;
-using ReviewState = Imagine.Activities.MegaMazels.MegaMazels.ReviewState;
 using StateAttribute = Imagine.Interface.Attributes.StateAttribute;
 
 namespace Imagine.Activities.PreparacionParaLeerPractica
@@ -314,7 +313,7 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
 
                     // The word is flashed and fully highlighted for the timer's 3 s;
                     // UnhighlightWord then clears both while the child is choosing.
-                    StateManager.GoToState(ActivityState.AdvanceWhenChoiceSelected);
+                    StateManager.GoToState(ChooseTheMazelState);
                     break;
                 default:
                     // Any later interaction repeats itself until the state machine moves on.
@@ -437,10 +436,10 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
             // sequence.
             switch (reviewState)
             {
-                case ReviewState.Jordan:
-                case ReviewState.Deejers:
-                case ReviewState.Ing:
-                case ReviewState.Big:
+                case ReviewState.MultipleQuestionsOneOrMoreIncorrect:
+                case ReviewState.SingleQuestionIncorrect:
+                case ReviewState.MultipleQuestionsOneIncorrect:
+                case ReviewState.MultipleQeustionsAllIncorrect:
                     break;
             }
 
@@ -457,10 +456,10 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
 
             switch (reviewState)
             {
-                case ReviewState.Mazel:
-                case ReviewState.Incorrect:
-                case ReviewState.Ing:
-                case ReviewState.Jordan:
+                case ReviewState.SingleQuestionCorrect:
+                case ReviewState.MutlipleQuestionsAllCorrect:
+                case ReviewState.MultipleQuestionsOneIncorrect:
+                case ReviewState.MultipleQuestionsOneOrMoreIncorrect:
                     audio = InitializeAudio("instruct13", DetermineAudioType(), AudioRequirement.Mandatory);
                     break;
             }
@@ -478,10 +477,10 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
 
             switch (reviewState)
             {
-                case ReviewState.Correct:
-                case ReviewState.Ing:
-                case ReviewState.Big:
-                case ReviewState.Jordan:
+                case ReviewState.SingleQuestionIncorrect:
+                case ReviewState.MultipleQuestionsOneIncorrect:
+                case ReviewState.MultipleQeustionsAllIncorrect:
+                case ReviewState.MultipleQuestionsOneOrMoreIncorrect:
                     audio = InitializeAudio("instruct10", DetermineAudioType(), AudioRequirement.Mandatory);
                     break;
             }

@@ -134,7 +134,7 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 			switch (StateManager.Interaction)
 			{
 				case 0:
-					_islandSceneGraphic = InitializeGraphic("splashScreen", null, negate: false, autoResize: true);
+					_islandSceneGraphic = InitializeGraphic("splashScreen", null, readablePixels: false, waitForDownload: true);
 					_islandSceneGraphic.Resize(ActivityWidth, ActivityHeight);
 
 					_vocrabIslandAudio = InitializeAudio("splashScreenAudio", AudioType.Sentence, AudioRequirement.Required);
@@ -174,8 +174,8 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 					_wordIndex = new Dictionary<string, int>();
 					
 					_openBottleVideo = InitializeVideo("OpenBottle");
-					_bottleGraphic = InitializeGraphic("BeachWithBottleNote", null, negate: false, autoResize: true);
-					_highlightBottleGraphic = InitializeGraphic("BottleGlow", null, negate: false, autoResize: true);
+					_bottleGraphic = InitializeGraphic("BeachWithBottleNote", null, readablePixels: false, waitForDownload: true);
+					_highlightBottleGraphic = InitializeGraphic("BottleGlow", null, readablePixels: false, waitForDownload: true);
 					_bottleRectangleSprite = InitializeRectangleSprite(new Rect(135, 70, 250, 400));
 					
 					_emptyIslandGraphic.Resize(ActivityWidth, ActivityHeight);
@@ -268,7 +268,7 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 					_highlightBottleGraphic.StopBlinking();
 					_highlightBottleGraphic.Visible = false;
 
-					_paperGraphic = InitializeGraphic("Paper", null, negate: false, autoResize: true);
+					_paperGraphic = InitializeGraphic("Paper", null, readablePixels: false, waitForDownload: true);
 					
 					_wordBoxRectangleSprite = InitializeRectangleSprite(new Rect(150, 75, 500, 50));
 					_definitionRectangleSprite = InitializeRectangleSprite(new Rect(160, 160, 500, 50));
@@ -925,7 +925,7 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 
 		private void InitializeObjects()
 		{
-			_emptyIslandGraphic = InitializeGraphic("EmptyBeach", null, negate: false, autoResize: true);
+			_emptyIslandGraphic = InitializeGraphic("EmptyBeach", null, readablePixels: false, waitForDownload: true);
             
             _waveAnimation = InitializeAnimation("Wave", null);
 
@@ -943,8 +943,8 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 			// screens.
 			_keyboardSprite.Location = new Point(50, 600);
 
-			_checkMarkButtonGraphic = InitializeGraphic("Check_button", null, negate: false, autoResize: true);
-			_checkMarkButtonHiGraphic = InitializeGraphic("Check_button_hi", null, negate: false, autoResize: true);
+			_checkMarkButtonGraphic = InitializeGraphic("Check_button", null, readablePixels: false, waitForDownload: true);
+			_checkMarkButtonHiGraphic = InitializeGraphic("Check_button_hi", null, readablePixels: false, waitForDownload: true);
 			_checkMarkButtonGraphic.HighlightSprite = _checkMarkButtonHiGraphic;
 			_checkMarkButtonGraphic.Resize(0.8, true);
 			_checkMarkButtonGraphic.Visible = false;

@@ -177,7 +177,7 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                         // moves on to End.
                         _clickCount = 0;
                     }
-                    _splashScreen = InitializeGraphic("MDC_splashscreen_intro", autoMap: true);
+                    _splashScreen = InitializeGraphic("MDC_splashscreen_intro", autoLoad: true);
                     InitIntroVideo();
 
                     break;
@@ -319,12 +319,12 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     _mapBoxAudioSequence = new AudioSequence(_mapBox1TitleAudio, _mapBox1ViewAudio);
 
                     // Icons & VOs
-                    _personajesIconSm = InitializeGraphic("Goldi_Personajes_Sm", autoMap: true);
+                    _personajesIconSm = InitializeGraphic("Goldi_Personajes_Sm", autoLoad: true);
                     _personajeVideo = InitializeVideo("Goldi_Personajes");
 
                     // Frame Highlights
-                    _personajesFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _personajeVideo, autoMap: true);
-                    _personajesFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _personajesIconSm, autoMap: true);
+                    _personajesFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _personajeVideo, autoLoad: true);
+                    _personajesFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _personajesIconSm, autoLoad: true);
                     break;
 
                 case 1:
@@ -429,11 +429,11 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
                     // Icons & VOs
                     _escenarioVideo = InitializeVideo("Goldi_Escenario");
-                    _escenarioIconSm = InitializeGraphic("Goldi_Escenario_Sm", autoMap: true);
+                    _escenarioIconSm = InitializeGraphic("Goldi_Escenario_Sm", autoLoad: true);
                     
                     // Frame Highlights
-                    _escenarioFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _escenarioVideo, autoMap: true);
-                    _escenarioFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _escenarioIconSm, autoMap: true);
+                    _escenarioFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _escenarioVideo, autoLoad: true);
+                    _escenarioFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _escenarioIconSm, autoLoad: true);
                     break;
 
                 case 1:
@@ -532,11 +532,11 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
                     // Icons & VOs
                     _problemaVideo = InitializeVideo("Goldi_Problema");
-                    _problemaIconSm = InitializeGraphic("Goldi_Problema_Sm", autoMap: true);
+                    _problemaIconSm = InitializeGraphic("Goldi_Problema_Sm", autoLoad: true);
                     
                     // Frame Highlights
-                    _problemaFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _problemaVideo, autoMap: true);
-                    _problemaFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _problemaIconSm, autoMap: true);
+                    _problemaFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _problemaVideo, autoLoad: true);
+                    _problemaFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _problemaIconSm, autoLoad: true);
                     break;
 
                 case 1:
@@ -638,25 +638,25 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
                     _mapBoxAudioSequence = new AudioSequence(_mapBox4TitleAudio, _mapBox4ViewAudio, _mapBox4Audio1);
 
                     // Icons & VOs
-                    _tramaIconBegSm = InitializeGraphic("Goldi_Trama1_Sm", autoMap: true);
-                    _tramaIconMidSm = InitializeGraphic("Goldi_Trama2_Sm", autoMap: true);
-                    _tramaIconEndSm = InitializeGraphic("Goldi_Trama3_Sm", autoMap: true);
-                    _tramaIconBegLg = InitializeGraphic("Goldi_Trama1_Lg", autoMap: true);
-                    _tramaIconMidLg = InitializeGraphic("Goldi_Trama2_Lg", autoMap: true);
-                    _tramaIconEndLg = InitializeGraphic("Goldi_Trama3_Lg", autoMap: true);
+                    _tramaIconBegSm = InitializeGraphic("Goldi_Trama1_Sm", autoLoad: true);
+                    _tramaIconMidSm = InitializeGraphic("Goldi_Trama2_Sm", autoLoad: true);
+                    _tramaIconEndSm = InitializeGraphic("Goldi_Trama3_Sm", autoLoad: true);
+                    _tramaIconBegLg = InitializeGraphic("Goldi_Trama1_Lg", autoLoad: true);
+                    _tramaIconMidLg = InitializeGraphic("Goldi_Trama2_Lg", autoLoad: true);
+                    _tramaIconEndLg = InitializeGraphic("Goldi_Trama3_Lg", autoLoad: true);
 
                     // Icon Highlights
-                    _tramaBegFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconBegLg, autoMap: true);
-                    _tramaMidFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconMidLg, autoMap: true);
-                    _tramaEndFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconEndLg, autoMap: true);
-                    _tramaBegFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconBegSm, autoMap: true);
-                    _tramaMidFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconMidSm, autoMap: true);
-                    _tramaEndFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconEndSm, autoMap: true);
+                    _tramaBegFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconBegLg, autoLoad: true);
+                    _tramaMidFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconMidLg, autoLoad: true);
+                    _tramaEndFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama", _tramaIconEndLg, autoLoad: true);
+                    _tramaBegFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconBegSm, autoLoad: true);
+                    _tramaMidFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconMidSm, autoLoad: true);
+                    _tramaEndFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _tramaIconEndSm, autoLoad: true);
                     // The highlight frames are not attached to an icon. They are placed absolutely
                     // in case 1 and toggled through the audio-start handler.
-                    _tramaBegFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoMap: true);
-                    _tramaMidFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoMap: true);
-                    _tramaEndFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoMap: true);
+                    _tramaBegFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoLoad: true);
+                    _tramaMidFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoLoad: true);
+                    _tramaEndFrameHi = InitializeGraphic("MDC_Icon_Zoom_Frame_Trama_hi", autoLoad: true);
                     break;
 
                 case 1:
@@ -862,11 +862,11 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
                     // Icons & VOs
                     _solucionVideo = InitializeVideo("Goldi_Solucion");
-                    _solucionIconSm = InitializeGraphic("Goldi_Solucion_Sm", autoMap: true); 
+                    _solucionIconSm = InitializeGraphic("Goldi_Solucion_Sm", autoLoad: true); 
                     
                     // Frame Highlights
-                    _solucionFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _solucionVideo, autoMap: true);
-                    _solucionFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _solucionIconSm, autoMap: true);
+                    _solucionFrameLg = InitializeGraphic("MDC_Icon_Zoom_Frame", _solucionVideo, autoLoad: true);
+                    _solucionFrameSm = InitializeGraphic("MDC_Icon_Sm_Frame", _solucionIconSm, autoLoad: true);
                     break;
 
                 case 1:
@@ -1002,9 +1002,9 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
         private void InitIntroGraphics() 
         {
-            _arrows = InitializeGraphic("MDC_arrows", autoMap: true);
-            _background = InitializeGraphic("MDC_background", autoMap: true);
-            _grayBackground = InitializeGraphic("GreyBackground", autoMap: true);
+            _arrows = InitializeGraphic("MDC_arrows", autoLoad: true);
+            _background = InitializeGraphic("MDC_background", autoLoad: true);
+            _grayBackground = InitializeGraphic("GreyBackground", autoLoad: true);
         }
 
         private void SetupIntroGraphics() 
@@ -1027,17 +1027,17 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
         private void InitMapBoxGraphics()
         {
-            _mapBox1 = InitializeGraphic("MDC_personajes_box", autoMap: true);
-            _mapBox2 = InitializeGraphic("MDC_escenario_box", autoMap: true);
-            _mapBox3 = InitializeGraphic("MDC_problema_box", autoMap: true);
-            _mapBox4 = InitializeGraphic("MDC_trama_box", autoMap: true);
-            _mapBox5 = InitializeGraphic("MDC_solucion_box", autoMap: true);
+            _mapBox1 = InitializeGraphic("MDC_personajes_box", autoLoad: true);
+            _mapBox2 = InitializeGraphic("MDC_escenario_box", autoLoad: true);
+            _mapBox3 = InitializeGraphic("MDC_problema_box", autoLoad: true);
+            _mapBox4 = InitializeGraphic("MDC_trama_box", autoLoad: true);
+            _mapBox5 = InitializeGraphic("MDC_solucion_box", autoLoad: true);
 
-            _mapBox1.HighlightSprite = InitializeGraphic("MDC_personajes_box_hi", autoMap: true);
-            _mapBox2.HighlightSprite = InitializeGraphic("MDC_escenario_box_hi", autoMap: true);
-            _mapBox3.HighlightSprite = InitializeGraphic("MDC_problema_box_hi", autoMap: true);
-            _mapBox4.HighlightSprite = InitializeGraphic("MDC_trama_box_hi", autoMap: true);
-            _mapBox5.HighlightSprite = InitializeGraphic("MDC_solucion_box_hi", autoMap: true);
+            _mapBox1.HighlightSprite = InitializeGraphic("MDC_personajes_box_hi", autoLoad: true);
+            _mapBox2.HighlightSprite = InitializeGraphic("MDC_escenario_box_hi", autoLoad: true);
+            _mapBox3.HighlightSprite = InitializeGraphic("MDC_problema_box_hi", autoLoad: true);
+            _mapBox4.HighlightSprite = InitializeGraphic("MDC_trama_box_hi", autoLoad: true);
+            _mapBox5.HighlightSprite = InitializeGraphic("MDC_solucion_box_hi", autoLoad: true);
 
             // All five boxes share one location (0,-2). Each image seems to carry its own position
             // within the full-frame graphic.
@@ -1059,17 +1059,17 @@ namespace Imagine.Activities.MapaDelCuentoIntroduccion
 
         private void InitZoomingGraphics()
         {
-            _mapBox1Zoom = InitializeGraphic("MDC_personajes_box_zoom", autoMap: true);
-            _mapBox2Zoom = InitializeGraphic("MDC_escenario_box_zoom", autoMap: true);
-            _mapBox3Zoom = InitializeGraphic("MDC_problema_box_zoom", autoMap: true);
-            _mapBox4Zoom = InitializeGraphic("MDC_trama_box_zoom", autoMap: true);
-            _mapBox5Zoom = InitializeGraphic("MDC_solucion_box_zoom", autoMap: true);
+            _mapBox1Zoom = InitializeGraphic("MDC_personajes_box_zoom", autoLoad: true);
+            _mapBox2Zoom = InitializeGraphic("MDC_escenario_box_zoom", autoLoad: true);
+            _mapBox3Zoom = InitializeGraphic("MDC_problema_box_zoom", autoLoad: true);
+            _mapBox4Zoom = InitializeGraphic("MDC_trama_box_zoom", autoLoad: true);
+            _mapBox5Zoom = InitializeGraphic("MDC_solucion_box_zoom", autoLoad: true);
 
-            _mapBox1Zoom.HighlightSprite = InitializeGraphic("MDC_personajes_box_zoom_hi", autoMap: true);
-            _mapBox2Zoom.HighlightSprite = InitializeGraphic("MDC_escenario_box_zoom_hi", autoMap: true);
-            _mapBox3Zoom.HighlightSprite = InitializeGraphic("MDC_problema_box_zoom_hi", autoMap: true);
-            _mapBox4Zoom.HighlightSprite = InitializeGraphic("MDC_trama_box_zoom_hi", autoMap: true);
-            _mapBox5Zoom.HighlightSprite = InitializeGraphic("MDC_solucion_box_zoom_hi", autoMap: true);
+            _mapBox1Zoom.HighlightSprite = InitializeGraphic("MDC_personajes_box_zoom_hi", autoLoad: true);
+            _mapBox2Zoom.HighlightSprite = InitializeGraphic("MDC_escenario_box_zoom_hi", autoLoad: true);
+            _mapBox3Zoom.HighlightSprite = InitializeGraphic("MDC_problema_box_zoom_hi", autoLoad: true);
+            _mapBox4Zoom.HighlightSprite = InitializeGraphic("MDC_trama_box_zoom_hi", autoLoad: true);
+            _mapBox5Zoom.HighlightSprite = InitializeGraphic("MDC_solucion_box_zoom_hi", autoLoad: true);
 
             _mapBox1Zoom.ZIndex = Layer3;
             _mapBox2Zoom.ZIndex = Layer3;

@@ -52,7 +52,7 @@ namespace Imagine.Activities.SilabasYAplausos
 					StateManager.GoToInteraction(Play);
 					break;
 				case Play:
-					_vid = InitializeVideo();
+					_vid = InitializeVideo("video");
 					break;
 				case 11:
 					_vid.Location = Point.Origin;

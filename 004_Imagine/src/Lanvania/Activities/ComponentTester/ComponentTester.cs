@@ -663,7 +663,7 @@ namespace Imagine.Activities.ComponentTester
 						new StringOrderPair("How", 2),
 						new StringOrderPair("There", 1),
 						new StringOrderPair("Are", 3)
-					}, new Point(50, 50), width: 150, spacing: 24, font: FontFamily.Marker);
+					}, new Point(50, 50), width: 150, fontSize: 24, fontFamily: FontFamily.Marker);
 					break;
 				case 1:
 					StateManager.WaitFor(_dragToOrder.Download());
@@ -1234,7 +1234,7 @@ namespace Imagine.Activities.ComponentTester
 			switch (StateManager.Interaction) {
 				case 0:
 					// The state constant 16 is cast to BookOperations.
-					_book = _bookFactory.Create(2026, (BookOperations)BookComponentState, PageVisibilityOptions.Book, BookSegment.Default);
+					_book = _bookFactory.Create(2026, (BookOperations)BookComponentState, PageVisibilityOptions.Book, BookSegment.Full);
 					StateManager.WaitFor(_book.CreateBook());
 					EnableUserInput(15000);
 					ShowLetsGo();

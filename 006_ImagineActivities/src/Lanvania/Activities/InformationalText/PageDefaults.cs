@@ -8,6 +8,12 @@ namespace Imagine.Activities.InformationalText
 		public const double DEFAULT_PAGE_HEIGHT = 547;
 
 		/// <summary>
+		/// Width taken off a page's width for its text: the index page sets its text 20 pixels in
+		/// from the left, so this leaves the same 20 pixels free on the right.
+		/// </summary>
+		public const double PAGE_TEXT_MARGIN = 40;
+
+		/// <summary>
 		/// Top-left corners of the left and right pages: 35 + 355 = 390, so there is a 20-pixel
 		/// gutter before 410.
 		/// </summary>

@@ -1459,7 +1459,7 @@ namespace Imagine.Activities.MyKindOfArt
                 for (int u = 0; u < currentStoryPages[page_].BoldWords.Count; u++)
                 {
                     string item = currentStoryPages[page_].BoldWords[u];
-                    if (test.BoldText(item, TextBackgroundHighlightType.gloss))
+                    if (test.BoldText(item, 1))
                     {
                         boldList.Add(item + ":" + u);
                     }

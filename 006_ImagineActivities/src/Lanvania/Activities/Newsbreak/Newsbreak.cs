@@ -433,7 +433,7 @@ namespace Imagine.Activities.Newsbreak
                         _searchBarButton.Resize(SEARCH_SCALE, true);
 
                         WaitFor(_introLogo.MoveTo(new Point((ACTIVITY_WIDTH - _introLogo.Width) / 2, _introLogo.Y),
-                            TITLE_FLY_TIME, EaseType.EaseInCubic, 0.0f));
+                            TITLE_FLY_TIME, EaseType.EaseInCubic, 0));
                     }
                     break;
                 case 2:

@@ -840,7 +840,7 @@ namespace Imagine.Activities.WordWarehouse
 						else
 						{
 							_checkmark.Disable();
-							_checkmark.FirePressed();
+							_checkmark.FirePressed(_checkmark, new PressEventArgs { Point = new Point(_checkmark.ScreenX, _checkmark.ScreenY) });
 						}
 					});
 				}
@@ -986,10 +986,10 @@ namespace Imagine.Activities.WordWarehouse
 
 		private void GrayIncorrectDefinitions()
 		{
-			_answerButtons[1].Gray(true);
-			_answerButtons[2].Gray(true);
-			_possibleDefinitions[1].Gray(true);
-			_possibleDefinitions[2].Gray(true);
+			_answerButtons[1].Gray();
+			_answerButtons[2].Gray();
+			_possibleDefinitions[1].Gray();
+			_possibleDefinitions[2].Gray();
 		}
 
 		private void ShowCheckmarkOn()

@@ -13,7 +13,7 @@ namespace Imagine.Mercury.JungleHabitat
     /// An item that exists as a fresh prefab instance while dragged, and as its indicator's static
     /// object once settled.
     /// </summary>
-    public class HabitatPlaceableItem : IDisposable, IMonoBehaviourHookReceiver, IPauseable
+    public class HabitatPlaceableItem : IDisposable, IMonoBehaviourHookReceiver, IPauseable, ISellable
     {
         /// <summary>
         /// Each frame halves the remaining gap, e.g. a gap of 1 falls below the 0.05 tolerance
@@ -98,6 +98,19 @@ namespace Imagine.Mercury.JungleHabitat
         /// True whenever the item is not being placed, including straight after construction.
         /// </summary>
         public bool Placed { get { return !_thisBeingPlaced; } }
+
+        /// <summary>
+        /// The store price of this item's type, looked up by type name like the sellback value.
+        /// </summary>
+        public int Price { get { return _storeInfo.NameToPrice(_placeableType.ToString()); } }
+
+        /// <summary>
+        /// Sells the item the same way a sell request does; only an item being placed is sold.
+        /// </summary>
+        public void Sold()
+        {
+            SellItem(null, new EventArgs());
+        }
 
 
         /// <summary>

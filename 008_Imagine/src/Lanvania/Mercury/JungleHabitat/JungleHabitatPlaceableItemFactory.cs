@@ -31,6 +31,7 @@ namespace Imagine.Mercury.JungleHabitat
         private readonly IStorePrefabFactory _prefabFactory;
         private readonly IPauseableManager _pauseableManager;
         private readonly IClimbableTreeManager _treeManager;
+        private readonly IStoreInfo _storeInfo;
         private readonly ISellbackManager _sellbackManager;
         private readonly IItemManager _itemManager;
         private readonly IRewardGameTimer _rewardGameTimer;
@@ -60,6 +61,7 @@ namespace Imagine.Mercury.JungleHabitat
             IStorePrefabFactory prefabFactory,
             IPauseableManager pauseableManager,
             IClimbableTreeManager treeManager,
+            IStoreInfo storeInfo,
             IAssetLoader assetLoader,
             ISellbackManager sellbackManager,
             [Inject(Id = "Store")] IItemManager itemManager,
@@ -88,18 +90,19 @@ namespace Imagine.Mercury.JungleHabitat
             _prefabFactory = prefabFactory;
             _pauseableManager = pauseableManager;
             _treeManager = treeManager;
+            _storeInfo = storeInfo;
             _customizerOpenAction = customizerOpenAction;
         }
 
-        public HabitatPlaceableItem Create(IPlaceableItemsManager placeableItemsManager, PlaceableType placeableType, Vector3 position, Quaternion rotation, Vector3 scale)
+        public HabitatPlaceableItem Create(IPlaceableItemsManager placeableItemsManager, string itemPrefabName, PlaceableType placeableType, Vector3 position, Quaternion rotation, Vector3 scale)
         {
             HabitatPlaceableItem item;
             // Any placeable type whose enum name contains "Tree" becomes a climbable tree, so a
             // new tree type only needs that word in its name to get climbing behaviour.
             if (placeableType.ToString().Contains("Tree"))
-                item = new HabitatClimableTree(_eventBus, _input, _utilities, _analytics, placeableItemsManager, _logger, _hookFactory, _prefabFactory, this, placeableType, position, rotation, scale, _treeManager, _sellbackManager, _itemManager, _customizerOpenAction, _rewardGameTimer);
+                item = new Imagine.Mercury.HabitatClimableTree(_eventBus, _analytics, placeableItemsManager, _storeInfo, _logger, _hookFactory, _prefabFactory, this, placeableType, position, rotation, scale, _treeManager);
             else
-                item = new HabitatPlaceableItem(_eventBus, _input, _utilities, _analytics, placeableItemsManager, _logger, _hookFactory, _prefabFactory, this, placeableType, position, rotation, scale, _sellbackManager, _itemManager, _customizerOpenAction, _rewardGameTimer);
+                item = new HabitatPlaceableItem(_eventBus, _analytics, placeableItemsManager, _storeInfo, _logger, _hookFactory, _prefabFactory, this, placeableType, position, rotation, scale);
 
             // Every created item is registered for pause, so pausing the scene also stops placed
             // items.
@@ -140,7 +143,6 @@ namespace Imagine.Mercury.JungleHabitat
             // required child paths of the prefab, looked up by name.
             Bananapult bananapult = new Bananapult(
                 _eventBus,
-                _input,
                 _analytics,
                 _assetLoader,
                 _launchableBananaFactory,

@@ -33,6 +33,14 @@ namespace Imagine.Mercury.JungleHabitat
             _sellbackConfirmMenu.YesPressed += Sell;
         }
 
+        public ISellable SelectedItem
+        {
+            get
+            {
+                return _selectedItem;
+            }
+        }
+
         public float SellbackRate
         {
             get

@@ -113,6 +113,15 @@ namespace Imagine.Mercury.JungleHabitat
         }
 
         /// <summary>
+        /// Goes through the Let's Go button, whose OnLetsGo runs TearDown before the activity
+        /// moves on.
+        /// </summary>
+        public void LetsGo()
+        {
+            _letsGoButton.ForceLetsGo();
+        }
+
+        /// <summary>
         /// Runs when Let's Go is pressed: disposes what the scene created, then the asset loader.
         /// </summary>
         private void TearDown()

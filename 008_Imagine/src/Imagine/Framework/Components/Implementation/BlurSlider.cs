@@ -147,6 +147,23 @@ namespace Imagine.Framework.Components.Implementation
             return waitEvents.ToArray();
         }
 
+        /// <summary>
+        /// Downloaded once the image, the slider, its bar and its background all are.
+        /// </summary>
+        public bool IsDownloaded
+        {
+            get { return _image.IsDownloaded && _slider.IsDownloaded && _sliderBar.IsDownloaded && _sliderBackground.IsDownloaded; }
+        }
+
+        /// <summary>
+        /// Starts the four downloads and gives one event that finishes when all are done.
+        /// </summary>
+        DownloadWaitEvent IDownloadable.Download()
+        {
+            Download();
+            return new DownloadWaitEvent(this);
+        }
+
         public void Enable() { _slider.Enable(); }
         public void Disable() { _slider.Disable(); }
 

@@ -298,6 +298,20 @@ namespace Imagine.Framework.Components.Implementation
 				}
 			}
         }
+        /// <summary>
+        /// The background a text takes while it is dragged, when HighlightOnDrag is set; on the
+        /// drop it goes back to TextBackgroundColor.
+        /// </summary>
+        public Color HighlightColor
+        {
+            get;
+            set;
+        }
+        public bool HighlightOnDrag
+        {
+            get;
+            set;
+        }
         public Color TextColor
         {
 			get { return _textColor; }
@@ -484,6 +498,10 @@ namespace Imagine.Framework.Components.Implementation
             _pressBegan.RaiseEvent(this, e);
             _initialDragLocation = draggableOrderedText.Location;
             _draggingText = draggableOrderedText;
+            if (HighlightOnDrag)
+            {
+                draggableOrderedText.SetBackgroudColor(HighlightColor);
+            }
             // Raised so the dragged text draws above the others; it is lowered again in
             // draggableOrderedText_MoveCompleted.
             draggableOrderedText.ZIndex++;
@@ -496,6 +514,11 @@ namespace Imagine.Framework.Components.Implementation
                 return;
 
             _pressEnded.RaiseEvent(this, e);
+
+            if (HighlightOnDrag)
+            {
+                droppedText.SetBackgroudColor(_backgroundColor);
+            }
             
             // Fixed texts are left out, so a drop can never claim a locked slot. With no collision
             // the text returns to its own slot.
