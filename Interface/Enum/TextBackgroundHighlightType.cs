@@ -1,9 +1,0 @@
-using System;
-
-namespace Imagine.Interface.Enum
-{
-    public enum TextBackgroundHighlightType
-    {
-        gloss,
-    }
-}
