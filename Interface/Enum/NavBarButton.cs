@@ -8,7 +8,6 @@ namespace Imagine.Interface.Enum
         Next,
         MoveOn,
         Replay,
-        Home,
         Done,
         PlayAgain,
         Forward,

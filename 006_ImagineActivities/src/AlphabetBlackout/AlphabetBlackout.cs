@@ -636,7 +636,7 @@ namespace Imagine.Activities.AlphabetBlackout
                     // _titleScreen is set in state 5 or 6, and both always lead here, so it is set
                     // before this runs.
                     _titleScreen.Location = new Point(0, 0);
-                    NavBar.EnableButton(NavBarButton.Home, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
                 case (int) NoConnectionCompleteAudio.SaveStateDataPlayAudio:
 
@@ -712,7 +712,7 @@ namespace Imagine.Activities.AlphabetBlackout
             switch (e.Audio.AudioName)
             {
                 case "instructLetsGo":
-                    NavBar.StartFlashing(NavBarButton.Home);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
             }
         }
@@ -722,7 +722,7 @@ namespace Imagine.Activities.AlphabetBlackout
             switch (e.Audio.AudioName)
             {
                 case "instructLetsGo":
-                    NavBar.StartFlashing(NavBarButton.Home);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
             }
         }

@@ -896,7 +896,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 					// to the end-of-round choices.
 					if(_mwbfPlayed)
 					{
-						NavBar.DisableButton(NavBarButton.Home);
+						NavBar.DisableButton(NavBarButton.LetsGo);
 						NavBar.DisableButton(NavBarButton.More);
 						NavBar.DisableButton(NavBarButton.SearchMenu);
 						StateManager.GoToState(6);
@@ -905,7 +905,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 					{
 						DisableUserInput(true);
 						_count = 0;
-						NavBar.DisableButton(NavBarButton.Home);
+						NavBar.DisableButton(NavBarButton.LetsGo);
 						NavBar.DisableButton(NavBarButton.More);
 						NavBar.DisableButton(NavBarButton.SearchMenu);
 						NavBar.LegacyHide(false);
@@ -1020,7 +1020,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 					}
 					break;
 				case 1://reset buttons
-					NavBar.EnableButton(NavBarButton.Home, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.EnableButton(NavBarButton.More, false);
 					NavBar.EnableButton(NavBarButton.SearchMenu, false);
 					NavBar.LegacyShow(false, false);
@@ -1046,7 +1046,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 				case 0://turn off more
 					NavBar.DisableButton(NavBarButton.SearchMenu);
 					NavBar.EnableButton(NavBarButton.More, false);
-					NavBar.EnableButton(NavBarButton.Home, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.LegacyShow(false, false);
 					break;
 				case 1:
@@ -1071,11 +1071,11 @@ namespace Imagine.Activities.AnimatedEverydayWords
 			}
 			else if(e.Audio == _instruct15)
 			{
-				NavBar.Unhighlight(NavBarButton.Home);
+				NavBar.Unhighlight(NavBarButton.LetsGo);
 			}
 			else if(e.Audio == _instruct14)
 			{
-				NavBar.Unhighlight(NavBarButton.Home);
+				NavBar.Unhighlight(NavBarButton.LetsGo);
 			}
 			else if(e.Audio == _instruct13)
 			{
@@ -1088,11 +1088,11 @@ namespace Imagine.Activities.AnimatedEverydayWords
 		{
 			if(e.Audio == _instruct15)
 			{
-				NavBar.Highlight(NavBarButton.Home);
+				NavBar.Highlight(NavBarButton.LetsGo);
 			}
 			else if(e.Audio == _instruct14)
 			{
-				NavBar.Highlight(NavBarButton.Home);
+				NavBar.Highlight(NavBarButton.LetsGo);
 			}
 			else if(e.Audio == _instruct13)
 			{
@@ -1180,7 +1180,7 @@ namespace Imagine.Activities.AnimatedEverydayWords
 		{
 			AudioManager.InterruptAudio();
 			NavBar.DisableButton(NavBarButton.SearchMenu);
-			NavBar.DisableButton(NavBarButton.Home);
+			NavBar.DisableButton(NavBarButton.LetsGo);
 			for(var i = 0; i < NUM_ICONS; i++)
 			{
 				_icons[i].Mask.Visible = true;

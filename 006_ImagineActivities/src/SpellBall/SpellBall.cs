@@ -853,7 +853,7 @@ namespace Imagine.Activities.SpellBall
             switch (StateManager.Interaction)
             {
                 case 0:
-                    NavBar.EnableButton(NavBarButton.Home, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     UserInput.Enable();
                     break;
@@ -1621,7 +1621,7 @@ namespace Imagine.Activities.SpellBall
             // audio plays.
             if (e.AudioRecord.Name == "SB_11")
             {
-                NavBar.Highlight(NavBarButton.Home);
+                NavBar.Highlight(NavBarButton.LetsGo);
             }
         }
 
@@ -1639,7 +1639,7 @@ namespace Imagine.Activities.SpellBall
 
             if (e.AudioRecord.Name == "SB_11")
             {
-                NavBar.Unhighlight(NavBarButton.Home);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
             }
         }
 

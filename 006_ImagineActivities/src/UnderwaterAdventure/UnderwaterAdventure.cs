@@ -507,7 +507,7 @@ namespace Imagine.Activities.UnderwaterAdventure
                         StateManager.WaitFor(AudioManager.PlayInstruction(_lg313, false));
                     }
 
-                    this.NavBar.EnableButton(NavBarButton.Home, false);
+                    this.NavBar.EnableButton(NavBarButton.LetsGo, false);
                     this.NavBar.LegacyShow(false);
                     UserInput.Enable();
 
@@ -534,8 +534,8 @@ namespace Imagine.Activities.UnderwaterAdventure
                 _lg37.Stopped += (s, e) => this.NavBar.Unhighlight(NavBarButton.PlayAgain);
 
                 _letsgo = InitializeAudio("letsgo", AudioType.Instruction);
-                _letsgo.Started += (s, e) => this.NavBar.Highlight(NavBarButton.Home);
-                _letsgo.Stopped += (s, e) => this.NavBar.Unhighlight(NavBarButton.Home);
+                _letsgo.Started += (s, e) => this.NavBar.Highlight(NavBarButton.LetsGo);
+                _letsgo.Stopped += (s, e) => this.NavBar.Unhighlight(NavBarButton.LetsGo);
 
                 _lg3_7B = InitializeAudio("LG3_7b", AudioType.Instruction, AudioRequirement.AudioSuperSet);
                 LetsGoAudioSequence = new AudioSequence(new[] { _lg37, _letsgo, _lg3_7B });
@@ -543,8 +543,8 @@ namespace Imagine.Activities.UnderwaterAdventure
             else
             {
                 _lg313 = InitializeAudio("LG3_13", AudioType.Instruction, AudioRequirement.Mandatory);
-                _lg313.Started += (s, e) => this.NavBar.Highlight(NavBarButton.Home);
-                _lg313.Stopped += (s, e) => this.NavBar.Unhighlight(NavBarButton.Home);
+                _lg313.Started += (s, e) => this.NavBar.Highlight(NavBarButton.LetsGo);
+                _lg313.Stopped += (s, e) => this.NavBar.Unhighlight(NavBarButton.LetsGo);
             }
         }
 
@@ -885,7 +885,7 @@ namespace Imagine.Activities.UnderwaterAdventure
             UserInput.Disable();
             TimeOutManager.Stop();
             this.NavBar.DisableButton(NavBarButton.PlayAgain, true);
-            this.NavBar.DisableButton(NavBarButton.Home, true);
+            this.NavBar.DisableButton(NavBarButton.LetsGo, true);
             this.NavBar.LegacyHide(false);
             this.AudioManager.InterruptAudioSequence();
             // The round state reset here covers only the treasure and _timesThrough.

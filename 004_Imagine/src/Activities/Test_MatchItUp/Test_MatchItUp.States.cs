@@ -20,7 +20,8 @@ namespace Imagine.Activities.Test_MatchItUp
         /// <summary>
         /// Start is the first interaction of a state. PracticeTypingStateComplete is the
         /// ShowExampleState interaction that enables the balloons (6), where the test finds the
-        /// balloon holding the word; EnterState is the EndState interaction after Start.
+        /// balloon holding the word; EnterState is the EndState interaction that repeats once Let's
+        /// Go is offered (6), where each call takes one step of the final check.
         /// </summary>
         public static class Interaction
         {
@@ -29,7 +30,7 @@ namespace Imagine.Activities.Test_MatchItUp
             public static class WritingState
             {
                 public const int PracticeTypingStateComplete = 6;
-                public const int EnterState = 1;
+                public const int EnterState = 6;
             }
         }
     }

@@ -2293,12 +2293,12 @@ namespace Imagine.Automation
 			if (activity.RewardManager.NeedToDisplayRewards && !_firstLetsGoDone)
 			{
 				if (!IsHTTPProcessing)
-					if (activity.NavBar.IsButtonEnabled(NavBarButton.Home))
+					if (activity.NavBar.IsButtonEnabled(NavBarButton.LetsGo))
 						if (!_firstLetsGoDone)
-							if (activity.NavBar.GetButtonSprite(NavBarButton.Home).ScreenLocation.X < 750 &&
+							if (activity.NavBar.GetButtonSprite(NavBarButton.LetsGo).ScreenLocation.X < 750 &&
 							    !Controller.IsMouseButtonPressed(0))
 							{
-								Controller.ClickOnSprite(activity.NavBar.GetButtonSprite(NavBarButton.Home));
+								Controller.ClickOnSprite(activity.NavBar.GetButtonSprite(NavBarButton.LetsGo));
 							}
 							else
 							{
@@ -2320,7 +2320,7 @@ namespace Imagine.Automation
 
 				if (!IsHTTPProcessing)
 				{
-					if (_firstLetsGoDone && activity.NavBar.IsButtonEnabled(NavBarButton.Home) && !activity.RewardManager.NeedToDisplayRewards)
+					if (_firstLetsGoDone && activity.NavBar.IsButtonEnabled(NavBarButton.LetsGo) && !activity.RewardManager.NeedToDisplayRewards)
 					{
 						LetsGo(activity);
 					}

@@ -118,7 +118,8 @@ namespace Imagine.Framework
 
             // The engine's own services.
             Container.Bind<IGameObjectFactory>().ToSingle<UnityGameObjectFactory>();
-            Container.Bind<IInput>().ToSingle<UnityInput>();
+            Container.Bind<UnityInput>().ToSingle();
+            Container.Bind<IInput>().ToSingleMethod(context => new AutomationInput(context.Container.Resolve<UnityInput>(), context.Container.Resolve<ILogger>()));
             Container.Bind<IMicrophone>().ToSingle<UnityMicrophone>();
             Container.Bind<ILayerMask>().ToSingle<UnityLayerMask>();
             Container.Bind<ITweener>().ToSingle<UnityTween>();
@@ -188,6 +189,14 @@ namespace Imagine.Framework
                 : context.Container.Resolve<Assets.Source.Framework.ServerCommunication.LocalStudentDataProvider>());
             Container.Bind<AuthenticationManager>().ToSingle();
             Container.Bind<Imagine.Automation.Interface.IAutomationDetector>().ToSingle<AutomationDetector>();
+            // The automation that plays a Test_ activity: it drives the input and keyboard through
+            // their automation wrappers, which pass the device through until it takes over.
+            Container.Bind<IAutomation>().ToSingle<Automation.Automation>();
+            Container.Bind<IAutomationControl>().ToSingle<AutomationControl>();
+            Container.Bind<IAutomationInterrupter>().ToSingle<NoopInterrupter>();
+            Container.Bind<IDeviceUtilities>().ToSingle<NoopDeviceUtilities>();
+            Container.Bind<Uniject.IKeyboard>().ToSingleMethod(context => new AutomationKeyboard(
+                context.Container.Resolve<GameObjectBase>(), new GameObject("Keyboard"), context.Container.Resolve<ILogger>()));
             Container.Bind<ApplicationGeneralEvents>().ToSingle();
         }
     }

@@ -69,8 +69,8 @@ namespace Imagine.Activities.NotitasEducativas
                     
                 case 4:
                     AudioManager.PlayInstruction(_letsGoAudio, false);
-                    NavBar.EnableButton(NavBarButton.Home, false);
-                    NavBar.StartFlashing(NavBarButton.Home);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false);
                     // 15000 milliseconds gives the learner a 15-second window for input.
                     EnableUserInput(15000, false);

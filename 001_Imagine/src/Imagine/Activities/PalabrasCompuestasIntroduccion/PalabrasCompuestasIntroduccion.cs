@@ -674,7 +674,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
                     EnableUserInput(15000);
                     // The Home button is turned off and the nav bar shown only at the end, with
                     // the closing narration making it flash.
-                    NavBar.EnableButton(NavBarButton.Home,false);
+                    NavBar.EnableButton(NavBarButton.LetsGo,false);
                     NavBar.LegacyShow(false);
                     AudioManager.PlayInstruction(_instruct11);
                     break;
@@ -876,7 +876,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
 
             if (audioName == "letsgo")
             {
-                NavBar.StartFlashing(NavBarButton.Home);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
             else if (audioName == "instruct2b" || audioName == "instruct7")
             {
@@ -906,7 +906,7 @@ namespace Imagine.Activities.PalabrasCompuestasIntroduccion
 
             if (audioName == "letsgo")
             {
-                NavBar.StopFlashing(NavBarButton.Home);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
             else if (audioName == "instruct2b" || audioName == "instruct7")
             {

@@ -659,7 +659,7 @@ namespace Imagine.Activities.AClasificarPractica
                         ball.Unhighlight();
                     }
                     EnableUserInput(15000, false);
-                    NavBar.EnableButton(NavBarButton.Home, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     AudioManager.PlayInstruction(_letsGo);
                     break;
@@ -795,7 +795,7 @@ namespace Imagine.Activities.AClasificarPractica
             if (n == "letsGo") //its good to check this with string and not with an object reference, if you will use libraries 
             {
                 //Start flashing the home button
-                NavBar.StartFlashing(NavBarButton.Home);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
         }
 
@@ -807,7 +807,7 @@ namespace Imagine.Activities.AClasificarPractica
             if (n == "letsGo")
             { 
                 //Stop flashing the home button
-                NavBar.StopFlashing(NavBarButton.Home);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
             else if (e.Audio == _rightHoopAudio)
             {

@@ -512,11 +512,11 @@ namespace Imagine.Activities.DecodableBooks
                         AUDIO.Add("DBS129", "DBS_129");
                         AUDIO["DBS129"].Started += (sender, args) =>
                             {
-                                NavBar.StartFlashing(NavBarButton.Home);
+                                NavBar.StartFlashing(NavBarButton.LetsGo);
                             };
                         AUDIO["DBS129"].Stopped += (sender, args) =>
                             {
-                                NavBar.StopFlashing(NavBarButton.Home);
+                                NavBar.StopFlashing(NavBarButton.LetsGo);
                             };
                     }
                     break;
@@ -527,7 +527,7 @@ namespace Imagine.Activities.DecodableBooks
 
                     TimeOutManager.Start(15 * 1000);
 
-                    NavBar.EnableButton(NavBarButton.Home, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
 
                     UserInput.Enable();
