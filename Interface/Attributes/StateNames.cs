@@ -22,18 +22,6 @@ namespace Imagine.Interface.Attributes
         public const int FadeOut_State = 4;
         public const int Conclusion_State = 5;
 
-        // Syllable recording.
-        public const int Intro = 1;
-        public const int Placement = 2;
-        public const int CorrectSelection = 3;
-        public const int IncorrectSelection = 4;
-        public const int SetUpRecording = 5;
-        public const int PracticeA = 6;
-        public const int PracticeB = 7;
-        public const int PlayButton = 8;
-        public const int ListenRecordButton = 9;
-        public const int Finish = 10;
-
         // Sound counting.
         public const int INTRO = 1;
         public const int COUNTSOUNDS = 2;

@@ -49,7 +49,7 @@ namespace Imagine.Interface.Framework
 
         public void Info(string message, bool forceUpload)
         {
-            Log(LogLevel.Info, message, false);
+            Log(LogLevel.Info, message, forceUpload);
         }
 
         public void InfoMeasurement(string message, int measurement)

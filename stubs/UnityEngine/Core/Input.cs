@@ -1,5 +1,5 @@
 // Stand-in for the game engine's Input (headless; written from the callers). There are no devices:
-// input is fed by the program (Player.Click, Player.TapKey ...) or typed on standard input, one
+// input is typed on standard input, one
 // command a line (coordinates are screen pixels as mousePosition gives them, origin bottom-left):
 //   click X Y | down X Y | up X Y | move X Y | touch X Y | key NAME | keydown NAME | keyup NAME |
 //   type TEXT | wait FRAMES | await TEXT (until a log line holding TEXT, after the last one awaited) |

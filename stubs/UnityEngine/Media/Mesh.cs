@@ -53,7 +53,7 @@ namespace UnityEngine
                 var result = new Color32[_colors.Length];
                 for (int i = 0; i < _colors.Length; i++)
                 {
-                    result[i] = Texture2D.ToColor32(_colors[i]);
+                    result[i] = _colors[i];
                 }
                 return result;
             }
@@ -63,7 +63,7 @@ namespace UnityEngine
                 var result = new Color[source.Length];
                 for (int i = 0; i < source.Length; i++)
                 {
-                    result[i] = Texture2D.ToColor(source[i]);
+                    result[i] = source[i];
                 }
                 _colors = result;
             }

@@ -23,21 +23,6 @@ namespace UnityEngine
 
         internal TextureFormat format { get; private set; }
 
-        internal static Color ToColor(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        internal static Color32 ToColor32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        private static byte ToByte(float v)
-        {
-            return (byte)Math.Round(Mathf.Clamp01(v) * 255f);
-        }
-
         private int Index(int x, int y)
         {
             if (wrapMode == TextureWrapMode.Repeat)
@@ -59,7 +44,7 @@ namespace UnityEngine
             {
                 return new Color(0f, 0f, 0f, 0f);
             }
-            return ToColor(_pixels[Index(x, y)]);
+            return _pixels[Index(x, y)];
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -68,7 +53,7 @@ namespace UnityEngine
             {
                 return;
             }
-            _pixels[y * m_Width + x] = ToColor32(color);
+            _pixels[y * m_Width + x] = color;
         }
 
         public Color[] GetPixels()

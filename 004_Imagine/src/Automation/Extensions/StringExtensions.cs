@@ -18,7 +18,7 @@ namespace Imagine.Automation.Extensions
 		/// </summary>
 		public static string ToFormat(this string format, params object[] args)
 		{
-			return string.Format(format, args);
+			return format.Fmt(args);
 		}
 	}
 }

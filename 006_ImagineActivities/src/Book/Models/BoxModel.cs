@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Imagine.Activities.Book;
-using Imagine.Activities.Book.Models;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
 
-namespace Imagine.Interface.Media
+namespace Imagine.Activities.Book.Models
 {
     /// <summary>
     /// One text box of a book page, read from and written to the book XML as
@@ -17,7 +17,7 @@ namespace Imagine.Interface.Media
     {
         public const string BOX = "box";
         public const string BOX_COLLECTION = "boxes";
-        public const string NUMBER_TAG = "number";
+        public const string NUMBER_TAG = XmlFormat.NUMBER_ATTRIBUTE;
 
         private const int DEFAULT_BOX_NUMBER = 1;
 
@@ -44,17 +44,17 @@ namespace Imagine.Interface.Media
         public void CreateFromXML(string xml, Dictionary<string, object> glossaryWords = null)
         {
             // Number stays at its default of 1 when the number attribute is absent.
-            var numberMatch = Regex.Match(xml, string.Format("<{0} {1}=\"(\\d+)\">", Name, NUMBER_TAG));
+            var numberMatch = Regex.Match(xml, string.Format(XmlFormat.OPEN_TAG_WITH_ATTR_MATCH, Name, NUMBER_TAG));
             if (numberMatch.Success)
             {
                 Number = int.Parse(numberMatch.Groups[1].Value);
             }
 
             Lines = new List<LineModel>();
-            var match = Regex.Match(xml, string.Format("<{0}>(.+?)</{0}>", LineModel.LINE_COLLECTION), RegexOptions.Singleline);
+            var match = Regex.Match(xml, string.Format(XmlFormat.REGEX_TAGS_MATCH, LineModel.LINE_COLLECTION), RegexOptions.Singleline);
             if (match.Success)
             {
-                var lineMatches = Regex.Matches(match.Groups[1].Value, string.Format("<{0} {1}=\"\\d+\">(.+?)<\\/{0}>", LineModel.LINE, NUMBER_TAG), RegexOptions.Singleline);
+                var lineMatches = Regex.Matches(match.Groups[1].Value, string.Format(XmlFormat.TAGS_WITH_ATTR_MATCH, LineModel.LINE, NUMBER_TAG), RegexOptions.Singleline);
                 foreach (Match lineMatch in lineMatches)
                 {
                     var line = new LineModel();
@@ -67,13 +67,13 @@ namespace Imagine.Interface.Media
         public string ToXML(bool forCode = false)
         {
             var xml = string.Format(forCode ? "<{0} {1}=\\\"{2}\\\">" : "<{0} {1}=\"{2}\">", Name, NUMBER_TAG, Number);
-            xml += string.Format("<{0}>", LineModel.LINE_COLLECTION);
+            xml += string.Format(XmlFormat.OPEN_TAG_FORMAT, LineModel.LINE_COLLECTION);
             foreach (var line in Lines)
             {
                 xml += line.ToXML(forCode);
             }
-            xml += string.Format("</{0}>", LineModel.LINE_COLLECTION);
-            xml += string.Format("</{0}>", Name);
+            xml += string.Format(XmlFormat.CLOSE_TAG_FORMAT, LineModel.LINE_COLLECTION);
+            xml += string.Format(XmlFormat.CLOSE_TAG_FORMAT, Name);
             return xml;
         }
 

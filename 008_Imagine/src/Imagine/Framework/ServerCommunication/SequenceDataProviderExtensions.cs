@@ -73,12 +73,7 @@ namespace Imagine.Framework.ServerCommunication
 		{
 			if (responses == null || responses.Count == 0)
 				return null;
-			return responses.Select(response => new ResponseData
-			{
-				Response = response.Response,
-				AttemptNumber = response.AttemptNumber,
-				QuestionNumber = response.QuestionNumber
-			}).ToArray();
+			return responses.Select(response => response.ToResponseData()).ToArray();
 		}
 	}
 }

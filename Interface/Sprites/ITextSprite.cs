@@ -1,6 +1,0 @@
-namespace Imagine.Interface.Sprites
-{
-    public interface ITextSprite
-    {
-    }
-}
