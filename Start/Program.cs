@@ -10,7 +10,7 @@ using Zenject;
 /// Starts the client headless: scene "ILE" holds the root container ("InjectionRoot", installed by
 /// ILEModule) and the start-up behaviour; every activity change reloads it. The first argument is
 /// the launch URL (e.g. "?activity=MatchItUp&amp;dataset=1"); input comes as typed lines on standard
-/// input ("click 400 300", "key Space", "wait 60", "sleep 5" ...). The run prints the scores and stops
+/// input ("click 400 300", "key Space", "wait 60", "await TEXT" ...). The run prints the scores and stops
 /// once the first activity has ended and the input is used up.
 /// </summary>
 public static class Program
@@ -26,7 +26,9 @@ public static class Program
         // Each run starts from the client's preference defaults (request timeouts, product ...).
         Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
         File.Copy(Path.Combine(root ?? ".", "Start", "PlayerPrefs.txt"), Path.Combine(Player.PersistentDataPath, "PlayerPrefs.txt"));
-        Player.Paced = false;
+        // Frames follow the wall clock, as the engine's do: the automation and some timers go by
+        // the system clock while the activities go by game time.
+        Player.Paced = true;
         Player.SetScreenSize(800, 600);
         if (args.Length > 0)
         {

@@ -2,7 +2,8 @@
 // "http://127.0.0.1:8080/media/"): serves one folder over HTTP on the loopback address only.
 // GET /media/<path> gives the bytes of <root>/<path> (IML lookup files as "<md5>", media as
 // "<first two hex digits>/<md5><ext>"), anything else 404.
-// Usage: MediaServer [--port 8080] [--root <folder>]   (root default: the "Media" folder found in
+// Usage: MediaServer [--host 127.0.0.1] [--port 8080] [--root <folder>]   (host: a loopback
+// address, as the client looks for the media server on port 8080 of its engine's address; root default: the "Media" folder found in
 // the current directory or the nearest parent that has one)
 using System;
 using System.IO;
@@ -18,11 +19,16 @@ namespace MediaServer
 
         private static int Main(string[] args)
         {
+            var host = "127.0.0.1";
             var port = 8080;
             string root = null;
             for (var i = 0; i < args.Length; i++)
             {
-                if (args[i] == "--port" && i + 1 < args.Length)
+                if (args[i] == "--host" && i + 1 < args.Length)
+                {
+                    host = args[++i];
+                }
+                else if (args[i] == "--port" && i + 1 < args.Length)
                 {
                     port = int.Parse(args[++i]);
                 }
@@ -39,9 +45,9 @@ namespace MediaServer
             }
 
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://" + host + ":" + port + "/");
             listener.Start();
-            Console.WriteLine("Serving " + root + " at http://127.0.0.1:" + port + Prefix);
+            Console.WriteLine("Serving " + root + " at http://" + host + ":" + port + Prefix);
 
             var stopped = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) =>

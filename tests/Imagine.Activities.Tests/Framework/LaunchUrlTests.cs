@@ -27,7 +27,7 @@ namespace Imagine.Activities.Tests.Framework
             public void GetNextActivity(string activity, int dataSet = 0, Dictionary<string, string> activitySpecific = null,
                 Guid? reviewableActivityNode = null, int? timesThrough = null)
             {
-                var data = activitySpecific == null ? "" : string.Join(",", activitySpecific.Keys) + "=" + string.Join(",", activitySpecific.Values);
+                var data = activitySpecific == null || activitySpecific.Count == 0 ? "" : string.Join(",", activitySpecific.Keys) + "=" + string.Join(",", activitySpecific.Values);
                 Loads.Add(activity + "/" + dataSet + "/" + data);
             }
         }
@@ -58,7 +58,7 @@ namespace Imagine.Activities.Tests.Framework
             // The activity the stored state already names is not loaded again.
             Persistent.NextActivity = "MatchItUp";
             Persistent.DataSet = 1;
-            Persistent.ActivitySpecific = null;
+            Persistent.ActivitySpecific = new Dictionary<string, string>();
             parser.HandleUrl("http://localhost/?activity=MatchItUp&dataset=1");
             Assert.Equal(4, loader.Loads.Count);
             Persistent.NextActivity = null;

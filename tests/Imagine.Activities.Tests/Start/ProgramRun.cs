@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using Xunit;
+
+namespace Imagine.Activities.Tests.Start
+{
+    /// <summary>
+    /// Runs the program as the README starts it: the media server stand-in, then the start program
+    /// with a launch URL and typed input. The media server is started once, on a loopback address
+    /// of this test run's own (the client looks for it on port 8080 of its engine's address), so
+    /// that runs side by side do not meet.
+    /// </summary>
+    public static class ProgramRun
+    {
+        private static readonly object Lock = new object();
+        private static string _host;
+
+        public static string Root()
+        {
+            var root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "Resources")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return root;
+        }
+
+        private static Process Run(string project, string arguments)
+        {
+            var root = Root();
+            var dll = Path.Combine(root, project, "bin", "Debug", "net10.0", Path.GetFileName(project) + ".dll");
+            return Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
+            {
+                WorkingDirectory = root,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                RedirectStandardInput = true,
+                UseShellExecute = false
+            });
+        }
+
+        /// <summary>The engine address the client is given: the media server stand-in's host.</summary>
+        public static string Host
+        {
+            get
+            {
+                lock (Lock)
+                {
+                    if (_host == null)
+                    {
+                        var host = "127.0." + new Random().Next(1, 250) + "." + new Random().Next(2, 250);
+                        var server = Run("stubs/MediaServer", "--host " + host + " --port 8080 --root Media");
+                        AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Kill(true);
+                        using (var http = new HttpClient())
+                        {
+                            var deadline = DateTime.Now.AddSeconds(30);
+                            while (true)
+                            {
+                                try
+                                {
+                                    http.GetAsync("http://" + host + ":8080/media/none").Wait();
+                                    break;
+                                }
+                                catch (AggregateException) when (DateTime.Now < deadline)
+                                {
+                                    Thread.Sleep(200);
+                                }
+                            }
+                        }
+                        _host = host;
+                    }
+                    return _host;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts the program with "?engineaddress=&lt;Host&gt;&amp;" + query, types the input and
+        /// returns the client's log once the program has stopped (it stops when the input is used
+        /// up and the activity has ended, or at "quit").
+        /// </summary>
+        public static string Start(string query, string input, int timeoutSeconds = 120)
+        {
+            var lines = new List<string>();
+            using (var program = Run("Start", "\"?engineaddress=" + Host + "&" + query + "\""))
+            {
+                // The client's log is the engine's debug output, on standard error.
+                DataReceivedEventHandler read = (sender, e) =>
+                {
+                    if (e.Data == null)
+                    {
+                        return;
+                    }
+                    lock (lines)
+                    {
+                        lines.Add(e.Data);
+                    }
+                };
+                program.OutputDataReceived += read;
+                program.ErrorDataReceived += read;
+                program.BeginOutputReadLine();
+                program.BeginErrorReadLine();
+                program.StandardInput.Write(input);
+                program.StandardInput.Close();
+                var exited = program.WaitForExit(timeoutSeconds * 1000);
+                if (!exited)
+                {
+                    program.Kill(true);
+                }
+                program.WaitForExit();
+                string log;
+                lock (lines)
+                {
+                    log = string.Join("\n", lines);
+                }
+                Assert.True(exited, log);
+                return log;
+            }
+        }
+
+        /// <summary>
+        /// The activity, launched from its URL with its shipped data, reaches its first interaction
+        /// with every media name it asks for in its media set and no exception on the way.
+        /// </summary>
+        public static string AssertStarts(string activity, int dataset = 1, string query = "")
+        {
+            var log = Start("activity=" + activity + "&dataset=" + dataset + query, "await Going to interaction\nquit\n");
+            Assert.Contains("Launching activity '" + activity + "' dataset '" + dataset + "'", log);
+            Assert.Contains("Going to interaction", log);
+            Assert.DoesNotContain("No record for", log);
+            Assert.DoesNotContain("Exception", log);
+            return log;
+        }
+    }
+}
