@@ -4,21 +4,17 @@ namespace Imagine.Interface.Enum
 {
     /// <summary>
     /// The code spells some members more than one way; each later spelling is the same member.
+    /// The English product is Imagine (no product set means it too) and the Spanish one Spanish.
     /// </summary>
     public enum Product
     {
         Imagine,
-        Espanol,
         Spanish,
         All,
-        None,
-        English,
         Core,
-        ImagineEnglish,
         Pro,
         EspanolI,
         Plus,
-        licensed_imagine_english,
         Everest,
         GameOn,
         Connect,
@@ -26,9 +22,6 @@ namespace Imagine.Interface.Enum
         Level1,
         Both,
         Literacy,
-        EspSpa,
-        licensed_imagine_espanol,
-        Imagine_Espanol,
         Imagine_IM_Development,
         SpanishReadingAndYou,
         Product100,
@@ -153,8 +146,8 @@ namespace Imagine.Interface.Enum
         Default,
         ArticulationArcade,
         InteractiveLibraryEdition,
-        ESPANOL = Espanol,
-        ImagineEspanol = Imagine_Espanol,
-        ENGLISH = English,
+        None = Imagine, English = Imagine, ENGLISH = Imagine, licensed_imagine_english = Imagine, ImagineEnglish = Imagine,
+        Espanol = Spanish, ESPANOL = Spanish, licensed_imagine_espanol = Spanish, EspSpa = Spanish,
+        Imagine_Espanol = Spanish, ImagineEspanol = Spanish,
     }
 }

@@ -9,16 +9,20 @@ namespace Imagine.Interface.Media
     /// and animations are loaded from the built-in resources. An audio record keeps its loader,
     /// so a later Create for it (a sound about to play) finds what was loaded. Recordings the student made are
     /// registered with <see cref="CreateRecording"/> and later loads of that record give the
-    /// recorded clip. The factory counts the bytes of completed downloads.
+    /// recorded clip. The factory counts the bytes of completed downloads. A download finishes when
+    /// its status is checked; the factory checks the unfinished ones each frame, so media that
+    /// nobody waits for (a sprite shown later) arrive too.
     /// </summary>
-    public class MediaElementLoaderFactory : IMediaElementLoaderFactory
+    public class MediaElementLoaderFactory : ComponentBase, IMediaElementLoaderFactory
     {
         private readonly MediaElementLoaderDependencies _dependencies;
         private readonly Dictionary<AudioRecord, IAudioClip> _recordings = new Dictionary<AudioRecord, IAudioClip>();
         private readonly Dictionary<AudioRecord, IMediaElementLoader> _loaders = new Dictionary<AudioRecord, IMediaElementLoader>();
+        private readonly List<IMediaElementLoader> _loading = new List<IMediaElementLoader>();
         private long _bytesDownloaded;
 
-        public MediaElementLoaderFactory(MediaElementLoaderDependencies dependencies)
+        public MediaElementLoaderFactory(MediaElementLoaderDependencies dependencies, GameObjectBase gameObject)
+            : base(gameObject)
         {
             _dependencies = dependencies;
         }
@@ -58,12 +62,19 @@ namespace Imagine.Interface.Media
             if (downloader != null && (audioRecord == null || Remember(audioRecord, downloader)))
             {
                 downloader.LoadCompleted += (sender, e) => { _bytesDownloaded += record.FileSize; };
+                _loading.Add(downloader);
             }
 
             if ((flags & MediaElementCreationFlags.LoadImmediately) == MediaElementCreationFlags.LoadImmediately)
                 loader.Load();
 
             return loader;
+        }
+
+        protected override void Update()
+        {
+            // A download that its waiter has finished already has its element.
+            _loading.RemoveAll(loader => loader.MediaElement != null || loader.CheckDownloadStatus());
         }
 
         private bool TryGetLoader(AudioRecord record, out IMediaElementLoader loader)

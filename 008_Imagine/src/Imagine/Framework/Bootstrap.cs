@@ -72,7 +72,9 @@ namespace Imagine.Framework
                 {
                     Orchestrator = Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>();
                 }
-                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
+                // The login is sequenced too: when it ends, a student's session asks the server
+                // for the first activity and anyone else goes on to the menu.
+                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn || Persistent.NextActivity == FirstActivity)
                 {
                     Orchestrator = Container.Resolve<SequencedOrchestrator>();
                 }

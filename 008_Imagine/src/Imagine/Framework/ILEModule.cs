@@ -110,7 +110,8 @@ namespace Imagine.Framework
             Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
-            Container.Bind<ISessionData>().ToSingle<SessionData>();
+            // The session's state outlives the scene reloads between its activities.
+            Container.Bind<ISessionData>().ToSingle<StaticSessionData>();
             Container.Bind<ISingleSignOnLoginDetails>().ToSingle<Assets.Source.Framework.Tweens.StaticSingleSignOn>();
             Container.Bind<ICompletedActivityDataBuilder>().ToSingle<CompletedActivityDataBuilder>();
             Container.Bind<IPreviousActivityData>().ToSingle<PreviousActivityData>();
@@ -174,11 +175,15 @@ namespace Imagine.Framework
                 context.Container.Resolve<EngineAuthenticationInfo>(),
                 context.Container.Resolve<IOAuthTokenInfo>()));
             Container.Bind<EngineAuthenticationInfo>().ToSingle();
-            // The cloud service is the one server communication the client has.
-            Container.Bind<IServerCommunication>().ToSingle<CloudCommunication>();
+            // The cloud service is the one server communication the client has; recordings go
+            // through the wave converter on their way to it.
+            Container.Bind<IServerCommunication>().ToSingleMethod(context => new RecordingConversionDecorator(
+                context.Container.Resolve<CloudCommunication>(), context.Container.Resolve<IWaveConverter>()));
+            Container.Bind<CloudCommunication>().ToSingle();
+            Container.Bind<IWaveConverter>().ToSingle<UnityWaveConverter>();
             Container.Bind<ISequenceDataProvider>().ToSingle<SequenceDataProvider>();
             Container.Bind<ISessionTimes>().ToSingle<SessionTimes>();
-            Container.Bind<ITeacherSessionData>().ToSingle<TeacherSessionData>();
+            Container.Bind<ITeacherSessionData>().ToSingle<StaticTeacherSessionData>();
             Container.Bind<IRecordingsUploader>().ToSingle<Assets.Source.Framework.ServerCommunication.RecordingsUploader>();
             Container.Bind<Imagine.Services.RequestsAndResponses.IEngineProxy>().ToSingle<EngineProxy>();
             Container.Bind<IStudentData>().ToSingle<StudentData>();
@@ -188,6 +193,32 @@ namespace Imagine.Framework
                 ? (IStudentDataProvider)context.Container.Resolve<Assets.Source.Framework.ServerCommunication.CloudStudentDataProvider>()
                 : context.Container.Resolve<Assets.Source.Framework.ServerCommunication.LocalStudentDataProvider>());
             Container.Bind<AuthenticationManager>().ToSingle();
+            // The login of Initial: the engine's or the cloud's, by the server the user gave.
+            Container.Bind<IServerLogin>().ToSingleMethod(context => new EngineOrCloudDetector(
+                context.Container.Resolve<EngineLoginAdapter>(), context.Container.Resolve<CloudLogin>(),
+                context.Container.Resolve<IPreferences>(), context.Container.Resolve<ICloudSiteCodeProvider>()));
+            Container.Bind<EngineLoginAdapter>().ToSingle();
+            Container.Bind<EngineLogin>().ToSingle();
+            Container.Bind<CloudLogin>().ToSingle();
+            Container.Bind<ICloudClientIdProvider>().ToSingle<CloudClientIdProvider>();
+            Container.Bind<ISingleSignOnDetails>().ToSingle<Assets.Source.SingleSignOnDetails>();
+            Container.Bind<IDemoAuthorization>().ToSingle<DemoAuthorization>();
+            Container.Bind<ISettingsProcessor>().ToSingle<Assets.Source.Framework.ServerCommunication.SettingsProcessor>();
+            Container.Bind<IConfigReader>().ToMethod(context => new GameObject("ConfigReader").AddComponent<ConfigReader>());
+            // Caching the product's media before the login (CachingMode Full).
+            Container.Bind<IPreGameAction>().ToSingle<DownloadMediaAction>();
+            Container.Bind<IDownloadMediaView>().ToSingle<DownloadMediaView>();
+            Container.Bind<IMediaLocator>().ToSingle<MediaLocator>();
+            // The lookup files are read for the platform's media kinds, as IMLFileFactory reads them.
+            Container.Bind<IMLFileReader>().ToSingleMethod(context => new IMLFileReader(
+                IMLFile.AudioCompressionType, IMLFile.VideoCompressionType, IMLFile.AssetBundleCompressionType));
+            Container.Bind<ICacheListProvider>().ToSingle<CacheListProvider>();
+            Container.Bind<IMediaUnarchiver>().ToSingle<MediaUnarchiver>();
+            Container.Bind<IReaderFactory>().ToSingleMethod(context => new SharpCompressReaderFactory(
+                context.Container.Resolve<MediaPathResolver>().LocalMediaDirectory, context.Container.Resolve<IFile>(), context.Container.Resolve<IDirectory>()));
+            Container.Bind<IFileDownloaderFactory>().ToSingle<TcpFileDownloaderFactory>();
+            Container.Bind<DownloadQueue>().ToSingle();
+            Container.Bind<DownloadHash>().ToSingle();
             Container.Bind<Imagine.Automation.Interface.IAutomationDetector>().ToSingle<AutomationDetector>();
             // The automation that plays a Test_ activity: it drives the input and keyboard through
             // their automation wrappers, which pass the device through until it takes over.
