@@ -44,11 +44,11 @@ namespace Imagine.Activities
                 preferences.SetString("ProductFeature", productFeature.ToString());
             }
 
-            // Only EspSpa selects the Spanish configuration; None and every other product fall
+            // Only Spanish selects the Spanish configuration; None and every other product fall
             // through to English.
             switch (productFeature)
             {
-                case Product.EspSpa:
+                case Product.Spanish:
                     _configuration = new SpanishConfiguration();
                     break;
                 default:

@@ -58,7 +58,7 @@ namespace Imagine.Activities
 
 	        // The Spanish product uses its own timeout artwork; every other product uses the level
 	        // 1 graphic.
-	        var timeOutId = productConfigurator.ProductFeature == Product.ESPANOL ? "Esp_TimeOut" :"TimeOut_Level1";
+	        var timeOutId = productConfigurator.ProductFeature == Product.Spanish ? "Esp_TimeOut" :"TimeOut_Level1";
             TeacherTimeOutScreenL1 = factory.GraphicFactory.Create(mediaSetGlobal, timeOutId, TeacherTimeOutScreen, false);
             TeacherTimeOutScreenL1.Visible = false;
 

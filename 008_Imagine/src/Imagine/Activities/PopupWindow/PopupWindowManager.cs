@@ -599,9 +599,9 @@ namespace Imagine.Activities.PopupWindow
         private List<string> GetAutomationActivityTestNames()
         {
             List<Type> types;
-            // Unlike GetActivityNames, this picks the Spanish list only for ESPANOL. Every other
+            // Unlike GetActivityNames, this picks the Spanish list only for Spanish. Every other
             // product gets the default test list.
-            if (_configurator.ProductFeature == Product.ESPANOL)
+            if (_configurator.ProductFeature == Product.Spanish)
             {
                 types = ActivityNameMap.GetSpanishTestActivityTypes().ToList();
             }
