@@ -3,6 +3,7 @@ using Imagine.Automation.Interface;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 using UnityEngine;
 using Zenject;
@@ -41,6 +42,13 @@ namespace Imagine.Framework
             if (Application.isLoadingLevel)
             {
                 return;
+            }
+
+            // A learner who has not logged in gets the menu mode's languages before the media are
+            // looked up in them.
+            if (!Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
+            {
+                MenuOrchestrator.SetStudentLanguages(Container.Resolve<IPreferences>());
             }
 
             // A failure inside a continuation would only fault its task, so it is logged here.

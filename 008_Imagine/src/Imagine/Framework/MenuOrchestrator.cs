@@ -29,37 +29,7 @@ namespace Imagine.Framework
             // Invalid values leave the Student settings unchanged.
             if (CurrentActivity != null)
             {
-                string studentL1;
-                if (Preferences.HasKey("MenuModeStudentL1"))
-                {
-                    studentL1 = Preferences.GetString("MenuModeStudentL1");
-                    Language studentL1Language = default(Language);
-                    if (studentL1.ToEnum<Language>(out studentL1Language))
-                    {
-                        Student.L1 = studentL1Language;
-                    }
-                }
-
-                string studentLangSupport;
-                if (Preferences.HasKey("MenuModeStudentLanguageSupportOptions"))
-                {
-                    studentLangSupport = Preferences.GetString("MenuModeStudentLanguageSupportOptions");
-                    LanguageSupportOptions studentLangSupportOptions = default(LanguageSupportOptions);
-                    if (studentLangSupport.ToEnum(out studentLangSupportOptions))
-                    {
-                        Student.LanguageSupportOptions = studentLangSupportOptions;
-                    }
-                }
-
-                Product productLine = default(Product);
-                // A missing or unparsable product falls back to Imagine, which sets L2 to English;
-                // any other product sets L2 to Spanish.
-                if (!preferences.GetString("ProductFeature").ToEnum(out productLine))
-                {
-                    productLine = Product.Imagine;
-                }
-
-                Student.L2 = productLine == Product.Imagine ? Language.EN : Language.ES;
+                SetStudentLanguages(preferences);
 
                 // Handlers are attached before processing starts, so the first activity's end is
                 // caught.
@@ -73,6 +43,45 @@ namespace Imagine.Framework
             }
         }
 
+
+        /// <summary>
+        /// The menu-mode learner's languages and support, from the preferences; the start-up
+        /// applies them before it looks up the first activity's media.
+        /// </summary>
+        public static void SetStudentLanguages(IPreferences preferences)
+        {
+            string studentL1;
+            if (preferences.HasKey("MenuModeStudentL1"))
+            {
+                studentL1 = preferences.GetString("MenuModeStudentL1");
+                Language studentL1Language = default(Language);
+                if (studentL1.ToEnum<Language>(out studentL1Language))
+                {
+                    Student.L1 = studentL1Language;
+                }
+            }
+
+            string studentLangSupport;
+            if (preferences.HasKey("MenuModeStudentLanguageSupportOptions"))
+            {
+                studentLangSupport = preferences.GetString("MenuModeStudentLanguageSupportOptions");
+                LanguageSupportOptions studentLangSupportOptions = default(LanguageSupportOptions);
+                if (studentLangSupport.ToEnum(out studentLangSupportOptions))
+                {
+                    Student.LanguageSupportOptions = studentLangSupportOptions;
+                }
+            }
+
+            Product productLine = default(Product);
+            // A missing or unparsable product falls back to Imagine, which sets L2 to English;
+            // any other product sets L2 to Spanish.
+            if (!preferences.GetString("ProductFeature").ToEnum(out productLine))
+            {
+                productLine = Product.Imagine;
+            }
+
+            Student.L2 = productLine == Product.Imagine ? Language.EN : Language.ES;
+        }
 
         void HandleActivityEnding(object sender, ActivityEndedEventArgs e)
         {
