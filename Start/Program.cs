@@ -34,6 +34,13 @@ public static class Program
         {
             // A web page's address carries the query or fragment the URL parsers read.
             Player.AbsoluteURL = args[0].StartsWith("?") || args[0].StartsWith("#") ? "http://localhost/" + args[0] : args[0];
+            // The launcher saves the launch parameters as preferences before the client starts
+            // (its URL handler then overrides those it knows), e.g. ProductFeature=Spanish.
+            var parameters = System.Web.HttpUtility.ParseQueryString(new Uri(Player.AbsoluteURL).Query);
+            foreach (string key in parameters)
+            {
+                PlayerPrefs.SetString(key, parameters[key]);
+            }
         }
 
         // The engine's prefabs are not in this tree: each is a blank placeholder object named after
