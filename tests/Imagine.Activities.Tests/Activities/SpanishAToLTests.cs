@@ -1,0 +1,21 @@
+using Imagine.Activities.Tests.Start;
+using Xunit;
+
+namespace Imagine.Activities.Tests.Activities
+{
+    /// <summary>
+    /// The Spanish activities A to L start from their launch URLs in the Spanish product: the
+    /// launcher saves the product and the menu language as preferences, so the learner's two
+    /// languages are Spanish and the Spanish audio of each activity's media set is found.
+    /// </summary>
+    public class SpanishAToLTests
+    {
+        private const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
+
+        [Fact]
+        public void ALeerStarts()
+        {
+            ProgramRun.AssertStarts("ALeer", 1, Spanish);
+        }
+    }
+}
