@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Imagine.Framework;
 using Imagine.Interface.Framework;
+using Imagine.Interface.Static;
 using UnityEngine;
 using Zenject;
 
@@ -11,7 +12,8 @@ using Zenject;
 /// ILEModule) and the start-up behaviour; every activity change reloads it. The first argument is
 /// the launch URL (e.g. "?activity=MatchItUp&amp;dataset=1"); input comes as typed lines on standard
 /// input ("click 400 300", "key Space", "wait 60", "await TEXT" ...). The run prints the scores and stops
-/// once the first activity has ended and the input is used up.
+/// once an activity has ended and the input is used up; an automation test goes on through its test
+/// modes by itself.
 /// </summary>
 public static class Program
 {
@@ -86,7 +88,8 @@ public static class Program
             // scene is gone by now, so the engine's null check would call its Bootstrap null).
             if (!ReferenceEquals(bootstrap, null) && bootstrap.Orchestrator != null)
             {
-                activityEnded = true;
+                // The automation plays the next test mode by itself; any other activity needs input.
+                activityEnded = !Persistent.NextActivity.StartsWith("Test_");
                 // The ended activity's scores, as the framework keeps them for the engine.
                 var scores = bootstrap.Container.Resolve<ISequenceDataProvider>();
                 foreach (var mastery in scores.MasteryScores ?? new Dictionary<string, bool>())

@@ -68,13 +68,14 @@ namespace Imagine.Framework
                 var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
                 scope.Bind<IActivity>().ToInstance(activity);
                 scope.Bind<Activity>().ToInstance(activity);
-                if (Container.Resolve<IAutomationDetector>().IsAutomation)
+                // The automation's sequenced orchestrator plays a student's sequence; a test run
+                // with no student goes on through the menu orchestrator, which loads the next test
+                // mode that the ended activity names.
+                if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
                 {
-                    Orchestrator = Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>();
-                }
-                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
-                {
-                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
+                    Orchestrator = Container.Resolve<IAutomationDetector>().IsAutomation
+                        ? Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>()
+                        : Container.Resolve<SequencedOrchestrator>();
                 }
                 else
                 {
