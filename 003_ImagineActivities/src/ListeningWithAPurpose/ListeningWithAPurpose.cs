@@ -605,8 +605,11 @@ namespace Imagine.Activities.ListeningWithAPurpose
 					_pencil = InitializeGraphic("pencil");
 					_audioPlayer = _audioPlayerFactory.CreateWithMediaset(MediaSet,
 						"sample1",
+						containerSpriteName: "Player_backdrop",
+						sliderName: "Player_slider",
 						sliderBackdropName: "Player_sliderBackdrop",
-						playbackSpeedButtonName: ""
+						playPauseButtonName: "Player_play",
+						playPauseHighlightButtonName: "Player_pause"
 						);
 
 					// The player must finish downloading before the next step calls Layout on it.

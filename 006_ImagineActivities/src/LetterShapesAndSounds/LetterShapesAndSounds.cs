@@ -777,6 +777,164 @@ namespace Imagine.Activities.LetterShapesAndSounds
 
         #region KTI-118 Traceable-type Activities
 
+        /// <summary>
+        /// The arrow replays after this long without drawing progress.
+        /// </summary>
+        private const int ArrowReplayDelay = 10000;
+
+        /// <summary>
+        /// Tracing moves on to the first letter of the word after this long, counted from its
+        /// start, however many times it is played again.
+        /// </summary>
+        private const int TracingTimeLimit = 60000;
+
+        /// <summary>
+        /// TRACE_LETTER: the arrow shows each stroke of the letter (a group of paths of the
+        /// letter's data) and the learner draws it from the start dot to the end dot; then Play
+        /// Again (back to 2), Print or Move On.
+        /// </summary>
+        [State(TRACE_LETTER)]
+        public void TraceLetter()
+        {
+            switch (StateManager.Interaction)
+            {
+                case 0:
+                    InitializeCommonTracingMedia();
+                    break;
+                case 1:
+                    SetUpTracing();
+                    break;
+                case 2:
+                    // The Spanish activities speak their tracing introduction here.
+                    break;
+                case 3:
+                    // Play Again after the practice finds the arrow disposed, so tracing is set up
+                    // again from the start.
+                    if (_arrow.IsDisposed)
+                    {
+                        _drawingArea.Dispose();
+                        _startDot.Dispose();
+                        _endDot.Dispose();
+                        StateManager.GoToInteraction(0);
+                        break;
+                    }
+                    NavBar.DisableButton(NavBarButton.PlayAgain, true);
+                    NavBar.DisableButton(NavBarButton.PrintButton, true);
+                    NavBar.DisableButton(NavBarButton.MoveOn, true);
+                    _gLetter.Visible = true;
+                    _drawingArea.Erase();
+                    _arrow.ResetToFirstSequence();
+                    break;
+                case 4:
+                    _drawingArea.Disable();
+                    _startDot.Visible = false;
+                    _endDot.Visible = false;
+                    StateManager.WaitFor(_arrow.PlayNextSequence());
+                    break;
+                case 5:
+                    PathInfo[] stroke = _arrow.LastPathRan;
+                    Point start = stroke.First().StartPoint;
+                    Point end = stroke.Last().EndPoint;
+                    _startDot.Location = start - new Point(_startDot.Width / 2, _startDot.Height / 2);
+                    _endDot.Location = end - new Point(_endDot.Width / 2, _endDot.Height / 2);
+                    _startDot.Visible = true;
+                    _endDot.Visible = true;
+                    _drawingArea.ForceDrawingBetweenLocalPoints(start, end, false, _dataProvider.GetAdditionalCrossPoints(_targetLetter, _arrow.CurrentIndex));
+                    break;
+                case 6:
+                    if (_arrow.CurrentIndex == 0)
+                    {
+                        StateManager.WaitFor(AudioManager.PlayInstruction(_aLSAS_10, false));
+                    }
+                    break;
+                case 7:
+                    _drawingArea.Enable();
+                    _drawingStartTimer.Start();
+                    EnableUserInput(15000, false);
+                    break;
+                case 8:
+                    _drawingWaitEvent = _drawingArea.WaitForCorrectDrawing();
+                    break;
+                case 9:
+                    StateManager.WaitFor(_drawingWaitEvent);
+                    break;
+                case 10:
+                    _drawingStartTimer.Stop();
+                    _drawingArea.SaveCheckpoint();
+                    if (!_arrow.AllSequencesPlayed)
+                    {
+                        StateManager.GoToInteraction(4);
+                    }
+                    break;
+                case 11:
+                    DisableUserInput(true);
+                    _drawingArea.Disable();
+                    _startDot.Visible = false;
+                    _endDot.Visible = false;
+                    AudioManager.PlaySfx(_aCorrect, 0.5f, false, false);
+                    StateManager.WaitFor(AudioManager.Play(_aLetterSound, false));
+                    break;
+                case 12:
+                    _timesTraced++;
+                    NavBar.EnableButton(NavBarButton.PlayAgain, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
+                    if (IsPrintingEnabled)
+                    {
+                        NavBar.EnableButton(NavBarButton.PrintButton, false);
+                    }
+                    break;
+                case 13:
+                    StateManager.WaitFor(AudioManager.PlayInstruction(_playAgainOrMoveOn, false));
+                    break;
+                case 14:
+                    EnableUserInput(15000, false);
+                    break;
+                default:
+                    StateManager.RepeatInteraction();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Done once per tracing: the drawing follows the arrow's path within the letter's
+        /// tolerance, the arrow holds the letter's strokes, and the timers and the end-of-tracing
+        /// audio are made.
+        /// </summary>
+        private void SetUpTracing()
+        {
+            _drawingArea.ZIndex = TRACING_BACKGROUND_Z;
+            _arrow.ZIndex = TRACING_ARROW_Z;
+            _startDot.ZIndex = TRACING_START_DOT_Z;
+            _endDot.ZIndex = TRACING_END_DOT_Z;
+            _startDot.Visible = false;
+            _endDot.Visible = false;
+
+            _drawingArea.BrushColor = DrawingAndTrailColor;
+            _drawingArea.StartAndEndTolerance = DistanceStartEndTolerance;
+            _drawingArea.DistanceTolerance = LETTER_DRAWING_TOLERANCE;
+            _drawingArea.DistanceFunction = _arrow.GetDistanceToClosestPoint;
+            _drawingArea.DrawingError += DrawingErrorEventHandler;
+            _drawingArea.DrawingStarted += DrawingProgressEventHandler;
+
+            _arrow.InitializeTrail(DrawingAndTrailColor, 20, 20, 1f);
+            _arrow.SetPathSequence(_dataProvider.GetTracingPathForLetter(_targetLetter).ToArray());
+
+            _letterSoundTimer = InitializeActivityTimer(LETTER_SOUND_TIMER_DELAY, ActivityTimerEventHandler);
+            _drawingStartTimer = InitializeActivityTimer(ArrowReplayDelay, ArrowReplayTimerEventHandler, true);
+            _drawingTimeoutTimer = InitializeActivityTimer(TracingTimeLimit, DrawingTimeoutTimerEventHandler);
+            _drawingTimeoutTimer.Start();
+            // The letter sound follows the tracing instruction.
+            _aLSAS_10.Started -= StopLetterSoundTimer;
+            _aLSAS_10.Stopped -= StartLetterSoundTimer;
+            _aLSAS_10.Started += StopLetterSoundTimer;
+            _aLSAS_10.Stopped += StartLetterSoundTimer;
+
+            InitializeEndOfTracingMedia();
+            _playAgainOrMoveOn = IsPrintingEnabled
+                ? InitializeAudioSequence(_aLSAS_19, _aLSAS_20)
+                : InitializeAudioSequence(_aLSAS_20);
+        }
+
 
         /// <summary>
         /// Plays the letter sound each time the letter-sound timer fires.

@@ -1451,6 +1451,24 @@ namespace Imagine.Activities.VowelExplorer
 
         #region Helpers
 
+        /// <summary>
+        /// The target is answer 0 and the distractors follow in data order, so RandomizedOrder
+        /// gives a distractor's number (1 to 3) from its place on screen.
+        /// </summary>
+        private TaskWaitEvent<IMultipleChoice> InitializeMultipleChoiceComponent(Dictionary<string, Question> questionParts, string target, List<string> distractors)
+        {
+            var answers = new List<Answer> { new Answer(true, target) };
+            answers.AddRange(distractors.Select(distractor => new Answer(false, distractor)));
+
+            return _multipleChoiceFactory.Create(new MultChoiceData(questionParts, answers)
+            {
+                MediaSet = MediaSet,
+                AnswerBoxName = "AnswerBox",
+                AnswerBoxHighlightName = "AnswerBoxHi",
+                AnswerBoxDimName = "AnswerBoxDim"
+            });
+        }
+
         private void LoadMedia()
         {
             // Load audio

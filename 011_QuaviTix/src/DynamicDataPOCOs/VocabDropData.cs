@@ -19,6 +19,16 @@ namespace QuaviTix.DynamicDataPOCOs
             public string Distractor3 { get; set; }
         }
 
+        /// <summary>
+        /// The item types of a question's items, as the question data numbers them.
+        /// </summary>
+        public enum QuestionItemType
+        {
+            QuestionText = DynamicDataPOCOs.QuestionItemType.Question,
+            PictureWord = DynamicDataPOCOs.QuestionItemType.CorrectChoice,
+            Distractor = DynamicDataPOCOs.QuestionItemType.DistractorChoice
+        }
+
         public int Dataset { get; set; }
         public List<VocabWord> Words { get; set; }
 

@@ -5,7 +5,7 @@ using System.Reflection;
 using Imagine.Activities;
 using Imagine.Activities.ActivityFrameworkTester;
 using Imagine.Activities.SuperLaboratorioDeLetras;
-using Imagine.Activities.Test_ALeer;
+using Imagine.Activities.Test_LasLetrasYSusSonidos;
 using Imagine.Activities.VocabDash;
 using Imagine.Activities.VocabularioDeLecturaPractica;
 using Imagine.Framework.ServerCommunication;
@@ -141,9 +141,7 @@ namespace Imagine.Framework
 
         public static List<Type> GetSpanishTestActivityTypes()
         {
-            // Any Spanish test marks their part; Test_LasLetrasYSusSonidos waits on its activity's
-            // missing tracing step.
-            return GetAllActivityClassesInAssembly(typeof(Test_ALeer));
+            return GetAllActivityClassesInAssembly(typeof(Test_LasLetrasYSusSonidos));
         }
 
         public static List<Type> GetBothActivityAndTestActivityClasses()

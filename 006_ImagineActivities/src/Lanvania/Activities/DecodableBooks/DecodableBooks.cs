@@ -79,7 +79,7 @@ namespace Imagine.Activities.DecodableBooks
 
                     // Lower decodable books that are not review books are the only ones that get
                     // the Replay button. The same test appears in states 1207 and 1208.
-                    if (Book.IsLowerDecodable(_bookNumber) && !Book.IsReview(_bookNumber))
+                    if (Book.Book.IsLowerDecodable(_bookNumber) && !Book.Book.IsReview(_bookNumber))
                     {
                         _buttonPanel.Replay.Enable();
                         _buttonPanel.Replay.Ungray();
@@ -160,7 +160,7 @@ namespace Imagine.Activities.DecodableBooks
                     _page.UserCanFlip = false;
                     _page.Enable();
 
-                    if (Book.IsLowerDecodable(_bookNumber) && !Book.IsReview(_bookNumber))
+                    if (Book.Book.IsLowerDecodable(_bookNumber) && !Book.Book.IsReview(_bookNumber))
                     {
                         _buttonPanel.Replay.Enable();
                         _buttonPanel.Replay.Ungray();
@@ -375,7 +375,7 @@ namespace Imagine.Activities.DecodableBooks
                     _buttonPanel.Record.Ungray();
                     _buttonPanel.Play.Ungray();
 
-                    if (Book.IsLowerDecodable(_bookNumber) && !Book.IsReview(_bookNumber))
+                    if (Book.Book.IsLowerDecodable(_bookNumber) && !Book.Book.IsReview(_bookNumber))
                     {
                         _buttonPanel.Replay.Enable();
                         _buttonPanel.Replay.Ungray();
