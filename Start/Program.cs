@@ -110,6 +110,7 @@ public static class Program
             bootstrap = new GameObject("Bootstrap").AddComponent<Bootstrap>();
         };
 
+        Player.Levels.Add("ILE");
         Player.LoadScene("ILE");
         Player.Run(until: () => activityEnded && Player.InputUsedUp);
         return 0;

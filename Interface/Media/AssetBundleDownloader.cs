@@ -14,6 +14,16 @@ namespace Imagine.Interface.Media
         {
         }
 
+        /// <summary>
+        /// Nothing polls a scene's loader (the scene waits for its level, not its bundle), so the
+        /// bundle is taken as soon as its download is over.
+        /// </summary>
+        protected override void HandleDownloadResult()
+        {
+            base.HandleDownloadResult();
+            CheckDownloadStatus();
+        }
+
         protected override void DownloadSucceeded()
         {
             MediaElement = new AssetBundleElement(WebClient.AssetBundle);

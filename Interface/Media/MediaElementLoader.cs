@@ -36,9 +36,14 @@ namespace Imagine.Interface.Media
         /// </summary>
         public abstract void MarkForRedownload();
 
+        /// <summary>
+        /// Each handler hears of the load once: a loader is polled, and so raises this, again and
+        /// again once it is done (a video would start its player anew each time).
+        /// </summary>
         protected void FireDownloadCompletedEvent()
         {
             var handler = LoadCompleted;
+            LoadCompleted = null;
             if (handler != null)
                 handler(this, new MediaLoadCompletedEventArgs { MediaElement = MediaElement });
         }

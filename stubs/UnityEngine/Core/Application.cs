@@ -76,15 +76,34 @@ namespace UnityEngine
         /// <summary>Loads the level at the end of this frame (the current scene is destroyed first).</summary>
         public static void LoadLevel(string name)
         {
+            if (!CanLoadLevel(name))
+            {
+                return;
+            }
             Player.RequestSceneLoad(name, false, null);
         }
 
+        /// <summary>Null, as the engine gives, for a level that is neither in the build nor in a loaded bundle.</summary>
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
         {
+            if (!CanLoadLevel(levelName))
+            {
+                return null;
+            }
             var operation = new AsyncOperation();
             operation.m_IsDone = () => false;
             Player.RequestSceneLoad(levelName, true, operation);
             return operation;
+        }
+
+        private static bool CanLoadLevel(string name)
+        {
+            if (Player.Levels.Contains(name))
+            {
+                return true;
+            }
+            Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            return false;
         }
 
         public static void Quit()

@@ -15,6 +15,10 @@ namespace UnityEngine
         /// <summary>Builds the scene with the given name (creates its game objects and components).</summary>
         public static Action<string> SceneLoader;
 
+        /// <summary>The levels in the build (the engine's build settings): the ones SceneLoader builds.
+        /// Bundles hold no levels here, as the stand-in cannot read them.</summary>
+        public static readonly HashSet<string> Levels = new HashSet<string>();
+
         /// <summary>Gives an asset for Resources.Load (path, requested type) when it is not a file (e.g. a prefab); may return null.</summary>
         public static Func<string, Type, Object> ResourceLoader;
 

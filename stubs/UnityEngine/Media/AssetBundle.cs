@@ -1,14 +1,13 @@
 // Stand-in for the game engine's AssetBundle: headless, written from the callers.
-// The engine's bundle format cannot be read here, so a downloaded bundle holds no assets.
+// The engine's bundle format cannot be read here, so no bundle is ever made (WWW.assetBundle is null).
 using System;
 
 namespace UnityEngine
 {
     public sealed class AssetBundle : Object
     {
-        internal AssetBundle(string name)
+        private AssetBundle()
         {
-            this.name = name;
         }
 
         public bool Contains(string name)

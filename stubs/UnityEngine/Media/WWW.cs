@@ -26,7 +26,6 @@ namespace UnityEngine
         private string _error;
         private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
         private Texture2D _texture;
-        private AssetBundle _assetBundle;
 
         public WWW(string url)
             : this(url, null, null)
@@ -157,15 +156,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Null, as the engine gives for data it cannot read as a bundle: the stand-in reads no bundle format.</summary>
         public AssetBundle assetBundle
         {
             get
             {
-                if (_assetBundle == null && _isDone && _error == null)
+                if (_isDone && _error == null)
                 {
-                    _assetBundle = new AssetBundle(Path.GetFileNameWithoutExtension(LocalName));
+                    Debug.LogError("Failed to read data for the AssetBundle '" + Path.GetFileName(LocalName) + "'.");
                 }
-                return _assetBundle;
+                return null;
             }
         }
 

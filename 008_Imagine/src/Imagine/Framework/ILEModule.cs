@@ -103,6 +103,8 @@ namespace Imagine.Framework
             Container.Bind<IMediaServerLocator>().ToSingle<MediaServerLocatorTaskAdapter>();
             Container.Bind<IMediaCacher>().ToSingle<MediaCacher>();
             Container.Bind<ICacheContainer>().ToSingle<CacheContainer>();
+            // A streamed scene is disposed (its bundle unloaded) when scene ILE goes.
+            Container.Bind<IStreamedSceneDisposer>().ToSingleMethod(context => new GameObject("StreamedSceneDisposer").AddComponent<Uniject.StreamedSceneDisposer>());
             Container.Bind<IStub>().ToSingle<Stub>();
             Container.Bind<Stub>().ToSingle();
             Container.Bind<ITarAnimationParser>().ToSingle<NoopTarAnimationParser>();
