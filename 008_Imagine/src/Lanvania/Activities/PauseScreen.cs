@@ -661,6 +661,10 @@ namespace Imagine.Activities
                 _pressAudio,
                 _troubleShootButton,
                 _retryButton,
+                // The windows' buttons are hit-tested above, so they load with the rest.
+                _window.ExitButton,
+                _window.SendButton,
+                _privacyWindow.ExitButton,
             };
         }
 
