@@ -128,7 +128,8 @@ namespace Imagine.Activities.Tests.Start
         /// </summary>
         public static string AssertStarts(string activity, int dataset = 1, string query = "")
         {
-            var log = Start("activity=" + activity + "&dataset=" + dataset + query, "await Going to interaction\nquit\n");
+            // State 0 is the framework's; the activity asks for its media from its own first state on.
+            var log = Start("activity=" + activity + "&dataset=" + dataset + query, "await Going to interaction 0.3\nawait Going to interaction\nwait 10\nquit\n");
             Assert.Contains("Launching activity '" + activity + "' dataset '" + dataset + "'", log);
             Assert.Contains("Going to interaction", log);
             Assert.DoesNotContain("No record for", log);
