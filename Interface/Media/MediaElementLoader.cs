@@ -36,9 +36,14 @@ namespace Imagine.Interface.Media
         /// </summary>
         public abstract void MarkForRedownload();
 
+        /// <summary>
+        /// Each subscriber hears of the load once: CheckDownloadStatus and Load fire again only for
+        /// those that subscribe later (a video makes its movie player when it hears).
+        /// </summary>
         protected void FireDownloadCompletedEvent()
         {
             var handler = LoadCompleted;
+            LoadCompleted = null;
             if (handler != null)
                 handler(this, new MediaLoadCompletedEventArgs { MediaElement = MediaElement });
         }
