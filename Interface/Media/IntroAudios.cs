@@ -8,11 +8,11 @@ namespace Imagine.Interface.Media
         InitializeIntroAudio = 0,
         IntroVideo,
         SetClockAudio,
-        InstructHowFast,
         InstructLastClock,
         PlayInstructLastClock,
         InstructBeatTime,
         StopClockAndGo,
+        InstructHowFast,
         InstructClickLetter,
         GoToNextState
     }
