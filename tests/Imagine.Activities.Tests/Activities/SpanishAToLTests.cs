@@ -13,6 +13,18 @@ namespace Imagine.Activities.Tests.Activities
         private const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
 
         [Fact]
+        public void AClasificarPracticaStarts()
+        {
+            ProgramRun.AssertStarts("AClasificarPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void AConjugarIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("AConjugarIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
         public void ALeerStarts()
         {
             ProgramRun.AssertStarts("ALeer", 1, Spanish);
