@@ -4,7 +4,6 @@ namespace Imagine.Interface.Enum
 {
     /// <summary>
     /// The code spells some members more than one way; each later spelling is the same member.
-    /// The English product is Imagine (no product set means it too) and the Spanish one Spanish.
     /// </summary>
     public enum Product
     {
@@ -146,8 +145,18 @@ namespace Imagine.Interface.Enum
         Default,
         ArticulationArcade,
         InteractiveLibraryEdition,
-        None = Imagine, English = Imagine, ENGLISH = Imagine, licensed_imagine_english = Imagine, ImagineEnglish = Imagine,
-        Espanol = Spanish, ESPANOL = Spanish, licensed_imagine_espanol = Spanish, EspSpa = Spanish,
-        Imagine_Espanol = Spanish, ImagineEspanol = Spanish,
+        // The English product (the preference's "Imagine"/"English"; no product set means it too, as
+        // Initial's default layout and the loader's default show) and the Spanish one.
+        None = Imagine,
+        English = Imagine,
+        ENGLISH = Imagine,
+        ImagineEnglish = Imagine,
+        licensed_imagine_english = Imagine,
+        Espanol = Spanish,
+        ESPANOL = Spanish,
+        EspSpa = Spanish,
+        licensed_imagine_espanol = Spanish,
+        Imagine_Espanol = Spanish,
+        ImagineEspanol = Spanish,
     }
 }
