@@ -81,19 +81,15 @@ namespace Imagine.Framework
                 // mode that the ended activity names.
                 if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
                 {
-<<<<<<< HEAD
-                    Orchestrator = Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>();
-                }
-                // The login is sequenced too: when it ends, a student's session asks the server
-                // for the first activity and anyone else goes on to the menu.
-                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn || Persistent.NextActivity == FirstActivity)
-                {
-                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
-=======
                     Orchestrator = Container.Resolve<IAutomationDetector>().IsAutomation
                         ? Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>()
                         : Container.Resolve<SequencedOrchestrator>();
->>>>>>> main
+                }
+                // The login is sequenced too: when it ends, a student's session asks the server
+                // for the first activity and anyone else goes on to the menu.
+                else if (Persistent.NextActivity == FirstActivity)
+                {
+                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
                 }
                 else
                 {
