@@ -126,7 +126,6 @@ namespace Imagine.Interface.Enum
         Direction = Dynamic,
         FILE = Dynamic,
         LessonSpecific = Dynamic,
-        VoiceRecord = Dynamic,
         Voiceover = Dynamic,
         Vo = Dynamic,
         INSTRUCTION = Dynamic,
@@ -137,6 +136,8 @@ namespace Imagine.Interface.Enum
         Effective = Dynamic,
 
         Sfx = Language,
+        // The student's own recording, registered with no language (RecordingManager).
+        VoiceRecord = Language,
         Effect = Language,
         Music = Language,
         SoundEffect = Language,

@@ -1276,6 +1276,9 @@ namespace Imagine.Activities.Initial
                 LoggingManager.DebugFormat("Login: Invalid format for message id {0}. Exception: {1}", messageId, e.Message);
             }
 
+            // The message shown, for the log as well.
+            LoggingManager.DebugFormat("Login: {0}", info);
+
             // Each element is checked for null because this can run before the info and error
             // media exist.
             if (_errorText != null)

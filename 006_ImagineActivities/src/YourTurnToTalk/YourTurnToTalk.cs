@@ -210,7 +210,7 @@ namespace Imagine.Activities.YourTurnToTalk
                             // disabled because a re-record follows.
                             UserInput.Disable();
                             NavBar.LegacyHide(false);
-                            NavBar.DisableButton(NavBarButton.Done);
+                            NavBar.DisableButton(NavBarButton.LetsGo);
                             StateManager.GoToState(SetupRecorder_State);
                         }
                     };
@@ -620,7 +620,7 @@ namespace Imagine.Activities.YourTurnToTalk
                     } 
                     else 
                     {
-                        NavBar.EnableButton(NavBarButton.Done, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                     }
 
                     // After two takes, the recorder stays disabled, so only MoveOn or Done is
@@ -730,7 +730,7 @@ namespace Imagine.Activities.YourTurnToTalk
                     _recorder.StartFlashing();
                     break;
                 case "instruct10letsgo":
-                    NavBar.StartFlashing(NavBarButton.Done);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
             }
         }
@@ -752,7 +752,7 @@ namespace Imagine.Activities.YourTurnToTalk
                     _recorder.StopFlashing();
                     break;
                 case "instruct10letsgo":
-                    NavBar.StopFlashing(NavBarButton.Done);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
             }
         }

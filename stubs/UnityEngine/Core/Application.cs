@@ -111,9 +111,13 @@ namespace UnityEngine
             Player.RequestQuit();
         }
 
+        /// <summary>
+        /// The stand-in plays the project from its sources, as the editor's play mode does (no
+        /// player is built): true.
+        /// </summary>
         public static bool isEditor
         {
-            get { return false; }
+            get { return true; }
         }
 
         // ---- platform ----
@@ -163,7 +167,7 @@ namespace UnityEngine
             Debug.Log("OpenURL: " + url);
         }
 
-        // ---- authorisation (no devices headless) ----
+        // ---- authorisation: a desktop player needs none, so it is always given ----
 
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
         {
@@ -172,7 +176,7 @@ namespace UnityEngine
 
         public static bool HasUserAuthorization(UserAuthorization mode)
         {
-            return false;
+            return true;
         }
 
         // ---- paths ----

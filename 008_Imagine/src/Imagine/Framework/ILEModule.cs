@@ -109,7 +109,12 @@ namespace Imagine.Framework
             Container.Bind<Stub>().ToSingle();
             Container.Bind<ITarAnimationParser>().ToSingle<NoopTarAnimationParser>();
             Container.Bind<IWebClientFactory>().ToSingle<WebClientFactorySwitcher>();
-            Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
+            // Cloud calls carry the logged-in user's token, renewed as it ages.
+            Container.Bind<IRestClientFactory>().ToSingleMethod(context => new OAuthAuthenticatedRestClientFactory(
+                new TokenRefreshingRestClientFactory(context.Container.Resolve<IOAuthTokenInfo>(),
+                    context.Container.Resolve<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>(),
+                    context.Container.Resolve<ICloudUrlProvider>(), context.Container.Resolve<ICloudClientIdProvider>()),
+                context.Container.Resolve<IOAuthTokenInfo>(), context.Container.Resolve<IApplication>()));
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
             // The session's state outlives the scene reloads between its activities.
