@@ -112,7 +112,9 @@ namespace Imagine.Framework
             Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
-            Container.Bind<ISessionData>().ToSingle<SessionData>();
+            // The session's data outlives each activity's reload of scene ILE, and the end of
+            // session scene reads the same (StaticSessionData keeps it in one static object).
+            Container.Bind<ISessionData>().ToSingle<StaticSessionData>();
             Container.Bind<ISingleSignOnLoginDetails>().ToSingle<Assets.Source.Framework.Tweens.StaticSingleSignOn>();
             Container.Bind<ICompletedActivityDataBuilder>().ToSingle<CompletedActivityDataBuilder>();
             Container.Bind<IPreviousActivityData>().ToSingle<PreviousActivityData>();

@@ -67,9 +67,21 @@ namespace Imagine.Mercury
 			// Locks are re-evaluated whenever bits change or student data finishes downloading.
 			StudentData.OnBoosterBitsChanged += BoosterBitsChanged;
 			StudentData.OnDownloadComplete += StudentDataDownloadComplete;
+		}
 
-			// The price is read once from the prefab's ISellable, so later changes to it are not
-			// picked up.
+		/// <summary>
+		/// A button the track item factory builds is given its piece after injection.
+		/// </summary>
+		public void InitializeButton(ItemData item)
+		{
+			Prefab = item.Prefab;
+			LevelReq = item.LevelReq;
+		}
+
+		public void Start()
+		{
+			// The price is read once from the prefab's ISellable (set by now, in the scene or by
+			// InitializeButton), so later changes to it are not picked up.
 			_price = Instantiator.GetComponent<ISellable>(Prefab).Price;
 
 			UpdateButton();

@@ -1,6 +1,5 @@
 using Zenject;
 using UnityEngine;
-using IInstantiator = Imagine.Interface.IInstantiator;
 
 namespace Imagine.Mercury
 {
@@ -16,7 +15,7 @@ namespace Imagine.Mercury
         private MonkeyRushGame _game;
 
         [Inject]
-        private IInstantiator _instantiator;
+        private Imagine.Interface.IInstantiator _instantiator;
 
         public GameObject ProjectileTemplate;
         public Transform ProjectileLaunchLocation;

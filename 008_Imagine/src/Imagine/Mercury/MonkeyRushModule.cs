@@ -1,7 +1,6 @@
 using Imagine.Interface;
 using UnityEngine;
 using Zenject;
-using IInstantiator = Imagine.Interface.IInstantiator;
 
 namespace Imagine.Mercury
 {
@@ -15,7 +14,8 @@ namespace Imagine.Mercury
             // No bindings are made while a level is loading.
             if (Application.isLoadingLevel) return;
 
-            Container.Bind<IInstantiator>().ToSingle<Instantiator>();
+            // Qualified: in this namespace the bare name is Imagine.Mercury's own IInstantiator.
+            Container.Bind<Imagine.Interface.IInstantiator>().ToSingle<Instantiator>();
             Container.Bind<MonkeyRushGame>().ToMethod(x => GameObject.Find("Game").GetComponent<MonkeyRushGame>());
             Container.Bind<MonkeyGenerator>().ToMethod(x => GameObject.Find("MonkeyGenerator").GetComponent<MonkeyGenerator>());
             // The gem pile's transform serves as the base position for monkeys and projectiles.
