@@ -363,5 +363,34 @@ namespace Imagine.Activities.Tests.Activities3D
             net.LoadData();
             Assert.Equal(0f, net.GetData().GreenPercent);
         }
+    
+
+        [Fact]
+        public void AvatarStoreCountsItsFreeItemsAsBoughtAndKeepsWhatIsBought()
+        {
+            var level = LoadLevel<AvatarCustomizationModule>(() =>
+            {
+                var hair = Make<AvatarHairItemManager>("HairItems");
+                hair.Items = new List<ItemData> { new ItemData { Name = "Curly", ID = 1 }, new ItemData { Name = "Mohawk", ID = 2, Price = 40 } };
+                var factory = Make<AvatarItemButtonFactory>("HairButtons");
+                factory.ItemManager = hair;
+                factory.Type = AvatarItemButtonFactory.ButtonType.Hair;
+                factory.ButtonParent = Make<RectTransform>("HairGrid");
+                factory.ButtonPrefab = Prefab("HairButton", go =>
+                {
+                    go.AddComponent<UIButton>();
+                    Make<UITexture>("Graphic", go.transform);
+                });
+                return new MonoBehaviour[] { factory };
+            });
+
+            // A button for each item; the free one is owned from the start.
+            Assert.Equal(new[] { "Curly", "Mohawk" }, GameObject.Find("HairGrid").GetComponentsInChildren<AvatarCustomizationHairButton>().Select(b => b.name));
+            var purchases = level.Resolve<IPurchaseManager>();
+            Assert.True(purchases.CheckIfPurchased("Hair", 1));
+            Assert.False(purchases.CheckIfPurchased("Hair", 2));
+            purchases.ItemPurchased("Hair", 2);
+            Assert.True(purchases.CheckIfPurchased("Hair", 2));
+        }
     }
 }

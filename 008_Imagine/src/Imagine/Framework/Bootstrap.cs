@@ -74,8 +74,10 @@ namespace Imagine.Framework
             {
                 scope.Bind<IMediaSet>().ToInstance(mediaSet).When(context => context.ObjectType != typeof(TimeOutManager));
                 var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
-                scope.Bind<IActivity>().ToInstance(activity);
-                scope.Bind<Activity>().ToInstance(activity);
+                // The activity stays bound: a 3D scene it loads injects it (the scene's installer
+                // falls back to this container).
+                Container.Bind<IActivity>().ToInstance(activity);
+                Container.Bind<Activity>().ToInstance(activity);
                 // The automation's sequenced orchestrator plays a student's sequence; a test run
                 // with no student goes on through the menu orchestrator, which loads the next test
                 // mode that the ended activity names.

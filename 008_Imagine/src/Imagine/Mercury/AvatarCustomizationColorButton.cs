@@ -7,7 +7,7 @@ namespace Imagine.Mercury
 	/// Picks the colour shown on its child sprite named "Color", always as the first tone.
 	/// </summary>
 	[RequireComponent(typeof(UIButton))]
-	public class AvatarCustomizationColorButton : MonoBehaviour
+	public class AvatarCustomizationColorButton : Imagine.Interface.Framework.AvatarCustomizationButton
 	{
 		IColorPicker _picker;
 

@@ -7,7 +7,7 @@ namespace Imagine.Mercury
     /// Selects glasses by the name of the icon texture on its "Graphic" child.
     /// </summary>
     [RequireComponent(typeof(UIButton))]
-    public class AvatarCustomizationGlassesButton : MonoBehaviour
+    public class AvatarCustomizationGlassesButton : Imagine.Interface.Framework.AvatarCustomizationButton
     {
         [Inject] IGlassesPicker _picker;
         UIButton _button;

@@ -7,7 +7,7 @@ namespace Imagine.Mercury
     /// Selects hair by the name of the icon texture on its "Graphic" child.
     /// </summary>
     [RequireComponent(typeof(UIButton))]
-    public class AvatarCustomizationHairButton : MonoBehaviour
+    public class AvatarCustomizationHairButton : Imagine.Interface.Framework.AvatarCustomizationButton
     {
         [Inject] IHairPicker _picker;
         UIButton _button;

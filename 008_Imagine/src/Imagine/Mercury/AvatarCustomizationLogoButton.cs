@@ -7,7 +7,7 @@ namespace Imagine.Mercury
     /// Selects a logo by the name of the texture on its "Logo" child.
     /// </summary>
     [RequireComponent(typeof(UIButton))]
-    public class AvatarCustomizationLogoButton : MonoBehaviour
+    public class AvatarCustomizationLogoButton : Imagine.Interface.Framework.AvatarCustomizationButton
     {
         [Inject] ILogoPicker _picker;
 

@@ -22,6 +22,8 @@ namespace Imagine.Mercury
       Container.Bind<IPauseableManager>().ToSingle<TimeScalePauseManager>();
       Container.Bind<IInstantiator>().ToSingle<Instantiator>();
       Container.Bind<IAvatarData>().ToSingle<AvatarData>();
+      // The avatar items bought (the item button factory marks the free ones), kept in student data.
+      Container.Bind<IPurchaseManager>().ToSingle<AvatarCustomizationPurchaseManager>();
 
       // This lookup runs once, at install time. The lambdas below only read the captured object,
       // so a missing ManagerContainer shows up as a NullReferenceException when a binding

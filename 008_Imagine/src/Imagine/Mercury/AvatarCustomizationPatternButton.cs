@@ -7,7 +7,7 @@ namespace Imagine.Mercury
     /// Selects the pattern texture on its "Pattern" child for the inspector-set slot.
     /// </summary>
     [RequireComponent(typeof(UIButton))]
-    public class AvatarCustomizationPatternButton : MonoBehaviour
+    public class AvatarCustomizationPatternButton : Imagine.Interface.Framework.AvatarCustomizationButton
     {
         [Inject] IPatternPicker _picker;
 
