@@ -3,8 +3,8 @@
 // (http_proxy, with no_proxy naming the client's own engine and media hosts), which the engine's
 // web requests go through; it answers the QA server's calls (/api/RegisterDevice, GetMachineName,
 // GetTest, result, ToLog, ToClientLog, CompareImage) and no others.
-// It hands out the tests listed in a file (one "<test activity> <dataset>" a line), one per
-// GetTest, each under a job id and log file of its own, and prints each registration, result, log
+// It hands out the tests listed in a file (one "<test activity> <dataset> [<script entry> ...]" a
+// line, e.g. "mode=OneWrong"), one per GetTest, each under a job id and log file of its own, and prints each registration, result, log
 // line and image comparison it is sent. A device's name is the one it registered with (or
 // "Device<N>" when it sent "unknown"); GetMachineName answers the name registered from the asking
 // address. An image compares as the first one sent for its activity, dataset and expected names,
@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -166,13 +167,23 @@ namespace QAServer
             var job = Jobs.Count + 1;
             Jobs[job] = test;
             Console.WriteLine("Job {0}: {1} dataset {2} to {3}", job, test[0], test[1], machine);
-            return new XElement("Test",
+            var answer = new XElement("Test",
                 new XElement("TestName", test[0]),
                 new XElement("DataSet", test[1]),
                 new XElement("TestCaseID", job),
                 new XElement("Product", "English"),
                 new XElement("JobID", job),
-                new XElement("LogFile", machine + "_" + job + ".log")).ToString();
+                new XElement("LogFile", machine + "_" + job + ".log"),
+                // The script's "name=value" entries, one a line as the client splits them.
+                new XElement("Script", string.Join("\r\n", test.Skip(2))));
+            // Written with its line breaks as character references, so that they come through the
+            // client's XML parser as they are.
+            var xml = new StringBuilder();
+            using (var writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true, NewLineHandling = NewLineHandling.Entitize }))
+            {
+                answer.WriteTo(writer);
+            }
+            return xml.ToString();
         }
 
         private static string Compare(byte[] bson)

@@ -29,18 +29,24 @@ namespace Imagine.Activities.Tests.Start
             return root;
         }
 
-        private static Process Run(string project, string arguments)
+        /// <summary>Starts a project's program (the start program or a stand-in) with the given environment added.</summary>
+        public static Process Run(string project, string arguments, IDictionary<string, string> environment = null)
         {
             var root = Root();
             var dll = Path.Combine(root, project, "bin", "Debug", "net10.0", Path.GetFileName(project) + ".dll");
-            return Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
+            var start = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
             {
                 WorkingDirectory = root,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 RedirectStandardInput = true,
                 UseShellExecute = false
-            });
+            };
+            foreach (var variable in environment ?? new Dictionary<string, string>())
+            {
+                start.Environment[variable.Key] = variable.Value;
+            }
+            return Process.Start(start);
         }
 
         /// <summary>The engine address the client is given: the media server stand-in's host.</summary>
@@ -83,10 +89,10 @@ namespace Imagine.Activities.Tests.Start
         /// returns the client's log once the program has stopped (it stops when the input is used
         /// up and the activity has ended, or at "quit").
         /// </summary>
-        public static string Start(string query, string input, int timeoutSeconds = 120)
+        public static string Start(string query, string input, int timeoutSeconds = 120, IDictionary<string, string> environment = null)
         {
             var lines = new List<string>();
-            using (var program = Run("Start", "\"?engineaddress=" + Host + "&" + query + "\""))
+            using (var program = Run("Start", "\"?engineaddress=" + Host + "&" + query + "\"", environment))
             {
                 // The client's log is the engine's debug output, on standard error.
                 DataReceivedEventHandler read = (sender, e) =>
