@@ -117,7 +117,8 @@ namespace Imagine.Framework
                 context.Container.Resolve<IOAuthTokenInfo>(), context.Container.Resolve<IApplication>()));
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
-            // The session's state outlives the scene reloads between its activities.
+            // The session's data outlives each activity's reload of scene ILE, and the end of
+            // session scene reads the same (StaticSessionData keeps it in one static object).
             Container.Bind<ISessionData>().ToSingle<StaticSessionData>();
             Container.Bind<ISingleSignOnLoginDetails>().ToSingle<Assets.Source.Framework.Tweens.StaticSingleSignOn>();
             Container.Bind<ICompletedActivityDataBuilder>().ToSingle<CompletedActivityDataBuilder>();
