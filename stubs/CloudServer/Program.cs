@@ -61,45 +61,8 @@ namespace CloudServer
             }
             _data = JsonSerializer.Deserialize<Data>(File.ReadAllText(data), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
-            var listener = new HttpListener();
-            foreach (var port in new[] { ManagerPort, SequencerPort, LoggerPort })
-            {
-                listener.Prefixes.Add("http://" + host + ":" + port + "/");
-            }
-            listener.Start();
-            Console.WriteLine("Cloud for site codes \"<code>@{0}_cloud\": manager http://{0}, sequencer :{1}, logger :{2}", host, SequencerPort, LoggerPort);
-
-            var stopped = new ManualResetEventSlim();
-            Console.CancelKeyPress += (sender, e) =>
-            {
-                e.Cancel = true;
-                stopped.Set();
-            };
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => stopped.Set();
-
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = listener.GetContext();
-                    }
-                    catch (HttpListenerException)
-                    {
-                        break;
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                        break;
-                    }
-                    Task.Run(() => Serve(context));
-                }
-            });
-
-            stopped.Wait();
-            listener.Close();
+            MediaServer.Listening.Serve(new[] { ManagerPort, SequencerPort, LoggerPort }.Select(port => "http://" + host + ":" + port + "/"),
+                string.Format("Cloud for site codes \"<code>@{0}_cloud\": manager http://{0}, sequencer :{1}, logger :{2}", host, SequencerPort, LoggerPort), Serve);
             return 0;
         }
 

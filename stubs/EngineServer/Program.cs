@@ -65,42 +65,7 @@ namespace EngineServer
             }
             _roster = JsonSerializer.Deserialize<Roster>(File.ReadAllText(data), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://" + host + ":" + port + "/");
-            listener.Start();
-            Console.WriteLine("Engine at http://" + host + ":" + port + ProcessPath);
-
-            var stopped = new ManualResetEventSlim();
-            Console.CancelKeyPress += (sender, e) =>
-            {
-                e.Cancel = true;
-                stopped.Set();
-            };
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => stopped.Set();
-
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = listener.GetContext();
-                    }
-                    catch (HttpListenerException)
-                    {
-                        break;
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                        break;
-                    }
-                    Task.Run(() => Serve(context));
-                }
-            });
-
-            stopped.Wait();
-            listener.Close();
+            MediaServer.Listening.Serve(new[] { "http://" + host + ":" + port + "/" }, "Engine at http://" + host + ":" + port + ProcessPath, Serve);
             return 0;
         }
 

@@ -44,42 +44,8 @@ namespace MediaServer
                 return 1;
             }
 
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://" + host + ":" + port + "/");
-            listener.Start();
-            Console.WriteLine("Serving " + root + " at http://" + host + ":" + port + Prefix);
-
-            var stopped = new ManualResetEventSlim();
-            Console.CancelKeyPress += (sender, e) =>
-            {
-                e.Cancel = true;
-                stopped.Set();
-            };
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => stopped.Set();
-
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = listener.GetContext();
-                    }
-                    catch (HttpListenerException)
-                    {
-                        break;
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                        break;
-                    }
-                    Task.Run(() => Serve(context, root));
-                }
-            });
-
-            stopped.Wait();
-            listener.Close();
+            Listening.Serve(new[] { "http://" + host + ":" + port + "/" }, "Serving " + root + " at http://" + host + ":" + port + Prefix,
+                context => Serve(context, root));
             return 0;
         }
 

@@ -64,25 +64,31 @@ namespace Imagine.Activities.Tests.Start
                         // Its request log is read and dropped: a full pipe would stall the server.
                         server.BeginOutputReadLine();
                         server.BeginErrorReadLine();
-                        using (var http = new HttpClient())
-                        {
-                            var deadline = DateTime.Now.AddSeconds(30);
-                            while (true)
-                            {
-                                try
-                                {
-                                    http.GetAsync("http://" + host + ":8080/media/none").Wait();
-                                    break;
-                                }
-                                catch (AggregateException) when (DateTime.Now < deadline)
-                                {
-                                    Thread.Sleep(200);
-                                }
-                            }
-                        }
+                        AwaitAnswer("http://" + host + ":8080/media/none");
                         _host = host;
                     }
                     return _host;
+                }
+            }
+        }
+
+        /// <summary>Waits (30 seconds at most) until a stand-in answers at the address.</summary>
+        public static void AwaitAnswer(string url)
+        {
+            using (var http = new HttpClient())
+            {
+                var deadline = DateTime.Now.AddSeconds(30);
+                while (true)
+                {
+                    try
+                    {
+                        http.GetAsync(url).Wait();
+                        return;
+                    }
+                    catch (AggregateException) when (DateTime.Now < deadline)
+                    {
+                        Thread.Sleep(200);
+                    }
                 }
             }
         }
@@ -94,8 +100,18 @@ namespace Imagine.Activities.Tests.Start
         /// </summary>
         public static string Start(string query, string input, int timeoutSeconds = 120, IDictionary<string, string> environment = null)
         {
+            return Launch("?engineaddress=" + Host + "&" + query, input, timeoutSeconds, environment);
+        }
+
+        /// <summary>
+        /// Starts the program with the launch URL as given (naming no engine, the client asks for
+        /// a server address or site code), types the input and returns the client's log once the
+        /// program has stopped.
+        /// </summary>
+        public static string Launch(string launchUrl, string input, int timeoutSeconds = 120, IDictionary<string, string> environment = null)
+        {
             var lines = new List<string>();
-            using (var program = Run("Start", "\"?engineaddress=" + Host + "&" + query + "\"", environment))
+            using (var program = Run("Start", "\"" + launchUrl + "\"", environment))
             {
                 // The client's log is the engine's debug output, on standard error.
                 DataReceivedEventHandler read = (sender, e) =>
