@@ -133,7 +133,8 @@ namespace Imagine.Activities.Tests.Servers
         {
             var input = string.Join("\n", "await Going to interaction 2.3", "click 400 345", "type " + Engine, "click 400 265",
                 "await Going to interaction 5.5", "click 400 318", "type mrivera", "click 400 258", "type garden", "click 400 192",
-                "await Login:", "click 400 258", "type 7", "click 400 192", "await Getting Media Set: ActivityMenu", "quit", "");
+                "await Login:", "click 400 258", "key Backspace", "key Backspace", "key Backspace", "key Backspace", "key Backspace", "key Backspace",
+                "type garden7", "click 400 192", "await Getting Media Set: ActivityMenu", "quit", "");
             string log;
             using (EngineServer())
             {
