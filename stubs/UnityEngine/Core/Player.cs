@@ -261,6 +261,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in ActiveBehaviours())
             {
                 SafeMessage(mb, "OnGUI", null, true);
+                Guard(GUI.DrawWindows);
             }
 
             RunCoroutines(true);
