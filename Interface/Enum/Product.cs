@@ -7,14 +7,19 @@ namespace Imagine.Interface.Enum
     /// </summary>
     public enum Product
     {
-        Imagine,
+        // The preferences window lists the two products by their values, English first.
+        English,
         Spanish,
+        Imagine,
+        Espanol,
         All,
         None,
         Core,
+        ImagineEnglish,
         Pro,
         EspanolI,
         Plus,
+        licensed_imagine_english,
         Everest,
         GameOn,
         Connect,
@@ -22,6 +27,9 @@ namespace Imagine.Interface.Enum
         Level1,
         Both,
         Literacy,
+        EspSpa,
+        licensed_imagine_espanol,
+        Imagine_Espanol,
         Imagine_IM_Development,
         SpanishReadingAndYou,
         Product100,
@@ -146,16 +154,8 @@ namespace Imagine.Interface.Enum
         Default,
         ArticulationArcade,
         InteractiveLibraryEdition,
-        // The English product (the preference's "Imagine"/"English") and the Spanish one.
-        English = Imagine,
-        ENGLISH = Imagine,
-        ImagineEnglish = Imagine,
-        licensed_imagine_english = Imagine,
-        Espanol = Spanish,
-        ESPANOL = Spanish,
-        EspSpa = Spanish,
-        licensed_imagine_espanol = Spanish,
-        Imagine_Espanol = Spanish,
-        ImagineEspanol = Spanish,
+        ESPANOL = Espanol,
+        ImagineEspanol = Imagine_Espanol,
+        ENGLISH = English,
     }
 }

@@ -169,11 +169,16 @@ namespace QuaviTix.Extensions
         }
 
         /// <summary>
-        /// The text as an absolute Uri, or null when it is empty or not a valid absolute url.
+        /// The text as an absolute Uri, or null when it is empty or not a valid absolute url. A
+        /// bare host (an engine address such as "host" or "host:8080") is an http url.
         /// </summary>
         public static System.Uri ToUrl(this string text)
         {
             System.Uri url;
+            if (!string.IsNullOrEmpty(text) && !text.Contains("://"))
+            {
+                text = "http://" + text;
+            }
             return System.Uri.TryCreate(text, System.UriKind.Absolute, out url) ? url : null;
         }
 

@@ -38,16 +38,16 @@ namespace Imagine.Framework
             Product productFeature = default(Product);
             if (!_preferences.GetString("ProductFeature").ToEnum(out productFeature))
             {
-                productFeature = Product.licensed_imagine_english;
+                productFeature = Product.English;
             }
 
             switch (productFeature)
             {
-                case Product.licensed_imagine_english:
+                case Product.English:
                     Persistent.LoadMenuNext(string.Empty);
                     break;
 
-                case Product.licensed_imagine_espanol:
+                case Product.Spanish:
                     Persistent.LoadMenuNext("Spanish");
                     break;
             }

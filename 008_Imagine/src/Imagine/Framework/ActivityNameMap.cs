@@ -104,11 +104,11 @@ namespace Imagine.Framework
               t => t.IsSubclassOf(typeof(Activity)) && !t.IsAbstract).ToList();
         }
 
-        public static ICollection<ActivityNamePair> GetCompletedActivitiesOfProductMode(Product productMode = Product.licensed_imagine_english)
+        public static ICollection<ActivityNamePair> GetCompletedActivitiesOfProductMode(Product productMode = Product.English)
         {
             switch (productMode)
             {
-                case Product.licensed_imagine_espanol:
+                case Product.Spanish:
                     return GetActivityMap(false, false, GetSpanishActivityTypes());
 
                 default:

@@ -73,14 +73,14 @@ namespace Imagine.Framework
             }
 
             Product productLine = default(Product);
-            // A missing or unparsable product falls back to Imagine, which sets L2 to English;
+            // A missing or unparsable product falls back to English, which sets L2 to English;
             // any other product sets L2 to Spanish.
             if (!preferences.GetString("ProductFeature").ToEnum(out productLine))
             {
-                productLine = Product.Imagine;
+                productLine = Product.English;
             }
 
-            Student.L2 = productLine == Product.Imagine ? Language.EN : Language.ES;
+            Student.L2 = productLine == Product.English ? Language.EN : Language.ES;
         }
 
         void HandleActivityEnding(object sender, ActivityEndedEventArgs e)
