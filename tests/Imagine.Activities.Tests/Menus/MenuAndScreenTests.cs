@@ -32,7 +32,7 @@ namespace Imagine.Activities.Tests.Menus
         [Fact]
         public void ActivityMenuOpensFromItsLinkAndRunsTheQueuedActivitiesItsButtonsHandle()
         {
-            // Reports and the manager need a teacher, and the manager a desktop: both only say so.
+            // Reports and the manager need a teacher's login: both only say so.
             // A section opens its activities; queueing two and pressing the queue button again
             // has the orchestrator start the first.
             var log = Play("page=activitymenu", "activitymenu-input.txt");
@@ -41,7 +41,7 @@ namespace Imagine.Activities.Tests.Menus
                 "Getting Media Set: ActivityMenu",
                 "not logged in as a teacher. Unable to launch reports.",
                 "Manager button clicked",
-                "Pressed: ButtonSprite_exit_icon",
+                "not logged in as a teacher. Unable to launch manager.",
                 "Pressed: manualSequence",
                 "Pressed: manualSequence",
                 "Getting Media Set: NoteThis-1");
