@@ -1520,8 +1520,9 @@ namespace Imagine.Activities.AffixAction
                         }
                         _createWordText.SetText(word.Replace(@"|", ""));
                         // Once the pipes are removed, the changed text starts at the first pipe's
-                        // index and has length (last pipe - first pipe - 1).
-                        _createWordText.HighlightText(word.Replace("|", "").Substring(_wordClickRange[0], _wordClickRange[1] - _wordClickRange[0] - 1), highlightPosCharCount, false);
+                        // index and has length (last pipe - first pipe - 1). It is a part of the
+                        // word, counted as such above, so it is not matched as a whole word.
+                        _createWordText.HighlightText(word.Replace("|", "").Substring(_wordClickRange[0], _wordClickRange[1] - _wordClickRange[0] - 1), highlightPosCharCount, false, false);
                         _createWordText.Enable();
                         // This subscribes on every spelling-change word, so the handler can pile
                         // up on the shared created-word text.

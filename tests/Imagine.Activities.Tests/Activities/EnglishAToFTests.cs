@@ -13,6 +13,21 @@ namespace Imagine.Activities.Tests.Activities
         [InlineData("AffixAction")]
         [InlineData("AlphabetAction")]
         [InlineData("AlphabetBlackout")]
+        [InlineData("AlphabetQuiz")]
+        [InlineData("AnimatedEverydayWords")]
+        [InlineData("AnswerOnYourOwn")]
+        [InlineData("ArtWithAPurpose")]
+        [InlineData("BeARecordingArtist")]
+        [InlineData("Blaster")]
+        [InlineData("BouncyBlends")]
+        [InlineData("BrilliantBugs")]
+        [InlineData("BuildAMonster")]
+        [InlineData("ClozePassage")]
+        [InlineData("ComicTalk")]
+        [InlineData("CompoundBreakdown")]
+        [InlineData("CompoundWorld")]
+        [InlineData("CongratulationsScreen")]
+        [InlineData("ContextClues")]
         public void Starts(string activity)
         {
             ProgramRun.AssertStarts(activity);
