@@ -37,8 +37,8 @@ namespace Imagine.Interface.Media
         public abstract void MarkForRedownload();
 
         /// <summary>
-        /// Each subscriber hears of the load once: CheckDownloadStatus and Load fire again only for
-        /// those that subscribe later (a video makes its movie player when it hears).
+        /// Each handler hears of the load once: a loader is polled, and so raises this, again and
+        /// again once it is done (a video would start its player anew each time).
         /// </summary>
         protected void FireDownloadCompletedEvent()
         {
