@@ -2,6 +2,8 @@
 // (nothing is drawn); a played system counts as playing for its duration, or until stopped when it loops.
 namespace UnityEngine
 {
+    // As in the engine, a particle system comes with its renderer.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         public struct Particle
