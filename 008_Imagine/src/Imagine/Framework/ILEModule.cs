@@ -48,7 +48,9 @@ namespace Imagine.Framework
 
             Container.Bind<IActivityLoader>().ToSingle<ActivityLoader>();
             Container.Bind<ActivityFactory>().ToSingle();
-            Container.Bind<IDynamicDataProvider>().ToSingle<DynamicDataProvider>();
+            // One provider per user: it holds the last file loaded, and the IML file list loads
+            // its own on every media lookup, which would replace the activity's data.
+            Container.Bind<IDynamicDataProvider>().ToTransient<DynamicDataProvider>();
             // The activity's media set is bound while the activity is made (see Bootstrap); the
             // time-out screen uses the global one.
             Container.Bind<IMediaSet>().ToMethod(context => context.Container.Resolve<GlobalMediaContainer>().MediaSet).WhenInjectedInto<TimeOutManager>();
