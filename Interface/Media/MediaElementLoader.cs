@@ -36,8 +36,20 @@ namespace Imagine.Interface.Media
         /// </summary>
         public abstract void MarkForRedownload();
 
+        /// <summary>
+        /// The element LoadCompleted was last raised with.
+        /// </summary>
+        private MediaElement _announcedElement;
+
+        /// <summary>
+        /// Raised once per loaded element: the downloaders call this on every poll once loaded, and
+        /// a video's handler starts its movie anew each time.
+        /// </summary>
         protected void FireDownloadCompletedEvent()
         {
+            if (MediaElement == _announcedElement)
+                return;
+            _announcedElement = MediaElement;
             var handler = LoadCompleted;
             if (handler != null)
                 handler(this, new MediaLoadCompletedEventArgs { MediaElement = MediaElement });
