@@ -10,15 +10,18 @@ namespace Imagine.Interface.Event
     public class VideoWaitEvent : WaitEvent
     {
         private readonly Video _video;
+        private bool _ended;
 
         public VideoWaitEvent(Video video)
         {
             _video = video;
+            // The movie's end comes as the video's Finished event; the video stays started.
+            _video.Finished += (sender, e) => _ended = true;
         }
 
         public override bool IsFinished
         {
-            get { return !_video.HasStartBeenCalled; }
+            get { return _ended || !_video.HasStartBeenCalled; }
         }
 
         public override void Interrupt()
