@@ -29,5 +29,29 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("ALeer", 1, Spanish);
         }
+
+        [Fact]
+        public void AnotandoPalabrasFrecuentesStarts()
+        {
+            ProgramRun.AssertStarts("AnotandoPalabrasFrecuentes", 1, Spanish);
+        }
+
+        [Fact]
+        public void CancionesStarts()
+        {
+            ProgramRun.AssertStarts("Canciones", 1, Spanish);
+        }
+
+        [Fact]
+        public void CognadosIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CognadosIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CognadosPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CognadosPractica", 1, Spanish);
+        }
     }
 }
