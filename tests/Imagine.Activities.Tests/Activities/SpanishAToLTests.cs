@@ -53,5 +53,29 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("CognadosPractica", 1, Spanish);
         }
+
+        [Fact]
+        public void CombinacionDeSilabasIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSilabasIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSilabasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSilabasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSonidosIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSonidosIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSonidosPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSonidosPractica", 1, Spanish);
+        }
     }
 }
