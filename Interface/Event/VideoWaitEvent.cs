@@ -4,8 +4,8 @@ using Imagine.Interface.Media;
 namespace Imagine.Interface.Event
 {
     /// <summary>
-    /// Waits until a video has played to its end; a paused video is still waited on.
-    /// Interrupting stops the video.
+    /// Waits until a video has played to its end (its Finished event) or is stopped; a paused
+    /// video is still waited on. Interrupting stops the video.
     /// </summary>
     public class VideoWaitEvent : WaitEvent
     {
@@ -15,7 +15,6 @@ namespace Imagine.Interface.Event
         public VideoWaitEvent(Video video)
         {
             _video = video;
-            // The movie's end comes as the video's Finished event; the video stays started.
             _video.Finished += (sender, e) => _ended = true;
         }
 

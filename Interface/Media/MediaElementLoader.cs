@@ -37,20 +37,13 @@ namespace Imagine.Interface.Media
         public abstract void MarkForRedownload();
 
         /// <summary>
-        /// The element LoadCompleted was last raised with.
-        /// </summary>
-        private MediaElement _announcedElement;
-
-        /// <summary>
-        /// Raised once per loaded element: the downloaders call this on every poll once loaded, and
-        /// a video's handler starts its movie anew each time.
+        /// Each handler hears of the load once: a loader is polled, and so raises this, again and
+        /// again once it is done (a video would start its player anew each time).
         /// </summary>
         protected void FireDownloadCompletedEvent()
         {
-            if (MediaElement == _announcedElement)
-                return;
-            _announcedElement = MediaElement;
             var handler = LoadCompleted;
+            LoadCompleted = null;
             if (handler != null)
                 handler(this, new MediaLoadCompletedEventArgs { MediaElement = MediaElement });
         }

@@ -105,6 +105,8 @@ namespace Imagine.Framework
             Container.Bind<IMediaServerLocator>().ToSingle<MediaServerLocatorTaskAdapter>();
             Container.Bind<IMediaCacher>().ToSingle<MediaCacher>();
             Container.Bind<ICacheContainer>().ToSingle<CacheContainer>();
+            // A streamed scene is disposed (its bundle unloaded) when scene ILE goes.
+            Container.Bind<IStreamedSceneDisposer>().ToSingleMethod(context => new GameObject("StreamedSceneDisposer").AddComponent<Uniject.StreamedSceneDisposer>());
             Container.Bind<IStub>().ToSingle<Stub>();
             Container.Bind<Stub>().ToSingle();
             Container.Bind<ITarAnimationParser>().ToSingle<NoopTarAnimationParser>();
@@ -112,7 +114,9 @@ namespace Imagine.Framework
             Container.Bind<IRestClientFactory>().ToSingle<Assets.Plugins.Uniject.Cloud.UnityRestClientFactory>();
             Container.Bind<INetworkEvents>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<IProblemNotifier>().ToSingle<Assets.Source.Framework.EndUserProblemNotifier>();
-            Container.Bind<ISessionData>().ToSingle<SessionData>();
+            // The session's data outlives each activity's reload of scene ILE, and the end of
+            // session scene reads the same (StaticSessionData keeps it in one static object).
+            Container.Bind<ISessionData>().ToSingle<StaticSessionData>();
             Container.Bind<ISingleSignOnLoginDetails>().ToSingle<Assets.Source.Framework.Tweens.StaticSingleSignOn>();
             Container.Bind<ICompletedActivityDataBuilder>().ToSingle<CompletedActivityDataBuilder>();
             Container.Bind<IPreviousActivityData>().ToSingle<PreviousActivityData>();
