@@ -54,9 +54,6 @@ namespace Imagine.Activities.Tests.Start
                     {
                         var host = "127.0." + new Random().Next(1, 250) + "." + new Random().Next(2, 250);
                         var server = Run("stubs/MediaServer", "--host " + host + " --port 8080 --root Media");
-                        // Its log of requests is read and dropped: a full pipe would stop it serving.
-                        server.BeginOutputReadLine();
-                        server.BeginErrorReadLine();
                         AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Kill(true);
                         // Its request log is read and dropped: a full pipe would stall the server.
                         server.BeginOutputReadLine();
