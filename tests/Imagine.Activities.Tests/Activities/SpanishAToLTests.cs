@@ -77,5 +77,29 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("CombinacionDeSonidosPractica", 1, Spanish);
         }
+
+        [Fact]
+        public void ComprendiendoLaLecturaStarts()
+        {
+            ProgramRun.AssertStarts("ComprendiendoLaLectura", 1, Spanish);
+        }
+
+        [Fact]
+        public void ConectandoLaLecturaStarts()
+        {
+            ProgramRun.AssertStarts("ConectandoLaLectura", 1, Spanish);
+        }
+
+        [Fact]
+        public void CuentameUnCuentoStarts()
+        {
+            ProgramRun.AssertStarts("CuentameUnCuento", 1, Spanish);
+        }
+
+        [Fact]
+        public void CuentaSilabasStarts()
+        {
+            ProgramRun.AssertStarts("CuentaSilabas", 1, Spanish);
+        }
     }
 }
