@@ -57,7 +57,6 @@ namespace Imagine.Interface.Enum
         Questions,
         Menu,
         PrintBook,
-        Cool,
         QuitAndSummary,
         DoThisAgain,
         LanguageMediator,

@@ -138,15 +138,15 @@ namespace Imagine.Activities.PhonicsCommercials
                     switch (_timesThroough)
                     {
                         case 0:
-                            NavBar.EnableButton(NavBarButton.Cool, false);
+                            NavBar.EnableButton(NavBarButton.PlayAgain, false);
                             nextInstruction = new AudioSequence(_playAgain);
                             break;
                         case 1:
-                            NavBar.EnableButton(NavBarButton.Next, false);
+                            NavBar.EnableButton(NavBarButton.LetsGo, false);
                             nextInstruction = new AudioSequence(_playAgain, _letsGo);
                             break;
                         default:
-                            NavBar.DisableButton(NavBarButton.Cool, true);
+                            NavBar.DisableButton(NavBarButton.PlayAgain, true);
                             nextInstruction = new AudioSequence(_letsGoCut);
                             break;
                     }
@@ -181,11 +181,11 @@ namespace Imagine.Activities.PhonicsCommercials
         {
             if (e.AudioRecord.Name == "see_again")
             {
-                NavBar.StartFlashing(NavBarButton.Cool);
+                NavBar.StartFlashing(NavBarButton.PlayAgain);
             }
             if (e.AudioRecord.Name == "lets_go" || e.AudioRecord.Name == "lets_go_cut")
             {
-                NavBar.StartFlashing(NavBarButton.Next);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
         }
 
@@ -193,11 +193,11 @@ namespace Imagine.Activities.PhonicsCommercials
         {
             if (e.AudioRecord.Name == "see_again")
             {
-                NavBar.StopFlashing(NavBarButton.Cool);
+                NavBar.StopFlashing(NavBarButton.PlayAgain);
             }
             if (e.AudioRecord.Name == "lets_go" || e.AudioRecord.Name == "lets_go_cut")
             {
-                NavBar.StopFlashing(NavBarButton.Next);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
 
         }
