@@ -1,0 +1,38 @@
+using Imagine.Activities.Tests.Start;
+using Xunit;
+
+namespace Imagine.Activities.Tests.Activities
+{
+    /// <summary>
+    /// The English activities P to S, each launched from its URL with its shipped data: it reaches
+    /// its first own interaction with every media name it asks for and no exception.
+    /// </summary>
+    public class EnglishPToSTests
+    {
+        [Theory]
+        [InlineData("PhonicsCommercials")]
+        [InlineData("PointsAndReasons")]
+        [InlineData("PresentingVowels")]
+        [InlineData("ProveThePoint")]
+        [InlineData("PutItThere")]
+        [InlineData("PutItTogether")]
+        [InlineData("ReadAlongComprehension")]
+        [InlineData("ReadingAce")]
+        [InlineData("ReadyToSpell")]
+        [InlineData("RecognizeEverydayWords")]
+        [InlineData("RecognizeLetters")]
+        [InlineData("RecognizeLetterSounds")]
+        [InlineData("RecordingStudio")]
+        [InlineData("RewardSystemVideo")]
+        [InlineData("RockNRecord")]
+        [InlineData("RockNTalk")]
+        [InlineData("Sandbox")]
+        [InlineData("SayWhat")]
+        [InlineData("SetTheStageScenes")]
+        [InlineData("ShowWhatYouKnow")]
+        public void Starts(string activity)
+        {
+            ProgramRun.AssertStarts(activity);
+        }
+    }
+}
