@@ -236,10 +236,10 @@ namespace Imagine.Activities.SingAndChant
                     // video plays at most three times.
                     if(_timesPlayed < 2)
                     {
-                        NavBar.EnableButton(NavBarButton.Play);                       
+                        NavBar.EnableButton(NavBarButton.PlayAgain);                       
                     } else
                     {
-                        NavBar.DisableButton(NavBarButton.Play);
+                        NavBar.DisableButton(NavBarButton.PlayAgain);
                         // instruct4 is the first audio in the sequence, so removing index 0 drops
                         // the prompt for the disabled Play button.
                         audio.Audios.RemoveAt(0); // Don't play the play button audio
@@ -278,7 +278,7 @@ namespace Imagine.Activities.SingAndChant
                 case "letsgo":
                 case "instruct5_nar": NavBar.Unhighlight(NavBarButton.LetsGo); break;
                 case "instruct2_nar": _gWallscreen.StopFlashing(); break;
-                case "instruct4_nar": NavBar.Unhighlight(NavBarButton.Play); break;
+                case "instruct4_nar": NavBar.Unhighlight(NavBarButton.PlayAgain); break;
 
             }
         }
@@ -290,7 +290,7 @@ namespace Imagine.Activities.SingAndChant
                 case "letsgo":
                 case "instruct5_nar": NavBar.Highlight(NavBarButton.LetsGo); break;
                 case "instruct2_nar": _gWallscreen.StartFlashing(); break;
-                case "instruct4_nar": NavBar.Highlight(NavBarButton.Play); break;
+                case "instruct4_nar": NavBar.Highlight(NavBarButton.PlayAgain); break;
             }
         }
 
