@@ -687,7 +687,7 @@ namespace Imagine.Activities.SortItOut
                 case 4:
                     // The Play button is shown but not enabled while the video ends. Moving on is
                     // handled by OnMoveOnButton.
-                    NavBar.EnableButton(NavBarButton.Play, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                     NavBar.LegacyShow(false, false);
                     break;
 
@@ -696,8 +696,8 @@ namespace Imagine.Activities.SortItOut
                     StateManager.WaitFor(AudioManager.PlayInstruction(_moveon));
 
                     //Show moveon arrow
-                    NavBar.StartFlashing(NavBarButton.Play);
-                    NavBar.EnableButton(NavBarButton.Play, false);
+                    NavBar.StartFlashing(NavBarButton.MoveOn);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                     EnableUserInput(15000);
                     break;
 
@@ -741,7 +741,7 @@ namespace Imagine.Activities.SortItOut
                     StateManager.WaitFor(AudioManager.PlayInstruction(_moveon));
 
                     //Show moveon arrow
-                    NavBar.StartFlashing(NavBarButton.Play);
+                    NavBar.StartFlashing(NavBarButton.MoveOn);
                     EnableUserInput(15000);
                     break;
 
@@ -767,8 +767,8 @@ namespace Imagine.Activities.SortItOut
                     _photo2.Dispose();
                     _storyboard.Clear();
 
-                    NavBar.StopFlashing(NavBarButton.Play);
-                    NavBar.DisableButton(NavBarButton.Play, true);
+                    NavBar.StopFlashing(NavBarButton.MoveOn);
+                    NavBar.DisableButton(NavBarButton.MoveOn, true);
                     NavBar.LegacyHide(false);
 
                     _venn = new List<IGraphic>(3);
