@@ -30,6 +30,16 @@ namespace Imagine.Activities.Tests.Activities
         [InlineData("SayWhat")]
         [InlineData("SetTheStageScenes")]
         [InlineData("ShowWhatYouKnow")]
+        [InlineData("SillyAnimals")]
+        [InlineData("SingAndChant")]
+        [InlineData("SolveIt")]
+        [InlineData("Songs")]
+        [InlineData("SortItOut")]
+        [InlineData("SoundChase")]
+        [InlineData("SoundCheck")]
+        [InlineData("SoundPlay")]
+        [InlineData("SoundStretch")]
+        [InlineData("SpecialEffects")]
         public void Starts(string activity)
         {
             ProgramRun.AssertStarts(activity);
