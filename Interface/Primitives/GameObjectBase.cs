@@ -153,6 +153,9 @@ namespace Imagine.Interface.Primitives
         internal void RegisterComponent(ComponentBase component)
         {
             _components.Add(component);
+            // As in the engine, a renderer put on the object by another component (a text mesh's)
+            // is the object's renderer too.
+            Renderer = Renderer ?? component as IRenderer;
         }
 
         internal void UnregisterComponent(ComponentBase component)
