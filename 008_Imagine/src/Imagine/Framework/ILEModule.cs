@@ -152,6 +152,7 @@ namespace Imagine.Framework
             Container.Bind<IProgress>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<INetworkServer>().ToSingle<NoopNetworkServer>();
             Container.Bind<IScreen>().ToSingle<UnityScreen>();
+            Container.Bind<IAccelerometerController>().ToSingle<UnityAccelerometerController>();
             Container.Bind<ITextControllerFactory>().ToSingle<UnityTextControllerFactory>();
             Container.Bind<IRectangleControllerFactory>().ToSingle<UnityRectangleControllerFactory>();
             Container.Bind<ITextAreaControllerFactory>().ToSingle<UnityTextAreaControllerFactory>();
