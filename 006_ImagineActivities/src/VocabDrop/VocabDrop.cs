@@ -133,6 +133,8 @@ namespace Imagine.Activities.VocabDrop
             , IProgressTimerFactory progressTimerFactory) : base(dependencies)
         {
             _random = randomFactory;
+            _data = new VocabDropDataProvider(DynamicDataProvider).GetDatasetData(DataSet);
+            _words = _data.Words.Select(word => word.Word).ToList();
             _correctWordIndex = 0;
             // _currentIntroWordIndex is still 0 here, so the target word is the first entry of
             // _words.

@@ -39,7 +39,8 @@ namespace Imagine.Activities.Sprites
 		{
 			MovieController = movieController;
 			MovieController.MoviePlayRequested += (s, e) => Started.RaiseEvent(this, EventArgs.Empty);
-			MovieController.MovieFinished += (s, e) => Finished.RaiseEvent(this, EventArgs.Empty);
+			// A movie that has played to its end no longer counts as started, as audio does.
+			MovieController.MovieFinished += (s, e) => { this.Completed(); Finished.RaiseEvent(this, EventArgs.Empty); };
 
 			_flashManager = flashManager;
 			_audioManager = audioManager;
@@ -75,6 +76,9 @@ namespace Imagine.Activities.Sprites
 
 		private void LoadCompleted(object sender, MediaLoadCompletedEventArgs e)
 		{
+			// The loader reports completion on every later status check too; the movie plugin is
+			// made once.
+			MediaElementLoader.LoadCompleted -= LoadCompleted;
 			VideoElement mediaElement = (VideoElement)e.MediaElement;
 
 			MovieController.InitializePlugin(
