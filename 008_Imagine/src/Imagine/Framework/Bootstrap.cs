@@ -3,6 +3,7 @@ using Imagine.Automation.Interface;
 using Imagine.Framework.ServerCommunication;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 using UnityEngine;
 using Zenject;
@@ -43,6 +44,13 @@ namespace Imagine.Framework
                 return;
             }
 
+            // A learner who has not logged in gets the menu mode's languages before the media are
+            // looked up in them.
+            if (!Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
+            {
+                MenuOrchestrator.SetStudentLanguages(Container.Resolve<IPreferences>());
+            }
+
             // A failure inside a continuation would only fault its task, so it is logged here.
             Container.Resolve<GlobalMediaContainer>().DownloadGlobalMediaAndPrepareStubs()
                 .ContinueWith(globalMedia => Container.Resolve<MediaSetFactory>()
@@ -68,13 +76,14 @@ namespace Imagine.Framework
                 var activity = Container.Resolve<ActivityFactory>().Create(Persistent.NextActivity, Persistent.DataSet);
                 scope.Bind<IActivity>().ToInstance(activity);
                 scope.Bind<Activity>().ToInstance(activity);
-                if (Container.Resolve<IAutomationDetector>().IsAutomation)
+                // The automation's sequenced orchestrator plays a student's sequence; a test run
+                // with no student goes on through the menu orchestrator, which loads the next test
+                // mode that the ended activity names.
+                if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
                 {
-                    Orchestrator = Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>();
-                }
-                else if (Container.Resolve<IAuthenticationInfo>().IsStudentLoggedIn)
-                {
-                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
+                    Orchestrator = Container.Resolve<IAutomationDetector>().IsAutomation
+                        ? Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>()
+                        : Container.Resolve<SequencedOrchestrator>();
                 }
                 else
                 {

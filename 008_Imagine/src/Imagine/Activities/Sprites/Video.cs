@@ -39,8 +39,7 @@ namespace Imagine.Activities.Sprites
 		{
 			MovieController = movieController;
 			MovieController.MoviePlayRequested += (s, e) => Started.RaiseEvent(this, EventArgs.Empty);
-			// A movie that has played to its end no longer counts as started, as audio does.
-			MovieController.MovieFinished += (s, e) => { this.Completed(); Finished.RaiseEvent(this, EventArgs.Empty); };
+			MovieController.MovieFinished += (s, e) => Finished.RaiseEvent(this, EventArgs.Empty);
 
 			_flashManager = flashManager;
 			_audioManager = audioManager;
