@@ -21,6 +21,8 @@ namespace Imagine.Activities.Tests.Activities3D
     /// then the game's level, loaded additively as a streamed scene is, whose game objects the
     /// installer's container injects.
     /// </summary>
+    // The engine stand-in's state (preferences, scenes, time) is one per process.
+    [Collection("Engine stand-in")]
     public class RewardGameTests
     {
         private static DiContainer _root;

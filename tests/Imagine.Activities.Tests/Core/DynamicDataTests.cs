@@ -13,6 +13,8 @@ namespace Imagine.Activities.Tests.Core
     /// An activity's dynamic data: the JSON text asset in Resources, read through the resource
     /// loader, and one dataset picked out of it.
     /// </summary>
+    // The engine stand-in's state (preferences, scenes, time) is one per process.
+    [Collection("Engine stand-in")]
     public class DynamicDataTests
     {
         private static DynamicDataProvider Provider()

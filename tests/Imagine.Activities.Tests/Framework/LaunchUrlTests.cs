@@ -13,6 +13,8 @@ namespace Imagine.Activities.Tests.Framework
     /// The launch URL names the activity the start-up loads (ActivityLaunchingUrlParser, as the
     /// URL delegator hands it the page's address).
     /// </summary>
+    // The engine stand-in's state (preferences, scenes, time) is one per process.
+    [Collection("Engine stand-in")]
     public class LaunchUrlTests
     {
         private class RecordingLoader : IActivityLoader
