@@ -48,7 +48,9 @@ namespace Imagine.Framework
 
             Container.Bind<IActivityLoader>().ToSingle<ActivityLoader>();
             Container.Bind<ActivityFactory>().ToSingle();
-            Container.Bind<IDynamicDataProvider>().ToSingle<DynamicDataProvider>();
+            // One provider per user: it holds the last file loaded, and the IML file list loads
+            // its own on every media lookup, which would replace the activity's data.
+            Container.Bind<IDynamicDataProvider>().ToTransient<DynamicDataProvider>();
             // The activity's media set is bound while the activity is made (see Bootstrap); the
             // time-out screen uses the global one.
             Container.Bind<IMediaSet>().ToMethod(context => context.Container.Resolve<GlobalMediaContainer>().MediaSet).WhenInjectedInto<TimeOutManager>();
@@ -133,6 +135,7 @@ namespace Imagine.Framework
             Container.Bind<ILayerMask>().ToSingle<UnityLayerMask>();
             Container.Bind<ITweener>().ToSingle<UnityTween>();
             Container.Bind<IKeyboardControllerFactory>().ToSingle<Uniject.UnityKeyboardControllerFactory>();
+            Container.Bind<IGameKeyboardControllerFactory>().ToSingle<Uniject.UnityGameKeyboardControllerFactory>();
             Container.Bind<IDrawableSurfaceFactory>().ToSingle<DrawableSurfaceFactory>();
             Container.Bind<IMoviePluginFactory>().ToSingle<UnityMoviePluginFactory>();
             Container.Bind<IOverlayScreenController>().ToSingle<UnityOverlayScreenController>();
@@ -157,6 +160,7 @@ namespace Imagine.Framework
             Container.Bind<IProgress>().ToSingle<Assets.Source.Framework.NetworkLoadingProgress>();
             Container.Bind<INetworkServer>().ToSingle<NoopNetworkServer>();
             Container.Bind<IScreen>().ToSingle<UnityScreen>();
+            Container.Bind<IAccelerometerController>().ToSingle<UnityAccelerometerController>();
             Container.Bind<ITextControllerFactory>().ToSingle<UnityTextControllerFactory>();
             Container.Bind<IRectangleControllerFactory>().ToSingle<UnityRectangleControllerFactory>();
             Container.Bind<ITextAreaControllerFactory>().ToSingle<UnityTextAreaControllerFactory>();

@@ -75,6 +75,9 @@ namespace Imagine.Activities.Sprites
 
 		private void LoadCompleted(object sender, MediaLoadCompletedEventArgs e)
 		{
+			// The loader reports completion on every later status check too; the movie plugin is
+			// made once.
+			MediaElementLoader.LoadCompleted -= LoadCompleted;
 			VideoElement mediaElement = (VideoElement)e.MediaElement;
 
 			MovieController.InitializePlugin(
