@@ -8,8 +8,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace MediaServer
 {
