@@ -16,5 +16,7 @@ namespace Imagine.Interface.Enum
         MazelCannonData,
         Mercury_MazelCoaster_TrackPieces,
         Monkeys,
+        JungleHabitatTutorial,
+        JungleHabitatPlacements,
     }
 }

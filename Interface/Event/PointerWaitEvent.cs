@@ -3,8 +3,8 @@ using Imagine.Activities.Sprites;
 namespace Imagine.Interface.Event
 {
     /// <summary>
-    /// Waits until the pointer has finished running its path sequence; a paused pointer is still
-    /// waited on. Interrupting stops the pointer.
+    /// Waits until the pointer has run its path sequence to its end (its path no longer plays) or
+    /// is stopped; a paused pointer is still waited on. Interrupting stops the pointer.
     /// </summary>
     public class PointerWaitEvent : WaitEvent
     {
@@ -17,7 +17,7 @@ namespace Imagine.Interface.Event
 
         public override bool IsFinished
         {
-            get { return !_pointer.HasStartBeenCalled; }
+            get { return !_pointer.IsPaused && !_pointer.IsPlaying; }
         }
 
         public override void Interrupt()

@@ -902,6 +902,8 @@ namespace Imagine.Activities.LetterShapesAndSounds
         /// </summary>
         private void SetUpTracing()
         {
+            // The drawing covers the letter, so its points are the letter's.
+            _drawingArea.Location = Point.Origin;
             _drawingArea.ZIndex = TRACING_BACKGROUND_Z;
             _arrow.ZIndex = TRACING_ARROW_Z;
             _startDot.ZIndex = TRACING_START_DOT_Z;

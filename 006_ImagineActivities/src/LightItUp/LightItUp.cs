@@ -509,7 +509,9 @@ namespace Imagine.Activities.LightItUp
 						NumPossible = (short)_quesPoss,
 						Responses = SetResponses(_choiceOrder)
 					});
-					NavBar.EnableButton(NavBarButton.Replay, false);
+					// The older nav bar's Replay button is the nav bar's Let's Go, which the lets_go
+					// audio below points at.
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 
 					StateManager.WaitFor(AudioManager.Play(new AudioSequence(_greatJobAudio, _wayToLightUpAudio)));
 					break;
@@ -517,10 +519,10 @@ namespace Imagine.Activities.LightItUp
 					SetPercentageScoresData(_skillDict);
 
 					_letsGoAudio.Started += (sender, args) => {
-						NavBar.StartFlashing(NavBarButton.Replay);
+						NavBar.StartFlashing(NavBarButton.LetsGo);
 					};
 					_letsGoAudio.Stopped += (sender, args) => {
-						NavBar.StopFlashing(NavBarButton.Replay);
+						NavBar.StopFlashing(NavBarButton.LetsGo);
 					};
 					break;
 				case 3:

@@ -499,12 +499,12 @@ namespace Imagine.Activities.VocabDrop
                 case 1:
                     EnableUserInput();
 
-                    // Next Button
-                    NavBar.EnableButton(NavBarButton.Next, false);
+                    // Next Button: the nav bar moves on with its Let's Go
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     // The Next button is shown flashing once the game has ended, so the learner
                     // can move on.
-                    NavBar.StartFlashing(NavBarButton.Next);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
 
                     break;
 

@@ -655,6 +655,8 @@ namespace Imagine.Framework.Components.Implementation
                 }
                 item.Dispose();
             }
+            // Disposed items have lost their children, so a second Dispose has nothing to undo.
+            FallingItems.Clear();
         }
     }
 }
