@@ -122,6 +122,7 @@ namespace Imagine.Interface.Enum
         Docent = Dynamic,
         SpokenFeedback = Dynamic,
         Translated = Dynamic,
+        L1Fade = Dynamic,
         App = Dynamic,
         Direction = Dynamic,
         FILE = Dynamic,
