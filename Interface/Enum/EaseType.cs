@@ -58,6 +58,8 @@ namespace Imagine.Interface.Enum
         BounceIn,
         Rubber,
         CubicOut,
+        EaseInOutQuad,
+        EaseInBack,
         linear = Linear,
     }
 }
