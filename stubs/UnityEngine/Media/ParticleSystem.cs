@@ -2,6 +2,8 @@
 // (nothing is drawn); a played system counts as playing for its duration, or until stopped when it loops.
 namespace UnityEngine
 {
+    // As in the engine, a particle system comes with the renderer that draws it.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         public struct Particle
