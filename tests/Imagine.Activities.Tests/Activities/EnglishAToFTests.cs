@@ -10,27 +10,43 @@ namespace Imagine.Activities.Tests.Activities
     public class EnglishAToFTests
     {
         [Theory]
-        [InlineData("AffixAction")]
-        [InlineData("AlphabetAction")]
-        [InlineData("AlphabetBlackout")]
-        [InlineData("AlphabetQuiz")]
-        [InlineData("AnimatedEverydayWords")]
-        [InlineData("AnswerOnYourOwn")]
-        [InlineData("ArtWithAPurpose")]
-        [InlineData("BeARecordingArtist")]
-        [InlineData("Blaster")]
-        [InlineData("BouncyBlends")]
-        [InlineData("BrilliantBugs")]
-        [InlineData("BuildAMonster")]
-        [InlineData("ClozePassage")]
-        [InlineData("ComicTalk")]
-        [InlineData("CompoundBreakdown")]
-        [InlineData("CompoundWorld")]
-        [InlineData("CongratulationsScreen")]
-        [InlineData("ContextClues")]
-        public void Starts(string activity)
+        [InlineData("AffixAction", 1)]
+        [InlineData("AlphabetAction", 1)]
+        [InlineData("AlphabetBlackout", 1)]
+        [InlineData("AlphabetQuiz", 1)]
+        [InlineData("AnimatedEverydayWords", 1)]
+        [InlineData("AnswerOnYourOwn", 1)]
+        [InlineData("ArtWithAPurpose", 1)]
+        [InlineData("BeARecordingArtist", 1)]
+        [InlineData("Blaster", 1)]
+        [InlineData("BouncyBlends", 1)]
+        [InlineData("BrilliantBugs", 1)]
+        [InlineData("BuildAMonster", 1)]
+        [InlineData("ClozePassage", 1)]
+        [InlineData("ComicTalk", 1)]
+        [InlineData("CompoundBreakdown", 1)]
+        [InlineData("CompoundWorld", 1)]
+        [InlineData("CongratulationsScreen", 1)]
+        [InlineData("ContextClues", 1)]
+        [InlineData("ContractionAction", 1)]
+        [InlineData("ContractionCreation", 1)]
+        // Its comics are written for data sets 3, 6 ... 48 only.
+        [InlineData("CreateAComic", 3)]
+        [InlineData("DailyConversation2", 1)]
+        [InlineData("DiscoverSimilarSounds", 1)]
+        [InlineData("EndOfProduct", 1)]
+        [InlineData("EverydayWordsInScenes", 1)]
+        [InlineData("EvidenceNeeded", 1)]
+        [InlineData("ExploreEverydayWords", 1)]
+        [InlineData("FigurativeFinds", 1)]
+        [InlineData("FigurativelySpeaking", 1)]
+        [InlineData("FireBall", 1)]
+        [InlineData("FixItUp", 1)]
+        [InlineData("FluentReader", 1)]
+        [InlineData("FreeTheAliens", 1)]
+        public void Starts(string activity, int dataset)
         {
-            ProgramRun.AssertStarts(activity);
+            ProgramRun.AssertStarts(activity, dataset);
         }
     }
 }
