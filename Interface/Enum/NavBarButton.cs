@@ -74,7 +74,6 @@ namespace Imagine.Interface.Enum
         ChangeActivity,
         BackgroundMusic,
         Sound,
-        TryBeltColor,
         Text,
         VPC,
         Reward,

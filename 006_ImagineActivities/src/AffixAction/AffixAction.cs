@@ -1921,7 +1921,7 @@ namespace Imagine.Activities.AffixAction
                     // increments _replayCount on each press.
                     if(_replayCount < 2)
                         _replayButton.Visible = true;
-                    NavBar.EnableButton(NavBarButton.TryBeltColor, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
                 case 7:
                     NavBar.LegacyShow(false, false);
@@ -1994,7 +1994,7 @@ namespace Imagine.Activities.AffixAction
             if(e.Audio == _instruct34)
                 _replayButton.StartFlashing();
             if(e.Audio == _instruct35)
-                NavBar.StartFlashing(NavBarButton.TryBeltColor);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
         }
 
         /// <summary>
@@ -2012,7 +2012,7 @@ namespace Imagine.Activities.AffixAction
             if(e.Audio == _instruct34)
                 _replayButton.StopFlashing();
             if(e.Audio == _instruct35)
-                NavBar.StopFlashing(NavBarButton.TryBeltColor);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
         }
         #endregion
         #region beltcolor
