@@ -36,13 +36,14 @@ namespace Imagine.Interface.Framework
         SetupState,
         TapMonsterState,
         Middle4,
-        Undo,
         EverythingCleared,
         StartingPointDefined,
         EndPointDefined,
         LookForWords,
         Finished,
-        Middle0,
-        NoLettersDrawn
+        NoLettersDrawn,
+        // AlphabetAction's trace test starts, and starts each retrace, at NoLettersDrawn.
+        Undo = NoLettersDrawn,
+        Middle0 = NoLettersDrawn
     }
 }
