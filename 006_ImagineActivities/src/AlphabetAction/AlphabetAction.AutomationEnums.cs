@@ -18,70 +18,77 @@ namespace Imagine.Activities.AlphabetAction
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum IntroStates
         {
-            WordGraphics = 1
+            WordGraphics = 26
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum MainStates
         {
-            AfterCorrectTile = 1
+            AfterCorrectTile = 7
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum ActionStates
         {
-            WaitingForPlayer = 1
+            WaitingForPlayer = 5
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum PostStates
         {
-            WaitingForPlayer = 1
+            WaitingForPlayer = 6
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum RewardStates
         {
-            AfterCorrectAnimation = 1,
-            Transition
+            AfterCorrectAnimation = 2,
+            Transition = 8
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum TestStates
         {
-            DrawStarting = 1,
-            DrawingLetters,
+            DrawStarting = 17,
+            DrawingLetters = 100,
             WaitingForTrace
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: the
+        /// ones the state waits in for the learner (where a click takes its two passes), or the step
+        /// the test checks.
         /// </summary>
         public enum EndStates
         {
             CheckScreenAssets = 1,
-            TimeReset
+            TimeReset = 4
         }
     }
 }

@@ -1048,7 +1048,7 @@ namespace Imagine.Activities.AlphabetAction
                     break;
 
                 case 2:
-                    NavBar.EnableButton(NavBarButton.Forward, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
 
                 case 3:
@@ -1103,7 +1103,7 @@ namespace Imagine.Activities.AlphabetAction
             }
             else if (name == "instr_letsgo")
             {
-                NavBar.StartFlashing(NavBarButton.Forward);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
             base.AudioManager_AudioStarted(sender, e);
         }
@@ -1136,7 +1136,7 @@ namespace Imagine.Activities.AlphabetAction
             }
             else if (name == "instr_letsgo")
             {
-                NavBar.StopFlashing(NavBarButton.Forward);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
             base.AudioManager_AudioStopped(sender, e);
         }
