@@ -1684,7 +1684,7 @@ namespace Imagine.Activities.NoteThis {
 
         public virtual List<Point> GetStickerLocs(string q = null) {
             List<Point> result = new List<Point>();
-            string points = GetActivitySpecific(QueryStickerLocs);
+            string points = GetActivitySpecific(QueryStickerLocs, null);
             if (points != null) {
                 // Coordinates are parsed with the current culture. A culture that writes a comma
                 // as the decimal separator would split the point text wrongly.
@@ -1698,7 +1698,7 @@ namespace Imagine.Activities.NoteThis {
 
         public virtual List<bool> GetPlacedStickers(string q = null) {
             List<bool> result = new List<bool>();
-            string activeStrs = GetActivitySpecific(QueryPlacedStickers);
+            string activeStrs = GetActivitySpecific(QueryPlacedStickers, null);
             if (activeStrs != null) {
                 var activeStrings = activeStrs.Split('/');
                 result.AddRange(activeStrings.Where(s => !string.IsNullOrEmpty(s))
@@ -1718,7 +1718,7 @@ namespace Imagine.Activities.NoteThis {
         }
 
         public virtual Biome GetCurrentBiome(string q = null) {
-            string str = GetActivitySpecific(QueryCurrentBiome);
+            string str = GetActivitySpecific(QueryCurrentBiome, null);
             // With no stored biome, the sheet starts at City. A stored name not defined in Biome
             // makes Enum.Parse throw.
             Biome result = Biome.City;
