@@ -10,7 +10,6 @@ namespace Imagine.Interface.Enum
         Imagine,
         Spanish,
         All,
-        None,
         Core,
         Pro,
         EspanolI,
@@ -146,7 +145,9 @@ namespace Imagine.Interface.Enum
         Default,
         ArticulationArcade,
         InteractiveLibraryEdition,
-        // The English product (the preference's "Imagine"/"English") and the Spanish one.
+        // The English product (the preference's "Imagine"/"English"; no product set means it too, as
+        // Initial's default layout and the loader's default show) and the Spanish one.
+        None = Imagine,
         English = Imagine,
         ENGLISH = Imagine,
         ImagineEnglish = Imagine,

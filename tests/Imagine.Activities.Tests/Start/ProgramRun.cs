@@ -29,18 +29,24 @@ namespace Imagine.Activities.Tests.Start
             return root;
         }
 
-        private static Process Run(string project, string arguments)
+        /// <summary>Starts a project's program (the start program or a stand-in) with the given environment added.</summary>
+        public static Process Run(string project, string arguments, IDictionary<string, string> environment = null)
         {
             var root = Root();
             var dll = Path.Combine(root, project, "bin", "Debug", "net10.0", Path.GetFileName(project) + ".dll");
-            return Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
+            var start = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
             {
                 WorkingDirectory = root,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 RedirectStandardInput = true,
                 UseShellExecute = false
-            });
+            };
+            foreach (var variable in environment ?? new Dictionary<string, string>())
+            {
+                start.Environment[variable.Key] = variable.Value;
+            }
+            return Process.Start(start);
         }
 
         /// <summary>The engine address the client is given: the media server stand-in's host.</summary>
@@ -55,25 +61,34 @@ namespace Imagine.Activities.Tests.Start
                         var host = "127.0." + new Random().Next(1, 250) + "." + new Random().Next(2, 250);
                         var server = Run("stubs/MediaServer", "--host " + host + " --port 8080 --root Media");
                         AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Kill(true);
-                        using (var http = new HttpClient())
-                        {
-                            var deadline = DateTime.Now.AddSeconds(30);
-                            while (true)
-                            {
-                                try
-                                {
-                                    http.GetAsync("http://" + host + ":8080/media/none").Wait();
-                                    break;
-                                }
-                                catch (AggregateException) when (DateTime.Now < deadline)
-                                {
-                                    Thread.Sleep(200);
-                                }
-                            }
-                        }
+                        // Its request log is read and dropped: a full pipe would stall the server.
+                        server.BeginOutputReadLine();
+                        server.BeginErrorReadLine();
+                        AwaitAnswer("http://" + host + ":8080/media/none");
                         _host = host;
                     }
                     return _host;
+                }
+            }
+        }
+
+        /// <summary>Waits (30 seconds at most) until a stand-in answers at the address.</summary>
+        public static void AwaitAnswer(string url)
+        {
+            using (var http = new HttpClient())
+            {
+                var deadline = DateTime.Now.AddSeconds(30);
+                while (true)
+                {
+                    try
+                    {
+                        http.GetAsync(url).Wait();
+                        return;
+                    }
+                    catch (AggregateException) when (DateTime.Now < deadline)
+                    {
+                        Thread.Sleep(200);
+                    }
                 }
             }
         }
@@ -83,10 +98,20 @@ namespace Imagine.Activities.Tests.Start
         /// returns the client's log once the program has stopped (it stops when the input is used
         /// up and the activity has ended, or at "quit").
         /// </summary>
-        public static string Start(string query, string input, int timeoutSeconds = 120)
+        public static string Start(string query, string input, int timeoutSeconds = 120, IDictionary<string, string> environment = null)
+        {
+            return Launch("?engineaddress=" + Host + "&" + query, input, timeoutSeconds, environment);
+        }
+
+        /// <summary>
+        /// Starts the program with the launch URL as given (naming no engine, the client asks for
+        /// a server address or site code), types the input and returns the client's log once the
+        /// program has stopped.
+        /// </summary>
+        public static string Launch(string launchUrl, string input, int timeoutSeconds = 120, IDictionary<string, string> environment = null)
         {
             var lines = new List<string>();
-            using (var program = Run("Start", "\"?engineaddress=" + Host + "&" + query + "\""))
+            using (var program = Run("Start", "\"" + launchUrl + "\"", environment))
             {
                 // The client's log is the engine's debug output, on standard error.
                 DataReceivedEventHandler read = (sender, e) =>
