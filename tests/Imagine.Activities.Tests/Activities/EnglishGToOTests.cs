@@ -1,0 +1,49 @@
+using Imagine.Activities.Tests.Start;
+using Xunit;
+
+namespace Imagine.Activities.Tests.Activities
+{
+    /// <summary>
+    /// The English activities G to O, each launched from its URL with its shipped data: it reaches
+    /// its first own interaction with every media name it asks for and no exception.
+    /// </summary>
+    public class EnglishGToOTests
+    {
+        [Theory]
+        [InlineData("GalacticGoal", 1)]
+        [InlineData("GoForTheGold", 1)]
+        [InlineData("IdentifyRhymingWords", 1)]
+        [InlineData("IntroductionToPointsAndReasons", 1)]
+        [InlineData("IntroductionToRhyme", 1)]
+        [InlineData("IntroToFablesAndFolktales", 1)]
+        [InlineData("IntroToInferentialQuestions", 1)]
+        [InlineData("IntroToLiteralQuestions", 2)]
+        [InlineData("IntroToMainIdea", 1)]
+        [InlineData("JazzChants", 1)]
+        [InlineData("LetsBounce", 1)]
+        [InlineData("LetsTalk", 1)]
+        [InlineData("LetterShapesAndSounds", 2)]
+        [InlineData("LexileTests", 1)]
+        [InlineData("ListenAndFind", 1)]
+        [InlineData("ListenUp", 7)]
+        [InlineData("LostCause", 1)]
+        [InlineData("MakingMusic", 1)]
+        [InlineData("MapItOut", 1)]
+        [InlineData("MeetNewSounds", 1)]
+        [InlineData("MegaMazels", 1)]
+        [InlineData("MonitorYourProgress", 1)]
+        [InlineData("MonsterBlend", 1)]
+        [InlineData("MultiDecoder", 1)]
+        [InlineData("MyKindOfArt", 1)]
+        [InlineData("MyWordBook", 2)]
+        [InlineData("MyWordBookReview", 1)]
+        [InlineData("NameThatWord", 1)]
+        [InlineData("Newsbreak", 1)]
+        [InlineData("NewsbreakComprehension", 1)]
+        [InlineData("NoteThis", 1)]
+        public void Starts(string activity, int dataset)
+        {
+            ProgramRun.AssertStarts(activity, dataset);
+        }
+    }
+}
