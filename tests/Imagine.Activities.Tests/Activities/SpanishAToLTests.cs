@@ -101,5 +101,65 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("CuentaSilabas", 1, Spanish);
         }
+
+        [Fact]
+        public void FiccionYNoFiccionIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void FiccionYNoFiccionPracticaStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void FiccionYNoFiccionPruebaStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionPrueba", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarPracticaStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarPruebaStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarPrueba", 1, Spanish);
+        }
+
+        [Fact]
+        public void GrabasilabasStarts()
+        {
+            ProgramRun.AssertStarts("Grabasilabas", 1, Spanish);
+        }
+
+        [Fact]
+        public void JuegoDePalabrasStarts()
+        {
+            ProgramRun.AssertStarts("JuegoDePalabras", 1, Spanish);
+        }
+
+        [Fact]
+        public void LetrasYColoresStarts()
+        {
+            ProgramRun.AssertStarts("LetrasYColores", 1, Spanish);
+        }
+
+        [Fact]
+        public void LluviaDePalabrasStarts()
+        {
+            ProgramRun.AssertStarts("LluviaDePalabras", 1, Spanish);
+        }
     }
 }
