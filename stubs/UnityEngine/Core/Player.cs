@@ -265,6 +265,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in ActiveBehaviours())
             {
                 SafeMessage(mb, "OnGUI", null, true);
+                Guard(GUI.DrawWindows);
             }
 
             RunCoroutines(true);
