@@ -40,6 +40,15 @@ namespace Imagine.Activities.Tests.Activities
         [InlineData("SoundPlay")]
         [InlineData("SoundStretch")]
         [InlineData("SpecialEffects")]
+        [InlineData("SpellBall")]
+        [InlineData("SpellBallShowdown")]
+        [InlineData("StopTheTimeBugs")]
+        [InlineData("StoryCircles")]
+        [InlineData("SyllableCount")]
+        [InlineData("SyllableDrop")]
+        [InlineData("SyllableFun")]
+        [InlineData("SyllableSplit")]
+        [InlineData("SyllableStory")]
         public void Starts(string activity)
         {
             ProgramRun.AssertStarts(activity);
