@@ -128,6 +128,7 @@ namespace Imagine.Framework
             Container.Bind<ILayerMask>().ToSingle<UnityLayerMask>();
             Container.Bind<ITweener>().ToSingle<UnityTween>();
             Container.Bind<IKeyboardControllerFactory>().ToSingle<Uniject.UnityKeyboardControllerFactory>();
+            Container.Bind<IGameKeyboardControllerFactory>().ToSingle<Uniject.UnityGameKeyboardControllerFactory>();
             Container.Bind<IDrawableSurfaceFactory>().ToSingle<DrawableSurfaceFactory>();
             Container.Bind<IMoviePluginFactory>().ToSingle<UnityMoviePluginFactory>();
             Container.Bind<IOverlayScreenController>().ToSingle<UnityOverlayScreenController>();

@@ -69,6 +69,16 @@ namespace Uniject.Impl
             Container.Bind<IGameKeyboardComponentFactory>().ToSingle<Imagine.Framework.Components.Factory.GameKeyboardComponentFactory>();
             Container.Bind<IAudioPlayerFactory>().ToSingle<Assets.Source.Framework.Components.Factory.AudioPlayerFactory>();
             Container.Bind<IBlurSliderFactory>().ToSingle<Assets.Source.Framework.Components.Factory.BlurSliderFactory>();
+            // Books and their glossaries come, as drag-to-order does, from the factories whose
+            // components the automation tests read.
+            Container.Bind<IBookFactory>().ToSingleMethod<IBookFactory>(ctx =>
+                Container.Resolve<Imagine.Automation.Interface.IAutomationDetector>().IsAutomation
+                    ? Container.Resolve<Assets.Source.Framework.Components.Factory.BookFactoryForTest>()
+                    : Container.Resolve<Assets.Source.Framework.Components.Factory.BookFactory>());
+            Container.Bind<Imagine.Interface.Components.IGlossaryComponentFactory>().ToSingleMethod<Imagine.Interface.Components.IGlossaryComponentFactory>(ctx =>
+                Container.Resolve<Imagine.Automation.Interface.IAutomationDetector>().IsAutomation
+                    ? Container.Resolve<Imagine.Framework.Components.Factory.GlossaryComponentFactoryForTest>()
+                    : Container.Resolve<Imagine.Framework.Components.Factory.GlossaryComponentFactory>());
         }
     }
 }
