@@ -29,5 +29,77 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("ALeer", 1, Spanish);
         }
+
+        [Fact]
+        public void AnotandoPalabrasFrecuentesStarts()
+        {
+            ProgramRun.AssertStarts("AnotandoPalabrasFrecuentes", 1, Spanish);
+        }
+
+        [Fact]
+        public void CancionesStarts()
+        {
+            ProgramRun.AssertStarts("Canciones", 1, Spanish);
+        }
+
+        [Fact]
+        public void CognadosIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CognadosIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CognadosPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CognadosPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSilabasIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSilabasIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSilabasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSilabasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSonidosIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSonidosIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void CombinacionDeSonidosPracticaStarts()
+        {
+            ProgramRun.AssertStarts("CombinacionDeSonidosPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void ComprendiendoLaLecturaStarts()
+        {
+            ProgramRun.AssertStarts("ComprendiendoLaLectura", 1, Spanish);
+        }
+
+        [Fact]
+        public void ConectandoLaLecturaStarts()
+        {
+            ProgramRun.AssertStarts("ConectandoLaLectura", 1, Spanish);
+        }
+
+        [Fact]
+        public void CuentameUnCuentoStarts()
+        {
+            ProgramRun.AssertStarts("CuentameUnCuento", 1, Spanish);
+        }
+
+        [Fact]
+        public void CuentaSilabasStarts()
+        {
+            ProgramRun.AssertStarts("CuentaSilabas", 1, Spanish);
+        }
     }
 }

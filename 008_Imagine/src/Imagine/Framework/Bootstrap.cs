@@ -87,6 +87,12 @@ namespace Imagine.Framework
                         ? Container.Resolve<Imagine.Automation.SimCliSequencedOrchestrator>()
                         : Container.Resolve<SequencedOrchestrator>();
                 }
+                // The login is sequenced too: when it ends, a student's session asks the server
+                // for the first activity and anyone else goes on to the menu.
+                else if (Persistent.NextActivity == FirstActivity)
+                {
+                    Orchestrator = Container.Resolve<SequencedOrchestrator>();
+                }
                 else
                 {
                     Orchestrator = Container.Resolve<MenuOrchestrator>();
