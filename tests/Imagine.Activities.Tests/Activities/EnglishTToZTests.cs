@@ -22,6 +22,7 @@ namespace Imagine.Activities.Tests.Activities
         [InlineData("TutorialSelectableTable")]
         [InlineData("TypesOfEvidence")]
         [InlineData("UnderstandingContext")]
+        [InlineData("UnderstandWhatIRead")]
         [InlineData("UnderwaterAdventure")]
         [InlineData("VocabDash")]
         [InlineData("VocrabIsland")]
