@@ -129,35 +129,48 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Half width and half height of the view at the given distance in front of the camera.</summary>
-        private void HalfExtents(float distance, out float halfWidth, out float halfHeight)
+        /// <summary>
+        /// Half width and half height of the view at the given distance in front of the camera. The
+        /// conversions below work in double from the pixel rect, so a point taken to the screen and
+        /// back is the point it was (the automation clicks a sprite at its very edge).
+        /// </summary>
+        private void HalfExtents(float distance, out double halfWidth, out double halfHeight)
         {
-            halfHeight = orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * 0.5 * Math.PI / 180.0);
-            halfWidth = halfHeight * aspect;
+            Rect r = pixelRect;
+            halfHeight = orthographic ? orthographicSize : distance * Math.Tan(fieldOfView * 0.5 * Math.PI / 180.0);
+            halfWidth = r.height > 0f ? halfHeight * r.width / r.height : halfHeight;
         }
 
         /// <summary>x, y in pixels; z is the distance in front of the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             Rect r = pixelRect;
-            float nx = r.width > 0f ? (position.x - r.x) / r.width * 2f - 1f : 0f;
-            float ny = r.height > 0f ? (position.y - r.y) / r.height * 2f - 1f : 0f;
-            float halfWidth, halfHeight;
+            double nx = r.width > 0f ? ((double)position.x - r.x) / r.width * 2 - 1 : 0;
+            double ny = r.height > 0f ? ((double)position.y - r.y) / r.height * 2 - 1 : 0;
+            double halfWidth, halfHeight;
             HalfExtents(position.z, out halfWidth, out halfHeight);
-            var local = new Vector3(nx * halfWidth, ny * halfHeight, position.z);
-            return transform.position + transform.rotation * local;
+            Vector3 right = transform.rotation * Vector3.right, up = transform.rotation * Vector3.up, forward = transform.rotation * Vector3.forward;
+            Vector3 p = transform.position;
+            double lx = nx * halfWidth, ly = ny * halfHeight, lz = position.z;
+            return new Vector3((float)(p.x + right.x * lx + up.x * ly + forward.x * lz),
+                (float)(p.y + right.y * lx + up.y * ly + forward.y * lz),
+                (float)(p.z + right.z * lx + up.z * ly + forward.z * lz));
         }
 
         /// <summary>Pixels, with z the distance in front of the camera.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfWidth, halfHeight;
-            HalfExtents(local.z, out halfWidth, out halfHeight);
-            float nx = halfWidth != 0f ? local.x / halfWidth : 0f;
-            float ny = halfHeight != 0f ? local.y / halfHeight : 0f;
+            Vector3 right = transform.rotation * Vector3.right, up = transform.rotation * Vector3.up, forward = transform.rotation * Vector3.forward;
+            double dx = (double)position.x - transform.position.x, dy = (double)position.y - transform.position.y, dz = (double)position.z - transform.position.z;
+            double lx = dx * right.x + dy * right.y + dz * right.z;
+            double ly = dx * up.x + dy * up.y + dz * up.z;
+            double lz = dx * forward.x + dy * forward.y + dz * forward.z;
+            double halfWidth, halfHeight;
+            HalfExtents((float)lz, out halfWidth, out halfHeight);
+            double nx = halfWidth != 0 ? lx / halfWidth : 0;
+            double ny = halfHeight != 0 ? ly / halfHeight : 0;
             Rect r = pixelRect;
-            return new Vector3(r.x + (nx + 1f) * 0.5f * r.width, r.y + (ny + 1f) * 0.5f * r.height, local.z);
+            return new Vector3((float)(r.x + (nx + 1) * 0.5 * r.width), (float)(r.y + (ny + 1) * 0.5 * r.height), (float)lz);
         }
 
         /// <summary>A ray from the near plane through the screen point.</summary>
