@@ -104,7 +104,6 @@ namespace Imagine.Interface.Enum
         Prompt = Dynamic,
         Localized = Dynamic,
         InstructFemale = Dynamic,
-        Recording = Dynamic,
         MediaAudio = Dynamic,
         ImagineSpeak = Dynamic,
         MLE = Dynamic,
@@ -138,6 +137,7 @@ namespace Imagine.Interface.Enum
         Sfx = Language,
         // The student's own recording, registered with no language (RecordingManager).
         VoiceRecord = Language,
+        Recording = Language,
         Effect = Language,
         Music = Language,
         SoundEffect = Language,
