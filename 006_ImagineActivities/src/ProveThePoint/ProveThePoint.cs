@@ -199,7 +199,7 @@ namespace Imagine.Activities.ProveThePoint
                     _instructionText.FontSize = 18;
                     _instructionText.FontFamily = FontFamily.Georgia;
 
-                    _readyButton = _readyButton ?? InitializeButtonSprite("ready", mediaNameHighlight: "ready_highlight");
+                    _readyButton = _readyButton ?? InitializeButtonSprite("ready", "ready_highlight", "ready_depressed");
                     _readyButton.Enable();
                     // Removing before adding keeps exactly one handler when this state runs again
                     // for later passages.
@@ -289,7 +289,7 @@ namespace Imagine.Activities.ProveThePoint
 
                     _instructionText.SetText("What is the main point of this text? Click on the main point to highlight it. Then click the \"Ready\" button.");
 
-                    _hintButton = _hintButton ?? InitializeButtonSprite("hint", mediaNameHighlight: "hint_highlight");
+                    _hintButton = _hintButton ?? InitializeButtonSprite("hint", "hint_highlight", "hint_depressed");
                     _hintButton.Enable();
                     _hintButton.Pressed -= HintButtonOnPressed;
                     _hintButton.Pressed += HintButtonOnPressed;
