@@ -1039,7 +1039,7 @@ namespace Imagine.Activities.PutItThere
                 case 0:
                     // The NavBar and the next arrow are set up before input is enabled so the
                     // learner can move on once "let's go" has played.
-                    NavBar.EnableButton(NavBarButton.NextArrow, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
                     EnableUserInput(15000);
                     break;
@@ -1221,7 +1221,7 @@ namespace Imagine.Activities.PutItThere
             switch (e.Audio.AudioName)
             {
                 case "PIT_LetsGo":
-                    NavBar.StartFlashing(NavBarButton.NextArrow);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
                 default:
                     break;
@@ -1233,7 +1233,7 @@ namespace Imagine.Activities.PutItThere
             switch (e.Audio.AudioName)
             {
                 case "PIT_LetsGo":
-                    NavBar.StopFlashing(NavBarButton.NextArrow);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
                 default:
                     break;

@@ -546,7 +546,7 @@ namespace Imagine.Activities.ReadyToSpell
 					StateManager.WaitFor(AudioManager.PlayInstruction(_instruct22));
 					break;
 				case 2:
-					NavBar.EnableButton(NavBarButton.Next);
+					NavBar.EnableButton(NavBarButton.LetsGo);
 					NavBar.LegacyShow(false, false);
 					StateManager.WaitFor(AudioManager.PlayInstruction(_instruct23));
 					break;
@@ -1210,7 +1210,7 @@ namespace Imagine.Activities.ReadyToSpell
 			}
 			if (e.AudioRecord.Name == "RTS_11")
 			{
-				NavBar.StartFlashing(NavBarButton.QuitAndSummary);
+				NavBar.StartFlashing(NavBarButton.MoveOn);
 			}
 			if (e.AudioRecord.Name == "RTS_22")
 			{
@@ -1223,7 +1223,7 @@ namespace Imagine.Activities.ReadyToSpell
 			}
 			if (e.AudioRecord.Name == "RTS_23")
 			{
-				NavBar.StartFlashing(NavBarButton.Next);
+				NavBar.StartFlashing(NavBarButton.LetsGo);
 			}
 			if (e.AudioRecord.Name == "RTS_50")
 			{
@@ -1244,7 +1244,7 @@ namespace Imagine.Activities.ReadyToSpell
 			}
 			if (e.AudioRecord.Name == "RTS_11")
 			{
-				NavBar.StopFlashing(NavBarButton.QuitAndSummary);
+				NavBar.StopFlashing(NavBarButton.MoveOn);
 			}
 			if (e.AudioRecord.Name == "RTS_22")
 			{
@@ -1255,7 +1255,7 @@ namespace Imagine.Activities.ReadyToSpell
 			}
 			if (e.AudioRecord.Name == "RTS_23")
 			{
-				NavBar.StopFlashing(NavBarButton.Next);
+				NavBar.StopFlashing(NavBarButton.LetsGo);
 			}
 			if (e.AudioRecord.Name == "RTS_50")
 			{
@@ -1482,7 +1482,7 @@ namespace Imagine.Activities.ReadyToSpell
 					break;
 				// next lets play
 				case 2:
-					NavBar.EnableButton(NavBarButton.QuitAndSummary);
+					NavBar.EnableButton(NavBarButton.MoveOn);
 					NavBar.LegacyShow(false, false);
 					StateManager.WaitFor(AudioManager.PlayInstruction( _instruct11)); // 11 "let's play"
 					// enable input
@@ -1498,7 +1498,7 @@ namespace Imagine.Activities.ReadyToSpell
 
 		public override void OnMoveOnButton()
 		{
-			NavBar.DisableButton(NavBarButton.QuitAndSummary, true);
+			NavBar.DisableButton(NavBarButton.MoveOn, true);
 			NavBar.LegacyShow(false, false);
 			ShowStickys(false);
 			ResetStickyNotes();

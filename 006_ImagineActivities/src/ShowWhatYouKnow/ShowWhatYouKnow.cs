@@ -515,7 +515,7 @@ namespace Imagine.Activities.ShowWhatYouKnow
 		{
 			switch (StateManager.Interaction) {
 			case 0:
-				NavBar.EnableButton (NavBarButton.Previous, false);
+				NavBar.EnableButton (NavBarButton.LetsGo, false);
 				break;
 			case 1:
 				StateManager.WaitFor (AudioManager.PlayInstruction (_letsgo));
@@ -675,14 +675,14 @@ namespace Imagine.Activities.ShowWhatYouKnow
             // The Previous button flashes only while the closing clip plays.
             if (e.AudioRecord.Name == "VT_letsgo")
             {
-                NavBar.StartFlashing(NavBarButton.Previous);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
         }
         public override void AudioManager_AudioStopped(object sender, AudioEventArgs e)
         {
 			if (e.AudioRecord.Name == "VT_letsgo")
 			{
-				NavBar.StopFlashing(NavBarButton.Previous);
+				NavBar.StopFlashing(NavBarButton.LetsGo);
 			}
         }
     }

@@ -1029,7 +1029,7 @@ namespace Imagine.Activities.SoundChase
                 case 20:
                     
                     _letsGoAudio = InitializeAudio("lets_go", AudioType.Character);
-                    NavBar.EnableButton(NavBarButton.ExitActivity, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     foreach (SoundChaseQuestionData data in _questions)
                     {
                         data.CleanUp();
@@ -1044,10 +1044,10 @@ namespace Imagine.Activities.SoundChase
                 case 21:
                     // Flashing is tied to the prompt audio so the exit button flashes only while
                     // it plays.
-                    _letsGoAudio.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.ExitActivity);
+                    _letsGoAudio.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
                 case 22:
-                    _letsGoAudio.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.ExitActivity);
+                    _letsGoAudio.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
                 case 23:
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio));

@@ -365,7 +365,7 @@ namespace Imagine.Activities.SoundCheck
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGo));
                     // The Done button flashes while the let's-go audio plays, through its Started
                     // and Stopped handlers.
-                    NavBar.EnableButton(NavBarButton.Done);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false, false);
                     break;
 
@@ -418,12 +418,12 @@ namespace Imagine.Activities.SoundCheck
 
         private void _letsGo_Stopped(object sender, AudioEventArgs e)
         {
-            NavBar.StopFlashing(NavBarButton.Done);
+            NavBar.StopFlashing(NavBarButton.LetsGo);
         }
 
         private void _letsGo_Started(object sender, AudioEventArgs e)
         {
-            NavBar.StartFlashing(NavBarButton.Done);
+            NavBar.StartFlashing(NavBarButton.LetsGo);
         }
 
         #endregion

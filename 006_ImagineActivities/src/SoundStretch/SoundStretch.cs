@@ -150,8 +150,8 @@ namespace Imagine.Activities.SoundStretch
             _letsGo = InitializeAudio("SST_letsgo", AudioType.Narration);
 
             // Highlight readers button during instructions
-            _letsGo.Started += (s, e) => NavBar.Highlight(NavBarButton.Readers);
-            _letsGo.Stopped += (s, e) => NavBar.Unhighlight(NavBarButton.Readers);
+            _letsGo.Started += (s, e) => NavBar.Highlight(NavBarButton.LetsGo);
+            _letsGo.Stopped += (s, e) => NavBar.Unhighlight(NavBarButton.LetsGo);
 
            _introVideo = InitializeVideo("SST_Intro_Animation");
         }
@@ -598,7 +598,7 @@ namespace Imagine.Activities.SoundStretch
                     break;
                 case 5:
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGo));
-                    NavBar.EnableButton(NavBarButton.Readers);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     // Wait 15 seconds for user interaction before timing out
                     EnableUserInput(15000);
 

@@ -73,7 +73,7 @@ namespace Imagine.Activities.SpecialEffects
                     // so the learner can act during it.
                     EnableUserInput();
                     AudioManager.PlayInstruction(_clickLetsGoAudio_4);
-                    NavBar.EnableButton(NavBarButton.Next);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false, false);
                     break;
                 default:

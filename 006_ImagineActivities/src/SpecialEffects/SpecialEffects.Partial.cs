@@ -272,7 +272,7 @@ namespace Imagine.Activities.SpecialEffects
                     AudioManager.PlayInstruction(_clickLetsGoAudio_3, false);
                     // The student leaves this part only through Next; no state change is made
                     // here.
-                    NavBar.EnableButton(NavBarButton.Next, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     break;
                 default:

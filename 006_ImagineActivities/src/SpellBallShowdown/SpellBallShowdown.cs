@@ -473,7 +473,7 @@ namespace Imagine.Activities.SpellBallShowdown
                 case 3:
                     // enable next and home buttons
                     UserInput.Enable();
-                    NavBar.EnableButton(NavBarButton.Rewardbar, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow();
                     break;
                 case 4:
@@ -952,7 +952,7 @@ namespace Imagine.Activities.SpellBallShowdown
         {
             // The reward bar is highlighted only while the SBS_3 audio plays.
             if(e.AudioRecord.Name == "SBS_3")
-                NavBar.Highlight(NavBarButton.Rewardbar);
+                NavBar.Highlight(NavBarButton.LetsGo);
         }
         
         /// <summary>
@@ -963,7 +963,7 @@ namespace Imagine.Activities.SpellBallShowdown
         public override void AudioManager_AudioStopped(object sender, AudioEventArgs e)
         {
             if (e.AudioRecord.Name == "SBS_3")
-                NavBar.Unhighlight(NavBarButton.Rewardbar);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
         }
 
         #endregion

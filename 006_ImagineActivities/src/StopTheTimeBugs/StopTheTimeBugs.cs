@@ -1231,10 +1231,10 @@ namespace Imagine.Activities.StopTheTimeBugs
                 case 0:
                     // The Done button is enabled here, and it flashes while the "letsgo" audio
                     // plays.
-                    NavBar.EnableButton(NavBarButton.Done, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     _letsGo = InitializeAudio("letsgo", AudioType.Instruction);
-                    _letsGo.Started += (param0, param1) => NavBar.StartFlashing(NavBarButton.Done);
-                    _letsGo.Stopped += (param0, param1) => NavBar.StopFlashing(NavBarButton.Done);
+                    _letsGo.Started += (param0, param1) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                    _letsGo.Stopped += (param0, param1) => NavBar.StopFlashing(NavBarButton.LetsGo);
 
                     // A score is recorded only when the dataset names a target skill.
                     if (_datasetData.TargetSkill != null && _datasetData.TargetSkill != "")

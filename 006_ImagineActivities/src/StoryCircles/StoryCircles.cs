@@ -377,7 +377,7 @@ namespace Imagine.Activities.StoryCircles
                     StateManager.WaitFor(AudioManager.PlayInstruction(_finalCongrats));
                     // Next is shown but can't be clicked yet. enableForClick is false, and nothing
                     // here turns it back on except the final LegacyShow and EnableUserInput.
-                    NavBar.EnableButton(NavBarButton.Next);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     break;
 
                 case 2:
@@ -386,7 +386,7 @@ namespace Imagine.Activities.StoryCircles
                     // second handler.
                     _alexLetsGo.Started += delegate
                     {
-                        NavBar.StartFlashing(NavBarButton.Next);
+                        NavBar.StartFlashing(NavBarButton.LetsGo);
                     };
                     break;
 

@@ -877,8 +877,8 @@ namespace Imagine.Activities.SyllableCount
                     // The exit button is left flashing, and the last input window waits for the
                     // child to leave.
                     AudioManager.PlayInstruction(_letsgoAudio);
-                    NavBar.EnableButton(NavBarButton.Exit);
-                    NavBar.StartFlashing(NavBarButton.Exit);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     NavBar.LegacyShow();
                     break;
                 case 2:

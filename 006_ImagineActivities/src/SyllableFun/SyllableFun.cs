@@ -61,7 +61,7 @@ namespace Imagine.Activities.SyllableFun
                     // Input opens together with the spoken prompt, with the speaker button
                     // disabled and the nav bar hidden while it plays.
                     EnableUserInput(15000);
-                    NavBar.EnableButton(NavBarButton.SpeakerButton, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
                     AudioManager.PlayInstruction(_letsGoAudio);
                     break;
@@ -86,7 +86,7 @@ namespace Imagine.Activities.SyllableFun
             {
                 case "LetsGo":
                 {
-                    NavBar.Highlight(NavBarButton.SpeakerButton);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
                 }
             }
@@ -98,7 +98,7 @@ namespace Imagine.Activities.SyllableFun
             {
                 case "LetsGo":
                 {
-                    NavBar.Unhighlight(NavBarButton.SpeakerButton);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
                 }
             }

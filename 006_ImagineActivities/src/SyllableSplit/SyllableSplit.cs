@@ -706,7 +706,7 @@ namespace Imagine.Activities.SyllableSplit
                     _checkMark.Disable();
                     ScoreData();
                     ClearSaveData();
-                    NavBar.EnableButton(NavBarButton.ListenAgain, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     EnableUserInput(15000);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct20));
@@ -1140,7 +1140,7 @@ namespace Imagine.Activities.SyllableSplit
                     _noButton.StartFlashing();
                     break;
                 case "LetsGo":
-                    NavBar.StartFlashing(NavBarButton.ListenAgain);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStarted(sender, e);
@@ -1171,7 +1171,7 @@ namespace Imagine.Activities.SyllableSplit
                     _noButton.StopFlashing();
                     break;
                 case "LetsGo":
-                    NavBar.StopFlashing(NavBarButton.ListenAgain);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStopped(sender, e);

@@ -512,7 +512,7 @@ namespace Imagine.Activities.SyllableDrop
                 case 1:
                     // The activity ends by pointing the child to the Next button. LetsGo starts it
                     // flashing in AudioManager_AudioStarted.
-                    NavBar.EnableButton(NavBarButton.Next, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(new WaitEvent[] { AudioManager.PlayInstruction(_letsGo, false) });
                     break;
@@ -850,7 +850,7 @@ namespace Imagine.Activities.SyllableDrop
                     GetChuteByNumber(_correctAnswer).StartFlashing();
                     break;
                 case "LetsGo":
-                    NavBar.StartFlashing(NavBarButton.Next);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStarted(sender, e);
@@ -895,7 +895,7 @@ namespace Imagine.Activities.SyllableDrop
                     correctChute.Highlight();
                     break;
                 case "LetsGo":
-                    NavBar.StopFlashing(NavBarButton.Next);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStopped(sender, e);
