@@ -12,6 +12,7 @@ namespace Imagine.Activities.Tests.Activities
         [Theory]
         [InlineData("PhonicsCommercials")]
         [InlineData("PointsAndReasons")]
+        [InlineData("PreAndPlacementTest")]
         [InlineData("PresentingVowels")]
         [InlineData("ProveThePoint")]
         [InlineData("PutItThere")]
