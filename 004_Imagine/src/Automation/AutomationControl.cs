@@ -654,7 +654,7 @@ namespace Imagine.Automation
                     if (Verbose) _logger.Info(string.Format("No sprite found under: {0}", p), false);
                     continue;
                 }
-                if (Math.Abs(p.X) < 0 || Math.Abs(p.Y) < 0)
+                if (p.X < 0 || p.Y < 0)
                 {
                     if (Verbose) _logger.Info(string.Format("Skipping Edge Point: {0}", p), false);
                     continue;
