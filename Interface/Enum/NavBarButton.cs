@@ -126,7 +126,6 @@ namespace Imagine.Interface.Enum
         Go,
         RepeatInstruction,
         Forward_MoveOn,
-        MOVE_ON_TO_LOGGING,
         Talk,
         Covers,
         Submit,

@@ -284,12 +284,12 @@ namespace Imagine.Activities.Test_YourTurnToTalk
 							_recordCount++;
 							_logger.Info("@@@@@ DEBUG @@@@@ - 6.4: Pressing the Recorder IGraphic again (" + _recordCount + ") times.");
 						}
-						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.MOVE_ON_TO_LOGGING))
+						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.MoveOn))
 						{
 							_logger.Info("@@@@@ DEBUG @@@@@ - 6.4: OnMoveOnButton");
 							OnMoveOnButton();
 						}
-						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.PlayAgain))
+						else if (!test_recorder.IsEnabled && NavBar.IsButtonEnabled(NavBarButton.LetsGo))
 						{
 							if (!posted)
 							{
