@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using Xunit;
@@ -157,8 +158,8 @@ namespace Imagine.Activities.Tests.Start
             var log = Start("activity=" + activity + "&dataset=" + dataset + query, "await Going to interaction 0.3\nawait Going to interaction\nwait 10\nquit\n");
             Assert.Contains("Launching activity '" + activity + "' dataset '" + dataset + "'", log);
             Assert.Contains("Going to interaction", log);
-            Assert.DoesNotContain("No record for", log);
-            Assert.DoesNotContain("Exception", log);
+            // The lines themselves, so that a failure names the missing media.
+            Assert.Empty(log.Split('\n').Where(line => line.Contains("No record for") || line.Contains("Exception")));
             return log;
         }
     }
