@@ -10,7 +10,7 @@ namespace Imagine.Interface.Enum
         MenuAndSequence,
         SequenceOnly,
         MenuOnly,
-        Hidden,
+        Hide,
 
         // Shown to everyone, everywhere (or to a whole audience or platform).
         Visible = MenuAndSequence, visible = MenuAndSequence, Shown = MenuAndSequence,
@@ -31,8 +31,10 @@ namespace Imagine.Interface.Enum
         Ciel2 = MenuAndSequence, LM = MenuAndSequence, Media = MenuAndSequence, Bins = MenuAndSequence,
         AssessmentCBAL = MenuAndSequence,
 
-        // Handed out to students by the sequence.
+        // Handed out to students by the sequence (hidden from the menus: the review menus, which
+        // the sequence hands out, are Hidden and None).
         Student = SequenceOnly, ActivityScheduler = SequenceOnly, Engine = SequenceOnly,
+        Hidden = SequenceOnly, None = SequenceOnly,
 
         // Chosen by a teacher or tester from a menu (the menus show alpha and blended ones).
         ShowBlended = MenuOnly, Alpha = MenuOnly, Beta = MenuOnly, Teacher = MenuOnly,
@@ -40,13 +42,13 @@ namespace Imagine.Interface.Enum
         ExternalTrial = MenuOnly, Limited = MenuOnly, VisibleToCustomersCannotDownload = MenuOnly,
 
         // Shown to no user: staff, developers, testers, administrators, or switched off.
-        Hide = Hidden, Invisible = Hidden, None = Hidden, No = Hidden, Off = Hidden, OFF = Hidden,
-        Exclude = Hidden, Private = Hidden, Internal = Hidden, ProductInternal = Hidden,
-        CompanyOnly = Hidden, ImagineOnly = Hidden, ImagineEyesOnly = Hidden, Admin = Hidden,
-        AdminOnly = Hidden, GlobalAdministratorOnly = Hidden, Dev = Hidden, Develop = Hidden,
-        Developer = Hidden, Developers = Hidden, Development = Hidden, Dev_Override = Hidden,
-        PublicDevelopment = Hidden, Debug = Hidden, Verbose = Hidden, Experimental = Hidden, Test = Hidden,
-        TestingOnly = Hidden, NeedsTesting = Hidden, QABench = Hidden, QaRelease = Hidden,
-        Preproduction = Hidden, ReadyForValidation6 = Hidden, LegacyOnly = Hidden, What = Hidden,
+        Invisible = Hide, No = Hide, Off = Hide, OFF = Hide,
+        Exclude = Hide, Private = Hide, Internal = Hide, ProductInternal = Hide,
+        CompanyOnly = Hide, ImagineOnly = Hide, ImagineEyesOnly = Hide, Admin = Hide,
+        AdminOnly = Hide, GlobalAdministratorOnly = Hide, Dev = Hide, Develop = Hide,
+        Developer = Hide, Developers = Hide, Development = Hide, Dev_Override = Hide,
+        PublicDevelopment = Hide, Debug = Hide, Verbose = Hide, Experimental = Hide, Test = Hide,
+        TestingOnly = Hide, NeedsTesting = Hide, QABench = Hide, QaRelease = Hide,
+        Preproduction = Hide, ReadyForValidation6 = Hide, LegacyOnly = Hide, What = Hide,
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using Imagine.Activities.Tests.Servers;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -11,6 +12,9 @@ namespace Imagine.Activities.Tests.Menus
     public class MenuAndScreenTests
     {
         private const string MatchItUp = "activity=MatchItUp&dataset=1";
+
+        // Not the server tests' engine port, so both can run side by side.
+        private const int EnginePort = 8092;
 
         private static string Play(string query, string inputFile)
         {
@@ -29,30 +33,96 @@ namespace Imagine.Activities.Tests.Menus
             }
         }
 
-        [Fact]
-        public void ActivityMenuOpensFromItsLinkAndRunsTheQueuedActivitiesItsButtonsHandle()
+        /// <summary>
+        /// Plays an input file that logs in on Initial's screens (an engine address or a site code
+        /// of the stand-in on 127.0.0.1): the stand-in is reached on this test run's own host.
+        /// </summary>
+        private static string LogInAndPlay(string inputFile, string standIn, string standInArguments, string standInUrl,
+            out string printed, string query = "")
         {
-            // Reports and the manager need a teacher's login: both only say so.
-            // A section opens its activities; queueing two and pressing the queue button again
-            // has the orchestrator start the first.
+            var input = File.ReadAllText(Path.Combine(ProgramRun.Root(), "Start", inputFile))
+                .Replace("127.0.0.1:8091", ProgramRun.Host + ":" + EnginePort).Replace("127.0.0.1", ProgramRun.Host);
+            using (var server = new ServerTests.StandIn(standIn, "--host " + ProgramRun.Host + standInArguments, "http://" + ProgramRun.Host + standInUrl))
+            {
+                var log = ProgramRun.Launch("?mediaserver=" + ProgramRun.Host + ":8080" + query, input);
+                printed = server.Printed;
+                return log;
+            }
+        }
+
+        private static string InTheCloud(string inputFile, out string printed, string query = "")
+        {
+            return LogInAndPlay(inputFile, "stubs/CloudServer", string.Empty, "/", out printed, query);
+        }
+
+        [Fact]
+        public void ActivityMenuOpensFromItsLinkAndRunsTheQueuedActivitiesOneAfterTheOther()
+        {
+            // Reports and the manager need a teacher: both only say so. A section opens its
+            // activities; queueing two and pressing the queue button again has the orchestrator
+            // run them in turn (each skipped with F6 behind the password), then the menu again.
             var log = Play("page=activitymenu", "activitymenu-input.txt");
             Assert.DoesNotContain("No record for", log);
             InOrder(log, "Launching activity 'ActivityMenu' dataset '0'",
                 "Getting Media Set: ActivityMenu",
                 "not logged in as a teacher. Unable to launch reports.",
-                "Manager button clicked",
                 "not logged in as a teacher. Unable to launch manager.",
                 "Pressed: manualSequence",
                 "Pressed: manualSequence",
-                "Getting Media Set: NoteThis-1");
+                "Getting Media Set: AnimatedEverydayWords-1",
+                "Getting Media Set: SingAndChant-1",
+                "Getting Media Set: ActivityMenu");
+        }
+
+        [Fact]
+        public void TeachersMenuOpensTheReportsAndManagerAddressesWithTheTokenAndLogsOut()
+        {
+            string printed;
+            var log = LogInAndPlay("teacher-input.txt", "stubs/EngineServer", " --port " + EnginePort, ":" + EnginePort + "/", out printed);
+            // The browser opening is recorded by the engine stand-in's Application.OpenURL.
+            var engine = ProgramRun.Host + ":" + EnginePort;
+            InOrder(log, "[Sessions] Teacher successfully logged in.",
+                "OpenURL: http://" + engine + "/ilreports/Home?token=",
+                "OpenURL: http://" + engine + "/Manager?token=",
+                "Logout button clicked", "Getting Media Set: Initial");
+        }
+
+        [Fact]
+        public void MuseumMenuRecordsTheChosenRewardAndItsActivityComesNext()
+        {
+            // In the cloud a teacher's menu offers the museum; the avatar's button is the reward's.
+            string printed;
+            var log = InTheCloud("museum-input.txt", out printed);
+            Assert.DoesNotContain("No record for graphic", log);
+            InOrder(log, "Pressed: white_museum", "Playing audio ChooseYourReward", "Pressed: MuseumMenuButton",
+                "Getting Media Set: AvatarCustomization");
+        }
+
+        [Fact]
+        public void UnityReviewMenuFromTheSequenceRunsTheLearnersChoiceNext()
+        {
+            string printed;
+            var log = InTheCloud("reviewmenu-input.txt", out printed);
+            // The menu is completed and the server asked, but the learner's choice comes next.
+            InOrder(printed, "NEXT lee UnityReviewMenu 1", "COMPLETED lee UnityReviewMenu 1", "NEXT lee RewardSystemVideo 1");
+            Assert.True(log.IndexOf("Getting Media Set: ReadAlongComprehension-1") > log.IndexOf("Starting sequenced activity UnityReviewMenu"));
+            Assert.DoesNotContain("Starting sequenced activity RewardSystemVideo", log);
+        }
+
+        [Fact]
+        public void SpanishUnityReviewMenuFromTheSequenceRunsTheLearnersChoiceNext()
+        {
+            string printed;
+            var log = InTheCloud("spanishreviewmenu-input.txt", out printed, "&ProductFeature=Spanish");
+            InOrder(printed, "NEXT rosa SpanishUnityReviewMenu 1", "COMPLETED rosa SpanishUnityReviewMenu 1");
+            InOrder(log, "Getting Media Set: MediaSetGlobalEspanol", "Getting Media Set: SpanishUnityReviewMenu-1",
+                "Getting Media Set: SilabasPractica-1");
         }
 
         [Fact]
         public void SpanishActivityMenuOpensForTheSpanishProductAndRunsTheChosenActivity()
         {
-            var input = "await Going to interaction 2.6\nwait 30\nclick 26 413\nwait 10\nclick 220 433\n" +
-                "await Going to interaction 2.6\nwait 30\nclick 162 350\nawait Getting Media Set: SilabasPractica-1\nquit\n";
-            var log = ProgramRun.Start("ProductFeature=Spanish#activitymenu", input);
+            var log = Play("ProductFeature=Spanish#activitymenu", "spanishactivitymenu-input.txt");
             Assert.DoesNotContain("No record for", log);
             InOrder(log, "Getting Media Set: SpanishActivityMenu", "Pressed: icon_switchLanguage",
                 "Finished playing sfx audio: 'Click'", "Getting Media Set: SilabasPractica-1");

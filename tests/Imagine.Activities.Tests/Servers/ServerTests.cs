@@ -41,7 +41,7 @@ namespace Imagine.Activities.Tests.Servers
         }
 
         /// <summary>A stand-in running until disposed, with the lines it has printed.</summary>
-        private sealed class StandIn : IDisposable
+        internal sealed class StandIn : IDisposable
         {
             private readonly Process _server;
             private readonly List<string> _lines = new List<string>();

@@ -197,13 +197,13 @@ namespace Assets.Source.Framework.RewardScreen
 
             // A reward is unlocked when the student's level is at or above its requirement. For
             // example, level 5 against a requirement of 5 unlocks it.
-            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.Avatar))
+            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.AvatarCustomization))
             {
                 // Only unlocked buttons get a Pressed handler and are enabled. Locked buttons keep
                 // their lock icon and show the level still needed.
                 _avatarButton.Pressed += (s, e) =>
                 {
-                    ButtonClicked(RewardSelection.Avatar);
+                    ButtonClicked(RewardSelection.AvatarCustomization);
                 };
 
                 _avatarButton.Enable();
@@ -216,14 +216,14 @@ namespace Assets.Source.Framework.RewardScreen
             else
             {
                 // The label is built from the requirement, for example "Level 5".
-                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.Avatar), _avatarButton, lightBlue, fontSize, levelTextBlue);
+                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.AvatarCustomization), _avatarButton, lightBlue, fontSize, levelTextBlue);
             }
 
-            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.Monkey))
+            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.JungleHabitat))
             {
                 _monkeyButton.Pressed += (s, e) =>
                 {
-                    ButtonClicked(RewardSelection.Monkey);
+                    ButtonClicked(RewardSelection.JungleHabitat);
                 };
 
                 _monkeyButton.Enable();
@@ -235,14 +235,14 @@ namespace Assets.Source.Framework.RewardScreen
             }
             else
             {
-                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.Monkey), _monkeyButton, lightBlue, fontSize, levelTextBlue);
+                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.JungleHabitat), _monkeyButton, lightBlue, fontSize, levelTextBlue);
             }
 
-            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.Mazel))
+            if (_studentData.Level >= _rewardInterceptor.LevelRequirement(RewardSelection.MazelCoaster))
             {
                 _mazelButton.Pressed += (s, e) =>
                 {
-                    ButtonClicked(RewardSelection.Mazel);
+                    ButtonClicked(RewardSelection.MazelCoaster);
                 };
 
                 _mazelButton.Enable();
@@ -256,7 +256,7 @@ namespace Assets.Source.Framework.RewardScreen
             {
                 // The Mazel label sits 8 units further left than the other blue labels, at (45,
                 // 190) instead of (53, 190).
-                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.Mazel), _mazelButton, lightBlue, fontSize, levelTextBlue - new Point(8, 0));
+                ConfigureText("Level " + _rewardInterceptor.LevelRequirement(RewardSelection.MazelCoaster), _mazelButton, lightBlue, fontSize, levelTextBlue - new Point(8, 0));
             }
         }
 
@@ -315,17 +315,17 @@ namespace Assets.Source.Framework.RewardScreen
 
             if (_studentData.StudentGainedLevel)
             {
-                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.Avatar))
+                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.AvatarCustomization))
                 {
                     button = _avatarButton;
                 }
 
-                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.Monkey))
+                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.JungleHabitat))
                 {
                     button = _monkeyButton;
                 }
 
-                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.Mazel))
+                if (_studentData.Level == _rewardInterceptor.LevelRequirement(RewardSelection.MazelCoaster))
                 {
                     button = _mazelButton;
                 }
