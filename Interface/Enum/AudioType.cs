@@ -104,7 +104,6 @@ namespace Imagine.Interface.Enum
         Prompt = Dynamic,
         Localized = Dynamic,
         InstructFemale = Dynamic,
-        Recording = Dynamic,
         MediaAudio = Dynamic,
         ImagineSpeak = Dynamic,
         MLE = Dynamic,
@@ -122,6 +121,7 @@ namespace Imagine.Interface.Enum
         Docent = Dynamic,
         SpokenFeedback = Dynamic,
         Translated = Dynamic,
+        L1Fade = Dynamic,
         App = Dynamic,
         Direction = Dynamic,
         FILE = Dynamic,
@@ -138,6 +138,7 @@ namespace Imagine.Interface.Enum
         Sfx = Language,
         // The student's own recording, registered with no language (RecordingManager).
         VoiceRecord = Language,
+        Recording = Language,
         Effect = Language,
         Music = Language,
         SoundEffect = Language,
