@@ -122,12 +122,14 @@ namespace Imagine.Activities
 	    }
 
 		/// <summary>
-		/// The nav bar is hidden first; the timer runs only after this, since Restart does nothing
-		/// until Start has been called once.
+		/// The nav bar is made present first (first written Show(visible: false, forceVisible: true):
+		/// a hidden bar comes as its minimized tab, a shown one stays shown with the buttons now
+		/// offered); the timer runs only after this, since Restart does nothing until Start has been
+		/// called once.
 		/// </summary>
 		public void Start(int timeOutIntervalMs = 15000)
 		{
-		    _navBar.Show(false);
+		    _navBar.LegacyShow(true);
             _hasStartBeenCalled = true;
 			_isStarted = true;
 		    _timedOutTimes = 0;
