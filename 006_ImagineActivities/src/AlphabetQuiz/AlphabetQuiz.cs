@@ -750,7 +750,7 @@ namespace Imagine.Activities.AlphabetQuiz
                 case (2):
                     // Turns off the next button before the closing prompt; the audio handlers
                     // below flash it while instr_letsgo plays.
-                    NavBar.EnableButton(NavBarButton.NextArrow, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
                 case (3):
                     EnableUserInput(15000, false);
@@ -880,7 +880,7 @@ namespace Imagine.Activities.AlphabetQuiz
         {
             if (e.AudioRecord.Name == "instr_letsgo")
             {
-                NavBar.StartFlashing(NavBarButton.NextArrow);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
         }
 
@@ -894,7 +894,7 @@ namespace Imagine.Activities.AlphabetQuiz
         {
             if (e.AudioRecord.Name == "instr_letsgo")
             {
-                NavBar.StopFlashing(NavBarButton.NextArrow);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
         }
 
