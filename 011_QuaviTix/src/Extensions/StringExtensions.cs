@@ -53,12 +53,15 @@ namespace QuaviTix.Extensions
         }
 
         /// <summary>
-        /// Splits the text into words, runs of whitespace and html tags, in order, keeping the
-        /// whitespace as entries of its own so the pieces join back to the text.
+        /// Splits the text into words, runs of whitespace, html tags, dashes and punctuation marks,
+        /// in order, keeping each as an entry of its own so the pieces join back to the text: the
+        /// layout groups a word with the marks that touch it, breaks lines after a dash, and hit
+        /// tests and highlights the word without its marks. Apostrophes and hyphens stay inside
+        /// words.
         /// </summary>
         public static string[] SplitSentenceWithWhitespace(this string text)
         {
-            return System.Text.RegularExpressions.Regex.Split(text, @"(<[^>]*>|\s+)").Where(x => x.Length > 0).ToArray();
+            return System.Text.RegularExpressions.Regex.Split(text, @"(<[^>]*>|\s+|--|[—.,!?;:""“”()])").Where(x => x.Length > 0).ToArray();
         }
 
         /// <summary>
@@ -115,7 +118,7 @@ namespace QuaviTix.Extensions
 
         /// <summary>
         /// The pieces of SplitSentenceWithWhitespace without the whitespace: the words (and any
-        /// html tags) in order.
+        /// html tags and punctuation marks) in order.
         /// </summary>
         public static string[] SplitSentence(this string text)
         {
