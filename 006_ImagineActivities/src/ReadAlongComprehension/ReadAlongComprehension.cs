@@ -168,8 +168,8 @@ namespace Imagine.Activities.ReadAlongComprehension
 					_congrats[1]		= InitializeAudio("Congrats2", AudioType.Sfx, AudioRequirement.Required, true);
 		            _letsGo             = InitializeAudio("LetsGo",    AudioType.Sfx, AudioRequirement.Required, true);
 					// The green button flashes only while the "let's go" prompt is playing.
-					_letsGo.Started += (s,e) => NavBar.StartFlashing(NavBarButton.Green);
-					_letsGo.Stopped += (s,e) => NavBar.StopFlashing(NavBarButton.Green);
+					_letsGo.Started += (s,e) => NavBar.StartFlashing(NavBarButton.LetsGo);
+					_letsGo.Stopped += (s,e) => NavBar.StopFlashing(NavBarButton.LetsGo);
 					_correctSfx         = InitializeAudio("CorrectSFX", AudioType.Music, AudioRequirement.Required, true);
 		            _incorrectSfx       = InitializeAudio("IncorrectSFX", AudioType.Music, AudioRequirement.Required, true);
 		            _bgMusic		= InitializeAudio("BGMusic", AudioType.Music, AudioRequirement.Required, true);
@@ -492,7 +492,7 @@ namespace Imagine.Activities.ReadAlongComprehension
 			switch(StateManager.Interaction)
 			{
 				case 1:
-					NavBar.EnableButton(NavBarButton.Green);
+					NavBar.EnableButton(NavBarButton.LetsGo);
 					NavBar.LegacyShow(false,false);
                     StateManager.WaitFor(AudioManager.Play(_instruct7));
 					

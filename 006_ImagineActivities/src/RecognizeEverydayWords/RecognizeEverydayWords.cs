@@ -995,7 +995,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
                     SetPercentageScoresData(percentageData);
 
                     SetMasteryScoresData(_masteryData);
-                    NavBar.EnableButton(NavBarButton.Next, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     // While this clip plays, the Next button is highlighted by
                     // AudioManager_AudioStarted and unhighlighted by AudioManager_AudioStopped.
@@ -2433,7 +2433,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
                 // Highlights the Next button while the closing summary clip plays, so the child is
                 // led to continue.
                 case "instruct24":
-                    NavBar.Highlight(NavBarButton.Next);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStarted(sender, e);
@@ -2444,7 +2444,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
             switch (e.AudioRecord.Name)
             {
                 case "instruct24":
-                    NavBar.Unhighlight(NavBarButton.Next);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStopped(sender, e);

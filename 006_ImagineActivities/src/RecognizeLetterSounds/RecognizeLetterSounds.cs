@@ -706,11 +706,11 @@ namespace Imagine.Activities.RecognizeLetterSounds
 
                 case 2:
                     if ( _timesThrough==1 )
-                        NavBar.EnableButton(NavBarButton.DoSomethingElse);
+                        NavBar.EnableButton(NavBarButton.LetsGo);
                     else
-                        NavBar.DisableButton(NavBarButton.DoSomethingElse);
+                        NavBar.DisableButton(NavBarButton.LetsGo);
 
-                    NavBar.EnableButton(NavBarButton.DoThisAgain);
+                    NavBar.EnableButton(NavBarButton.PlayAgain);
                     NavBar.LegacyShow(false);
                     break;
 
@@ -1598,10 +1598,10 @@ namespace Imagine.Activities.RecognizeLetterSounds
             }
 
             if ( e.AudioRecord.Name == "RLS_22_robin" )
-                NavBar.Highlight(NavBarButton.DoSomethingElse);
+                NavBar.Highlight(NavBarButton.LetsGo);
 
             if ( e.AudioRecord.Name == "RLS_23_robin" )
-                NavBar.Highlight(NavBarButton.DoThisAgain);
+                NavBar.Highlight(NavBarButton.PlayAgain);
         }
 
         public override void AudioManager_AudioStopped(object sender, AudioEventArgs e)
@@ -1649,10 +1649,10 @@ namespace Imagine.Activities.RecognizeLetterSounds
             }
 
             if ( e.AudioRecord.Name == "RLS_22_robin" )
-                NavBar.Unhighlight(NavBarButton.DoSomethingElse);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
 
             if ( e.AudioRecord.Name == "RLS_23_robin" )
-                NavBar.Unhighlight(NavBarButton.DoThisAgain);
+                NavBar.Unhighlight(NavBarButton.PlayAgain);
         }
 
         public override void OnPlayAgainButton()
@@ -1660,8 +1660,8 @@ namespace Imagine.Activities.RecognizeLetterSounds
             _stopAnimation = true;
             _eyeBlinkAnimation.Completed -= EyeAnimation_CompletedHandler;
 
-            NavBar.DisableButton(NavBarButton.DoSomethingElse);
-            NavBar.DisableButton(NavBarButton.DoThisAgain);
+            NavBar.DisableButton(NavBarButton.LetsGo);
+            NavBar.DisableButton(NavBarButton.PlayAgain);
 
             NavBar.LegacyHide(false);
             ResetGame();

@@ -540,7 +540,7 @@ namespace Imagine.Activities.RecognizeLetters
                 case 3:                    
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct4));
                     // Only the Leave button is offered once all letters are done.
-                    NavBar.EnableButton(NavBarButton.Leave, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     EnableUserInput();
                     break;
                 default:
@@ -835,7 +835,7 @@ namespace Imagine.Activities.RecognizeLetters
             // The Leave button stays highlighted only while the "letsgo" clip plays.
             if (e.AudioRecord.Name == "letsgo")
             {
-                NavBar.Unhighlight(NavBarButton.Leave);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
             }
         }
 
@@ -843,7 +843,7 @@ namespace Imagine.Activities.RecognizeLetters
         {
             if (e.AudioRecord.Name == "letsgo")
             {
-                NavBar.Highlight(NavBarButton.Leave);
+                NavBar.Highlight(NavBarButton.LetsGo);
             }
         }
         #endregion
