@@ -135,6 +135,7 @@ namespace Imagine.Interface.Enum
         narration = Dynamic,
         WORD = Dynamic,
         Effective = Dynamic,
+        Clear = Dynamic,
 
         Sfx = Language,
         // The student's own recording, registered with no language (RecordingManager).
@@ -165,7 +166,6 @@ namespace Imagine.Interface.Enum
         Tile = Language,
         Background = Language,
         MusicAndSfx = Language,
-        Clear = Language,
         MainEffect = Language,
         CueFile = Language,
         BackgroundMusic = Language,
