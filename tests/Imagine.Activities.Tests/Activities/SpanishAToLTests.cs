@@ -10,7 +10,7 @@ namespace Imagine.Activities.Tests.Activities
     /// </summary>
     public class SpanishAToLTests
     {
-        private const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
+        internal const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
 
         [Fact]
         public void AClasificarPracticaStarts()

@@ -1,0 +1,219 @@
+using Imagine.Activities.Tests.Start;
+using Xunit;
+
+namespace Imagine.Activities.Tests.Activities
+{
+    /// <summary>
+    /// The Spanish activities M to Z (and part 010's SilabasRepaso and VocabularioDeLecturaPractica)
+    /// start from their launch URLs in the Spanish product, with their shipped data and Spanish audio.
+    /// </summary>
+    public class SpanishMToZTests
+    {
+        // The Spanish product and menu language, as SpanishAToLTests launches them.
+        private const string Spanish = SpanishAToLTests.Spanish;
+
+        [Fact]
+        public void MapaDelCuentoIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("MapaDelCuentoIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void MapaDelCuentoPracticaStarts()
+        {
+            ProgramRun.AssertStarts("MapaDelCuentoPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void NotitasEducativasStarts()
+        {
+            ProgramRun.AssertStarts("NotitasEducativas", 1, Spanish);
+        }
+
+        [Fact]
+        public void OrdenandoLaLecturaStarts()
+        {
+            ProgramRun.AssertStarts("OrdenandoLaLectura", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasCompuestasIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasCompuestasIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasCompuestasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasCompuestasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasCompuestasPruebaStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasCompuestasPrueba", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasFrecuentesIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasFrecuentesIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasFrecuentesPracticaStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasFrecuentesPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void PalabrasYSorpresasStarts()
+        {
+            ProgramRun.AssertStarts("PalabrasYSorpresas", 1, Spanish);
+        }
+
+        [Fact]
+        public void PreparacionParaLeerPracticaStarts()
+        {
+            ProgramRun.AssertStarts("PreparacionParaLeerPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void PruebaDePalabrasStarts()
+        {
+            ProgramRun.AssertStarts("PruebaDePalabras", 1, Spanish);
+        }
+
+        [Fact]
+        public void QuitandoSilabasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("QuitandoSilabasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void QuitandoSonidosPracticaStarts()
+        {
+            ProgramRun.AssertStarts("QuitandoSonidosPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void ReboteDeSilabasStarts()
+        {
+            ProgramRun.AssertStarts("ReboteDeSilabas", 1, Spanish);
+        }
+
+        [Fact]
+        public void RescatandoLetrasYMarcianosStarts()
+        {
+            ProgramRun.AssertStarts("RescatandoLetrasYMarcianos", 1, Spanish);
+        }
+
+        [Fact]
+        public void RimasIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("RimasIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void RimasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("RimasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void SemillasCulturalesStarts()
+        {
+            ProgramRun.AssertStarts("SemillasCulturales", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("SilabasIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasMusicalesStarts()
+        {
+            ProgramRun.AssertStarts("SilabasMusicales", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasPicaPicaStarts()
+        {
+            ProgramRun.AssertStarts("SilabasPicaPica", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasPracticaStarts()
+        {
+            ProgramRun.AssertStarts("SilabasPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasPracticaAvanzadaStarts()
+        {
+            ProgramRun.AssertStarts("SilabasPracticaAvanzada", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasRepasoStarts()
+        {
+            ProgramRun.AssertStarts("SilabasRepaso", 1, Spanish);
+        }
+
+        [Fact]
+        public void SilabasYAplausosStarts()
+        {
+            ProgramRun.AssertStarts("SilabasYAplausos", 1, Spanish);
+        }
+
+        [Fact]
+        public void SuperLaboratorioDeLetrasStarts()
+        {
+            ProgramRun.AssertStarts("SuperLaboratorioDeLetras", 1, Spanish);
+        }
+
+        [Fact]
+        public void TesoroDeLetrasSubmarinasStarts()
+        {
+            ProgramRun.AssertStarts("TesoroDeLetrasSubmarinas", 1, Spanish);
+        }
+
+        [Fact]
+        public void VelosilabasStarts()
+        {
+            ProgramRun.AssertStarts("Velosilabas", 1, Spanish);
+        }
+
+        [Fact]
+        public void VocabularioAcademicoIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("VocabularioAcademicoIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void VocabularioComicoStarts()
+        {
+            ProgramRun.AssertStarts("VocabularioComico", 1, Spanish);
+        }
+
+        [Fact]
+        public void VocabularioDeLecturaIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("VocabularioDeLecturaIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void VocabularioDeLecturaPracticaStarts()
+        {
+            ProgramRun.AssertStarts("VocabularioDeLecturaPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void VocalesPracticaStarts()
+        {
+            ProgramRun.AssertStarts("VocalesPractica", 1, Spanish);
+        }
+    }
+}
