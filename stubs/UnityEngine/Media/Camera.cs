@@ -140,11 +140,13 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             Rect r = pixelRect;
-            float nx = r.width > 0f ? (position.x - r.x) / r.width * 2f - 1f : 0f;
-            float ny = r.height > 0f ? (position.y - r.y) / r.height * 2f - 1f : 0f;
             float halfWidth, halfHeight;
             HalfExtents(position.z, out halfWidth, out halfHeight);
-            var local = new Vector3(nx * halfWidth, ny * halfHeight, position.z);
+            // Offsets from the centre are scaled once, by units per pixel, so a camera with one
+            // unit to the pixel maps whole pixels to whole units exactly (as the engine does).
+            float x = r.width > 0f ? (position.x - r.x - r.width * 0.5f) * (2f * halfWidth / r.width) : 0f;
+            float y = r.height > 0f ? (position.y - r.y - r.height * 0.5f) * (2f * halfHeight / r.height) : 0f;
+            var local = new Vector3(x, y, position.z);
             return transform.position + transform.rotation * local;
         }
 
@@ -154,10 +156,10 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float halfWidth, halfHeight;
             HalfExtents(local.z, out halfWidth, out halfHeight);
-            float nx = halfWidth != 0f ? local.x / halfWidth : 0f;
-            float ny = halfHeight != 0f ? local.y / halfHeight : 0f;
             Rect r = pixelRect;
-            return new Vector3(r.x + (nx + 1f) * 0.5f * r.width, r.y + (ny + 1f) * 0.5f * r.height, local.z);
+            float x = halfWidth != 0f ? local.x * (r.width / (2f * halfWidth)) : 0f;
+            float y = halfHeight != 0f ? local.y * (r.height / (2f * halfHeight)) : 0f;
+            return new Vector3(r.x + r.width * 0.5f + x, r.y + r.height * 0.5f + y, local.z);
         }
 
         /// <summary>A ray from the near plane through the screen point.</summary>
