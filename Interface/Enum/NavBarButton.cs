@@ -43,7 +43,6 @@ namespace Imagine.Interface.Enum
         Finish,
         MovieForward,
         MoveOnButton,
-        RightArrow,
         RepeatInstructions,
         ListenPage,
         FinishNext,

@@ -667,13 +667,13 @@ namespace Imagine.Activities.RockNRecord
                     // check button ends the activity.
                     if (_timesThrough < _rockData.PhraseDatas.Count - 1)
                     {
-                        NavBar.EnableButton(NavBarButton.RightArrow, false);
+                        NavBar.EnableButton(NavBarButton.MoveOn, false);
                         _instruct16 = InitializeAudio("RNR_16", AudioType.Instruction);
                         _finalInstruct = new AudioSequence(_instruct15, _instruct16);
                     }
                     else
                     {
-                        NavBar.EnableButton(NavBarButton.Check, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                         _instruct17 = InitializeAudio("RNR_17", AudioType.Instruction);
                         _finalInstruct = new AudioSequence(_instruct15, _instruct17);
                     }
@@ -747,11 +747,11 @@ namespace Imagine.Activities.RockNRecord
                     break;
 
                 case "RNR_16":
-                    NavBar.Highlight(NavBarButton.RightArrow);
+                    NavBar.Highlight(NavBarButton.MoveOn);
                     break;
 
                 case "RNR_17":
-                    NavBar.Highlight(NavBarButton.Check);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
             }
         }
@@ -800,11 +800,11 @@ namespace Imagine.Activities.RockNRecord
                     break;
 
                 case "RNR_16":
-                    NavBar.Unhighlight(NavBarButton.RightArrow);
+                    NavBar.Unhighlight(NavBarButton.MoveOn);
                     break;
 
                 case "RNR_17":
-                    NavBar.Unhighlight(NavBarButton.Check);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
             }
         }
@@ -833,7 +833,7 @@ namespace Imagine.Activities.RockNRecord
             _record.StopFlashing(); //if move on, stop flashing record button
             _record.Disable();
             _stop.Visible = false;
-            NavBar.DisableButton(NavBarButton.RightArrow);
+            NavBar.DisableButton(NavBarButton.MoveOn);
             DisableUserInput();
             // Saves the recording of the phrase just finished, before IntroducePhraseState resets
             // the counters for the next one.
@@ -898,8 +898,8 @@ namespace Imagine.Activities.RockNRecord
             // This counter is also incremented when recording ends, on either the timed path or
             // the Stop path. One take therefore adds 2.
             _timesRecorded++;
-            NavBar.DisableButton(NavBarButton.Check);
-            NavBar.DisableButton(NavBarButton.RightArrow);
+            NavBar.DisableButton(NavBarButton.LetsGo);
+            NavBar.DisableButton(NavBarButton.MoveOn);
             AudioManager.InterruptAllAudio();
             _record.StopFlashing();
             _record.Disable();

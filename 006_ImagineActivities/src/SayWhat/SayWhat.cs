@@ -603,7 +603,7 @@ namespace Imagine.Activities.SayWhat
                 case 2:
                     // The replay button on the nav bar is highlighted while the closing
                     // instruction plays to point the learner to it.
-                    NavBar.EnableButton(NavBarButton.ReplayActivity, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     _clickLetsGo = InitializeAudio("SW_10_lily");
                     _clickLetsGo.Started += LetsGoAudio_Started;
                     _clickLetsGo.Stopped += LetsGoAudio_Stopped;
@@ -611,12 +611,12 @@ namespace Imagine.Activities.SayWhat
 
                 case 3:
                     EnableUserInput(15000, false);
-                    NavBar.Highlight(NavBarButton.ReplayActivity);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_clickLetsGo));
                     break;
 
                 case 4:
-                    NavBar.Unhighlight(NavBarButton.ReplayActivity);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
 
                 default:
@@ -627,12 +627,12 @@ namespace Imagine.Activities.SayWhat
 
         private void LetsGoAudio_Started(object sender, AudioEventArgs e)
         {
-            NavBar.Highlight(NavBarButton.ReplayActivity);
+            NavBar.Highlight(NavBarButton.LetsGo);
         }
 
         private void LetsGoAudio_Stopped(object sender, AudioEventArgs e)
         {
-            NavBar.Unhighlight(NavBarButton.ReplayActivity);
+            NavBar.Unhighlight(NavBarButton.LetsGo);
         }
 
         #endregion

@@ -297,15 +297,15 @@ namespace Imagine.Activities.SolveIt
                     // audio every time it fires.
                     _activityAudio["I8"].Started += (sender, args) =>
                     {
-                        NavBar.Highlight(NavBarButton.Next);
+                        NavBar.Highlight(NavBarButton.MoveOn);
                     };
                     _activityAudio["I8"].Stopped += (sender, args) =>
                     {
-                        NavBar.Unhighlight(NavBarButton.Next);
+                        NavBar.Unhighlight(NavBarButton.MoveOn);
                     };
                     TimeOutManager.TimedOut += PassageTimeout;
                     EnableUserInput(15000);
-                    NavBar.EnableButton(NavBarButton.Next,false);
+                    NavBar.EnableButton(NavBarButton.MoveOn,false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(AudioManager.Play(_activityAudio["I8"]));
                     break;
@@ -353,8 +353,8 @@ namespace Imagine.Activities.SolveIt
             _textGraphic.Dispose();
             _listenButton.Visible = false;
             TimeOutManager.TimedOut -= PassageTimeout;
-            NavBar.DisableButton(NavBarButton.Next,true);
-            NavBar.StopFlashing(NavBarButton.Next);
+            NavBar.DisableButton(NavBarButton.MoveOn,true);
+            NavBar.StopFlashing(NavBarButton.MoveOn);
             NavBar.ListenButtonPressed -= NavBarOnListenButtonPressed;      
             DisableUserInput();
             // The state switch is requested before the base handler runs.
@@ -372,11 +372,11 @@ namespace Imagine.Activities.SolveIt
                 AudioManager.SetLastInstruction(_activityAudio["I8"]);
                 _activityAudio["I8"].Started += (send, args) =>
                 {
-                    NavBar.Highlight(NavBarButton.Next);
+                    NavBar.Highlight(NavBarButton.MoveOn);
                 };
                 _activityAudio["I8"].Stopped += (send, args) =>
                 {
-                    NavBar.Unhighlight(NavBarButton.Next);
+                    NavBar.Unhighlight(NavBarButton.MoveOn);
                 };
                 TimedOut(timedOutEventArgs.Times);
             }
@@ -385,11 +385,11 @@ namespace Imagine.Activities.SolveIt
                 AudioManager.SetLastInstruction(_activityAudio["I8"]);
                 _activityAudio["I8"].Started += (send, args) =>
                 {
-                    NavBar.StartFlashing(NavBarButton.Next);
+                    NavBar.StartFlashing(NavBarButton.MoveOn);
                 };
                 _activityAudio["I8"].Stopped += (send, args) =>
                 {
-                    NavBar.StopFlashing(NavBarButton.Next);
+                    NavBar.StopFlashing(NavBarButton.MoveOn);
                 };
                 TimedOut(timedOutEventArgs.Times);      
             }
