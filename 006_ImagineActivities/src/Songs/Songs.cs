@@ -180,7 +180,7 @@ namespace Imagine.Activities.Songs
                         AudioManager.PlayInstruction(_instruct5);
                         // Standalone sets have nothing to pick, so the repeat button is switched
                         // off after the closing instruction.
-                        NavBar.EnableButton(NavBarButton.Repeat, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                     }
                     else
                     {
@@ -256,7 +256,7 @@ namespace Imagine.Activities.Songs
                         
                         // Halfway through the song
                         case 7:
-                            NavBar.EnableButton(NavBarButton.Repeat, false);
+                            NavBar.EnableButton(NavBarButton.LetsGo, false);
                             NavBar.LegacyShow(false);
                             AudioManager.PlayInstruction(_instruct3);
                             break;
@@ -434,7 +434,7 @@ namespace Imagine.Activities.Songs
                         
                         // Halfway through the song
                         case 7:
-                            NavBar.EnableButton(NavBarButton.Repeat, false);
+                            NavBar.EnableButton(NavBarButton.LetsGo, false);
                             NavBar.LegacyShow(false);
                             AudioManager.PlayInstruction(_instruct3);
                             break;
@@ -728,7 +728,7 @@ namespace Imagine.Activities.Songs
                 UserInput.Disable();
 
                 TimeOutManager.Stop();
-                NavBar.Unhighlight(NavBarButton.Repeat);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
                 // The counter goes up before the state change. State 2 and state 3 both read this
                 // count to choose which instruction to play.
                 _lettersClicked++;
@@ -773,7 +773,7 @@ namespace Imagine.Activities.Songs
             // playing, and it is turned off when either one stops.
             if (e.AudioRecord.Name == "letsgo" || e.AudioRecord.Name == "Instruct5")
             {
-                NavBar.Unhighlight(NavBarButton.Repeat);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
             }
         }
 
@@ -786,7 +786,7 @@ namespace Imagine.Activities.Songs
         {
             if (e.AudioRecord.Name == "letsgo" || e.AudioRecord.Name == "Instruct5")
             {
-                NavBar.Highlight(NavBarButton.Repeat);
+                NavBar.Highlight(NavBarButton.LetsGo);
             }
         }
     }

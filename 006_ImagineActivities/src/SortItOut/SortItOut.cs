@@ -1238,8 +1238,8 @@ namespace Imagine.Activities.SortItOut
                     //Would you like to do this again or learn about another set of words? Just click on your choice.
                     StateManager.WaitFor(AudioManager.PlayInstruction(_alexLetsgo));
 
-                    NavBar.EnableButton(NavBarButton.Review, false);
-                    NavBar.StopFlashing(NavBarButton.Review);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false, false);
                     break;
 
