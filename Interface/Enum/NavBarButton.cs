@@ -69,7 +69,6 @@ namespace Imagine.Interface.Enum
         DutchClose,
         ChangeActivity,
         BackgroundMusic,
-        Sound,
         TryBeltColor,
         Text,
         VPC,

@@ -114,7 +114,7 @@ namespace Imagine.Activities.Test_SolveIt
 					case 4:
 						if (_automation.TestMode == TestModes.Automated_NoRecording)
 						{
-							_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Sound), true);
+							_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Listen), true);
 						}
 						if (_automation.TestMode == TestModes.Automated_Recording)
 						{
@@ -231,7 +231,7 @@ namespace Imagine.Activities.Test_SolveIt
 							case 0:
 								if (_automation.TestMode == TestModes.Automated_NoRecording)
 								{
-									_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Sound), true);
+									_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Listen), true);
 								}
 								if (_automation.Controller.IsProcessingClick)
 								{
@@ -300,7 +300,7 @@ namespace Imagine.Activities.Test_SolveIt
 							case 0:
 								if (_automation.TestMode == TestModes.Automated_NoRecording)
 								{
-									_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Sound), true);
+									_automation.Controller.ClickOnSprite(NavBar.GetButtonSprite(NavBarButton.Listen), true);
 								}
 								if (_automation.Controller.IsProcessingClick)
 								{
