@@ -19,8 +19,23 @@ namespace Imagine.Interface.Primitives
 
         private readonly Dictionary<Type, ConstructorInfo> _constructors = new Dictionary<Type, ConstructorInfo>();
 
+        private readonly Dictionary<Type, Func<object>> _shared = new Dictionary<Type, Func<object>>();
+
+        /// <summary>
+        /// Every object asking for a T gets the one component <paramref name="component"/> gives
+        /// (the container's), not a wrapper of its own.
+        /// </summary>
+        public void Share<T>(Func<T> component) where T : class
+        {
+            _shared[typeof(T)] = component;
+        }
+
         public T CreateComponent<T>(GameObjectBase owner, GameObject gameObject) where T : class
         {
+            Func<object> shared;
+            if (_shared.TryGetValue(typeof(T), out shared))
+                return (T)shared();
+
             var constructor = FindConstructor(typeof(T));
             if (constructor != null)
                 return (T)constructor.Invoke(new object[] { owner, gameObject });

@@ -33,7 +33,13 @@ namespace Imagine.Framework
             Container.Install<ActivityComponentModule>();
 
             // Each component asks for the game object it lives on: a new one named after it.
-            Container.Bind<UnityComponentProvider>().ToSingle();
+            // The keyboard controllers' keyboard is the one the automation types on.
+            Container.Bind<UnityComponentProvider>().ToSingleMethod(context =>
+            {
+                var provider = new UnityComponentProvider();
+                provider.Share(() => context.Container.Resolve<Uniject.IKeyboard>());
+                return provider;
+            });
             Container.Bind<GameObjectBase>().ToMethod(context => new UnityGameObject(
                 new GameObject(context.ObjectType != null ? context.ObjectType.Name : "GameObject"),
                 context.Container.Resolve<UnityComponentProvider>()));
@@ -238,8 +244,13 @@ namespace Imagine.Framework
             Container.Bind<IAutomationControl>().ToSingle<AutomationControl>();
             Container.Bind<IAutomationInterrupter>().ToSingle<NoopInterrupter>();
             Container.Bind<IDeviceUtilities>().ToSingle<NoopDeviceUtilities>();
-            Container.Bind<Uniject.IKeyboard>().ToSingleMethod(context => new AutomationKeyboard(
-                context.Container.Resolve<GameObjectBase>(), new GameObject("Keyboard"), context.Container.Resolve<ILogger>()));
+            // On an object that gets the engine's GUI events, so a learner's typing passes through.
+            Container.Bind<Uniject.IKeyboard>().ToSingleMethod(context =>
+            {
+                var keyboard = new GameObject("Keyboard");
+                return new AutomationKeyboard(new UnityGameObject(keyboard, context.Container.Resolve<UnityComponentProvider>(), true),
+                    keyboard, context.Container.Resolve<ILogger>());
+            });
             Container.Bind<ApplicationGeneralEvents>().ToSingle();
         }
     }
