@@ -143,12 +143,14 @@ namespace Imagine.Activities.Tests.Menus
         }
 
         [Fact]
-        public void ProtectedKeysWaitForThePasswordThenShowTheDebugWindowAndSkipTheActivity()
+        public void ProtectedKeysWaitForThePasswordThenTimeOutShowTheDebugWindowAndSkipTheActivity()
         {
-            var log = Play(MatchItUp, "protectedkeys-input.txt");
+            var log = Play("activity=SingAndChant&dataset=1", "protectedkeys-input.txt");
             // F6 before the password skips nothing; a wrong password is refused once.
             InOrder(log, "GUI window: Enter your password", "GUI window: Wrong password",
                 "GUI window: Enter your password", "GUI pressed: OK",
+                // The time-out replays the instruction the learner was left with.
+                "Playing audio instruct2_nar", "Playing audio instruct2_nar",
                 // The debug window's header takes the press that nothing took before.
                 "PressEnded: RectangleSprite (130, 486) Inside",
                 "Getting Media Set: ActivityMenu");
