@@ -104,7 +104,6 @@ namespace Imagine.Interface.Enum
         Prompt = Dynamic,
         Localized = Dynamic,
         InstructFemale = Dynamic,
-        Recording = Dynamic,
         MediaAudio = Dynamic,
         ImagineSpeak = Dynamic,
         MLE = Dynamic,
@@ -135,10 +134,12 @@ namespace Imagine.Interface.Enum
         narration = Dynamic,
         WORD = Dynamic,
         Effective = Dynamic,
+        Clear = Dynamic,
 
         Sfx = Language,
         // The student's own recording, registered with no language (RecordingManager).
         VoiceRecord = Language,
+        Recording = Language,
         Effect = Language,
         Music = Language,
         SoundEffect = Language,
@@ -165,7 +166,6 @@ namespace Imagine.Interface.Enum
         Tile = Language,
         Background = Language,
         MusicAndSfx = Language,
-        Clear = Language,
         MainEffect = Language,
         CueFile = Language,
         BackgroundMusic = Language,

@@ -12,6 +12,7 @@ namespace Imagine.Activities.Tests.Activities
         [Theory]
         [InlineData("PhonicsCommercials")]
         [InlineData("PointsAndReasons")]
+        [InlineData("PreAndPlacementTest")]
         [InlineData("PresentingVowels")]
         [InlineData("ProveThePoint")]
         [InlineData("PutItThere")]
@@ -40,6 +41,15 @@ namespace Imagine.Activities.Tests.Activities
         [InlineData("SoundPlay")]
         [InlineData("SoundStretch")]
         [InlineData("SpecialEffects")]
+        [InlineData("SpellBall")]
+        [InlineData("SpellBallShowdown")]
+        [InlineData("StopTheTimeBugs")]
+        [InlineData("StoryCircles")]
+        [InlineData("SyllableCount")]
+        [InlineData("SyllableDrop")]
+        [InlineData("SyllableFun")]
+        [InlineData("SyllableSplit")]
+        [InlineData("SyllableStory")]
         public void Starts(string activity)
         {
             ProgramRun.AssertStarts(activity);

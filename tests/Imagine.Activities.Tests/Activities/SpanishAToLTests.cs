@@ -10,7 +10,7 @@ namespace Imagine.Activities.Tests.Activities
     /// </summary>
     public class SpanishAToLTests
     {
-        private const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
+        internal const string Spanish = "&ProductFeature=Spanish&MenuModeStudentL1=Spanish";
 
         [Fact]
         public void AClasificarPracticaStarts()
@@ -100,6 +100,66 @@ namespace Imagine.Activities.Tests.Activities
         public void CuentaSilabasStarts()
         {
             ProgramRun.AssertStarts("CuentaSilabas", 1, Spanish);
+        }
+
+        [Fact]
+        public void FiccionYNoFiccionIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void FiccionYNoFiccionPracticaStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void FiccionYNoFiccionPruebaStarts()
+        {
+            ProgramRun.AssertStarts("FiccionYNoFiccionPrueba", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarIntroduccionStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarIntroduccion", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarPracticaStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarPractica", 1, Spanish);
+        }
+
+        [Fact]
+        public void FrasesDeLugarPruebaStarts()
+        {
+            ProgramRun.AssertStarts("FrasesDeLugarPrueba", 1, Spanish);
+        }
+
+        [Fact]
+        public void GrabasilabasStarts()
+        {
+            ProgramRun.AssertStarts("Grabasilabas", 1, Spanish);
+        }
+
+        [Fact]
+        public void JuegoDePalabrasStarts()
+        {
+            ProgramRun.AssertStarts("JuegoDePalabras", 1, Spanish);
+        }
+
+        [Fact]
+        public void LetrasYColoresStarts()
+        {
+            ProgramRun.AssertStarts("LetrasYColores", 1, Spanish);
+        }
+
+        [Fact]
+        public void LluviaDePalabrasStarts()
+        {
+            ProgramRun.AssertStarts("LluviaDePalabras", 1, Spanish);
         }
     }
 }
