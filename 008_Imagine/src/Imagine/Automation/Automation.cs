@@ -2573,7 +2573,9 @@ namespace Imagine.Automation
 		/// </summary>
 		public Point GetCenterOfFirstWordWithin(IText mainText, string textToFind, int occurrence = 1)
 		{
-			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence);
+			// Phrases carry their punctuation (e.g. "open,"), which the layout keeps as words of
+			// its own, so the punctuation is matched too.
+			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence, true);
 			if (words == null || words.Count == 0)
 				return new Point(-1, -1);
 			return GetCenterOfWord(mainText, words[0]);
@@ -2585,7 +2587,7 @@ namespace Imagine.Automation
 		/// </summary>
 		public Point GetCenterOfLastWordWithin(IText mainText, string textToFind, int occurrence = 1)
 		{
-			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence);
+			var words = mainText.GetOccurrencesForWordsInPhrase(textToFind, occurrence, true);
 			if (words == null || words.Count == 0)
 				return new Point(-1, -1);
 			return GetCenterOfWord(mainText, words[words.Count - 1]);
@@ -2593,7 +2595,8 @@ namespace Imagine.Automation
 
 		private static Point GetCenterOfWord(IText mainText, WordOccurrence word)
 		{
-			var rects = mainText.GetTextRects(word.Word, word.Occurrence);
+			// Word occurrences are counted in lower case, so the text is searched ignoring case.
+			var rects = mainText.GetTextRects(word.Word, word.Occurrence, 0, true);
 			if (rects == null || rects.Length == 0)
 				return new Point(-1, -1);
 			return rects[0].Center;
