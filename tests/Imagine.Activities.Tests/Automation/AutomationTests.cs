@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Imagine.Activities.Tests.Menus;
+using Imagine.Activities.Tests.Servers;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -26,15 +28,17 @@ namespace Imagine.Activities.Tests.Automation
             Assert.DoesNotContain("AUTOMATION TEST FAILED", log);
         }
 
-        [Fact]
-        public void ClientRunsTheTestsTheQAServerHandsOutAndPostsTheirResults()
+        /// <summary>
+        /// Starts the QA server stand-in with the tests given (one a line) and the client as the
+        /// automation client menu, typing the input; returns the client's log and the lines the
+        /// stand-in printed. The QA server's host is reached through the machine's proxy setting;
+        /// the hosts given (the client's engine and media server) are not.
+        /// </summary>
+        private static string RunClient(string tests, string launch, string input, List<string> records, string ownHosts)
         {
-            // Two student pass-through tests, each of the one mode its script names.
-            var tests = Path.GetTempFileName();
-            File.WriteAllText(tests, "Test_MatchItUp 1 TypeType=student mode=OneWrong ExpectedActivity=Test_MatchItUp\n"
-                + "Test_MatchItUp 1 TypeType=student mode=System ExpectedActivity=Test_MatchItUp\n");
-            var records = new List<string>();
-            using (var server = ProgramRun.Run("stubs/QAServer", "--host " + ProgramRun.Host + " --port 8090 --tests " + tests))
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, tests);
+            using (var server = ProgramRun.Run("stubs/QAServer", "--host " + ProgramRun.Host + " --port 8090 --tests " + file))
             {
                 server.OutputDataReceived += (sender, e) =>
                 {
@@ -53,22 +57,71 @@ namespace Imagine.Activities.Tests.Automation
                         Monitor.Wait(records, 30000);
                     }
                 }
-                // The QA server's host is reached through the machine's proxy setting; the
-                // client's own engine and media server are not.
                 var proxy = new Dictionary<string, string>
                 {
                     { "http_proxy", "http://" + ProgramRun.Host + ":8090" },
-                    { "no_proxy", ProgramRun.Host }
+                    { "no_proxy", ownHosts }
                 };
-                // The run ends once the client, back in its menu, finds no test left.
-                var log = ProgramRun.Start("activity=AutomationClientMenu&dataset=0", "await No test to run\n", 360, proxy);
+                var log = ProgramRun.Launch(launch + "&activity=AutomationClientMenu&dataset=0", input, 360, proxy);
                 server.Kill(true);
                 server.WaitForExit();
-                Assert.Contains("Final result: True TestMode: OneWrong", log);
-                Assert.Contains("Final result: True TestMode: System", log);
-                Assert.Contains("Result of job 1 (Test_MatchItUp dataset 1): Pass", records);
-                Assert.Contains("Result of job 2 (Test_MatchItUp dataset 1): Pass", records);
+                return log;
             }
+        }
+
+        [Fact]
+        public void ClientRunsTheTestsTheQAServerHandsOutAndPostsTheirResults()
+        {
+            // Two student pass-through tests, each of the one mode its script names. The run ends
+            // once the client, back in its menu, finds no test left.
+            var records = new List<string>();
+            var log = RunClient("Test_MatchItUp 1 TypeType=student mode=OneWrong ExpectedActivity=Test_MatchItUp\n"
+                + "Test_MatchItUp 1 TypeType=student mode=System ExpectedActivity=Test_MatchItUp\n",
+                "?engineaddress=" + ProgramRun.Host, "await No test to run\n", records, ProgramRun.Host);
+            Assert.Contains("Final result: True TestMode: OneWrong", log);
+            Assert.Contains("Final result: True TestMode: System", log);
+            Assert.Contains("Result of job 1 (Test_MatchItUp dataset 1): Pass", records);
+            Assert.Contains("Result of job 2 (Test_MatchItUp dataset 1): Pass", records);
+        }
+
+        [Fact]
+        public void SequenceTestLogsInThroughTestInitialAndPostsItsResultToTheQAServer()
+        {
+            // The script names the engine and the student; Test_Initial types them on Initial's
+            // login screen, the engine's licence refuses the student, and the sequence test ends
+            // and posts its result before the client asks for the next test.
+            var engine = ProgramRun.Host + ":8093";
+            var records = new List<string>();
+            string log;
+            using (new ServerTests.StandIn("stubs/EngineServer", "--host " + ProgramRun.Host + " --port 8093", "http://" + engine + "/"))
+            {
+                log = RunClient("Test_Sequence 0 engine=" + engine + " username=sam password=blue42 mode=Automation\n",
+                    "?engineaddress=" + ProgramRun.Host, "await No test to run\n", records, ProgramRun.Host);
+            }
+            MenuAndScreenTests.InOrder(log, "Setting server to " + engine, "Typing username: sam", "Typing Password",
+                "Pressed: ButtonSprite_Login_Submit", "Error: [Error] Unable to log into server",
+                "Ending Sequence Test", "No test to run");
+            Assert.Contains(records, line => line != null && line.StartsWith("Result of job 1 (Test_Sequence dataset 0): "));
+        }
+
+        [Fact]
+        public void CloudSequenceTestLogsTheStudentInThroughTestInitial()
+        {
+            // The client's site code is the cloud stand-in's (on a host of this test's own, as it
+            // takes ports 80 to 82); the script's site code and student log in through Initial.
+            var host = ProgramRun.Host.Split('.');
+            var cloud = "127.1." + host[2] + "." + host[3];
+            var site = "lincoln@" + cloud + "_cloud";
+            var records = new List<string>();
+            string log;
+            using (new ServerTests.StandIn("stubs/CloudServer", "--host " + cloud, "http://" + cloud + "/"))
+            {
+                log = RunClient("Test_Sequence__Cloud 0 engine=" + site + " username=sam password=blue42 mode=Automation\n",
+                    "?sitecode=" + site + "&mediaserver=" + ProgramRun.Host + ":8080",
+                    "await Student successfully logged in\nquit\n", records, ProgramRun.Host + "," + cloud);
+            }
+            MenuAndScreenTests.InOrder(log, "Setting server to " + site, "Typing username: sam", "Typing Password",
+                "Pressed: ButtonSprite_Login_Submit", "[Sessions] Student successfully logged in.");
         }
     }
 }

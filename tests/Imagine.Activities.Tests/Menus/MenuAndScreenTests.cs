@@ -22,7 +22,7 @@ namespace Imagine.Activities.Tests.Menus
             return ProgramRun.Start(query, input);
         }
 
-        private static void InOrder(string log, params string[] lines)
+        internal static void InOrder(string log, params string[] lines)
         {
             var at = 0;
             foreach (var line in lines)

@@ -2034,7 +2034,8 @@ namespace Imagine.Automation
 			else
 			{
 				TestMode = TestOrder != null ? TestOrder[0] : TestModes.SequenceSigleActivity;
-				if (testMode != null && testMode.ContainsKey(TEST))
+				// "end" names no mode: it marks a sequence test's return leg, as the loader reads it.
+				if (testMode != null && testMode.ContainsKey(TEST) && testMode[TEST] != "end")
 					TestMode = (TestModes)Enum.Parse(typeof(TestModes), testMode[TEST]);
 			}
 			

@@ -44,7 +44,8 @@ namespace Imagine.Activities.Framework
         /// <summary>
         /// True when the activity to run is one of the automation client's: a Test_ activity, the
         /// automation client menu or the framework tester (the same names the automation detector
-        /// goes by). A missing activity name is not the automation client.
+        /// goes by). A missing activity name is not the automation client, nor is Test_Initial, the
+        /// test of the login itself (the detector's IsTest), whose login screen is played.
         /// </summary>
         public bool IsAutomationClient(string nextActivity)
         {
@@ -53,7 +54,7 @@ namespace Imagine.Activities.Framework
                 return false;
             }
 
-            return nextActivity.StartsWith("Test_")
+            return (nextActivity.StartsWith("Test_") && nextActivity != "Test_Initial")
                    || nextActivity.Contains("AutomationClient")
                    || nextActivity.Contains("ActivityFrameworkTester");
         }
