@@ -3,8 +3,9 @@ using Imagine.Activities.Sprites;
 namespace Imagine.Interface.Event
 {
     /// <summary>
-    /// Waits until the booster has carried out its last request (entering, moving, exiting) and
-    /// set its Waiting flag. The booster's moves cannot be cut short.
+    /// Waits while the booster's Waiting flag is set: saying, zooming in and out set it and the
+    /// booster clears it once done; the other requests (entering, moving, exiting, pointing) clear
+    /// it as they are made. The booster's moves cannot be cut short.
     /// </summary>
     public class BoosterWaitEvent : WaitEvent
     {
@@ -17,7 +18,7 @@ namespace Imagine.Interface.Event
 
         public override bool IsFinished
         {
-            get { return _booster.Waiting; }
+            get { return !_booster.Waiting; }
         }
 
         public override void Interrupt()

@@ -570,7 +570,7 @@ namespace Imagine.Activities.Book
                         // Each search restarts just past the previous match, so overlapping
                         // matches are not counted. The instance counter is reset for every text
                         // box, which makes instance box-local here.
-                        while ((curPos = content.WholeWordIndexOf(word, curPos)) != -1)
+                        while ((curPos = content.WholeWordIndexOf(word.ToLower(), curPos)) != -1)
                         {
                             if (++curInstance == instance)
                             {
@@ -605,7 +605,7 @@ namespace Imagine.Activities.Book
                         var curPos = 0;
                         var curInstance = 0;
 
-                        while ((curPos = content.WholeWordIndexOf(word, curPos)) != -1)
+                        while ((curPos = content.WholeWordIndexOf(word.ToLower(), curPos)) != -1)
                         {
                             if (++curInstance == instance)
                             {
@@ -642,7 +642,7 @@ namespace Imagine.Activities.Book
                         var curPos = 0;
                         var innerCount = 0;
 
-                        while ((curPos = content.WholeWordIndexOf(word, curPos)) != -1)
+                        while ((curPos = content.WholeWordIndexOf(word.ToLower(), curPos)) != -1)
                         {
                             innerCount++;
                             
@@ -651,7 +651,7 @@ namespace Imagine.Activities.Book
                             // number given to GetTextRects.
                             if (++localInstance == instance)
                             {
-                                var retRects = text.GetTextRects(word.ToLower(), innerCount, curPos);
+                                var retRects = text.GetTextRects(word.ToLower(), innerCount, curPos, true);
 
                                 for (var i = 0; i < retRects.Length; i++)
                                 {

@@ -26,5 +26,29 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("VowelExplorer");
         }
+
+        [Fact]
+        public void DecodableBooksStarts()
+        {
+            ProgramRun.AssertStarts("DecodableBooks");
+        }
+
+        [Fact]
+        public void LasLetrasYSusSonidosStarts()
+        {
+            ProgramRun.AssertStarts("LasLetrasYSusSonidos", 1, SpanishAToLTests.Spanish);
+        }
+
+        [Fact]
+        public void LasLetrasYSusSonidosIIStarts()
+        {
+            ProgramRun.AssertStarts("LasLetrasYSusSonidosII", 1, SpanishAToLTests.Spanish);
+        }
+
+        [Fact]
+        public void MisPrimerosLibritosStarts()
+        {
+            ProgramRun.AssertStarts("MisPrimerosLibritos", 1, SpanishAToLTests.Spanish);
+        }
     }
 }
