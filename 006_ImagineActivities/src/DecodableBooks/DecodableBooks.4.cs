@@ -188,8 +188,8 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         AUDIO.Add("DBS129", "DBS_129", AudioType.Instructional);
 
-                        AUDIO["DBS129"].Started += delegate { NavBar.StartFlashing(NavBarButton.Info); };
-                        AUDIO["DBS129"].Stopped += delegate { NavBar.StopFlashing(NavBarButton.Info); };
+                        AUDIO["DBS129"].Started += delegate { NavBar.StartFlashing(NavBarButton.LetsGo); };
+                        AUDIO["DBS129"].Stopped += delegate { NavBar.StopFlashing(NavBarButton.LetsGo); };
                     }
                     break;
                 case 1:
@@ -200,7 +200,7 @@ namespace Imagine.Activities.DecodableBooks
                     // 15000 ms gives a 15 s timeout while the score board waits for input.
                     TimeOutManager.Start(15000);
                     
-                    NavBar.EnableButton(NavBarButton.Info, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
 
                     UserInput.Enable();
@@ -772,12 +772,12 @@ namespace Imagine.Activities.DecodableBooks
                     {
                         AUDIO.Add("DBS129", "DBS_129", AudioType.Instructional);
 
-                        AUDIO["DBS129"].Started += delegate { NavBar.StartFlashing(NavBarButton.Info); };
-                        AUDIO["DBS129"].Stopped += delegate { NavBar.StopFlashing(NavBarButton.Info); };
+                        AUDIO["DBS129"].Started += delegate { NavBar.StartFlashing(NavBarButton.LetsGo); };
+                        AUDIO["DBS129"].Stopped += delegate { NavBar.StopFlashing(NavBarButton.LetsGo); };
                     }
                     break;
                 case 1:
-                    NavBar.EnableButton(NavBarButton.Info, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
 
                     // The score data is set only after the instruction clip has finished.

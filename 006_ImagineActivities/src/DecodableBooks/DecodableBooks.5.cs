@@ -317,7 +317,7 @@ namespace Imagine.Activities.DecodableBooks
             {
                 case 0:
                     // The handlers are added only on first load, so returning to this state does
-                    // not stack more flash handlers on the Next button.
+                    // not stack more flash handlers on the Let's Go button.
                     if (!AUDIO.ContainsKey("DBS129"))
                     {
                         LoadClickLetsGoAudio();
@@ -326,18 +326,18 @@ namespace Imagine.Activities.DecodableBooks
                             // Starting the prompt marks the page as timed out, so the learner has
                             // already been prompted to continue.
                             _hasTimedOut = true;
-                            NavBar.StartFlashing(NavBarButton.Next);
+                            NavBar.StartFlashing(NavBarButton.LetsGo);
                         };
 
                         AUDIO["DBS129"].Stopped += delegate
                         {
-                            NavBar.StopFlashing(NavBarButton.Next);
+                            NavBar.StopFlashing(NavBarButton.LetsGo);
                         };
                     }
                     break;
 
                 case 1:
-                    NavBar.EnableButton(NavBarButton.Next, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     PlayClickLetsGoAudio();
                     break;

@@ -659,10 +659,11 @@ namespace Imagine.Activities.DecodableBooks
                         }
                         else //active state
                         {
+                            // The nav bar puts Let's Go in the custom button's place.
                             StateManager.WaitFor(NavBar.CreateCustomButton(mediaSet: _mediaSet, buttonMediaName: "question", handler: (sender, args) => OnLetsGoButton()));
                             AUDIO.Add("timeout", "DBS_116", AudioType.Voiceover);
-                            AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Question);
-                            AUDIO["timeout"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.Question);
+                            AUDIO["timeout"].Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                            AUDIO["timeout"].Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
                         }
                     }
                     AudioManager.SetLastInstruction(AUDIO["timeout"]);
@@ -680,8 +681,7 @@ namespace Imagine.Activities.DecodableBooks
                         ((int)((_pageModel.WordCount * 1000 / 2.5) + 1000.0), (param0, param1) =>
                     {
                         AudioManager.PlayInstruction(AUDIO["timeout"]);
-                        NavBar.EnableButton
-                        ((_bookSegment == BookSegment.Mid) ? NavBarButton.LetsGo : NavBarButton.Question, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                         NavBar.LegacyShow();
                         // The timer fires once: it stops and disposes itself here, so the prompt
                         // and the 15 second timeout start only after the minimum reading time has

@@ -50,5 +50,11 @@ namespace Imagine.Activities.Tests.Activities
         {
             ProgramRun.AssertStarts("MisPrimerosLibritos", 1, SpanishAToLTests.Spanish);
         }
+
+        [Fact]
+        public void ListeningWithAPurposeStarts()
+        {
+            ProgramRun.AssertStarts("ListeningWithAPurpose");
+        }
     }
 }
