@@ -19,8 +19,6 @@ namespace Imagine.Interface.Framework
 
         protected ITexture2D Texture;
         protected IMaterial Material;
-        protected float _width;
-        protected float _height;
 
         private readonly IGameObjectFactory _gameObjectFactory;
         private ITrailRenderer _trail;
@@ -34,14 +32,16 @@ namespace Imagine.Interface.Framework
 
         public bool IsBitmapInitialized { get; protected set; }
 
+        // The bitmap's size, read from the texture: the page controller keeps its own width and
+        // height fields for its mesh.
         public override float ActualWidth
         {
-            get { return _width; }
+            get { return Texture == null ? 0 : Texture.Width; }
         }
 
         public override float ActualHeight
         {
-            get { return _height; }
+            get { return Texture == null ? 0 : Texture.Height; }
         }
 
         public virtual void InitializeEmpty()
@@ -57,8 +57,6 @@ namespace Imagine.Interface.Framework
             IsBitmapInitialized = true;
             Texture = texture;
             GameObject.GetUtilities().ApplyTexture(texture, out Material);
-            _width = texture.Width;
-            _height = texture.Height;
         }
 
         public void ApplyEffect(IEffect effect)

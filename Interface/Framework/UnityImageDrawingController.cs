@@ -21,12 +21,12 @@ namespace Imagine.Interface.Framework
 
         public int Width
         {
-            get { return (int)_width; }
+            get { return (int)ActualWidth; }
         }
 
         public int Height
         {
-            get { return (int)_height; }
+            get { return (int)ActualHeight; }
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Imagine.Interface.Framework
         /// </summary>
         private Point ToSurfacePoint(Point point)
         {
-            return new Point(point.X, _height - point.Y);
+            return new Point(point.X, ActualHeight - point.Y);
         }
     }
 }
