@@ -109,11 +109,12 @@ namespace Imagine.Activities.AffixAction
         }
 
         /// <summary>
-        /// Interactions of the reward screen state.
+        /// Interactions of the reward screen state: it waits for Let's Go at 43, as the other
+        /// tests' reward states do.
         /// </summary>
         public enum RewardScreenStateOrder
         {
-            WaitForMark_End = 0
+            WaitForMark_End = 43
         }
     }
 }
