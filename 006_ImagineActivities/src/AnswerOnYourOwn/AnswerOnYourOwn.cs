@@ -926,7 +926,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
                     // shown on the nav bar.
                     ScoreActivity();
                     _book.Disable();
-                    NavBar.EnableButton(NavBarButton.Text);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false,false);
                     UserInput.Enable();
                     break;
@@ -1664,7 +1664,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
             }
             if (e.AudioRecord.Name == "instruct16")
             {
-                NavBar.StartFlashing(NavBarButton.Text);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
             // instruct24 is never loaded in this class. The flash only happens if another part
             // plays audio by that name.
@@ -1687,7 +1687,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
             }
             if (e.AudioRecord.Name == "instruct16")
             {
-                NavBar.StopFlashing(NavBarButton.Text);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
             if (e.AudioRecord.Name == "instruct24")
             {
