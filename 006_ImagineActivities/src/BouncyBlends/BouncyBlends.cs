@@ -425,7 +425,7 @@ namespace Imagine.Activities.BouncyBlends
                     }
                     break;
                 case 6:
-                    NavBar.EnableButton(NavBarButton.Back, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow();
                     EnableUserInput(15 * 1000);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGo));
