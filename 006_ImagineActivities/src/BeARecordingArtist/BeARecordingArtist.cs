@@ -87,7 +87,7 @@ namespace Imagine.Activities.BeARecordingArtist
 					
 					_mikeIntro = InitializeVideo("mike_dialog_4");
 					
-					_karaokeRoom = InitializeGraphic("KaraokeRoom",visible: false);
+					_karaokeRoom = InitializeGraphic("KaraokeRoom");
 					break;
 				}
 				
@@ -99,7 +99,7 @@ namespace Imagine.Activities.BeARecordingArtist
 					_mikeIntro.Height = 600;
 					_mikeIntro.Visible = true;
 					
-					_karaokeScreen = InitializeGraphic("wallscreen", visible: false);
+					_karaokeScreen = InitializeGraphic("wallscreen");
 					_karaokeScreen.Pressed += (s, e) =>  
 					{
 						DisableUserInput(true);
@@ -252,17 +252,17 @@ namespace Imagine.Activities.BeARecordingArtist
 			{
 				case 0:
 				{
-					_karaokeBackground = InitializeGraphic("KaraokeBackground", visible: false);
-					_karaokeCutout = InitializeGraphic("KaraokeCutout", visible: false);
+					_karaokeBackground = InitializeGraphic("KaraokeBackground");
+					_karaokeCutout = InitializeGraphic("KaraokeCutout");
 					_movieStill = InitializeGraphic(mediaName: "movie_still", visible: false);
-					_recordButton = InitializeButtonSprite("Record", "Record_Rollover", "Record_Depressed", visible: false);
+					_recordButton = InitializeButtonSprite("Record", "Record_Rollover", "Record_Depressed");
 					_instruct5 = InitializeAudio("instruct5");
   					_instruct15 = InitializeAudio("instruct15");
 										
 					_darkLines = new List<IGraphic>();
 					for(int i = 0; i < NUM_VOLUME_LINES; i++)
 					{
-						_darkLines.Add(InitializeGraphic("lineDark", visible: false));
+						_darkLines.Add(InitializeGraphic("lineDark"));
 					}
 					
 					_line = InitializeGraphic("line", visible: false);
@@ -442,7 +442,7 @@ namespace Imagine.Activities.BeARecordingArtist
 				{
 					if(_playButton == null)  
 					{
-						_playButton = InitializeButtonSprite("Play", "Play_Rollover", "Play_Depressed", visible: false);
+						_playButton = InitializeButtonSprite("Play", "Play_Rollover", "Play_Depressed");
 						_playButton.Pressed += (o,e) =>
 						{
 							UserInput.Disable();
