@@ -739,7 +739,7 @@ namespace Imagine.Activities.ContractionCreation
 
                 case 1 :
 
-	                NavBar.EnableButton(NavBarButton.Reward, false);
+	                NavBar.EnableButton(NavBarButton.LetsGo, false);
 
 	                break;
 
@@ -749,11 +749,11 @@ namespace Imagine.Activities.ContractionCreation
 
                     _letsGoAudio.Started += (sender, args) =>
                     {
-                        NavBar.StartFlashing(NavBarButton.Reward);
+                        NavBar.StartFlashing(NavBarButton.LetsGo);
                     };
                     _letsGoAudio.Stopped += (sender, args) =>
                     {
-                        NavBar.StopFlashing(NavBarButton.Reward);
+                        NavBar.StopFlashing(NavBarButton.LetsGo);
                     };
                     
 	                break;
