@@ -685,6 +685,9 @@ namespace Imagine.Automation
 
         public void ClickOnPoint(Point p, ISprite sprite = null, int mouseButton = 0)
         {
+            // A point click is a click on the sprite under the point, whose press end clears
+            // IsProcessingClick as a sprite click's does.
+            sprite = sprite ?? GetSpriteUnderPoint(p);
             if (sprite != null)
             {
                 // The same handlers as in ClickOnSprite are attached, so a click on a known sprite
