@@ -628,8 +628,10 @@ namespace Uniject.ActivityFramework
             for (int i = 0; i + phraseWords.Length <= words.Length; i++)
             {
                 var matches = true;
+                // A phrase given as the word bounds' lowercase keys (as the pages and the
+                // automation give it) matches its words in any case.
                 for (int j = 0; j < phraseWords.Length && matches; j++)
-                    matches = string.Equals(words[i + j], phraseWords[j], comparison);
+                    matches = string.Equals(words[i + j], phraseWords[j], comparison) || wordOccurrences[i + j].Word == phraseWords[j];
                 if (!matches || ++found < occurrence)
                     continue;
 
