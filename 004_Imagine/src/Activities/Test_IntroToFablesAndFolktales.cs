@@ -196,7 +196,7 @@ namespace Imagine.Activities
             public void State5()
             {
                 _automation.EmptyAutomationState(
-                    ReadingState,
+                    ReadTheTitle,
                     StateManager.State, StateManager.Interaction);
             }
 

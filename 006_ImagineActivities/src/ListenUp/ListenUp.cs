@@ -1525,8 +1525,8 @@ namespace Imagine.Activities.ListenUp {
                         }
                         _finishUp = false;
                     }
-                    NavBar.EnableButton(NavBarButton.PlayTutorial, false);
-                    NavBar.StartFlashing(NavBarButton.PlayTutorial);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
                 case 1:
                     NavBar.LegacyShow(false, false);

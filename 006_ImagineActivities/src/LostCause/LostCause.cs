@@ -1279,7 +1279,7 @@ namespace Imagine.Activities.LostCause
                 case 1:
                     EnableUserInput(15000, false);
                     AudioManager.PlayInstruction(_clickLetsGoAudio);
-                    NavBar.EnableButton(NavBarButton.ReplayActivity);
+                    NavBar.EnableButton(NavBarButton.LetsGo);
                     NavBar.LegacyShow(false);
                     break;
 

@@ -298,12 +298,12 @@ namespace Imagine.Activities.JazzChants
 
         private void clickLetsGoAudioStopped(object sender, AudioEventArgs e)
         {
-            NavBar.StopFlashing(NavBarButton.Questions);
+            NavBar.StopFlashing(NavBarButton.LetsGo);
         }
 
         private void clickLetsGoAudioStarted(object sender, AudioEventArgs e)
         {
-            NavBar.StartFlashing(NavBarButton.Questions);
+            NavBar.StartFlashing(NavBarButton.LetsGo);
         }
 
         [State(PlayAgainOrLetsGo_State)]
@@ -312,7 +312,7 @@ namespace Imagine.Activities.JazzChants
             switch (StateManager.Interaction)
             {
                 case 0:
-                    NavBar.EnableButton(NavBarButton.Questions, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
 
                     // On the first and second plays a replay is offered; from the third play on
                     // only the move-on prompt is used and the chant is disposed.
@@ -399,7 +399,7 @@ namespace Imagine.Activities.JazzChants
                 case 4:
                     _instruct4.Started += clickLetsGoAudioStarted;
                     _instruct4.Stopped += clickLetsGoAudioStopped;
-                    NavBar.EnableButton(NavBarButton.Questions, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
                 case 5:
                     EnableUserInput(15000, false);
