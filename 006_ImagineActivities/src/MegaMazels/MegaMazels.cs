@@ -1942,7 +1942,7 @@ namespace Imagine.Activities.MegaMazels
 			switch (StateManager.Interaction)
 			{
 				case 0:
-					NavBar.EnableButton(NavBarButton.Exit, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 
 					// initialize the let's go audio only once
 					if (_letsGoAudio == null)
@@ -1952,12 +1952,12 @@ namespace Imagine.Activities.MegaMazels
 				case 1:
 					_letsGoAudio.Started += (sender, args) =>
 					{
-						NavBar.StartFlashing(NavBarButton.Exit);
+						NavBar.StartFlashing(NavBarButton.LetsGo);
 					};
 
 					_letsGoAudio.Stopped += (sender, args) =>
 					{
-						NavBar.StopFlashing(NavBarButton.Exit);
+						NavBar.StopFlashing(NavBarButton.LetsGo);
 					};
 
 					AudioManager.PlayInstruction(_letsGoAudio);

@@ -840,9 +840,9 @@ namespace Imagine.Activities.MonsterBlend
 
 					_monster.Disable();
 
-					_letsGo.Started += (s, e) => { NavBar.StartFlashing(NavBarButton.RepeatExitControl); };
-					_letsGo.Stopped += (s, e) => { NavBar.StopFlashing(NavBarButton.RepeatExitControl); };
-					NavBar.EnableButton(NavBarButton.RepeatExitControl, false);
+					_letsGo.Started += (s, e) => { NavBar.StartFlashing(NavBarButton.LetsGo); };
+					_letsGo.Stopped += (s, e) => { NavBar.StopFlashing(NavBarButton.LetsGo); };
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					AudioManager.PlayInstruction(_letsGo);
 					ScoreActivity();
 				}

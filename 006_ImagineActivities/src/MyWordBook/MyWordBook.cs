@@ -295,12 +295,12 @@ namespace Imagine.Activities.MyWordBook
 
         private void ClickLetsGoOnStarted(object sender, AudioEventArgs audioEventArgs)
         {
-            NavBar.StartFlashing(NavBarButton.Replay);
+            NavBar.StartFlashing(NavBarButton.LetsGo);
         }
 
         private void ClickLetsGoOnStopped(object sender, AudioEventArgs audioEventArgs)
         {
-            NavBar.StopFlashing(NavBarButton.Replay);
+            NavBar.StopFlashing(NavBarButton.LetsGo);
         }
 
         [State(GraphicItemClickedStateIndex)]
@@ -424,7 +424,7 @@ namespace Imagine.Activities.MyWordBook
                     // while the prompt plays.
                     EnableUserInput(15000, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(InitializeAudioSequence(_instruct16, _instruct14), false));
-                    NavBar.EnableButton(NavBarButton.Replay, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
                     break;
 
@@ -470,7 +470,7 @@ namespace Imagine.Activities.MyWordBook
                     EnableUserInput(15000, false);
 
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct17, false));
-                    NavBar.EnableButton(NavBarButton.Replay, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
                     // Stops the effects channel, which carries the looping background music
                     // started in Intro.
@@ -907,7 +907,7 @@ namespace Imagine.Activities.MyWordBook
             // Matched by the audio name string, so renaming the asset breaks the Replay highlight.
             if(e.AudioRecord.Name == "Instruct14")
             {
-                NavBar.Highlight(NavBarButton.Replay);
+                NavBar.Highlight(NavBarButton.LetsGo);
             }
             base.AudioManager_AudioStarted(sender, e);
         }
@@ -916,7 +916,7 @@ namespace Imagine.Activities.MyWordBook
         {
             if (e.AudioRecord.Name == "Instruct14")
             {
-                NavBar.Unhighlight(NavBarButton.Replay);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
             }
             base.AudioManager_AudioStopped(sender, e);
         }

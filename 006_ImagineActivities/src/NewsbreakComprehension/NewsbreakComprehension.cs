@@ -417,13 +417,13 @@ namespace Imagine.Activities.NewsbreakComprehension
 			{
 				case 0:
 					_submitQuestionButton.Disable();
-					NavBar.EnableButton(NavBarButton.Next, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					break;
 
 				case 1:
 					// The handler is added each time this state runs; the Next button flashes once
 					// Instruct6 starts.
-					_instruct6.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Next);
+					_instruct6.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
 					AudioManager.PlayInstruction(_instruct6);
 					break;
 
