@@ -254,8 +254,8 @@ namespace Imagine.Activities.FreeTheAliens
 
 					// GameTick advances the round clock. The second timer opens a random door; its
 					// interval starts at 1000 ms and shrinks as _speed rises.
-					this._activityTimer = InitializeActivityTimer(TICK_TIME_IN_MS, (s, e) => GameTick());
-					this._openDoorTimer = InitializeActivityTimer(1000, (s, e) => OpenDoorAndShowAlien());
+					this._activityTimer = InitializeActivityTimer(TICK_TIME_IN_MS, (s, e) => GameTick(), true);
+					this._openDoorTimer = InitializeActivityTimer(1000, (s, e) => OpenDoorAndShowAlien(), true);
 
 					InitGameAudio();
 					InitPlanetGraphics();
