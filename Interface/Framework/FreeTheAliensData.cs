@@ -10,7 +10,8 @@ namespace Imagine.Interface.Framework
     /// </summary>
     /// <remarks>
     /// The coordinates are a working layout for this client: one row of doors per planet layer,
-    /// rows lower down the screen for layers nearer the front.
+    /// rows lower down the screen for layers nearer the front, each door (and its alien) inside the
+    /// 800-pixel-wide stage.
     /// </remarks>
     public class FreeTheAliensData
     {
@@ -20,9 +21,9 @@ namespace Imagine.Interface.Framework
         {
             Doors = new List<DoorData>
             {
-                Door(1, 140, 180, 0), Door(2, 360, 170, 0), Door(3, 580, 170, 0), Door(4, 800, 180, 0),
-                Door(5, 220, 290, 1), Door(6, 470, 280, 1), Door(7, 720, 290, 1),
-                Door(8, 170, 400, 2), Door(9, 470, 390, 2), Door(10, 770, 400, 2),
+                Door(1, 60, 180, 0), Door(2, 250, 170, 0), Door(3, 440, 170, 0), Door(4, 630, 180, 0),
+                Door(5, 130, 290, 1), Door(6, 350, 280, 1), Door(7, 570, 290, 1),
+                Door(8, 130, 400, 2), Door(9, 350, 390, 2), Door(10, 570, 400, 2),
                 Door(11, 300, 510, 3),
                 Door(12, 640, 510, 3)
             };
