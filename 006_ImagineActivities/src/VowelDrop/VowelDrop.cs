@@ -669,7 +669,7 @@ namespace Imagine.Activities.VowelDrop
                 maxItemsBetweenCorrects: MAX_ITEMS_BETWEEN_CORRECTS));
 
             // Runs on a 1 ms interval, and each tick moves every layer by _scrollingSpeed pixels.
-            _bkgScrollTimer = InitializeActivityTimer(1, ScrollBackground);
+            _bkgScrollTimer = InitializeActivityTimer(1, ScrollBackground, true);
 
             _patternAudios = new Dictionary<string, IAudio>();
             _vowelAudios = new List<IAudio>();

@@ -430,6 +430,7 @@ namespace Imagine.Activities.Sprites
 			bool playForward = true, int startFrame = -1, int endFrame = -1)
 		{
 			Logger.Debug($"Playing animation: '{MediaName}'");
+			PlayHasBeenCalled = true;
 
 			var framestart = 0;
 			var frameend = TotalFrames - 1;
