@@ -129,6 +129,16 @@ namespace Imagine.Activities.Tests.Menus
         }
 
         [Fact]
+        public void SettingsButtonOpensTheLanguagePanelAndItsDoneHandsTheMenuBack()
+        {
+            // The Spanish product's panel offers English and Spanish; English is chosen and Done
+            // hides the panel, so the menu's next presses open a section and its activity.
+            var log = Play("ProductFeature=Spanish#activitymenu", "settings-input.txt");
+            InOrder(log, "Pressed: white_settings", "Pressed:  (300, 132)", "Pressed: ButtonSprite_Settings_Done_Colored",
+                "Pressed: icon_switchLanguage", "Getting Media Set: SilabasPractica-1");
+        }
+
+        [Fact]
         public void PauseScreenFromTheNavBarSendsItsReportShowsThePrivacyTextContinuesAndExitsToTheMenu()
         {
             var log = Play(MatchItUp, "pause-input.txt");
