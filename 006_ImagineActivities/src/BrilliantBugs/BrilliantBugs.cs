@@ -924,9 +924,9 @@ namespace Imagine.Activities.BrilliantBugs
                 case 2:
                         AudioManager.PlayInstruction(_letsGoAudio);
                         EnableUserInput(15000, false);
-                        NavBar.EnableButton(NavBarButton.Replay, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                         NavBar.LegacyShow(false, false);
-                        NavBar.StartFlashing(NavBarButton.Replay);
+                        NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
                 default:
                     StateManager.RepeatInteraction();
