@@ -22,13 +22,13 @@ namespace Imagine.Interface.Attributes
         public const int FadeOut_State = 4;
         public const int Conclusion_State = 5;
 
-        // Sound counting.
+        // Sound counting, as its automation test numbers them (2 is not used).
         public const int INTRO = 1;
-        public const int COUNTSOUNDS = 2;
-        public const int _BUTTONCLICKED = 3;
-        public const int CORRECTANIMATION = 4;
-        public const int FIRSTINCORRECTANIMATION = 5;
-        public const int SECONDINCORRECTANIMATION = 6;
-        public const int ENDINGANIMATION = 7;
+        public const int COUNTSOUNDS = 3;
+        public const int _BUTTONCLICKED = 4;
+        public const int CORRECTANIMATION = 5;
+        public const int FIRSTINCORRECTANIMATION = 6;
+        public const int SECONDINCORRECTANIMATION = 7;
+        public const int ENDINGANIMATION = 8;
     }
 }
