@@ -401,9 +401,9 @@ namespace Imagine.Activities.MakingMusic
 
         public override void OnPlayAgainButton()
         {
-            NavBar.DisableButton(NavBarButton.Done, true);
+            NavBar.DisableButton(NavBarButton.LetsGo, true);
             NavBar.DisableButton(NavBarButton.PlayAgain, true);
-            NavBar.StopFlashing(NavBarButton.Done);
+            NavBar.StopFlashing(NavBarButton.LetsGo);
             NavBar.StopFlashing(NavBarButton.PlayAgain);
             NavBar.LegacyHide(false);
 
@@ -1617,7 +1617,7 @@ namespace Imagine.Activities.MakingMusic
                     break;
                 case 12:
                     NavBar.EnableButton(NavBarButton.PlayAgain, false);
-                    NavBar.EnableButton(NavBarButton.Done, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     StateManager.WaitFor(Delay(COMPLETION_DELAY));
                     break;
 
@@ -1633,12 +1633,12 @@ namespace Imagine.Activities.MakingMusic
 
                 case 15:
                     NavBar.StopFlashing(NavBarButton.PlayAgain);
-                    NavBar.StartFlashing(NavBarButton.Done);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_lilyInstructionAudios.Instruction20));
                     break;
 
                 case 16:
-                    NavBar.StopFlashing(NavBarButton.Done);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
 
                 default:
