@@ -359,7 +359,7 @@ namespace Imagine.Activities.UnderstandingContext
 					WaitForAudio(_audio, "instruct6", "instruct7");
 					break;
 				case 10:
-                	NavBar.EnableButton(NavBarButton.Help, false);
+                	NavBar.EnableButton(NavBarButton.MoveOn, false);
                 	NavBar.LegacyShow(false, false);
 					SetupContextScreen();
 					AudioManager.PlayInstruction(_audio["instruct18"]);
@@ -482,7 +482,7 @@ namespace Imagine.Activities.UnderstandingContext
 				case 27:
 					AudioManager.PlayInstruction(_audio["instruct18"]);
 					EnableUserInput();   
-					NavBar.EnableButton(NavBarButton.Help, false);
+					NavBar.EnableButton(NavBarButton.MoveOn, false);
 					NavBar.LegacyShow(false, false);
 					break;
 				case 0:
@@ -855,7 +855,7 @@ namespace Imagine.Activities.UnderstandingContext
 
                 case TUTORIAL_4 + 5:
                     AudioManager.PlayInstruction(_audio["instruct18"]);
-                    NavBar.EnableButton(NavBarButton.Help, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                     NavBar.LegacyShow(false, false);
                     EnableUserInput();
                     break;
@@ -1274,7 +1274,7 @@ namespace Imagine.Activities.UnderstandingContext
 
                 case 44:
                     WaitForInstruction(_audio, "instr_letsgo");
-					NavBar.EnableButton(NavBarButton.Close, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.LegacyShow(false, false);
                     EnableUserInput();
                     break;
@@ -1498,7 +1498,7 @@ namespace Imagine.Activities.UnderstandingContext
 
                 case 5:
                     WaitForInstruction(_audio, "instr_letsgo");
-					NavBar.EnableButton(NavBarButton.Close, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.LegacyShow(false, false);
                     EnableUserInput();
                     break;
@@ -1673,7 +1673,7 @@ namespace Imagine.Activities.UnderstandingContext
             switch (e.Audio.AudioName)
             {
                 case "instruct18":
-                    NavBar.StartFlashing(NavBarButton.Help);
+                    NavBar.StartFlashing(NavBarButton.MoveOn);
                     break;
 
                 case "instruct14":
@@ -1682,11 +1682,11 @@ namespace Imagine.Activities.UnderstandingContext
                     break;
 
                 case "instruct8":
-                    NavBar.StartFlashing(NavBarButton.Help);
+                    NavBar.StartFlashing(NavBarButton.MoveOn);
                     break;
 
                 case "instr_letsgo":
-                    NavBar.StartFlashing(NavBarButton.Close);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
 
                 case "reward_howyoudid":
@@ -1710,7 +1710,7 @@ namespace Imagine.Activities.UnderstandingContext
             switch (e.Audio.AudioName)
             {
                 case "instruct18":
-                    NavBar.StopFlashing(NavBarButton.Help);
+                    NavBar.StopFlashing(NavBarButton.MoveOn);
                     break;
 
                 case "instruct14":
@@ -1719,11 +1719,11 @@ namespace Imagine.Activities.UnderstandingContext
                     break;
 
                 case "instruct8":
-                    NavBar.StopFlashing(NavBarButton.Help);
+                    NavBar.StopFlashing(NavBarButton.MoveOn);
                     break;
 
                 case "instr_letsgo":
-                    NavBar.StopFlashing(NavBarButton.Close);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
 
                 case "reward_howyoudid":
@@ -1764,7 +1764,7 @@ namespace Imagine.Activities.UnderstandingContext
                 StateManager.GoToState(STATE_QUESTION);
             }
 
-            NavBar.DisableButton(NavBarButton.Help);
+            NavBar.DisableButton(NavBarButton.MoveOn);
             DisableUserInput();
             base.OnMoveOnButton();
         }

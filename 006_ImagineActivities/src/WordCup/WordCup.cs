@@ -782,34 +782,35 @@ namespace Imagine.Activities.WordCup
 					StateManager.WaitFor(AudioManager.Play(_instructions[21]));
 					break;
 				case (13):
-					NavBar.EnableButton(NavBarButton.Return, false);
+					// The bar leaves with its Let's Go and replays with its Play Again.
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
                     // The highlight handlers are attached only on the first pass. Attaching them
                     // again on a replay would stack duplicate handlers on the same audio objects.
                     if (_timesThrough == 0)
                     {
                         _instructions[26].Started += (s, e) =>
                             {
-                                NavBar.Highlight(NavBarButton.Refresh);
+                                NavBar.Highlight(NavBarButton.PlayAgain);
                             };
                         _instructions[26].Stopped += (s, e) =>
                             {
-                                NavBar.Unhighlight(NavBarButton.Refresh);
+                                NavBar.Unhighlight(NavBarButton.PlayAgain);
                             };
                         _instructions[27].Started += (s, e) =>
                             {
-                                NavBar.Highlight(NavBarButton.Return);
+                                NavBar.Highlight(NavBarButton.LetsGo);
                             };
                         _instructions[27].Stopped += (s, e) =>
                             {
-                                NavBar.Unhighlight(NavBarButton.Return);
+                                NavBar.Unhighlight(NavBarButton.LetsGo);
                             };
                         _instructions[23].Started += (s, e) =>
                         {
-                            NavBar.Highlight(NavBarButton.Return);
+                            NavBar.Highlight(NavBarButton.LetsGo);
                         };
                         _instructions[23].Stopped += (s, e) =>
                         {
-                            NavBar.Unhighlight(NavBarButton.Return);
+                            NavBar.Unhighlight(NavBarButton.LetsGo);
                         };
                     }
 
@@ -817,7 +818,7 @@ namespace Imagine.Activities.WordCup
 						StateManager.WaitFor(AudioManager.PlayInstruction(InitializeAudioSequence(_instructions[23])));
 					else
 					{
-						NavBar.EnableButton(NavBarButton.Refresh, false);
+						NavBar.EnableButton(NavBarButton.PlayAgain, false);
                         StateManager.WaitFor(AudioManager.PlayInstruction(InitializeAudioSequence(_instructions[26],
                                                                                                   _instructions[27])));
 					}
@@ -1273,8 +1274,8 @@ namespace Imagine.Activities.WordCup
 
             _currentQuestion.Hide(_soccerBalls);
             _currentQuestion = null;
-            NavBar.DisableButton(NavBarButton.Return, true);
-            NavBar.DisableButton(NavBarButton.Refresh, true);
+            NavBar.DisableButton(NavBarButton.LetsGo, true);
+            NavBar.DisableButton(NavBarButton.PlayAgain, true);
             DisableUserInput();
 
             // Replays begin at question 1, so the modelled first question is not asked again.

@@ -1439,7 +1439,7 @@ namespace Imagine.Activities.YakkityYak
                     // replays, so the handlers are not added twice.
                     if (!_secondTimeThrough)
                     {
-                        NavBar.EnableButton(NavBarButton.CloseWindow, false);
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
 
                         _instruct29 = InitializeAudio("FTP_29", AudioType.Instruction, AudioRequirement.Instant);
                         _instruct29.Started += Instruct29Started;
@@ -1508,12 +1508,12 @@ namespace Imagine.Activities.YakkityYak
 
         private void Instruct29Stopped(object sender, AudioEventArgs e)
         {
-            NavBar.Unhighlight(NavBarButton.CloseWindow);
+            NavBar.Unhighlight(NavBarButton.LetsGo);
         }
 
         private void Instruct29Started(object sender, AudioEventArgs e)
         {
-            NavBar.Highlight(NavBarButton.CloseWindow);
+            NavBar.Highlight(NavBarButton.LetsGo);
         }
 
         #endregion
@@ -1580,7 +1580,7 @@ namespace Imagine.Activities.YakkityYak
             _currentYakLevel = 0;
             _backgroundClimb.Location = new Point(0, -600);
             _backgroundClimb.Visible = false;
-            NavBar.DisableButton(NavBarButton.CloseWindow);
+            NavBar.DisableButton(NavBarButton.LetsGo);
             NavBar.DisableButton(NavBarButton.PlayAgain);
             _masteredScoreList = new Dictionary<string, bool>();
 

@@ -161,7 +161,7 @@ namespace Imagine.Activities.Test_UnderstandingContext
                         {
                             _logger.Info("<>><><><><><><><><><> State 1.11 ----- Click OnMoveOnButton <>><><><><><><><><><>", false);
                         }
-                        if (NavBar.IsButtonEnabled(NavBarButton.OnMoveOnButton))
+                        if (NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                         {
                             OnMoveOnButton();
                         }
@@ -226,7 +226,7 @@ namespace Imagine.Activities.Test_UnderstandingContext
                         // relies on interaction 27 having set _startTime first.
                         if (_dateTime.Now - _startTime > new TimeSpan(0, 0, 0, 0, waitTime))
                         {
-                            if (NavBar.IsButtonEnabled(NavBarButton.OnMoveOnButton))
+                            if (NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                             {
                                 OnMoveOnButton();
                             }
@@ -436,7 +436,7 @@ namespace Imagine.Activities.Test_UnderstandingContext
                         // 45 having set _startTime.
                         if (_dateTime.Now - _startTime > new TimeSpan(0, 0, 0, 0, waitTime))
                         {
-                            if (NavBar.IsButtonEnabled(NavBarButton.OnMoveOnButton))
+                            if (NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                             {
                                 OnMoveOnButton();
                             }
@@ -1037,7 +1037,7 @@ namespace Imagine.Activities.Test_UnderstandingContext
             {
                 StateManager.GoToState(5);
             }
-            NavBar.DisableButton(NavBarButton.OnMoveOnButton, true);
+            NavBar.DisableButton(NavBarButton.MoveOn, true);
             DisableUserInput(true);
             base.OnMoveOnButton();
         }
