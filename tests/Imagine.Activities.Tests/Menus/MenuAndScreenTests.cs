@@ -22,7 +22,7 @@ namespace Imagine.Activities.Tests.Menus
             return ProgramRun.Start(query, input);
         }
 
-        private static void InOrder(string log, params string[] lines)
+        internal static void InOrder(string log, params string[] lines)
         {
             var at = 0;
             foreach (var line in lines)
@@ -129,6 +129,16 @@ namespace Imagine.Activities.Tests.Menus
         }
 
         [Fact]
+        public void SettingsButtonOpensTheLanguagePanelAndItsDoneHandsTheMenuBack()
+        {
+            // The Spanish product's panel offers English and Spanish; English is chosen and Done
+            // hides the panel, so the menu's next presses open a section and its activity.
+            var log = Play("ProductFeature=Spanish#activitymenu", "settings-input.txt");
+            InOrder(log, "Pressed: white_settings", "Pressed:  (300, 132)", "Pressed: ButtonSprite_Settings_Done_Colored",
+                "Pressed: icon_switchLanguage", "Getting Media Set: SilabasPractica-1");
+        }
+
+        [Fact]
         public void PauseScreenFromTheNavBarSendsItsReportShowsThePrivacyTextContinuesAndExitsToTheMenu()
         {
             var log = Play(MatchItUp, "pause-input.txt");
@@ -143,12 +153,14 @@ namespace Imagine.Activities.Tests.Menus
         }
 
         [Fact]
-        public void ProtectedKeysWaitForThePasswordThenShowTheDebugWindowAndSkipTheActivity()
+        public void ProtectedKeysWaitForThePasswordThenTimeOutShowTheDebugWindowAndSkipTheActivity()
         {
-            var log = Play(MatchItUp, "protectedkeys-input.txt");
+            var log = Play("activity=SingAndChant&dataset=1", "protectedkeys-input.txt");
             // F6 before the password skips nothing; a wrong password is refused once.
             InOrder(log, "GUI window: Enter your password", "GUI window: Wrong password",
                 "GUI window: Enter your password", "GUI pressed: OK",
+                // The time-out replays the instruction the learner was left with.
+                "Playing audio instruct2_nar", "Playing audio instruct2_nar",
                 // The debug window's header takes the press that nothing took before.
                 "PressEnded: RectangleSprite (130, 486) Inside",
                 "Getting Media Set: ActivityMenu");
