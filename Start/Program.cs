@@ -64,11 +64,7 @@ public static class Program
             var placeholder = new GameObject(Path.GetFileName(path));
             if (path.StartsWith("Prefabs/Cameras/"))
             {
-                // The cameras look at the 800 by 600 stage, whose world y runs downwards from 0.
-                var camera = placeholder.AddComponent<Camera>();
-                camera.orthographic = true;
-                camera.orthographicSize = 300;
-                placeholder.transform.position = new Vector3(400, -300, -10);
+                LookAtStage(placeholder.AddComponent<Camera>());
             }
             else if (path.StartsWith("Prefabs/LoadingScreen"))
             {
@@ -116,7 +112,7 @@ public static class Program
             var injectionRoot = new GameObject("InjectionRoot");
             var compositionRoot = injectionRoot.AddComponent<CompositionRoot>();
             compositionRoot.Installers = new MonoInstaller[] { injectionRoot.AddComponent<ILEModule>() };
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            LookAtStage(new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>());
             bootstrap = new GameObject("Bootstrap").AddComponent<Bootstrap>();
         };
 
@@ -124,6 +120,15 @@ public static class Program
         Player.LoadScene("ILE");
         Player.Run(until: () => activityEnded && Player.InputUsedUp);
         return 0;
+    }
+
+    // The cameras look at the 800 by 600 stage, whose world y runs downwards from 0 (the
+    // automation's screenshots read the stage through the scene's main camera).
+    private static void LookAtStage(Camera camera)
+    {
+        camera.orthographic = true;
+        camera.orthographicSize = 300;
+        camera.transform.position = new Vector3(400, -300, -10);
     }
 
     private static GameObject Part(GameObject parent, string name)

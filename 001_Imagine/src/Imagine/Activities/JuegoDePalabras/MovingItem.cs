@@ -182,7 +182,7 @@ namespace Imagine.Activities.JuegoDePalabras
             ForegroundImage = foregroundImage;
             IsCorrect = ForegroundImage.MediaName == targetMediaName;
 
-            BackgroundImage.AddChild(ForegroundImage);
+            ForegroundImage.ChangeParentTo(BackgroundImage);
             _xForegroundOffset = (BackgroundImage.Width - ForegroundImage.Width) / 2;
             ForegroundImage.Location = new QuaviTix.Point(_xForegroundOffset, _yForegroundOffset);
             ForegroundImage.ZIndex = _zindex;

@@ -292,6 +292,7 @@ namespace Imagine.Activities.CombinacionDeSilabasPractica
 
                 case 2:
                     InitializeTutorial();
+                    InitializeTutorialAnimations();
                     break;
 
                 case 3:
@@ -1173,7 +1174,12 @@ namespace Imagine.Activities.CombinacionDeSilabasPractica
 
             //WordTrain text -mesa
             WordTrainWord = InitializeText("mesa", Fontsize, WordTrain);
+        }
 
+        // Apart from InitializeTutorial, so a tutorial that lays out its own cars (the sounds
+        // one) still gets the animations and audio the tutorial states play.
+        private void InitializeTutorialAnimations()
+        {
             // English animation variants are used only for English speakers while TimesThrough is
             // below the fade threshold; otherwise the suffix stays empty.
             if (Student.L1 == Language.English && TimesThrough < AudioManager.GetFadeL1TimesThrough())
