@@ -64,7 +64,7 @@ public static class Program
             var placeholder = new GameObject(Path.GetFileName(path));
             if (path.StartsWith("Prefabs/Cameras/"))
             {
-                LookAtStage(placeholder.AddComponent<Camera>());
+                StageCamera(placeholder);
             }
             else if (path.StartsWith("Prefabs/LoadingScreen"))
             {
@@ -112,7 +112,7 @@ public static class Program
             var injectionRoot = new GameObject("InjectionRoot");
             var compositionRoot = injectionRoot.AddComponent<CompositionRoot>();
             compositionRoot.Installers = new MonoInstaller[] { injectionRoot.AddComponent<ILEModule>() };
-            LookAtStage(new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>());
+            StageCamera(new GameObject("Main Camera") { tag = "MainCamera" });
             bootstrap = new GameObject("Bootstrap").AddComponent<Bootstrap>();
         };
 
@@ -122,13 +122,15 @@ public static class Program
         return 0;
     }
 
-    // The cameras look at the 800 by 600 stage, whose world y runs downwards from 0 (the
-    // automation's screenshots read the stage through the scene's main camera).
-    private static void LookAtStage(Camera camera)
+    /// <summary>
+    /// The cameras look at the 800 by 600 stage, whose world y runs downwards from 0.
+    /// </summary>
+    private static void StageCamera(GameObject gameObject)
     {
+        var camera = gameObject.AddComponent<Camera>();
         camera.orthographic = true;
         camera.orthographicSize = 300;
-        camera.transform.position = new Vector3(400, -300, -10);
+        gameObject.transform.position = new Vector3(400, -300, -10);
     }
 
     private static GameObject Part(GameObject parent, string name)

@@ -22,7 +22,7 @@ namespace Imagine.Activities.Tests.Menus
             return ProgramRun.Start(query, input);
         }
 
-        private static void InOrder(string log, params string[] lines)
+        internal static void InOrder(string log, params string[] lines)
         {
             var at = 0;
             foreach (var line in lines)
@@ -126,6 +126,16 @@ namespace Imagine.Activities.Tests.Menus
             Assert.DoesNotContain("No record for", log);
             InOrder(log, "Getting Media Set: SpanishActivityMenu", "Pressed: icon_switchLanguage",
                 "Finished playing sfx audio: 'Click'", "Getting Media Set: SilabasPractica-1");
+        }
+
+        [Fact]
+        public void SettingsButtonOpensTheLanguagePanelAndItsDoneHandsTheMenuBack()
+        {
+            // The Spanish product's panel offers English and Spanish; English is chosen and Done
+            // hides the panel, so the menu's next presses open a section and its activity.
+            var log = Play("ProductFeature=Spanish#activitymenu", "settings-input.txt");
+            InOrder(log, "Pressed: white_settings", "Pressed:  (300, 132)", "Pressed: ButtonSprite_Settings_Done_Colored",
+                "Pressed: icon_switchLanguage", "Getting Media Set: SilabasPractica-1");
         }
 
         [Fact]
