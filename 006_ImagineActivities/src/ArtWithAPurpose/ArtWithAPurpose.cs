@@ -78,7 +78,9 @@ namespace Imagine.Activities.ArtWithAPurpose
             public const Int32 APPFiveStrokeThirty = 37;
             public const Int32 APPFiveStrokeThirtyOne = 38;
             public const Int32 APPFiveStrokeThirtyTwo = 39;
-            public const Int32 APPFifteenSecOutFirst = 40;
+            // State 2's nudge, the interaction after Zero, so the drawing session waits at 2 (the
+            // one the test draws in) and each stroke comes back to it through the nudge.
+            public const Int32 APPFifteenSecOutFirst = 1;
         }
 
         private const Int32 IMAGE_ZINDEX = -1;

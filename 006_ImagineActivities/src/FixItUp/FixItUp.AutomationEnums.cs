@@ -1,69 +1,73 @@
 namespace Imagine.Activities.FixItUp
 {
+    /// <summary>
+    /// The interactions the test acts in: the ones each state repeats while it waits (the
+    /// "state.interaction" keys of the test's flow table).
+    /// </summary>
     public partial class FixItUp
     {
         public enum ActivityCompleteInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 1
         }
 
         public enum ChoosePicMeaningInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 6
         }
 
         public enum ChopItStateInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 10
         }
 
         public enum FillInBlankInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 3
         }
 
         public enum ReminderInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 8
         }
 
         public enum RightChopItStateInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 8
         }
 
         public enum WrongChopItStateInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 4
         }
 
         public enum WrongParagraphInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 5
         }
 
         public enum WrongWordInteraction
         {
-            ACTIVE = 0
+            ACTIVE = 5
         }
 
         public enum PlayWordInteraction
         {
-            AUDIO_PLAYING = 0
+            AUDIO_PLAYING = 2
         }
 
         public enum ReadParagraphInteraction
         {
-            PLAYAUDIO = 0
+            PLAYAUDIO = 7
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// YAYBOARD is the interaction that repeats once Let's Go is offered (12.6); ADECO536 one
+        /// played before it, where the test learns whether the reminder follows.
         /// </summary>
         public enum CorrectParagraphInteraction
         {
-            PLAY_AUDIO_YAYBOARD = 0,
+            PLAY_AUDIO_YAYBOARD = 6,
             PLAY_AUDIO_ADECO536 = 1
         }
     }
