@@ -61,13 +61,13 @@ namespace Imagine.Interface.Framework
         }
 
         /// <summary>
-        /// The colour drawn at a point given from the top left of the image.
+        /// The colour drawn at a point of the drawing texture, its rows counted from the bottom
+        /// (the automation turns its screen point into one).
         /// </summary>
         public Color GetDrawableSurfacePixel(Point point)
         {
             var surface = (UnityDrawableSurface)_drawableSurface;
-            var unityPoint = ToSurfacePoint(point);
-            return surface.DrawingTexture.GetPixels((int)unityPoint.X, (int)unityPoint.Y, 1, 1)[0].ToImagineColor();
+            return surface.DrawingTexture.GetPixels((int)point.X, (int)point.Y, 1, 1)[0].ToImagineColor();
         }
 
         public void ResetToOriginal()

@@ -1201,9 +1201,8 @@ _chopBackgroundGraphic.Dispose();
                         _affixText.StopFlashing();
                 
                 
-                        // The repeat button is turned off so the ending cannot replay the
-                        // activity.
-                        NavBar.EnableButton(NavBarButton.RepeatButton, false);
+                        // The end offers Let's Go while its let's-go prompt plays.
+                        NavBar.EnableButton(NavBarButton.LetsGo, false);
                         EnableUserInput(15000);
 
                         StateManager.WaitFor(new[] { AudioManager.PlayInstruction(_letsGoAudio) });
@@ -1317,7 +1316,7 @@ _chopBackgroundGraphic.Dispose();
         {
             if (StateManager.Interaction == 0)
             {
-                NavBar.EnableButton(NavBarButton.RepeatButton, false);
+                NavBar.EnableButton(NavBarButton.LetsGo, false);
                 EnableUserInput(15000);
                 StateManager.WaitFor(new[] { AudioManager.PlayInstruction(_letsGoAudio) });
             }
