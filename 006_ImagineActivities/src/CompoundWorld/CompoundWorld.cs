@@ -1414,8 +1414,8 @@ namespace Imagine.Activities.CompoundWorld
                     NavBar.DisableButton(NavBarButton.LetsGo, true);
                     NavBar.LegacyShow(false, false);
                     _letsGoAudio = InitializeAudio("LetsGo");
-                    _letsGoAudio.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Done);
-                    _letsGoAudio.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.Done);
+                    _letsGoAudio.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                    _letsGoAudio.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
 
                     _runOffVideo = InitializeVideo("RunOff");
 
@@ -1432,7 +1432,7 @@ namespace Imagine.Activities.CompoundWorld
 
                 case 2:
                     EnableUserInput();
-                    NavBar.EnableButton(NavBarButton.Done, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio));
                     break;
