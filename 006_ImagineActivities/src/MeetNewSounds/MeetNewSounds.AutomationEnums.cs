@@ -3,50 +3,50 @@ namespace Imagine.Activities.MeetNewSounds
 	public partial class MeetNewSounds
 	{
 		/// <summary>
-		/// The values are the activity's interaction numbers within the state the test handles;
-		/// they are not recorded in the activity, so they are numbered in the order the test handles them.
+		/// The values are the interaction numbers of DiscoverAndMeetSimilarSounds' states the test
+		/// handles (the last of each is the one the state repeats while it waits for the learner).
 		/// </summary>
 		public static class MeetNewSounds2_States
 		{
-			public const int InListen = 1;
-			public const int WaitForWordComplete = 2;
+			public const int InListen = 204;
+			public const int WaitForWordComplete = 205;
 		}
 
 		/// <summary>
-		/// The values are the activity's interaction numbers within the state the test handles;
-		/// they are not recorded in the activity, so they are numbered in the order the test handles them.
+		/// The values are the interaction numbers of DiscoverAndMeetSimilarSounds' states the test
+		/// handles (the last of each is the one the state repeats while it waits for the learner).
 		/// </summary>
 		public static class MeetNewSounds5_States
 		{
-			public const int WaitForExploration = 1;
-			public const int WaitForExplorationComplete = 2;
+			public const int WaitForExploration = 200;
+			public const int WaitForExplorationComplete = 201;
 		}
 
 		/// <summary>
-		/// The values are the activity's interaction numbers within the state the test handles;
-		/// they are not recorded in the activity, so they are numbered in the order the test handles them.
+		/// The values are the interaction numbers of DiscoverAndMeetSimilarSounds' states the test
+		/// handles (the last of each is the one the state repeats while it waits for the learner).
 		/// </summary>
 		public static class MeetNewSounds6_States
 		{
-			public const int Fade = 1;
+			public const int Fade = 4;
 		}
 
 		/// <summary>
-		/// The values are the activity's interaction numbers within the state the test handles;
-		/// they are not recorded in the activity, so they are numbered in the order the test handles them.
+		/// The values are the interaction numbers of DiscoverAndMeetSimilarSounds' states the test
+		/// handles (the last of each is the one the state repeats while it waits for the learner).
 		/// </summary>
 		public static class MeetNewSounds7_States
 		{
-			public const int WaitForInCorrectAnswer = 1;
+			public const int WaitForInCorrectAnswer = 2;
 		}
 
 		/// <summary>
-		/// The values are the activity's interaction numbers within the state the test handles;
-		/// they are not recorded in the activity, so they are numbered in the order the test handles them.
+		/// The values are the interaction numbers of DiscoverAndMeetSimilarSounds' states the test
+		/// handles (the last of each is the one the state repeats while it waits for the learner).
 		/// </summary>
 		public static class MeetNewSounds8_States
 		{
-			public const int RewardComplete = 1;
+			public const int RewardComplete = 3;
 		}
 	}
 }

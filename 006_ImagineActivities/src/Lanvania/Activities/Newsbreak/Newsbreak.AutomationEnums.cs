@@ -3,53 +3,53 @@ namespace Imagine.Activities.Newsbreak
     public partial class Newsbreak
     {
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles:
+        /// Begin is 0, the other is the interaction the state repeats while it waits for the learner.
         /// </summary>
         public enum Introduction
         {
             Begin,
-            Be_Seated
+            Be_Seated = 7
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles:
+        /// Begin is 0, the other is the interaction the state repeats while it waits for the learner.
         /// </summary>
         public enum ReadArticle
         {
             Begin,
-            Complete
+            Complete = 7
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles:
+        /// Begin is 0, the other is the interaction the state repeats while it waits for the learner.
         /// </summary>
         public enum MainIdeaQuestion
         {
             Begin,
-            AnswerAllQuestions
+            AnswerAllQuestions = 5
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles:
+        /// Begin is 0, the other is the interaction the state repeats while it waits for the learner.
         /// </summary>
         public enum FirstIncorrectAnswer
         {
             Begin,
-            AnswerAllQuestions
+            AnswerAllQuestions = 7
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles:
+        /// Begin is 0, the other is the interaction the state repeats while it waits for the learner.
         /// </summary>
         public enum SecondIncorrectAnswer
         {
             Begin,
-            ExplanationText
+            ExplanationText = 4
         }
 
         /// <summary>
