@@ -114,7 +114,6 @@ namespace Imagine.Interface.Enum
         Forward_MoveOn,
         Talk,
         Covers,
-        Submit,
         PrinterButton,
         HelpMenu,
         Question,

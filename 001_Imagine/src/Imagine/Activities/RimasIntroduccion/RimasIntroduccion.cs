@@ -387,9 +387,9 @@ namespace Imagine.Activities.RimasIntroduccion
                             icon.Box.Disable();
 
                         AudioManager.PlayInstruction(_letsGoAudio);
-                        NavBar.EnableButton(NavBarButton.Next);
+                        NavBar.EnableButton(NavBarButton.LetsGo);
                         NavBar.LegacyShow();
-                        NavBar.StartFlashing(NavBarButton.Next);
+                        NavBar.StartFlashing(NavBarButton.LetsGo);
                         _isfinalPartOfActivity = false;
                     }
                     break;

@@ -5,8 +5,8 @@ namespace Imagine.Activities.Test_RimasIntroduccion
         /// <summary>
         /// The RimasIntroduccion state numbers (Intro, Play, Part2Video, EndState) and the
         /// interactions the test handles in them: the init interaction 0; in Play, 1 follows an
-        /// accepted answer and 4 opens user input for the next drag; in the end state, 5 opens
-        /// user input for the end icons.
+        /// accepted answer and 5 waits, input open, for the next drag; in the end state, 6 waits,
+        /// input open, for the end icons.
         /// </summary>
         public static class States
         {
@@ -18,10 +18,10 @@ namespace Imagine.Activities.Test_RimasIntroduccion
             public const int InitStateInitInteraction = 0;
             public const int PlayStateInitInteraction = 0;
             public const int PlayStateQuestionInteraction = 1;
-            public const int PlayStateQuestion2Interaction = 4;
+            public const int PlayStateQuestion2Interaction = 5;
             public const int Part2VideoStateInitInteraction = 0;
             public const int EndStateInitInteraction = 0;
-            public const int EndStateSubmitInteraction = 5;
+            public const int EndStateSubmitInteraction = 6;
         }
     }
 }

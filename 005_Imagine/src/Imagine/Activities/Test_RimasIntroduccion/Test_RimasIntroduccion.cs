@@ -235,10 +235,10 @@ namespace Imagine.Activities.Test_RimasIntroduccion
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
                             break;
                         case States.EndStateSubmitInteraction:
-                            // While Submit is disabled, the end icon at test_index is clicked with
+                            // While Let's Go is disabled, the end icon at test_index is clicked with
                             // press and release on separate calls, until the lesson enables
-                            // Submit.
-                            if (!NavBar.IsButtonEnabled(Imagine.Interface.Enum.NavBarButton.Submit))
+                            // Let's Go.
+                            if (!NavBar.IsButtonEnabled(Imagine.Interface.Enum.NavBarButton.LetsGo))
                             {
                                 if (_automation.Controller.IsProcessingClick)
                                 {

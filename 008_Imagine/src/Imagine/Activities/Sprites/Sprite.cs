@@ -728,6 +728,8 @@ namespace Imagine.Activities.Sprites
 
         public WaitEvent FadeIn(float milliseconds, int delayMs = 0)
         {
+            // A fade in shows a hidden sprite: activities create sprites hidden and only fade them in.
+            Visible = true;
             return FadeTo(milliseconds, 1, delayMs);
         }
 
