@@ -103,7 +103,7 @@ public class MovingBird
             _foregroundImage = foregroundText;
             IsCorrect = _foregroundImage.GetText() == targetWord;
 
-            BackgroundImage.AddChild(_foregroundImage);
+            _foregroundImage.ChangeParentTo(BackgroundImage);
             _xForegroundOffset = _xOffset;
             _yForegroundOffset = _yOffset;
             _foregroundImage.Location = new Point(_xForegroundOffset, _yForegroundOffset);
