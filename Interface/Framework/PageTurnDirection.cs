@@ -1,13 +1,14 @@
 namespace Imagine.Interface.Framework
 {
     /// <summary>
-    /// Which way a page turns.
+    /// Which way a page turns. The book asks for Next and Previous, the page turn animation reads
+    /// Forward and Backward: they are the same two ways.
     /// </summary>
     public enum PageTurnDirection
     {
         Backward,
-        Next,
-        Previous,
-        Forward
+        Forward,
+        Next = Forward,
+        Previous = Backward
     }
 }
