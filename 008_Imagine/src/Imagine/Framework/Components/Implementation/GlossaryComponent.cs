@@ -90,11 +90,14 @@ namespace Imagine.Framework.Components.Implementation
         public void DisableGlossary()
         {
             IsEnabled = false;
+            _closeButton.Disable();
         }
 
         public void EnableGlossary()
         {
+            // The close button is the glossary's one press; enabling the glossary makes it pressable.
             IsEnabled = true;
+            _closeButton.Enable();
         }
 
         public void HideGlossary()
@@ -114,6 +117,10 @@ namespace Imagine.Framework.Components.Implementation
             _icon?.Dispose();
             _icon = withIcon ? _graphicFactory.Create(_mediaSet, mediaName, _glossaryContainer) : null;
             _wordText.SetText(glossaryEntryData.Word);
+            // New sprites start off screen: the cards fill the container, the close button sits
+            // at their top right.
+            _glossaryCard.Location = _glossaryCardWithIcon.Location = new Point(0, 0);
+            _closeButton.Location = new Point(_glossaryCard.Width - _closeButton.Width, 0);
             _glossaryCard.Visible = !withIcon;
             _glossaryCardWithIcon.Visible = withIcon;
             _glossaryContainer.Visible = true;
