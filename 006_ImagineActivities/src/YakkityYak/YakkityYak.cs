@@ -1437,10 +1437,10 @@ namespace Imagine.Activities.YakkityYak
                     // The close-window and "let's go" prompts, and their highlight handlers, are
                     // attached only on the first play. The same audio objects are reused on
                     // replays, so the handlers are not added twice.
+                    // Let's Go is the way on at every end: Play Again hides it for the replay.
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     if (!_secondTimeThrough)
                     {
-                        NavBar.EnableButton(NavBarButton.LetsGo, false);
-
                         _instruct29 = InitializeAudio("FTP_29", AudioType.Instruction, AudioRequirement.Instant);
                         _instruct29.Started += Instruct29Started;
                         _instruct29.Stopped += Instruct29Stopped;
