@@ -9,10 +9,14 @@ namespace Imagine.Activities.Book {
         ListenToStory,
         ReadStory,
         Invalid,
-        Play,
-        Explore,
-        Preview,
-        Book,
-        Both
+        // MisPrimerosLibritos' names for the same flows. Like DecodableBooks' three 800x600 modes:
+        // Explore is the one whose Listen button does not reread the page (ReadStory), Preview the
+        // one shown outside student mode (ListenToStory). A Book is a review book, which is
+        // recorded; the other books (Both) are heard with their pages shown, as in ListenToStory.
+        Play = FindWord,
+        Explore = ReadStory,
+        Preview = ListenToStory,
+        Book = Record,
+        Both = ListenToStory
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -46,9 +47,14 @@ namespace Imagine.Activities.Tests.Activities
         }
 
         [Fact]
-        public void MisPrimerosLibritosStarts()
+        public void MisPrimerosLibritosPreviewsItsBookThroughTheListeningFlow()
         {
-            ProgramRun.AssertStarts("MisPrimerosLibritos", 1, SpanishAToLTests.Spanish);
+            // Outside student mode the book is previewed: DecodableBooks' listening flow opens it
+            // (1101) and shows its cover, scaled to the preview's page (1102).
+            var log = ProgramRun.Start("activity=MisPrimerosLibritos&dataset=1" + SpanishAToLTests.Spanish,
+                "await Going to interaction 1102.2\nquit\n");
+            Assert.Contains("Going to interaction 1102.2", log);
+            Assert.Empty(log.Split('\n').Where(line => line.Contains("No record for") || line.Contains("Exception")));
         }
 
         [Fact]

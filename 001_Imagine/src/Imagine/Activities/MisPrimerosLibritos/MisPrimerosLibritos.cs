@@ -555,7 +555,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
             {
 
                 case 0:
-                    NavBar.DisableButton(NavBarButton.DutchClose, update: true);
+                    NavBar.DisableButton(NavBarButton.LetsGo, update: true);
                     AudioManager.InterruptAllAudio();
                     _page.Disable();
                     _page.UserCanFlip = false;
@@ -715,8 +715,8 @@ namespace Imagine.Activities.MisPrimerosLibritos
                     if( !AUDIO.ContainsKey( "GMPL_13" ) )
                     {
                         AUDIO.Add( "GMPL_13", AudioType.Concurrent, true );
-                        AUDIO[ "GMPL_13" ].Started += ( sender, args ) => NavBar.StartFlashing( NavBarButton.DutchClose );
-                        AUDIO[ "GMPL_13" ].Stopped += ( sender, args ) => NavBar.StopFlashing( NavBarButton.DutchClose );
+                        AUDIO[ "GMPL_13" ].Started += ( sender, args ) => NavBar.StartFlashing( NavBarButton.LetsGo );
+                        AUDIO[ "GMPL_13" ].Stopped += ( sender, args ) => NavBar.StopFlashing( NavBarButton.LetsGo );
                     }
 
                     break;
@@ -789,7 +789,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                     else
                     {
                         _page.UserCanFlip = false;
-                        NavBar.EnableButton(NavBarButton.DutchClose);
+                        NavBar.EnableButton(NavBarButton.LetsGo);
                         if( NavBar.IsShowing != true )
                         {
                             NavBar.LegacyShow();
@@ -894,7 +894,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                         else
                         {
                             _page.UserCanFlip = false;
-                            NavBar.EnableButton(NavBarButton.DutchClose);
+                            NavBar.EnableButton(NavBarButton.LetsGo);
                             if( NavBar.IsShowing != true )
                             {
                                 NavBar.LegacyShow();

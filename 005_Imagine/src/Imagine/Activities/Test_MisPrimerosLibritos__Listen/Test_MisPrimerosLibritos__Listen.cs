@@ -855,7 +855,7 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Listen
 
         case 5: // end of automation.
           // The final result waits until the Covers button is enabled on the nav bar.
-          if (this.NavBar.IsButtonEnabled(NavBarButton.Covers) == true)
+          if (this.NavBar.IsButtonEnabled(NavBarButton.LetsGo) == true)
           {
             // The result is posted only once. Later ticks only call AutomationLetsGo to leave the
             // activity.

@@ -530,7 +530,7 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Record
                         // button is already on, in which case the book is done and results are
                         // posted.
                         _automation.State = (int)(AppProcessing.RecordDecision);
-                        if (NavBar.IsButtonEnabled(NavBarButton.PageTurn))
+                        if (NavBar.IsButtonEnabled(NavBarButton.LetsGo))
                         {
                             _automation.State = (int)(AppProcessing.PageTurnDecision);
                         }
@@ -559,7 +559,7 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Record
         /// </summary>
         public void ProcessRecordingAndPageTurns()
         {
-            if (NavBar.IsButtonEnabled(NavBarButton.PageTurn))
+            if (NavBar.IsButtonEnabled(NavBarButton.LetsGo))
             {
                 _automation.State = (int)(AppProcessing.PageTurnDecision);
             }
