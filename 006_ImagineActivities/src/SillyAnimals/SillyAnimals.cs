@@ -1062,12 +1062,12 @@ namespace Imagine.Activities.SillyAnimals
 
         private void ClickLetsGoStarted(object sender, AudioEventArgs e)
         {
-            NavBar.StopFlashing(NavBarButton.Exit);
+            NavBar.StopFlashing(NavBarButton.LetsGo);
         }
 
         private void ClickLetsGoStopped(object sender, AudioEventArgs e)
         {
-            NavBar.StartFlashing(NavBarButton.Exit);
+            NavBar.StartFlashing(NavBarButton.LetsGo);
         }
 
         private void AnimalPressMoved(object sender, PressEventArgs e)
@@ -1141,8 +1141,8 @@ namespace Imagine.Activities.SillyAnimals
                     for (int i = 0; i < _savedAnimals.Count; i++)
                         _savedAnimals[i].Enable();
 
-                    // Exit is enabled before the final narration so the child can leave once done.
-                    NavBar.EnableButton(NavBarButton.Exit, false);
+                    // Let's Go is enabled before the final narration so the child can leave once done.
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_moveAnimalsAudioSequence, false));
                     break;
@@ -1179,7 +1179,7 @@ namespace Imagine.Activities.SillyAnimals
                     StateManager.WaitFor(AudioManager.Play(_niceTryKeepPracticing, false));
                     break;
                 case 2:
-                    NavBar.EnableButton(NavBarButton.Exit, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_clickLetsGo, false));
                     break;

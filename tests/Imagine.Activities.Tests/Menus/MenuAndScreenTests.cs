@@ -16,10 +16,10 @@ namespace Imagine.Activities.Tests.Menus
         // Not the server tests' engine port, so both can run side by side.
         private const int EnginePort = 8092;
 
-        private static string Play(string query, string inputFile)
+        internal static string Play(string query, string inputFile, int timeoutSeconds = 120)
         {
             var input = File.ReadAllText(Path.Combine(ProgramRun.Root(), "Start", inputFile));
-            return ProgramRun.Start(query, input);
+            return ProgramRun.Start(query, input, timeoutSeconds);
         }
 
         internal static void InOrder(string log, params string[] lines)
