@@ -780,6 +780,10 @@ namespace Imagine.Automation
                 WhatsUnderPoint(point);
             }
 
+            // The press goes to the topmost clickable sprite under the point, which for a centre
+            // or offset click may be another one (a button for its inner picture, a cloud under a
+            // picture); its press end clears IsProcessingClick, as in ClickOnPoint.
+            sprite = GetSpriteUnderPoint(point) ?? sprite;
             // Track the press events of this sprite.
             sprite.PressBegan += sprite_PressBegan;
             sprite.PressMoved += sprite_PressMoved;
