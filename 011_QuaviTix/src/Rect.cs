@@ -61,12 +61,16 @@ namespace QuaviTix
         public Point RelativeCenter { get { return new Point(Width / 2, Height / 2); } }
 
         /// <summary>
-        /// Edges count as inside.
+        /// Edges count as inside. A press reaches the stage through the engine's single-precision
+        /// screen space (steps of 6e-5 on an 800 px screen), so a point within EdgeRounding of an
+        /// edge is on it.
         /// </summary>
         public bool Contains(Point point)
         {
-            return point.X >= Left && point.X <= Right && point.Y >= Top && point.Y <= Bottom;
+            return point.X >= Left - EdgeRounding && point.X <= Right + EdgeRounding && point.Y >= Top - EdgeRounding && point.Y <= Bottom + EdgeRounding;
         }
+
+        private const double EdgeRounding = 0.001;
 
         /// <summary>
         /// True when the whole of the other rect lies inside this one; edges count as inside.
