@@ -241,9 +241,9 @@ namespace Imagine.Activities.Test_DiscoverSimilarSounds
                         }
                         break;
                     case 4:
-                        // Next stays disabled while answers remain, so keep answering. Once it is
-                        // enabled, move on.
-                        if (!NavBar.IsButtonEnabled(NavBarButton.Next))
+                        // Move On stays disabled while answers remain, so keep answering. Once it
+                        // is enabled, move on.
+                        if (!NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                         {
                             ClickAnswers();
                         }
