@@ -3,60 +3,60 @@ namespace Imagine.Activities.TextTypes
     public partial class TextTypes
     {
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum LitSubjectWindow_StateInteractions
         {
             Start = 0,
-            PlayAudio,
-            AudioComplete
+            PlayAudio = 6,
+            AudioComplete = 9
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum InformationQuestInteractions
         {
             Start = 0,
-            Idle,
-            ChallengeClick
+            Idle = 3,
+            ChallengeClick = 4
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum LitBook1_StateInteractions
         {
             Start = 0,
-            ClickedSubject
+            ClickedSubject = 6
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum InformationalBookInteractions
         {
             Start = 0,
-            ClosedCaptions
+            ClosedCaptions = 4
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum CreditsInteractions
         {
             Start = 0,
-            End
+            End = 4
         }
 
         /// <summary>
-        /// The values are the activity's interaction numbers within the state the test handles;
-        /// they are not recorded in the activity, so they are numbered in the order the test handles them.
+        /// The values are the activity's interaction numbers within the state the test handles: a
+        /// click's is the interaction the state repeats with input open, after the one enabling it.
         /// </summary>
         public enum SplashScreenInteractions
         {
