@@ -84,17 +84,17 @@ namespace Imagine.Activities.CongratulationsScreen
             switch (StateManager.Interaction)
             {
                 case 0:
-                    NavBar.EnableButton(NavBarButton.Exit, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     break;
 
                 case 1:
-                    // The handler is attached before playback starts in the next step, so the Exit
+                    // The handler is attached before playback starts in the next step, so the Let's Go
                     // button starts flashing as the prompt begins.
-                    _letsGo.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.Exit);
+                    _letsGo.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
 
                 case 2:
-                    // Playback is not awaited, so the user can press Exit while the prompt is
+                    // Playback is not awaited, so the user can press Let's Go while the prompt is
                     // still playing.
                     AudioManager.PlayInstruction(_letsGo);
                     NavBar.LegacyShow(false, false);

@@ -1376,7 +1376,7 @@ namespace Imagine.Activities.ContextClues
                 case 3:
                     EnableUserInput(15000, false);
 
-                    NavBar.EnableButton(NavBarButton.Exit, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
 
                     AudioManager.PlayInstruction(_audio["instruct_letsgo"], false);
@@ -1537,7 +1537,7 @@ namespace Imagine.Activities.ContextClues
                     NavBar.StartFlashing(NavBarButton.MoveOn);
                     break;
                 case "instruct_letsgo":
-                    NavBar.StartFlashing(NavBarButton.Exit);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                     break;
                 }
 
@@ -1580,7 +1580,7 @@ namespace Imagine.Activities.ContextClues
                     NavBar.StopFlashing(NavBarButton.MoveOn);
                     break;
                 case "instruct_letsgo":
-                    NavBar.StopFlashing(NavBarButton.Exit);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                     break;
                 }
 

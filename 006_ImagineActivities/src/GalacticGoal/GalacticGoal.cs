@@ -1715,7 +1715,7 @@ namespace Imagine.Activities.GalacticGoal {
                     StateManager.WaitFor(AudioManager.Play(_endingAudio, false));
                     break;
                 case 4:
-                    NavBar.EnableButton(NavBarButton.Exit, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow(false);
                     break;
                 case 5:
@@ -2027,7 +2027,7 @@ namespace Imagine.Activities.GalacticGoal {
                 }
             }
             else if(e.Audio == _clickLetsGoAudio) {
-                NavBar.StartFlashing(NavBarButton.Exit);
+                NavBar.StartFlashing(NavBarButton.LetsGo);
             }
         }
 
@@ -2059,7 +2059,7 @@ namespace Imagine.Activities.GalacticGoal {
                 }
             }
             else if(e.Audio == _clickLetsGoAudio) {
-                NavBar.StopFlashing(NavBarButton.Exit);
+                NavBar.StopFlashing(NavBarButton.LetsGo);
             }
         }
 
