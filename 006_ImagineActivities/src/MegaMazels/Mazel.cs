@@ -94,7 +94,11 @@ namespace Imagine.Activities.MegaMazels
 		}
 
 		public ISprite GraySprite { get; set; }
-		public double Y { get; set; }
+		public double Y
+		{
+			get { return ButtonSprite.Y; }
+			set { ButtonSprite.Y = value; }
+		}
 
 		public double Opacity
 		{
@@ -313,7 +317,11 @@ namespace Imagine.Activities.MegaMazels
 			ButtonSprite.FireScrollWheelMoved(sender, e);
 		}
 
-		public double X { get; set; }
+		public double X
+		{
+			get { return ButtonSprite.X; }
+			set { ButtonSprite.X = value; }
+		}
 		public Point RegPoint
 		{
 			get { return ButtonSprite.RegPoint; }
