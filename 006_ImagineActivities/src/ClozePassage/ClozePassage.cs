@@ -542,7 +542,7 @@ namespace Imagine.Activities.ClozePassage
                     _reward1.Visible = false;
                     return;
                 case 5:
-                    NavBar.EnableButton(NavBarButton.Play, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                     NavBar.LegacyShow(false, false);
                     AudioManager.Play(_instructCheckAnswers);
 
@@ -574,8 +574,8 @@ namespace Imagine.Activities.ClozePassage
 
                     AudioManager.InterruptAllAudio();
 
-                    NavBar.DisableButton(NavBarButton.Play, true);
-                    NavBar.EnableButton(NavBarButton.MoveOn, false);
+                    NavBar.DisableButton(NavBarButton.MoveOn, true);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     _instructLetsGo = InitializeAudio("letsGo", AudioType.Instruct);
                     
                     _percentageDatas = new Dictionary<string, ActivityPercentageData>();
@@ -1114,7 +1114,7 @@ namespace Imagine.Activities.ClozePassage
             else if (e.Audio == _instructCheck5)
                 StartFlashingScrollbar();
             else if (e.Audio == _instruct7)
-               NavBar.StartFlashing(NavBarButton.Play);
+               NavBar.StartFlashing(NavBarButton.MoveOn);
 
             base.AudioManager_AudioStarted(sender, e);
         }
@@ -1131,7 +1131,7 @@ namespace Imagine.Activities.ClozePassage
                 StopFlashingScrollbar();
 
             else if (e.Audio == _instruct7)
-                NavBar.StopFlashing(NavBarButton.Play);
+                NavBar.StopFlashing(NavBarButton.MoveOn);
 
             
             base.AudioManager_AudioStopped(sender, e);

@@ -1666,7 +1666,7 @@ namespace Imagine.Activities.WordATron
                     break;
 
                 case 1:
-                    NavBar.EnableButton(NavBarButton.Menu, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instructionalAudio[18]));
                     EnableUserInput(15000);
                     break;
@@ -2807,7 +2807,7 @@ namespace Imagine.Activities.WordATron
                     break;
 
                 case "DSV_Alex_18":
-                    NavBar.Highlight(NavBarButton.Menu);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
 
                 case "DSV_Alex_26":
@@ -2900,7 +2900,7 @@ namespace Imagine.Activities.WordATron
                     break;
 
                 case "DSV_Alex_18":
-                    NavBar.Unhighlight(NavBarButton.Menu);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
 
                 case "DSV_Alex_26":

@@ -586,7 +586,7 @@ namespace Imagine.Activities.WordMaze
 
                 case 1:
                     EnableUserInput(15000);
-                    NavBar.EnableButton(NavBarButton.ForwardButton, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow();
                     StateManager.WaitFor(AudioManager.PlayInstruction(_letsGoAudio));
                     break;
@@ -608,7 +608,7 @@ namespace Imagine.Activities.WordMaze
                 // The forward button is highlighted only while the clip named "LetsGo" plays. The
                 // name must match the asset name loaded for _letsGoAudio.
                 case "LetsGo":
-                    NavBar.Highlight(NavBarButton.ForwardButton);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
             }
 
@@ -620,7 +620,7 @@ namespace Imagine.Activities.WordMaze
             switch (e.AudioRecord.Name)
             {
                 case "LetsGo":
-                    NavBar.Unhighlight(NavBarButton.ForwardButton);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
             }
             
