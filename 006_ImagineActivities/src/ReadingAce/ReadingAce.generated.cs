@@ -853,7 +853,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         private void ShowMoveOn()
         {
-            NavBar.EnableButton(Interface.Enum.NavBarButton.Next, false);
+            NavBar.EnableButton(Interface.Enum.NavBarButton.MoveOn, false);
             NavBar.LegacyShow();
         }
 
@@ -864,7 +864,7 @@ namespace Imagine.Activities.ReadingAce
         /// </summary>
         private void HideMoveOn()
         {
-            NavBar.DisableButton(Interface.Enum.NavBarButton.Next);
+            NavBar.DisableButton(Interface.Enum.NavBarButton.MoveOn);
         }
 
         /// <summary>

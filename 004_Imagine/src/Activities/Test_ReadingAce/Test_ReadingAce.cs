@@ -504,7 +504,7 @@ namespace Imagine.Activities.Test_ReadingAce
                     case 5:
                         // Interaction 5 runs on every frame. While Check is disabled the questions
                         // still need answering. Once it is enabled, the driver moves on instead.
-                        if (!NavBar.IsButtonEnabled(NavBarButton.Check))
+                        if (!NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                         {
                             AnswerQuestions();
                         }
