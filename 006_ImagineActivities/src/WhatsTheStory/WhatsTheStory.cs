@@ -753,7 +753,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 #endregion
                 #region Interaction 1
                 case 1:
-                    NavBar.EnableButton(NavBarButton.ADVANCE, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                     NavBar.LegacyShow(false, false);
                 break;
                 #endregion
@@ -783,9 +783,9 @@ namespace Imagine.Activities.WhatsTheStory {
                     NavBar.LegacyHide(false);
                     // Remembers whether the advance button was on before the glossary opened, so
                     // closing the box restores it only in that case.
-                    _isMoveOnButtonEnabled = NavBar.IsButtonEnabled(NavBarButton.ADVANCE);
+                    _isMoveOnButtonEnabled = NavBar.IsButtonEnabled(NavBarButton.MoveOn);
                     if(_isMoveOnButtonEnabled) {
-                        NavBar.DisableButton(NavBarButton.ADVANCE);
+                        NavBar.DisableButton(NavBarButton.MoveOn);
                     }
                     DisableUserInput();
                     _book.Disable();
@@ -843,7 +843,7 @@ namespace Imagine.Activities.WhatsTheStory {
             }
 
             if(_isMoveOnButtonEnabled) {
-                NavBar.EnableButton(NavBarButton.ADVANCE, false);
+                NavBar.EnableButton(NavBarButton.MoveOn, false);
             }
             EnableUserInput();
             _book.Enable();
@@ -866,7 +866,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 // The first visit disposes the book and builds the answer texts and detail assets.
                 // Every visit advances _numTimesVisitedState6 and picks the next region to click.
                 case 0:
-                    NavBar.DisableButton(NavBarButton.ADVANCE);
+                    NavBar.DisableButton(NavBarButton.MoveOn);
                     DisableUserInput();
 
                     // _numTimesVisitedState6 is reset to 0 in ReadBookState, so the setup here
@@ -1480,7 +1480,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 #endregion
                 #region Interaction 3
                 case 3:
-                    NavBar.EnableButton(NavBarButton.COMPLETE, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                 break;
                 #endregion
                 #region Interaction 4
@@ -1518,7 +1518,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 #endregion
                 #region Interaction 2
                 case 2:
-                    NavBar.EnableButton(NavBarButton.COMPLETE, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                 break;
                 #endregion
                 #region Interaction 3
@@ -1951,7 +1951,7 @@ namespace Imagine.Activities.WhatsTheStory {
                 // curl.
                 case "moveon":
                     if(_pageNumber == _numPages) {
-                        NavBar.StartFlashing(NavBarButton.ADVANCE);
+                        NavBar.StartFlashing(NavBarButton.MoveOn);
                         return;
                     }
                     _book.StartFlashingRightCorner();
@@ -1963,7 +1963,7 @@ namespace Imagine.Activities.WhatsTheStory {
                     _currentRegion.StartFlashing();
                 return;
                 case "letsgo":
-                    NavBar.StartFlashing(NavBarButton.COMPLETE);
+                    NavBar.StartFlashing(NavBarButton.LetsGo);
                 return;
             }
         }
@@ -1988,7 +1988,7 @@ namespace Imagine.Activities.WhatsTheStory {
                     // _state3Visited keeps the stop from reaching the book before ReadBookState
                     // ran.
                     if(_pageNumber == _numPages && _state3Visited) {
-                        NavBar.StopFlashing(NavBarButton.ADVANCE);
+                        NavBar.StopFlashing(NavBarButton.MoveOn);
                         return;
                     }
                     if(!_state3Visited) {
@@ -2004,7 +2004,7 @@ namespace Imagine.Activities.WhatsTheStory {
                     _currentRegion.Highlight();
                 return;
                 case "letsgo":
-                    NavBar.StopFlashing(NavBarButton.COMPLETE);
+                    NavBar.StopFlashing(NavBarButton.LetsGo);
                 return;
             }
         }
@@ -2013,7 +2013,7 @@ namespace Imagine.Activities.WhatsTheStory {
         /// Advance from the last page leads into the story-map questions.
         /// </summary>
         public override void OnMoveOnButton() {
-            NavBar.StopFlashing(NavBarButton.ADVANCE);
+            NavBar.StopFlashing(NavBarButton.MoveOn);
             NavBar.LegacyHide(false);
             StateManager.GoToState(STORYMAP_STATE);
         }

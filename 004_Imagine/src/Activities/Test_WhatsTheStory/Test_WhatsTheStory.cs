@@ -848,7 +848,7 @@ namespace Imagine.Activities.Test_WhatsTheStory
                     _glossaryIndex = 0;
                     _clickWordDone = false;
                 }
-                else if (NavBar.IsButtonEnabled(NavBarButton.NextActivity))
+                else if (NavBar.IsButtonEnabled(NavBarButton.MoveOn))
                 {
                     OnMoveOnButton();
                 }
