@@ -79,7 +79,6 @@ namespace Imagine.Interface.Enum
         Legacy_Next,
         Minimize,
         ListenToWord,
-        Fullscreen,
         Museum,
         Camera,
         Ok,

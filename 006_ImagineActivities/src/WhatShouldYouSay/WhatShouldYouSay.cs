@@ -749,7 +749,7 @@ namespace Imagine.Activities.WhatShouldYouSay
             }
             if (e.AudioRecord.Name == "Instruct9")
             {
-                NavBar.Highlight(NavBarButton.Fullscreen);
+                NavBar.Highlight(NavBarButton.LetsGo);
             }
         }
 
@@ -769,7 +769,7 @@ namespace Imagine.Activities.WhatShouldYouSay
             }
             if (e.AudioRecord.Name == "Instruct9")
             {
-                NavBar.Unhighlight(NavBarButton.Fullscreen);
+                NavBar.Unhighlight(NavBarButton.LetsGo);
             }
         }
         #endregion
@@ -969,9 +969,9 @@ namespace Imagine.Activities.WhatShouldYouSay
             SetMasteryScoresData(_masteryData);
             TimeOutManager.Stop();
             StateManager.WaitFor(AudioManager.PlayInstruction(_instruct9, false));
-            // Only Fullscreen stays active at the end; the Instruct9 handlers highlight it while
+            // Only Let's Go stays active at the end; the Instruct9 handlers highlight it while
             // that audio plays.
-            NavBar.EnableButton(NavBarButton.Fullscreen, false);
+            NavBar.EnableButton(NavBarButton.LetsGo, false);
             EnableUserInput(15000);
         }
         void NextQuestion()
