@@ -368,7 +368,7 @@ namespace Imagine.Activities.MyWordBookReview
                     }
                     break;
                 case 1:
-                    NavBar.EnableButton(NavBarButton.Instruction, false);
+                    NavBar.EnableButton(NavBarButton.LetsGo, false);
                     NavBar.LegacyShow();
 
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct6, false));
@@ -732,14 +732,14 @@ namespace Imagine.Activities.MyWordBookReview
         #endregion
 
         /// <summary>
-        /// The instruction button on the nav bar is highlighted only while Instruct6 plays.
+        /// The Let's Go button on the nav bar is highlighted only while Instruct6 plays.
         /// </summary>
         public override void AudioManager_AudioStarted(object sender, AudioEventArgs e)
         {
             switch (e.AudioRecord.Name)
             {
                 case "Instruct6":
-                    NavBar.Highlight(NavBarButton.Instruction);
+                    NavBar.Highlight(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStarted(sender, e);
@@ -750,7 +750,7 @@ namespace Imagine.Activities.MyWordBookReview
             switch (e.AudioRecord.Name)
             {
                 case "Instruct6":
-                    NavBar.Unhighlight(NavBarButton.Instruction);
+                    NavBar.Unhighlight(NavBarButton.LetsGo);
                     break;
             }
             base.AudioManager_AudioStopped(sender, e);

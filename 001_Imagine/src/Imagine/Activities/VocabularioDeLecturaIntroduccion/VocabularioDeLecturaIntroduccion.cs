@@ -874,7 +874,7 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 					
 					// The nav bar is shown again with its activity button, which flashes while
 					// letsGo plays.
-					NavBar.EnableButton(NavBarButton.ChangeActivity, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.LegacyShow(false);
 					AudioManager.PlayInstruction(_letsGo);
 
@@ -1138,12 +1138,12 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 
 		void LetsGoOnStopped(object sender, AudioEventArgs audioEventArgs)
 		{
-			NavBar.StopFlashing(NavBarButton.ChangeActivity);
+			NavBar.StopFlashing(NavBarButton.LetsGo);
 		}
 
 		void LetsGoOnStarted(object sender, AudioEventArgs audioEventArgs)
 		{
-			NavBar.StartFlashing(NavBarButton.ChangeActivity);
+			NavBar.StartFlashing(NavBarButton.LetsGo);
 		}
 
 		void CheckButtonPress(object sender, PressEventArgs e)
