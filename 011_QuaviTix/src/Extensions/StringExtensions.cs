@@ -35,8 +35,10 @@ namespace QuaviTix.Extensions
                 if (index < 0)
                     return -1;
                 var end = index + word.Length;
-                var startsWord = index == 0 || !char.IsLetterOrDigit(text[index - 1]);
-                var endsWord = end == text.Length || !char.IsLetterOrDigit(text[end]);
+                // Only a letter or digit at the word's own edge must not run on into the text, so a
+                // punctuation mark ("." after "town") is found too.
+                var startsWord = index == 0 || !char.IsLetterOrDigit(word[0]) || !char.IsLetterOrDigit(text[index - 1]);
+                var endsWord = end == text.Length || !char.IsLetterOrDigit(word[word.Length - 1]) || !char.IsLetterOrDigit(text[end]);
                 if (startsWord && endsWord)
                     return index;
                 index++;

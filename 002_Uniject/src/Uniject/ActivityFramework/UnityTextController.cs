@@ -852,8 +852,8 @@ namespace Uniject.ActivityFramework
 
                 // Triple spaces are folded to a tab before searching, so the index found here
                 // counts them as one character. Callers therefore pass a column-like index rather
-                // than a raw index into Text.
-                startingPoint = Text.Replace("   ", "\t").WholeWordIndexOf(words[i], startingPoint);
+                // than a raw index into Text. The words are lowercased, so the text searched is too.
+                startingPoint = Text.ToLowerInvariant().Replace("   ", "\t").WholeWordIndexOf(words[i], startingPoint);
                 // The loop stops at the first word whose end reaches the index, so an index equal
                 // to a word's end maps to that word's trailing edge and not to the start of the
                 // next word.
