@@ -297,11 +297,11 @@ namespace Imagine.Activities.CuentameUnCuento
                 target = InitializeAudio("CUC_move_on", AudioType.Instruction);
                 target.Started += (s, e) =>
                     {
-                        NavBar.Highlight(NavBarButton.ListenPage);
+                        NavBar.Highlight(NavBarButton.MoveOn);
                     };
                 target.Stopped += (s, e) =>
                     {
-                        NavBar.Unhighlight(NavBarButton.ListenPage);
+                        NavBar.Unhighlight(NavBarButton.MoveOn);
                     };
             }
             else
@@ -407,7 +407,7 @@ namespace Imagine.Activities.CuentameUnCuento
                 if (_timesBookPlayed < 2)
                 {
                     //show reread button, leave it there after it's pressed
-                    NavBar.EnableButton(NavBarButton.ListenPage, false);
+                    NavBar.EnableButton(NavBarButton.MoveOn, false);
                 }
                 NavBar.EnableButton(NavBarButton.RepeatInstructions, false);
                 NavBar.LegacyShow(false);
