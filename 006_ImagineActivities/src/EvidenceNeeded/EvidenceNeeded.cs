@@ -1483,7 +1483,7 @@ namespace Imagine.Activities.EvidenceNeeded
 					CompileAndSendScores();
 					break;
 				case 1:
-					NavBar.EnableButton(NavBarButton.Next, false);
+					NavBar.EnableButton(NavBarButton.LetsGo, false);
 					NavBar.LegacyShow(false, false);
 					AudioManager.PlayInstruction(_letsgo);
 					EnableUserInput(15000);
@@ -1501,7 +1501,7 @@ namespace Imagine.Activities.EvidenceNeeded
 			{
 				// Button flashing is tied to audio names, so renaming an audio asset breaks the
 				// flashing that goes with it.
-				case "letsgo": NavBar.StartFlashing(NavBarButton.Next); break;
+				case "letsgo": NavBar.StartFlashing(NavBarButton.LetsGo); break;
 
 				case "instruct31": _factBtn.StartFlashing(); break;
 				case "instruct32": _quoteBtn.StartFlashing(); break;
@@ -1518,7 +1518,7 @@ namespace Imagine.Activities.EvidenceNeeded
 			string name = e.Audio.AudioName;
 			switch (name)
 			{
-				case "letsgo": NavBar.StopFlashing(NavBarButton.Next); break;
+				case "letsgo": NavBar.StopFlashing(NavBarButton.LetsGo); break;
 
 				case "instruct4": _checkBtn.StopFlashing(); break;
 

@@ -731,17 +731,17 @@ namespace Imagine.Activities.FigurativeFinds
                {
                   SetUpFinalPassage();
                }
-               NavBar.EnableButton(NavBarButton.NextActivity, false);
+               NavBar.EnableButton(NavBarButton.LetsGo, false);
                break;
             case 3:
                SetPercentageScoresData(_answerDict);
                _instructAudios[31].Started += (sender, args) =>
                   {
-                     NavBar.StartFlashing(NavBarButton.NextActivity);
+                     NavBar.StartFlashing(NavBarButton.LetsGo);
                   };
                _instructAudios[31].Stopped += (sender, args) =>
                   {
-                     NavBar.StopFlashing(NavBarButton.NextActivity);
+                     NavBar.StopFlashing(NavBarButton.LetsGo);
                   };
                break;
             case 4:
