@@ -19,14 +19,16 @@ namespace Imagine.Interface.Framework
             _drawableSurfaceFactory = drawableSurfaceFactory;
         }
 
+        // The drawing texture's size (a power of two at least the image's), as DrawableGraphic's
+        // DrawingTextureWidth/Height read it: lines are drawn at the image's rows plus the gap.
         public int Width
         {
-            get { return (int)ActualWidth; }
+            get { return ((UnityDrawableSurface)_drawableSurface).DrawingTexture.Width; }
         }
 
         public int Height
         {
-            get { return (int)ActualHeight; }
+            get { return ((UnityDrawableSurface)_drawableSurface).DrawingTexture.Height; }
         }
 
         /// <summary>

@@ -1,0 +1,39 @@
+using System.Linq;
+using Imagine.Interface.Framework;
+using Imagine.Interface.Primitives;
+using QuaviTix;
+using Uniject.Impl;
+using UnityEngine;
+using Xunit;
+using Color = QuaviTix.Color;
+
+namespace Imagine.Activities.Tests.Framework
+{
+    /// <summary>
+    /// A drawn picture's strokes are read back where the drawing automations look for them.
+    /// </summary>
+    [Collection("Engine stand-in")]
+    public class DrawingTests
+    {
+        [Fact]
+        public void AStrokeIsReadAtItsImageRowPlusTheDrawingTexturesExtraRows()
+        {
+            // The image plane's material, as the program's resource hook gives it.
+            Player.ResourceLoader = (path, type) => new Material(Shader.Find("Diffuse"));
+            var objects = new UnityGameObjectFactory(new UnityComponentProvider());
+            var picture = new UnityTexture2D(480, 400, TextureFormat.ARGB32, false);
+            picture.SetPixels32(Enumerable.Repeat(new Color32(220, 220, 220, 255), 480 * 400).ToArray());
+            var controller = new UnityImageDrawingController(objects, null, null, new DrawableSurfaceFactory(objects));
+            controller.InitializeBitmap(picture);
+            controller.PrepareForDrawing(false, new Point(0, 0));
+
+            controller.PrepareDrawingMask(new Point(14, 11));
+            controller.Draw(new Point(14, 11), new Point(200, 11), Colors.Red, 15, false);
+
+            // As Test_ArtWithAPurpose and Test_LetrasYColores turn the press into a texture point.
+            var offset = controller.Height - 400;
+            var pixel = controller.GetDrawableSurfacePixel(new Point(14, 400 - 11 + offset));
+            Assert.Equal(new Color(255, 0, 0, 255), pixel);
+        }
+    }
+}
