@@ -52,7 +52,12 @@ namespace Imagine.Framework
             Container.Bind<IDirectory>().ToSingle<DirectoryWrapper>();
             Container.Bind<IMd5Utility>().ToSingle<ImagineMd5Utility>();
 
-            Container.Bind<IActivityLoader>().ToSingle<ActivityLoader>();
+            // The automation client's session (its menu and the tests it hands out) loads through
+            // the automation loader, which sets each test mode's language. It sends a request with
+            // no test type to the client menu, as a Test_ launched from a URL makes.
+            Container.Bind<IActivityLoader>().ToSingleMethod(context => Persistent.NextActivity == "AutomationClientMenu"
+                || Activities.AutomationClientMenu.AutomationClientMenu.ActivitiesLaunched > 0
+                ? context.Container.Resolve<AutomationActivityLoader>() : context.Container.Resolve<ActivityLoader>());
             Container.Bind<ActivityFactory>().ToSingle();
             // One provider per user: it holds the last file loaded, and the IML file list loads
             // its own on every media lookup, which would replace the activity's data.
