@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using Imagine.Activities.CuentameUnCuento;
 using Imagine.Activities.Tests.Start;
+using QuaviTix.DynamicDataPOCOs;
 using Xunit;
 
 namespace Imagine.Activities.Tests.Activities
@@ -94,6 +97,17 @@ namespace Imagine.Activities.Tests.Activities
         public void CuentameUnCuentoStarts()
         {
             ProgramRun.AssertStarts("CuentameUnCuento", 1, Spanish);
+        }
+
+        [Fact]
+        public void CuentameUnCuentoPageWithTwoTextBoxesAndNoWidthsConverts()
+        {
+            var data = new CuentameUnCuentoData();
+            data.Pages.Add(new CuentameUnCuentoData.Page { TextBoxes = new List<string> { "Hola", "Adios" } });
+
+            var page = new CuentameUnCuentoDataConverter().GetXMLBookData(data, 1);
+
+            Assert.Contains("<box number=\"2\"><location>0, 0</location><width>200</width>", page);
         }
 
         [Fact]

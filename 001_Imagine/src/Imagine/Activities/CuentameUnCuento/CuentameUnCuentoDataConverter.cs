@@ -52,12 +52,16 @@ namespace Imagine.Activities.CuentameUnCuento
                     page.TextBoxLocations.Add(new QuaviTix.Point(0, 0));
                 }
             }
-            // Only one width is supplied here. A page with more than one text box and no widths
-            // would run past this list in the loop below.
+            // Data without stored widths gets a width of 200 per text box, and at least one
+            // width, so the indexed lookup below has a matching entry.
             if (page.TextWidths == null)
             {
                 page.TextWidths = new List<double>();
                 page.TextWidths.Add(200);
+                while (page.TextBoxes != null && page.TextWidths.Count < page.TextBoxes.Count)
+                {
+                    page.TextWidths.Add(200);
+                }
                 //These two mean it's old style, so hardcode textbox amount and properties.
                 //Since we don't have the box dimensions in the database
             }
