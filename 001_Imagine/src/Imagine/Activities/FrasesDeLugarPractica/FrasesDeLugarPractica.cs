@@ -449,10 +449,12 @@ namespace Imagine.Activities.FrasesDeLugarPractica
         {
             // A drop counts as correct while the hover highlight on the target is showing, or,
             // once distractors are disabled after two misses, only when the drag rectangle
-            // actually overlaps the target area. The highlight state set by the drag handler
+            // actually overlaps the target area or its second graphic. The highlight state set by the drag handler
             // decides the result, not the drop point itself.
             if ((_targetArea.Visible && _disableDistractors == false)
-                || (_targetObjectRect.IsCollidingWith(_targetArea) && _disableDistractors))
+                || ((_targetObjectRect.IsCollidingWith(_targetArea)
+                     || (_specialCaseForTargets && _targetObjectRect.IsCollidingWith(_specialCaseGraphic)))
+                    && _disableDistractors))
             {
                 _placedObjects[_targetObjectIndex].Visible = true;
                 _targetObject.Visible = false;
