@@ -532,7 +532,7 @@ namespace Imagine.Activities.JuegoDePalabras
                 for (int index = 0; index < NumExtraCorrectAnswers; index++)
                 {
                     // The extra copies are appended at the end before the shuffle;
-                    // ResetMovingObjects removes the last three items afterwards.
+                    // ResetMovingObjects removes three copies of the target picture afterwards.
                     _movingItemForegrounds.Add(InitializeGraphic(_targetGraphicName));
                 }
 
@@ -580,11 +580,11 @@ namespace Imagine.Activities.JuegoDePalabras
 
             for (int index = 0; index < NumExtraCorrectAnswers; index++)
             {
-                // After the shuffle the last three items are not the extra target copies, so these
-                // removals take arbitrary pictures, and the counts of each picture drift from
-                // stage to stage.
-                var extraGraphic = _movingItemForegrounds[_movingItemForegrounds.Count - 1];
-                _movingItemForegrounds.RemoveAt(_movingItemForegrounds.Count - 1);
+                // Copies of the target picture are interchangeable, so removing any three keeps
+                // the count of each picture the same from stage to stage.
+                int extraIndex = _movingItemForegrounds.FindLastIndex(foreground => foreground.MediaName == _targetGraphicMediaName);
+                var extraGraphic = _movingItemForegrounds[extraIndex];
+                _movingItemForegrounds.RemoveAt(extraIndex);
                 extraGraphic.Dispose();
             }
         }
