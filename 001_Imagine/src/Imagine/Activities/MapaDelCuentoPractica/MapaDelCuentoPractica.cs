@@ -824,9 +824,9 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                         StateManager.GoToState(OrderingQuestion);
                         return;
                     }
-                    // Reached only after the third target; writes the count of events placed right
-                    // instead of the all-or-nothing value used in Correct_State.
-                    SetScore(_currentTramaScore);
+                    // Reached only after the third target; writes the same all-or-nothing value
+                    // used in Correct_State.
+                    SetScore(_currentTramaScore == 3 ? 1 : 0);
                     _currQuestionNum++;
 
                     StateManager.GoToState(_currQuestionNum < _numQuestions ? StoryMap : End);
