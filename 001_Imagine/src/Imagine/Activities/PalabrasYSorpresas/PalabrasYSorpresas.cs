@@ -981,6 +981,8 @@ namespace Imagine.Activities.PalabrasYSorpresas
 
                     for (int i = _iconNumLeft; i < _coloredIconHolderList.Count; i++)
                     {
+                        _coloredIconHolderList[i].PressBegan -= IconIsPickedUp;
+                        _coloredIconHolderList[i].PressEnded -= CorrectBoxIsChosen;
                         _coloredIconHolderList[i].PressBegan += IconIsPickedUp;
                         _coloredIconHolderList[i].PressEnded += CorrectBoxIsChosen;
                     }
