@@ -68,9 +68,12 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
                                     // Syllables get the whole word unchanged; no split into
                                     // syllables happens here.
                                     megaMazelsData.Syllables = (questionItem["Text"] as string);
-                                    // Dictionary.Add throws ArgumentException when the same target
-                                    // word appears twice in one dataset.
-                                    _scoreStrings.Add(megaMazelsData.TargetWord, skillName);
+                                    // A target word that appears twice in one dataset keeps the skill
+                                    // name of its last occurrence; a missing word is not recorded.
+                                    if (megaMazelsData.TargetWord != null)
+                                    {
+                                        _scoreStrings[megaMazelsData.TargetWord] = skillName;
+                                    }
                                     break;
                                 case "Distractor1":
                                     megaMazelsData.Distractor1 = (questionItem["Text"] as string);
