@@ -91,6 +91,17 @@ namespace Imagine.Activities.Tests.Activities
         }
 
         [Fact]
+        public void QuitandoSilabasPracticaDoneWithNoChoiceLetsTheChildAnswer()
+        {
+            // Done (the check at 370, 539; a click counts y from the bottom) pressed before any
+            // choice gives the input back, so the leftmost choice and done then answer the
+            // question (6 correct, 7 wrong).
+            var log = ProgramRun.Start("activity=QuitandoSilabasPractica&dataset=1" + Spanish,
+                "await Going to interaction 5.0\nwait 30\nclick 380 51\nwait 30\nclick 220 170\nwait 30\nclick 380 51\nwait 60\nquit\n", 240);
+            Assert.Matches(@"Pressed: ButtonSprite_QSP_check[\s\S]*Pressed: ButtonSprite_QSP_speaker_button[\s\S]*Going to interaction [67]\.0", log);
+        }
+
+        [Fact]
         public void QuitandoSonidosPracticaStarts()
         {
             ProgramRun.AssertStarts("QuitandoSonidosPractica", 1, Spanish);

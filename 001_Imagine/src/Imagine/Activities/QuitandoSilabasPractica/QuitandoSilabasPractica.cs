@@ -1202,12 +1202,6 @@ namespace Imagine.Activities.QuitandoSilabasPractica
 								_doneButton.Disable ();
 				                _doneButton.StopFlashing ();
 								
-								// _attempt counts every press of the done button for this
-								// question, including presses with nothing highlighted. It is
-								// reset to 0 in SetupQuestion and is stored as AttemptNumber with
-								// each response.
-								_attempt++;
-								
 								int answer = GetAnswerUserChose ();
 								
 								// _answerChoices[0] always holds the shortened (correct) word,
@@ -1215,6 +1209,11 @@ namespace Imagine.Activities.QuitandoSilabasPractica
 								// positions are shuffled. The correct check therefore tests index
 								// 0, and GetAnswerUserChose reports 1 for it.
 								if (answer != -1) { //Guard against no button being highlighted.
+										// _attempt counts the presses of the done button for this
+										// question that give an answer, not presses with nothing
+										// highlighted. It is reset to 0 in SetupQuestion and is stored
+										// as AttemptNumber with each response.
+										_attempt++;
 				                    if (_answerChoices [0].Button.IsHighlighted) {
 											AddScore (answer);
 											StateManager.GoToState (Correct);
@@ -1229,7 +1228,10 @@ namespace Imagine.Activities.QuitandoSilabasPractica
 											DisableAndGrayButton();
 											StateManager.GoToState (SecondIncorrect);
 									}
-				                }
+				                } else {
+										EnableUserInput (15000, false);
+										_doneButton.Enable ();
+								}
 						};
 				}
 				
