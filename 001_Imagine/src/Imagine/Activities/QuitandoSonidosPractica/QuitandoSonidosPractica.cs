@@ -622,12 +622,13 @@ namespace Imagine.Activities.QuitandoSonidosPractica
             // If it hasn't already been added.
             if (!_scoring.ContainsKey(skillName))
             {
-                // The first question of a skill only creates the entry; later questions count
-                // toward NumPossible only on their first attempt, so retries never add possible
+                // The first question of a skill creates the entry; every question counts
+                // toward NumPossible only on its first attempt, so retries never add possible
                 // points.
                 _scoring.Add(skillName, new ActivityPercentageData());
             }
-            else if (_attempt == 1)
+
+            if (_attempt == 1)
             {
                 _scoring[skillName].NumPossible += 1;
             }
