@@ -803,7 +803,8 @@ namespace Imagine.Activities.RimasIntroduccion
         //When the looping audio has stopped, go to the next state
         private void OnStopped(object sender, AudioEventArgs audioEventArgs)
         {
-            StateManager.GoToState(Part2Video);
+            if (_isInMiddleInteracticePart)
+                StateManager.GoToState(Part2Video);
         }
         //If the timer has reached its limit, go to next state
         private void SafeTimer(object sender, ActivityTimerEventArgs e)
