@@ -487,7 +487,10 @@ namespace Imagine.Activities.SemillasCulturales
         {
             // Also called on exit, so the page and background art are freed however the activity
             // ends.
-            DisposePageElements();
+            if (_clickableList != null)
+            {
+                DisposePageElements();
+            }
 
             foreach (var a in _backgroundList)
             {
