@@ -566,9 +566,9 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
                 case 2:
                     SetupRecordingGraphics();
                     DisposeOldToRecord();
-                    // During recording the word label shows the noun with its article.
+                    // During recording the word label shows the noun with its article, if any.
                     // ThinkAboutQuestion restores the bare word.
-                    _wordText.SetText(_data.Data[0].NounWithArticle);
+                    _wordText.SetText(string.IsNullOrEmpty(_data.Data[0].NounWithArticle) ? _data.Data[0].TargetWordEsp : _data.Data[0].NounWithArticle);
                     StateManager.WaitFor(_wordGraphic.FadeIn(400));
                     StateManager.WaitFor(Delay(500));
                     break;
