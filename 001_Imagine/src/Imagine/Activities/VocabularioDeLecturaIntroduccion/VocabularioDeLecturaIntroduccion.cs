@@ -584,6 +584,7 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 
 					PlaceUnderscores();
 					_currentLetterIndex = 0;
+					_numAttemptsAtCurrentLetter = 0;
 
 					StateManager.WaitFor(Delay(500));
 					break;
@@ -634,8 +635,8 @@ namespace Imagine.Activities.VocabularioDeLecturaIntroduccion
 					
 					_wordSprite.UnHighlightAllText();
 					
-					// The wrong-try count is reset only here, so it counts tries at one letter and
-					// not across the word.
+					// The wrong-try count is reset here and before the first letter, so it counts
+					// tries at one letter and not across the word.
 					_numAttemptsAtCurrentLetter = 0;
 					EnableOnscreenKeyboardButtons();
 					UserInput.Enable();
