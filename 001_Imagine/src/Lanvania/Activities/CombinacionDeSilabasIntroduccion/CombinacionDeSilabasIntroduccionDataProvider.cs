@@ -91,7 +91,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
                 SecondSyllable = "o",
                 ThirdSyllable = "n",
                 FourthSyllable = "o",
-                Graphic = "CDS_graphic_table",
+                Graphic = "CDS_graphic_monkey",
             };
 
             lWordList.Add(mesaWord);
