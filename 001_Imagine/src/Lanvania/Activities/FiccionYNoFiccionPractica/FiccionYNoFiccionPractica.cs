@@ -365,10 +365,15 @@ namespace Imagine.Activities.FiccionYNoFiccionPractica
                     _activityBooks[_currentBookIndex].ObjectToClick.PressBegan += BookOnPressBegan;
                     _activityBooks[_currentBookIndex].ObjectToClick.PressEnded += BookOnPressEnded;
                     _activityBooks[_currentBookIndex].ObjectToClick.PressMoved += BookOnPressMoved;
-                    // Both page audios are subscribed here, even when a page sentence was empty
-                    // and its audio was not created for this book.
-                    _page1Audio.CuePointReached += OnCuePointReached;
-                    _page2Audio.CuePointReached += OnCuePointReached;
+                    // Only page audios that were created for this book are subscribed.
+                    if (_data.Books[_currentBookIndex].SentenceOne != "")
+                    {
+                        _page1Audio.CuePointReached += OnCuePointReached;
+                    }
+                    if (_data.Books[_currentBookIndex].SentenceTwo != "")
+                    {
+                        _page2Audio.CuePointReached += OnCuePointReached;
+                    }
                     break;
 
                 case 3:
@@ -697,8 +702,14 @@ namespace Imagine.Activities.FiccionYNoFiccionPractica
                     // Handlers are removed before DisposeInternals frees the hit rectangle and
                     // pages, so no event reaches disposed sprites. _page1Audio and _page2Audio are
                     // reassigned for the next book.
-                    _page1Audio.CuePointReached -= OnCuePointReached;
-                    _page2Audio.CuePointReached -= OnCuePointReached;
+                    if (_data.Books[_currentBookIndex].SentenceOne != "")
+                    {
+                        _page1Audio.CuePointReached -= OnCuePointReached;
+                    }
+                    if (_data.Books[_currentBookIndex].SentenceTwo != "")
+                    {
+                        _page2Audio.CuePointReached -= OnCuePointReached;
+                    }
                     _activityBooks[_currentBookIndex].ObjectToClick.PressBegan -= BookOnPressBegan;
                     _activityBooks[_currentBookIndex].ObjectToClick.PressEnded -= BookOnPressEnded;
                     _activityBooks[_currentBookIndex].ObjectToClick.PressMoved -= BookOnPressMoved;
