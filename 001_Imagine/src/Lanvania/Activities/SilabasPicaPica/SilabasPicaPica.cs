@@ -1214,7 +1214,10 @@ namespace Imagine.Activities.SilabasPicaPica
             {
                 _blinkTimer.Dispose();
             }
-            _rewardAnimation.Dispose();
+            if (_rewardAnimation != null)
+            {
+                _rewardAnimation.Dispose();
+            }
             base.OnLetsGoButton();
         }
     }
