@@ -168,6 +168,15 @@ namespace Imagine.Activities.Tests.Activities
         }
 
         [Fact]
+        public void SilabasPracticaAvanzadaLightsUpAndInstructsBeforeTheFirstPattern()
+        {
+            // The lights (3) place the syllables on the buttons and arm the first pattern's score;
+            // the instruction (2) follows, then the first pattern is played (4).
+            var log = ProgramRun.Start("activity=SilabasPracticaAvanzada&dataset=1" + Spanish, "await Going to interaction 4.0\nquit\n");
+            Assert.Matches(@"Going to interaction 3\.6[\s\S]*Playing audio SPA_instruct_2[\s\S]*Going to interaction 4\.0", log);
+        }
+
+        [Fact]
         public void SilabasRepasoStarts()
         {
             ProgramRun.AssertStarts("SilabasRepaso", 1, Spanish);

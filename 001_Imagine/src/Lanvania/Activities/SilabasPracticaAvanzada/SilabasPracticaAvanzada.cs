@@ -170,7 +170,7 @@ namespace Imagine.Activities.SilabasPracticaAvanzada
                     break;
                 case 5:
                     _splashScreen.Dispose();
-                    StateManager.GoToState(Listen);
+                    StateManager.GoToState(LightUpPart1);
                     break;
                 default:
                     StateManager.RepeatInteraction();
@@ -351,7 +351,7 @@ namespace Imagine.Activities.SilabasPracticaAvanzada
                     StateManager.WaitFor(Delay(100));
                     break;
                 case 5:
-                    _yellowButton._Unhighlight();
+                    _yellowButton.Unhighlight();
                     break;
                 case 6:
                     // The flash sequence runs twice: _repeatLights goes 0 → 1, and
