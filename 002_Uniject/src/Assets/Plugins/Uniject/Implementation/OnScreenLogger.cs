@@ -195,10 +195,14 @@ namespace Assets.Plugins.Uniject.Implementation
 
             public override void OnGUI()
             {
-                // While hidden, pending lines are not merged, so they keep accumulating until the
-                // overlay is shown.
+                // While hidden, pending lines are not merged, so they accumulate until the overlay
+                // is shown, keeping only the newest MaxLines once MaxLines + MaxSlop is passed.
                 if (_visible == false)
                 {
+                    if (_linesToAdd.Count > (MaxLines + MaxSlop))
+                    {
+                        _linesToAdd.RemoveRange(0, _linesToAdd.Count - MaxLines);
+                    }
                     return;
                 }
 
