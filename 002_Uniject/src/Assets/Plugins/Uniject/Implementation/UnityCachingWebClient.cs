@@ -88,8 +88,16 @@ namespace Assets.Plugins.Uniject.Implementation
         {
             // Only successful network downloads are cached. File URLs were served from the cache
             // already and are not written back.
-            if(task.Result.Error == null && !_url.StartsWith("file:"))
-                _cacheContainer.Cache(GetRelativePath(_url), _webClient.Bytes);
+            try
+            {
+                if(task.Result.Error == null && !_url.StartsWith("file:"))
+                    _cacheContainer.Cache(GetRelativePath(_url), _webClient.Bytes);
+            }
+            catch (Exception ex)
+            {
+                _tcs.SetException(ex);
+                return;
+            }
 
             _tcs.SetResult(_webClient);
         }
