@@ -515,7 +515,10 @@ namespace Imagine.Activities
 							else
 							{
 								// Invoke the response handling lambda
-								request.OnResponseAction(new ReceivedResponses(response));
+								if(request.OnResponseAction != null)
+								{
+									request.OnResponseAction(new ReceivedResponses(response));
+								}
 							}
 						}
 					}
@@ -1066,7 +1069,11 @@ namespace Imagine.Activities
 				_logger.DebugFormat("EngineProxy: First time allocating XmlSerializer for type {0}, ID: {1}, at {2:MM/dd/yyyy hh:mm:ss.fff}", type.Name, serializerId, serializationStartTime);
 				// Only activity data honors the knownTypes 'exclusive configuration' since one object (Datum) can opt to use an alternate string, keeping in line
 				// with the actual data requirements and storage (as designed).
-				Serializers[serializerId] = serializer = new XmlSerializer(type, knownTypes.ToArray());
+				serializer = new XmlSerializer(type, knownTypes.ToArray());
+				lock(Serializers.SyncRoot)
+				{
+					Serializers[serializerId] = serializer;
+				}
 				_logger.DebugFormat("EngineProxy: XmlSerializer allocated for type {0}, ID: {1}, at {2:MM/dd/yyyy hh:mm:ss.fff}, elapsed time: {3}", type.Name, serializerId, _dateTime.Now, _dateTime.Now - serializationStartTime);
 			}
 			return serializer;
