@@ -239,7 +239,7 @@ namespace Uniject.ActivityFramework
 
         public void StopTween(object gameObject, string tweenType, bool includeChildren)
         {
-            _tween.Stop(GameObject, "move", includeChildren);
+            _tween.Stop(GameObject, tweenType, includeChildren);
         }
 
         public void StopTween(string tweenType)
