@@ -1,4 +1,9 @@
+using Imagine.Interface.Primitives;
+using QuaviTix;
 using QuaviTix.Extensions;
+using Uniject.ActivityFramework;
+using Uniject.Impl;
+using UnityEngine;
 using Xunit;
 
 namespace Imagine.Activities.Tests.Core
@@ -16,6 +21,34 @@ namespace Imagine.Activities.Tests.Core
 
             Assert.Equal(31, text.WholeWordIndexOf(".", 0));
             Assert.Equal(-1, text.WholeWordIndexOf("pe", 0));
+        }
+    }
+
+    /// <summary>
+    /// A colour given to a word stays on it when the text is laid out again, and the new layout
+    /// breaks the lines afresh.
+    /// </summary>
+    [Collection("Engine stand-in")]
+    public class TextColourTests
+    {
+        [Fact]
+        public void AColouredWordKeepsItsColourAndNoOldLineBreakWhenTheTextIsLaidOutAgain()
+        {
+            Player.ResourceLoader = (path, type) => path.StartsWith("Fonts/") ? new Font() : null;
+            var text = new UnityTextController(new UnityGameObjectFactory(new UnityComponentProvider()),
+                new UnityFontFactory(), null, null, null, new UnityApplication(null, null, null));
+            text.WordWrap = true;
+            text.Width = 60;
+            text.Text = "one two three four five six";
+            text.ColorizeSubText("two", 1, Colors.Red);
+            Assert.True(text.IsWrapped);
+            text.ColorizeSubText("five", 1, Colors.Red);
+            text.Width = 1000;
+
+            Assert.False(text.IsWrapped);
+            Assert.Contains(">two</color>", text.FormattedText);
+            Assert.Contains(">five</color>", text.FormattedText);
+            Assert.DoesNotContain("\n", text.FormattedText);
         }
     }
 }

@@ -354,8 +354,9 @@ namespace Uniject.ActivityFramework
                         -1 * this.GameObject.Transform.Rotation.eulerAngles.z);
                 shouldResetExtentsRotation = true;
             }
-            // Width and Height are multiplied by Scale because LocalScale already shrinks or grows
-            // the mesh, so the layout box must be given in unscaled units.
+            // Width and Height are multiplied by Scale because the words are measured from the
+            // renderer's bounds, which LocalScale already shrinks or grows, so the layout box is
+            // scaled the same way and the text keeps its line breaks at any Scale.
             _layout = _layoutTextHelper.Layout(
                 _nonWrappedHtmlString,
                 Width * Scale,
@@ -732,7 +733,7 @@ namespace Uniject.ActivityFramework
 
         public bool DeSizeSubText(string word, int occurrence, bool ignoreCase = false, bool wholeWordsOnly = true, bool includePunctuations = false)
         {
-            var result = FormattedText.DetagWord(word, occurrence, HtmlParse.RgxSizeTag, ignoreCase,
+            var result = _nonWrappedHtmlString.DetagWord(word, occurrence, HtmlParse.RgxSizeTag, ignoreCase,
                 wholeWordsOnly, 0, includePunctuations);
             return HandleHtmlActionResult(result);
         }
@@ -773,8 +774,14 @@ namespace Uniject.ActivityFramework
             var htmlStringColorData = string.Format(formatString, color.ToHexColor(), "{0}");
             var result = FormattedText.TagWord(word, occurrence, htmlStringColorData, ignoreCase,
                 wholeWordsOnly, allowTrailingColons, startIndex);
+            // The unwrapped source is tagged the same way, so the colour survives the next layout
+            // without taking the wrapped text's line breaks into the source.
+            var sourceResult = _nonWrappedHtmlString.TagWord(word, occurrence, htmlStringColorData, ignoreCase,
+                wholeWordsOnly, allowTrailingColons, startIndex);
+            if (result.Success && sourceResult.Success)
+                _nonWrappedHtmlString = sourceResult.FormattedString;
 
-            return HandleHtmlActionResult(result, false);
+            return HandleHtmlActionResult(result, false, true);
         }
 
         /// <summary>
