@@ -165,10 +165,10 @@ namespace Uniject.Impl
                 return;
             }
 
-            // Only the OSX launch fields are used here. A browser with no LaunchOSX entry, such as
-            // IE, falls back to the default opener.
-            string launchPath = browserInfo.LaunchOSX;
-            string arguments = browserInfo.LaunchOSXArgs + " \"" + url + "\"";
+            // The launch fields for the current OS are used. A browser with no entry for this OS,
+            // such as IE on OSX, falls back to the default opener.
+            string launchPath = IsStandaloneWindows ? browserInfo.LaunchWindows : browserInfo.LaunchOSX;
+            string arguments = IsStandaloneWindows ? "\"" + url + "\"" : browserInfo.LaunchOSXArgs + " \"" + url + "\"";
 
             if (launchPath == null)
             {
