@@ -62,8 +62,8 @@ namespace Uniject.Impl
 		{
 			short[] convertedByBytes = SampleConverter.Convert(bytes);
 			float[] convertedV = SampleConverter.Convert(convertedByBytes);
-			// Length is the float count, which is per sample across all channels.
-			UnityEngine.AudioClip audioClip = UnityEngine.AudioClip.Create("AudioClip", convertedV.Length, channels, frequency, false);
+			// Length is in samples per channel, so the float count is divided by the channel count.
+			UnityEngine.AudioClip audioClip = UnityEngine.AudioClip.Create("AudioClip", convertedV.Length / channels, channels, frequency, false);
 			audioClip.SetData(convertedV, 0);
 			return new UnityAudioClip(audioClip, false);
 		}
