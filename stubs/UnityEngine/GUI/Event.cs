@@ -35,6 +35,10 @@ namespace UnityEngine
 
         public bool alt { get; set; }
 
+        public bool shift { get; set; }
+
+        public bool capsLock { get; set; }
+
         public bool isKey
         {
             get { return type == EventType.KeyDown || type == EventType.KeyUp; }
@@ -95,6 +99,8 @@ namespace UnityEngine
                 e.character = typed[0];
             }
             e.alt = Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
+            e.shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            e.capsLock = Input.GetKey(KeyCode.CapsLock);
             return e;
         }
     }

@@ -50,9 +50,16 @@ namespace Uniject.Impl
             Event ev = Event.current;
             if (ev != null)
             {
-                if (ev.isKey && (_allowedKeys.Contains(ev.keyCode) || Char.IsLetter(ev.character)))
+                bool letterKeyUp = ev.type == EventType.KeyUp && ev.keyCode >= KeyCode.A && ev.keyCode <= KeyCode.Z;
+                if (ev.isKey && (_allowedKeys.Contains(ev.keyCode) || Char.IsLetter(ev.character) || letterKeyUp))
                 {
                     var c = ev.character;
+                    // Key-up events carry no character, so the letter is taken from the key code.
+                    if (letterKeyUp && c == '\0')
+                    {
+                        c = (char)('a' + (ev.keyCode - KeyCode.A));
+                        if (ev.shift ^ ev.capsLock) c = Char.ToUpperInvariant(c);
+                    }
                     QuaviTix.KeyCode keyCode = 0;
                     // Letters map from the typed character, so the case and layout of the input
                     // are kept; other keys map from the key code.
