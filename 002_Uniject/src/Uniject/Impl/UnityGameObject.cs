@@ -66,8 +66,8 @@ namespace Uniject.Impl
         public override void Destroy(float time = 0)
         {
             base.Destroy(time);
-            // The time is truncated, so delays under one second destroy the object at once.
-            if ((int)time == 0)
+            // A zero time destroys the object at once; any other time is passed on as the delay.
+            if (time == 0)
             {
                 UnityEngine.Object.Destroy(_gameObject);
             }
