@@ -123,12 +123,12 @@ namespace Uniject.Impl
 
             #region Input
 
-            // Holds the touch index this frame will use. SetCurrentInput compares against it, so
-            // it must be set before that call.
-            _lastTouchIndex = _input.TouchCount - 1;
             // Must run before the edge checks below, which compare this frame's pressed state with
             // the one saved at the end of the previous frame.
             SetCurrentInput();
+            // Holds the touch index this frame used. SetCurrentInput compares against it on the
+            // next frame, so it must be set after that call.
+            _lastTouchIndex = _input.TouchCount - 1;
 
             // Input has just begun this frame
             if (_inputIsPressed && !_inputWasPressed)
@@ -204,8 +204,8 @@ namespace Uniject.Impl
 
                     InputPoint = _cameras.Main.ScreenToWorldPoint(touch.Position).ToCommonPoint(true);
 
-                    // Compared with the index computed at the start of Update.
-                    if (index != _lastTouchIndex)
+                    // Compared with the index saved after the previous frame's call.
+                    if (_lastTouchCount > 0 && index != _lastTouchIndex)
                     {
                         ResetInput();
                         FireInputEnded();
