@@ -573,10 +573,13 @@ namespace Uniject.Impl
             switch (verticalContentAlignment)
             {
                 case VerticalContentAlignment.Middle:
-                    // Only Middle is handled here. For example, a height of 100 with 3 lines of 20
-                    // gives (100 − 60) / 2 = 20. Every other vertical setting leaves the offset at
-                    // 0, which is top alignment.
+                    // Middle centres the lines. For example, a height of 100 with 3 lines of 20
+                    // gives (100 − 60) / 2 = 20. Settings other than Middle and Bottom leave the
+                    // offset at 0, which is top alignment.
                     layout.YAlignmentOffset = (height - (layout.LineHeight * layout.LineCount)) / 2.0;
+                    break;
+                case VerticalContentAlignment.Bottom:
+                    layout.YAlignmentOffset = height - (layout.LineHeight * layout.LineCount);
                     break;
                 default:
                     break;
