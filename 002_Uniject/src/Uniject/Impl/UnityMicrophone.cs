@@ -128,7 +128,14 @@ namespace Uniject.Impl
         {
             UnityEngine.Microphone.End(_microphoneName);
             // With a threshold of 0, only trailing samples that are exactly zero count as silence.
-            Recording = TrimSilence(Recording, 0.0f);
+            var originalRecording = Recording;
+            Recording = TrimSilence(originalRecording, 0.0f);
+            // Only the clip Start captured into is released; a second Stop must not release the
+            // trimmed clip that RecordingReadyToPlay has already handed out.
+            if (originalRecording == _audioSource.Clip)
+            {
+                originalRecording.Dispose();
+            }
             if (RecordingReadyToPlay != null)
             {
                 RecordingReadyToPlay(this, new System.EventArgs());
