@@ -80,10 +80,10 @@ namespace Uniject.Impl
 
             if (_waiting)
             {
-                // The elapsed time is added up from DeltaTime and compared directly with the
+                // The elapsed time is added up in milliseconds from DeltaTime and compared with the
                 // millisecond value given to Wait. The event fires on the first frame that goes
                 // past it, and then waiting stops.
-                _elapsed += _time.DeltaTime;
+                _elapsed += _time.DeltaTime * 1000f;
                 if (_elapsed > _waitMs)
                 {
                     // Raised through RaiseEvent, which takes care of an event that has no
