@@ -117,12 +117,16 @@ namespace Uniject.Implementation
                     EmptyOnscreenKeyboardText();
 
                     GUI.SetNextControlName(_name);
-                    // Capacity defaults to 0 unless set; that value goes straight to
-                    // GUILayout.TextArea as its maximum length.
-                    Text = GUILayout.TextArea(Text,
-                                              Capacity,
-                                              GUILayout.Width(rect.width),
-                                              GUILayout.Height(rect.height));
+                    // Capacity defaults to 0 unless set; 0 or less means no maximum length,
+                    // otherwise it goes to GUILayout.TextArea as its maximum length.
+                    Text = Capacity > 0
+                               ? GUILayout.TextArea(Text,
+                                                    Capacity,
+                                                    GUILayout.Width(rect.width),
+                                                    GUILayout.Height(rect.height))
+                               : GUILayout.TextArea(Text,
+                                                    GUILayout.Width(rect.width),
+                                                    GUILayout.Height(rect.height));
                 }
                 else
                 {
