@@ -46,7 +46,7 @@ namespace Uniject
         {
             //if the camera structure is null when we get the _camera property then
             //search the scene for the camera for the first time
-            if(_cameraStore == null)
+            if(_cameraStore == null && _cameraName != null)
             {
                 //here search for the camera prefab named e.g. UICamera by _cameraName.
                 var cameraObject = GameObject.Find(_cameraName);
@@ -55,12 +55,13 @@ namespace Uniject
                 if (cameraObject == null)
                 {
                     //instantiate a new camera from the prefab
-                    cameraObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Cameras/"+_cameraName)) as GameObject;
+                    var prefab = Resources.Load("Prefabs/Cameras/"+_cameraName);
+                    cameraObject = prefab == null ? null : UnityEngine.Object.Instantiate(prefab) as GameObject;
                 }
 
-                // If neither the scene lookup nor the prefab load yields an object, this
-                // dereferences null and throws.
-                _cameraStore = cameraObject.GetComponent<Camera>();
+                // If neither the scene lookup nor the prefab load yields an object, the
+                // stored reference stays null.
+                _cameraStore = cameraObject == null ? null : cameraObject.GetComponent<Camera>();
             }
         }
 
