@@ -97,9 +97,8 @@ namespace Uniject
         {
             get
             {
-                // GetType returns a concrete class and never an interface type, so this is always
-                // false.
-                return GetType() == typeof(IOnScreenKeyboard);
+                // True when the runtime class implements the on-screen keyboard interface.
+                return this is IOnScreenKeyboard;
             }
         }
 
