@@ -103,6 +103,7 @@ namespace Uniject
 
         public void Rewind()
         {
+            _isPaused = true;
             _movieTexture.Stop();
             _audioSource.Stop();
         }
