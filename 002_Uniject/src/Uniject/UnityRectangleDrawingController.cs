@@ -28,7 +28,7 @@ namespace Uniject
         public void PrepareForDrawing(int width, int height)
         {
             // The height is kept to flip click points into the engine's bottom-up y axis. It is
-            // not updated by Resize, so flipping keeps using the height given here.
+            // updated by Resize, so flipping uses the current height.
             _heightOffset = height;
             Width = width;
             Height = height;
@@ -85,6 +85,7 @@ namespace Uniject
         {
             this.Width = width;
             this.Height = height;
+            _heightOffset = height;
             // Resizes the drawing surface before the plane, and only if a surface was created.
             if (_drawableSurface != null)
             {
