@@ -61,10 +61,10 @@ namespace Imagine.Activities.ListeningWithAPurpose
         private void Move()
         {
             // The elapsed time is not clamped and the move never turns itself off, so the easing
-            // keeps getting values above 1 until StopMove is called.
+            // holds at the target until StopMove is called.
             _moveTimeCurr += Time.deltaTime;
             // A duration of 0 makes this division give infinity or NaN.
-            var lerp = _moveTimeCurr / _moveTimeTotal;
+            var lerp = Mathf.Clamp01(_moveTimeCurr / _moveTimeTotal);
             transform.position = Vector3.Lerp(_moveStart, _moveTarget, SineEaseInOut(lerp));
         }
 
@@ -87,7 +87,7 @@ namespace Imagine.Activities.ListeningWithAPurpose
         private void Rotate()
         {
             _rotateTimeCurr += Time.deltaTime;
-            var lerp = _rotateTimeCurr / _rotateTimeTotal;
+            var lerp = Mathf.Clamp01(_rotateTimeCurr / _rotateTimeTotal);
             transform.rotation = Quaternion.Euler(Vector3.Lerp(_rotateStart, _rotateTarget, SineEaseInOut(lerp)));
         }
         
