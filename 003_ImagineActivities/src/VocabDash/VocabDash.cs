@@ -567,7 +567,7 @@ namespace Imagine.Activities.VocabDash
             {
                 result = QuaviTix.KeyCode.UpArrow;
             }
-            else
+            else if (x != 0)
             {
                 result = (x < 0) ? QuaviTix.KeyCode.LeftArrow : QuaviTix.KeyCode.RightArrow;
             }
