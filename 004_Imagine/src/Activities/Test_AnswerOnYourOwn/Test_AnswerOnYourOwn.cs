@@ -1197,6 +1197,7 @@ namespace Imagine.Activities.Test_AnswerOnYourOwn
 			_switch_QuestionSwitch = 0;
 			
 			_switch_PageCurls = 0;
+			_forcedCorrect = false;
 		}
 
 		/// <summary>
