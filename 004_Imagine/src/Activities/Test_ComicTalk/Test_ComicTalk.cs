@@ -378,6 +378,7 @@ namespace Imagine.Activities.Test_ComicTalk
                     else
                     {
                         _automation.State = ActivityAutomationState.GoToCorrectChoice;
+                        _characterIndex++;
                     }
                     break;
 
