@@ -891,9 +891,11 @@ namespace Imagine.Activities.Test_ComponentTester
                     if (count == 1){
                         if (boxes.Count != 3){
                             _logger.Error("Answer Box count does not equal 3");
+                            _passed = false;
                         }
                         if (test_multipleChoice.Orientation.ToString() != "Horizontal"){
                             _logger.Error(string.Format("Answer Box Orientation is not set to Horizontal, it is - ({0}), _currentInteraction is ({1}).",test_multipleChoice.Orientation.ToString(),_currentInteraction));
+                            _passed = false;
                         }
                     }
                     if (count == 2 && count <=8){
@@ -1375,11 +1377,12 @@ namespace Imagine.Activities.Test_ComponentTester
 					_CorrectWordOrder.Add("How");
 					_CorrectWordOrder.Add("Are");
 					_CorrectWordOrder.Add("You");
-					// The error fires only when a cell shows both the correct and the incorrect
-					// mark at once.
+					// The error fires when a cell shows neither the correct nor the incorrect
+					// mark.
 					for (int i=0;i<5;i++){
-						if(_dragToOrder.TextList()[i].CorrectMarkGraphic.Visible == true && _dragToOrder.TextList()[i].IncorrectMarkGraphic.Visible == true){
+						if(_dragToOrder.TextList()[i].CorrectMarkGraphic.Visible == false && _dragToOrder.TextList()[i].IncorrectMarkGraphic.Visible == false){
 						   _logger.Error("Check answer feed back is not showing! ");
+						   _passed = false;
 						}
 					}
 				}
@@ -1399,6 +1402,7 @@ namespace Imagine.Activities.Test_ComponentTester
 				bool _speakTalk2 = _CorrectWordOrder.SequenceEqual(_PostShuffleLayoutWordOrder);
 					if(_speakTalk2 == false ){
 						_logger.Error("List is not in correct order! ");
+						_passed = false;
 					 }
 				break;
 			 case 9:
@@ -1695,7 +1699,7 @@ namespace Imagine.Activities.Test_ComponentTester
 	}
 	void gradeThis(){	
 		// Expects five answers, each showing either its correct or its incorrect sprite. Showing
-		// neither logs a failure but does not clear _passed.
+		// neither logs a failure and clears _passed.
 		for (int i = 0; i < 5; i++) {
 			if (Test_multileCorrect.CorrectSprites.ElementAt(i)
 				.Visible == true) {
@@ -1707,6 +1711,7 @@ namespace Imagine.Activities.Test_ComponentTester
 			}
 			else {
 				_logger.Error("   ---------- Grade, FAIL ----------");
+				_passed = false;
 			}
 		}
 		_doneGrading = true;
@@ -2694,6 +2699,7 @@ namespace Imagine.Activities.Test_ComponentTester
 	}
 	
 	private void validateClickAndMoveTheSliderAround(){
+		movedsliderlocation = (Test_audioPlayer1.Slider).ScreenLocation;
 		if(currentsliderlocation != movedsliderlocation){
 			_logger.Info(string.Format("    @@@@@@ **AUTOMATION TEST PASSED**  - The slider moved - currentsliderlocation (start location) = ({0}), movedsliderlocation = ({1})  @@@@@@@@@@",currentsliderlocation,movedsliderlocation),false);
 			_logger.Info(string.Format("    @@@@@@ **\tSecond Test is complete.  @@@@@@@@@@"),false);
