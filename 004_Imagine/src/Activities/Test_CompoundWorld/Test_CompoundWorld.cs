@@ -267,12 +267,12 @@ namespace Imagine.Activities.Test_CompoundWorld
                     // The second wrong pick uses distractor index 2, which differs from the index
                     // 3 used in State2, so the same wrong word is not clicked twice.
                     case 2:
-                        if (_incorrectCount == 1)
+                        if (_automation.TestMode != (TestModes.IncorrectOnChoosingAnswersForTest|TestModes.TesterMode) && _incorrectCount == 1)
                         {
                             _automation.Controller.ClickOnPoint(GetIncorrectWords(2));
                             _incorrectCount = 2;
                         }
-                        else if (_incorrectCount == 2)
+                        else if (_automation.TestMode != (TestModes.IncorrectOnChoosingAnswersForTest|TestModes.TesterMode) && _incorrectCount == 2)
                         {
                             _automation.Controller.ClickOnPoint(GetCorrectWord());
                             _incorrectCount = 0;
