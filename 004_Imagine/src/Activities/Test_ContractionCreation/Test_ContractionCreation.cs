@@ -616,12 +616,16 @@ namespace Imagine.Activities.Test_ContractionCreation
                                     if (_dropSpotIndex == _apostropheIndex)
                                     {
                                         // If the apostrophe is the last slot, this goes past the
-                                        // end of test_dropSpots, and the next call reads an index
-                                        // that does not exist.
+                                        // end of test_dropSpots, so the contraction drag is marked
+                                        // done.
                                         _dropSpotIndex++;
                                         if (test_dropSpots[_apostropheIndex].Occupied)
                                         {
                                             _apostropheMoveComplete = true;
+                                        }
+                                        if (_dropSpotIndex >= test_dropSpots.Length)
+                                        {
+                                            _contractionMoveComplete = true;
                                         }
                                     }
                                 }
