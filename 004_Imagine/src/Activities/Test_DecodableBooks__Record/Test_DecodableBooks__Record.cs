@@ -1166,9 +1166,9 @@ namespace Imagine.Activities.Test_DecodableBooks__Record
         {
             char[] trimChars = { ' ', '[', ':', ';', '!', '?', ',', '.', '"', ']' };
 
-            // The group advances only when wordIndex is strictly greater than the count. An index
-            // equal to the count still reaches the indexer below and throws.
-            if (wordIndex > wordList[groupIndex].Count && groupIndex < wordList.Count)
+            // The group advances once wordIndex reaches the count, so the indexer below is not
+            // given an index past the group's last word.
+            if (wordIndex >= wordList[groupIndex].Count && groupIndex < wordList.Count)
             {
                 groupIndex++;
                 wordIndex = 0;
