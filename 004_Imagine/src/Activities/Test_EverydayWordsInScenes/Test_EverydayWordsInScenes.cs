@@ -37,6 +37,8 @@ namespace Imagine.Activities.Test_EverydayWordsInScenes
 		/// </summary>
 		private double _startingOpacity = -1;
 
+		private Color _startingColor;
+
 		private readonly IDateTime _dateTime;
 
 		private int _currentInteraction = -1;
@@ -213,7 +215,7 @@ namespace Imagine.Activities.Test_EverydayWordsInScenes
                 }
 
                 // Sprite Color - Initial
-                var startingColor = _hotspots[_currentItemIndex].GetColor();
+                var startingColor = _startingColor;
 
                 if (_startingOpacity == -1)
                 {
@@ -247,6 +249,7 @@ namespace Imagine.Activities.Test_EverydayWordsInScenes
                                 _startingIconPoint = _icons[CurrentIcon].Picture.ScreenRect.Center;
                             }
 
+                            _startingColor = _hotspots[CurrentIcon].GetColor();
                             ClickIcon(CurrentIcon, true);
                             hasClicked = true;
                         }
