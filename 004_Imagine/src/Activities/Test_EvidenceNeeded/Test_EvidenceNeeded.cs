@@ -1587,7 +1587,10 @@ namespace Imagine.Activities.Test_EvidenceNeeded
                         if (_automation.TestMode == TestModes.Evidence)
                         {
                             _correctAnswerExpected = true;
-                            _counterForParagraphLength = 1;
+                            if (_moveEndPointCounter == 0)
+                            {
+                                _counterForParagraphLength = 1;
+                            }
                             // This takes the first non-null entry of the list copied from
                             // Test_allEvidence. fact_quote_statistic removes that entry after its
                             // type is submitted, so the next evidence sentence comes up next.
@@ -1604,14 +1607,14 @@ namespace Imagine.Activities.Test_EvidenceNeeded
                             {
                                 _logger.Warning(string.Format(@"@@@@@@----- (clickOnTheSentence) Automation.state ({0}), sentence ({1}), length ({2}) ------@@@@@@", _automation.State, _allCorrectEvidenceList[counter], _counterForParagraphLength));
                             }
-                            Point startPosition = Test_selText.TextObject.ConvertPositionToLocation(Test_selText.TextObject.GetText().IndexOf(_allCorrectEvidenceList[counter]) + 1) + Test_selText.Location;
+                            Point startPosition = Test_selText.TextObject.ConvertPositionToLocation(Test_selText.TextObject.GetText().IndexOf(_allCorrectEvidenceList[counter]) + _counterForParagraphLength) + Test_selText.Location;
                             if (_automationDetector.IsGUIMode)
                             {
                                 _endPoint = new Point(startPosition.X, startPosition.Y + 11);
                             }
                             else
                             {
-                                _endPoint = new Point(startPosition.X, startPosition.Y + 1);
+                                _endPoint = new Point(startPosition.X, startPosition.Y + 1 + _moveEndPointCounter);
                             }
                         }
                         if (_automation.TestMode == TestModes.Stress)
