@@ -454,7 +454,7 @@ namespace Imagine.Activities.Test_FixItUp
                     case (int)CorrectParagraphInteraction.PLAY_AUDIO_ADECO536:
                         // The interaction "14.1" is expected only when DataSet is a multiple of 4,
                         // for example 4, 8 or 12.
-                        if (DataSet % 4 == 0 && !flow.ContainsKey(@"14.1"))
+                        if (DataSet % 4 == 0 && !_automation.Flow.ContainsKey(@"14.1"))
                         {
                             _automation.Flow.Add(@"14.1", false);
                         }
