@@ -77,8 +77,9 @@ namespace Imagine.Activities.Test_FreeTheAliens
                         break;
 
                     case 5:
-                        // The handlers are attached on every pass through interaction 5 and never
-                        // removed, so a repeat visit would count each press more than once.
+                        // The handlers are detached before being attached on every pass through
+                        // interaction 5, so a repeat visit still counts each press once.
+                        Doors.ForEach(d => ((ISprite) d.Alien).Pressed -= AlienOnPressed);
                         Doors.ForEach(d => ((ISprite) d.Alien).Pressed += AlienOnPressed);
                         break;
                 }
@@ -233,6 +234,7 @@ namespace Imagine.Activities.Test_FreeTheAliens
                 _automation.PostFinalResult(false);
 
                 _automationLetsGo = true;
+                return;
             }
 
 
