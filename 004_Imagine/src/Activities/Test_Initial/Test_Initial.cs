@@ -180,16 +180,21 @@ namespace Imagine.Activities.Test_Initial
                                 _started = _dateTime.Now;
                                 break;
                             case 102:
-                                // Stays on step 102 for the full second, and after that whenever
-                                // the text matches or 11 retries have been used. This means a
-                                // field that never matches holds here forever, and step 103 is
-                                // reached only after a retry or an external step change.
+                                // Stays on step 102 for the full second. After that, step 103 is
+                                // reached when the text matches or 11 retries have been used.
                                 if (
-                                  (_dateTime.Now - _started).TotalMilliseconds < 1000 ||
+                                  (_dateTime.Now - _started).TotalMilliseconds < 1000
+                                 )
+                                {
+                                    break;
+                                }
+                                if (
                                   String.Equals(test_EngineTextInput.Text, (string)_automation.Script["engineAddress"])
                                   || _retryCount >= 11
                                  )
                                 {
+                                    _automation.State += 1;
+                                    _started = _dateTime.Now;
                                     break;
                                 }
                                 // Goes back to the 1 second wait at 99, then clicks and retypes.
