@@ -85,6 +85,18 @@ namespace Imagine.Activities.Tests.Automation
         }
 
         [Fact]
+        public void ClientComparesEachScreenshotOfATestWithItsOwnBaseline()
+        {
+            // IntroductionToRhyme shoots its two word-group screens on each of its two passes; each
+            // shot is compared under a test ID of its own.
+            var records = new List<string>();
+            RunClient("Test_IntroductionToRhyme 1 TypeType=student mode=AllCorrect ExpectedActivity=Test_IntroductionToRhyme\n",
+                "?engineaddress=" + ProgramRun.Host, "await No test to run\n", records, ProgramRun.Host);
+            Assert.DoesNotContain(records, line => line != null && line.StartsWith("Image ") && line.EndsWith(": Fail"));
+            Assert.Contains("Result of job 1 (Test_IntroductionToRhyme dataset 1): Pass", records);
+        }
+
+        [Fact]
         public void SequenceTestLogsInThroughTestInitialAndPostsItsResultToTheQAServer()
         {
             // The script names the engine and the student; Test_Initial types them on Initial's

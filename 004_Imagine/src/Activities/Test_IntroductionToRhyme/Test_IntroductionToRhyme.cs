@@ -191,6 +191,7 @@ namespace Imagine.Activities.Test_IntroductionToRhyme
                         break;
 
                     case 5:
+                        _activityHalf++;
                         ScreenShotCoordinates.x = 0;
                         ScreenShotCoordinates.y = 0;
                         ScreenShotCoordinates.width = 800;
