@@ -148,7 +148,7 @@ namespace Imagine.Activities.Test_LetterShapesAndSounds
                     // next stroke is prepared from its own start point, which is offset by the
                     // letter's location.
                     case -1:
-                        if (startDraw && _automation.Controller.WalkPath(ref startingPoint, GLetter, Arrow.LastPathRan[currentPath]))
+                        if (startDraw && currentPath < Arrow.LastPathRan.Length && _automation.Controller.WalkPath(ref startingPoint, GLetter, Arrow.LastPathRan[currentPath]))
                         {
                             currentPath++;
                             if (currentPath < Arrow.LastPathRan.Length)
