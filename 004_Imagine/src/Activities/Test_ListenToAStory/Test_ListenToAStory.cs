@@ -682,8 +682,17 @@ namespace Imagine.Activities.Test_ListenToAStory {
 
         private void ClickOnWord(int processState) {
             var nonasks = new[] { ' ', '[', ':', ';', '!', '?', ',', '.', '"', ']' };
-            // Past the last word of the current group, move to the next group. wordCount is not
-            // reset here, so it is reset only when state 2 runs again.
+            // At the first word of a group, recount its words and instances for the group now
+            // current, then move to the next group once past its last word.
+            if (wordIndex == 0 && groupIndex < wordList.Count) {
+                playedWordList.Clear();
+                foreach (string w in wordList[groupIndex]) {
+                    if (!playedWordList.ContainsKey(w.ToLower())) {
+                        playedWordList.Add(w.ToLower(), 0);
+                    }
+                }
+                wordCount = wordList[groupIndex].Count;
+            }
             if (wordIndex > (wordCount - 1) && groupIndex < wordList.Count) {
                 groupIndex++;
                 wordIndex = 0;
