@@ -22,6 +22,8 @@ namespace Imagine.Activities.Tests.Automation
             // run ends.
             var log = ProgramRun.Start("activity=Test_MatchItUp&dataset=1&activityspecificdata=Test%3DOneWrong", string.Empty, 360);
             Assert.Contains("Final result: True TestMode: OneWrong", log);
+            // The wrong pick's state is checked in the flow at the end of the mode.
+            Assert.Contains("Flow: 6.0 Mode: OneWrong True = Good", log);
             Assert.Contains("Running: Test_MatchItUp-1 (Test,System)", log);
             Assert.Contains("Final result: True TestMode: System", log);
             Assert.Contains("Test is complete.  Running AutomationClientMenu", log);

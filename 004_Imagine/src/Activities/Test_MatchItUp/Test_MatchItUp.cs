@@ -405,6 +405,7 @@ namespace Imagine.Activities.Test_MatchItUp
                 {
                     case Interaction.Start:
                         _automation.VerifyFlow(StateManager.State, _currentInteraction);
+                        _automation.State = 0;
                         break;
                     case Interaction.WritingState.EnterState:
                         // Each call moves one step through verify, log, post and done, so these
