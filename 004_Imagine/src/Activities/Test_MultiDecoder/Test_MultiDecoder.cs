@@ -879,9 +879,9 @@ namespace Imagine.Activities.Test_MultiDecoder
         {
             if (mode == TestModes.Unassisted)
             {
-                // This compares against the literal state numbers 5 and 6.
-                if (currentState == 5 
-                    || currentState == 6)
+                // This compares against the incorrect stages that call this helper.
+                if (currentState == MultiDecoderStates._7IncorrectTwice 
+                    || currentState == MultiDecoderStates.IncorrectHighlightSyllable)
                 {
                     _logger.Error("Chose an incorrect answer on an \"all correct\" passthrough.");
                     passed = false;
@@ -910,7 +910,7 @@ namespace Imagine.Activities.Test_MultiDecoder
                     passed = false;
                 }
             }
-            else if (currentState == 5 || currentState == 6)
+            else if (currentState == MultiDecoderStates._7IncorrectTwice || currentState == MultiDecoderStates.IncorrectHighlightSyllable)
             {
                 if (index == 0)
                 {
