@@ -861,7 +861,7 @@ namespace Imagine.Activities.Test_NewsbreakComprehension
                     {
                         if (_typeOfQuestion == "multiple correct" || _typeOfQuestion == "multiple supporting details")
                         {
-                            int newListMax = _correctAnswerIndex.Count;
+                            int newListMax = (_switchMulitpleCorrect == 3) ? 0 : _correctAnswerIndex.Count;
                             for (int i = 0; i < newListMax; i++)
                             {
                                 _workingAnswerList.RemoveAt(0);
