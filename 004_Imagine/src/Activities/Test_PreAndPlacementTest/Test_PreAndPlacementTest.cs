@@ -185,7 +185,7 @@ namespace Imagine.Activities.Test_PreAndPlacementTest
                                     // Stepping the index back makes ClickItem retry the option
                                     // whose click was interrupted, since ClickItem has already
                                     // moved past it on its release path.
-                                    _answerOptionIndex--; //reset the current button
+                                    _answerOptionIndex = Math.Max(0, _answerOptionIndex - 1); //reset the current button
                                     _clearedPopUp = true; //now popup is closed
                                     _startTime = _dateTime.Now;
                                     _automation.Controller.ReleaseMouseButton(0);
