@@ -1119,7 +1119,7 @@ namespace Imagine.Activities.Test_NewsbreakComprehension
                                 }
                                 else
                                 {
-                                    if ((_automation.TestMode == TestModes.AllCorrect) || (_automation.TestMode == TestModes.Random) && (_automation.GetAnswer(Test_curQuestionIndex.ToString())))
+                                    if ((_automation.TestMode == TestModes.AllCorrect) || (_forcedToAnswerCorrects == true) || (_automation.TestMode == TestModes.Random) && (_automation.GetAnswer(Test_curQuestionIndex.ToString())))
                                     {
                                         //error checking
                                         for (int i = 0; i < Test_questions[Test_curQuestionIndex].ResponseAnswers.Count; i++)

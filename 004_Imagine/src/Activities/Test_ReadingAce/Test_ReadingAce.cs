@@ -1085,7 +1085,7 @@ namespace Imagine.Activities.Test_ReadingAce
                                 }
 
 
-                                else if (_automation.TestMode == TestModes.AllCorrect ||
+                                else if (_automation.TestMode == TestModes.AllCorrect || _forcedToAnswerCorrects ||
                                          (_automation.TestMode == TestModes.DataDriven &&
                                           _automation.GetAnswer(_dataDrivenCurrentQuestion)))
                                 {
