@@ -929,7 +929,7 @@ namespace Imagine.Activities.Test_ReadyToSpell
                         {
                             // In incorrect mode the first unused tile that differs from the target
                             // is clicked instead. If every remaining unused tile matches, nothing
-                            // is clicked and the word index still advances on the next call.
+                            // is clicked and the word index advances straight away.
                             if (char.ToLower(wordLetter) != char.ToLower(letter) && !used[_letterIndex])
                             {
                                 _spell = "incorrect";
@@ -939,6 +939,10 @@ namespace Imagine.Activities.Test_ReadyToSpell
                             }
                         }
                         _letterIndex++;
+                    }
+                    if (!correctSpelling && _letterIndex == test_currentLetters.Length)
+                    {
+                        _wordIndex++;
                     }
                 }
                 else
