@@ -28,6 +28,7 @@ namespace Imagine.Activities.Test_Sequence
         private readonly IPreferences _preferences;
         private readonly IServerCommunication _serverCommunication;
         private readonly IActivityLoader _activityLoader;
+        private static string _previousCloudSiteCode;
 
         public Test_Sequence(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime, IPreferences preferences, IServerCommunication serverCommunication, IActivityLoader activityLoader)
             : base(dependencies)
@@ -154,6 +155,7 @@ namespace Imagine.Activities.Test_Sequence
                         {
                             // store the existing engine location any which way.
                             _automation.PreviousEngine = _preferences.GetString("EngineAddress");
+                            _previousCloudSiteCode = _preferences.GetString("CloudSiteCode");
                             _logger.Info(string.Format("Removing logged in user"));
                             // Clearing the logged-in user forces a fresh login against the new
                             // server.
@@ -199,13 +201,15 @@ namespace Imagine.Activities.Test_Sequence
                         // which run afterwards no longer take the sequence branches.
                         _automation.TestType = TestTypes.Activity;
                         _serverCommunication.TerminateSession(SessionEndingStatus.ApplicationExit);
-                        // Only the engine address is restored here. The CloudSiteCode written in
-                        // state 2 is left as it is.
-                        if (!string.IsNullOrEmpty(_automation.PreviousEngine))
+                        // The engine address and the CloudSiteCode stored in state 2 are both
+                        // restored here.
+                        if (!string.IsNullOrEmpty(_automation.PreviousEngine) || _previousCloudSiteCode != null)
                         {
                             _logger.Info(string.Format("Reseting server to {0}", _automation.PreviousEngine));
-                            _preferences.SetString("EngineAddress", _automation.PreviousEngine);
+                            _preferences.SetString("EngineAddress", _automation.PreviousEngine ?? string.Empty);
+                            _preferences.SetString("CloudSiteCode", _previousCloudSiteCode ?? string.Empty);
                             _automation.PreviousEngine = string.Empty;
+                            _previousCloudSiteCode = null;
                         }
 
                         var testDuration = (_dateTime.Now - _automation.TestStarted).TotalMinutes;
