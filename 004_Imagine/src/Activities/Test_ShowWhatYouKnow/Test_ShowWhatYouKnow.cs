@@ -565,7 +565,6 @@ namespace Imagine.Activities.Test_ShowWhatYouKnow
                 _automation.Flow.Add(1 + ".0", false);
                 _automation.Flow.Add(4 + ".0", false);
                 _automation.Flow.Add(5 + ".0", false);
-                _automation.Flow.Add(6 + ".0", false);
                 _automation.Flow.Add(11 + ".0", false);
             }
         }
