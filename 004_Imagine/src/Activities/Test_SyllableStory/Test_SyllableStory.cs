@@ -587,7 +587,7 @@ namespace Imagine.Activities.Test_SyllableStory
                         }
                         break;
                     case 6:
-                        if (_automation.TestMode != TestModes.TestMode2 || _automation.TestMode != TestModes.TestMode3)
+                        if (_automation.TestMode != TestModes.TestMode2 && _automation.TestMode != TestModes.TestMode3)
                         {
                             // At interaction 6, "12.0" is added to the expected flow if it is not
                             // already there. This covers runs that reach this state without
