@@ -801,10 +801,12 @@ namespace Imagine.Activities.Test_TimeSeekers
                         _automation.VerifyFlow(StateManager.State, _currentInteraction);
                         break;
                     case 4:
-                        // This is the final-result post for data set 30 only. Unlike State 12, it
-                        // does not call VerifyFlowAtEnd.
+                        // This is the final-result post for data set 30 only. Like State 12, it
+                        // calls VerifyFlowAtEnd.
                         if (!_posted)
                         {
+                            // Verify the correct order, of all the States, that were hit during this Activity
+                            _passed = _automation.VerifyFlowAtEnd(_passed);
                             _posted = true;
                             _logger.Info("Automation PostFinalResult - _passed = (" + _passed + ")");
                             _automation.PostFinalResult(_passed);
