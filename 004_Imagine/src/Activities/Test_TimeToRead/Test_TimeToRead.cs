@@ -480,8 +480,10 @@ namespace Imagine.Activities.Test_TimeToRead
                 case 12:
                     _automation.AutomationLetsGo(this);
                     break;
-                // Step -1, while waiting for a screenshot, and any step without a case end up here
-                // and turn automation off.
+                // Step -1 waits here until ScreenshotDone moves the step counter on.
+                case -1:
+                    break;
+                // Any step without a case ends up here and turns automation off.
                 default:
                     _automation.Controller.DisableAutomation();
                     break;
