@@ -942,7 +942,10 @@ namespace Imagine.Activities.Test_TuneIn
                             // This drops the clicked choice so the next attempt in AllIncorrect
                             // uses the next wrong answer. It assumes the list is not empty,
                             // because index 0 is read on the next click.
-                            _workingAnswerList.RemoveAt(0);
+                            if (!_forcedToAnswerCorrects)
+                            {
+                                _workingAnswerList.RemoveAt(0);
+                            }
                             _submitAnswer = true;
 
                             // Only a correct pick ends the section. After a wrong pick the flow
