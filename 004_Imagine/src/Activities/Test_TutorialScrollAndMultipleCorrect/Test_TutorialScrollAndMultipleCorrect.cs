@@ -618,7 +618,7 @@ namespace Imagine.Activities.Test_TutorialScrollAndMultipleCorrect
                             // After the fourth Ready press has been released, the working list is
                             // rebuilt from the correct answers alone, so the next attempts can
                             // reach the Correct state.
-                            if (_clickedOnReadyButton && _clickedReadyButtonTimesThrough == 4)
+                            else if (_clickedOnReadyButton && _clickedReadyButtonTimesThrough == 4)
                             {
                                 _selectAnswerTimesThrough = 0;
                                 _clickedOnReadyButton = false;
