@@ -243,6 +243,10 @@ namespace Imagine.Activities.Test_TutorialSelectableTable
 					_automation.VerifyFlow(StateManager.State, _currentInteraction);
 					// Arms the second-pass reset in IncorrectState.
 					_firstTimeThroughIncorrectFromStateSix = true;
+					if (_automation.TestMode == TestModes.AllIncorrect)
+					{
+						_selectAnswerTimesThrough = 0;
+					}
 					break;
 				case 2:
 					if (_automation.TestMode == TestModes.AllCorrect)
