@@ -1407,10 +1407,9 @@ namespace Imagine.Activities.Test_UnderstandingContext
 
         #region Fields
         /// <summary>
-        /// Static, so one result is shared by every instance in the process; a failure recorded by
-        /// one run stays false for any later instance, because nothing shown sets it back to true.
+        /// Holds the result of this instance only; each new run starts at true.
         /// </summary>
-        private static bool _passed = true;
+        private bool _passed = true;
         #endregion
     }
 }
