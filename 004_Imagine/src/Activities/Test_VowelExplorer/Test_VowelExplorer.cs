@@ -1780,8 +1780,7 @@ namespace Imagine.Activities.Test_VowelExplorer
 
             // Incorrect mode still expects submit and correct feedback, because every wrong
             // sequence ends with a correct click.
-            if (_automation.TestMode == TestModes.Incorrect ||
-                (DataSet == 6 && _automation.TestMode == TestModes.ListScriptString))
+            if (_automation.TestMode == TestModes.Incorrect)
             {
                 _automation.Flow.Add(string.Format("{0}.0", 80), false);
                 _automation.Flow.Add(string.Format("{0}.0", 90), false);
