@@ -602,11 +602,11 @@ namespace Imagine.Activities.Test_WhatsTheStory
             {
                 FindCorrect(ref spriteToClick);
             }
-            if (_automation.TestMode == TestModes.IncorrectOnly)
+            else if (_automation.TestMode == TestModes.IncorrectOnly)
             {
                 FindIncorrect(ref spriteToClick);
             }
-            if (_automation.TestMode == TestModes.FiftyFifty)
+            else if (_automation.TestMode == TestModes.FiftyFifty)
             {
                 // The upper bound is exclusive, so the result is 0 or 1. A 0 means the correct
                 // answer is chosen.
