@@ -558,8 +558,10 @@ namespace Imagine.Activities.Test_WordATron
 
                     case 3:
                         // Sorts tile positions into correct and incorrect by the first child's
-                        // "isCorrect" flag. These lists are only appended to, never cleared, so a
-                        // later round adds its indices after the earlier ones.
+                        // "isCorrect" flag. These lists are cleared first, so each round holds
+                        // only its own indices.
+                        _correctWordIndex.Clear();
+                        _incorrectWordIndex.Clear();
                         for (var i = 0; i < test_matchingTiles.Count; i++)
                         {
                             if ((bool) test_matchingTiles[i].Children[0].Vars["isCorrect"])
