@@ -335,13 +335,12 @@ namespace Imagine.Activities.Test_WordAlert
                         {
                             _automation.State = 4;
                             _states_index++;
-                            var mediaName = test_contextVid.MediaName;
+                            var mediaName = test_currentData.Word;
                             if (mediaName.Contains(" ")) 
                             {
-                                // The result of Replace is discarded, so mediaName keeps its
-                                // spaces and the Contains check below compares the name with
-                                // itself.
-                                mediaName.Replace(" ", "");
+                                // The current word is matched without spaces against the
+                                // context video's media name below.
+                                mediaName = mediaName.Replace(" ", "");
                             }
                             if (!test_contextVid.MediaName.Contains(mediaName))
                             {
