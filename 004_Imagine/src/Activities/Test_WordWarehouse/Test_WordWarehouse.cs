@@ -55,6 +55,7 @@ namespace Imagine.Activities.Test_WordWarehouse
         private bool _moveOnNow;
 
         private bool _selectTheWrongExplanation;
+        private bool _failureRecorded;
         private bool printDebug;
         
         public Test_WordWarehouse(ActivityDependencies dependencies, IAutomation auto, IDateTime dateTime, IAutomationDetector automationDetector)
@@ -376,7 +377,6 @@ namespace Imagine.Activities.Test_WordWarehouse
                                             var sKey = word[_letterIndex].ToImagineKeyCode().ToString();
                                             var m1 = sKey.ToLower()[0];
                                             _logger.Info($"              @@@@@@@@@@   SendKey - ({m1})  @@@@@@@@");
-                                            _letterIndex++;
                                             _automation.Controller.SendKey(m1, KeyboardEvent.Changed);
 
                                         }
@@ -740,10 +740,11 @@ namespace Imagine.Activities.Test_WordWarehouse
                         {
                             _logger.Error("FAILED - expected the explanation to be correct");
                             _passed = false;
+                            _failureRecorded = true;
                         }
                         else
                         {
-                            _passed = true;
+                            _passed = !_failureRecorded;
                         }
                         if (printDebug)
                         {
@@ -795,10 +796,11 @@ namespace Imagine.Activities.Test_WordWarehouse
                         {
                             _logger.Error("FAILED - expected the explanation to be incorrect");
                             _passed = false;
+                            _failureRecorded = true;
                         }
                         else
                         {
-                            _passed = true;
+                            _passed = !_failureRecorded;
                         }
                         break;
                     case 5:
