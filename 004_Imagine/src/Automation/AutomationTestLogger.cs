@@ -280,7 +280,7 @@ namespace Imagine.Automation
 			var uri = Uri.EscapeUriString(string.Format("{0}/ToClientLog/{1}", RestService, machineName));
 			var headers = new Dictionary<string, string> { { "Content-Type", "application/xml; charset=utf-8" } };
 			//Below we create an XML string that doesn't print spaces and new lines
-			var content = String.Format("<LogModel><Content>{0}</Content></LogModel>", message);
+			var content = String.Format("<LogModel><Content>{0}</Content></LogModel>", EscapeXML(message));
 			IRestClient request = _restClientFactory.Create(HttpVerb.POST, uri, content, headers);
 			request.AddHeader("Accept", "application/xml");
 
