@@ -26,15 +26,15 @@ namespace Imagine.Automation
 				prevPoint = point.X;
 			}
 
-			if (!isBounce)
+			if (!isBounce && points.Count >= 4)
 			{
 				isSlide = true;
 				isMove = true;
 
 				// Split into three parts
 				var num = points.Count - 1;
-				// Each span holds (Count-1)/3 points. With fewer than 4 points the spans are empty
-				// and the indexing below throws.
+				// Each span holds (Count-1)/3 points. With fewer than 4 points the spans would be empty,
+				// so such paths skip this block and are reported as junk.
 				var numList = num / 3;
 
 				var point1 = points.GetRange(0, numList);

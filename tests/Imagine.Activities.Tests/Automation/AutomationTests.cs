@@ -4,6 +4,7 @@ using System.Threading;
 using Imagine.Activities.Tests.Menus;
 using Imagine.Activities.Tests.Servers;
 using Imagine.Activities.Tests.Start;
+using QuaviTix;
 using Xunit;
 
 namespace Imagine.Activities.Tests.Automation
@@ -136,6 +137,14 @@ namespace Imagine.Activities.Tests.Automation
             }
             MenuAndScreenTests.InOrder(log, "Setting server to " + site, "Typing username: sam", "Typing Password",
                 "Pressed: ButtonSprite_Login_Submit", "[Sessions] Student successfully logged in.");
+        }
+
+        [Fact]
+        public void APathTooShortToCutIntoThreeSpansIsJunk()
+        {
+            // Three points moving right: no bounce, but too few for the three spans compared.
+            var points = new List<Point> { new Point(0, 0), new Point(5, 0), new Point(10, 0) };
+            Assert.Equal("junk", global::Imagine.Automation.Verify.VerifyMovement(points));
         }
     }
 }
