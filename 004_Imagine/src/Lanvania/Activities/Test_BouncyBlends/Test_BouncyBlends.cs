@@ -288,8 +288,8 @@ namespace Imagine.Activities.Test_BouncyBlends
                         // Int32.Parse throws on non-numeric score text; the outer catch logs that
                         // as an automation error.
                         int score = Int32.Parse(test_ScoreBox.ScoreNumber.GetText());
-                        // A mismatch only logs an error and does not set _passed to false.
-                        if (_correctAnswerCount != score) { _logger.Error("Was expecting Score " + score + " But got Score" + _correctAnswerCount); }
+                        // A mismatch logs an error and sets _passed to false.
+                        if (_correctAnswerCount != score) { _logger.Error("Was expecting Score " + score + " But got Score" + _correctAnswerCount); _passed = false; }
 
                         break;
                     case 7:
