@@ -848,7 +848,7 @@ namespace Imagine.Activities.Test_DecodableBooks__FindAWord
         [State(906)]
         public void GlossaryWordTutorialReadable()
         {
-            _automation.EmptyAutomationState(base.GlossaryBoxTutorialReadable, StateManager.State, StateManager.Interaction);
+            _automation.EmptyAutomationState(base.GlossaryWordTutorialReadable, StateManager.State, StateManager.Interaction);
         }
 
         [State(907)]
