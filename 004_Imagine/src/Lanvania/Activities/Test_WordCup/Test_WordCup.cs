@@ -409,9 +409,8 @@ namespace Imagine.Activities.Test_WordCup
                         // the checks; on later frames, AutomationLetsGo is called instead.
                         if (!posted)
                         {
-                            // The flow check comes first, but the trophy checks below overwrite
-                            // _passed in every listed mode, so a flow failure is reflected only in
-                            // RANDOM mode, where no trophy branch runs.
+                            // The flow check comes first, and the trophy checks below combine
+                            // with it, so a flow failure is reflected in every mode.
                             _passed = _automation.VerifyFlowAtEnd(_passed);
                             posted = true;
                             _logger.Info(
@@ -429,20 +428,17 @@ namespace Imagine.Activities.Test_WordCup
                             {
                                 // The reward media name must match exactly. A 1st-place trophy is
                                 // expected only when every answer was correct.
-                                if (RewardGraphic.MediaName == "WC_Trophies1stplace") { _passed = true; }
-                                else { _passed = false; }
+                                _passed = _passed && RewardGraphic.MediaName == "WC_Trophies1stplace";
                             }
 
                             if (_automation.TestMode == TestModes.SINGLE_SILVER)
                             {
-                                if (RewardGraphic.MediaName == "WC_Trophies2ndplace") { _passed = true; }
-                                else { _passed = false; }
+                                _passed = _passed && RewardGraphic.MediaName == "WC_Trophies2ndplace";
                             }
 
                             if (_automation.TestMode == TestModes.SINGLE_BRONZE)
                             {
-                                if (RewardGraphic.MediaName == "WC_Trophies3rdplace") { _passed = true; }
-                                else { _passed = false; }
+                                _passed = _passed && RewardGraphic.MediaName == "WC_Trophies3rdplace";
                             }
 
 
@@ -450,11 +446,11 @@ namespace Imagine.Activities.Test_WordCup
                             // graphic.
                             if (_automation.TestMode == TestModes.SINGLE_MISSING || _automation.TestMode == TestModes.NONE)
                             {
-                                if (RewardGraphic.MediaName == "WC_TrophiesNone") { _passed = true; }
-                                else { _passed = false; }
+                                _passed = _passed && RewardGraphic.MediaName == "WC_TrophiesNone";
                             }
-                            // PostFinalResult receives the trophy verdict. For RANDOM it receives
-                            // the flow verdict, because no trophy branch runs in that mode.
+                            // PostFinalResult receives the flow verdict combined with the trophy
+                            // verdict. For RANDOM it receives the flow verdict alone, because no
+                            // trophy branch runs in that mode.
                             _automation.PostFinalResult(_passed);
                         }
                         else { _automation.AutomationLetsGo(this); }
