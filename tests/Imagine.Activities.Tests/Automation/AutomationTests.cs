@@ -146,5 +146,13 @@ namespace Imagine.Activities.Tests.Automation
             var points = new List<Point> { new Point(0, 0), new Point(5, 0), new Point(10, 0) };
             Assert.Equal("junk", global::Imagine.Automation.Verify.VerifyMovement(points));
         }
+
+        [Fact]
+        public void AButtonTheAutomationNeverSetIsNotDown()
+        {
+            // Once the automation drives the input, a button it never set reads as not pressed.
+            var input = new Uniject.Impl.AutomationInput(null, null) { UseAutomation = true };
+            Assert.False(input.GetButtonDown("Jump"));
+        }
     }
 }

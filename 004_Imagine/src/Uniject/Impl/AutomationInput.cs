@@ -167,29 +167,29 @@ namespace Uniject.Impl
 		{
 			if (!UseAutomation) return _input.GetAxis(name);
 
-			// A missing axis reads as 0 here. The other dictionary getters below index directly
-			// and throw on a name that was never set.
+			// A missing axis reads as 0 here. Some other getters below index directly and throw
+			// on a key that was never set.
 			return _axis.ContainsKey(name) ? _axis[name] : 0;
 		}
 
 		public float GetAxisRaw(string name)
 		{
-			return UseAutomation ? _axisRaw[name] : _input.GetAxisRaw(name);
+			return UseAutomation ? (_axisRaw.ContainsKey(name) ? _axisRaw[name] : 0) : _input.GetAxisRaw(name);
 		}
 
 		public bool GetButton(string name)
 		{
-			return UseAutomation ? _button[name] : _input.GetButton(name);
+			return UseAutomation ? (_button.ContainsKey(name) && _button[name]) : _input.GetButton(name);
 		}
 
 		public bool GetButtonDown(string name)
 		{
-			return UseAutomation ? _buttonDown[name] : _input.GetButtonDown(name);
+			return UseAutomation ? (_buttonDown.ContainsKey(name) && _buttonDown[name]) : _input.GetButtonDown(name);
 		}
 
 		public bool GetButtonUp(string name)
 		{
-			return UseAutomation ? _buttonUp[name] : _input.GetButtonUp(name);
+			return UseAutomation ? (_buttonUp.ContainsKey(name) && _buttonUp[name]) : _input.GetButtonUp(name);
 		}
 
 		public bool GetKey(string name)
@@ -209,7 +209,10 @@ namespace Uniject.Impl
 
 		public bool GetKeyDown(string name)
 		{
-			return UseAutomation ? _keyDown[name] : _input.GetKeyDown(name);
+			bool useAutomationValue;
+			if (UseAutomation && _keyDown.TryGetValue(name, out useAutomationValue)) return useAutomationValue;
+
+			return _input.GetKeyDown(name);
 		}
 
 		public bool GetKeyDown(UnityEngine.KeyCode key)
