@@ -253,6 +253,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
                                                         _logger.Error("Letter Trace Failed");
 
                                                         _passed = false;
+                                                        _automation.PostFinalResult(false);
                                                         _letsGo = true;
                                                     };
 

@@ -285,6 +285,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidosII
                         {
                             _logger.Error("Letter Trace Failed");
                             _passed = false;
+                            _automation.PostFinalResult(false);
                             _letsGo = true;
                         };
 
