@@ -886,8 +886,8 @@ namespace Imagine.Activities.Test_MisPrimerosLibritos__Listen
       // Trimming spaces, brackets and punctuation makes the token match the word the page reports
       // on click. For example, "casa," becomes "casa" and "[sol]." becomes "sol".
       char[] sp = { ' ', '[', ':', ';', '!', '?', ',', '.', '"', ']' };
-      // The group only advances once wordIndex is strictly past the end of the current group.
-      if (this.wordIndex > this.wordList[this.groupIndex].Count && this.groupIndex < this.wordList.Count)
+      // The group only advances once wordIndex reaches the end of the current group.
+      if (this.wordIndex >= this.wordList[this.groupIndex].Count && this.groupIndex < this.wordList.Count)
       {
         this.groupIndex++;
         this.wordIndex = 0;
