@@ -801,15 +801,19 @@ namespace Imagine.Activities.Test_PalabrasFrecuentesIntroduccion
             {
                 if (_automation.GetAnswer(_questionNum.ToString()))
                 {
-                    if (!_automation.Flow.ContainsKey(string.Format("{0}.0", 5)))
+                    if (!_automation.Flow.ContainsKey(string.Format("{0}.0", 9)))
                     {
-                        _automation.Flow.Add(string.Format("{0}.0", 5));
+                        _automation.Flow.Add(string.Format("{0}.0", 9));
                     }
                     return GetCorrectWord(wordNumber);
                 }
-                if (!_automation.Flow.ContainsKey(string.Format("{0}.0", 4)))
+                if (!_automation.Flow.ContainsKey(string.Format("{0}.0", 7)))
                 {
-                    _automation.Flow.Add(string.Format("{0}.0", 4));
+                    _automation.Flow.Add(string.Format("{0}.0", 7));
+                }
+                if (!_automation.Flow.ContainsKey(string.Format("{0}.0", 8)))
+                {
+                    _automation.Flow.Add(string.Format("{0}.0", 8));
                 }
                 return GetIncorrectWord(wordNumber, ref previousGuess);
             }
