@@ -350,7 +350,7 @@ namespace Imagine.Activities.Test_PalabrasYSorpresas
                         this._automation.VerifyFlow(StateManager.State, this._currentInteraction);
                         break;
                     case 3:
-                        if (this._automation.TestMode == TestModes.SpeakingRead || this._automation.TestMode == TestModes.ListeningText)
+                        if (!_mousePressed && (this._automation.TestMode == TestModes.SpeakingRead || this._automation.TestMode == TestModes.ListeningText))
                         {
                             // loopCountMovePicture starts at 1 and only goes up when
                             // WalkPictureToSentence finishes a drag. So this interaction is called
@@ -382,7 +382,7 @@ namespace Imagine.Activities.Test_PalabrasYSorpresas
                         // picture 1 both go to box 1, then pictures 3 and 2 go to box 2, and only
                         // the fifth drag (picture 3 to box 3) sets _passed. While
                         // loopCountMovePicture is 1 to 4, _passed stays false in these modes.
-                        if (this._automation.TestMode == TestModes.SpeakingWrite || this._automation.TestMode == TestModes.ListeningAudio)
+                        if (!_mousePressed && (this._automation.TestMode == TestModes.SpeakingWrite || this._automation.TestMode == TestModes.ListeningAudio))
                         {
                             if (loopCountMovePicture == 1)
                             {
