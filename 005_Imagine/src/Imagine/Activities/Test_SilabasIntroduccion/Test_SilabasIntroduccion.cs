@@ -425,6 +425,7 @@ namespace Imagine.Activities.Test_SilabasIntroduccion
                     _logger.Error(string.Format("Test FAILED due to Product exception - State: {1} Interaction: {2} Message: {0}", 
                         ex.Message, StateManager.State, StateManager.Interaction));
                     _logger.Error(ex.StackTrace);
+                    _passed = false;
                     _automation.PostFinalResult(false); /////// AUTOMATION
                 }
 
