@@ -487,7 +487,7 @@ namespace Imagine.Activities.Test_SilabasRepaso
                         }
                     }
 
-                    if (_automation.TestMode == TestModes.Test0 ||
+                    if (_automation.TestMode == TestModes.Test0 || _automation.TestMode == TestModes.Default ||
                         (_automation.TestMode == TestModes.Test3 && _boxHitCount == 1) ||
                         (_automation.TestMode == TestModes.Test4 && _boxHitCount == 2))
                     {
