@@ -411,6 +411,7 @@ namespace Imagine.Activities.Test_VocabDash
 	            if (Application.IsTouchScreen)
                 {
 	                SwipePlayer(0);
+	                _playerInPosition = false;
 	            }
 	            else
 	            {
@@ -422,6 +423,7 @@ namespace Imagine.Activities.Test_VocabDash
 	            if (Application.IsTouchScreen)
 	            {
 	                SwipePlayer(1);
+	                _playerInPosition = false;
 	            }
 	            else
 	            {

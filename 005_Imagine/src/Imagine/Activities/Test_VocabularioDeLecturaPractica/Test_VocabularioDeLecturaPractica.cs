@@ -561,14 +561,20 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
             if (_objectX < _playerX && _playersLane != _objectsLane)
             {
                 if (Application.IsTouchScreen)
+                {
                     SwipePlayer(0);
+                    _playerInPosition = false;
+                }
                 else
                     _automation.Controller.SendKey(QuaviTix.KeyCode.LeftArrow, KeyboardEvent.Press); //Left arrow key
             }
             else if (_objectX > _playerX && _playersLane != _objectsLane)
             {
                 if (Application.IsTouchScreen)
+                {
                     SwipePlayer(1);
+                    _playerInPosition = false;
+                }
                 else
                     _automation.Controller.SendKey(QuaviTix.KeyCode.RightArrow, KeyboardEvent.Press); //Right arrow key
             }
