@@ -1366,16 +1366,15 @@ namespace Imagine.Activities
                 // reward screen cannot be opened twice.
                 if (!RewardManager.RewardScreenIsShowing)
                 {
-                    // Outside the reward path, the Ended event reads _skippedType, not the
-                    // argument, so a skip type passed when no rewards are pending is not carried
-                    // into the event.
+                    // Outside the reward path, the Ended event uses the argument when one is
+                    // given and falls back to _skippedType otherwise.
                     _skippedType = skippedType;
                     DisableUserInput(true);
                     // While the reward screen is up, the Listen button no longer calls the
                     // overridable OnListenButton. It replays the last instruction directly, so
                     // activity overrides do not run during the reward screen.
                     NavBar.ListenButtonPressed -= OnListenButton;
-                    NavBar.ListenButtonPressed += (s, e) => { AudioManager.ReplayLastInstruction(); };
+                    NavBar.ListenButtonPressed += OnRewardListenButton;
                     RewardManager.ShowRewardScreen();
                 }
             }
@@ -1389,7 +1388,7 @@ namespace Imagine.Activities
                 // SaveEarnedRewards was subscribed to Ended in the constructor before any outside
                 // handler could subscribe, so rewards are saved before later subscribers see the
                 // end of the activity.
-                _ended.RaiseEvent(this, new ActivityEndedEventArgs { SkippedType = _skippedType, NonSequencedActivity = _nonSequencedActivity });
+                _ended.RaiseEvent(this, new ActivityEndedEventArgs { SkippedType = skippedType ?? _skippedType, NonSequencedActivity = _nonSequencedActivity });
             }
         }
 
@@ -1505,6 +1504,11 @@ namespace Imagine.Activities
         }
 
         public virtual void OnListenButton()
+        {
+            AudioManager.ReplayLastInstruction();
+        }
+
+        private void OnRewardListenButton(object sender, EventArgs eventArgs)
         {
             AudioManager.ReplayLastInstruction();
         }
@@ -1829,6 +1833,8 @@ namespace Imagine.Activities
                 NavBar.PlayAgainButtonPressed -= OnPlayAgainButton;
                 NavBar.MoveOnButtonPressed -= OnMoveOnButton;
                 NavBar.LetsGoButtonPressed -= OnLetsGoButton;
+                NavBar.MuseumButtonPressed -= OnMuseumButton;
+                NavBar.ListenButtonPressed -= OnRewardListenButton;
                 UtilBar.LetsGoButtonPressed -= LetsGo;
 
                 TimeOutManager.TimeOutScreenClicked -= TimedIn;
