@@ -1575,6 +1575,7 @@ namespace Imagine.Activities.ActivityMenu
 
                         if (bestMatch == null)
                         {
+                            _displayItemHistory.Pop();
                             break;
                         }
 
@@ -1787,12 +1788,13 @@ namespace Imagine.Activities.ActivityMenu
                                 wordTileFontSize = 20;
                             }
 
-                            if (child.DisplayText.Contains("superlative adjectives") || child.DisplayText.Contains("contractions with"))
+                            var displayText = child.DisplayText ?? string.Empty;
+                            if (displayText.Contains("superlative adjectives") || displayText.Contains("contractions with"))
                             {
                                 wordTileFontSize = 12;
                             }
 
-                            if (child.DisplayText.Contains("comparative adjectives"))
+                            if (displayText.Contains("comparative adjectives"))
                             {
                                 wordTileFontSize = 10;
                             }
@@ -1804,7 +1806,7 @@ namespace Imagine.Activities.ActivityMenu
                             }
 
                             // if this is a list of "comma, separated descriptions"
-                            string wordTileName = Regex.Replace(child.DisplayText, @",\s+", ",");
+                            string wordTileName = Regex.Replace(displayText, @",\s+", ",");
 
                             // replace commas with newlines.
                             lessonItem.AddText(offset, wordTileName.Replace(",", "\n"), ItemFontColor, wordTileFontSize, TextAlignment.Center, VerticalContentAlignment.Top);
@@ -1837,7 +1839,7 @@ namespace Imagine.Activities.ActivityMenu
                         _itemHeight = 153;
                         _itemSpacing = 30;
 
-                        var style = child.Style;
+                        var style = child.Style ?? string.Empty;
                         var fontsize = 20;
                         var maskOrSolid = "_solid";
                         if(style.Contains("Outline"))
@@ -1985,23 +1987,24 @@ namespace Imagine.Activities.ActivityMenu
                     extraGraphic = "blue_lesson_corner";
 					if (!child.Key.Contains("avocab") && !child.Key.Contains("editingPractice"))
 					{
-                        if (child.MediaName.Contains("Red"))
+                        var mediaName = child.MediaName ?? string.Empty;
+                        if (mediaName.Contains("Red"))
                         {
                             extraGraphic2 = "VocabularyTile_Red";
                         }
-                        else if (child.MediaName.Contains("Yellow"))
+                        else if (mediaName.Contains("Yellow"))
                         {
                             extraGraphic2 = "VocabularyTile_Yellow";
                         }
-                        else if (child.MediaName.Contains("Blue"))
+                        else if (mediaName.Contains("Blue"))
                         {
                             extraGraphic2 = "VocabularyTile_Blue";
                         }
-                        else if (child.MediaName.Contains("Purple"))
+                        else if (mediaName.Contains("Purple"))
                         {
                             extraGraphic2 = "VocabularyTile_Purple";
                         }
-                        else if (child.MediaName.Contains("Green"))
+                        else if (mediaName.Contains("Green"))
                         {
                             extraGraphic2 = "VocabularyTile_Green";
                         }
@@ -2374,7 +2377,7 @@ namespace Imagine.Activities.ActivityMenu
             {
                 if(icon is ActivitySection)
                 {
-                    var heading = icon.DisplayItem.Subheading.Split(new[] {"("}, StringSplitOptions.None)[0];
+                    var heading = (icon.DisplayItem.Subheading ?? string.Empty).Split(new[] {"("}, StringSplitOptions.None)[0];
                     if (icon.DisplayItem.Type.Contains("Book"))
                     {
                         heading = icon.DisplayItem.Title.Split(new[] {"("}, StringSplitOptions.None)[0];
@@ -2452,7 +2455,7 @@ namespace Imagine.Activities.ActivityMenu
                 buttonStartingPoint = new Point(buttonStartingPoint.X + buttonWidth + padding, buttonStartingPoint.Y);
 
                 // Add text to button
-                var heading = activitySection.DisplayItem.Subheading.Split(new[] {"("}, StringSplitOptions.None)[0];
+                var heading = (activitySection.DisplayItem.Subheading ?? string.Empty).Split(new[] {"("}, StringSplitOptions.None)[0];
                 if (activitySection.DisplayItem.Type.Contains("Book"))
                 {
                     heading = activitySection.DisplayItem.Title.Split(new[] {"("}, StringSplitOptions.None)[0];
