@@ -1170,10 +1170,12 @@ namespace Imagine.Activities.AffixAction
                 column.AffixList[i].Affix.SetColor(QuaviTix.Colors.Black);
                 column.AffixList[i].Affix.Enable();
                 column.AffixList[i].Affix.Ungray();
-                // These handlers are added on every question. Entries that are reused across words
-                // build up repeat subscriptions.
+                // The highlight handlers are added on every question, so entries that are reused
+                // across words build up repeat subscriptions. The press handler is removed first so
+                // it is attached only once.
                 column.AffixList[i].Affix.PressBegan += new System.EventHandler<PressEventArgs>((s, e) => (s as IText).Highlight());
                 column.AffixList[i].Affix.PressEnded += new System.EventHandler<PressEventArgs>((s, e) => (s as IText).Unhighlight());
+                column.AffixList[i].Affix.Pressed -= new System.EventHandler<PressEventArgs>(AffixPressed);
                 column.AffixList[i].Affix.Pressed += new System.EventHandler<PressEventArgs>(AffixPressed);
                 
                 column.AffixList[i].Affix.Enable();
@@ -1648,7 +1650,7 @@ namespace Imagine.Activities.AffixAction
                     {
                         explainIncorrectAudio = _instruct19;
                     }
-                    AudioManager.Play(explainIncorrectAudio, false);
+                    StateManager.WaitFor(AudioManager.Play(explainIncorrectAudio, false));
                     EnableUserInput();
                     break;
                 case 3:
