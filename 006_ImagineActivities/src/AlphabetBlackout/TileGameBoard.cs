@@ -251,8 +251,8 @@ namespace Imagine.Activities.AlphabetBlackout
         }
 
         /// <summary>
-        /// Lays tiles out on a 130 by 88 pitch with a 2.85 gap. x goes back to the left edge every
-        /// NumColumns tiles, and y moves down every NumRows tiles. On a 6 by 6 board, tile 7 lands
+        /// Lays tiles out on a 130 by 88 pitch with a 2.85 gap. x goes back to the left edge and
+        /// y moves down every NumColumns tiles. On a 6 by 6 board, tile 7 lands
         /// at (135.7, 93.7).
         /// </summary>
         public void SetTileLocs()
@@ -264,7 +264,7 @@ namespace Imagine.Activities.AlphabetBlackout
                 var tile = this.Tiles[i];
 
                 xLoc = (i % this.NumColumns == 0) ? 2.85 : xLoc + 130 + 2.85;
-                yLoc = (i != 0 && i % this.NumRows == 0) ? yLoc + 88 + 2.85 : yLoc;
+                yLoc = (i != 0 && i % this.NumColumns == 0) ? yLoc + 88 + 2.85 : yLoc;
                 // ZIndex 6 keeps the normal tile above target faces, which SetTargets puts at 5.
                 tile.TileNormal.ZIndex = 6;
                 var loc = new Point(xLoc, yLoc);
@@ -595,7 +595,7 @@ namespace Imagine.Activities.AlphabetBlackout
         {
             var tilesToBlackout = new List<int>(3);
 
-            if (numTilesToBlackout == 1)
+            if (numTilesToBlackout == 1 && !blackoutAll)
             {
                 tilesToBlackout.Add(this.ClickedTileIndex ?? this.CurrentTargetIndex);
             }
