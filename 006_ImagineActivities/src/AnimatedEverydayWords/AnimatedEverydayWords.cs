@@ -814,6 +814,10 @@ namespace Imagine.Activities.AnimatedEverydayWords
 						_icons[ActionWord2].Mask.Pressed -= HandleFirstPressActionWord;
 						_icons[DescribingWord1].Mask.Pressed -= HandleFirstPressDescribingWord;
 						_icons[DescribingWord2].Mask.Pressed -= HandleFirstPressDescribingWord;
+						_icons[ActionWord1].Mask.Pressed -= HandleSecondPressActionWord;
+						_icons[ActionWord2].Mask.Pressed -= HandleSecondPressActionWord;
+						_icons[DescribingWord1].Mask.Pressed -= HandleSecondPressDescribingWord;
+						_icons[DescribingWord2].Mask.Pressed -= HandleSecondPressDescribingWord;
 						_icons[ActionWord1].Mask.Pressed += HandleSecondPressActionWord;
 						_icons[ActionWord2].Mask.Pressed += HandleSecondPressActionWord;
 						_icons[DescribingWord1].Mask.Pressed += HandleSecondPressDescribingWord;
