@@ -1527,6 +1527,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
             _overlayGraphic = (IGraphic)InitializeGraphic(_questionBoxes[_currentQuestion].Data.GraphicOverlay.GraphicName, visible: true);
             // Overlay audio is loaded only when a name is given. A null _overlayAudio skips the
             // audio in GraphicFeedbackState.
+            _overlayAudio = null;
             if (_questionBoxes[_currentQuestion].Data.GraphicOverlay.AudioName != null)
             {
                 _overlayAudio = InitializeAudio(_questionBoxes[_currentQuestion].Data.GraphicOverlay.AudioName, AudioType.Instruction, AudioRequirement.Required, true);
