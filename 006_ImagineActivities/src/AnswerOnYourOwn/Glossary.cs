@@ -65,8 +65,8 @@ namespace Imagine.Activities.AnswerOnYourOwn
     }
 
     /// <summary>
-    /// Only press feedback and the close and translate actions are wired here. Playing audio on a
-    /// text press is attached in the Set* methods.
+    /// Press feedback, the close and translate actions, and playing audio on a text press are all
+    /// wired here once.
     /// </summary>
     void AddPressEvents()
     {
@@ -107,6 +107,21 @@ namespace Imagine.Activities.AnswerOnYourOwn
       };
       _partOfSpeechText.PressEnded += delegate(object sender, PressEventArgs args) {
         _partOfSpeechText.Unhighlight();
+      };
+      _wordText.Pressed += delegate(object sender, PressEventArgs args) {
+        _activity.AudioManager.Play(_wordAudio, false);
+      };
+      _definitionText.Pressed += delegate(object sender, PressEventArgs args) {
+        _activity.AudioManager.Play(_definitionAudio, false);
+      };
+      _partOfSpeechText.Pressed += delegate(object sender, PressEventArgs args) {
+        _activity.AudioManager.Play(_partOfSpeechAudio, false);
+      };
+      _extraText.Pressed += delegate(object sender, PressEventArgs args) {
+        _activity.AudioManager.Play(_extraAudio, false);
+      };
+      _extraDetailText.Pressed += delegate(object sender, PressEventArgs args) {
+        _activity.AudioManager.Play(_extraDetailAudio, false);
       };
     }
 
@@ -172,17 +187,19 @@ namespace Imagine.Activities.AnswerOnYourOwn
     }
 
     /// <summary>
-    /// _wordAudio and _definitionAudio must already be non-null here, since they are used without a
-    /// check. The other three are hooked only if already set.
+    /// Each audio field is hooked only if already set.
     /// </summary>
     public void SetUpAudio(string wordAudioFile, string defAudioFile, string partAudioFile, string extraAudioFile, string extraDetailAudioFile)
     {
-      _wordAudio.Started += delegate(object sender, AudioEventArgs args) {
-        _wordText.Highlight();
-      };
-      _wordAudio.Stopped += delegate(object sender, AudioEventArgs args) {
-        _wordText.Unhighlight();
-      };
+      if (_wordAudio != null)
+      {
+        _wordAudio.Started += delegate(object sender, AudioEventArgs args) {
+          _wordText.Highlight();
+        };
+        _wordAudio.Stopped += delegate(object sender, AudioEventArgs args) {
+          _wordText.Unhighlight();
+        };
+      }
       // Part of speech, extra and extra detail are optional, so their highlight handlers are
       // attached only when the audio exists.
       if (_partOfSpeechAudio != null)
@@ -194,12 +211,15 @@ namespace Imagine.Activities.AnswerOnYourOwn
           _partOfSpeechText.Unhighlight();
         };
       }
-      _definitionAudio.Started += delegate(object sender, AudioEventArgs args) {
-        _definitionText.Highlight();
-      };
-      _definitionAudio.Stopped += delegate(object sender, AudioEventArgs args) {
-        _definitionText.Unhighlight();
-      };
+      if (_definitionAudio != null)
+      {
+        _definitionAudio.Started += delegate(object sender, AudioEventArgs args) {
+          _definitionText.Highlight();
+        };
+        _definitionAudio.Stopped += delegate(object sender, AudioEventArgs args) {
+          _definitionText.Unhighlight();
+        };
+      }
       if (_extraAudio != null)
       {
         _extraAudio.Started += delegate(object sender, AudioEventArgs args) {
@@ -238,44 +258,29 @@ namespace Imagine.Activities.AnswerOnYourOwn
     {
       _word = word;
       _wordText.SetText(_word);
-      _wordText.Pressed += delegate(object sender, PressEventArgs args) {
-        _activity.AudioManager.Play(_wordAudio, false);
-      };
     }
 
     public void SetDefinition(string def)
     {
       _definition = def;
       _definitionText.SetText(_definition);
-      _definitionText.Pressed += delegate(object sender, PressEventArgs args) {
-        _activity.AudioManager.Play(_definitionAudio, false);
-      };
     }
 
     public void SetPartOfSpeech(string part)
     {
       _partOfSpeech = part;
       _partOfSpeechText.SetText(_partOfSpeech);
-      _partOfSpeechText.Pressed += delegate(object sender, PressEventArgs args) {
-        _activity.AudioManager.Play(_partOfSpeechAudio, false);
-      };
     }
 
     public void SetExtra(string extra)
     {
       _extra = extra;
       _extraText.SetText(_extra);
-      _extraText.Pressed += delegate(object sender, PressEventArgs args) {
-        _activity.AudioManager.Play(_extraAudio, false);
-      };
     }
     public void SetExtraDetail(string extraDetail)
     {
       _extraDetail = extraDetail;
       _extraDetailText.SetText(_extraDetail);
-      _extraDetailText.Pressed += delegate(object sender, PressEventArgs args) {
-        _activity.AudioManager.Play(_extraDetailAudio, false);
-      };
     }
     public IAudio GetWordAudio()
     {
