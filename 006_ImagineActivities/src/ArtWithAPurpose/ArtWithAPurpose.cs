@@ -695,6 +695,8 @@ namespace Imagine.Activities.ArtWithAPurpose
                     // select it afterwards. Positions are shifted down by one so they stay a
                     // 0..Count-1 permutation. Without the shift, the modulo in ArrowUp would leave
                     // a gap and a duplicate slot.
+                    _thumbnails[0].Location = SpriteConstants.OffscreenLocation;
+                    _thumbnails[0].Disable();
                     _thumbnails.RemoveAt(0);
                     _fullImages.RemoveAt(0);
 
