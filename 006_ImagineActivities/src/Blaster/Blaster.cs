@@ -777,10 +777,13 @@ namespace Imagine.Activities.Blaster
             AudioManager.InterruptAudio();
 
             // Single throws unless exactly one ship owns the pressed graphic. The handler is
-            // removed so the chosen ship cannot be chosen again.
+            // removed from every ship so no ship can be chosen again.
             var vehicle = _vehicleChoices.Single(ship => ship.Rocket == sender);
             _chosenVehicle = vehicle;
-            _chosenVehicle.Rocket.Pressed -= VehicleChoicePress;
+            foreach (var choice in _vehicleChoices)
+            {
+                choice.Rocket.Pressed -= VehicleChoicePress;
+            }
 
             // The chosen ship slides to the intro X and to its ship-specific Y end, just below the
             // visible area.
