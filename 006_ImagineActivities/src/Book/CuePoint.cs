@@ -39,10 +39,12 @@ namespace Imagine.Activities.Book
 			if (match.Success)
 			{
 				cuePoint.Text = match.Groups[1].Value;
-				// TryParse overwrites this 1 even on failure, so an empty trailing digit run
-				// yields Instance 0, not 1.
+				// An empty or unparsable trailing digit run yields Instance 1.
 				int result = 1;
-				int.TryParse(match.Groups[2].Value, out result);
+				if (!int.TryParse(match.Groups[2].Value, out result))
+				{
+					result = 1;
+				}
 				cuePoint.Instance = result;
 				return cuePoint;
 			}
