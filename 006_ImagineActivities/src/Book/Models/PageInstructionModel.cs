@@ -110,19 +110,22 @@ namespace Imagine.Activities.Book.Models
         public override bool Equals (object obj)
         {
             var model = obj as PageInstructionModel;
+            if (model == null || (Targets == null) != (model.Targets == null)) {
+                return false;
+            }
             // Targets are compared only one way, so a model holding extra targets still counts as
             // equal.
-            if (Targets.Any (target => !model.Targets.Any(x => x.Equals(target)))) {
+            if (Targets != null && Targets.Any (target => !model.Targets.Any(x => x.Equals(target)))) {
                 return false;
             }
             if (Clue != model.Clue) {
                 return false;
             }
             if (Distractors != null) {
-                if (Distractors.Count != model.Distractors.Count) {
+                if (model.Distractors == null || Distractors.Count != model.Distractors.Count) {
                     return false;
                 }
-                return Distractors.All (distractor => model.Distractors.Contains (distractor));
+                return Distractors.All (distractor => model.Distractors.Any (x => x.SequenceEqual (distractor)));
             }
             return true;
         }
