@@ -189,8 +189,10 @@ namespace Imagine.Activities.Book.Models
 			{
 				return false;
 			}
-			// Boxes are compared in order over this page's count; the other page must have at
-			// least as many boxes.
+			// Boxes are compared in order; both pages must have the same number of boxes.
+			if (Boxes.Count != model.Boxes.Count) {
+				return false;
+			}
 			for (var i = 0; i < Boxes.Count; i++) {
 				if (!Boxes [i].Equals(model.Boxes [i])) {
 					return false;
