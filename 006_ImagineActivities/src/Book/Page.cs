@@ -366,6 +366,7 @@ namespace Imagine.Activities.Book
                         {
                             bookElement.UnHighlightText(text, instance - curCount, true);
                         }
+                        break;
                     }
                 }
             }
@@ -433,6 +434,7 @@ namespace Imagine.Activities.Book
 
                             //Enable the text
                             bookElement.VisibleElement.Enable();
+                            break;
                         }
                     }
                 }
@@ -460,6 +462,7 @@ namespace Imagine.Activities.Book
                         {
                             //Since we've established that the book instance is in this text element, keep the same value for instance, and use it below
                             bookElement.BoldText(text, instance - curCount);
+                            break;
                         }
                     }
                 }
@@ -709,11 +712,11 @@ namespace Imagine.Activities.Book
                 throw new ArgumentOutOfRangeException("Box index must be a positive value greater than or equal to one");
             }
 
-            // The upper bound is Count - 1. With 4 readable elements only boxes 1 to 3 are
+            // The upper bound is Count. With 4 readable elements boxes 1 to 4 are
             // accepted, so that limit applies here.
-            if (_readablePageElements.Count < 1 || box > _readablePageElements.Count - 1)
+            if (_readablePageElements.Count < 1 || box > _readablePageElements.Count)
             {
-                throw new ArgumentOutOfRangeException(string.Format("Box index: {0} is not valid.  Specify a value from 1 to {1}", box, _readablePageElements.Count - 1));
+                throw new ArgumentOutOfRangeException(string.Format("Box index: {0} is not valid.  Specify a value from 1 to {1}", box, _readablePageElements.Count));
             }
 
             // Single throws unless exactly one readable text box has this BoxNumber.
@@ -728,9 +731,9 @@ namespace Imagine.Activities.Book
                 throw new ArgumentOutOfRangeException("Box index must be a positive value greater than or equal to one");
             }
 
-            if (_readablePageElements.Count < 1 || box > _readablePageElements.Count - 1)
+            if (_readablePageElements.Count < 1 || box > _readablePageElements.Count)
             {
-                throw new ArgumentOutOfRangeException(string.Format("Box index: {0} is not valid.  Specify a value from 1 to {1}", box, _readablePageElements.Count - 1));
+                throw new ArgumentOutOfRangeException(string.Format("Box index: {0} is not valid.  Specify a value from 1 to {1}", box, _readablePageElements.Count));
             }
 
             var el = _readablePageElements.OfType<ReadableTextPageElement>().Single(el2 => el2.BoxNumber == box);
