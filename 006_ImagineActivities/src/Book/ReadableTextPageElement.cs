@@ -101,6 +101,8 @@ namespace Imagine.Activities.Book
                 word = CuePoint.GetCueWordFromAbbreviation(word.Replace("*", ""));
             }
 
+            _addedLastCuePointToInstance = false;
+
             // Generic cues such as "cue 3" or "cue12" carry no word, so the next word in the line
             // is used. "cue" alone or "cues" falls through and is highlighted as written.
             if (word.StartsWith("cue") && word.Length > 3)
