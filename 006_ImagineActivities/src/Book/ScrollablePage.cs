@@ -134,13 +134,13 @@ namespace Imagine.Activities.Book
             BackgroundImage.Location = Location;
             BackgroundImage.ZIndex = PAGE_LAYER;
 
-            // These lambdas call the delegates directly, so a press throws if no PagePressed or
-            // PageClosed handler is attached.
-            BackgroundImage.Pressed += (sender, args) => _pagePressed(this, args);
+            // These lambdas call the delegates only when a PagePressed or PageClosed handler is
+            // attached.
+            BackgroundImage.Pressed += (sender, args) => { var handler = _pagePressed; if (handler != null) handler(this, args); };
             BackgroundImage.Enable();
 
-            _dim.Pressed += (sender, args) => _pageClosed(this, args);
-            _closeButton.Pressed += (sender, args) => _pageClosed(this, args);
+            _dim.Pressed += (sender, args) => { var handler = _pageClosed; if (handler != null) handler(this, args); };
+            _closeButton.Pressed += (sender, args) => { var handler = _pageClosed; if (handler != null) handler(this, args); };
 
             _dim.Enable();
             _closeButton.Enable();
