@@ -583,7 +583,7 @@ namespace Imagine.Activities.BouncyBlends
         {
             get
             {
-                var skill = _activityData.Questions[_questionNumber].Skill;
+                var skill = _activityData.Questions[_actualQuestionNumber].Skill;
                 if (!_scoreResponses.ContainsKey(skill))
                 {
                     _scoreResponses[skill] = new ActivityPercentageData() { NumCorrect = 0, NumPossible = 0 };
@@ -598,7 +598,7 @@ namespace Imagine.Activities.BouncyBlends
             {
                 Response = Convert.ToInt16(response),
                 AttemptNumber = Convert.ToInt16(attemptNumber),
-                QuestionNumber = Convert.ToInt16(_questionNumber + 1)
+                QuestionNumber = Convert.ToInt16(_actualQuestionNumber + 1)
             };
             SkillsScores.Responses.Add(questionInfo);
             if (isCorrect) SkillsScores.NumCorrect += 1;
