@@ -326,6 +326,8 @@ namespace Imagine.Activities.BrilliantBugs
 
                     _keyboardSprite.Location = new Point(400 - _keyboardSprite.Width/2, 
                         _leaf.Y + _leaf.Height);
+                    _keyboardSprite.KeyPressBegan -= KeyPressBegan;
+                    _keyboardSprite.KeyPressed -= KeyPressed;
                     _keyboardSprite.KeyPressBegan += KeyPressBegan;
                     _keyboardSprite.KeyPressed += KeyPressed;
                     _keyboardSprite.Scale(1);
@@ -660,9 +662,9 @@ namespace Imagine.Activities.BrilliantBugs
                     StateManager.WaitFor(AudioManager.PlaySfx(_incorrectSfx));
                     foreach (var word in _sentenceWords)
                     {
-                        // On the second miss every word that is not exactly the spelling word is
-                        // disabled. Punctuation-joined variants such as "bug," are greyed out too.
-                        if (word.GetText() != _wordTexts[_currentWordIndex].GetText())
+                        // On the second miss every word that does not contain the spelling word,
+                        // by the same test as WordPressed, is disabled.
+                        if (!word.GetText().ToLower().Contains(_wordTexts[_currentWordIndex].GetText()))
                         {
                             word.Disable();
                             word.SetColor(Colors.Gray);
@@ -1234,8 +1236,8 @@ namespace Imagine.Activities.BrilliantBugs
                 }
                 else if (word.Contains('.'))
                 {
-                    // A bare period adds a separate "." entry but does not advance i. Any index
-                    // chosen after it therefore trails the list by one.
+                    // A bare period adds a separate "." entry and advances i to match.
+                    i++;
                     string[] wordSplit = word.Split('.');
                     IText tempPeriod = InitializeText(".");
                     _sentenceWords.Add(InitializeText(wordSplit[0]));
