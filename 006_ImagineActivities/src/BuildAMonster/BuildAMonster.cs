@@ -622,7 +622,6 @@ namespace Imagine.Activities.BuildAMonster
             NavBar.DisableButton(NavBarButton.LetsGo);
           
             NavBar.LegacyHide(false);
-            _playThrough++;
             // Stops the sound effects, then returns to the game-type choice in State1.
             AudioManager.InterruptNonSingleChannelSfx();
             StateManager.GoToState(1);
