@@ -144,27 +144,32 @@ namespace Imagine.Activities.BuildAMonster
 
         /// <summary>
         /// Inserts the round at the first slot among the first eight where it would not sit beside
-        /// another copy of itself. If no such slot exists, nothing is inserted; fewer than eight
-        /// entries can throw when the index passes the end.
+        /// another copy of itself. If no such slot exists, or the queue ends before one is found,
+        /// the round is appended at the end.
         /// </summary>
         private static void InsertData(BuildAMonsterData monsterData)
         {
             for (var i = 0; i < 8; i++)
             {
+                if (i == _dataSets.Count)
+                {
+                    break;
+                }
                 if (i == 0)
                 {
                     if (_dataSets[i] != monsterData)
                     {
                         _dataSets.Insert(i, monsterData);
-                        break;
+                        return;
                     }
                 }
                 else if (_dataSets[i - 1] != monsterData && _dataSets[i] != monsterData)
                 {
                     _dataSets.Insert(i, monsterData);
-                    break;
+                    return;
                 }
             }
+            _dataSets.Add(monsterData);
         }
 
         /// <summary>

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
+using Imagine.Activities.BuildAMonster;
 using Imagine.Activities.Tests.Start;
+using QuaviTix.DynamicDataPOCOs;
 using Xunit;
 
 namespace Imagine.Activities.Tests.Activities
@@ -192,6 +196,28 @@ namespace Imagine.Activities.Tests.Activities
         public void SuperLaboratorioDeLetrasStarts()
         {
             ProgramRun.AssertStarts("SuperLaboratorioDeLetras", 1, Spanish);
+        }
+
+        [Fact]
+        public void SuperLaboratorioDeLetrasQueuesEveryRoundOfAShortDataSet()
+        {
+            // "m" is asked once and "s" twice: the queue is s, m, s, with no round beside its repeat.
+            var data = new SuperLaboratorioDeLetrasDatasetData
+            {
+                Assessment = new List<SuperLaboratorioDeLetrasAssessmentData> { Assessment("m", 1), Assessment("s", 2) }
+            };
+            var rounds = new[] { BuildAMonsterData.SetUpLetters(data), BuildAMonsterData.NextAssessment(), BuildAMonsterData.NextAssessment() };
+            Assert.Equal(new[] { "s", "m", "s" }, rounds.Select(round => round.CorrectLetter));
+        }
+
+        private static SuperLaboratorioDeLetrasAssessmentData Assessment(string letter, int numTimesAssessed)
+        {
+            return new SuperLaboratorioDeLetrasAssessmentData
+            {
+                NumTimesAssessed = numTimesAssessed,
+                Target = new List<SuperLaboratorioDeLetrasLetterData> { new SuperLaboratorioDeLetrasLetterData { Letter = letter, Audio = letter } },
+                Distractors = new List<SuperLaboratorioDeLetrasLetterData>()
+            };
         }
 
         [Fact]
