@@ -61,12 +61,12 @@ namespace Imagine.Activities.ClozePassage
         private IParagraphWithBoxes _passage;
 
         /// <summary>
-        /// These three fields are static and are set in the constructor, so every ClozePassage
-        /// instance shares the passage and targets of the instance built most recently.
+        /// These three fields are set in the constructor and hold this instance's passage and
+        /// targets.
         /// </summary>
-        private static ClozePassageDatasetData _data;
-        private static string _passageWithBlanks;
-        private static List<string> _targets;
+        private ClozePassageDatasetData _data;
+        private string _passageWithBlanks;
+        private List<string> _targets;
         private List<IText> _options;
         private int _clickedIndex = -1;
 
@@ -989,9 +989,9 @@ namespace Imagine.Activities.ClozePassage
                 .Distinct().Where(x => x.Contains("cloze")).ToList();
                 
 
-            // If a skill name shows up in more than one category, Concat keeps the duplicate, and
-            // the Dictionary.Add in State4 will then throw.
-            return activityTypes.Concat(activitySkills).Concat(activitySkills2).ToList();
+            // If a skill name shows up in more than one category, Distinct keeps it only once, so
+            // the Dictionary.Add in State4 gets unique keys.
+            return activityTypes.Concat(activitySkills).Concat(activitySkills2).Distinct().ToList();
         }
 
         #endregion
