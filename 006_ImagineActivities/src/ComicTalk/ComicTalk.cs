@@ -680,8 +680,8 @@ namespace Imagine.Activities.ComicTalk
                     {
                         _lNewSpeechBubble.Highlight();
                         // If no recording was made, playback of the learner's line is skipped and
-                        // the flow jumps to interaction 2. This happens only on the left side; the
-                        // right side still plays the recording at interaction 1.
+                        // the flow jumps to interaction 2. The right side makes the same check at
+                        // interaction 1.
                         if (!RecordingManager.Contains(_sanitizedPhrase))
                         {
                             _recordButton.Disable();
@@ -707,7 +707,15 @@ namespace Imagine.Activities.ComicTalk
                     else
                     {
                         _rNewSpeechBubble.Highlight();
-                        StateManager.WaitFor(RecordingManager.PlayRecording(_sanitizedPhrase));
+                        if (!RecordingManager.Contains(_sanitizedPhrase))
+                        {
+                            _recordButton.Disable();
+                            StateManager.GoToInteraction(ListenState_CheckPromptListen);
+                        }
+                        else
+                        {
+                            StateManager.WaitFor(RecordingManager.PlayRecording(_sanitizedPhrase));
+                        }
                     }
 
                     break;
