@@ -1627,7 +1627,7 @@ namespace Imagine.Activities.ContextClues
             // passage is not matched there. If the phrase is not in the passage, IndexOf returns
             // -1 and each word is searched from the start of the text.
             string[] toks = phrase.Trim().Split(' ');
-            int offset = _articleText.GetText().IndexOf(phrase);
+            int offset = Math.Max(0, _articleText.GetText().IndexOf(phrase));
             foreach (string t in toks)
                 {
                 int startInd = _articleText.GetText().IndexOf(t, offset);
