@@ -875,6 +875,7 @@ namespace Imagine.Activities.DailyConversation2
             RecordingManager.Stop();
             _recordTimer.Stop();
             _recordTimer.Dispose();
+            _stopButton.Pressed -= StopButtonPressed;
             StateManager.GoToState(7);
         }
         // Highlights are driven by which instruction is playing. The case labels must match the

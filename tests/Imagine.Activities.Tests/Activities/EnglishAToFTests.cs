@@ -1,3 +1,4 @@
+using System.Linq;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -47,6 +48,19 @@ namespace Imagine.Activities.Tests.Activities
         public void Starts(string activity, int dataset)
         {
             ProgramRun.AssertStarts(activity, dataset);
+        }
+
+        [Fact]
+        public void DailyConversation2StopAfterATimedOutTakeEntersPlaybackOnce()
+        {
+            // The first take runs into the six-second limit; the second is ended with Stop, which
+            // must enter Playback (state 7) once. Screen y counts up from the stage's bottom (600).
+            var log = ProgramRun.Start("activity=DailyConversation2&dataset=1",
+                "await Going to interaction 1.8\nwait 1\nclick 65 495\nawait Going to interaction 2.5\nwait 1\nclick 330 90\n" +
+                "await Going to interaction 7.7\nawait Going to interaction 2.5\nwait 1\nclick 330 90\n" +
+                "await Going to interaction 6.6\nwait 1\nclick 440 90\nwait 8\nquit\n");
+            var afterStop = log.Substring(log.IndexOf("Pressed: stop"));
+            Assert.Single(afterStop.Split('\n').Where(line => line.Contains("Going to interaction 7.0")));
         }
     }
 }
