@@ -305,7 +305,7 @@ namespace Imagine.Activities.DecodableBooks
                 case 2:
                     // The target word and its distractors are bolded. OnlySelectBoldWords, set
                     // later, then limits clicks to these words.
-                    _nextPage.BoldText(_nextPageModel.PageInstruction.Targets[_targetNumber].Word, 1);
+                    _nextPage.BoldText(_nextPageModel.PageInstruction.Targets[_targetNumber].Word, _nextPageModel.PageInstruction.Targets[_targetNumber].Instance);
                     foreach (DistractorModel distractor in _nextPageModel.PageInstruction.Distractors[_targetNumber])
                     {
                         _nextPage.BoldText(distractor.Word, distractor.Instance);
