@@ -86,6 +86,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
         private bool _IsSpecialCase;
         private Color _hotspotColor;
         private double _hotspotOpacity;
+        private readonly Dictionary<IGraphic, Color> _origHotspotColors = new Dictionary<IGraphic, Color>();
 
         //Need this for MtC for dos3 special cases
         private int _clickedIndex;
@@ -235,6 +236,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
                         // colour. It is used to restore the special-case hotspots after a hover
                         // highlight.
                         Color origHotspotColor = hotspot.GetColor();
+                        _origHotspotColors[hotspot] = origHotspotColor;
                         if (!_IsSpecialCase)
                         {
                             hotspot.SetColor(_hotspotColor);
@@ -310,8 +312,8 @@ namespace Imagine.Activities.EverydayWordsInScenes {
                             if(_receivingHotspot != null && _receivingHotspot.IsEnabled) {
                                 // Un-highlights the previous hotspot when the icon moves off it.
                                 // The colour check skips hotspots that were never highlighted.
-                                if(receivingHotspot != _receivingHotspot && _receivingHotspot.GetColor() != origHotspotColor) {
-                                    _receivingHotspot.SetColor(_IsSpecialCase ? origHotspotColor : _hotspotColor);
+                                if(receivingHotspot != _receivingHotspot && _receivingHotspot.GetColor() != _origHotspotColors[_receivingHotspot]) {
+                                    _receivingHotspot.SetColor(_IsSpecialCase ? _origHotspotColors[_receivingHotspot] : _hotspotColor);
                                     _receivingHotspot.Opacity = _hotspotOpacity;
                                 }
                             }
@@ -347,7 +349,7 @@ namespace Imagine.Activities.EverydayWordsInScenes {
                                 }
 
                                 if(_receivingHotspot.IsEnabled) {
-                                    _receivingHotspot.SetColor(_IsSpecialCase ? origHotspotColor : _hotspotColor);
+                                    _receivingHotspot.SetColor(_IsSpecialCase ? _origHotspotColors[_receivingHotspot] : _hotspotColor);
                                     _receivingHotspot.Opacity = _hotspotOpacity;
                                 }
                             } 
@@ -545,9 +547,15 @@ namespace Imagine.Activities.EverydayWordsInScenes {
                     // graphic that now shows the placed word.
                     if (_IsSpecialCase)
                     {
+                        var oldRegPoint = _hotspots[_clickedIndex].RegPoint;
+                        var oldLocation = _hotspots[_clickedIndex].Location;
+                        var oldZIndex = _hotspots[_clickedIndex].ZIndex;
                         _hotspots[_clickedIndex].Dispose();
                         _hotspots[_clickedIndex] = InitializeGraphic(_icons[_clickedIndex].Picture.MediaName);
                         _receivingHotspot = _hotspots[_clickedIndex];
+                        _receivingHotspot.RegPoint = oldRegPoint;
+                        _receivingHotspot.Location = oldLocation;
+                        _receivingHotspot.ZIndex = oldZIndex;
                     }
                     else
                     {
