@@ -1073,7 +1073,12 @@ namespace Imagine.Activities.EvidenceNeeded
 						GrayArticle();
 
 						// A correct No Evidence earns its point only when it was the student's
-						// first answer for this section.
+						// first answer for this section. Like a section with evidence it is worth
+						// two points; an article without evidence counted them all up front.
+						if (ArticleContainsEvidence())
+						{
+							_evidenceScore.NumPossible += 2;
+						}
 						if (_attempts <= 1)
 						{
 							_evidenceScore.NumCorrect += 1;
