@@ -49,6 +49,11 @@ namespace Imagine.Activities.ExcellentEditor
             {
                 var factQuestion = new ExcellentEditorData.QuestionData();
                 var questions = _dynamicDataProvider.ToArrayOfDictionaries(x["QuestionItems"]);
+                if (questions == null)
+                {
+                    returnVal.QuestionDatas.Add(factQuestion);
+                    continue;
+                }
                 // Items are matched first on QuestionItemType and then on Description. An item
                 // whose type or Description is not listed is skipped without error. If two items
                 // map to the same field, the later one wins.
