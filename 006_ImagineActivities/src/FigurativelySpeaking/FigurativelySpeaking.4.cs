@@ -358,6 +358,9 @@ namespace Imagine.Activities.FigurativelySpeaking
                         InitializeAudio("WhatDoesSimileMean", AudioType.Sentence);
                     _makeMentalImageAudio =
                         InitializeAudio("MakeMentalImage", AudioType.Sentence);
+                    // A fresh clip without the passage highlight handlers, for the quiz feedback.
+                    _sheLookedGentleLambAudio =
+                        InitializeAudio("SheLookedGentleLamb", AudioType.Sentence);
                     //END AUDIO VARIABLES
 
                     //START MULTIPLE CHOICE TEXT
@@ -505,7 +508,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     break;
 
                 case 1:
-                    // _sheLookedGentleLambAudio is reused from the passage state to speak the
+                    // _sheLookedGentleLambAudio is loaded again in the quiz state to speak the
                     // simile inside the feedback.
                     AudioSequence correctAudio = InitializeAudioSequence(_correctSfxAudio, _rightAudio, _sheLookedGentleLambAudio, _meansAudio, _quizAAudio);
                     StateManager.WaitFor(AudioManager.Play(correctAudio));
