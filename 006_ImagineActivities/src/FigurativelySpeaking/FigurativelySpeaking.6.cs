@@ -31,7 +31,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
                     // Create audio
                     _createAPictureMetaphorAudio = InitializeAudio("CreateAPictureMetaphor", AudioType.Effect, AudioRequirement.Required, true);
-                    _pondLikeMirrorAudio = InitializeAudio("PaulaIsAClown", AudioType.Effect, AudioRequirement.Required, true);
+                    _paulaIsAClownAudio = InitializeAudio("PaulaIsAClown", AudioType.Effect, AudioRequirement.Required, true);
 
                     // Create graphic
                     _background2Graphic = InitializeGraphic("CR_Background", null, false, true);
