@@ -85,8 +85,13 @@ namespace Imagine.Activities.FigurativelySpeaking
 				// Sprites are disposed and input is turned off before the state change. This way
 				// no later drag or drop event reaches a disposed sprite.
 				_backgroundGraphic.Dispose();
-				_dragOptionTwoText.Dispose();
-				_dragOptionFourText.Dispose();
+				if (_startPoint >= 3 && _startPoint <= 4) {
+					_dragOptionOneText.Dispose();
+					_dragOptionThreeText.Dispose();
+				} else {
+					_dragOptionTwoText.Dispose();
+					_dragOptionFourText.Dispose();
+				}
 				_dragDropText.Dispose ();
 				DisableUserInput (true);
 
