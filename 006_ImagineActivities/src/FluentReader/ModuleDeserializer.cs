@@ -652,7 +652,7 @@ namespace Imagine.Activities.FluentReader
                 var basemultistate = _modules[moduleData.Key] as BaseMultiStateActivityModule;
 
                 // Handle Base members.
-                if (basemultistate == null) return;
+                if (basemultistate == null) continue;
 
                 // ModuleID is the JSON key, the same id that connections and startModule use.
                 basemultistate.ModuleID = moduleData.Key;
