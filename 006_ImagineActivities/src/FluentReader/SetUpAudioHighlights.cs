@@ -158,8 +158,8 @@ namespace Imagine.Activities.FluentReader
     {
       base.Dispose();
 
-      // Audios must have been set or run before Dispose, otherwise this enumerates null.
-      foreach (var audio in Audios.Where(a => a != null))
+      // Audios may still be null if never set or run; then there is nothing to detach.
+      foreach (var audio in (Audios ?? new IAudio[0]).Where(a => a != null))
       {
         audio.Started -= this.OnHighlightStarted;
         audio.Started -= this.OnFlashStarted;
