@@ -930,7 +930,7 @@ namespace Imagine.Activities.FreeTheAliens
 		/// </summary>
 		private void AdjustGameSpeedAnimation()
 		{
-			Int32 previousSpeed = this._speed;
+			var previousFrame = this._speedAnim.CurrentFrame;
  
 			Int32 speedAnimFrameToJumpTo;
 			switch (this._speed)
@@ -971,7 +971,7 @@ namespace Imagine.Activities.FreeTheAliens
 			this._speedAnim.Seek(speedAnimFrameToJumpTo);
 
 			// Play the correct SFX for the gameplay speed increase.
-			AudioManager.PlaySfx(this._speed > previousSpeed ? this._speedIncrease : this._speedDecrease, 0.5f);
+			AudioManager.PlaySfx(speedAnimFrameToJumpTo > previousFrame ? this._speedIncrease : this._speedDecrease, 0.5f);
 		}
 
 		/// <summary>
@@ -1041,6 +1041,7 @@ namespace Imagine.Activities.FreeTheAliens
 			this._tally = 0;
 			this._ticks = 0;
 			this._speed = 0;
+			this._openDoorTimer.Interval = 1000;
 
 			// Reset workspace assets.
 			this._dim.Location = SpriteConstants.OffscreenLocation;
