@@ -1502,6 +1502,7 @@ namespace Imagine.Activities.GoForTheGold
 						_wordButtons[ i ].Location = _buttonLocs[ i ];
 						_wordButtons[ i ].ZIndex = _background.ZIndex + 1;
 						_wordButtons[ i ].Index = i;
+						_wordButtons[ i ].Pressed -= ButtonOnPressed;
 						_wordButtons[ i ].Pressed += ButtonOnPressed;
 						_wordButtons[ i ].Enable();
 					}
@@ -1770,7 +1771,7 @@ namespace Imagine.Activities.GoForTheGold
 					AudioManager.InterruptAudio();
 					DisableUserInput( true );
 					_playVideoAgain.Visible = false;
-					_currentVideo = InitializeVideo( _selectedButton.Word.Replace( " ", "_" ) + "_vocab" );
+					_currentVideo = InitializeVideo( _videoButton.Word.Replace( " ", "_" ) + "_vocab" );
 					break;
 
 				case 1:
@@ -1939,14 +1940,15 @@ namespace Imagine.Activities.GoForTheGold
 		}
 
 		private GFGVideoButton _selectedButton;
+		private GFGVideoButton _videoButton;
 
 		private void ButtonOnPressed( object sender, GFGVideoButtonArgs eventArgs )
 		{
 			var button = (GFGVideoButton)sender;
-			_selectedButton = button;
 
 			if ( eventArgs.FireEvent == FireEvent.WordButton )
 			{
+				_selectedButton = button;
 				foreach ( var wordButton in _wordButtons )
 					wordButton.Unhighlight();
 				_selectedButton.Highlight();
@@ -1956,7 +1958,10 @@ namespace Imagine.Activities.GoForTheGold
 				AudioManager.Play( _selectedButton.IAudio );
 			}
 			else
+			{
+				_videoButton = button;
 				StateManager.GoToState(VideoQuestion);
+			}
 		}
 
 		#endregion
