@@ -1319,6 +1319,7 @@ namespace Imagine.Activities.InformationalText
             }
             else
             {
+                Sidebar.StopFlashingGraphic();
                 Sidebar.Heading.StopFlashing();
                 Sidebar.Content.StopFlashing();
             }
