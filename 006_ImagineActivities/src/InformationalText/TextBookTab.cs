@@ -32,16 +32,18 @@ namespace Imagine.Activities.InformationalText {
 
                 switch(Type) {
                     case TextBookTabType.ToCTab:
-                        _tab.Location = _tabFlipped.Location = new Point(LEFT_RIGHT_X[(int) _side], TAB_Y[0]);
+                        _tab.Location = new Point(LEFT_RIGHT_X[(int) _side], TAB_Y[0]);
                         break;
                     case TextBookTabType.GlossTab:
-                        _tab.Location = _tabFlipped.Location = new Point(LEFT_RIGHT_X[_side == Side.Left ? 2 : 1], TAB_Y[1]);
+                        _tab.Location = new Point(LEFT_RIGHT_X[_side == Side.Left ? 2 : 1], TAB_Y[1]);
                         break;
                     case TextBookTabType.IndexTab:
                         // The index tab always sits at the right-hand X whatever the side.
-                        _tab.Location = _tabFlipped.Location = new Point(LEFT_RIGHT_X[1], TAB_Y[2]);
+                        _tab.Location = new Point(LEFT_RIGHT_X[1], TAB_Y[2]);
                         break;
                 }
+
+                if (_tabFlipped != null) _tabFlipped.Location = _tab.Location;
 
                 SetRegPoint();
                 SwapVisibility();
@@ -58,13 +60,13 @@ namespace Imagine.Activities.InformationalText {
          public TextBookTab(IGraphic tab, TextBookTabType type, IGraphic tabFlipped = null) {
             _tab = tab;
             // Lambdas read _pressed at raise time, so subscribers added later are still reached.
-            _tab.Pressed += (s, e) => _pressed(s, e);
+            _tab.Pressed += (s, e) => _pressed?.Invoke(s, e);
             // The normal graphic starts hidden so that the Side assignment below swaps it to
             // visible.
             _tab.Visible = false;
             _tabFlipped = tabFlipped;
             if (tabFlipped != null) {
-                _tabFlipped.Pressed += (s, e) => _pressed(s, e);
+                _tabFlipped.Pressed += (s, e) => _pressed?.Invoke(s, e);
                 _tabFlipped.Visible = true;
             }
 
@@ -125,8 +127,8 @@ namespace Imagine.Activities.InformationalText {
         }
 
         private void SwapVisibility() {
-            _tabFlipped.Visible = !_tabFlipped.Visible;
-            _tab.Visible = !_tab.Visible;
+            if (_tabFlipped != null) _tabFlipped.Visible = !_tabFlipped.Visible;
+            _tab.Visible = _tabFlipped is null || !_tab.Visible;
         }
 
         /// <summary>
@@ -134,7 +136,7 @@ namespace Imagine.Activities.InformationalText {
         /// only adjust the normal graphic.
         /// </summary>
         private void SetRegPoint() {
-            if(_tab.HighlightSprite is null || _tabFlipped.HighlightSprite is null) return;
+            if(_tab.HighlightSprite is null || _tabFlipped?.HighlightSprite is null) return;
 
             switch(Type) {
                 case TextBookTabType.ToCTab:
@@ -178,7 +180,7 @@ namespace Imagine.Activities.InformationalText {
 
         public void Dispose() {
             _tab.Dispose();
-            _tabFlipped.Dispose();
+            _tabFlipped?.Dispose();
         }
     }
 }
