@@ -355,6 +355,9 @@ namespace Imagine.Activities.IntroToInferentialQuestions
                     _submitButton.Pressed += delegate
 
                                                      {
+                        // With no answer chosen there is nothing to submit yet.
+                        if (_selectedAnswer == -1)
+                            return;
                         // The button is disabled before leaving the state so a second press cannot
                         // trigger another transition.
                         _submitButton.StopFlashing();
