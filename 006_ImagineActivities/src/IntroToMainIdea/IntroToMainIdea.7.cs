@@ -283,13 +283,20 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     // Highlights every diagram piece as a group while IMIQ_70 introduces the
                     // diagram.
-                    _batsMapMainEmpty.Highlight();
-                    _batsMapDetailsEmpty.Highlight();
-                    _batsMapDetails1Full.Highlight();
-                    _batsMapDetails2Full.Highlight();
-                    _batsMapDetails3Full.Highlight();
-                    _batsMapDetails4Full.Highlight();
-                    _batsMapDetails5Full.Highlight();
+                    if ((DataSet != 9))
+                    {
+                        _batsMapMainEmpty.Highlight();
+                        _batsMapDetails1Full.Highlight();
+                        _batsMapDetails2Full.Highlight();
+                    }
+                    if (((DataSet == 7)
+                                || (DataSet == 8)))
+                    {
+                        _batsMapDetailsEmpty.Highlight();
+                        _batsMapDetails3Full.Highlight();
+                        _batsMapDetails4Full.Highlight();
+                        _batsMapDetails5Full.Highlight();
+                    }
                     // Data set 9 shows no diagram, so the introduction is skipped and the step
                     // does not wait.
                     if ((DataSet != 9))

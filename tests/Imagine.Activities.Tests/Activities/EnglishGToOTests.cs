@@ -9,6 +9,15 @@ namespace Imagine.Activities.Tests.Activities
     /// </summary>
     public class EnglishGToOTests
     {
+        [Fact]
+        public void IntroToMainIdeaLightsTheBatsDiagramOfDataSet3()
+        {
+            // Data set 3 loads only the main box and details 1 and 2 of the bats diagram; once the
+            // book is read, step 16.10 lights those and the lesson goes on.
+            var log = ProgramRun.Start("activity=IntroToMainIdea&dataset=3", "await Going to interaction 16.11\nquit\n", 240);
+            Assert.Contains("Going to interaction 16.11", log);
+        }
+
         [Theory]
         [InlineData("GalacticGoal", 1)]
         [InlineData("GoForTheGold", 1)]
