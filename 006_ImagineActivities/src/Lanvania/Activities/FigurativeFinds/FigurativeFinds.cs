@@ -373,6 +373,8 @@ namespace Imagine.Activities.FigurativeFinds
                {
                   if (meaning.IsEnabled)
                   {
+                     meaning.Pressed -= MeaningOnPressed;
+                     meaning.Children[0].Pressed -= MeaningBackgroundPressed;
                      meaning.Pressed += MeaningOnPressed;
                      meaning.Children[0].Pressed += MeaningBackgroundPressed;
                   }
@@ -1296,12 +1298,12 @@ namespace Imagine.Activities.FigurativeFinds
          switch (_timesIncorrect)
          {
             case 0:
-               RewardManager.AddBoosterBit(BoosterBitColor.Yellow);
-               _progressBar.SetStatus(ProgressDotStatus.Partial, currentDot);
-               break;
-            case 1:
                RewardManager.AddBoosterBit(BoosterBitColor.Green);
                _progressBar.SetStatus(ProgressDotStatus.Complete, currentDot);
+               break;
+            case 1:
+               RewardManager.AddBoosterBit(BoosterBitColor.Yellow);
+               _progressBar.SetStatus(ProgressDotStatus.Partial, currentDot);
                break;
             case 2:
                RewardManager.AddBoosterBit(BoosterBitColor.Red);
