@@ -62,5 +62,13 @@ namespace Imagine.Activities.Tests.Activities
             var afterStop = log.Substring(log.IndexOf("Pressed: stop"));
             Assert.Single(afterStop.Split('\n').Where(line => line.Contains("Going to interaction 7.0")));
         }
+
+        [Fact]
+        public void FigurativelySpeakingWithoutAFastStartGoesToItsIntro()
+        {
+            // Data set 6 names no fast-start point, so the splash video leads to the intro (100).
+            var log = ProgramRun.Start("activity=FigurativelySpeaking&dataset=6", "await Going to interaction 100.1\nquit\n");
+            Assert.Contains("Going to interaction 100.1", log);
+        }
     }
 }

@@ -83,8 +83,8 @@ namespace Imagine.Activities.FigurativelySpeaking
 
                         // The start point picks the section to jump to after the splash video.
                         // Case 1 goes to the literal state 100, while the other cases use named
-                        // state constants. Any value not listed, including zero, carries on to the
-                        // next interaction, which falls to the default case.
+                        // state constants. Any value not listed, including zero, goes to the intro
+                        // state 100.
                         switch (_startPoint)
                         {
                             // Fast start from First Half Intro Simile
@@ -109,6 +109,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                                 break;
                             // No Fast Start
                             default:
+                                StateManager.GoToState(100);
                                 break;
                         }
 
@@ -117,8 +118,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                         break;
                     }
                 // This is reached once the switch above runs past its last case without leaving
-                // the state, for example when there is no fast start. It repeats the current
-                // interaction instead of moving on.
+                // the state. It repeats the current interaction instead of moving on.
                 default:
                     {
                         StateManager.RepeatInteraction();
