@@ -80,10 +80,10 @@ namespace Imagine.Activities.InformationalText
 				}
 
 				// Showing the text puts the ToC tab on the left and the glossary tab on the right.
-				if (ToCTab.Side == Side.Right) {
+				if (ToCTab != null && ToCTab.Side == Side.Right) {
 					ToCTab.Side = Side.Left;
 				}
-				if (GlossaryTab.Side != Side.Right) {
+				if (GlossaryTab != null && GlossaryTab.Side != Side.Right) {
 					GlossaryTab.Side = Side.Right;
 				}
 
@@ -115,7 +115,7 @@ namespace Imagine.Activities.InformationalText
 				}
 
 				// Turning to the index moves the glossary tab to the left side.
-				if (GlossaryTab.Side != Side.Left) {
+				if (GlossaryTab != null && GlossaryTab.Side != Side.Left) {
 					GlossaryTab.Side = Side.Left;
 				}
 
@@ -406,8 +406,10 @@ namespace Imagine.Activities.InformationalText
 
 				// Each glossary word is bolded on only one page: words bolded on the left are left
 				// out of the list for the right.
-				var leftGlossaryWords = ReadablePages[0].BoldGlossaryWords(Data.GlossaryWords.Keys.ToList(), Data.CorrectGlossWord);
-				ReadablePages[1].BoldGlossaryWords(Data.GlossaryWords.Keys.ToList().Except(leftGlossaryWords).ToList(), Data.CorrectGlossWord);
+				if (Data.GlossaryWords != null) {
+					var leftGlossaryWords = ReadablePages[0].BoldGlossaryWords(Data.GlossaryWords.Keys.ToList(), Data.CorrectGlossWord);
+					ReadablePages[1].BoldGlossaryWords(Data.GlossaryWords.Keys.ToList().Except(leftGlossaryWords).ToList(), Data.CorrectGlossWord);
+				}
 			}
 		}
 
@@ -419,21 +421,30 @@ namespace Imagine.Activities.InformationalText
 		}
 
 		/// <summary>
-		/// The ToC and glossary pages and their tabs are disposed without null checks, unlike the
-		/// index, chart and sidebar.
+		/// Each page, tab, chart and sidebar is disposed only if it exists.
 		/// </summary>
 		public void Dispose()
 		{
 			Background.Dispose();
 
-			ToCTab.Dispose ();
-			GlossaryTab.Dispose ();
+			if (ToCTab != null) {
+				ToCTab.Dispose ();
+			}
+			if (GlossaryTab != null) {
+				GlossaryTab.Dispose ();
+			}
 
-			ToC.Dispose ();
-			Glossary.Dispose ();
+			if (ToC != null) {
+				ToC.Dispose ();
+			}
+			if (Glossary != null) {
+				Glossary.Dispose ();
+			}
 
-			ReadablePages [0].Dispose ();
-			ReadablePages [1].Dispose ();
+			if (ReadablePages != null) {
+				ReadablePages [0].Dispose ();
+				ReadablePages [1].Dispose ();
+			}
 
 			foreach (var image in _leftPageImages) {
 				image.Dispose ();
