@@ -330,12 +330,12 @@ namespace Imagine.Activities.SyllableDrop
         [State(InstructionState)]
         public void Instruction()
         {
-            // The value set here is replaced in step 0, and later steps do not change it.
+            // The value set here is set again in step 0, and later steps do not change it.
             _currentState = InstructionState;
             switch (StateManager.Interaction)
             {
                 case 0:
-                    _currentState = FirstQuestionInstructionState;
+                    _currentState = InstructionState;
                     StateManager.WaitFor(new WaitEvent[]
                     {
                         AudioManager.Play(InitializeAudioSequence(new[] { _instruct3, _answerAudio }), false)
