@@ -167,9 +167,9 @@ namespace Imagine.Activities.TimeSeekers
             // Counts earlier copies of the word so the right occurrence is highlighted, since
             // HighlightText takes a 1-based instance.
             var wordCount = 1;
-            for(var index2 = 0; index2 < _currIndex-1; ++index2)
+            for(var index2 = 0; index2 < _currIndex; ++index2)
             {
-                if(splitCurrent[index2] == wordToHighlightFullSentence)
+                if(splitCurrent[index2].StripBeginningAndEndingPunctuation() == wordToHighlightFullSentence)
                 {
                     ++wordCount; 
                 }
@@ -201,7 +201,7 @@ namespace Imagine.Activities.TimeSeekers
         {
             // Both checks must hit: the sprite touches the sentence and the blank's rectangle in
             // world coordinates.
-            return _textWithBlank.IsCollidingWith(sprite) && _textWithBlank.IsCollidingWith(GetBlankRectInWorldCoords());
+            return _textWithBlank.IsCollidingWith(sprite) && sprite.IsCollidingWith(GetBlankRectInWorldCoords());
         }
 
         private Rect GetBlankRectInWorldCoords()
