@@ -1302,14 +1302,14 @@ namespace Imagine.Activities.WordWarehouse
 		private void RedownloadProblemVideoIfNeeded()
 		{
 			// On the replay of crate 2's video for dataset 29, the video is reloaded from the
-			// indexSuffix[0] asset.
+			// indexSuffix[1] asset.
 			if (DataSet == 29 && _lastClickedCrate == Crates.Crate2 && _videoPlayCount == 1)
 			{
 				if (_video != null)
 				{
 					_video.Dispose();
 				}
-				_video = InitializeVideo("TargetVideo" + indexSuffix[0], null, true);
+				_video = InitializeVideo("TargetVideo" + indexSuffix[1], null, true);
 				_video.ZIndex = VideoZIndex;
 			}
 		}
