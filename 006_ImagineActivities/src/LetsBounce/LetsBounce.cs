@@ -772,20 +772,20 @@ namespace Imagine.Activities.LetsBounce
                 // The answer is correct only when the pressed card's position matches _soundIndex.
                 // This relies on _bouncers being built in the same order as the word's Sounds.
                 var selectedCorrect = _bouncers.IndexOf(_pressedBouncer) == _soundIndex;
-                if (!_scores.ContainsKey(_pressedBouncer.SkillName))
+                var testedSkill = _bouncers[_soundIndex].SkillName;
+                if (!_scores.ContainsKey(testedSkill))
                 {
                     // A skill starts as mastered on its first press. The AND below clears it on
                     // any wrong press, and it stays cleared for the rest of the activity, even
                     // across later words.
-                    _scores.Add(_pressedBouncer.SkillName, new ActivityMasteryData { Mastered = true });
+                    _scores.Add(testedSkill, new ActivityMasteryData { Mastered = true });
                 }
-                // The result is recorded against the pressed card's skill, not the skill of the
-                // sound being asked for.
-                _scores[_pressedBouncer.SkillName].Mastered &= selectedCorrect;
+                // The result is recorded against the skill of the sound being asked for.
+                _scores[testedSkill].Mastered &= selectedCorrect;
 
                 // Records the attempt count for this question, the running question number, and
                 // the pressed card's 1-based position (the first card is 1).
-                _scores[_pressedBouncer.SkillName].Responses.Add(new ActivityQuestionInfo((short)_attempts, _questionNumber, (short)( _bouncers.IndexOf(_pressedBouncer) + 1 )));
+                _scores[testedSkill].Responses.Add(new ActivityQuestionInfo((short)_attempts, _questionNumber, (short)( _bouncers.IndexOf(_pressedBouncer) + 1 )));
                 GoToState(selectedCorrect ? CORRECT_STATE : INCORRECT_STATE);
             }
             else
