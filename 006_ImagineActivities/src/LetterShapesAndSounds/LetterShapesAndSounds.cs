@@ -1302,6 +1302,7 @@ namespace Imagine.Activities.LetterShapesAndSounds
                         {
                             button.Visible = false;
                         }
+                        _gLetter.ZIndex = _gBackground5.ZIndex + 1;
                         _gLetter.Visible = true;
                         if (IsPrintingEnabled)
                         {
