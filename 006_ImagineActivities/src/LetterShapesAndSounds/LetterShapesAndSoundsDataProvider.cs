@@ -48,15 +48,17 @@ namespace Imagine.Activities.LetterShapesAndSounds
             var item = datasets[dataset - 1];
             string targetLetter = item.TargetLetter.ToString(), distractor1 = item.Distractor1.ToString(), distractor2 = item.Distractor2.ToString();
 
-            // Dictionary.Add throws on a key already present, so asking twice for the same
-            // dataset, or for two datasets sharing a target letter, fails on the same provider
-            // instance.
-            Paths.Add(targetLetter, item.Path);
+            // The indexer replaces a key already present, so asking twice for the same dataset,
+            // or for two datasets sharing a target letter, keeps the latest values on the same
+            // provider instance.
+            Paths[targetLetter] = item.Path;
             // A missing letter offset leaves no entry, so GetLetterOffset then returns the default
             // Point.
             if(null != item.LetterOffset)
-                LetterOffsets.Add(targetLetter, item.LetterOffset.Value);
-            SmallLetterOffsets.Add(targetLetter, item.SmallLetterOffset);
+                LetterOffsets[targetLetter] = item.LetterOffset.Value;
+            else
+                LetterOffsets.Remove(targetLetter);
+            SmallLetterOffsets[targetLetter] = item.SmallLetterOffset;
 
             // Order is fixed: the target letter first, then the two distractors. Only the target
             // gets a path and offsets stored.
