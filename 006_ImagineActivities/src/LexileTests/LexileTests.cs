@@ -161,7 +161,7 @@ namespace Imagine.Activities.LexileTests
                         // An unparsable first access time is replaced with the current time, which
                         // restarts the two-week window. Case 2 calls DateTime.Parse on this value
                         // without a guard, so it must always be parseable once case 1 has run.
-                        if (!DateTime.TryParse(_persistentData[_persistentFirstAccessKey], out firstAccessTime))
+                        if (!DateTime.TryParse(_persistentData[_persistentFirstAccessKey], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out firstAccessTime))
                         {
                             LoggingManager.WarnFormat("First time access data corrupted: {0}; resetting time.", _persistentData[_persistentFirstAccessKey]);
                             // The time is written with the invariant culture so it reads back the
@@ -191,7 +191,7 @@ namespace Imagine.Activities.LexileTests
                     break;
                 case 2:
                     // redirect now based on how long it has been since first play
-                    DateTime firstPlayTime = DateTime.Parse(_persistentData[_persistentFirstAccessKey]);
+                    DateTime firstPlayTime = DateTime.Parse(_persistentData[_persistentFirstAccessKey], System.Globalization.CultureInfo.InvariantCulture);
 
                     // The two-week test is run before the progress checks. A student who started
                     // more than TOO_LONG_SPAN days ago goes to TOO_LONG_STATE even if every
@@ -512,15 +512,21 @@ namespace Imagine.Activities.LexileTests
                 case 1:
                     _outroVideo.Location = new Point(0, 0);
                     StateManager.WaitFor(_outroVideo.Play());
-                    // Case 1 dereferences _currentQuestion and _readyButton, so both must already
-                    // exist when this runs. The path straight from SplashState never creates them.
-                    _currentQuestion.AnswerSelected -= OnAnswerSelected;
-                    _currentQuestion.SafeDispose();
-                    _currentQuestion = null;
+                    // Case 1 releases _currentQuestion and _readyButton only when they exist. The
+                    // path straight from SplashState never creates them.
+                    if (_currentQuestion != null)
+                    {
+                        _currentQuestion.AnswerSelected -= OnAnswerSelected;
+                        _currentQuestion.SafeDispose();
+                        _currentQuestion = null;
+                    }
 
-                    _readyButton.Pressed -= OnReadyButton;
-                    _readyButton.SafeDispose();
-                    _readyButton = null;
+                    if (_readyButton != null)
+                    {
+                        _readyButton.Pressed -= OnReadyButton;
+                        _readyButton.SafeDispose();
+                        _readyButton = null;
+                    }
 
                     _progressBackdropGraphic.SafeDispose();
                     break;
@@ -666,9 +672,9 @@ namespace Imagine.Activities.LexileTests
                 // The practice question at index 0 is left out of the score and the response list.
                 if (question != 0)
                 {
-                    // A response of 0 is counted as correct. Responses are stored as the
-                    // pre-shuffle index plus 1, so they are never 0.
-                    percData.NumCorrect += (short) (response == 0 ? 1 : 0);
+                    // A response of 1 is counted as correct. Responses are stored as the
+                    // pre-shuffle index plus 1, so 1 is the first answer before shuffling.
+                    percData.NumCorrect += (short) (response == 1 ? 1 : 0);
                     percData.NumPossible += 1;
                     percData.Responses.Add(new ActivityQuestionInfo(1, question, response));
                 }

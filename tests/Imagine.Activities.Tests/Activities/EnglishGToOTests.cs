@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -55,6 +57,19 @@ namespace Imagine.Activities.Tests.Activities
         public void Starts(string activity, int dataset)
         {
             ProgramRun.AssertStarts(activity, dataset);
+        }
+
+        [Fact]
+        public void LexileTestsScoresAStudentWhoHasAnsweredEveryQuestion()
+        {
+            // Every question was answered this week with its first (correct) answer, stored as 1:
+            // the splash goes straight to the outro, which scores the three questions after the
+            // practice one.
+            var saved = "FirstAccessDS1=" + Uri.EscapeDataString(DateTime.Now.ToString(CultureInfo.InvariantCulture))
+                + "&QRTableDS1=" + Uri.EscapeDataString("0:1|1:1|2:1|3:1");
+            var log = ProgramRun.Start("activity=LexileTests&dataset=1&activityspecificdata=" + Uri.EscapeDataString(saved),
+                "await Going to interaction -9999.43\nawait Playing audio BoosterClickLetsGo\nwait 60\nclick 776 26\n", 240);
+            Assert.Contains("Score: Lexile_Level1 3/3", log);
         }
     }
 }
