@@ -245,6 +245,7 @@ namespace Imagine.Activities.LexileTests
             // Only the container is disposed; the sub component was reparented to it, and the
             // event handler is not detached here.
             ContainerSprite.Dispose();
+            GC.SuppressFinalize(this);
         }
 
         #endregion
@@ -524,9 +525,7 @@ namespace Imagine.Activities.LexileTests
         /// </summary>
         ~LexileTestsQuestion()
         {
-            // The finalizer calls Dispose again even after an explicit Dispose, since the
-            // finalizer is not suppressed; ContainerSprite.Dispose is then called twice.
-            Dispose();
+            // Managed sprites are not touched from the finalizer thread; Dispose releases them.
         }
 
         #endregion
