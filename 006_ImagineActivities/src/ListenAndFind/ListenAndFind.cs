@@ -158,7 +158,7 @@ namespace Imagine.Activities.ListenAndFind
                     // after it, and again whenever an item is picked up.
                     if (!conversationPlayed)
                     {
-                        if (Conversation[currentQuestionIndex] != null)
+                        if (Conversation[currentQuestionIndex] != null && Conversation[currentQuestionIndex].Audios.Count > 0)
                         {
                             // The last clip is taken off so the conversation plays without it
                             // first. Interaction 1 then plays that clip on its own and puts it
@@ -174,9 +174,9 @@ namespace Imagine.Activities.ListenAndFind
                     break;
                 case 1:
                     _dragAndDrop.EnableClickingOnAllItems();
-                    // The handler is added here and again in interaction 3, after a -= there. Any
-                    // path that reaches this line without removing it first adds one more
-                    // subscription.
+                    // The handler is removed before it is added, here and in interaction 3, so
+                    // there is only ever one subscription.
+                    _dragAndDrop.OnItemPickedUpHandler -= OnItemPickedUp;
                     _dragAndDrop.OnItemPickedUpHandler += OnItemPickedUp;
                     if (removedConversationPart != null)
                     {
@@ -188,7 +188,7 @@ namespace Imagine.Activities.ListenAndFind
                 case 2:
                     if (!conversationPlayed)
                     {
-                        if (Conversation[currentQuestionIndex] != null)
+                        if (Conversation[currentQuestionIndex] != null && Conversation[currentQuestionIndex].Audios.Count > 0)
                         {
                             // Only the second question clip plays after the conversation, since
                             // the last conversation clip has already led into the question. The
