@@ -26,6 +26,7 @@ namespace UnityEngine
 
         private static Event s_current;
         private static int s_frame = -1;
+        private static bool s_capsLock;
 
         public EventType type { get; set; }
 
@@ -100,7 +101,12 @@ namespace UnityEngine
             }
             e.alt = Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
             e.shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
-            e.capsLock = Input.GetKey(KeyCode.CapsLock);
+            // Caps Lock is a toggle: each press turns it on or off.
+            if (Input.GetKeyDown(KeyCode.CapsLock))
+            {
+                s_capsLock = !s_capsLock;
+            }
+            e.capsLock = s_capsLock;
             return e;
         }
     }
