@@ -1614,9 +1614,9 @@ namespace Imagine.Activities.ListenToAStory
             else if (_timesBookPlayed == 2)
             {
                 CleanUpBook();
-                // LetsGo is called directly and not through the state machine, so it runs with
-                // whatever interaction number the current state has.
-                LetsGo();
+                // LetsGo is entered through the state machine, so it starts at its first
+                // interaction.
+                StateManager.GoToState(LetsGoState);
             }
         }
 

@@ -381,7 +381,7 @@ namespace Imagine.Activities.CuentameUnCuento
             else if (_timesBookPlayed == 2)
             {
                 CleanUpBook();
-                LetsGo();
+                StateManager.GoToState(11);
             }
         }
 
