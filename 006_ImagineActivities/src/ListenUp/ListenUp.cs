@@ -811,6 +811,7 @@ namespace Imagine.Activities.ListenUp {
                         _animationStringsNum = 1;
                         _animationReturnState = StateManager.State;
                         _animationReturnInteraction = StateManager.Interaction + 1;
+                        StateManager.GoToState(IAnimation);
                         break;
                     }
                     break;
@@ -930,6 +931,7 @@ namespace Imagine.Activities.ListenUp {
                         _animationStringsNum = 1;
                         _animationReturnState = StateManager.State;
                         _animationReturnInteraction = StateManager.Interaction + 1;
+                        StateManager.GoToState(IAnimation);
                         break;
                     }
                     break;

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -18,6 +19,15 @@ namespace Imagine.Activities.Tests.Activities
             // book is read, step 16.10 lights those and the lesson goes on.
             var log = ProgramRun.Start("activity=IntroToMainIdea&dataset=3", "await Going to interaction 16.11\nquit\n", 240);
             Assert.Contains("Going to interaction 16.11", log);
+        }
+
+        [Fact]
+        public void ListenUpPlaysItsMidQuizAnimation()
+        {
+            // One question, picked at random, goes to the animation (state 10) from its step 4.1.
+            var log = ProgramRun.Start("activity=Test_ListenUp&dataset=1", "await Going to interaction 9.0\nquit\n", 300);
+            var steps = log.Split('\n').Where(line => line.Contains("Going to interaction")).ToList();
+            Assert.Contains(steps.Zip(steps.Skip(1)), step => step.First.EndsWith(" 4.1...") && step.Second.EndsWith(" 10.0..."));
         }
 
         [Theory]
