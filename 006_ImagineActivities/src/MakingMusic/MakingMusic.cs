@@ -1597,7 +1597,6 @@ namespace Imagine.Activities.MakingMusic
                     AudioManager.InterruptAllAudio();
                     _playbackGraphics.OnButton.Unhighlight();
                     _equalizerTimer.Stop();
-                    _equalizerTimer.Dispose();
 
                     _eq.Visible = false;
                     StateManager.WaitFor(Delay(COMPLETION_DELAY));
@@ -1735,7 +1734,6 @@ namespace Imagine.Activities.MakingMusic
                     _mainInstrument.InstrumentType.Unhighlight();
                     _musicSelection.GreenLighting.Lighting.Unhighlight();
                     _equalizerTimer.Stop();
-                    _equalizerTimer.Dispose();
                     _eq.Visible = false;
                     
                     _musicSelection.Hide();
@@ -1836,6 +1834,7 @@ namespace Imagine.Activities.MakingMusic
 
         private void CurrBeatAudioOnStopped(object sender, AudioEventArgs audioEventArgs)
         {
+            _currBeatAudio.Stopped -= CurrBeatAudioOnStopped;
             StateManager.GoToInteraction(10);
         }
 
