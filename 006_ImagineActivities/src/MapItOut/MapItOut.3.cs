@@ -55,6 +55,8 @@ namespace Imagine.Activities.MapItOut
             {
                 case 0: //gray out every unanswered piece except the selected one
                     DisableUserInput();
+                    _testText[_selectedIndex].PressBegan -= TestTextPressBegan;
+                    _testText[_selectedIndex].Pressed -= TestTextPressed;
                     for (int index = 0; index < _testText.Length; index++)
                     {
                         if (_answered[index] || index == _selectedIndex)
@@ -842,6 +844,8 @@ namespace Imagine.Activities.MapItOut
             {
                 case 0:
                     DisableUserInput();
+                    _testText[_selectedIndex].PressBegan -= TestTextPressBegan;
+                    _testText[_selectedIndex].Pressed -= TestTextPressed;
                     for (int i = 0; i < _testText.Length; i++)
                     {
                         if (!_answered[i] && i != _selectedIndex)

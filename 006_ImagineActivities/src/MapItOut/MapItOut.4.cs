@@ -493,6 +493,8 @@ namespace Imagine.Activities.MapItOut
 			{
 				case QuaviTix.Constant.FIRST:
 					DisableUserInput(true);
+					_testText[_selectedIndex].PressBegan -= TestTextPressBegan;
+					_testText[_selectedIndex].Pressed -= TestTextPressed;
 
 					// Every piece that is still unanswered, other than the expected one, loses its
 					// press handlers and is grayed and disabled. That leaves only one piece the
