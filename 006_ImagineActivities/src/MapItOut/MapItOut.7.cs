@@ -472,6 +472,7 @@ namespace Imagine.Activities.MapItOut
                         if (_currentPageOnLeft > 0)
                         {
                             _currentPageOnLeft--;
+                            UpdateVisibleMiniPages();
                             foreach (Page p in _miniPages)
                             {
                                 _miniSliding = p.SlideTo(new Point(p.PageBackground.Location.X + 225, _miniPagesLoc.Y), 400f);
@@ -492,6 +493,7 @@ namespace Imagine.Activities.MapItOut
                         if (_currentPageOnLeft < _miniPages.Length - 3)
                         {
                             _currentPageOnLeft++;
+                            UpdateVisibleMiniPages();
                             foreach (Page p in _miniPages)
                             {
                                 _miniSliding = p.SlideTo(new Point(p.PageBackground.Location.X - 225, _miniPagesLoc.Y), 400f);
@@ -516,6 +518,15 @@ namespace Imagine.Activities.MapItOut
                 if (i < 3) { _miniPages[i].PageBackground.Enable(); }
             }
 
+        }
+
+        private void UpdateVisibleMiniPages()
+        {
+            for (int j = 0; j < _miniPages.Length; j++)
+            {
+                if (j >= _currentPageOnLeft && j < _currentPageOnLeft + 3) { _miniPages[j].PageBackground.Enable(); }
+                else { _miniPages[j].PageBackground.Disable(); }
+            }
         }
 
         private void HideExplainScreen()
@@ -645,6 +656,8 @@ namespace Imagine.Activities.MapItOut
                         // press handlers; the others are made pressable again.
                         if (!_answered[i])
                         {
+                            _testText[i].PressBegan -= TestTextPressBegan;
+                            _testText[i].Pressed -= TestTextPressed;
                             _testText[i].PressBegan += TestTextPressBegan;
                             _testText[i].Pressed += TestTextPressed;
                             _testText[i]._Ungray();
@@ -668,6 +681,8 @@ namespace Imagine.Activities.MapItOut
 
                         if (!_answered[i])
                         {
+                            _testText[i].PressBegan -= TestTextPressBegan;
+                            _testText[i].Pressed -= TestTextPressed;
                             _testText[i].PressBegan += TestTextPressBegan;
                             _testText[i].Pressed += TestTextPressed;
                             _testText[i]._Ungray();
@@ -691,6 +706,8 @@ namespace Imagine.Activities.MapItOut
 
                         if (!_answered[i])
                         {
+                            _testText[i].PressBegan -= TestTextPressBegan;
+                            _testText[i].Pressed -= TestTextPressed;
                             _testText[i].PressBegan += TestTextPressBegan;
                             _testText[i].Pressed += TestTextPressed;
                             _testText[i]._Ungray();

@@ -235,6 +235,8 @@ namespace Imagine.Activities.MapItOut
                 // further right than the last.
                 _miniPages[i].PageBackground.Location = new Point( _miniPagesLoc.X + ( i * MINI_SLIDE_DISTANCE ), _miniPagesLoc.Y );
             }
+            _currentPageOnLeft = 0;
+            UpdateVisibleMiniPages();
         }
 
         private void HideQuestionScreenTTC()
