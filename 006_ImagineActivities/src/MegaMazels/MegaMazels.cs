@@ -2001,8 +2001,8 @@ namespace Imagine.Activities.MegaMazels
 			SetSavedData(new
 				Dictionary<string, string>
 				{
-					{ "MazelsEarned", (_mazelsInEnvironment.Count + _newMazelsInEnvironment.Count).ToString(CultureInfo.InvariantCulture) },
-					{ "MazelsEarnedNames", builder.ToString().TrimEnd(new [] { ',' })},
+					{ "MazelsEarned", _newMegaMazel != null ? "0" : (_mazelsInEnvironment.Count + _newMazelsInEnvironment.Count).ToString(CultureInfo.InvariantCulture) },
+					{ "MazelsEarnedNames", _newMegaMazel != null ? string.Empty : builder.ToString().TrimEnd(new [] { ',' })},
 					{ "MegaMazelsEarned", _megaMazelsInEnvironment.Count.ToString() },
 					{ "MegaMazelsEarnedNames", megaMazels.ToString().TrimEnd(new [] { ',' })}
 				});
