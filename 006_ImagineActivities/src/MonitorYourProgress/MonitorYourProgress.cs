@@ -521,7 +521,7 @@ namespace Imagine.Activities.MonitorYourProgress
                 case 1:
                     _gt2WaitForDigit2 = false;
                     _gt2WaitForDigit3 = false;
-                    _gt2StartTime = DateTime.Now.TimeOfDay.Milliseconds;
+                    _gt2StartTime = Environment.TickCount;
                     if (_gt2CurrentTotal >= _gt2NewTotal)
                     {
                         // If there is nothing to count up, the spinning is skipped and the step
@@ -537,7 +537,7 @@ namespace Imagine.Activities.MonitorYourProgress
                     }
                     break;
                 case 2:
-                    if (DateTime.Now.TimeOfDay.Milliseconds - _gt2StartTime > 45000)
+                    if (Environment.TickCount - _gt2StartTime > 45000)
                     {
                         break; 
                     }
