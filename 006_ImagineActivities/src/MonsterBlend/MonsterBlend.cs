@@ -285,6 +285,7 @@ namespace Imagine.Activities.MonsterBlend
 						StateManager.WaitFor(AudioManager.Play(_monsterIsHungry));
 					}
                         
+					_monster.Pressed -= MonsterPressed;
 					_monster.Pressed += MonsterPressed;
 					_monster.Enable();
 				}
@@ -882,6 +883,8 @@ namespace Imagine.Activities.MonsterBlend
 
 		private void ClickMonsterStopped(object sender, EventArgs args)
 		{
+			_clickMonster.Started -= ClickMonsterStarted;
+			_clickMonster.Stopped -= ClickMonsterStopped;
 			StopFlashingMonster();
 		}
 
