@@ -166,6 +166,8 @@ namespace Imagine.Activities.MyKindOfArt
             TextAudio.CuePointReached += (s, e) =>
             {
                 UnhighlightAllWords(boxNum);
+                if (boxNum >= TextContent.Count)
+                    return;
 
                 if (_textWordInstances.ContainsKey(e.Text))
                     _textWordInstances[e.Text]++;
