@@ -668,8 +668,8 @@ namespace Imagine.Activities.MyWordBook
 
         private void DisplayTabs()
         {
-            int numFirstRowTabs = _tabCategories.Count(myWordBookCategory => myWordBookCategory.Row == 1);
-            int numSecondRowTabs = _tabCategories.Count(myWordBookCategory => myWordBookCategory.Row == 2);
+            int numFirstRowTabs = _tabCategories.Count(myWordBookCategory => myWordBookCategory.Row == _selectedCategory.Row);
+            int numSecondRowTabs = _tabCategories.Count(myWordBookCategory => myWordBookCategory.Row != _selectedCategory.Row);
             int firstTabIndex = 0;
             int secondTabIndex = 0;
 
@@ -927,7 +927,7 @@ namespace Imagine.Activities.MyWordBook
 
             // A playing animation is not interrupted. AnimationItemClicked checks _activityOver in
             // its last interaction and enters the end state itself.
-            if (StateManager.State != AnimationItemClickedStateIndex)
+            if (StateManager.State != AnimationItemClickedStateIndex || StateManager.Interaction > 5)
             {
                 StateManager.GoToState(ActivityOverStateIndex);
             }
