@@ -207,6 +207,7 @@ namespace Imagine.Activities.MyWordBookReview
             // Detach the drop handler first, so that a bubble picked mid-fall raises
             // ShrinkCompleted and not DropCompleted when this move ends.
             Bubble.MoveCompleted -= Object_CoconutVolcano_MoveToCompleted;
+            Bubble.MoveCompleted -= Shrink_MoveToCompleted;
             Bubble.MoveCompleted += Shrink_MoveToCompleted;
             // The size and position animations run over the same milliseconds, so the bubble
             // reaches 25x25 as it arrives at the point.
@@ -216,6 +217,7 @@ namespace Imagine.Activities.MyWordBookReview
 
         protected void Shrink_MoveToCompleted(object sender, EventArgs eventArgs)
         {
+            Bubble.MoveCompleted -= Shrink_MoveToCompleted;
             _shrinkCompleted.RaiseEvent(this, new EventArgs());
             // Subscribers are told before the graphics are disabled.
             Disable();
