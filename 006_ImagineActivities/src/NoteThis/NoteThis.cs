@@ -1733,12 +1733,10 @@ namespace Imagine.Activities.NoteThis {
 	    }
 
 	    /// <summary>
-	    /// The flash timer is disposed as well as stopped, yet StartFlashingWord restarts the same
-	    /// timer afterwards.
+	    /// The flash timer is stopped, and StartFlashingWord restarts the same timer afterwards.
 	    /// </summary>
 	    protected void StopFlashingWord() {
 	        _flashTimer.Stop();
-	        _flashTimer.Dispose();
             _blankSentence.Unhighlight();
 	    }
 
@@ -1956,8 +1954,8 @@ namespace Imagine.Activities.NoteThis {
                     }
                     break;
             }
-            // The stopped handler forwards to the base started handler.
-            base.AudioManager_AudioStarted(sender, e);
+            // The stopped handler forwards to the base stopped handler.
+            base.AudioManager_AudioStopped(sender, e);
         }
 
         public virtual void AudioManagerCuePointReached(object sender, CuePointReachedEventArgs e) {
@@ -2162,6 +2160,9 @@ namespace Imagine.Activities.NoteThis {
         public override void Dispose() {
             if (_stickerArrangementTimer != null) {
                 _stickerArrangementTimer.Dispose();
+            }
+            if (_flashTimer != null) {
+                _flashTimer.Dispose();
             }
             base.Dispose();
         }

@@ -989,9 +989,7 @@ namespace Imagine.Activities.FiccionYNoFiccionPrueba
 
         public override void AudioManager_AudioStopped(object sender, AudioEventArgs e)
         {
-            // This calls the Started handler of the base class from the Stopped override, so the
-            // base class never sees the Stopped event.
-            base.AudioManager_AudioStarted(sender, e);
+            base.AudioManager_AudioStopped(sender, e);
             switch (e.Audio.AudioName)
             {
                 // Guarantees the label highlight is cleared even if the "labels_end" cue did not
