@@ -188,15 +188,15 @@ namespace Imagine.Activities
         { 
             get 
             {
-                return AudioMedia != null ? AudioMedia.Location : Media.Location;    
+                return AudioMedia != null ? AudioMedia.Location.AddY(-10) : Media.Location;    
             }
             set
             {
                 if (AudioMedia != null)
                 {
                     // The audio button sits 10 px lower, and the answer is shifted right by the
-                    // audio button's natural width. Location reads back the audio button's
-                    // position.
+                    // audio button's natural width. Location reads back the position that was
+                    // set.
                     AudioMedia.Location = value.AddY(10);
                     Media.Location = value.AddX(AudioMedia.NaturalWidth); 
                 }
@@ -217,6 +217,8 @@ namespace Imagine.Activities
                     Unhighlight();
     
                 Media.Visible = value;
+                if (AudioMedia != null)
+                    AudioMedia.Visible = value;
                 activity.AudioManager.InterruptSingleChannelSfx();
             }
         }
