@@ -572,7 +572,7 @@ namespace Imagine.Activities.Passage
                         HandleSuperscript(ref parsingVariables);
                     }
 
-                    if (parsingVariables.Remainder.Length > 2 && stringSubstring.Substring(0, 3).StartsWith("<p>"))
+                    else if (parsingVariables.Remainder.Length > 2 && stringSubstring.Substring(0, 3).StartsWith("<p>"))
                     {
                         parsingVariables.IsIndented = false;
                         // Whitespace is trimmed from the remainder before the tag is removed, so
@@ -611,7 +611,7 @@ namespace Imagine.Activities.Passage
                     }
                     else if (parsingVariables.Remainder.Length > 3 && stringSubstring.Substring(0, 4).StartsWith("<li>"))
                     {
-                        parsingVariables.Remainder.Remove(0, 5);
+                        parsingVariables.Remainder.Remove(0, 4);
                         parsingVariables.Remainder = new StringBuilder(parsingVariables.Remainder.ToString().Trim());
                         parsingVariables.IsIndented = true;
                         AddTextBox(parsingVariables.CurrentTextBox, parsingVariables.CurrentString);
