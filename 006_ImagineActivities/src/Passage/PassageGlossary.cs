@@ -162,6 +162,7 @@ namespace Imagine.Activities.Passage
 			_definitionText.ZIndex = GLOSSARY_CLOSE_ZINDEX;
 
 			// The part of speech is optional. When it is missing no text is made for it.
+			_partOfSpeechText = null;
 			if(GlossaryWord.PartOfSpeech != null)
 			{
 				_partOfSpeechText= _activity.InitializeText(string.Format("({0})", GlossaryWord.PartOfSpeech), PARTOFSPEECH_SIZE);

@@ -164,6 +164,7 @@ namespace Imagine.Activities.Passage
 			};
 			_definitionText.Enable();
 
+			_partOfSpeechText = null;
 			if(GlossaryWord.PartOfSpeech != null)
 			{
 				_partOfSpeechText= _activity.InitializeText(
