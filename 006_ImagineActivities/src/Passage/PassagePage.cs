@@ -363,7 +363,7 @@ namespace Imagine.Activities.Passage
                         // GetTextRects below gets the per-box occurrence number and offset. Both
                         // must refer to the same match, so count resets for every text box while
                         // currentInstance runs across all boxes.
-                        while((k = fullText.WholeWordIndexOf(word, k)) != -1)
+                        while((k = fullText.WholeWordIndexOf(word.ToLower(), k)) != -1)
                         {
                             count++; //the count-th instance of the target in the textbox
                             if(++currentInstance == instance)
