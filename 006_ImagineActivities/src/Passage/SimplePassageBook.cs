@@ -250,7 +250,7 @@ namespace Imagine.Activities.Passage
             }
 
             //based on condition update the state of the buttons
-            if (currentPage == Pages.Count - 1)
+            if (currentPage >= Pages.Count - 1)
             {
                 DisablePageCurls();
                 _graphics.RightCornerCurl.Visible = false;
