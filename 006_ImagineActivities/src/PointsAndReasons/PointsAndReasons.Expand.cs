@@ -446,16 +446,24 @@ namespace Imagine.Activities.PointsAndReasons
 						foreach (var t in _theChoiceBoxes)
                         {
                             
+                            t.TheBox.PressMoved -= TextOnPressMoved;
+							t.TheBox.PressEnded -= TextOnPressEnded;
+							t.TheBox.PressBegan -= TextOnPressBegan;
                             t.TheBox.PressMoved += TextOnPressMoved;
 							t.TheBox.PressEnded += TextOnPressEnded;
 							t.TheBox.PressBegan += TextOnPressBegan;
 						}
+						_tableTopText.PressBegan -= PointTextOnPressBegan;
 						_tableTopText.PressBegan += PointTextOnPressBegan;
 						_tableTopText.Enable();
 					}
 					else
 					{
 						//Assign the methods to the text boxes that were setup
+						_catPicGraphic.PressEnded -= TextOnPressEnded;
+						_catPicGraphic.PressMoved -= TextOnPressMoved;
+						_dogPicGraphic.PressEnded -= TextOnPressEnded;
+						_dogPicGraphic.PressMoved -= TextOnPressMoved;
 						_catPicGraphic.PressEnded += TextOnPressEnded;
 						_catPicGraphic.PressMoved += TextOnPressMoved;
 						_dogPicGraphic.PressEnded += TextOnPressEnded;
@@ -510,7 +518,7 @@ namespace Imagine.Activities.PointsAndReasons
 							answerOrder.Add(_theChoiceBoxes[(int)_lastPressedText.Vars["Index"]]);
 							// A correct drop counts toward the score only when fewer than two
 							// wrong drops were made on this point. Incorrect_State5 stops counting
-							// misses at 2.
+							// misses at 3.
 							if (_numTimesIncorrect < 2)
 							{
 								_quest1Poss++;
@@ -672,9 +680,9 @@ namespace Imagine.Activities.PointsAndReasons
 						_doesntAnswerWhyAudio = InitializeAudio("Instruct14", audioType: AudioType.Likeness_Classification);
 						_waitAMinuteAudio = InitializeAudio("Instruct12", audioType: AudioType.Likeness_Classification);
 						_doesThatHelpMeUnderstandAudio = InitializeAudio("Instruct13", audioType: AudioType.Likeness_Classification);
-						// The miss count is capped at 2. This keeps later misses from adding to
+						// The miss count is capped at 3. This keeps later misses from adding to
 						// _quest1Poss more than twice per point.
-						if (_numTimesIncorrect < 2)
+						if (_numTimesIncorrect < 3)
 						{
 							_numTimesIncorrect++;
 						}
