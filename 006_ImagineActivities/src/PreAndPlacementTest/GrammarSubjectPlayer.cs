@@ -61,6 +61,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             // A highlight rectangle is built around the passage text, 5 pixels out.
             var bg = Factory.RectangleFactory.Create(new[] {_passageText}.BoundingRect(5));
             bg.SetColor(new Color(255, 255, 128, 204));
+            QuestionDisposables.Add(bg);
 
             // Pushes the options and the white box down by the passage height plus the same
             // 15-pixel gap, so the passage does not overlap them.
