@@ -85,7 +85,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
                 // A line that pushes the height to the limit is removed again; its leading
                 // separator stays, and the next measure ends the loop.
-                if (_page.Height >= _height)
+                if (_page.Height >= _height && index > 0)
                     pageStringBuilder.Remove(pageStringBuilder.ToString().LastIndexOf(strings[index], StringComparison.Ordinal), strings[index].Length);
 
                 index++;
