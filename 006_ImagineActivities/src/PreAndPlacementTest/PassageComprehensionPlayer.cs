@@ -679,7 +679,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
 			for (int i = 0; i < scrollpaneItems.Count; i++)
 			{
-				if (i > 0 && scrollpaneItems[i - 1] is IGraphic)
+				if (i > 0 && scrollpaneItems[i - 1] is IGraphic && scrollpaneItems[i] is IText)
 				{
 					var textItem = (IText)scrollpaneItems[i];
 					textItem.FontSize -= 4;
@@ -692,9 +692,10 @@ namespace Imagine.Activities.PreAndPlacementTest
 			}
 
 			// The scroll step is 1.25 times the largest font size among the pane's text items. For
-			// example, a largest size of 20 gives 25. A pane with no text items makes Max throw on
-			// an empty sequence.
-			ScrollPanes[theIndex].ScrollIncrement = (int) (scrollpaneItems.Select(list => list).OfType<IText>().Select(font => font.FontSize).Max()*1.25);
+			// example, a largest size of 20 gives 25. A pane with no text items keeps its default
+			// scroll step.
+			if (scrollpaneItems.OfType<IText>().Any())
+				ScrollPanes[theIndex].ScrollIncrement = (int) (scrollpaneItems.Select(list => list).OfType<IText>().Select(font => font.FontSize).Max()*1.25);
 		}
 		
 		#endregion
