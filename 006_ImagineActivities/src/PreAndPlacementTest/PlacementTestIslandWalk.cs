@@ -201,6 +201,8 @@ namespace Imagine.Activities.PreAndPlacementTest
 			}
 			else
 			{
+				this._walkTimer.Dispose();
+				this._walkTimer = null;
 				this._toGraphic.FadeIn(1000);
 			}
 		}
@@ -247,12 +249,11 @@ namespace Imagine.Activities.PreAndPlacementTest
 			var absDx = Math.Abs(dX);
 			// Gives +1 or -1 so that the cos and sin terms below point leftward when dX is
 			// negative, because Atan only returns angles in -90..90 degrees.
-			var signDx = absDx / dX;
+			var signDx = dX == 0 ? 1 : absDx / dX;
 
-			// When dX is zero (markers stacked vertically) this divides by zero, and the behaviour
-			// depends on whether Point coordinates are integers or doubles.
-			var tanTheta = dY / dX;
-			var theta = Math.Atan(tanTheta);
+			// When dX is zero (markers stacked vertically) the angle is straight up or down.
+			var tanTheta = dX == 0 ? 0 : dY / dX;
+			var theta = dX == 0 ? Math.Sign(dY) * Math.PI / 2 : Math.Atan(tanTheta);
 
 			// Calculate the hypotenuse
 			var hyp = Math.Sqrt(Math.Pow(dX, 2) + Math.Pow(dY, 2));
