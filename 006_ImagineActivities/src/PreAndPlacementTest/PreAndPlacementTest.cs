@@ -390,6 +390,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 			// passage text or its first audio name differs from the previous question.
 			var isFirstPassage = prevQuestion == null
 			                     || prevQuestion.TestPassage == null
+			                     || currQuestion.TestPassage == null
 			                     || currQuestion.Layout != prevQuestion.Layout
 			                     || currQuestion.TestPassage.Text != prevQuestion.TestPassage.Text
 			                     || currQuestion.TestPassage.MediaItems.GetAudioNames().FirstOrDefault() != prevQuestion.TestPassage.MediaItems.GetAudioNames().FirstOrDefault();
@@ -557,12 +558,13 @@ namespace Imagine.Activities.PreAndPlacementTest
 					//This is a hack to make sure fill in questions are after Let's try questions
 					if (!_testResults.AnsweredQuestionIds.Any())
 					{
-						// Lexile questions are handled in blocks of four starting at i*4. Each
+						// Lexile questions are handled in blocks of up to four starting at i*4. Each
 						// block is shuffled only within itself, by swapping position j with a
 						// random index from 0 to j inside the block.
 						for (var i = 0; i*4 < _testQuestions.Count; i++)
 						{
-							for (var j = 3; j > 0; j--)
+							var blockSize = Math.Min(4, _testQuestions.Count - i*4);
+							for (var j = blockSize - 1; j > 0; j--)
 							{
 								var k = Random(j + 1) + i*4;
 								var temp = _testQuestions[j + i*4];
@@ -572,7 +574,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 							// Within a block, a question without a passage is swapped ahead of one
 							// with a passage. Setting j to 0 makes the loop increment back to 1
 							// and rescan the block until no such pair remains.
-							for (var j = 1; j < 4; j++)
+							for (var j = 1; j < blockSize; j++)
 							{
 								var index = j + i*4;
 								if (_testQuestions[index - 1].TestPassage != null
