@@ -243,9 +243,9 @@ namespace Imagine.Activities.PreAndPlacementTest
                 {
                     if (currDataset["Form"].ToString() == form)
                     {
-                        var unitNum = currDataset["UnitNumber"].ToString();
+                        var unitNum = currDataset["UnitNumber"] == null ? "-1" : currDataset["UnitNumber"].ToString();
                         // Unit numbers are compared as strings, so theUnit must match the stored
-                        // value's ToString exactly.
+                        // value's ToString exactly; a missing one reads -1, as in GetUnitNumber.
                         if (unitNum == theUnit)
                         {
                             var numberOfQuestions = _dynamicDataProvider.ToArrayOfDictionaries(currDataset["TestQuestions"]).Count();
