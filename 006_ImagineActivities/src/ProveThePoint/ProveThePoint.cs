@@ -789,13 +789,13 @@ namespace Imagine.Activities.ProveThePoint
                 case 2:
                     if (_dataIndex == _data.Count - 1)
                     {
-                        // Scores are out of 2 for each skill, while correct counts rise once per
-                        // passage over all data entries; the skill names are taken from the last
-                        // passage's data.
+                        // Scores are out of the passage count for each skill, as correct counts rise
+                        // at most once per passage over all data entries; the skill names are taken
+                        // from the last passage's data.
                         var percentages = new Dictionary<string, ActivityPercentageData>
                         {
-                            { _data[_dataIndex].FirstSkillName, new ActivityPercentageData { NumCorrect = (short)_identifyPointPercentageScoring, NumPossible = 2, Responses = _identifyPointResponses } },
-                            { _data[_dataIndex].SecondSkillName, new ActivityPercentageData { NumCorrect = (short)_identifyReasonPercentageScoring, NumPossible = 2, Responses = _identifyReasonResponses } }
+                            { _data[_dataIndex].FirstSkillName, new ActivityPercentageData { NumCorrect = (short)_identifyPointPercentageScoring, NumPossible = (short)_data.Count, Responses = _identifyPointResponses } },
+                            { _data[_dataIndex].SecondSkillName, new ActivityPercentageData { NumCorrect = (short)_identifyReasonPercentageScoring, NumPossible = (short)_data.Count, Responses = _identifyReasonResponses } }
                         };
                         SetPercentageScoresData(percentages);
                         NavBar.EnableButton(NavBarButton.LetsGoBig, false);
