@@ -738,8 +738,11 @@ namespace Imagine.Activities.PutItTogether
                     StateManager.WaitFor(AudioManager.PlayInstruction(_instruct20));
                     break;
                 case 3:
+                    if (_exampleSentence.IsPlaying) _exampleSentence.Stop();
+
                     _wordPuzzlePieces.ForEach(piece => StateManager.WaitFor(piece.SlideTo(new Point(-MaxPieceX, 0), SlideDuration)));
                     _dinoPuzzlePieces.ForEach(piece => StateManager.WaitFor(piece.FadeOut(FadeDuration)));
+                    StateManager.WaitFor(_exampleSentence.SlideTo(new Point(-MaxPieceX, MaxPieceX / 2), SlideDuration));
                     AudioManager.PlaySfx(_slideSfx, 0.5f);
                     break;
                 case 4:
