@@ -668,11 +668,11 @@ namespace Imagine.Activities.ReadAlongComprehension
 				}
 				
 				// The space goes in just before the last numberOfSpacesToBeRemoved+1 characters.
-				// If that index is zero or negative, position 4 is used instead, so a short
-				// underline still gets split.
+				// If that index is zero or negative, position 4 (or the last character of a
+				// shorter underline) is used instead, so a short underline still gets split.
 				int index = _currentQuestionUnderline.Length - (numberOfSpacesToBeRemoved + 1);
 				
-				index = 0 >= index ? 4 : index;
+				index = 0 >= index ? Math.Max(0, Math.Min(4, _currentQuestionUnderline.Length - 1)) : index;
 				
 				// Each pass adds one space and re-measures. The loop only ends once the last
 				// underscore fits, and each pass makes the underline longer.
