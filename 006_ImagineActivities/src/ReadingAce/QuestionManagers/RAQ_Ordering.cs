@@ -125,12 +125,12 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
 			// Full credit is the number of sentence pairs, n(n-1)/2; for 4 sentences that is 6. An
 			// empty or one-sentence list gives 0.
 			int denominator = (_answerCount * (_answerCount - 1)) / 2;
-			// Counts pairs whose reported order values are inverted relative to each other;
+			// Counts pairs whose reported order values are in the correct order relative to each other;
 			// ResponseAnswers is re-read on every access, so each comparison pulls a fresh order
 			// from the drag component.
 			for( int i = 0; i < ResponseAnswers.Count; i++ )
 				for( int j = i + 1; j < ResponseAnswers.Count; j++ )
-					if( ResponseAnswers[i] > ResponseAnswers[j] )
+					if( ResponseAnswers[i] < ResponseAnswers[j] )
 						numerator++;
 			return new[] { (short)numerator, (short)denominator };
 		}//GetScoring
