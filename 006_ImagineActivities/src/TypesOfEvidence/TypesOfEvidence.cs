@@ -84,7 +84,7 @@ namespace Imagine.Activities.TypesOfEvidence
 
             ~TOE_Question_Media()
             {
-                Dispose();
+                // Managed sprites are not touched from the finalizer thread; Dispose releases them.
             }
 
             /// <summary>
@@ -189,7 +189,7 @@ namespace Imagine.Activities.TypesOfEvidence
 
             ~PaperLabel()
             {
-                Dispose();
+                // Managed sprites are not touched from the finalizer thread; Dispose releases them.
             }
 
             public Point Location

@@ -76,11 +76,11 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
         }
 
 		/// <summary>
-		/// The finalizer calls the same Dispose, which also runs the hint cleanup.
+		/// The finalizer leaves managed sprites alone; only an explicit Dispose releases them and
+		/// runs the hint cleanup.
 		/// </summary>
 		~ReadingAceQuestion()
 		{
-			Dispose();
 		}
 
 
@@ -240,6 +240,7 @@ namespace Imagine.Activities.ReadingAce.QuestionManagers
             }
 
             ContainerSprite.Dispose();
+            GC.SuppressFinalize(this);
 		}
 
         private void OnHintButton(object sender, PressEventArgs e)
