@@ -36,6 +36,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
             // The background is drawn half a unit left of the state graphics.
             Background.Location = new Point(value.X - 0.5, value.Y);
             Normal.Location = value;
+            Normal.Visible = true;
             Correct.Location = value;
             Correct.Visible = false;
             Incorrect.Location = value;
