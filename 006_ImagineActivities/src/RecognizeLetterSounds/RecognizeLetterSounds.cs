@@ -1535,14 +1535,20 @@ namespace Imagine.Activities.RecognizeLetterSounds
         {
             foreach ( IGraphic littleButton in _littleButtons )
             {
+                if ( littleButton==null )
+                    continue;
+
                 littleButton.Pressed -= IconClicked_Pressed;
                 littleButton.PressBegan -= Icon_PressBegan;
                 littleButton.PressEnded -= Icon_PressEnded;
                 littleButton.Dispose();
             }
 
-            _eyeBlinkAnimation.Completed -= EyeAnimation_CompletedHandler;
-            _eyeBlinkAnimation.Dispose();
+            if ( _eyeBlinkAnimation!=null )
+            {
+                _eyeBlinkAnimation.Completed -= EyeAnimation_CompletedHandler;
+                _eyeBlinkAnimation.Dispose();
+            }
 
             if ( _playVideo!=null)
                 _playVideo.Dispose();
