@@ -357,14 +357,8 @@ namespace Imagine.Activities.SayWhat
                     break;
 
                 case 3:
-                    _checkMark.Pressed += delegate
-                    {
-                        _checkMark.StopFlashing();
-                        // The answer is judged by which button is currently highlighted; the
-                        // Pressed handler unhighlights all visible buttons before highlighting the
-                        // chosen one, so at most one is highlighted here.
-                        StateManager.GoToState(_phraseButtons[0].IsHighlighted ? 5 : 4);
-                    };
+                    _checkMark.Pressed -= CheckMark_Pressed;
+                    _checkMark.Pressed += CheckMark_Pressed;
                     foreach (var b in _phraseButtons)
                     {
                         b.Enable();
@@ -623,6 +617,15 @@ namespace Imagine.Activities.SayWhat
                     StateManager.RepeatInteraction();
                     break;
             }
+        }
+
+        private void CheckMark_Pressed(object sender, PressEventArgs args)
+        {
+            _checkMark.StopFlashing();
+            // The answer is judged by which button is currently highlighted; the
+            // Pressed handler unhighlights all visible buttons before highlighting the
+            // chosen one, so at most one is highlighted here.
+            StateManager.GoToState(_phraseButtons[0].IsHighlighted ? 5 : 4);
         }
 
         private void LetsGoAudio_Started(object sender, AudioEventArgs e)
