@@ -575,11 +575,14 @@ namespace Imagine.Activities.ShowWhatYouKnow
 				_textWords[i].Vars["index"] = i;
 				int x1 = i;
 				// x1 is a per-pass copy of i, so each handler keeps its own choice; a lambda that
-				// used i directly would see 3 once the loop ends. New handlers are added to the
-				// same speaker buttons for every question and none are removed.
-				_speakers[i].PressBegan += delegate (object sender, PressEventArgs e) {
-					PlayIndex (GetIndex (x1), false);
-				};
+				// used i directly would see 3 once the loop ends. Handlers are added to the
+				// speaker buttons on the first question only, and they read the current question
+				// and shuffle when pressed.
+				if (_currentQuestion == 0) {
+					_speakers[i].PressBegan += delegate (object sender, PressEventArgs e) {
+						PlayIndex (GetIndex (x1), false);
+					};
+				}
 				// The right answer is found by list position rather than by comparing text: only
 				// the first text, which holds the target word, leads to CorrectState, and the
 				// other two lead to WrongState.

@@ -1,3 +1,4 @@
+using System.Linq;
 using Imagine.Activities.Tests.Start;
 using Xunit;
 
@@ -53,6 +54,20 @@ namespace Imagine.Activities.Tests.Activities
         public void Starts(string activity)
         {
             ProgramRun.AssertStarts(activity);
+        }
+
+        [Fact]
+        public void ShowWhatYouKnowSpeakerPlaysItsWordOnceInTheSecondQuestion()
+        {
+            // The first question is answered by trying the words left to right (a wrong pick
+            // disables the other wrong one); a speaker pressed in the second plays one clip.
+            var log = ProgramRun.Start("activity=ShowWhatYouKnow&dataset=1",
+                "await Going to interaction 1.13\nclick 131 101\nawait Finished playing audio: 'Word\n" +
+                "click 398 101\nawait Finished playing audio: 'Word\nclick 669 101\n" +
+                "await Going to interaction 1.13\nclick 132 185\nwait 60\nquit\n");
+            var press = log.IndexOf("PressBegan: ButtonSprite_speaker");
+            Assert.True(press >= 0, log);
+            Assert.Single(log.Substring(press).Split('\n').Where(line => line.Contains("Playing audio Word")));
         }
     }
 }
