@@ -489,9 +489,10 @@ namespace Imagine.Activities.SillyAnimals
 			        _pickedOption = option;
 			        _pickedBlank = _emptyOptionBoxes[i];
 
-			        // The loop does not break, so a picture overlapping both blanks changes state
-			        // once for each visible blank it touches.
+			        // The loop stops at the first visible blank touched, so a picture overlapping
+			        // both blanks changes state only once.
 			        StateManager.GoToState(option.Correct ? CorrectStateNum : IncorrectStateNum);
+			        break;
                 }
             }
         }
