@@ -48,7 +48,7 @@ namespace Imagine.Activities.SolveIt.Utilities
 
         public ISprite CurrentPopup { get { return this._currentPopup; } }
 
-        public ISprite CurrentPopupExitButton { get { return this._currentPopup.Children[0]; } }
+        public ISprite CurrentPopupExitButton { get { return this._currentPopup.Children[1]; } }
 
         public bool AreaOneEnabled { get { return this._canDropAreaOne; } }
 
@@ -299,7 +299,7 @@ namespace Imagine.Activities.SolveIt.Utilities
             this._areaTwoBackground.Dispose();
             this._textAreaBackground.Dispose();
             this._selectableText.Dispose();
-            this._areaAnimation.Dispose();
+            this._areaAnimation.SafeDispose();
             this._arrowIcon.Dispose();
             this._listenButton.Dispose();
         }
