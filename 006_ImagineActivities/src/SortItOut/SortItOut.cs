@@ -1263,8 +1263,9 @@ namespace Imagine.Activities.SortItOut
         {
             // These handlers are added with +=. IntroToCompare and IntroToContrast both call this
             // method on the same sprites, so after both have run, one press fires the handlers
-            // from both calls, and each asks for its own target state. The storyboard is disabled
-            // between the two phases for this reason.
+            // from both calls. Each Pressed handler acts only in the state that added it.
+            var ownerState = StateManager.State;
+
             sprite1.PressBegan += (sender, args) =>
             {
                 sprite1.Highlight();
@@ -1294,6 +1295,9 @@ namespace Imagine.Activities.SortItOut
             // the first picture of each alike pair.
             sprite1.Pressed += (s, e) =>
             {
+                if (!StateManager.State.Equals(ownerState))
+                    return;
+
                 _clicked1 = sprite1;
                 _clicked2 = sprite2;
 
@@ -1302,6 +1306,9 @@ namespace Imagine.Activities.SortItOut
 
             sprite2.Pressed += (s, e) =>
             {
+                if (!StateManager.State.Equals(ownerState))
+                    return;
+
                 _clicked1 = sprite1;
                 _clicked2 = sprite2;
 
