@@ -828,6 +828,11 @@ namespace Imagine.Activities.SoundChase
                     // interaction 7.
                     if (_concurrentIncorrectTries >= MAX_CONCURRENT_INCORRECT_TRIES)
                     {
+                        foreach (SoundChaseQuestionData data in _questions)
+                        {
+                            _totalIncorrectTries += data.AnsweredIncorrectly ? 1 : 0;
+                        }
+                        AudioManager.InterruptSfxChannel();
                         StateManager.GoToState(8, 7);
                     }
                     if (!_fromTimeout)
