@@ -249,8 +249,9 @@ namespace Imagine.Activities.SpecialEffects
                     // Pairs each phrase as it appears in the passage (the key) with the corrected
                     // text shown on the draggable (the value). Both arrays have to be the same
                     // length and in the same order. The lookups use Single, so duplicate keys or
-                    // values throw an exception. The list is only ever added to, so entering this
-                    // state again would add duplicates.
+                    // values throw an exception. The list is cleared first, so entering this
+                    // state again does not add duplicates.
+                    _selectablesPairs_3.Clear();
                     for (int i = 0; i < SELECTABLES_3.Count(); i++)
                         _selectablesPairs_3.Add(new KeyValuePair<string, string>(SELECTABLES_3[i], SELECTABLES_CORRECTED_3[i]));
                     break;
