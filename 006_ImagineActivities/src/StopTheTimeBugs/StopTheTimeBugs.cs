@@ -488,7 +488,8 @@ namespace Imagine.Activities.StopTheTimeBugs
         {
             _correctFdbk1 = InitializeAudio("q" + questionNumber + "correctFdbk1", AudioType.Sfx);
             // The second feedback clip is optional and is loaded only when the L2 media has one.
-            // It stays set from the last question that had one, because it is never cleared.
+            // It is cleared first, so a question without one plays no second clip.
+            _correctFdbk2 = null;
             if (MediaSet.Audios.ContainsKey(new AudioLookup("q" + questionNumber + "correctFdbk2", Student.L2)))
                 _correctFdbk2 = InitializeAudio("q" + questionNumber + "correctFdbk2", AudioType.Sfx);
         }
