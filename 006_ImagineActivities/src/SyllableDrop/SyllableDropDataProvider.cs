@@ -43,6 +43,8 @@ namespace Imagine.Activities.SyllableDrop
             {
                 var qData = new SyllableDropData.QuestionData();
                 var questionItems = _dynamicDataProvider.ToArrayOfDictionaries(questionInfo["QuestionItems"]);
+                if (questionItems == null)
+                    continue;
                 // Items can arrive in any order; the last Source or TargetSyllableNumber item
                 // wins, and every parsable wrong count is appended.
                 foreach (var y in questionItems)
