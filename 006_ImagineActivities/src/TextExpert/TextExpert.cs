@@ -823,17 +823,21 @@ namespace Imagine.Activities.TextExpert
 				case 1:
 					_book.TurnTo(ContentType.Glossary);
 					SetupBackArrow();
-					_book.Glossary.GlossaryDefinitionPressBegan += ( s, e ) =>
+					if(!_glossaryEventsSetUp)
 					{
-						IText glossaryWord = s as IText;
-						glossaryWord.Highlight();
-						_book.Glossary.PlayGlossaryAndDefinition(glossaryWord);
-					};
-					_book.Glossary.GlossaryDefinitionPressEnded += (sender, args) =>
-					{
-						IText glossaryWord = sender as IText;
-						glossaryWord.Unhighlight();
-					};
+						_book.Glossary.GlossaryDefinitionPressBegan += ( s, e ) =>
+						{
+							IText glossaryWord = s as IText;
+							glossaryWord.Highlight();
+							_book.Glossary.PlayGlossaryAndDefinition(glossaryWord);
+						};
+						_book.Glossary.GlossaryDefinitionPressEnded += (sender, args) =>
+						{
+							IText glossaryWord = sender as IText;
+							glossaryWord.Unhighlight();
+						};
+						_glossaryEventsSetUp = true;
+					}
 					_book.Glossary.Enable();
 					StateManager.WaitFor( AudioManager.PlayInstruction( _instruct11, false ) );
 					AudioManager.SetLastInstruction( _clickHere );
@@ -849,8 +853,8 @@ namespace Imagine.Activities.TextExpert
 		}
 
 		/// <summary>
-		/// Each call adds another set of handlers to the back arrow, so calling it more than once
-		/// makes each press fire multiple times.
+		/// Handlers are added to the back arrow only on the first call; later calls only reset
+		/// its position, visibility and enabled state.
 		/// </summary>
 		private void SetupBackArrow()
 		{
@@ -858,20 +862,24 @@ namespace Imagine.Activities.TextExpert
 			_backArrow.HighlightSprite = _backArrowHi;
 			_backArrowHi.RegPoint = new Point(10,10);
 			_backArrow.Location = new Point(50, 35);
-			_backArrow.PressBegan += ( s, e ) =>
+			if(!_backArrowEventsSetUp)
 			{
-				_backArrow.Unhighlight();
-			};
-			_backArrow.PressEnded += ( s, e ) =>
-			{
-				_backArrow.Highlight();
-			};
-			_backArrow.Pressed += ( s, e ) =>
-			{
-				// Goes back to State6 at step 1, skipping step 0, which disposes the table of
-				// contents and reloads the audio.
-				StateManager.GoToState( (int)Sequence.State6, 1 );
-			};
+				_backArrow.PressBegan += ( s, e ) =>
+				{
+					_backArrow.Unhighlight();
+				};
+				_backArrow.PressEnded += ( s, e ) =>
+				{
+					_backArrow.Highlight();
+				};
+				_backArrow.Pressed += ( s, e ) =>
+				{
+					// Goes back to State6 at step 1, skipping step 0, which disposes the table of
+					// contents and reloads the audio.
+					StateManager.GoToState( (int)Sequence.State6, 1 );
+				};
+				_backArrowEventsSetUp = true;
+			}
 			_backArrow.Enable();
 		}
 
@@ -1700,7 +1708,7 @@ namespace Imagine.Activities.TextExpert
 		private IAudio _tocQuestion, _headingQuestion, _sidebarAudio, _glossaryDefinition;
         private Dictionary<string, IAudio> _glossaryWordTuples;
 	    private AudioSequence _fullQuestion, _timedOutAudio, _listenButtonAudio, _instruct11;
-	    private bool _initialInstructionHeard, _glossaryHeard, _pageEventsSetUp;
+	    private bool _initialInstructionHeard, _glossaryHeard, _pageEventsSetUp, _glossaryEventsSetUp, _backArrowEventsSetUp;
 	    private int _incorrectCount;
 	    private IAudio _heading;
 	    private TextBookTab _clickedTab;
