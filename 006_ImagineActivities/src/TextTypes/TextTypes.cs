@@ -780,14 +780,14 @@ namespace Imagine.Activities.TextTypes {
                         // pass, bumps _answered; state 11 gives the other feedback. On the first
                         // pass (_answered == 0) the lit shelf leads to 10; on the second pass the
                         // mapping flips so the info shelf leads to 10.
-                        _litShelf.Pressed += (s, e) => { _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(10); };
-                        _infoShelf.Pressed += (s, e) => { _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(11); };
+                        _litShelf.Pressed += (s, e) => { if (_answered != 0) return; _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(10); };
+                        _infoShelf.Pressed += (s, e) => { if (_answered != 0) return; _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(11); };
                     } else {
                         // Second pass: the shelf roles are swapped relative to the first pass, so
                         // the same state numbers now mean the opposite shelf. Changing one branch
                         // without the other breaks the quiz logic.
-                        _infoShelf.Pressed += (s, e) => { _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(10); };
-                        _litShelf.Pressed += (s, e) => { _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(11); };
+                        _infoShelf.Pressed += (s, e) => { if (_answered == 0) return; _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(10); };
+                        _litShelf.Pressed += (s, e) => { if (_answered == 0) return; _infoShelf.StopFlashing(); _litShelf.StopFlashing(); StateManager.GoToState(11); };
                     }
 
                     // Registering the sequence as the last instruction makes it the prompt
@@ -887,15 +887,15 @@ namespace Imagine.Activities.TextTypes {
                         _klak28 = InitializeAudio("klak28", type: AudioType.Instruction);
                     }
 
-                    // Started handlers are added on every entry with +=, so on the second entry
-                    // both the first-pass and second-pass handlers run when _klak28 starts.
+                    // Started handlers are added on every entry with +=, so each handler checks
+                    // _answered and only acts on its own pass when _klak28 starts.
                     if (_answered == 0) {
                         // The highlight and enabling happen when the instruction starts playing,
                         // so the shelf becomes pressable at the start of the spoken hint rather
                         // than after it.
-                        _klak28.Started += (s, e) => { _infoShelf.Unhighlight(); _litShelf.Highlight(); _litShelf.Enable(); };
+                        _klak28.Started += (s, e) => { if (_answered != 0) return; _infoShelf.Unhighlight(); _litShelf.Highlight(); _litShelf.Enable(); };
                     } else {
-                        _klak28.Started += (s, e) => { _litShelf.Unhighlight(); _infoShelf.Highlight(); _infoShelf.Enable(); };
+                        _klak28.Started += (s, e) => { if (_answered == 0) return; _litShelf.Unhighlight(); _infoShelf.Highlight(); _infoShelf.Enable(); };
                     }
                     break;
                 case 1: // Interaction 1
