@@ -301,11 +301,11 @@ namespace Imagine.Activities.TimeSeekers
             var word = pageWords[_storyWordHighlightIndex].StripHtmlFormatting().StripBeginningAndEndingPunctuation();
             var count = 1;
             // Counts earlier occurrences so HighlightText targets the right instance of a repeated
-            // word, e.g. the third "the" gets count 3. Earlier words are compared raw, so a copy
-            // carrying punctuation or markup is not counted.
+            // word, e.g. the third "the" gets count 3. Earlier words are stripped the same way
+            // before comparing, so a copy carrying punctuation or markup is counted.
             for (var i = 0; i < _storyWordHighlightIndex; i++)
             {
-                if (pageWords[i] == word)
+                if (pageWords[i].StripHtmlFormatting().StripBeginningAndEndingPunctuation() == word)
                 {
                     count++;
                 }
