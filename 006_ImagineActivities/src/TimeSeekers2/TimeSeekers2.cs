@@ -2171,6 +2171,11 @@ namespace Imagine.Activities.TimeSeekers2
                 #endregion
 
                 case 20:
+                    if (_numReviewing >= _numToReview)
+                    {
+                        StateManager.GoToInteraction(23);
+                        break;
+                    }
                     _textToReview[_numReviewing].Visible = true;
                     _reviewIcons[_numReviewing].Visible = true;
                     _reviewIconBorders[_numReviewing].Visible = true;
@@ -2187,7 +2192,7 @@ namespace Imagine.Activities.TimeSeekers2
 
                 case 22:
                     // The flow returns to step 20 (MORE_REVIEW_INTERACTION) for each remaining
-                    // item. This always shows at least one review item, even when the count is 0.
+                    // item. When the count is 0, step 20 skips the review items entirely.
                     if (_numReviewing < _numToReview)
                     {
                         StateManager.GoToInteraction(MORE_REVIEW_INTERACTION);
