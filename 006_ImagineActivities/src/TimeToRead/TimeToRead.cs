@@ -472,6 +472,9 @@ namespace Imagine.Activities.TimeToRead
           _book.Glossary.Enable();
           break;
 
+        case 5:
+          break;
+
         case 6:
           StartTimeOut();
           break;

@@ -9,6 +9,16 @@ namespace Imagine.Activities.Tests.Activities
     /// </summary>
     public class EnglishTToZTests
     {
+        [Fact]
+        public void TimeToReadStartsTheGlossaryTimeOut()
+        {
+            // The open glossary goes on past step 8.5 to start its time-out at 8.6 and waits at
+            // 8.7, where the test closes it.
+            var log = ProgramRun.Start("activity=Test_TimeToRead&dataset=1", string.Empty, 240);
+            Assert.Contains("Going to interaction 8.6", log);
+            Assert.Contains("Final result: True", log);
+        }
+
         [Theory]
         [InlineData("TextExpert")]
         [InlineData("TextExplorer")]

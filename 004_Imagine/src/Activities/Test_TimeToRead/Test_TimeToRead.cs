@@ -131,7 +131,7 @@ namespace Imagine.Activities.Test_TimeToRead
                 switch (_currentInteraction){
                     case 0: _automation.VerifyFlow(StateManager.State, _currentInteraction); break;
                     case 4: break;
-                    case 5: ProcessPage(); break;
+                    case 7: ProcessPage(); break;
                 }
             }catch(Exception e){ _automation.LogAutomationError(e, StateManager.State, StateManager.Interaction); }
         }
