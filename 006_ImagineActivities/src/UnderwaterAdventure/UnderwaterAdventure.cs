@@ -346,6 +346,12 @@ namespace Imagine.Activities.UnderwaterAdventure
                     break;
 
                 case 4:
+                    // A replay keeps the last round's letter set, so the start-up prompts are made
+                    // to name the current target letter.
+                    foreach (var clickAudios in new[] { ClickBubbleAudioSequence.Audios, ClickAudioSequence.Audios })
+                        for (int i = 0; i < clickAudios.Count; i++)
+                            if (_letterAudios.ContainsValue(clickAudios[i]))
+                                clickAudios[i] = _letterAudios[_currLetterSet.TargetAudio];
                     if (IsFirstTimeEver)
                     {
                         StateManager.WaitFor(AudioManager.PlayInstruction(ClickBubbleAudioSequence, false));
