@@ -658,6 +658,7 @@ namespace Imagine.Activities.VocabDrop
         /// </summary>
         public void StopProgressMeter(object sender, ActivityTimerEventArgs activityTimerEventArgs)
         {
+            _wordTimer.Stop();
             _wordText.FadeOut(500);
 
             _progressTimer.Pause();
@@ -882,12 +883,12 @@ namespace Imagine.Activities.VocabDrop
                                 words.Distractor1 = item["Text"] as string;
                             }
 
-                            if (words.Distractor2 == null || words.Distractor2 == item["Text"] as string)
+                            else if (words.Distractor2 == null || words.Distractor2 == item["Text"] as string)
                             {
                                 words.Distractor2 = item["Text"] as string;
                             }
 
-                            if (words.Distractor3 == null || words.Distractor3 == item["Text"] as string)
+                            else if (words.Distractor3 == null || words.Distractor3 == item["Text"] as string)
                             {
                                 words.Distractor3 = item["Text"] as string;
                             }
