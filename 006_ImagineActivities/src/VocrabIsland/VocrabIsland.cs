@@ -1762,8 +1762,7 @@ namespace Imagine.Activities.VocrabIsland
                     }
 
                     // bool.ToString writes "True" or "False" with a capital letter. Intro's
-                    // ToLower check accepts this, but the exact "true" comparison in SubmitScores
-                    // does not.
+                    // ToLower check and SubmitScores' case-blind check both accept this.
                     _persistentData[definitionKey] = _glossScoring[definitionKey].ToString();
                     _theWordAudio = InitializeAudio("instruct_17", AudioType.Instruction, AudioRequirement.Required);
                     _meansAudio = InitializeAudio("instruct_18", AudioType.Instruction, AudioRequirement.Required);
@@ -2385,9 +2384,9 @@ namespace Imagine.Activities.VocrabIsland
             foreach (var word in words)
             {
                 // The pressed text is lowercased and compared with each space-separated part of
-                // WordInSentence. The parts are not lowercased, so they must already be lowercase
-                // to match. For a multi-word form, a click on any part counts.
-                if (word == pressedWordText.ToLower())
+                // WordInSentence, which is lowercased too. For a multi-word form, a click on any
+                // part counts.
+                if (word.ToLower() == pressedWordText.ToLower())
                 {
                     correctWord = true;
                     break;
@@ -2835,9 +2834,9 @@ namespace Imagine.Activities.VocrabIsland
             {
                 var definitionKey = _data.QuestionData[i].SkillNames[0].Trim();
                 var countKey = _data.QuestionData[i].SkillNames[1].Trim();
-                // Only the exact lowercase string "true" counts as mastered. Any other value,
-                // including "True", scores false.
-                if (_persistentData[definitionKey] == "true")
+                // "true" in any case counts as mastered, as in Intro. Any other value scores
+                // false.
+                if (string.Equals(_persistentData[definitionKey], "true", StringComparison.OrdinalIgnoreCase))
                 {
                     _glossScoring[definitionKey] = true;
                 }
