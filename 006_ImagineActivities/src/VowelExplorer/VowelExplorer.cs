@@ -1354,13 +1354,13 @@ namespace Imagine.Activities.VowelExplorer
                     _incorrectCount++;
                     break;
                 case 2:
-                    // The demo plays _instruct16, which only the /ă/ case of SetCorrectSoundAudio
-                    // assigns, together with the current sound clip.
+                    // The demo plays the letter clip that SetCorrectSoundAudio sets for the target
+                    // sound, together with the current sound clip.
                     if (_incorrectCount < 2)
                     {
                         // Listen to instructions
                         
-                        var instruction16AudioSeq = new AudioSequence(_instruct16, _correctSoundAudio);
+                        var instruction16AudioSeq = new AudioSequence(_correctLetterAudio, _correctSoundAudio);
                         StateManager.WaitFor(AudioManager.PlayInstruction(instruction16AudioSeq));
                     }
                     break;
@@ -1705,8 +1705,8 @@ namespace Imagine.Activities.VowelExplorer
                     // The animation name must match a key added to _questionParts in LoadMedia for
                     // the same sound. For example, /ă/ maps to Instruct99 in both places.
                     _correctTargetLetterAnimation = "Instruct99";
-                    // The /ă/ case also stores this clip in _instruct16, which IncorrectDemo
-                    // plays. No other sound sets _instruct16.
+                    // The /ă/ case also stores this clip in _instruct16. No other sound sets
+                    // _instruct16.
                     _correctLetterAudio = _instruct16 = InitializeAudio("Instruct16", AudioType.Music);
                     break;
                 
