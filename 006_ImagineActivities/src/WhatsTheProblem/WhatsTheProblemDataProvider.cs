@@ -63,10 +63,10 @@ namespace Imagine.Activities.WhatsTheProblem
                             thePassages[0].SimplifiedProblem = thePassages[0].Problem;
                             break;
                         // Each solution item is appended in item order. Its simplified entry is
-                        // keyed by the passage's first solution, not by the one just added.
+                        // keyed by the solution just added.
                         case "Passage1Solution":
                             thePassages[0].Solutions.Add(item["Text"] as string);
-                            thePassages[0].SimplifiedSolutions.Add(thePassages[0].Solutions[0], item["Text"] as string);
+                            thePassages[0].SimplifiedSolutions.Add(thePassages[0].Solutions[thePassages[0].Solutions.Count - 1], item["Text"] as string);
                             break;
 
                         case "Passage2Title":
@@ -84,7 +84,7 @@ namespace Imagine.Activities.WhatsTheProblem
                             break;
                         case "Passage2Solution":
                             thePassages[1].Solutions.Add(item["Text"] as string);
-                            thePassages[1].SimplifiedSolutions.Add(thePassages[1].Solutions[0], item["Text"] as string);
+                            thePassages[1].SimplifiedSolutions.Add(thePassages[1].Solutions[thePassages[1].Solutions.Count - 1], item["Text"] as string);
                             break;
 
                         case "Passage3Title":
@@ -102,7 +102,7 @@ namespace Imagine.Activities.WhatsTheProblem
                             break;
                         case "Passage3Solution":
                             thePassages[2].Solutions.Add(item["Text"] as string);
-                            thePassages[2].SimplifiedSolutions.Add(thePassages[2].Solutions[0], item["Text"] as string);
+                            thePassages[2].SimplifiedSolutions.Add(thePassages[2].Solutions[thePassages[2].Solutions.Count - 1], item["Text"] as string);
                             break;
                     }
                 }
