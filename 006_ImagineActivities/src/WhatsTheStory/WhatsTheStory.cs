@@ -1181,20 +1181,25 @@ namespace Imagine.Activities.WhatsTheStory {
                 break;
                 #endregion
                 #region Interaction 2
-                // Drag handlers are attached to the same three button sprites every time a
-                // story-map part is asked. Handlers added on earlier visits stay attached.
+                // Drag handlers are attached to the same three button sprites on the first
+                // story-map part only, and find the current button by its position in _buttons.
                 case 2:
                     foreach(StoryMapButton v in _buttons) {
+                        int i = _buttons.IndexOf(v);
+                        if(_numTimesVisitedState6 > 1) {
+                            v.Button.Enable();
+                            continue;
+                        }
                         // While being dragged, the button leaves its parent and moves to ZIndex
                         // 100 to draw above everything. Its start point is kept so a miss can snap
                         // it back.
                         v.Button.PressBegan += (s, e) => {
-                            _clickedButton = v;
+                            _clickedButton = _buttons[i];
                             v.Button.ZIndex = 100;
                             v.Button.ChangeParentTo(null, true);
                             v.Button.Highlight();
                             _lastBoxPoint = v.Button.Location;
-                            _currentTextBox = v.IText;
+                            _currentTextBox = _buttons[i].IText;
                         };
                         v.Button.PressEnded += (s, e) => {
                             v.Button.ZIndex = 1;
@@ -1231,7 +1236,7 @@ namespace Imagine.Activities.WhatsTheStory {
                         };
                         // A press without a drag plays that choice's narration.
                         v.Button.Pressed += (s,e) => {
-                            AudioManager.Play(v.IAudio);
+                            AudioManager.Play(_buttons[i].IAudio);
                         };
                         v.Button.Enable();
                     }
