@@ -170,6 +170,7 @@ namespace Imagine.Activities.WordATron
         private IButtonSprite _sentenceTitleActiveBtn;
 
         private IText _targetWordText;
+        private IText _dragSetupTargetWordText;
         private IText _definitionText;
         private string _completeText;
         
@@ -2396,6 +2397,13 @@ namespace Imagine.Activities.WordATron
         /// </summary>
         private void SetupTargetWord()
         {
+            if (_dragSetupTargetWordText == _targetWordText)
+            {
+                return;
+            }
+
+            _dragSetupTargetWordText = _targetWordText;
+
             _targetWordText.PressBegan += (s, e) =>
             {
                 _targetWordText.StopFlashing();
