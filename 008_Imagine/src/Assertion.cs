@@ -124,6 +124,12 @@ public class Assertion : MonoBehaviour
 			failureMessage = "Postion did not match specifed position of " + ExactPosition;
 		}
 
+		if (_testSubjectGO == null)
+		{
+			AssertionFailed(AssertionType.Position, "Couldn't find Test Subject " + TestSubject);
+			return;
+		}
+
 		// The tolerance is a distance of 0.01 units in world space. For example, an offset of
 		// (0.006, 0.008, 0) has a magnitude of exactly 0.01 and passes.
 		if ((matchPosition - _testSubjectGO.transform.position).magnitude > 0.01f)
@@ -159,6 +165,12 @@ public class Assertion : MonoBehaviour
 		{
 			matchRotation = ExactRotation;
 			failureMessage = "Rotation did not match specifed rotation of " + ExactRotation;
+		}
+
+		if (_testSubjectGO == null)
+		{
+			AssertionFailed(AssertionType.Rotation, "Couldn't find Test Subject " + TestSubject);
+			return;
 		}
 
 		// The Euler angles are compared component by component with no wrap-around. An angle of
