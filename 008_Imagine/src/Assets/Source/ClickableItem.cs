@@ -5,8 +5,7 @@ using UnityEngine;
 namespace Assets.Source
 {
     /// <summary>
-    /// RequireComponent asks for any Collider, while Start looks only for a BoxCollider, so other
-    /// collider types leave _collider null.
+    /// RequireComponent asks for any Collider, and Start takes whichever Collider is attached.
     /// </summary>
     [RequireComponent(typeof(Collider))]
     public class ClickableItem : MonoBehaviour
@@ -17,7 +16,7 @@ namespace Assets.Source
 
         public void Start()
         {
-            _collider = GetComponent<BoxCollider>();
+            _collider = GetComponent<Collider>();
         }
 
         /// <summary>
