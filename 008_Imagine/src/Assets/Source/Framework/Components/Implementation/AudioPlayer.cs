@@ -674,6 +674,7 @@ namespace Assets.Source.Framework.Components.Implementation
 			_timer.Dispose();
 
 			AudioManager = null;
+			GC.SuppressFinalize(this);
 		}
 
 		#endregion Common
