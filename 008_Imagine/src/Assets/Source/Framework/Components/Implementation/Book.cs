@@ -373,10 +373,9 @@ namespace Assets.Source.Framework.Components.Implementation
         if ((PageVisibilityOptions & PageVisibilityOptions.Disabled) == PageVisibilityOptions.Disabled)
           return -1;
 
-        // With no limit, only pages already created count. Pages created on demand later can
-        // extend this range.
+        // With no limit, every page counts, including pages that are created on demand later.
         if (_limitToPages.IsEmpty())
-          return _pages.Values.Max(x => x.PageNumber);
+          return PageCount;
 
         return _limitToPages.Max();
       }
@@ -392,7 +391,7 @@ namespace Assets.Source.Framework.Components.Implementation
           return -1;
 
         if (_limitToPages.IsEmpty())
-          return _pages.Values.Min(x => x.PageNumber);
+          return (PageVisibilityOptions & PageVisibilityOptions.Cover) == PageVisibilityOptions.Cover ? Cover : FirstPage;
 
         return _limitToPages.Min();
       }
@@ -1442,15 +1441,15 @@ namespace Assets.Source.Framework.Components.Implementation
     {
       // Turning to the current page makes it visible and raises PageTurned, but execution still
       // falls through to the animated turn below.
+      if (!_pages.ContainsKey(pageNumber))
+      {
+        DownloadPage(pageNumber);
+      }
+
       if (CurrentPage == pageNumber)
       {
         _pages[pageNumber].Visible = true;
         _pageTurned.RaiseEvent(this, new PageTurnedEventArgs(CurrentPage, pageNumber));
-      }
-
-      if (!_pages.ContainsKey(pageNumber))
-      {
-        DownloadPage(pageNumber);
       }
 
       _pages[pageNumber].BackgroundImage.IsInFront = true;
