@@ -342,13 +342,15 @@ namespace Assets.Source.Framework.Components.Implementation
         {
             _clue.HighlightAllText();
             // The clue icon exists only in the separate-clue layout.
-            _clueIcon.Highlight();
+            if (_clueIcon != null)
+                _clueIcon.Highlight();
         }
 
         private void ClueAudioOnStopped(object sender, AudioEventArgs audioEventArgs)
         {
             _clue.UnHighlightAllText();
-            _clueIcon.Unhighlight();
+            if (_clueIcon != null)
+                _clueIcon.Unhighlight();
         }
 
         private void FullAudioOnStopped(object sender, AudioSequenceEventArgs audioSequenceEventArgs)
