@@ -306,16 +306,15 @@ namespace Assets.Source.Framework.Components.Implementation
                     var choicesToRemove = new List<WordOccurrence>();
                     for (int i = 0; i < choicesWithOccurrences.Length; ++i) {
                         if (choicesWithOccurrences[i].Word != words[0]) continue;
+                        int matchStart = choicesToRemove.Count;
                         choicesToRemove.Add(choicesWithOccurrences[i]);
                         for (int j = 1; j < words.Length; ++j) {
-                            // Indexes i + j without a bounds check, so the phrase's first word
-                            // near the end of the choice list can read past it.
-                            if (choicesWithOccurrences[i + j].Word == words[j]) {
+                            // A match running past the end of the choice list counts as partial.
+                            if (i + j < choicesWithOccurrences.Length && choicesWithOccurrences[i + j].Word == words[j]) {
                                 choicesToRemove.Add(choicesWithOccurrences[i + j]);
                             } else {
-                                // A partial match discards every collected choice, including those
-                                // from earlier full matches.
-                                choicesToRemove.Clear();
+                                // A partial match discards only the choices collected for it.
+                                choicesToRemove.RemoveRange(matchStart, choicesToRemove.Count - matchStart);
                                 break;
                             }
                         }
@@ -387,19 +386,17 @@ namespace Assets.Source.Framework.Components.Implementation
             }
             else
             {
-                // With a line given, the occurrence passed on is the number of lines up to and
-                // including this one that hold the phrase, e.g. it also appears on lines 1 and 3
-                // and lineNumber is 3, giving 2.
+                // With a line given, the occurrence passed on is the number of copies in earlier
+                // lines plus one, e.g. it appears once on line 1 and lineNumber is 3, giving 2.
                 foreach (LineData lineData in TextBoxData.Lines)
                 {
                     verifiedPhrase = VerifyPhraseIsInText(phrase, lineData.Text, true, ignoreCase);
-                    // Each line counts at most once, so several copies within one line are not
-                    // counted separately.
+                    // Every copy within an earlier line is counted separately.
                     if (lineData.LineNumber < lineNumber)
                     {
                         if (verifiedPhrase)
                         {
-                            lineCorrectedOccurence++;
+                            lineCorrectedOccurence += CountWholeOccurrences(phrase, lineData.Text, ignoreCase);
                         }
                     }
                     else if (lineData.LineNumber == lineNumber)
@@ -490,7 +487,7 @@ namespace Assets.Source.Framework.Components.Implementation
                     {
                         if (verifiedPhrase)
                         {
-                            lineCorrectedOccurence++;
+                            lineCorrectedOccurence += CountWholeOccurrences(phrase, lineData.Text, ignoreCase);
                         }
                     }
                     else if (lineData.LineNumber == lineNumber)
@@ -523,6 +520,16 @@ namespace Assets.Source.Framework.Components.Implementation
             }
 
             return Text.TextObject.UnBoldText(phrase, lineCorrectedOccurence, ignoreCase, true);
+        }
+
+        private static int CountWholeOccurrences(string phrase, string text, bool ignoreCase)
+        {
+            int count = 0;
+            while (text.NthWholeIndexOf(phrase, count + 1, ignoreCase) != -1)
+            {
+                count++;
+            }
+            return count;
         }
 
         private static bool VerifyPhraseIsInText(string phrase, string text, bool wholeInstance = true,
