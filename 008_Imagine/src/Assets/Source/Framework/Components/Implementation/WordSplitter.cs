@@ -280,10 +280,12 @@ namespace Assets.Source.Framework.Components.Implementation
             // container again.
             _container.Location = new Point(_container.Location.X + WordLocationAdjustment.X,
                                             _container.Location.Y + WordLocationAdjustment.Y);
-            // Layout needs a highlight graphic; IsDownloaded stays false without one, so the early
-            // return above covers this.
-            _separatorHighlight.Location = new Point(_separator.Width / 2 - _separatorHighlight.Width / 2,
-                _separator.Height / 2 - _separatorHighlight.Height / 2);
+            // The highlight graphic is optional; when present it is centred on the separator.
+            if (_separatorHighlight != null)
+            {
+                _separatorHighlight.Location = new Point(_separator.Width / 2 - _separatorHighlight.Width / 2,
+                    _separator.Height / 2 - _separatorHighlight.Height / 2);
+            }
             // A zero-height rect limits dragging to a horizontal line as wide as the container,
             // starting at the separator's origin.
             _separator.Dragging.Rect = new Rect(_separatorOriginPoint.X, _separatorOriginPoint.Y, _container.Width, 0);
@@ -441,9 +443,8 @@ namespace Assets.Source.Framework.Components.Implementation
 
         public bool IsDownloaded
         {
-            // The highlight is required; a splitter built without a highlight name never reports
-            // as downloaded.
-            get { return _separator.IsDownloaded && _separatorHighlight != null && _separatorHighlight.IsDownloaded; }
+            // The highlight is optional; when present it must also be downloaded.
+            get { return _separator.IsDownloaded && (_separatorHighlight == null || _separatorHighlight.IsDownloaded); }
         }
 
         public Imagine.Interface.Event.DownloadWaitEvent Download()
