@@ -104,7 +104,7 @@ namespace Assets.Source.Framework
                 return _requests
                     .Where(x => !x.Value.Completed)
                     .GroupBy(x => x.Value.Description)
-                    .OrderBy(g => g.Sum(x => x.Value.Info.Size * x.Value.Info.Progress)) // put the one with the fewest bytes done first
+                    .OrderBy(g => g.Sum(x => x.Value.Info == null ? 0 : x.Value.Info.Size * x.Value.Info.Progress)) // put the one with the fewest bytes done first
                     .Select(g => g.Key) // turn it back into a list of LanguageStrings
                     .First();
             }
@@ -121,6 +121,8 @@ namespace Assets.Source.Framework
                 int done = 0;
                 // count all the bytes in the known requests
                 foreach (KeyValuePair<string, CompletionInfo> kvp in _requests) {
+                    if (kvp.Value.Info == null)
+                        continue;
                     total += kvp.Value.Info.Size;
                     // Each request's done bytes are truncated to whole bytes before summing.
                     done += (int)(kvp.Value.Info.Size * kvp.Value.Info.Progress);
