@@ -18,12 +18,14 @@ namespace Assets.Source.Framework.ServerCommunication
         protected static RecordingInfo CurrentlyBeingUploaded;
         protected static readonly object LockObject = new object();
         protected static readonly Queue<RecordingInfo> Recordings = new Queue<RecordingInfo>();
+        private static readonly List<RecordingsUploader> LiveInstances = new List<RecordingsUploader>();
 
         public RecordingsUploader(IServerCommunication serverCommunication)
         {
             lock (LockObject)
             {
                 _serverCommunication = serverCommunication;
+                LiveInstances.Add(this);
             }
             
             CheckIfWeShouldStartAnUpload();
@@ -70,11 +72,14 @@ namespace Assets.Source.Framework.ServerCommunication
         /// </summary>
         private void OnRecordingUploadComplete(Task task)
         {
+            RecordingsUploader next;
             lock (LockObject)
             {
                 CurrentlyBeingUploaded = null;
+                next = _serverCommunication != null ? this : LiveInstances.LastOrDefault();
             }
-            CheckIfWeShouldStartAnUpload();
+            if (next != null)
+                next.CheckIfWeShouldStartAnUpload();
         }
 
         /// <summary>
@@ -86,6 +91,7 @@ namespace Assets.Source.Framework.ServerCommunication
             lock (LockObject)
             {
                 _serverCommunication = null;
+                LiveInstances.Remove(this);
             }
         }
     }
