@@ -35,7 +35,8 @@ public class HungryMonkey : MonoBehaviour
     /// </summary>
     public void Start()
     {
-        Initialize();
+        if (!_initialized)
+            Initialize();
     }
 
     private void Initialize()
