@@ -54,6 +54,8 @@ namespace Imagine.Activities.Tests.Framework
             parser.HandleUrl("http://localhost/#activitymenu");
             // Not a whole dataset: the link has no activity to load.
             parser.HandleUrl("http://localhost/#WordVideos/x");
+            // A query pair without '=': the link is dropped.
+            parser.HandleUrl("http://localhost/#WordVideos/3?mode");
             parser.HandleUrl("http://localhost/?page=studentLogin");
             Assert.Equal(new[] { "MatchItUp/1/", "WordVideos/3/mode=slow read", "ActivityMenu/0/", "Initial/0/" }, loader.Loads);
 

@@ -163,14 +163,26 @@ namespace Imagine.Activities
             if (url.Query.Length != 0)
             {
                 string queryParams = url.Query.Substring(1);
-                // Each pair is split on '='. A pair with no '=' throws IndexOutOfRange, and a
-                // repeated key throws ArgumentException from ToDictionary.
-                activitySpecific = queryParams
-                  .Split('&')
-                  .ToDictionary(
-                    v => Uri.UnescapeDataString(v.Split('=')[0]),
-                    v => Uri.UnescapeDataString(v.Split('=')[1])
-                  );
+                // Each pair is split on '='. A pair with no '=', or a repeated key, drops the link.
+                try
+                {
+                    activitySpecific = queryParams
+                      .Split('&')
+                      .ToDictionary(
+                        v => Uri.UnescapeDataString(v.Split('=')[0]),
+                        v => Uri.UnescapeDataString(v.Split('=')[1])
+                      );
+                }
+                catch (IndexOutOfRangeException)
+                {
+                    _logger.DebugFormat("ParseWebPlayerUrl failed: Unable to parse query");
+                    return;
+                }
+                catch (ArgumentException)
+                {
+                    _logger.DebugFormat("ParseWebPlayerUrl failed: Unable to parse query");
+                    return;
+                }
 
                 if (activitySpecific.Count == 0)
                 {
