@@ -107,9 +107,10 @@ namespace Imagine.Activities
                         {
                             continue;
                         }
-                        // Both nav bar sprites must have been found; the button base sprite is
-                        // only removed from the list, never tested for collision.
-                        if (navBarButtonBoxSprite.IsCollidingWith(sprite) || navBarBaseBarSprite.IsCollidingWith(sprite))
+                        // Each nav bar sprite is tested only if it was found; the button base
+                        // sprite is only removed from the list, never tested for collision.
+                        if ((navBarButtonBoxSprite != null && navBarButtonBoxSprite.IsCollidingWith(sprite)) ||
+                            (navBarBaseBarSprite != null && navBarBaseBarSprite.IsCollidingWith(sprite)))
                         {
                             _affectedMedia.Add(sprite.MediaName);
                             // Add throws if the name is already present, which the earlier check
