@@ -182,6 +182,11 @@ namespace Imagine.Activities
         /// </summary>
         public void Dispose()
         {
+            if (IsVisible)
+            {
+                _stateManager.UnRegisterAction(UpdateDebuggingInfo);
+                _debugWindowHeader.Visible = false;
+            }
             if (_debugWindowResizer != null)
             {
                 _debugWindowResizer.PressMoved -= DebugWindowResizerDragged;
