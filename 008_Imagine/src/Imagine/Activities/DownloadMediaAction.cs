@@ -203,7 +203,7 @@ namespace Imagine.Activities
 		{
 			CountAddComplete(args.MediaSetName);
 			// Since the files operated on here are local and have no archives to extract; it is safe to check for AddsAreFinished to move straight on to processing the IML.
-			if (_activityMediaDownloadProgresses[args.MediaSetName].AddsAreFinished)
+			if (_activityMediaDownloadProgresses.ContainsKey(args.MediaSetName) && _activityMediaDownloadProgresses[args.MediaSetName].AddsAreFinished)
 			{
 				QueueImlForProcessing(args.MediaSetName);
 			}
@@ -350,7 +350,7 @@ namespace Imagine.Activities
 				DownloadMediaView.LastQueued = _downloadQueue.LastQueued;
 			}
 
-			if (_activityNames.Count > 0)
+			if (_activityNames.Count > 0 && _commonMedia != null)
 			{
 				// Dequeue an activity
 				var activityName        = _activityNames.Dequeue();
@@ -367,9 +367,9 @@ namespace Imagine.Activities
 						{
 							var activityDiff = x.Result;
 
-							var isIMLonly = !activityDiff.Adds.Any() && !activityDiff.Deletes.Any();
-
 							if (activityDiff == null) return;
+
+							var isIMLonly = !activityDiff.Adds.Any() && !activityDiff.Deletes.Any();
 
 							// If there are no files to download, assume that diff values that were set are accurate and in-sync; therefore don't queue up another diff
 							// This will also prevent a media set's diff from being queued up if another group has already queued it up and downloaded it first
@@ -484,7 +484,8 @@ namespace Imagine.Activities
 
 					// Since the files operated on here are local and have no archives to extract; it is safe to check for DeletesAreFinished to move straight on to processing the IML.
 					// But first, make sure that we have downloaded all adds as well. One of the unarchive threads could be last to finish, completing both the delete only (which triggers this counter), and the add threads simultaneously (which cannot finish their iml until the unarchive process is complete)
-					if (_activityMediaDownloadProgresses[entry.MediaSetName].DeletesAreFinished
+					if (_activityMediaDownloadProgresses.ContainsKey(entry.MediaSetName)
+							&& _activityMediaDownloadProgresses[entry.MediaSetName].DeletesAreFinished
 							&& _activityMediaDownloadProgresses[entry.MediaSetName].TotalAdds <= 0)
 					{
 						QueueImlForProcessing(entry.MediaSetName);
@@ -558,11 +559,12 @@ namespace Imagine.Activities
 					DownloadMediaView.Update();
 				}
 
-				// Finished only when nothing is queued or unpacking, no IMLs or activities are
-				// pending, and every orphaned IML has been cleaned up.
+				// Finished only when nothing is queued or unpacking, no IMLs, activities or
+				// deletions are pending, and every orphaned IML has been cleaned up.
 				var result =
 					( !_downloadQueue.IsRunning || _downloadQueue.Count == 0 )
 					&& ( !stillUnarchiving && !hasImlsToProcess && !_activityNames.Any() )
+					&& !_filesToDelete.Any()
 					&& !_orphanedImls.Any();
 				if (result)
 				{
