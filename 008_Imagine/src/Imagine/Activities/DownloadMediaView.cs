@@ -116,7 +116,7 @@ namespace Imagine.Activities
             _retryBtn.PressEnded += (sender, args) => _retryBtn.Opacity = 1;
             // Order matters: the retry panel and IsShowingError are cleared before the callback
             // runs, so a callback that fails again and calls ShowFailure is not undone by this
-            // handler; the progress panel is shown last.
+            // handler; the progress panel is shown last, unless the callback reported a new failure.
             _retryBtn.Pressed += (sender, args) =>
                                      {
                                          _retryRectangle.Visible = false;
@@ -124,7 +124,7 @@ namespace Imagine.Activities
                                          // Throws if pressed before ShowFailure has stored a
                                          // callback.
                                          _retryCallback();
-                                         _progressRectangle.Visible = true;
+                                         _progressRectangle.Visible = !IsShowingError;
                                      };
 
             var retryLabel = _textFactory.Create("Retry", _retryBtn);
