@@ -235,6 +235,7 @@ namespace Imagine.Activities
                     }
                     else if((_dateTime.Now - queuedFile.LastProgressChange).TotalMinutes > 1.0)
                     {
+                        downloader.Dispose();
                         _webClients.Remove(queuedFile);
                         _downloadHash.Remove(queuedFile.Dest);
 
