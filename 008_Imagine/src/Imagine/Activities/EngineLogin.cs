@@ -295,14 +295,20 @@ namespace Imagine.Activities
 				},
 				ex =>
 				{
-					// Only connection errors complete this task. Any other error leaves the task
-					// unset, so neither LoginComplete nor LoginFailed is raised.
+					// Connection errors are translated and logged. Any other error also completes
+					// the task with its translated message, so LoginFailed is raised.
 					if(IsConnectionError(ex.ExceptionInfo))
 					{
 						object[] messageArgs;
 						string messageId = TranslateConnectionFailureMessage(ex.ExceptionInfo, out messageArgs);
 						taskCompletionSource.SetResult(LoginResultEventArgs.CreateFailureFormat(ex.ExceptionInfo, messageId, messageArgs));
 						_logger.ErrorFormat("Student Token login exception: type: {0}, message: {1}, stack: {2}", ex.ExceptionInfo.Type, ex.ExceptionInfo.Message, ex.ExceptionInfo.StackTrace);
+					}
+					else
+					{
+						object[] messageArgs;
+						string messageId = TranslateConnectionFailureMessage(ex.ExceptionInfo, out messageArgs);
+						taskCompletionSource.SetResult(LoginResultEventArgs.CreateFailureFormat(ex.ExceptionInfo, messageId, messageArgs));
 					}
 				});
 			}
