@@ -42,21 +42,29 @@ namespace Imagine.Activities
 
             _configurator.GetGlobalMediaSetForProduct(_mediaSetFactory).ContinueWith(task =>
             {
-                var mediaSet = task.Result;
-
-                _stub.SetStubMediaReferences(mediaSet, _mediaElementLoaderFactory);
-
-                // Only records with a priority of zero or more are loaded at once; records with a
-                // negative priority are skipped. Despite the name, nothing is sorted.
-                var sortedRecords = mediaSet.GetMediaRecords().Where(mr => mr.Priority >= 0);
-
-                foreach (var record in sortedRecords)
+                try
                 {
-                    var loader = _mediaElementLoaderFactory.Create(record, MediaElementCreationFlags.LoadImmediately);
-                    loader.Load();
-                }
+                    var mediaSet = task.Result;
 
-                MediaSet = mediaSet;
+                    _stub.SetStubMediaReferences(mediaSet, _mediaElementLoaderFactory);
+
+                    // Only records with a priority of zero or more are loaded at once; records with a
+                    // negative priority are skipped. Despite the name, nothing is sorted.
+                    var sortedRecords = mediaSet.GetMediaRecords().Where(mr => mr.Priority >= 0);
+
+                    foreach (var record in sortedRecords)
+                    {
+                        var loader = _mediaElementLoaderFactory.Create(record, MediaElementCreationFlags.LoadImmediately);
+                        loader.Load();
+                    }
+
+                    MediaSet = mediaSet;
+                }
+                catch (Exception e)
+                {
+                    tcs.SetException(e);
+                    return;
+                }
                 tcs.SetResult(MediaSet);
             }, TaskContinuationOptions.ExecuteSynchronously);
 
