@@ -455,6 +455,10 @@ namespace Imagine.Activities
 
         public void Dispose()
         {
+            _inputController.InputBegan -= InputControllerOnInputBegan;
+            _inputController.InputMoved -= InputControllerOnInputMoved;
+            _inputController.InputEnded -= InputControllerOnInputEnded;
+            _inputController.MouseWheelMoved -= InputControllerOnMouseWheelMoved;
             if (_spriteTracker != null) _spriteTracker.Dispose();
             PressBegan = null;
             PressMoved = null;
