@@ -152,6 +152,9 @@ namespace Imagine.Activities
 			var anim = sprite as Animation;
 			if (anim != null)
 				_animations.Remove(anim);
+			var textInput = sprite as ITextInput;
+			if (textInput != null)
+				_textInputs.Remove(textInput);
 			UpdateSprites();
 		}
 
@@ -196,6 +199,7 @@ namespace Imagine.Activities
 			}
 			Sprites.Clear();
 			SpriteAddOrder.Clear();
+			_textInputs.Clear();
 			base.Dispose();
 		}
 	}
