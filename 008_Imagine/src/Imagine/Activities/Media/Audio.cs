@@ -43,10 +43,12 @@ namespace Imagine.Activities.Media
         }
 
         /// <summary>
-        /// Wraps an existing channel. In this case no media set or downloaders are set.
+        /// Wraps an existing channel. In this case no media set is set and the downloader list is empty.
         /// </summary>
         public Audio(ISoundChannel soundChannel, string mediaName = null)
         {
+            AudioDownloaders = new List<IMediaElementLoader>();
+
             if (mediaName != null)
             {
                 AudioName = mediaName;
