@@ -163,7 +163,7 @@ namespace Imagine.Activities.Media
                     _logger.Debug("Not playing L1 in AutotranslateFade because no translation exists");
                     // On the appended L1 pass the clip is dropped instead of falling back, so
                     // nothing extra is played.
-                    list.Clear();
+                    return new List<AudioAudioRecord>();
                 }
             }
             else if (Student.LanguageSupportOptions == LanguageSupportOptions.AutotranslateFade && Student.L1 != Student.L2 && _activityTimesThrough < 1)
