@@ -330,6 +330,9 @@ namespace Imagine.Activities.Media
                 Logger.DebugFormat("Caching streamed media: {0}", MediaRecord.Md5Url);
 
                 var path = MediaPathResolver.GetLocalPath(MediaRecord.Md5Url);
+                // With no local media folder there is nowhere to cache; the media is used uncached.
+                if (string.IsNullOrEmpty(path))
+                    return true;
 
                 // A failed MD5 check leaves _hasAlreadyCached false, so the next call writes the
                 // file again.

@@ -47,6 +47,11 @@ namespace Imagine.Activities.Media
 
         public string GetLocalPath(string md5FileNameWithExtension)
         {
+            if (string.IsNullOrEmpty(LocalMediaPrefix))
+            {
+                return string.Empty;
+            }
+
             var uri = new Uri(BuildUri(LocalMediaPrefix, md5FileNameWithExtension));
             return uri.LocalPath;
         }
