@@ -152,6 +152,12 @@ namespace Imagine.Activities.Media
                     _logger.WarnFormat("Invalid media server returned: {0} -- ignoring", server.Url);
                 }
             }
+
+            if (!_requests.Any())
+            {
+                SetBestMediaServer(new Uri(MediaPathResolver.DefaultRemoteMediaPrefix));
+                DoneFindingBestMediaServer();
+            }
         }
 
         private class Request
