@@ -89,9 +89,9 @@ namespace Imagine.Activities.MouseTutorial
 
 			float rotation = eulerAngle - _speed*Time.deltaTime;
 
-			// The throw ends once the angle drops below -61 or wraps into the 26 to 270 band,
+			// The throw ends once the angle drops below -61 or wraps into the 26 to 299 band,
 			// meaning the pivot went past rest.
-			if (rotation < _minAngle || (rotation < 270 && rotation > _maxAngle))
+			if (rotation < _minAngle || (rotation < 360 + _minAngle && rotation > _maxAngle))
 			{
 				rotation = _minAngle;
 				IsFiring = false;
