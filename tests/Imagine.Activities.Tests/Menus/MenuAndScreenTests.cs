@@ -184,6 +184,14 @@ namespace Imagine.Activities.Tests.Menus
             InOrder(log, "GUI window: Warp To Activity", "GUI pressed: WARP!", "Getting Media Set: Sandbox3D-1");
         }
 
+        [Fact]
+        public void PreferencesWindowOpensWhileTheWarpWindowIsShowing()
+        {
+            var log = ProgramRun.Start(MatchItUp, "await Going to interaction 2.5\nkeydown left ctrl\nkeydown left shift\nkey e\n" +
+                "keyup left shift\nkeyup left ctrl\nwait 5\nclick 400 330\ntype a\nclick 270 260\nwait 5\nkey f8\nwait 5\nkey f9\nwait 10\nquit\n", 120);
+            InOrder(log, "GUI window: Warp To Activity", "GUI window: Preferences");
+        }
+
         private static int Count(string log, string text)
         {
             var count = 0;

@@ -615,7 +615,7 @@ namespace Imagine.Activities.PopupWindow
 
         public int ShowPreferencesWindow()
         {
-            if (!WarpWindowShowing)
+            if (_preferencesWindow == null || _windowController.GetWindowByID(_preferencesWindow.ID) == null)
             {
                 if (_preferencesWindow == null)
                 {
