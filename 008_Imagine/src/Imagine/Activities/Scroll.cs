@@ -168,6 +168,10 @@ namespace Imagine.Activities
             SlideScroll(arrow == Arrow.UP ? 1 : -1);
             // The first repeat comes after 500 ms, and the handler then shortens the interval to
             // 50 ms. Each press creates a new timer.
+            if (_arrowTimer != null)
+            {
+                _arrowTimer.Dispose();
+            }
             _arrowTimer = _activity.InitializeActivityTimer(500, ButtonDownTimerHandler, true);
             _arrowTimer.Start();
         }
@@ -331,6 +335,11 @@ namespace Imagine.Activities
             {
                 if (disposing)
                 {
+                    if (_arrowTimer != null)
+                    {
+                        _arrowTimer.Dispose();
+                        _arrowTimer = null;
+                    }
                     _container = null;
                     _view = null;
                     _sScroll.Dispose();
