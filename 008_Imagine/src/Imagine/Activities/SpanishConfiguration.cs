@@ -144,16 +144,25 @@ namespace Imagine.Activities
 					task => mediaSetEspanol = task.Result,
 					TaskContinuationOptions.OnlyOnRanToCompletion));
 
-			// Runs once every queued lookup has finished; the OnlyOnRanToCompletion option means a
-			// failed queue never sets a result, so the returned task then stays pending.
+			// Runs once every queued lookup has finished; a failed lookup or merge completes the
+			// returned task with an exception.
 			queue.ContinueWith(
 				task =>
 				{
-					// Combine the two
-					mediaSetEspanol.AddMediaRecords(mediaSetGlobal.GetMediaRecords());
-					taskCompletionSource.SetResult(mediaSetEspanol);
+					try
+					{
+						if (mediaSetGlobal == null || mediaSetEspanol == null)
+							throw new InvalidOperationException("Media set lookup failed.", task.Exception);
+						// Combine the two
+						mediaSetEspanol.AddMediaRecords(mediaSetGlobal.GetMediaRecords());
+						taskCompletionSource.SetResult(mediaSetEspanol);
+					}
+					catch (Exception e)
+					{
+						taskCompletionSource.SetException(e);
+					}
 				},
-				TaskContinuationOptions.OnlyOnRanToCompletion);
+				TaskContinuationOptions.None);
 
 			// The queue is told no more tasks are coming; the combining continuation depends on
 			// this call.
