@@ -370,9 +370,9 @@ namespace Imagine.Activities.Sprites
 				else
 				{
 					CurrentFrame = CurrentFrame - numIntervals;
-					if (CurrentFrame < 0 && !Loop)
+					if (CurrentFrame < LastFrame && !Loop)
 					{
-						CurrentFrame = 0;
+						CurrentFrame = LastFrame;
 						CleanUpAfterAnimationPlays();
 					}
 					if (Loop && CurrentFrame < 0)
