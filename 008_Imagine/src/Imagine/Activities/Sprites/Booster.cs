@@ -162,90 +162,90 @@ namespace Imagine.Activities.Sprites
 		
 		public BoosterWaitEvent EnterAndWait()
 		{
-			Waiting = false;
-			BuddyEnter();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyEnter();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent EnterToAndWait(double x, double y)
 		{
-			Waiting = false;
-			BuddyEnterTo(x, y);
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyEnterTo(x, y);
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitAndWait()
 		{
-			Waiting = false;
-			BuddyExit();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExit();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitToAndWait(double x, double y)
 		{
-			Waiting = false;
-			BuddyExitTo(x, y);
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExitTo(x, y);
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitLeftAndWait()
 		{
-			Waiting = false;
-			BuddyExitLeft();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExitLeft();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitRightAndWait()
 		{
-			Waiting = false;
-			BuddyExitRight();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExitRight();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitTopAndWait()
 		{
-			Waiting = false;
-			BuddyExitTop();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExitTop();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent ExitBottomAndWait()
 		{
-			Waiting = false;
-			BuddyExitBottom();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyExitBottom();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent MoveToAndWait(double x, double y)
 		{
-			Waiting = false;
-			BuddyMoveTo(x, y);
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyMoveTo(x, y);
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent PointAtAndWait(double x, double y)
 		{
-			Waiting = false;
-			BuddyPointAt(x, y);
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyPointAt(x, y);
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent UnPointAndWait()
 		{
-			Waiting = false;
-			BuddyUnPoint();
 			mainState = STATE_HOVERING;
 			pointState = STATE_POINT_INVALID;
+			Waiting = true;
+			BuddyUnPoint();
 			return new BoosterWaitEvent(this);
 		}
 		public BoosterWaitEvent SayAndWait(AudioSequence audioSequence)
