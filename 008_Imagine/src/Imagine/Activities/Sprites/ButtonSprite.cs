@@ -333,6 +333,8 @@ namespace Imagine.Activities.Sprites
                     ButtonNormal.Dispose();
                     if (ButtonDepressed != null)
                         ButtonDepressed.Dispose();
+                    if (ButtonHighlight != null)
+                        ButtonHighlight.Dispose();
                 }
                 _disposed = true;
             }
