@@ -178,6 +178,8 @@ namespace Imagine.Activities.Sprites
         private void SpritePressBegan(object sender, PressEventArgs e)
         {
             _moveSprite = false;
+            _lastPoint = e.Point;
+            _velocity = new Point(0, 0);
         }
 
         /// <summary>
