@@ -167,9 +167,9 @@ namespace Imagine.Activities.Sprites
 
             if (GuidedDrawing)
             {
-                // When start and stop coincide, releasing within tolerance of the press point
-                // counts as connected. The 1-unit segment leaves a visible dot.
-                if (_forceStartPoint == _forceStopPoint && _firstPointClicked.DistanceFrom(point) < StartAndEndTolerance)
+                // When start and stop coincide, a press near the start point released within
+                // tolerance of the press point counts as connected. The 1-unit segment leaves a visible dot.
+                if (_forceStartPoint == _forceStopPoint && _firstPointClicked.DistanceFrom(_forceStartPoint) <= StartAndEndTolerance && _firstPointClicked.DistanceFrom(point) < StartAndEndTolerance)
                 {
                     PointsConnected = true;
                     Draw(point, point + new Point(1, 0));
