@@ -117,9 +117,9 @@ namespace Imagine.Activities.Sprites
 			}
 			else
 			{
-				// Clearing the effect also removes any gray or custom Effect applied through the
-				// same controller.
-				_animationController.ApplyEffect(null);
+				// Reapplies the base Effect rather than clearing it, so highlighting does not
+				// erase it.
+				_animationController.ApplyEffect(Effect);
 			}
 
 			Logger.Debug($"Unhighlight Animation '{MediaName}'");
@@ -145,7 +145,7 @@ namespace Imagine.Activities.Sprites
 
 		void IGrayable._Ungray()
 		{
-			_animationController.ApplyEffect(null);
+			_animationController.ApplyEffect(Effect);
 			Logger.Debug($"Ungray Animation '{MediaName}'");
 		}
 

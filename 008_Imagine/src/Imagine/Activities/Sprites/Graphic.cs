@@ -68,7 +68,7 @@ namespace Imagine.Activities.Sprites
         }
 
         /// <summary>
-        /// A gray overlay sprite, if set, replaces the effect. Ungraying applies no effect at all.
+        /// A gray overlay sprite, if set, replaces the effect. Ungraying reapplies the base Effect.
         /// </summary>
         void IGrayable._Gray()
         {
@@ -91,7 +91,7 @@ namespace Imagine.Activities.Sprites
             }
             else
             {
-                _imageController.ApplyEffect(null);
+                _imageController.ApplyEffect(Effect);
             }
             Logger.Debug(String.Format("Ungray Graphic '{0}'", MediaName));
         }
