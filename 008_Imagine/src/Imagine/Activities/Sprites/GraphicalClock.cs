@@ -71,7 +71,7 @@ namespace Imagine.Activities.Sprites
                     // returns the value that was set.
                     return new Point(Hours.Location.X - 48, Hours.Location.Y);
                 }
-                return new Point(Minutes.Location.X - 48, Hours.Location.Y);
+                return new Point(Minutes.Location.X - 48, Minutes.Location.Y);
             }
             set
             {
