@@ -53,7 +53,7 @@ namespace Imagine.Activities.Sprites
         private const int Size = 32;
 
         private ISprite _parent;
-        private readonly List<IDownloadable> _spritesUsed;
+        private readonly List<IDownloadable> _spritesUsed = new List<IDownloadable>();
         private readonly List<IGraphic> _bits;
         private readonly List<ISprite> _exp;
 
