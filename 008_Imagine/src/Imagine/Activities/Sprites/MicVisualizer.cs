@@ -251,7 +251,10 @@ namespace Imagine.Activities.Sprites
         public void Start()
         {
 
-            _visualizationGraphic.Visible = true;
+            if (_visualizationType != VisualizationType.MULTIPLE_BARS)
+            {
+                _visualizationGraphic.Visible = true;
+            }
 
             if (_useFakeSampling)
             {
