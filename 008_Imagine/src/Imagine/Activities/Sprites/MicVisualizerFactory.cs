@@ -42,7 +42,7 @@ namespace Imagine.Activities.Sprites
         {
             return new MicVisualizer(visualizationGraphic, mediaSet, visualizationGraphicMediaName, visualizationType,
                 _rectangleControllerFactory.Create(), _graphicFactory, StateManager, LayoutManager, 
-                TweenFactory, _microphone, numberOfGraphics, xOffset, yOffset, parent, 2u, false);
+                TweenFactory, _microphone, numberOfGraphics, xOffset, yOffset, parent, 2u, useFakeSampling);
         }
     }
 }
