@@ -39,7 +39,7 @@ namespace Imagine.Activities.Sprites
 
 	    public Point EmitterLocation
 	    {
-	        get { return base.Location; }
+	        get { return _emitterLocation; }
             set
             {
                 if (ScreenRect.Contains(value))
