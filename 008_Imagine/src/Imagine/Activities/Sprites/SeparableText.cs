@@ -310,13 +310,19 @@ namespace Imagine.Activities.Sprites
 
         public WaitEvent SlideLetterHome(int i, int miliseconds = 1000)
         {
-            return _letters[i].SlideTo(_joinedText.ConvertPositionToLocation(i).Add(Location).Add(LocationOffset),
+            return _letters[i].SlideTo(GetBaseLocatoin(i),
                 miliseconds);
         }       
 
         public Point GetBaseLocatoin(int i)
         {
-            return _joinedText.ConvertPositionToLocation(i).Add(Location).Add(LocationOffset);
+            char firstLetter = _joinedText.GetText().FirstOrDefault();
+            Point baseLocation = _joinedText.ConvertPositionToLocation(i).Add(Location).Add(LocationOffset);
+            if (i > 0 && Char.IsUpper(firstLetter))
+            {
+                baseLocation += new Point(CaptialOffset("" + firstLetter), 0);
+            }
+            return baseLocation;
         }
 
         public WaitEvent[] SlideTo(Point location, int milliseconds)
@@ -404,8 +410,8 @@ namespace Imagine.Activities.Sprites
             // The joined text is visible only during measurement and is hidden again before
             // returning.
             _joinedText.Visible = true;
-            // Throws IndexOutOfRangeException when the text is empty.
-            char firstLetter = _joinedText.GetText()[0];
+            // Empty text gives no first letter and so no shift.
+            char firstLetter = _joinedText.GetText().FirstOrDefault();
             // When the first character is uppercase, every later letter shifts right by the width
             // difference between its upper and lower case forms. For example, widths of 30 and 22
             // give a shift of 8.
