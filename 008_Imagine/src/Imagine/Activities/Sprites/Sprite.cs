@@ -105,6 +105,7 @@ namespace Imagine.Activities.Sprites
         public List<ISprite> Children { get; internal set; }
         protected MoveTween XTween { get; set; }
         protected MoveTween YTween { get; set; }
+        private MoveTween _riseTween;
         protected ResizeTween WidthTween { get; set; }
         protected ResizeTween HeightTween { get; set; }
         protected OpacityTween OpacityTween { get; set; }
@@ -284,7 +285,7 @@ namespace Imagine.Activities.Sprites
             IsClickable = visible && IsEnabled;
 
             foreach (var child in Children)
-                child.HideOrShowChildWithParent(visible);
+                child.HideOrShowChildWithParent(_visible);
         }
 
         public virtual bool ElementVisible
@@ -604,6 +605,7 @@ namespace Imagine.Activities.Sprites
         {
             if (XTween != null) XTween.Dispose();
             if (YTween != null) YTween.Dispose();
+            if (_riseTween != null) _riseTween.Dispose();
         }
 
         private void CleanupResizeTweens()
@@ -625,7 +627,7 @@ namespace Imagine.Activities.Sprites
         {
             CleanupMoveTweens();
             XTween = TweenFactory.CreateMoveTween(SpriteController, newX => X = (float)newX, "movex", X, endPoint.X, milliseconds / 1000, ParentSprite != null, true);
-            var xTween2 = TweenFactory.CreateMoveTween(SpriteController, newY => Y = (float)newY, "movey", Y, apex.Y, milliseconds / 2000, ParentSprite != null, true, EaseType.QuadOut);
+            var xTween2 = _riseTween = TweenFactory.CreateMoveTween(SpriteController, newY => Y = (float)newY, "movey", Y, apex.Y, milliseconds / 2000, ParentSprite != null, true, EaseType.QuadOut);
             YTween = TweenFactory.CreateMoveTween(SpriteController, newY => Y = (float)newY, "movey", apex.Y, endPoint.Y, milliseconds / 2000, ParentSprite != null, true, EaseType.QuadIn);
 
             if (delayMs != 0)
@@ -771,14 +773,15 @@ namespace Imagine.Activities.Sprites
             // assumed to have its reg point centred already and is not recentred or moved.
             if (!IsResized)
             {
+                var oldReg = RegPoint;
                 RegPoint = new Point(Width / 2, Height / 2);
-                // Moves Location by the same half-size the reg point moved, so the sprite stays in
+                // Moves Location by the same amount the reg point moved, so the sprite stays in
                 // place while it grows or shrinks around its centre.
-                Location = Location.Add(new Point(Width / 2, Height / 2));
+                Location = Location.Add(RegPoint.Subtract(oldReg));
             }
             foreach (var child in Children)
             {
-                child.ResizeToAroundCenter(child.Width * (width / Width), child.Height * (height / Height), milliseconds, easeType);
+                child.ResizeToAroundCenter(child.Width * (width / Width), child.Height * (height / Height), milliseconds, easeType, delayMs);
             }
 
             return ResizeToImpl(width, height, milliseconds, easeType, delayMs);
