@@ -173,7 +173,7 @@ namespace Imagine.Activities.Sprites
 			{
 				// A live sprite is only disposed here and stays in the dictionary; it is removed
 				// on a later call once IsDisposed reports true.
-				if( _dict[key].IsDisposed == false )
+				if( _dict[key] != null && _dict[key].IsDisposed == false )
 				{
 					_dict[key].Dispose();
 				}
