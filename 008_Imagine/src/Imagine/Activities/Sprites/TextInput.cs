@@ -485,7 +485,10 @@ namespace Imagine.Activities.Sprites
 			set
 			{
 				_startText = value;
+				bool inputReceived = _inputReceived;
+				_inputReceived = false;
 				SetText(_startText);
+				_inputReceived = inputReceived;
 			}
 		}
 
