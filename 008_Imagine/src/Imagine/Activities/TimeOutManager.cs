@@ -84,7 +84,7 @@ namespace Imagine.Activities
 	    private void RestartTimeoutManager(object sender, InputControllerEventArgs inputControllerEventArgs)
 	    {
 	        // The timer is null after Dispose, so input arriving late is ignored.
-	        if (_timer != null)
+	        if (_timer != null && _isStarted)
 	        {
                 Restart();
 	        }
