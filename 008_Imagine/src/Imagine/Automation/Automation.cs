@@ -1458,6 +1458,7 @@ namespace Imagine.Automation
 							if (score.Value == false)
 							{
 								Error(score.Key + " not mastered in all correct mode");
+								outputPass = false;
 							}
 						}
 
@@ -1466,6 +1467,7 @@ namespace Imagine.Automation
 							if (score.Value == true)
 							{
 								Error(score.Key + " marked mastered in all incorrect mode");
+								outputPass = false;
 							}
 						}
 					}
