@@ -249,12 +249,13 @@ namespace Imagine.Automation
 
             if(automationModeAttributes.Any())
             {
-                // This loops over all attributes, not only those filtered by dataset, and the
+                // This loops over the attributes that apply to the dataset, and the
                 // first one with a matching mode wins; without a match the preference stays
                 // unchanged.
                 foreach (var supportedMode in automationModeAttributes)
                 {
-                    if (supportedMode.TestMode == testMode)
+                    if (supportedMode.TestMode == testMode &&
+                        (supportedMode.Datasets == null || supportedMode.Datasets.Contains(dataset)))
                     {
                         _preferences.SetString("MenuModeStudentL1", supportedMode.Language.ToString());
                         break;
