@@ -191,6 +191,8 @@ namespace Imagine.Automation
 					message.AppendFormat("\r\n                      Skill : {0}", data.Name);
 				}
 			}
+
+			Console.WriteLine(message.ToString());
 		}
 	}
 }
