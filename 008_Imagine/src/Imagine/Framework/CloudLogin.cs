@@ -190,8 +190,15 @@ namespace Imagine.Framework
                 {
                     if (studentInfoResult.Result.IsSuccess)
                     {
-                        SetStudentDetails(studentInfoResult.Result.Content);
-                        taskCompletionSource.SetResult(loginResult);
+                        try
+                        {
+                            SetStudentDetails(studentInfoResult.Result.Content);
+                            taskCompletionSource.SetResult(loginResult);
+                        }
+                        catch (System.Exception e)
+                        {
+                            taskCompletionSource.SetResult(new LoginResult(false, LoginType.None, "LoginError", new object[] { e.Message }));
+                        }
                     }
                     else
                     {
@@ -209,7 +216,7 @@ namespace Imagine.Framework
         {
             var studentInfo = _dynamicDataProvider.ToDictionary(response);
             // Enum.Parse throws if either field is missing or names an unknown value, and the
-            // continuation task would then fault.
+            // caller then reports a login error.
             Student.L1 = (Language)System.Enum.Parse(typeof(Language), studentInfo["firstLanguage"].ToString());
             Student.WrittenLanguage = (WrittenLanguage)System.Enum.Parse(typeof(WrittenLanguage), studentInfo["writtenLanguage"].ToString());
             // The value is only used when the parsed JSON yields a long. Any other type or a
@@ -249,9 +256,10 @@ namespace Imagine.Framework
 		    }
 
 		    var tokenUrl = new System.Uri(_cloudUrlProvider.ManagerApi, "token");
-		    // Unlike the password login, the token and signature are not URI-escaped before going
+		    // As with the password login, the token and signature are URI-escaped before going
 		    // into the form body.
-		    var loginPostData = string.Format("grant_type=ssotoken&encryptedtoken={0}&signature={1}&client_id={2}", token, tokenSignature, _cloudClientIdProvider.Id);
+		    var loginPostData = string.Format("grant_type=ssotoken&encryptedtoken={0}&signature={1}&client_id={2}",
+			    System.Uri.EscapeDataString(token ?? string.Empty), System.Uri.EscapeDataString(tokenSignature ?? string.Empty), _cloudClientIdProvider.Id);
 		    if (_cloudClientIdProvider.Secret != null)
 		    {
 			    loginPostData += string.Format("&client_secret={0}", _cloudClientIdProvider.Secret);
