@@ -51,8 +51,8 @@ namespace Imagine.Framework.Components.Factory
             TaskCompletionSource<IMultipleChoice> tcs = new TaskCompletionSource<IMultipleChoice>();
             GetMediaSet(data.MediaSet, data.QuestionBoxName, data.QuestionBoxHighlightName, data.QuestionBoxDimName, data.AnswerBoxName, data.AnswerBoxHighlightName, data.AnswerBoxDimName).ContinueWith(x =>
                 {
-                    // GetMediaSet gives null only when every box name is set but no media set was
-                    // supplied. In that case waiters get a null component.
+                    // GetMediaSet gives null when every box name is set but no media set was
+                    // supplied, or when the default lookup fails. In that case waiters get a null component.
                     if (x.Result == null)
                     {
                         tcs.SetResult(null);
@@ -91,7 +91,19 @@ namespace Imagine.Framework.Components.Factory
             }
             else if (mediaSet == null)
             {
-                MediaSetFactory.LookupMedia("Component_MultipleChoice").ContinueWith(x => tcs.SetResult(x.Result));
+                MediaSetFactory.LookupMedia("Component_MultipleChoice").ContinueWith(x =>
+                {
+                    IMediaSet result;
+                    try
+                    {
+                        result = x.Result;
+                    }
+                    catch (Exception)
+                    {
+                        result = null;
+                    }
+                    tcs.SetResult(result);
+                });
             }
             else
             {
@@ -100,7 +112,13 @@ namespace Imagine.Framework.Components.Factory
                     // This is the caller's own instance, not a copy, so the caller's set keeps the
                     // added default records afterwards.
                     IMediaSet tempMediaSet = mediaSet;
-                    tempMediaSet.AddMediaRecords(x.Result.GetMediaRecords());
+                    try
+                    {
+                        tempMediaSet.AddMediaRecords(x.Result.GetMediaRecords());
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                     tcs.SetResult(tempMediaSet);
                 });
