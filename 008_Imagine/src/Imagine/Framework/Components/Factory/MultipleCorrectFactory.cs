@@ -117,16 +117,40 @@ namespace Imagine.Framework.Components.Factory
             }
             else if (mediaSet == null)
             {
-                MediaSetFactory.LookupMedia("Component_MultipleChoice").ContinueWith(x => tcs.SetResult(x.Result));
+                MediaSetFactory.LookupMedia("Component_MultipleChoice").ContinueWith(x =>
+                {
+                    IMediaSet defaults;
+                    try
+                    {
+                        defaults = x.Result;
+                    }
+                    catch (Exception)
+                    {
+                        defaults = null;
+                    }
+
+                    tcs.SetResult(defaults);
+                });
             }
             else
             {
                 MediaSetFactory.LookupMedia("Component_MultipleChoice").ContinueWith(x =>
                 {
+                    IMediaSet defaults;
+                    try
+                    {
+                        defaults = x.Result;
+                    }
+                    catch (Exception)
+                    {
+                        tcs.SetResult(null);
+                        return;
+                    }
+
                     IMediaSet tempMediaSet = mediaSet;
                     // Records are added to the caller's set in place. The caller's set therefore
                     // also holds the default records afterwards.
-                    tempMediaSet.AddMediaRecords(x.Result.GetMediaRecords());
+                    tempMediaSet.AddMediaRecords(defaults.GetMediaRecords());
 
                     tcs.SetResult(tempMediaSet);
                 });
