@@ -102,6 +102,7 @@ namespace Imagine.Framework.Components.Implementation
             set
             {
                 _image = value;
+                _image.HighlightEffect = new BlurEffect();
                 Layout();
             }
         }
@@ -130,7 +131,10 @@ namespace Imagine.Framework.Components.Implementation
             get { return _slider; }
             set
             {
+                _slider.PressMoved -= OnSliderMoved;
                 _slider = value;
+                _slider.Dragging.IsEnabled = true;
+                _slider.PressMoved += OnSliderMoved;
                 Layout();
             }
         }
