@@ -38,8 +38,8 @@ namespace Imagine.Framework.Components.Implementation
                     OriginalItemSize.Add(new Point(item.Width, item.Height));
                 }
             }
-            // Runs before the drop targets are assigned and reads every entry of Items, so a null
-            // item here throws.
+            // Runs before the drop targets are assigned; a null item keeps its slot but is not
+            // placed.
             CalculateItemLocations(numRows);
             DroppableLocations = droppableLocations;
             DroppableAreaRadius = droppableAreaRadius;
@@ -153,6 +153,8 @@ namespace Imagine.Framework.Components.Implementation
             double maxItemWidth = 0, maxItemHeight = 0;
             foreach (var item in Items)
             {
+                if (item == null)
+                    continue;
                 maxItemWidth = maxItemWidth > item.Width ? maxItemWidth : item.Width;
                 maxItemHeight = maxItemHeight > item.Height ? maxItemHeight : item.Height;
             }
@@ -162,11 +164,14 @@ namespace Imagine.Framework.Components.Implementation
             double offset = (containerWidth * 0.02);
             for (int i = 0; i < Items.Count; i++)
             {
-                Items[i].X = offset + ((i % itemsPerRow) * spaceBetweenItems) + (spaceBetweenItems * 0.5);
+                double x = offset + ((i % itemsPerRow) * spaceBetweenItems) + (spaceBetweenItems * 0.5);
                 // The row step is the tallest item's height, offset by half of 90% of the
                 // container height divided by rows.
-                Items[i].Y = (i / itemsPerRow) * maxItemHeight + ItemContainer.Height * 0.9 / numRows * 0.5;
-                OriginalItemLocations.Add(Items[i].Location);
+                double y = (i / itemsPerRow) * maxItemHeight + ItemContainer.Height * 0.9 / numRows * 0.5;
+                var location = new Point(x, y);
+                if (Items[i] != null)
+                    Items[i].Location = location;
+                OriginalItemLocations.Add(location);
             }
             Random rnd = new Random();
             // Shuffles the computed slots so items appear in a different order each time; the
@@ -174,7 +179,8 @@ namespace Imagine.Framework.Components.Implementation
             OriginalItemLocations = OriginalItemLocations.OrderBy(a => rnd.Next()).ToList();
 
             for (int i = 0; i < Items.Count; i++)
-                Items[i].Location = OriginalItemLocations[i];
+                if (Items[i] != null)
+                    Items[i].Location = OriginalItemLocations[i];
         }
         private void SetActiveSprite(object sender, PressEventArgs args)
         {
