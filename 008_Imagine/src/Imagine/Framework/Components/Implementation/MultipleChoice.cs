@@ -280,6 +280,7 @@ namespace Imagine.Framework.Components.Implementation
 			get { return _answerBoxWidth; }
 			set
 			{
+				_answerBoxWidth = value;
 				var curColCtr = 0d;
 				foreach (ISprite answerBox in _answerBoxes)
 				{
@@ -287,7 +288,7 @@ namespace Imagine.Framework.Components.Implementation
 					if (answerBox.Children != null) answerBox.Children[0].Width = value;
 					if (Orientation == Orientation.Up)
 					{
-						answerBox.Location = new Point(0, curColCtr);
+						answerBox.Location = new Point(curColCtr, 0);
 						curColCtr += value;
 					}
 				}
@@ -298,6 +299,7 @@ namespace Imagine.Framework.Components.Implementation
 			get { return _answerBoxHeight; }
 			set
 			{
+				_answerBoxHeight = value;
 				var curRowCtr = 0d;
 				foreach (ISprite answerBox in _answerBoxes)
 				{
@@ -334,7 +336,7 @@ namespace Imagine.Framework.Components.Implementation
 			set
 			{
 				_questionFontSize = value;
-				if (_questionBox.Children != null && _questionBox.Children[0] is IText) ((IText)_questionBox.Children[0]).FontSize = value;
+				if (_questionBox.Children != null) foreach (var questionText in _questionBox.Children.OfType<IText>()) questionText.FontSize = value;
 			}
 		}
 
