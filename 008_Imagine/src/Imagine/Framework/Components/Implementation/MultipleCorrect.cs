@@ -75,6 +75,8 @@ namespace Imagine.Framework.Components.Implementation
 
             _correctBoxName = correctBoxName;
             _incorrectBoxName = incorrectBoxName;
+
+            CreateGradeMarks();
         }
 
         public MultipleCorrect(IRectangleFactory rectangleFactory, 
