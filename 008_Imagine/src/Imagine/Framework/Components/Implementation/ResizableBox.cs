@@ -358,11 +358,11 @@ namespace Imagine.Framework.Components.Implementation
 
         private void CreateBox()
         {
-            AddTopOfBox(TopDefault);
-            AddBottomOfBox(BottomDefault);
-            AddRightOfBox(RightDefault);
-            AddLeftOfBox(LeftDefault);
-            AddFill(FillDefault);
+            AddTopOfBox(_top.MediaName);
+            AddBottomOfBox(_bottom.MediaName);
+            AddRightOfBox(_right.MediaName);
+            AddLeftOfBox(_left.MediaName);
+            AddFill(_fill.MediaName);
         }
 
         private void AddTopOfBox(string topMediaName = "Top")
@@ -391,13 +391,11 @@ namespace Imagine.Framework.Components.Implementation
                 // and 3 while i < 3.5.
                 for (var i = 1; i < numberOfLines; i++)
                 {
-                    // Only the normal tile uses the media name passed in. The highlight and dim
-                    // tiles always use the default names, so all three layers share the same
-                    // positions.
+                    // Each new tile uses the media of the first tile of its layer.
                     var newLine = _graphicFactory.Create(_mediaSet, topMediaName, null);
 
-                    var newLineHi = _graphicFactory.Create(_mediaSet, TopHiDefault, null);
-                    var newLineDim = _graphicFactory.Create(_mediaSet, TopDimDefault, null);
+                    var newLineHi = _graphicFactory.Create(_mediaSet, _topHi.MediaName, null);
+                    var newLineDim = _graphicFactory.Create(_mediaSet, _topDim.MediaName, null);
                     
                     var lastLine = _topOfBoxGraphics.Last();
 
@@ -437,8 +435,8 @@ namespace Imagine.Framework.Components.Implementation
                 for (var i = 1; i < numberOfLines; i++)
                 {
                     var newLine = _graphicFactory.Create(_mediaSet, bottomMediaName, null);
-                    var newLineHi = _graphicFactory.Create(_mediaSet, BottomHiDefault, null);
-                    var newLineDim = _graphicFactory.Create(_mediaSet, BottomDimDefault, null);
+                    var newLineHi = _graphicFactory.Create(_mediaSet, _bottomHi.MediaName, null);
+                    var newLineDim = _graphicFactory.Create(_mediaSet, _bottomDim.MediaName, null);
                     var lastLine = _bottomOfBoxGraphics.Last();
                     newLine.Location = new Point(lastLine.Location.X + _bottom.Width, lastLine.Location.Y);
                     newLineHi.Location = newLine.Location;
@@ -473,8 +471,8 @@ namespace Imagine.Framework.Components.Implementation
                 for (var i = 1; i < numberOfLines; i++)
                 {
                     var newLine = _graphicFactory.Create(_mediaSet, rightMediaName, null);
-                    var newLineHi = _graphicFactory.Create(_mediaSet, RightHiDefault, null);
-                    var newLineDim = _graphicFactory.Create(_mediaSet, RightDimDefault, null);
+                    var newLineHi = _graphicFactory.Create(_mediaSet, _rightHi.MediaName, null);
+                    var newLineDim = _graphicFactory.Create(_mediaSet, _rightDim.MediaName, null);
                     var lastLine = _rightOfBoxGraphics.Last();
                     newLine.Location = new Point(lastLine.Location.X, lastLine.Location.Y + _right.Height);
                     newLineHi.Location = newLine.Location;
@@ -510,8 +508,8 @@ namespace Imagine.Framework.Components.Implementation
                 for (var i = 1; i < numberOfLines; i++)
                 {
                     var newLine = _graphicFactory.Create(_mediaSet, leftMediaName, null);
-                    var newLineHi = _graphicFactory.Create(_mediaSet, LeftHiDefault, null);
-                    var newLineDim = _graphicFactory.Create(_mediaSet, LeftDimDefault, null);
+                    var newLineHi = _graphicFactory.Create(_mediaSet, _leftHi.MediaName, null);
+                    var newLineDim = _graphicFactory.Create(_mediaSet, _leftDim.MediaName, null);
                     var lastLine = _leftOfBoxGraphics.Last();
                     newLine.Location = new Point(lastLine.Location.X, lastLine.Location.Y + _left.Height);
                     newLineHi.Location = newLine.Location;
@@ -545,7 +543,7 @@ namespace Imagine.Framework.Components.Implementation
                 for (var j = 0; j < horizontalTiles; j++)
                 {
                     var fillTile = _graphicFactory.Create(_mediaSet,fillMediaName, null);
-                    var fillDim = _graphicFactory.Create(_mediaSet, FillDimDefault, null);
+                    var fillDim = _graphicFactory.Create(_mediaSet, _fillDim.MediaName, null);
 
                     // Tile positions are computed from the fill origin and the indexes rather than
                     // from the previous tile, so every row lines up with the others.
