@@ -544,7 +544,7 @@ namespace Imagine.Framework.Components.Implementation
         {
             // Pane Y runs from 0 (top of content shown) down to -_maxScrollLoc (bottom shown).
             // Scrolling moves the pane up, so positive scroll distances become negative Y values.
-            _pane.Y = scrollLoc.Clamp(-_maxScrollLoc, 0);
+            _pane.Y = scrollLoc.Clamp(-Math.Max(_maxScrollLoc, 0), 0);
         }
 
         public void SetScrollPercentage(double percentage)
@@ -657,9 +657,13 @@ namespace Imagine.Framework.Components.Implementation
         {
             // Delta is multiplied by -500. The increment is replaced temporarily so the normal
             // button handlers do the clamping and update the slider. The saved value is restored
-            // afterwards. A zero delta gives an increment of 0, which the ScrollIncrement setter
-            // rejects by throwing.
+            // afterwards. A delta that gives an increment of 0 is ignored, because the
+            // ScrollIncrement setter rejects 0.
             var origScrollAmt = args.Delta * ScrollbarScrollWheelDeltaPerTick;
+            if ((int)origScrollAmt == 0)
+            {
+                return;
+            }
             var tmp = ScrollIncrement;
             ScrollIncrement = Math.Abs((int)origScrollAmt);
            
@@ -690,14 +694,14 @@ namespace Imagine.Framework.Components.Implementation
 
             _dwnBtn = downBtn;
             _dwnBtn.ChangeParentTo(_anchor);
-            _dwnBtn.Location = _pane.Location + new Point(_pane.Width - _dwnBtn.Width, _pane.Height - _dwnBtn.Height);
+            _dwnBtn.Location = _pane.Location + new Point(_pane.Width - _dwnBtn.Width, _paneHeight - _dwnBtn.Height);
             _dwnBtn.Pressed += DownBtn_Pressed;
             _dwnBtn.ScrollWheelMoved += ScrollWheelMoved;
             _dwnBtn.Enable();
 
             // MIN and MAX are recalculated because the replacement buttons can have different
             // heights.
-            MAX_BTN_LOC = _pane.Height - _dwnBtn.Height - _sliderBtn.Height;
+            MAX_BTN_LOC = _paneHeight - _dwnBtn.Height - _sliderBtn.Height;
 
             _sliderBtn.Location = _pane.Location + new Point(_pane.Width - _dwnBtn.Width + 5, MIN_BTN_LOC);
 
