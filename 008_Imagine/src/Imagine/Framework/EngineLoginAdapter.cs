@@ -49,8 +49,9 @@ namespace Imagine.Framework
             }
             else
             {
-                // Handlers are already attached and the source is already created, so a later
-                // successful event would still finish this task.
+                // Handlers are removed and the source is cleared so the next call can start a new login.
+                UnwireLoginComplete();
+                _tcs = null;
                 throw new ArgumentException("Unknown login type");
             }
 
@@ -109,6 +110,8 @@ namespace Imagine.Framework
             }
             else
             {
+                UnwireLoginComplete();
+                _tcs = null;
                 throw new ArgumentException("Invalid token passed in!");
             }
 
