@@ -81,7 +81,7 @@ namespace Imagine.Framework.Helpers
 
         public static int ReadInt(Stream stream)
         {
-            byte[] intBuffer = new byte[8];
+            byte[] intBuffer = new byte[4];
             int read = stream.Read(intBuffer, 0, intBuffer.Length);
             if (read != intBuffer.Length)
             {
