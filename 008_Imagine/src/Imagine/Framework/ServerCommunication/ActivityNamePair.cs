@@ -13,22 +13,21 @@ namespace Imagine.Framework.ServerCommunication
         #region IComparable Members
 
         /// <summary>
-        ///     Returns 1 if equal and 0 if not
+        ///     Orders by class name, then by sequence name; returns 0 if equal
         /// </summary>
         /// <param name="obj">Object</param>
         public int CompareTo(object obj)
         {
-            // A null argument returns 1, the same value as a matching pair.
+            // A null argument returns 1, ordering every pair after null.
             if (obj == null)
                 return 1;
 
             ActivityNamePair target = obj as ActivityNamePair;
 
             if (target != null)
-                return ClassName == target.ClassName &&
-                    SequenceName == target.SequenceName
-                         ? 1
-                         : 0;
+                return string.CompareOrdinal(ClassName, target.ClassName) != 0
+                         ? string.CompareOrdinal(ClassName, target.ClassName)
+                         : string.CompareOrdinal(SequenceName, target.SequenceName);
             else
                 throw new ArgumentException("Object is not ActivityNamePair");
         }
@@ -55,8 +54,9 @@ namespace Imagine.Framework.ServerCommunication
             if (!(obj is ActivityNamePair))
                 return false;
 
-            // Equality rests solely on the two hash codes.
-            return GetHashCode() == obj.GetHashCode();
+            // Equality rests on the two names.
+            ActivityNamePair other = (ActivityNamePair)obj;
+            return ClassName == other.ClassName && SequenceName == other.SequenceName;
         }
     }
 }
