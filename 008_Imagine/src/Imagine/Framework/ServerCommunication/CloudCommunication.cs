@@ -99,7 +99,14 @@ namespace Imagine.Framework.ServerCommunication
             // the audio PUTs below have finished.
             postRecordingMetaDataClient.Execute().ContinueWith(task =>
                 {
-                    OnStoreRecordingsMetaDataSuccess(task, recordingData);
+                    try
+                    {
+                        OnStoreRecordingsMetaDataSuccess(task, recordingData);
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.Error("Failed Cloud request: " + e.Message);
+                    }
                     storeRecordingsTcs.SetResult(null);
                 }, TaskContinuationOptions.ExecuteSynchronously);
             return storeRecordingsTcs.Task;
