@@ -103,7 +103,7 @@ namespace Imagine.Framework.ServerCommunication
 
             // Closing heartbeats use different call flags from periodic ones.
             return status.HasValue
-                ? restClient.Execute(CallFlags.RetryOnCloudNoConnection & CallFlags.DisableCache)
+                ? restClient.Execute(CallFlags.RetryOnCloudNoConnection | CallFlags.DisableCache)
                 : restClient.Execute(CallFlags.DefaultCloudSettings);
         }
 
