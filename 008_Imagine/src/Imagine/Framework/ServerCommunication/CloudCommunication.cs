@@ -312,6 +312,11 @@ namespace Imagine.Framework.ServerCommunication
             // because the hash is part of the query.
             _supportedActivitiesProvider.SupportedActivitiesHash.ContinueWith(x =>
             {
+                if (x.IsFaulted)
+                {
+                    processTcs.SetResult(HandleError(x.Exception.GetBaseException().Message));
+                    return;
+                }
                 var getActivityUri = new Uri(_cloudUrlProvider.SequencerApi, string.Format("v0.2/activities?product={0}&clientActivitySupport={1}", ProductName, x.Result));
                 var restClient = _restClientFactory.Create(HttpVerb.GET, getActivityUri.ToString());
                 restClient.Execute().ContinueWith(initialGnaTask =>
@@ -380,6 +385,11 @@ namespace Imagine.Framework.ServerCommunication
             var url = new Uri(_cloudUrlProvider.SequencerApi, "v0.2/activities/support");
             _supportedActivitiesProvider.ClientActivitiesSupportedJson.ContinueWith(x =>
                 {
+                    if (x.IsFaulted || x.IsCanceled)
+                    {
+                        taskSource.SetResult(new RequestResult(false));
+                        return;
+                    }
                     var restClient = _restClientFactory.Create(HttpVerb.POST, url.ToString(), x.Result, header);
                     restClient.Execute().ContinueWith(task =>
                         {

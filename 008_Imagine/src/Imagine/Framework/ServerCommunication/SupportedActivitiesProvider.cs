@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Imagine.Interface.Framework;
 using QuaviTix.Tasks;
@@ -34,9 +35,16 @@ namespace Imagine.Framework.ServerCommunication
                 if (_supportedActivitiesHash == 0)
                 {
                     ClientActivitiesSupported.ContinueWith(x => {
+                        try
+                        {
                         _supportedActivitiesHash = x.Result.ClientActivitySupport;
                         tcs.SetResult(_supportedActivitiesHash);
-                    }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                        }
+                        catch (Exception e)
+                        {
+                            tcs.SetException(e);
+                        }
+                    });
                 }
                 else
                 {
@@ -49,7 +57,7 @@ namespace Imagine.Framework.ServerCommunication
 
         /// <summary>
         /// Builds a new list on each access. An activity is listed only when its IML entry has at
-        /// least one completed dataset. If the file list task fails, this task never completes.
+        /// least one completed dataset. If the file list task fails, this task faults.
         /// </summary>
         protected Task<ClientActivitiesSupported> ClientActivitiesSupported
         {
@@ -59,6 +67,8 @@ namespace Imagine.Framework.ServerCommunication
 
                 _imlFileList.GetIMLFileList(null).ContinueWith(x =>
                 {
+                    try
+                    {
                     var imlPaths = x.Result;
 
                     var supportedActivities = new List<SupportedActivity>();
@@ -71,7 +81,7 @@ namespace Imagine.Framework.ServerCommunication
                         };
 
                         // SingleOrDefault throws if two IML entries share a class name, and that
-                        // also leaves the task incomplete.
+                        // also faults the task.
                         var imlPath = imlPaths.SingleOrDefault(iml => iml.ActivityName == activity.ClassName);
                         if (imlPath != null)
                         {
@@ -88,7 +98,12 @@ namespace Imagine.Framework.ServerCommunication
                     clientActivitiesSupported.SupportedActivities = supportedActivities;
 
                     task.SetResult(clientActivitiesSupported);
-                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                    }
+                    catch (Exception e)
+                    {
+                        task.SetException(e);
+                    }
+                });
 
                 return task.Task;
             }
