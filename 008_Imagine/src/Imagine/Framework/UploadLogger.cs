@@ -152,7 +152,7 @@ namespace Imagine.Framework
             int retryWaitPeriodStep = 0;
             var lastFailureString = _preferences.GetString("LogUploadRetryWaitStart");
             DateTime lastFailureTime;
-            if (!string.IsNullOrEmpty(lastFailureString) && DateTime.TryParse(lastFailureString, out lastFailureTime))
+            if (!string.IsNullOrEmpty(lastFailureString) && DateTime.TryParse(lastFailureString, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastFailureTime))
             {
                 // we are in a retry-backoff scenario - only upload if the retry time has passed
                 retryWaitPeriodStep = _preferences.GetInt("LogUploadRetryStep");
@@ -224,7 +224,7 @@ namespace Imagine.Framework
             {
                 _logger.ErrorFormat("UploadLogger: UploadEntries: Unhandled exception: Error: {0}, stack trace: {1}",
                     ex.Message, ex.StackTrace);
-                SaveRetryWaitPeriodInfo(DateTime.Now.ToString(), retryWaitPeriodStep);
+                SaveRetryWaitPeriodInfo(DateTime.Now.ToString(CultureInfo.InvariantCulture), retryWaitPeriodStep);
             }
         }
 
