@@ -67,6 +67,9 @@ namespace Imagine.Mercury.AI.BehaviorTree
 
             if (_parent == null)
             {
+                if (_nullParentList == null)
+                    _nullParentList = new List<Behavior>();
+
                 if (!_nullParentList.Contains(this))
                     _nullParentList.Add(this);
 
