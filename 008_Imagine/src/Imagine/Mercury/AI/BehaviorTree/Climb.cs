@@ -40,9 +40,8 @@ namespace Imagine.Mercury.AI.BehaviorTree
 
         protected override Status Update()
         {
-           // Skips waypoints already below the character; if the character is above the last one,
-           // the index runs past the array and throws.
-           while (_climbPath[_index].position.y < _mover.Transform.position.y)
+           // Skips waypoints already below the character, but never past the last one.
+           while (_index < _climbPath.Length - 1 && _climbPath[_index].position.y < _mover.Transform.position.y)
            {
                _index++;
            }
