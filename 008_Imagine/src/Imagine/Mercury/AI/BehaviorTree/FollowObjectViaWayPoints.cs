@@ -77,8 +77,8 @@ namespace Imagine.Mercury.AI.BehaviorTree
                 distanceToTarget /= (_travelledLastFrame.magnitude/Time.deltaTime + _mover.Velocity.magnitude);
 
                 // With distance 4, object speed 1, mover speed 3 the factor is 1, so the target is
-                // one frame's movement ahead of the object.
-                var estimatedPos = _travelledLastFrame * distanceToTarget + _objectToFollow.transform.position;
+                // one second of the object's movement ahead of the object.
+                var estimatedPos = (_travelledLastFrame / Time.deltaTime) * distanceToTarget + _objectToFollow.transform.position;
 
                 if (float.IsNaN(estimatedPos.x) || float.IsNaN(estimatedPos.y) || float.IsNaN(estimatedPos.z))
                 {
