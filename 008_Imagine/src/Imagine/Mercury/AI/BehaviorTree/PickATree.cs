@@ -39,6 +39,9 @@ namespace Imagine.Mercury.AI.BehaviorTree {
         treeToReturn = climbableTrees[randomTreeIndex];
 
         try {
+          if (treeToReturn.ClimbPath == null) {
+            break;
+          }
           Vector3 treeClimbLocation = treeToReturn.ClimbPath.Waypoints[treeToReturn.ClimbPath.Waypoints.Length - 1].position;
           // The monkey counts as already on this tree when it is within 0.5 units of the last
           // climb waypoint.
