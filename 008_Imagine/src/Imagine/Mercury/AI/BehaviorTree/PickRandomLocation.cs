@@ -22,8 +22,15 @@ namespace Imagine.Mercury.AI.BehaviorTree
         {
             Vector3 nextLocation;
             var validPositions = _validPositionProvider.ValidPositions;
+            var hasOtherPosition = false;
+            foreach (var position in validPositions)
+            {
+                if (!_mover.At(position)) { hasOtherPosition = true; break; }
+            }
+            if (!hasOtherPosition)
+                return Status.Failure;
             // Redraws until the point differs from where the character stands; an empty list or
-            // one holding only the current spot never ends.
+            // one holding only the current spot fails above.
             do
             {
                 var index = Random.Range(0, validPositions.Length);
