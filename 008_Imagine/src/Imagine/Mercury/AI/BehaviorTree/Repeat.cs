@@ -23,14 +23,18 @@ namespace Imagine.Mercury.AI.BehaviorTree
 
         protected override Status Update()
         {
-            // Finished children run again within the same tick; a child that is Running stops the
-            // loop until the next tick.
+            // Finished children run again within the same tick, except when repeating forever, where
+            // each success waits for the next tick; a child that is Running stops the loop until the next tick.
             while (_counter < _numberOfTimesToRepeat || _numberOfTimesToRepeat <= 0)
             {
                 var result = _child.Tick(this);
                 if (result == Status.Success)
                 {
                     _counter++;
+                    if (_numberOfTimesToRepeat <= 0)
+                    {
+                        return Status.Running;
+                    }
                 }
                 else
                 {
