@@ -59,7 +59,7 @@ namespace Imagine.Mercury
 				}
 			}
 
-			if(_runnerStarted == false)
+			if(_runnerStarted == false && _nextTestStarted == false)
 			{
 				// The runner waits 30 frames after the scene loads before acting, which gives
 				// injection and scene setup time to settle.
