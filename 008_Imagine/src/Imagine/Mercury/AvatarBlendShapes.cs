@@ -42,7 +42,9 @@ namespace Imagine.Mercury {
       // Expects values from 0 to 1, e.g. 0.5 gives weight 50. The skirt mesh has its thickness at
       // blend index 0.
       _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Thickness, e.Value * BLEND_MAX);
-      _skirtSkinnedMeshRenderer.SetBlendShapeWeight(0, e.Value * BLEND_MAX);
+      if (_skirtSkinnedMeshRenderer != null) {
+        _skirtSkinnedMeshRenderer.SetBlendShapeWeight(0, e.Value * BLEND_MAX);
+      }
     }
 
     public void PantsThicknessSelected(object sender, FloatEventArgs e) {
@@ -93,21 +95,27 @@ namespace Imagine.Mercury {
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Pants, BLEND_MAX);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Shorts, 0);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Tights, 0);
-        _skirtSkinnedMeshRenderer.enabled = false;
+        if (_skirtSkinnedMeshRenderer != null) {
+          _skirtSkinnedMeshRenderer.enabled = false;
+        }
         break;
       case PantsType.Shorts:
         _pantsThicknessTab.Disable();
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Pants, 0);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Shorts, BLEND_MAX);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Tights, 0);
-        _skirtSkinnedMeshRenderer.enabled = false;
+        if (_skirtSkinnedMeshRenderer != null) {
+          _skirtSkinnedMeshRenderer.enabled = false;
+        }
         break;
       case PantsType.Leggings:
         _pantsThicknessTab.Disable();
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Pants, 0);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Shorts, 0);
         _bodySkinnedMeshRenderer.SetBlendShapeWeight((int)AvatarBlends.Tights, BLEND_MAX);
-        _skirtSkinnedMeshRenderer.enabled = true;
+        if (_skirtSkinnedMeshRenderer != null) {
+          _skirtSkinnedMeshRenderer.enabled = true;
+        }
         break;
       default:
         _logger.Warning("Unknown pants type detected: " + pantsType);
