@@ -157,7 +157,10 @@ namespace Imagine.Mercury
         }
       }
 
-      _studentDataReceived = true;
+      if (_avatars != null)
+      {
+        _studentDataReceived = true;
+      }
     }
 
     private void CreateNextFilledGalleryButton()
