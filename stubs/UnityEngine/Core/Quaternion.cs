@@ -185,6 +185,13 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
+            // Rotations that == counts as equal (within kEpsilon) are 0 degrees apart.
+            return dot > 1f - kEpsilon ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
+        }
+
         public static Quaternion Normalize(Quaternion q)
         {
             float mag = Mathf.Sqrt(Dot(q, q));

@@ -137,6 +137,14 @@ namespace Imagine.Mercury.JungleHabitat
         {
             _destroyed = true;
 
+            if (_thisBeingPlaced)
+            {
+                foreach (var placementIndicator in _newPlacementIndicators)
+                {
+                    placementIndicator.UnOccupied();
+                }
+            }
+
             if (_placementIndicator != null)
             {
                 _placementIndicator.UnOccupied();
@@ -171,7 +179,7 @@ namespace Imagine.Mercury.JungleHabitat
                 transform.localScale = Vector3.Lerp(transform.localScale, _lerpToPlacement.Scale, SCALE_LERP_RATE);
 
                 var diffPosition = (transform.position - _lerpToPlacement.Position).magnitude;
-                var diffRotation = (transform.rotation.eulerAngles - _lerpToPlacement.Rotation.eulerAngles).magnitude;
+                var diffRotation = Quaternion.Angle(transform.rotation, _lerpToPlacement.Rotation);
                 var diffScale = (transform.localScale - _lerpToPlacement.Scale).magnitude;
 
                 if (diffPosition < TOLERANCE && diffRotation < TOLERANCE && diffScale < TOLERANCE)
@@ -380,6 +388,10 @@ namespace Imagine.Mercury.JungleHabitat
             if (e.PlacementIndicator.PlaceableType == PlaceableType && _thisBeingPlaced)
             {
                 // A clicked indicator replaces any overlaps as the only candidate.
+                foreach (var placementIndicator in _newPlacementIndicators)
+                {
+                    placementIndicator.UnOccupied();
+                }
                 _newPlacementIndicators.RemoveRange(0, _newPlacementIndicators.Count);
                 _newPlacementIndicators.Add(e.PlacementIndicator);
                 FinishPlacing();
@@ -398,6 +410,11 @@ namespace Imagine.Mercury.JungleHabitat
                 }
                 else
                 {
+                    foreach (var placementIndicator in _newPlacementIndicators)
+                    {
+                        placementIndicator.UnOccupied();
+                    }
+                    _placementIndicator.Occupied();
                     ReleasePlacing();
                 }
             }
