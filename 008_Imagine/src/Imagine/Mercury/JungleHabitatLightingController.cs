@@ -110,6 +110,7 @@ namespace Imagine.Mercury
 		//Event Listeners
 		private void OutOfTime(object sender, EventArgs e)
 		{
+			_timer = 0f;
 			_outerLightsOff = false;
 			_centerLightOff = false;
 			_killTheLights = true;
