@@ -266,6 +266,7 @@ namespace Imagine.Mercury.MazelCannon
             // both speeds.
             if (Height <= _groundHeight)
             {
+                Height = _groundHeight;
                 if(SpeedY < 0f)
                 {
                     SpeedY *= -1f * (1f - BouncePenalty);
