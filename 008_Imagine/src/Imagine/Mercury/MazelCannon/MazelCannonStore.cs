@@ -26,7 +26,7 @@ namespace Imagine.Mercury.MazelCannon
 		{
             foreach (var sb in Buttons)
 			{
-				if (sb.MyUpgrade.Rank < sb.MyUpgrade.Maxranks)
+				if (sb.MyUpgrade != null && sb.MyUpgrade.Rank < sb.MyUpgrade.Maxranks)
 					return true;
 			}
 			return false;
@@ -48,7 +48,8 @@ namespace Imagine.Mercury.MazelCannon
         {
             // Load replays saved purchases, so the buttons are refreshed afterward.
             foreach (var sb in Buttons)
-                sb.MyUpgrade.Load();
+                if (sb.MyUpgrade != null)
+                    sb.MyUpgrade.Load();
             UpdateButtons();
         }
 
