@@ -34,7 +34,8 @@ namespace Imagine.Mercury.MazelCannon
         {
 			// The charged price is read after the rank increases.
 			Rank++;
-			_studentData.RemoveBoosterBits(Cost);
+			if (!loading)
+				_studentData.RemoveBoosterBits(Cost);
             Save();
         }
 
