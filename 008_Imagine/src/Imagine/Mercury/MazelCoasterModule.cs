@@ -12,6 +12,10 @@ namespace Imagine.Mercury
     {
         private CoroutineManager _coroutineManager;
 
+        private class CoroutineHost : MonoBehaviour
+        {
+        }
+
         public override void InstallBindings()
         {
             Container.Install<MercuryCommonModule>();
@@ -25,7 +29,7 @@ namespace Imagine.Mercury
                 if (_coroutineManager == null)
                 {
                     var go = new GameObject {name = "CoRoutineManager"};
-                    _coroutineManager = new CoroutineManager(go.AddComponent<MonoBehaviour>());
+                    _coroutineManager = new CoroutineManager(go.AddComponent<CoroutineHost>());
                 }
                 return _coroutineManager;
             });
