@@ -105,11 +105,12 @@ namespace Imagine.Mercury
 
 		public void TogglePlaying()
 		{
-			// Intercepts only the first press after the lock. Later presses go through the normal
-			// handling below.
-			if (_ridingLocked && !_tooLateMessageDisplayed)
+			// Once locked, starting a ride is refused; stopping one still goes through. The message
+			// is shown on the first refused press only.
+			if (_ridingLocked && _uiState != MazelCoasterUIState.Riding)
 			{
-				_booster.TooLateToRide();
+				if (!_tooLateMessageDisplayed)
+					_booster.TooLateToRide();
 				_tooLateMessageDisplayed = true;
 				return;
 			}
