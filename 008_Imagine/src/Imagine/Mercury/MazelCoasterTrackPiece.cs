@@ -201,7 +201,7 @@ namespace Imagine.Mercury
 
         public void Unpause()
         {
-            if (_collider != null) _collider.enabled = true;
+            if (_collider != null && !_timeLocked && !TrackManager.IsPlaying) _collider.enabled = true;
         }
 
         #endregion
