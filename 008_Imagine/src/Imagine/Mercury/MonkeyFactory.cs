@@ -160,6 +160,15 @@ namespace Imagine.Mercury
 		/// </summary>
 		public void HatSelected(object sender, HatEquippedArgs e)
 		{
+			this._requestedHatType = e.HatType;
+			this._requestedHatPrefabName = e.PrefabName;
+
+			if (this._monkeyHeadJoint == null)
+			{
+				this._hatDataDownloaded = true;
+				return;
+			}
+
 			if (this._currentlyEquippedHat != null)
 			{
 				Object.Destroy(this._currentlyEquippedHat);
