@@ -11,9 +11,9 @@ namespace Imagine.Mercury
     {
         private IEventBus _eventBus;
         private IStudentData _studentData;
-        private static UILabel _display;
-        private static UIProgressBar _progressBar;
-        private static List<UISprite> _dots;
+        private UILabel _display;
+        private UIProgressBar _progressBar;
+        private List<UISprite> _dots;
 
         public NavBarLevelProgressController(IEventBus eventBus, IStudentData studentData, UILabel display, UIProgressBar progressBar, List<UISprite> dots)
         {
