@@ -13,6 +13,11 @@ namespace UnityEngine.EventSystems
             get { return (handler, data) => handler.OnPointerDown((PointerEventData)data); }
         }
 
+        public static EventFunction<IPointerUpHandler> pointerUpHandler
+        {
+            get { return (handler, data) => handler.OnPointerUp((PointerEventData)data); }
+        }
+
         public static EventFunction<IPointerClickHandler> pointerClickHandler
         {
             get { return (handler, data) => handler.OnPointerClick((PointerEventData)data); }

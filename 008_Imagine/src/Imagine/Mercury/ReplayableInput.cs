@@ -78,11 +78,12 @@ namespace Imagine.Mercury
                 _cameras = cams.ToArray();
                 _eventSystem = EventSystem.current;
 
+                _recordingsToPlayback = new InputEntry[0];
                 if(RecordedInput != null)
                 {
                     // The file is expected to be a JSON array of InputEntry. A recording is only
-                    // loaded when RecordedInput is set. Without one, PlaybackUpdate has no array
-                    // to read.
+                    // loaded when RecordedInput is set. Without one, playback has no entries and
+                    // ends on the first update.
                     var recordings = JsonConvert.DeserializeObject<List<InputEntry>>(RecordedInput.text);
                     recordings.Sort((a, b) => a.Time.CompareTo(b.Time));
                     _recordingsToPlayback = recordings.ToArray();
@@ -204,8 +205,8 @@ namespace Imagine.Mercury
                 if (interactedGameObject == null)
                 {
                     _logger.Debug("Press Began, but there was no game object to receive it.");
-                    // The early return leaves _gameObjectOnPressBegin pointing at the previous
-                    // press.
+                    // No object holds this press, so the previous one is cleared before returning.
+                    _gameObjectOnPressBegin = null;
                     return;
                 }
 
@@ -231,6 +232,11 @@ namespace Imagine.Mercury
             }
             else if(_inputRecording.Pressed == false && _inputRecordingLastFrame.Pressed)
             {
+                if (_usingEventSystem && _gameObjectOnPressBegin != null)
+                {
+                    ExecuteEvents.Execute(_gameObjectOnPressBegin, pointerEventData, ExecuteEvents.pointerUpHandler);
+                }
+
                 if (interactedGameObject == null)
                 {
                     _logger.Debug("Press Began, but there was no game object to receive it.");
