@@ -96,7 +96,8 @@ namespace Imagine.Mercury
             }
 
             // The first material starts white and joins the pulse from the next Update.
-            _materials[0].Material.color = Color.white;
+            if (_materials.Count > 0)
+                _materials[0].Material.color = Color.white;
         }
 
         /// <summary>
