@@ -124,6 +124,7 @@ namespace Imagine.Mercury.Utility
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             int layerMask = 1 << layer;
             RaycastHit[] hits = Physics.RaycastAll(ray, Mathf.Infinity, layerMask);
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
             if (hits.Length > 0)
             {
