@@ -49,9 +49,9 @@ namespace Imagine.Mercury {
             _button.enabled = false;
         }
         private void PauseScreenContinuePressed(object sender, PauseScreenClickedEventArgs e) {
-            // Continue goes through EnableButton, so any override runs and _active becomes true,
-            // even for a button that was disabled before the pause.
-            EnableButton();
+            // Continue restores the Button component to the state saved in _active,
+            // so a button that was disabled before the pause stays disabled.
+            _button.enabled = _active;
         }
 
         protected abstract void Activate();
