@@ -1,6 +1,7 @@
 using QuaviTix.Extensions;
 using Imagine.Mercury.JungleHabitat;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Marker bound to a scene object, and its position key is built from that object's world
@@ -19,11 +20,11 @@ public class JungleHabitatPlacementIndicator : PlacementIndicator, Imagine.Mercu
 
         if(staticGameObject != null)
         {
-            // Floats are appended as text onto a null string, so (1, 2.5, 0) gives "12.50". The
+            // Floats are appended as invariant-culture text separated by commas, so (1, 2.5, 0) gives "1,2.5,0". The
             // key is empty when staticGameObject is null.
-            PositionKey += staticGameObject.transform.position.x;
-            PositionKey += staticGameObject.transform.position.y;
-            PositionKey += staticGameObject.transform.position.z;
+            PositionKey += staticGameObject.transform.position.x.ToString(CultureInfo.InvariantCulture);
+            PositionKey += "," + staticGameObject.transform.position.y.ToString(CultureInfo.InvariantCulture);
+            PositionKey += "," + staticGameObject.transform.position.z.ToString(CultureInfo.InvariantCulture);
         }
     }
 
