@@ -193,10 +193,6 @@ namespace Imagine.Activities.Media
         /// </summary>
         private AudioWaitEvent PlayNewAudioInSequence(AudioSequence audioSequence, AudioSequencePlayingMode audioSequencePlayingMode, bool pauseAllSfxWhilePlaying = false)
         {
-            // Kept for the whole sequence. PlayNextAudio and SequenceStopped read it for every
-            // audio in the sequence.
-            _pauseAllSfx = pauseAllSfxWhilePlaying;
-
             if (MainChannel.IsPlaying)
             {
                 // Set before SequenceStopped so the stopped events for the replaced sequence carry
@@ -207,6 +203,17 @@ namespace Imagine.Activities.Media
                     SequenceStopped();
                 }
             }
+
+            // Sfx paused by the previous sequence are not kept paused for one that does not pause
+            // them; the cooldown would find this one playing and never resume them.
+            if (_pauseAllSfx && _pausedAllSfx && !pauseAllSfxWhilePlaying)
+            {
+                ResumeAllSfx();
+            }
+
+            // Kept for the whole sequence. PlayNextAudio and SequenceStopped read it for every
+            // audio in the sequence.
+            _pauseAllSfx = pauseAllSfxWhilePlaying;
 
             _currentSequencePlaying = audioSequence;
             _currentSequencePlayingMode = audioSequencePlayingMode;
@@ -532,6 +539,7 @@ namespace Imagine.Activities.Media
             {
                 _singleSoundFxChannel.Stop();
                 _singleSoundFxChannel.Dispose();
+                _singleSoundFxChannel = null;
             }
         }
 
@@ -705,9 +713,9 @@ namespace Imagine.Activities.Media
             // Main channel...
             if (!IsFinished)
             {
-                // The counter advances on every frame until IsFinished, including frames where the
+                // The counter advances on every frame until IsFinished, except frames where the
                 // channel is paused.
-                if (_channelAudioTimes.ContainsKey(MainChannel))
+                if (_channelAudioTimes.ContainsKey(MainChannel) && !MainChannel.IsPaused)
                 {
                     _channelAudioTimes[MainChannel].CurrentlyRunningTime += deltaTimeInMs;
                 }
@@ -804,6 +812,7 @@ namespace Imagine.Activities.Media
                 if (CleanupSfxChannelIfDone(_singleSoundFxChannel, deltaTimeInMs))
                 {
                     _singleSoundFxChannel.Dispose();
+                    _singleSoundFxChannel = null;
                 }
             }
         }
@@ -817,7 +826,7 @@ namespace Imagine.Activities.Media
             var channelFinished = false;
             var audioSource = sfxChannel.GetSoundChannel().AudioSource;
 
-            if(_channelAudioTimes.ContainsKey(audioSource))
+            if(_channelAudioTimes.ContainsKey(audioSource) && !sfxChannel.IsPaused)
             {
                 _channelAudioTimes[audioSource].CurrentlyRunningTime += deltaTimeInMs;
             }
