@@ -699,7 +699,7 @@ namespace Imagine.Activities
 			} //Check if the navbar is minimized
 			else if (_showing == false)
 			{
-				_showing = true;
+				_showing = !minimized;
 				// Coming from minimized, the bar slides out only when minimized is false.
 				if (minimized == false)
 					MoveNavBar(AnimationType.ShowFromMinimized);
