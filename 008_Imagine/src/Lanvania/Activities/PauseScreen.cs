@@ -654,6 +654,7 @@ namespace Imagine.Activities
                 _yesButton,
                 _noButton,
                 _exitTextGraphic,
+                _areYouSureGraphic,
                 _expandPauseScreenButton,
                 _hidePauseScreenButton,
                 _continueButton,
