@@ -169,6 +169,13 @@ namespace Imagine.Activities
 
 		public void SaveRewards()
 		{
+			// The reward screen adds each bit as it is collected; bits it never presented (an
+			// activity left without it) are added here.
+			if (! _rewardScreen.RewardsPresented)
+			{
+				_studentData.AddNewBoosterBits(_newBBValue);
+				_newBBValue = 0;
+			}
 			_studentData.SaveChanges();
 		}
 
