@@ -84,12 +84,16 @@ namespace Imagine.Framework.Components.Factory
         {
             var tcs = new TaskCompletionSource<IResizableBox>();
             // ExecuteSynchronously runs the continuation on the thread that completes the lookup.
-            // If the lookup faults, x.Result throws inside the continuation and tcs is never set,
-            // so the returned event never completes.
+            // If the lookup faults, the returned event faults the same way.
             MediaSetFactory.LookupMedia(DefaultMediaSet, 1, true)
                            .ContinueWith(x =>
-                                         tcs.SetResult(new ResizableBox(x.Result, GraphicFactory, width, height,
-                                                                        location)),
+                                         {
+                                             if (x.IsFaulted)
+                                                 tcs.SetException(x.Exception);
+                                             else
+                                                 tcs.SetResult(new ResizableBox(x.Result, GraphicFactory, width, height,
+                                                                                location));
+                                         },
                                          TaskContinuationOptions.ExecuteSynchronously);
             return new TaskWaitEvent<IResizableBox>(tcs.Task);
         }
