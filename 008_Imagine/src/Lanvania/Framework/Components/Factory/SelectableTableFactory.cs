@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Collections.Generic;
 using QuaviTix;
 using QuaviTix.Tasks;
@@ -54,12 +55,21 @@ namespace Imagine.Framework.Components.Factory
         {
             var tcs = new TaskCompletionSource<ISelectableTable>();
             // ExecuteSynchronously runs the continuation on the completing thread. A faulted
-            // lookup makes x.Result throw inside the continuation, leaving the returned task
-            // pending forever.
+            // lookup makes x.Result throw inside the continuation; that exception is passed on
+            // to the returned task.
             MediaSetFactory.LookupMedia(DefaultMediaSet, 1, true)
                            .ContinueWith(x =>
-                               tcs.SetResult(new SelectableTable(GraphicFactory, RectangleFactory, TextFactory, x.Result, location, rowLabels,
-                                                                 columnLabels, cellWidth, cellHeight, fontSize)),
+                           {
+                               try
+                               {
+                                   tcs.SetResult(new SelectableTable(GraphicFactory, RectangleFactory, TextFactory, x.Result, location, rowLabels,
+                                                                     columnLabels, cellWidth, cellHeight, fontSize));
+                               }
+                               catch (Exception e)
+                               {
+                                   tcs.SetException(e);
+                               }
+                           },
                                          TaskContinuationOptions.ExecuteSynchronously);
             return new TaskWaitEvent<ISelectableTable>(tcs.Task);
         }
@@ -80,9 +90,18 @@ namespace Imagine.Framework.Components.Factory
             var tcs = new TaskCompletionSource<ISelectableTable>();
             MediaSetFactory.LookupMedia(DefaultMediaSet, 1, true)
                            .ContinueWith(x =>
-                                         tcs.SetResult(new SelectableTable(GraphicFactory, RectangleFactory, TextFactory, x.Result, location, rowLabels,
+                           {
+                               try
+                               {
+                                   tcs.SetResult(new SelectableTable(GraphicFactory, RectangleFactory, TextFactory, x.Result, location, rowLabels,
                                                                 columnLabels, cellColor, cellHighlightColor,
-                                                                cellWidth, cellHeight, fontSize)),
+                                                                cellWidth, cellHeight, fontSize));
+                               }
+                               catch (Exception e)
+                               {
+                                   tcs.SetException(e);
+                               }
+                           },
                                          TaskContinuationOptions.ExecuteSynchronously);
             return new TaskWaitEvent<ISelectableTable>(tcs.Task);
         }
