@@ -430,7 +430,7 @@ namespace Imagine.Framework.Components.Implementation
         {
             foreach (var item in FallingItems)
             {
-                ((IText)item.Children[_foregroundIndex]).FitTextToWidth(item.Children[2].Width - 6);
+                ((IText)item.Children[_foregroundIndex]).FitTextToWidth(item.Children[_foregroundAreaIndex].Width - 6);
                 ((IText)item.Children[_foregroundIndex]).Center();
                 // Centres the foreground inside the container rectangle: with container X 10 and
                 // width 100 and text width 40, X = 10 + 50 − 20 = 40.
@@ -452,12 +452,16 @@ namespace Imagine.Framework.Components.Implementation
         }
 
         /// <summary>
-        /// Runs on each timer tick and drops one waiting item. It throws if no item is waiting,
-        /// since the random range is then empty.
+        /// Runs on each timer tick and drops one waiting item. It does nothing if no item is
+        /// waiting.
         /// </summary>
         private void HandleFallingItems(object sender, ActivityTimerEventArgs e)
         {
             int nextRoll = 0;
+            if (_notFalling.Count == 0)
+            {
+                return;
+            }
             nextRoll = _randomFactory.Next(0, _notFalling.Count);
             int toRemove = _notFalling[nextRoll];
 
@@ -465,8 +469,9 @@ namespace Imagine.Framework.Components.Implementation
 
 
             // Once the run of wrong items reaches the maximum, rolls repeat until a correct item
-            // comes up. This loops forever if no waiting item has a correct name.
-            if (_itemsBetweenCorrects == _maxItemsBetweenCorrects)
+            // comes up. If no waiting item has a correct name, the first rolled item drops instead.
+            if (_itemsBetweenCorrects >= _maxItemsBetweenCorrects &&
+                FallingItems.Any(s => _notFalling.Contains((int)s.Vars["index"]) && CorrectNames.Contains(s.Vars["name"].ToString())))
             {
                 while (!CorrectNames.Contains(item.Vars["name"].ToString()))
                 {
@@ -511,7 +516,14 @@ namespace Imagine.Framework.Components.Implementation
             // Z-level depends on whole seconds of drop time: 2500 ms gives 2 × 2 = 4.
             item.ZIndex = ((FallingSpeed/1000)*2);            
 
-            item.Children[_clickableAreaIndex].Enable();
+            if (_clickableAreaSet)
+            {
+                item.Children[_clickableAreaIndex].Enable();
+            }
+            else
+            {
+                item.Enable();
+            }
             item.Visible = true;
             item.Children[0].Visible = true;
             item.Y = MinCoordinates.Y - item.Height;
