@@ -161,7 +161,7 @@ namespace Imagine.Framework
                             Logout(true);
                         },
                         null, // onRetry 
-                        terminationMethod == TerminationMethod.ClosingApp ? (Func<NetworkRetryEventArgs, FailedRequestAction>)null : RetryRequestUntilUserAborts
+                        terminationMethod == TerminationMethod.ClosingApp ? (Func<NetworkRetryEventArgs, FailedRequestAction>)null : MakeBestEffortToRetryRequest
                     );
 
                 }
