@@ -81,7 +81,7 @@ namespace Imagine.Framework.ServerCommunication
 
 			private Task RefreshToken()
 			{
-				// The body is form-encoded even though the header below declares JSON; both are
+				// The body is form-encoded, as the header below declares; both are
 				// sent as shown.
 				var requestBody = string.Format("grant_type=refresh_token&refresh_token={0}&client_id={1}", _oAuthTokenInfo.RefreshToken, _cloudClientIdProvider.Id);
 
@@ -96,10 +96,10 @@ namespace Imagine.Framework.ServerCommunication
 
 				var refreshTokenHeaders = new Dictionary<string, string>
 				{
-					{ "Content-Type", "application/json" }
+					{ "Content-Type", "application/x-www-form-urlencoded" }
 				};
 
-				var refreshTokenRestClient = _restClientFactory.Create(HttpVerb.POST, tokenUrl, requestBody, refreshTokenHeaders);
+				var refreshTokenRestClient = _restClientFactory.Create(HttpVerb.POST, tokenUrl, System.Text.Encoding.UTF8.GetBytes(requestBody), refreshTokenHeaders);
 
 				return refreshTokenRestClient
 							.Execute()
