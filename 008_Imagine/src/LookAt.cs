@@ -57,7 +57,7 @@ public class LookAt : Behavior
         var direction = new Vector2(point.x - _transform.position.x, point.z - _transform.position.z).normalized;
         var forward = new Vector2(_transform.forward.x, _transform.forward.z).normalized;
 
-        var dot = Vector2.Dot(direction, forward);
+        var dot = Mathf.Clamp(Vector2.Dot(direction, forward), -1f, 1f);
         // A dot slightly over 1 from rounding makes Acos return NaN, and NaN is never below the
         // tolerance.
         var deltaAngle = Mathf.Abs(Mathf.Acos(dot));
