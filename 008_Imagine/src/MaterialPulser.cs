@@ -122,7 +122,10 @@ public class MaterialPulser : MonoBehaviour, IMaterialPulser
 
            
         }
-        _materials[0].Material.color = Color.white;
+        if (_materials.Count > 0)
+        {
+            _materials[0].Material.color = Color.white;
+        }
     }
 
     /// <summary>
