@@ -249,7 +249,7 @@ public class StudentData : IStudentData
     }
 
     /// <summary>
-    /// TimeForRewards is not read, so _earnedRewardVisit keeps its current value. Both sub-levels
+    /// A saved TimeForRewards of true sets _earnedRewardVisit; otherwise it keeps its current value. Both sub-levels
     /// start equal, so no visit is earned until XP reaches the next multiple of 1000. _oldLevel
     /// becomes the baseline for StudentGainedLevel.
     /// </summary>
@@ -258,6 +258,7 @@ public class StudentData : IStudentData
         _boosterBits = data.BoosterBits;
         _xp = data.XP;
         _bananasLoaded = data.BananasLoaded;
+        _earnedRewardVisit |= data.TimeForRewards;
         JungleHabitatTutorialFinished = data.JungleHabitatTutorialFinished;
         RewardSystemTutorialFinished = data.RewardsTutorialFinished;
         _oldXPSubLevel = Mathf.FloorToInt(_xp / TIME_FOR_REWARDS_THRESHOLD);

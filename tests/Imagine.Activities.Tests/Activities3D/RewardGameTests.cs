@@ -365,6 +365,22 @@ namespace Imagine.Activities.Tests.Activities3D
             net.LoadData();
             Assert.Equal(0f, net.GetData().GreenPercent);
         }
+
+        [Fact]
+        public void ARewardVisitEarnedButNotTakenIsStillEarnedAtTheStudentsNextLogin()
+        {
+            // The student's saved data, kept locally as without the cloud.
+            var store = new Assets.Source.Framework.ServerCommunication.LocalStudentDataProvider();
+            Func<StudentData> logIn = () => new StudentData(store, new NoopLogger(), new TestStudentAuthenticationInfo(),
+                new Imagine.Activities.Framework.AuthenticationManager(new Uniject.Impl.UnityPreferences(), null),
+                new Imagine.Framework.ServerCommunication.StaticTeacherSessionData());
+            var student = logIn();
+            student.AddNewBoosterBits(1000);
+            Assert.True(student.EarnedRewardVisit);
+            student.SaveChanges();
+
+            Assert.True(logIn().EarnedRewardVisit);
+        }
     
 
         [Fact]
