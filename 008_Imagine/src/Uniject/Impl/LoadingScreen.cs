@@ -14,9 +14,9 @@ namespace Uniject.Impl
 		private ILogger _logger;
 		private ProductConfigurator _config;
 		// store out center position and scale of _progressQuad
-		private Vector3 _progressBaseCenter;
-		private Vector3 _progressBaseScale;
-		private LoadingScreenType currentScreenType;
+		private static Vector3 _progressBaseCenter;
+		private static Vector3 _progressBaseScale;
+		private static LoadingScreenType currentScreenType;
 
 		public LoadingScreen(ILogger log, ProductConfigurator config)
 		{
