@@ -17,7 +17,7 @@ namespace Imagine.Business.Model
         /// A single empty list is shared, so a null MediaItems never gives a null sequence.
         /// </summary>
         [XmlIgnore]
-        readonly List<string> _emptyStringList = new List<string>(0);
+        static readonly List<string> _emptyStringList = new List<string>(0);
 
         [DataMember]
         public List<TestMedia> MediaItems { get; set; }
