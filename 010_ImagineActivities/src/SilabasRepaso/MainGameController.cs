@@ -6,6 +6,7 @@ namespace Imagine.Activities.SilabasRepaso
 	/// Holds the shared aim state written by the crate triggers and the launcher, and fans crate
 	/// commands out to every ResetCrates in the scene.
 	/// </summary>
+	[DefaultExecutionOrder(1)]
 	public class MainGameController : MonoBehaviour {
 		public bool BoxIsHighlighted;
 		public bool CanPlayWordAudio;
@@ -20,8 +21,9 @@ namespace Imagine.Activities.SilabasRepaso
 
 		void Update()
 		{
-			// Read in the same frame the launcher clears IsPressedUp, so the result depends on
-			// script update order.
+			// Read in the same frame the launcher clears IsPressedUp; the execution orders make this
+			// run after the input (default order 0), whose release handler in SilabasRepaso sets
+			// it, and before the launcher's Update (MoveCenterPiece, order 2).
 			if(centerPiece.IsPressedUp && BoxIsHighlighted)
 			{
 				// Takes the last character of the box name as a digit, so a name like "Crate_3"

@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Imagine.Activities.SilabasRepaso
 {
+	// After MainGameController (order 1), which reads IsPressedUp before this Update clears it.
+	[DefaultExecutionOrder(2)]
 	public class MoveCenterPiece : MonoBehaviour {
 		
 		public GameObject Ball;

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's script attributes (written from the callers). RequireComponent is
-// honoured by AddComponent; the others only mark members for the editor.
+// honoured by AddComponent and DefaultExecutionOrder by the frame loop; the others only mark members for the editor.
 using System;
 
 namespace UnityEngine
@@ -47,6 +47,18 @@ namespace UnityEngine
         public AddComponentMenu(string menuName)
         {
         }
+    }
+
+    /// <summary>Orders a behaviour's messages among the others in a frame (lower first; the frame loop reads it).</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class DefaultExecutionOrder : Attribute
+    {
+        public DefaultExecutionOrder(int order)
+        {
+            this.order = order;
+        }
+
+        public int order { get; private set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]

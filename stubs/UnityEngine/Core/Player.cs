@@ -63,6 +63,7 @@ namespace UnityEngine
         private static string s_pendingScene;
         private static bool s_pendingAdditive;
         private static AsyncOperation s_pendingOperation;
+        private static readonly Dictionary<Type, int> s_executionOrders = new Dictionary<Type, int>();
 
         private sealed class DelayedCall
         {
@@ -322,7 +323,19 @@ namespace UnityEngine
                     }
                 }
             }
-            return list;
+            return list.OrderBy(ExecutionOrder).ToList();
+        }
+
+        // The attribute is read once a type: the lists are made several times a frame.
+        private static int ExecutionOrder(MonoBehaviour mb)
+        {
+            int order;
+            if (!s_executionOrders.TryGetValue(mb.GetType(), out order))
+            {
+                order = ((DefaultExecutionOrder)Attribute.GetCustomAttribute(mb.GetType(), typeof(DefaultExecutionOrder)))?.order ?? 0;
+                s_executionOrders[mb.GetType()] = order;
+            }
+            return order;
         }
 
         private static void EnsureStarted(MonoBehaviour mb)
