@@ -71,12 +71,14 @@ namespace Imagine.Activities.SilabasRepaso
 		public void FadeBoxesIn(int seconds)
 		{
 			_fadeTime = seconds;
+			_fadeOut = false;
 			_fadeIn = true;
 		}
 		
 		public void FadeBoxesOut(int seconds)
 		{
 			_fadeTime = seconds;
+			_fadeIn = false;
 			_fadeOut = true;
 		}
 		
