@@ -55,8 +55,8 @@ namespace Imagine.Activities.VocabularioDeLecturaPractica {
         /// </summary>
         private bool _needsToBeReviewed;
         /// <summary>
-        /// Keyed by skill, and Dictionary.Add throws on a duplicate key, so two first-pass words
-        /// sharing a Skill would throw in SetSkillData.
+        /// Keyed by skill; first-pass words sharing a Skill are combined in SetSkillData, so the
+        /// skill counts as correct only if every such word was answered correctly.
         /// </summary>
         private readonly Dictionary<string, bool> _scoring;
 
@@ -716,7 +716,9 @@ namespace Imagine.Activities.VocabularioDeLecturaPractica {
             // _initialActivityLength, are excluded.
             if (TimesThru < _initialActivityLength + 1) {
                 var correct = numCorrect == 1 && numPossible == 1;
-                _scoring.Add(_data.WordInfo[TimesThru - 1].Skill, correct);
+                var skill = _data.WordInfo[TimesThru - 1].Skill;
+                bool prior;
+                _scoring[skill] = (!_scoring.TryGetValue(skill, out prior) || prior) && correct;
             }
         }
 
