@@ -66,7 +66,7 @@ namespace QuaviTix
                 throw new ArgumentException(string.Format("Invalid media path: '{0}'.", path));
             }
 
-            var filename = Path.GetFileName(path);
+            var filename = Path.GetFileName(path.TrimEnd('/', '\\'));
             // Replace removes every occurrence of the file name in the path, not only the last
             // one.
             var directory = path.Replace(filename, string.Empty);
