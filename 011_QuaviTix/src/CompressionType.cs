@@ -49,7 +49,11 @@ namespace QuaviTix {
             try {
                 // Case-insensitive, so ".GZIP" maps to Gzip. Unknown names throw, and that is
                 // mapped to null.
-                return (CompressionType)Enum.Parse(typeof(CompressionType), extension, true);
+                CompressionType type = (CompressionType)Enum.Parse(typeof(CompressionType), extension, true);
+                // Only a member's name (any alias: GetName gives one of them) is a type; a number
+                // parses too and is not.
+                return Array.Exists(Enum.GetNames(typeof(CompressionType)), name => string.Equals(name, extension, StringComparison.OrdinalIgnoreCase))
+                    ? type : (CompressionType?)null;
             }
             catch(Exception) {
                 return null;

@@ -226,5 +226,13 @@ namespace Imagine.Activities.Tests.QuaviTix
             Assert.Equal(".ogg", CompressionType.OGG.FileExtension());
             Assert.Equal(".zip", CompressionType.zip.FileExtension());
         }
+
+        [Fact]
+        public void NumberExtensionIsNoCompressionType()
+        {
+            // "7" parses as the value of ZIP, so such a download was taken for an archive.
+            Assert.Null(CompressionTypeUtil.GetCompressionType("media/abc.7"));
+            Assert.Equal(CompressionType.JPG, CompressionTypeUtil.GetCompressionType("abc.jpg"));
+        }
     }
 }
