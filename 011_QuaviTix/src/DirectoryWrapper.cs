@@ -75,7 +75,7 @@ namespace QuaviTix
                     continue;
                 }
 
-                File.Copy(file, Path.Combine(destination, fileName), true);
+                File.Copy(file, Path.Combine(destination, fileName), overwrite);
             }
         }
 
