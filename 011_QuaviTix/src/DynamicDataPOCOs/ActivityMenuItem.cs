@@ -77,6 +77,7 @@ namespace QuaviTix.DynamicDataPOCOs {
     /// <summary>
     /// Adds activity fields at orders 20 to 24, after the base item's members.
     /// </summary>
+    [DataContract]
     public class ActivityMenuInstance : ActivityMenuItem {
 
         [DataMember(Order = 20)]
