@@ -26,6 +26,7 @@ namespace QuaviTix.DynamicDataPOCOs {
     /// <summary>
     /// Extends the Spanish menu item, with Order continuing from 21 to 26.
     /// </summary>
+    [DataContract]
     public class SpanishActivityMenuInstance : SpanishActivityMenuItem {
         [DataMember (Order=21)]
         public string ActivityName { get; set; }
