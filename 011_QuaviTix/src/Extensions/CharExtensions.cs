@@ -49,9 +49,9 @@ namespace QuaviTix.Extensions
                     {
                         try
                         {
-                            // Enum.Parse also accepts numeric text, so a digit character becomes
-                            // the KeyCode with that numeric value rather than a named key.
-                            ret = (KeyCode)Enum.Parse(typeof(KeyCode), c.ToString(), true);
+                            // Enum.Parse also accepts numeric text, so a digit character is parsed
+                            // as its AlphaN key name rather than as the KeyCode with that numeric value.
+                            ret = (KeyCode)Enum.Parse(typeof(KeyCode), char.IsDigit(c) ? "Alpha" + c : c.ToString(), true);
                         }
                         catch (ArgumentException)
                         {
