@@ -113,11 +113,11 @@ namespace QuaviTix.Extensions
 
             foreach (Match m in matches)
             {
-                var colorMatch = HtmlParse.RgxHexColor.Match(m.Value);
+                var colorMatch = HtmlParse.RgxHexColor.Match(m.Value.ToLowerInvariant());
                 if (colorMatch.Success)
                 {
-                    // Case is ignored for the tag but not for the hex, so uppercase hex digits are
-                    // not found by RgxHexColor.
+                    // Case is ignored for the tag but not for the hex, so the tag is lowercased
+                    // before RgxHexColor is applied.
                     var colorString = colorMatch.Value.Replace("#", "");
                     return new Color(colorString);            
                 }
@@ -253,7 +253,7 @@ namespace QuaviTix.Extensions
 
         /// <summary>
         /// Pairs closing tags with the most recent opening tag that is still unclosed. A closing
-        /// tag that comes before any opening tag will index an empty list.
+        /// tag that comes before any opening tag is ignored.
         /// </summary>
         static List<MatchedTag> GetStartAndEndOfTagIndices(string completeText, Regex tagPattern)
         {
@@ -270,7 +270,7 @@ namespace QuaviTix.Extensions
                     // tag will close.
                     matchIndex = tagIndices.Count - 1;
                 }
-                else if (tagIndices[matchIndex] != null)
+                else if (tagIndices.Count > 0 && tagIndices[matchIndex] != null)
                 {
                     tagIndices[matchIndex].EndOfTagIndex = match.Index;
                     // Steps back to the nearest earlier tag that is still open, so nesting like

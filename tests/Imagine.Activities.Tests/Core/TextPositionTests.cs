@@ -22,6 +22,15 @@ namespace Imagine.Activities.Tests.Core
             Assert.Equal(31, text.WholeWordIndexOf(".", 0));
             Assert.Equal(-1, text.WholeWordIndexOf("pe", 0));
         }
+
+        [Fact]
+        public void ATagLookupStartingInsideAColouredWordFindsNoTagOnTheNextWord()
+        {
+            // The search starts after the opening tag, so the text searched begins at "red</color>".
+            var text = "<color=#FF0000FF>red</color> blue";
+
+            Assert.Null(text.EvaluateIfWordIsTagged("blue", HtmlParse.RgxColorTag, 1, true, true, null, 17));
+        }
     }
 
     /// <summary>
@@ -49,6 +58,13 @@ namespace Imagine.Activities.Tests.Core
             Assert.Contains(">two</color>", text.FormattedText);
             Assert.Contains(">five</color>", text.FormattedText);
             Assert.DoesNotContain("\n", text.FormattedText);
+        }
+
+        [Fact]
+        public void TheColourOfATagWrittenInUppercaseHexIsReadBack()
+        {
+            // ColorizeSubText writes the tag through ToHexColor, in uppercase hex digits.
+            Assert.Equal(Colors.Red, "<color=#FF0000FF>Lessons</color>".GetColorFromText());
         }
     }
 }
