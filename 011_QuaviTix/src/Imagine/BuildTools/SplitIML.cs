@@ -116,6 +116,10 @@ namespace Imagine.BuildTools {
 
         protected void SplitCommonMediaFile(string srcFileName, string destFileName, HashSet<CompressionType> types)
         {
+            if (destFileName == null)
+            {
+                return;
+            }
             // This path uses System.IO.File directly rather than the injected IFile.
             using (var inputStream = new BinaryReader(File.OpenRead(srcFileName)))
             using (var outputFile = new BinaryWriter(File.Create(destFileName)))
