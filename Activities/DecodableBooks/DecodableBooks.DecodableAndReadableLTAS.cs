@@ -21,7 +21,7 @@ namespace Imagine.Activities.DecodableBooks
     public partial class DecodableBooks : Activity
     {
         // Thought Modelling for Decodable LTAS
-        [State(1103)]
+        [State(DECODABLE_LTAS_STATE_THOUGHT_MODELLING)]
         public void ModelThoughtsDecodableLTAS()
         {
             switch (StateManager.Interaction)
@@ -365,7 +365,7 @@ namespace Imagine.Activities.DecodableBooks
         }
 
         // Readable LTAS
-        [State(2101)]
+        [State(READABLE_LTAS_STATE_INTRO)]
         public void IntroReadableLTAS()
         {
             switch (StateManager.Interaction)

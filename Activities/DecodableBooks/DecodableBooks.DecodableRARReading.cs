@@ -18,7 +18,7 @@ namespace Imagine.Activities.DecodableBooks
 {
     public partial class DecodableBooks : Activity
     {
-        [State(2104)]
+        [State(READABLE_LTAS_STATE_DISPLAY_PAGE)]
         public void ReadPageReadableLTAS()
         {
             switch (StateManager.Interaction)
@@ -174,7 +174,7 @@ namespace Imagine.Activities.DecodableBooks
             }
         }
 
-        [State(2105)]
+        [State(READABLE_LTAS_STATE_LETS_GO)]
         public void LetsGoReadableLTAS()
         {
             switch (StateManager.Interaction)
@@ -244,7 +244,7 @@ namespace Imagine.Activities.DecodableBooks
         }
 
         // Activity: Set up background and recording buttons
-        [State(1201)]
+        [State(DECODABLE_RAR_STATE_INTRO)]
         public virtual void IntroDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -371,7 +371,7 @@ namespace Imagine.Activities.DecodableBooks
         }
 
         // Activity: Display Cover
-        [State(1202)]
+        [State(DECODABLE_RAR_STATE_DISPLAY_COVER)]
         public virtual void DisplayCoverDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -408,7 +408,7 @@ namespace Imagine.Activities.DecodableBooks
         }
 
         // Activity: Illustrate Thought Modelling
-        [State(1203)]
+        [State(DECODABLE_RAR_STATE_THOUGHT_MODELLING)]
         public virtual void ModelThoughtsDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -476,7 +476,7 @@ namespace Imagine.Activities.DecodableBooks
         }
 
         // Activity: Page Display
-        [State(1204)]
+        [State(DECODABLE_RAR_STATE_DISPLAY_PAGE)]
         public virtual void ReadPageDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -622,7 +622,7 @@ namespace Imagine.Activities.DecodableBooks
             }
         }
 
-        [State(1205)]
+        [State(DECODABLE_RAR_STATE_RECORD_INSTRUCTION)]
         public virtual void RecordInstructionDecodableRAR()
         {
             switch (StateManager.Interaction)

@@ -29,7 +29,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	-DBS_10	[Generic_activity_data/DBS_10]
         /// ### Recording Too Short -- The record was too quick to be successful. How to use the record buttons
         // </summary>
-        [State(1206)]
+        [State(DECODABLE_RAR_STATE_RECORD_TOO_SHORT)]
         public virtual void RecordingTooShortDecodableRAR()
         {
             // Each call runs one step of this state, picked by StateManager.Interaction. A step
@@ -116,7 +116,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	-DBS_6_booster	[Generic_booster_data/DBS_6_booster]
         /// ### Recording Too Long -- The record button was held for too long. How to use the record buttons
         // </summary>
-        [State(1207)]
+        [State(DECODABLE_RAR_STATE_RECORD_TOO_LONG)]
         public virtual void RecordingTooLongDecodableRAR()
         {
             // This follows the same stepping as state 1207, but the booster points at y 190, which
@@ -196,7 +196,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	-DBS_12	[Generic_activity_data/DBS_12]
         /// ### Recording Just Right -- The record was good. How to use the record buttons
         // </summary>
-        [State(1208)]
+        [State(DECODABLE_RAR_STATE_RECORD_JUST_RIGHT)]
         public virtual void RecordingJustRightDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -405,7 +405,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	Data Files:
         /// ### Replay Pages -- Indicate that the words are spaced apart.
         // </summary>
-        [State(1210)]
+        [State(DECODABLE_RAR_STATE_REPLAY_ALL)]
         public void ReplayPagesDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -497,7 +497,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	-DBS_129	[Generic_activity_data/DBS_129]
         /// ### Lets Go -- Allows the learner to navigated to another activity -- they are finished.  The screen could steer them to a Text decoding or Phonological awareness activity.
         // </summary>
-        [State(1211)]
+        [State(DECODABLE_RAR_STATE_LETS_GO)]
         public void LetsGoDecodableRAR()
         {
             switch (StateManager.Interaction)
@@ -550,7 +550,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	Data Files:
         /// ### Clicked Word -- Plays the audio of the word they clicked.
         // </summary>
-        [State(1212)]
+        [State(DECODABLE_RAR_STATE_CLICKED_WORD)]
         public void ClickedWordDecodableRAR()
         {
 
@@ -622,7 +622,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	Data Files:
         /// ### Intro -- Sets up record and play buttons
         // </summary>
-        [State(2301)]
+        [State(READABLE_RAR_STATE_INTRO)]
         public void IntroReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -800,7 +800,7 @@ namespace Imagine.Activities.DecodableBooks
         // 	Data Files:
         /// ### Display Cover -- displays the front cover of the book we are decoding
         // </summary>
-        [State(2302)]
+        [State(READABLE_RAR_STATE_DISPLAY_COVER)]
         public void DisplayCoverReadableRAR()
         {
             switch (StateManager.Interaction)

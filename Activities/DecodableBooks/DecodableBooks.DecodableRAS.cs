@@ -22,7 +22,7 @@ namespace Imagine.Activities.DecodableBooks
         /*
          * Load in summative assets
          */
-        [State(2311)]
+        [State(READABLE_RAR_STATE_LETS_GO)]
         public void LetsGoReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -61,7 +61,7 @@ namespace Imagine.Activities.DecodableBooks
         /*
          * State responsible for a child spelling out a tricky word
          */
-        [State(2312)]
+        [State(READABLE_RAR_STATE_CLICKED_WORD)]
         public void ClickedWordReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -141,7 +141,7 @@ namespace Imagine.Activities.DecodableBooks
 
 
         // Title / intro to the decodable
-        [State(1301)]
+        [State(DECODABLE_RAS_STATE_INTRO)]
         public void IntroDecodableRAS()
         {
             switch (StateManager.Interaction)

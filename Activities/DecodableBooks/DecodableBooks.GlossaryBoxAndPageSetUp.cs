@@ -29,7 +29,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Tutorial pop-up for the first glossary word. The interactions play narration in order,
         /// then wait for the student to close the box. Closing it jumps straight to 7.
         /// </summary>
-        [State(907)]
+        [State(DB_STATE_GLOSSARY_BOX_TUTORIAL)]
         public void GlossaryBoxTutorialReadable()
         {
             switch (StateManager.Interaction)
@@ -108,7 +108,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Opens the glossary box for a word clicked in a readable book. The "root" booster line
         /// plays before the box reads the word.
         /// </summary>
-        [State(908)]
+        [State(DB_STATE_READ_GLOSSARY_BOX)]
         public void ReadGlossaryBoxReadables()
         {
             switch (StateManager.Interaction)

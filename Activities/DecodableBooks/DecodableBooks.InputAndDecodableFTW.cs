@@ -174,7 +174,7 @@ namespace Imagine.Activities.DecodableBooks
 		#region Activity State Machine
 
 
-		[State(1001)]
+		[State(DECODABLE_FTW_STATE_INTRO)]
 		public void IntroDecodableFTW()
 		{
 			switch (StateManager.Interaction)

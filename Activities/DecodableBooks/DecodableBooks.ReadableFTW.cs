@@ -32,7 +32,7 @@ namespace Imagine.Activities.DecodableBooks
         /// On 5th interaction, sets a flag which is used to ignore the Incorrect Response handlers
         /// On 6th interaction, enables the text box words and waits for the correct response.
         /// </summary>
-        [State(1007)]
+        [State(DECODABLE_FTW_STATE_INCORRECT2)]
         public void ClickedSecondIncorrectWordDecodableFTW()
         {
             // Each case runs on its own interaction, in order. Cases 2 and 3 only move Booster on
@@ -141,7 +141,7 @@ namespace Imagine.Activities.DecodableBooks
         /// This state works as the intro state for Find The Word activity.
         /// It loads audio, makes the Navigation Bar visible.
         /// </summary>
-        [State(1011)]
+        [State(DECODABLE_FTW_STATE_PRINT)]
         public void PrintoutDecodableFTW()
         {
             switch (StateManager.Interaction)
@@ -178,7 +178,7 @@ namespace Imagine.Activities.DecodableBooks
         /// <summary>
         /// This state loads and plays instructional audio before displaying student score board.
         /// </summary>
-        [State(1010)]
+        [State(DECODABLE_FTW_STATE_LETS_GO)]
         public void LetsGoDecodableFTW()
         {
             switch (StateManager.Interaction)
@@ -240,7 +240,7 @@ namespace Imagine.Activities.DecodableBooks
         /// <summary>
         /// Gathers the necessary data for the activity.
         /// </summary>
-        [State(2001)]
+        [State(READABLE_FTW_STATE_INTRO)]
         public void IntroReadableFTW()
         {
             switch (StateManager.Interaction)
@@ -808,7 +808,7 @@ namespace Imagine.Activities.DecodableBooks
         ///This is the Intro State for this activity. 
         ///this state will send the user right to display_cover state
         /// </summary>
-        [State(1101)]
+        [State(DECODABLE_LTAS_STATE_INTRO)]
         public void IntroDecodableLTAS()
         {
             switch (StateManager.Interaction)

@@ -28,7 +28,7 @@ namespace Imagine.Activities.DecodableBooks
         /// after the awaited audio or animation ends, and the default case holds the machine on its
         /// last step.
         /// </summary>
-        [State(2303)]
+        [State(READABLE_RAR_STATE_THOUGHT_MODELLING)]
         public void ModelThoughtsReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -152,7 +152,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Per-page state, entered once for every page. The next page is built one step ahead so a
         /// flip can reveal it straight away.
         /// </summary>
-        [State(2304)]
+        [State(READABLE_RAR_STATE_DISPLAY_PAGE)]
         public void DisplayPageReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -352,7 +352,7 @@ namespace Imagine.Activities.DecodableBooks
         /// <summary>
         /// Reads the page aloud and then hands control back to the learner.
         /// </summary>
-        [State(2313)]
+        [State(READABLE_RAR_STATE_READ_PAGE)]
         public void ReadPageReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -398,7 +398,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Adds and plays the record prompts. DBS108 is added only on the first page, matching step
         /// 2, which plays it only there.
         /// </summary>
-        [State(2305)]
+        [State(READABLE_RAR_STATE_RECORD_INSTRUCTION)]
         public void RecordInstructionReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -501,7 +501,7 @@ namespace Imagine.Activities.DecodableBooks
         /// Coaching when a recording is too short. The booster moves near the Record button, points
         /// at it, speaks, then leaves.
         /// </summary>
-        [State(2306)]
+        [State(READABLE_RAR_STATE_RECORD_TOO_SHORT)]
         public void RecordingTooShortReadableRAR()
         {
 
@@ -576,7 +576,7 @@ namespace Imagine.Activities.DecodableBooks
         /// <summary>
         /// Coaching when a recording is too long. The booster points at Stop, then at Record.
         /// </summary>
-        [State(2307)]
+        [State(READABLE_RAR_STATE_RECORD_TOO_LONG)]
         public void RecordingTooLongReadableRAR()
         {
             switch (StateManager.Interaction)
@@ -658,7 +658,7 @@ namespace Imagine.Activities.DecodableBooks
         /// An accepted recording. Step 1 branches three ways: a new recording goes to steps 2–3 for
         /// playback, exceeded attempts jump to step 4, and a repeat recording jumps to step 6.
         /// </summary>
-        [State(2308)]
+        [State(READABLE_RAR_STATE_RECORD_JUST_RIGHT)]
         public void RecordingJustRightReadableRAR()
         {
             switch (StateManager.Interaction)

@@ -37,7 +37,7 @@ namespace Imagine.Activities.DecodableBooks {
         /// Entry state: loads the intro audio and glossary words, then picks between the glossary
         /// tutorial, the cover, or the segmented setup.
         /// </summary>
-        [State(2201)]
+        [State(READABLE_RAS_STATE_INTRO)]
 		public void IntroReadableRAS() {
             switch(StateManager.Interaction) {
                 case 0:

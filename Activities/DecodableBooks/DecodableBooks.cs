@@ -214,7 +214,11 @@ namespace Imagine.Activities.DecodableBooks
         //States designed to repeat the current page
         protected readonly List<int> RepeatPageStates = new List<int>()
         {
-            1102, 1103, 1104, 1105, 1110,
+            DECODABLE_LTAS_STATE_DISPLAY_COVER,
+            DECODABLE_LTAS_STATE_THOUGHT_MODELLING,
+            DECODABLE_LTAS_STATE_DISPLAY_PAGE,
+            DECODABLE_LTAS_STATE_LETS_GO,
+            DECODABLE_LTAS_STATE_CLICKED_WORD,
             READABLE_LTAS_STATE_DISPLAY_COVER,
             READABLE_LTAS_STATE_THOUGHT_MODELLING,
             READABLE_LTAS_STATE_DISPLAY_PAGE,
@@ -225,13 +229,13 @@ namespace Imagine.Activities.DecodableBooks
         //States that allow for displaying the next page
         protected readonly List<int> GoToNextPageStates = new List<int>()
         {
-            1104, 1304,
-            1103, 1303,
-            1310,
-            1110,
-            1208,
-            2104,
-            2204,
+            DECODABLE_LTAS_STATE_DISPLAY_PAGE, DECODABLE_RAS_STATE_DISPLAY_PAGE,
+            DECODABLE_LTAS_STATE_THOUGHT_MODELLING, DECODABLE_RAS_STATE_THOUGHT_MODELLING,
+            DECODABLE_RAS_STATE_CLICKED_WORD,
+            DECODABLE_LTAS_STATE_CLICKED_WORD,
+            DECODABLE_RAR_STATE_RECORD_JUST_RIGHT,
+            READABLE_LTAS_STATE_DISPLAY_PAGE,
+            READABLE_RAS_STATE_DISPLAY_PAGE,
             READABLE_LTAS_STATE_THOUGHT_MODELLING,
             READABLE_RAS_STATE_THOUGHT_MODELLING,
             DB_STATE_READ_GLOSSARY_BOX,
@@ -245,7 +249,8 @@ namespace Imagine.Activities.DecodableBooks
         /// </summary>
         private readonly List<int> CoverDisplayedStates = new List<int>()
         {
-            1103,1303,2103,2203
+            DECODABLE_LTAS_STATE_THOUGHT_MODELLING, DECODABLE_RAS_STATE_THOUGHT_MODELLING,
+            READABLE_LTAS_STATE_THOUGHT_MODELLING, READABLE_RAS_STATE_THOUGHT_MODELLING
         };
 
         public override bool IsFirstTimeEver
