@@ -675,7 +675,7 @@ namespace Imagine.Activities.DecodableBooks
                                 // From the third short attempt on, the page is accepted as just
                                 // right anyway. _hasExceededMaxRecordAttempts records that, and no
                                 // valid recording is stored.
-                                if (_curRecordAttempts >= 3)
+                                if (_curRecordAttempts >= MAX_RECORD_ATTEMPTS)
                                 {
                                     _hasExceededMaxRecordAttempts = true;
                                     StateManager.GoToState(READABLE_RAR_STATE_RECORD_JUST_RIGHT);
@@ -828,7 +828,7 @@ namespace Imagine.Activities.DecodableBooks
 
                     SetUpCoverReadables();
                     // This caps the book at page 5. For example, an _endPage of 8 becomes 5.
-                    _endPage = 5 < _endPage ? 5 : _endPage;
+                    _endPage = MAX_RECORDED_PAGES < _endPage ? MAX_RECORDED_PAGES : _endPage;
 
                     // A saved _currentPage past the cap is held to _endPage, so the first page
                     // loaded always exists.

@@ -714,7 +714,7 @@ namespace Imagine.Activities.DecodableBooks
                         _resumingFromSave = true;
                         int lastRecordedPage = int.Parse(m.Groups[2].Value);
                         // Data sets above 1000 end at page 5.
-                        int endPage = DataSet > 1000 ? 5 : _endPage;
+                        int endPage = DataSet > 1000 ? MAX_RECORDED_PAGES : _endPage;
                         // For example, if the last page recorded was 3 of 5, resuming starts at
                         // page 4. If the last page equals the end page, LetsGo runs. A value past
                         // the end leaves the page unchanged.
