@@ -14,7 +14,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS2039 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"superhero", new Dictionary<string,Object> {
+			d.Add ("superhero", new Dictionary<string,Object> {
 				{ "file", "superhero" },
 				{ "display", "superhero" },
 				{ "definition", "A person who has special powers. " },
@@ -23,7 +23,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"villain", new Dictionary<string,Object> {
+			d.Add ("villain", new Dictionary<string,Object> {
 				{ "file", "villain" },
 				{ "display", "villain" },
 				{ "definition", "A person or thing that causes a lot of trouble." },
@@ -32,7 +32,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"reality", new Dictionary<string,Object> {
+			d.Add ("reality", new Dictionary<string,Object> {
 				{ "file", "reality" },
 				{ "display", "reality" },
 				{ "definition", "Something that really happens and is not made up." },
@@ -41,7 +41,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"illness", new Dictionary<string,Object> {
+			d.Add ("illness", new Dictionary<string,Object> {
 				{ "file", "illness" },
 				{ "display", "illness" },
 				{ "definition", "A time when a person is sick or has a disease." },
@@ -50,7 +50,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"cancer", new Dictionary<string,Object> {
+			d.Add ("cancer", new Dictionary<string,Object> {
 				{ "file", "cancer" },
 				{ "display", "cancer" },
 				{ "definition", "A serious disease that can cause sickness or death." },
@@ -59,7 +59,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"invade", new Dictionary<string,Object> {
+			d.Add ("invade", new Dictionary<string,Object> {
 				{ "file", "invade" },
 				{ "display", "invade" },
 				{ "definition", "To enter a place and try to take control of it." },
@@ -68,7 +68,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"major", new Dictionary<string,Object> {
+			d.Add ("major", new Dictionary<string,Object> {
 				{ "file", "major" },
 				{ "display", "major" },
 				{ "definition", "Important." },
@@ -80,7 +80,7 @@ namespace Imagine.Activities.DecodableBooks
 			// The key "sidekicks" is the plural as it appears in the text, while "file" and
 			// "display" use the singular "sidekick". The lookup key and what is played or shown
 			// are not always the same string.
-			d.Add ((String)"sidekicks", new Dictionary<string,Object> {
+			d.Add ("sidekicks", new Dictionary<string,Object> {
 				{ "file", "sidekick" },
 				{ "display", "sidekick" },
 				{ "definition", "Someone who helps another person." },
@@ -89,7 +89,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"weapon", new Dictionary<string,Object> {
+			d.Add ("weapon", new Dictionary<string,Object> {
 				{ "file", "weapon" },
 				{ "display", "weapon" },
 				{ "definition", "Something used to fight with." },
@@ -98,7 +98,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"imagination", new Dictionary<string,Object> {
+			d.Add ("imagination", new Dictionary<string,Object> {
 				{ "file", "imagination" },
 				{ "display", "imagination" },
 				{ "definition", "Being able to make up a picture or idea in your mind." },
@@ -107,7 +107,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"recovery", new Dictionary<string,Object> {
+			d.Add ("recovery", new Dictionary<string,Object> {
 				{ "file", "recovery" },
 				{ "display", "recovery" },
 				{ "definition", "The time when a person who has been sick is getting better." },
@@ -119,7 +119,7 @@ namespace Imagine.Activities.DecodableBooks
 			// Multi-word keys contain spaces, but their file names are run together with no space,
 			// for example "legallyblind". File names are not derived from the key, so any new
 			// entry needs its own file value.
-			d.Add ((String)"legally blind", new Dictionary<string,Object> {
+			d.Add ("legally blind", new Dictionary<string,Object> {
 				{ "file", "legallyblind" },
 				{ "display", "legally blind" },
 				{ "definition", "When someone cannot see well, even while using eyeglasses." },
@@ -128,7 +128,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"unpredictable", new Dictionary<string,Object> {
+			d.Add ("unpredictable", new Dictionary<string,Object> {
 				{ "file", "unpredictable" },
 				{ "display", "unpredictable" },
 				{ "definition", "When someone acts or does something in a surprising way." },
@@ -144,7 +144,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS2040 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"playlist", new Dictionary<string,Object> {
+			d.Add ("playlist", new Dictionary<string,Object> {
 				{ "file", "playlist" },
 				{ "display", "playlist" },
 				{ "definition", "A list of songs to play." },
@@ -156,7 +156,7 @@ namespace Imagine.Activities.DecodableBooks
 			// Here the key and the display text are both the plural "earbuds", but the file is the
 			// singular "earbud". Display and file can therefore differ even when the key equals
 			// the display text.
-			d.Add ((String)"earbuds", new Dictionary<string,Object> {
+			d.Add ("earbuds", new Dictionary<string,Object> {
 				{ "file", "earbud" },
 				{ "display", "earbuds" },
 				{ "definition", "A small earphone that can be placed in the ear." },
@@ -165,7 +165,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"crank up", new Dictionary<string,Object> {
+			d.Add ("crank up", new Dictionary<string,Object> {
 				{ "file", "crankup" },
 				{ "display", "crank up" },
 				{ "definition", "To turn the volume up." },
@@ -174,7 +174,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"deaf", new Dictionary<string,Object> {
+			d.Add ("deaf", new Dictionary<string,Object> {
 				{ "file", "deaf" },
 				{ "display", "deaf" },
 				{ "definition", "Unable to hear." },
@@ -183,7 +183,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"ability", new Dictionary<string,Object> {
+			d.Add ("ability", new Dictionary<string,Object> {
 				{ "file", "ability" },
 				{ "display", "ability" },
 				{ "definition", "Able to do something." },
@@ -192,7 +192,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"cochlear implant", new Dictionary<string,Object> {
+			d.Add ("cochlear implant", new Dictionary<string,Object> {
 				{ "file", "cochlearimplant" },
 				{ "display", "cochlear implant" },
 				{ "definition", "A small two-part instrument that is placed inside and outside the ear to help someone hear." },
@@ -203,7 +203,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// "external" and "internal" list each other as antonyms. If either entry is renamed or
 			// removed, the other one's detail still points at the old word.
-			d.Add ((String)"external", new Dictionary<string,Object> {
+			d.Add ("external", new Dictionary<string,Object> {
 				{ "file", "external" },
 				{ "display", "external" },
 				{ "definition", "Outside of something." },
@@ -212,7 +212,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"internal", new Dictionary<string,Object> {
+			d.Add ("internal", new Dictionary<string,Object> {
 				{ "file", "internal" },
 				{ "display", "internal" },
 				{ "definition", "Inside of something." },
@@ -223,7 +223,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The key "speech therapists" is plural while the display text and file are singular.
 			// A lookup has to use the exact plural text to find this entry.
-			d.Add ((String)"speech therapists", new Dictionary<string,Object> {
+			d.Add ("speech therapists", new Dictionary<string,Object> {
 				{ "file", "speechtherapist" },
 				{ "display", "speech therapist" },
 				{ "definition", "A kind of teacher trained to help people with their speech." },
@@ -232,7 +232,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"acquire", new Dictionary<string,Object> {
+			d.Add ("acquire", new Dictionary<string,Object> {
 				{ "file", "acquire" },
 				{ "display", "acquire" },
 				{ "definition", "To learn a skill or to get something." },
@@ -241,7 +241,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"competition", new Dictionary<string,Object> {
+			d.Add ("competition", new Dictionary<string,Object> {
 				{ "file", "competition" },
 				{ "display", "competition" },
 				{ "definition", "A contest with others to see who is the best at something." },
@@ -261,7 +261,7 @@ namespace Imagine.Activities.DecodableBooks
 			// In this entry "part" is "misc" and the extra type is "phrase". Entries in other sets
 			// give phrases a part such as "noun" or "adjective", so part and extra type are
 			// independent fields.
-			d.Add ((String)"at rest", new Dictionary<string,Object> {
+			d.Add ("at rest", new Dictionary<string,Object> {
 				{ "file", "atrest" },
 				{ "display", "at rest" },
 				{ "definition", "A phrase that means to be still." },
@@ -270,7 +270,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"state of motion", new Dictionary<string,Object> {
+			d.Add ("state of motion", new Dictionary<string,Object> {
 				{ "file", "stateofmotion" },
 				{ "display", "state of motion" },
 				{ "definition", "A phrase that means the speed and direction of something moving." },
@@ -282,7 +282,7 @@ namespace Imagine.Activities.DecodableBooks
 			// The key "reacts" maps to the file and display text "react" and is marked as root.
 			// The display text is the base form here, unlike "headed" in a later set, which keeps
 			// the inflected form.
-			d.Add ((String)"reacts", new Dictionary<string,Object> {
+			d.Add ("reacts", new Dictionary<string,Object> {
 				{ "file", "react" },
 				{ "display", "react" },
 				{ "definition", "To change because something else happens." },
@@ -291,7 +291,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", true },
 				{ "icon", false }
 			});
-			d.Add ((String)"accelerates", new Dictionary<string,Object> {
+			d.Add ("accelerates", new Dictionary<string,Object> {
 				{ "file", "accelerate" },
 				{ "display", "accelerate" },
 				{ "definition", "To go faster." },
@@ -300,7 +300,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", true },
 				{ "icon", false }
 			});
-			d.Add ((String)"abrupt", new Dictionary<string,Object> {
+			d.Add ("abrupt", new Dictionary<string,Object> {
 				{ "file", "abrupt" },
 				{ "display", "abrupt" },
 				{ "definition", "Sudden or unexpected." },
@@ -309,7 +309,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"vehicle", new Dictionary<string,Object> {
+			d.Add ("vehicle", new Dictionary<string,Object> {
 				{ "file", "vehicle" },
 				{ "display", "vehicle" },
 				{ "definition", "A machine that carries people or things. A car is a type of vehicle." },
@@ -318,7 +318,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"outside force", new Dictionary<string,Object> {
+			d.Add ("outside force", new Dictionary<string,Object> {
 				{ "file", "outsideforce" },
 				{ "display", "outside force" },
 				{ "definition", "Something separate from a person or object that makes the person or object change what they were doing." },
@@ -334,7 +334,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS2042 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"towering", new Dictionary<string,Object> {
+			d.Add ("towering", new Dictionary<string,Object> {
 				{ "file", "towering" },
 				{ "display", "towering" },
 				{ "definition", "Very tall." },
@@ -343,7 +343,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"genius", new Dictionary<string,Object> {
+			d.Add ("genius", new Dictionary<string,Object> {
 				{ "file", "genius" },
 				{ "display", "genius" },
 				{ "definition", "A person who is very smart." },
@@ -352,7 +352,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"attendant", new Dictionary<string,Object> {
+			d.Add ("attendant", new Dictionary<string,Object> {
 				{ "file", "attendant" },
 				{ "display", "attendant" },
 				{ "definition", "A person who takes care of or helps customers." },
@@ -361,7 +361,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"brochure", new Dictionary<string,Object> {
+			d.Add ("brochure", new Dictionary<string,Object> {
 				{ "file", "brochure" },
 				{ "display", "brochure" },
 				{ "definition", "A small book that gives information about something." },
@@ -370,7 +370,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"intense", new Dictionary<string,Object> {
+			d.Add ("intense", new Dictionary<string,Object> {
 				{ "file", "intense" },
 				{ "display", "intense" },
 				{ "definition", "Having a very strong effect." },
@@ -381,7 +381,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// An idiom entry. Its extra type is "idiom" with an empty detail, so detail is only
 			// filled in for synonym and antonym notes.
-			d.Add ((String)"such a rush", new Dictionary<string,Object> {
+			d.Add ("such a rush", new Dictionary<string,Object> {
 				{ "file", "sucharush" },
 				{ "display", "such a rush" },
 				{ "definition", "An idiom that means a strong feeling of excitement." },
@@ -396,7 +396,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS2043 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"space shuttle", new Dictionary<string,Object> {
+			d.Add ("space shuttle", new Dictionary<string,Object> {
 				{ "file", "spaceshuttle" },
 				{ "display", "space shuttle" },
 				{ "definition", "A vehicle used to travel to and from space." },
@@ -405,7 +405,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"fascinating", new Dictionary<string,Object> {
+			d.Add ("fascinating", new Dictionary<string,Object> {
 				{ "file", "fascinating" },
 				{ "display", "fascinating" },
 				{ "definition", "Very interesting." },
@@ -416,7 +416,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The key and the display text are both "headed", while the file is the base form
 			// "head" and the root flag is true.
-			d.Add ((String)"headed", new Dictionary<string,Object> {
+			d.Add ("headed", new Dictionary<string,Object> {
 				{ "file", "head" },
 				{ "display", "headed" },
 				{ "definition", "To move in a certain direction." },
@@ -425,7 +425,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", true },
 				{ "icon", false }
 			});
-			d.Add ((String)"atmosphere", new Dictionary<string,Object> {
+			d.Add ("atmosphere", new Dictionary<string,Object> {
 				{ "file", "atmosphere" },
 				{ "display", "atmosphere" },
 				{ "definition", "The mix of gases that surrounds a planet." },
@@ -434,7 +434,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"range", new Dictionary<string,Object> {
+			d.Add ("range", new Dictionary<string,Object> {
 				{ "file", "range" },
 				{ "display", "range" },
 				{ "definition", "The difference between the highest and lowest number in a group of numbers." },
@@ -443,7 +443,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"contains", new Dictionary<string,Object> {
+			d.Add ("contains", new Dictionary<string,Object> {
 				{ "file", "contain" },
 				{ "display", "contain" },
 				{ "definition", "To hold or include something." },
@@ -452,7 +452,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", true },
 				{ "icon", false }
 			});
-			d.Add ((String)"rust", new Dictionary<string,Object> {
+			d.Add ("rust", new Dictionary<string,Object> {
 				{ "file", "rust" },
 				{ "display", "rust" },
 				{ "definition", "The reddish-brown matter that forms when some metals gets wet." },
@@ -463,7 +463,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The display text keeps the plural "asteroids" while the file is the singular
 			// "asteroid".
-			d.Add ((String)"asteroids", new Dictionary<string,Object> {
+			d.Add ("asteroids", new Dictionary<string,Object> {
 				{ "file", "asteroid" },
 				{ "display", "asteroids" },
 				{ "definition", "A rocky object that moves around the sun." },
@@ -478,7 +478,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS2044 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"astronomer", new Dictionary<string,Object> {
+			d.Add ("astronomer", new Dictionary<string,Object> {
 				{ "file", "astronomer" },
 				{ "display", "astronomer" },
 				{ "definition", "A scientist who studies planets and stars." },
@@ -487,7 +487,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"discovery", new Dictionary<string,Object> {
+			d.Add ("discovery", new Dictionary<string,Object> {
 				{ "file", "discovery" },
 				{ "display", "discovery" },
 				{ "definition", "Something that you found or saw for the first time." },
@@ -496,7 +496,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"orbit", new Dictionary<string,Object> {
+			d.Add ("orbit", new Dictionary<string,Object> {
 				{ "file", "orbit" },
 				{ "display", "orbit" },
 				{ "definition", "To travel around a much larger object in a curved path." },
@@ -507,7 +507,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The key is "clear" but the file is "clear2". The file name is given explicitly and
 			// not taken from the key.
-			d.Add ((String)"clear", new Dictionary<string,Object> {
+			d.Add ("clear", new Dictionary<string,Object> {
 				{ "file", "clear2" },
 				{ "display", "clear" },
 				{ "definition", "To make a place cleaner than it was before." },
@@ -516,7 +516,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"dough", new Dictionary<string,Object> {
+			d.Add ("dough", new Dictionary<string,Object> {
 				{ "file", "dough" },
 				{ "display", "dough" },
 				{ "definition", "A mixture of flour and water that sticks together." },
@@ -525,7 +525,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"dwarf", new Dictionary<string,Object> {
+			d.Add ("dwarf", new Dictionary<string,Object> {
 				{ "file", "dwarf" },
 				{ "display", "dwarf" },
 				{ "definition", "Used in science to describe something that is smaller than usual." },
@@ -542,7 +542,7 @@ namespace Imagine.Activities.DecodableBooks
 		/// </summary>
 		private static void GetGlossaryWordsForDS3001 (Dictionary<string, Object> d)
 		{
-			d.Add ((String)"souvenirs", new Dictionary<string,Object> {
+			d.Add ("souvenirs", new Dictionary<string,Object> {
 				{ "file", "souvenir" },
 				{ "display", "souvenir" },
 				{ "definition", "Something you buy or find to remind yourself of somewhere you visited." },
@@ -551,7 +551,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"popular", new Dictionary<string,Object> {
+			d.Add ("popular", new Dictionary<string,Object> {
 				{ "file", "popular" },
 				{ "display", "popular" },
 				{ "definition", "Describes something that many people like." },
@@ -560,7 +560,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"cure", new Dictionary<string,Object> {
+			d.Add ("cure", new Dictionary<string,Object> {
 				{ "file", "cure" },
 				{ "display", "cure" },
 				{ "definition", "To make an illness go away." },
@@ -569,7 +569,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"aquariums", new Dictionary<string,Object> {
+			d.Add ("aquariums", new Dictionary<string,Object> {
 				{ "file", "aquarium" },
 				{ "display", "aquarium" },
 				{ "definition", "A clear container with water inside where people keep fish as pets." },
@@ -578,7 +578,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", true }
 			});
-			d.Add ((String)"decorations", new Dictionary<string,Object> {
+			d.Add ("decorations", new Dictionary<string,Object> {
 				{ "file", "decoration" },
 				{ "display", "decoration" },
 				{ "definition", "Something you put on something else to make it pretty or attractive." },
@@ -587,7 +587,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"shallow", new Dictionary<string,Object> {
+			d.Add ("shallow", new Dictionary<string,Object> {
 				{ "file", "shallow" },
 				{ "display", "shallow" },
 				{ "definition", "Describes something that does not go down very far." },
@@ -596,7 +596,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"polluted", new Dictionary<string,Object> {
+			d.Add ("polluted", new Dictionary<string,Object> {
 				{ "file", "polluted" },
 				{ "display", "polluted" },
 				{ "definition", "Describes something that is so dirty, it is dangerous to live in." },
@@ -605,7 +605,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"pollution", new Dictionary<string,Object> {
+			d.Add ("pollution", new Dictionary<string,Object> {
 				{ "file", "pollution" },
 				{ "display", "pollution" },
 				{ "definition", "Something that makes the environment too dirty to live in safely." },
@@ -624,7 +624,7 @@ namespace Imagine.Activities.DecodableBooks
 			// Dictionary.Add throws ArgumentException when the key is already present. Every key
 			// added by any of these methods goes into the same dictionary d, so a key may appear
 			// only once across all of them, not just within this method.
-			d.Add ((String)"hitchhike", new Dictionary<string,Object> {
+			d.Add ("hitchhike", new Dictionary<string,Object> {
 				{ "file", "hitchhike" },
 				{ "display", "hitchhike" },
 				{ "definition", "To travel places by getting free rides. Usually from passing cars. In this article seeds hitchhike by getting rides from animals." },
@@ -636,7 +636,7 @@ namespace Imagine.Activities.DecodableBooks
 			// The inflected key "hitchhiking" reuses the "hitchhike" file, display text and
 			// definition, and is marked as root. Looking up either form therefore plays the same
 			// audio and shows the same text. Only the root flag tells the two entries apart.
-			d.Add ((String)"hitchhiking", new Dictionary<string,Object> {
+			d.Add ("hitchhiking", new Dictionary<string,Object> {
 				{ "file", "hitchhike" },
 				{ "display", "hitchhike" },
 				{ "definition", "To travel places by getting free rides. Usually from passing cars. In this article seeds hitchhike by getting rides from animals." },
@@ -647,7 +647,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The key contains an apostrophe, and the file name drops it along with the spaces.
 			// The key must match the selected text exactly, including the punctuation.
-			d.Add ((String)"wings like an airplane's", new Dictionary<string,Object> {
+			d.Add ("wings like an airplane's", new Dictionary<string,Object> {
 				{ "file", "wingslikeairplanes" },
 				{ "display", "wings like an airplane's" },
 				{ "definition", "This simile explains that the wings on the seeds look and work a lot like an airplane's wings." },
@@ -658,7 +658,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// "glides" and "glide" share the same file and definition. Only "glides" is marked as
 			// root, so the flag is set on the inflected key and left false on the base key.
-			d.Add ((String)"glides", new Dictionary<string,Object> {
+			d.Add ("glides", new Dictionary<string,Object> {
 				{ "file", "glide" },
 				{ "display", "glide" },
 				{ "definition", "To move smoothly, quietly, or easily." },
@@ -669,7 +669,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// The base key "glide" is added after "glides". The order of the two calls does not
 			// matter as long as both keys stay distinct.
-			d.Add ((String)"glide", new Dictionary<string,Object> {
+			d.Add ("glide", new Dictionary<string,Object> {
 				{ "file", "glide" },
 				{ "display", "glide" },
 				{ "definition", "To move smoothly, quietly, or easily." },
@@ -682,7 +682,7 @@ namespace Imagine.Activities.DecodableBooks
 			// case. Both keys can be present only if d compares keys case-sensitively, as the
 			// default string comparer does. If d were built with a case-insensitive comparer, the
 			// second Add would throw.
-			d.Add ((String)"Asian climbing gourd", new Dictionary<string,Object> {
+			d.Add ("Asian climbing gourd", new Dictionary<string,Object> {
 				{ "file", "Asianclimbinggourd" },
 				{ "display", "Asian climbing gourd" },
 				{ "definition", "A plant that produces a round fruit with a hard shell." },
@@ -694,7 +694,7 @@ namespace Imagine.Activities.DecodableBooks
 			// This is a lower-case copy of the entry above, with the same file, display text,
 			// definition and icon flag. A lookup for either spelling finds an entry. Any change to
 			// one of the two should be made to the other as well.
-			d.Add ((String)"asian climbing gourd", new Dictionary<string,Object> {
+			d.Add ("asian climbing gourd", new Dictionary<string,Object> {
 				{ "file", "Asianclimbinggourd" },
 				{ "display", "Asian climbing gourd" },
 				{ "definition", "A plant that produces a round fruit with a hard shell." },
@@ -705,7 +705,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// A simile entry. Its part is "misc" and its extra type is "simile" with an empty
 			// detail.
-			d.Add ((String)"fly like a helicopter", new Dictionary<string,Object> {
+			d.Add ("fly like a helicopter", new Dictionary<string,Object> {
 				{ "file", "flylikehelicopter" },
 				{ "display", "fly like a helicopter" },
 				{ "definition", "This simile explains that when these seeds travel through the air, they move like a helicopter does." },
@@ -714,7 +714,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"parachute", new Dictionary<string,Object> {
+			d.Add ("parachute", new Dictionary<string,Object> {
 				{ "file", "parachute" },
 				{ "display", "parachute" },
 				{ "definition", "A piece of material worn on someone's back to help them land safely when jumping from a plane ." },
@@ -725,7 +725,7 @@ namespace Imagine.Activities.DecodableBooks
 			});
 			// This definition names the article it comes from, so it is specific to this set and
 			// not a general meaning of "current".
-			d.Add ((String)"current", new Dictionary<string,Object> {
+			d.Add ("current", new Dictionary<string,Object> {
 				{ "file", "current" },
 				{ "display", "current" },
 				{ "definition", "In this article, current is the movement of water in a river, lake, or ocean." },
@@ -734,7 +734,7 @@ namespace Imagine.Activities.DecodableBooks
 				{ "root", false },
 				{ "icon", false }
 			});
-			d.Add ((String)"droppings", new Dictionary<string,Object> {
+			d.Add ("droppings", new Dictionary<string,Object> {
 				{ "file", "droppings" },
 				{ "display", "droppings" },
 				{ "definition", "Solid waste from animals or birds." },
