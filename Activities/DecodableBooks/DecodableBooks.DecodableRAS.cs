@@ -330,7 +330,7 @@ namespace Imagine.Activities.DecodableBooks
                         GRAPH["countryOfOrigin"].ZIndex = 0;    //map overlay goes to the very back
                         GRAPH["countryOfOrigin"].Location = ORIGIN;
                         GRAPH["countryOfOrigin"].Visible = true;
-                        ((ISprite)_page.BackgroundImage).RegPoint = COVER_MAPOVERLAY_LOCATION;
+                        _page.BackgroundImage.RegPoint = COVER_MAPOVERLAY_LOCATION;
                         StateManager.WaitFor(_page.ScaleTo(.45, _pageResizeTime, EaseType.Linear));
                         // Placed after the scale so the location fits the scaled page.
                         _page.Location = COVER_MAPOVERLAY_LOCATION; // to account for page scaling
