@@ -21,7 +21,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// narrates why the second choice is right, then highlights it and reopens input. Each case
         /// runs for one StateManager.Interaction value; any value past 3 repeats the interaction.
         /// </summary>
-        [State(267)]
+        [State(MetaphorQuizIncorrect2State)]
         public void MetaphorQuizIncorrect2()
         {
             //Each time the user presses Check and is incorrect
@@ -84,7 +84,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Plays the wrap-up video, then tears down the whole quiz before moving on. The video
         /// itself is disposed in the next state, not here.
         /// </summary>
-        [State(270)]
+        [State(MetaphorWrapUpState)]
         public void MetaphorWrapUp()
         {
             switch (StateManager.Interaction)
@@ -120,7 +120,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Narration of the two kinds of figurative language, with the on-screen words moved in
         /// step with the audio, ending with the learner pressing "Metaphors".
         /// </summary>
-        [State(280)]
+        [State(TwoKindsOfFigurativeLanguageState)]
         public void TwoKindsOfFigurativeLanguage()
         {
             switch (StateManager.Interaction)
@@ -208,7 +208,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Introduces am, are, was and were as other forms of "is", highlighting them together
         /// before the state ends.
         /// </summary>
-        [State(290)]
+        [State(MetaphorsOtherFormsState)]
         public void MetaphorsOtherForms()
         {
             switch (StateManager.Interaction)
@@ -299,7 +299,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Opening of this data set: drops the splash screen and plays the intro video before the
         /// simile and metaphor recap.
         /// </summary>
-        [State(300)]
+        [State(IntroMetaphorAndSimileState)]
         public void IntroMetaphorAndSimile()
         {
             switch (StateManager.Interaction)
@@ -329,7 +329,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Recap of similes and metaphors driven by cue points, then hands over to the
         /// drag-and-drop activity.
         /// </summary>
-        [State(310)]
+        [State(SimileAndMetaphoreState)]
         public void SimileAndMetaphore()
         {
             switch (StateManager.Interaction)

@@ -15,7 +15,7 @@ namespace Imagine.Activities
     {
         public partial class FigurativelySpeaking : Activity
         {
-            [State(320)]
+            [State(SimileDragAndDropState)]
             public void SimileDragAndDrop()
             {
                 switch (StateManager.Interaction)
@@ -133,7 +133,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(321)]
+            [State(SimileDragAndDropCorrectState)]
             public void SimileDragAndDropCorrect()
             {
                 switch (StateManager.Interaction)
@@ -184,7 +184,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(322)]
+            [State(SimileDragAndDropIncorrectState)]
             public void SimileDragAndDropIncorrect()
             {
                 switch (StateManager.Interaction)
@@ -245,7 +245,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(330)]
+            [State(MetaphorDragAndDropState)]
             public void MetaphorDragAndDrop()
             {
                 switch (StateManager.Interaction)
@@ -304,7 +304,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(331)]
+            [State(MetaphorDragAndDropCorrectState)]
             public void MetaphorDragAndDropCorrect()
             {
                 switch (StateManager.Interaction)
@@ -328,7 +328,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(332)]
+            [State(MetaphorDragAndDropIncorrectState)]
             public void MetaphorDragAndDropIncorrect()
             {
                 switch (StateManager.Interaction)
@@ -384,7 +384,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(340)]
+            [State(ReadPhraseState)]
             public void ReadPhrase()
             {
                 switch(StateManager.Interaction)
@@ -432,7 +432,7 @@ namespace Imagine.Activities
                         break;
                 }
             }
-            [State(1000)]
+            [State(EndState)]
             public void End()
             {
                 switch (StateManager.Interaction)

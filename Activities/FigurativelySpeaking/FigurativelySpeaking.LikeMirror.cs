@@ -20,7 +20,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// <summary>
         /// Intro state to 'A pond is like a mirror'
         /// </summary>
-        [State(150)]
+        [State(LikeMirrorState)]
         public void LikeMirror()
         {
             switch (StateManager.Interaction)
@@ -208,7 +208,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// all three slots of _dragSentenceAudioArray were filled by the drop handlers before this
         /// state runs.
         /// </summary>
-        [State(151)]
+        [State(LikeMirrorPlayAudioState)]
         public void LikeMirrorPlayAudio()
         {
             switch (StateManager.Interaction)

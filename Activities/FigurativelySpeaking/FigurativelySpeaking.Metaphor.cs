@@ -13,7 +13,7 @@ namespace Imagine.Activities.FigurativelySpeaking
     public partial class FigurativelySpeaking : Activity
     {
         #region States
-        [State(260)]
+        [State(MetaphorSecondHalfState)]
         public void MetaphorSecondHalf()
         {
             switch (StateManager.Interaction)
@@ -117,7 +117,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [State(261)]
+        [State(MetaphorSecondHalfCorrectState)]
         public void MetaphorSecondHalfCorrect()
         {
             switch (StateManager.Interaction)
@@ -150,7 +150,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [State(262)]
+        [State(MetaphorSecondHalfIncorrect1State)]
         public void MetaphorSecondHalfIncorrect1()
         {
             switch (StateManager.Interaction)
@@ -185,7 +185,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             }
         }
 
-        [State(263)]
+        [State(MetaphorSecondHalfIncorrect2State)]
         public void MetaphorSecondHalfIncorrect2()
         {
             switch (StateManager.Interaction)
@@ -344,7 +344,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         }
 
         
-        [State(265)]
+        [State(MetaphorQuizCorrectState)]
         public void MetaphorQuizCorrect()
         {
             switch (StateManager.Interaction)
@@ -376,7 +376,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             } 
         }
 
-        [State(266)]
+        [State(MetaphorQuizIncorrect1State)]
         public void MetaphorQuizIncorrect1()
         {
             switch (StateManager.Interaction)

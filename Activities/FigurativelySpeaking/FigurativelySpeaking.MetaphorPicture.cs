@@ -19,7 +19,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         *  2. A banner appears with the text "Paula is a clown."
         *  3. The narrator introduces creating a picture from the metaphor.
         */
-        [State(240)]
+        [State(IntroCreateMetaphorPictureState)]
         public void IntroCreateMetaphorPicture()
         {
             // Each case is one step of the state, picked by StateManager.Interaction. Steps that
@@ -273,7 +273,7 @@ namespace Imagine.Activities.FigurativelySpeaking
          *  2. Play "SFX_correct", then "Good work! You created an image of Paula like a clown."
          *  3. Exit Part 10b and go to the recap.
          */
-        [State(242)]
+        [State(DoneCreateMetaphorPictureState)]
         public void DoneCreateMetaphorPicture()
         {
             switch (StateManager.Interaction)

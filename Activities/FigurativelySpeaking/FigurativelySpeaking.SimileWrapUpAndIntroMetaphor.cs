@@ -17,7 +17,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Plays the closing simile video, then disposes the simile quiz text and check button
         /// before ending.
         /// </summary>
-        [State(190)]
+        [State(SimileWrapUpState)]
         public void SimileWrapUp()
         {
             switch (StateManager.Interaction)
@@ -60,7 +60,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Opens the metaphor part: shows the intro video on the background and scroll, then goes
         /// on to the narrated definition.
         /// </summary>
-        [State(200)]
+        [State(IntroMetaphorState)]
         public void IntroMetaphor()
         {
             switch (StateManager.Interaction)
@@ -99,7 +99,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// <summary>
         /// Introduces the word "metaphor" on the scroll and has the learner press it.
         /// </summary>
-        [State(210)]
+        [State(MetaphorIsState)]
         public void MetaphorIs()
         {
             switch (StateManager.Interaction)
@@ -171,7 +171,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Explains that a metaphor says one thing is something else, then removes the words shown
         /// on the scroll.
         /// </summary>
-        [State(211)]
+        [State(MetaphorUseIsState)]
         public void MetaphorUseIs()
         {
             switch (StateManager.Interaction)
@@ -211,7 +211,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// <summary>
         /// Shows "Paula is a clown." and asks which word Paula is compared to.
         /// </summary>
-        [State(220)]
+        [State(MetaphorWhatWordState)]
         public void MetaphorWhatWord()
         {
             switch (StateManager.Interaction)
@@ -280,7 +280,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// <summary>
         /// Praise for the right word, then on to the clown activity by way of the meaning question.
         /// </summary>
-        [State(221)]
+        [State(MetaphorWhatWordCorrectState)]
         public void MetaphorWhatWordCorrect()
         {
             switch (StateManager.Interaction)
@@ -322,7 +322,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Spoken feedback for a wrong word; it ends in the same place as the correct branch so
         /// both paths meet at LikeClownState.
         /// </summary>
-        [State(222)]
+        [State(MetaphorWhatWordIncorrectState)]
         public void MetaphorWhatWordIncorrect()
         {
             switch (StateManager.Interaction)
@@ -369,7 +369,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Sets up the clown scene and five draggable phrases, three of which complete the
         /// sentence, then enables dragging.
         /// </summary>
-        [State(230)]
+        [State(LikeClownState)]
         public void LikeClown()
         {
             switch (StateManager.Interaction)
@@ -559,7 +559,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Plays back the completed sentence, clears the clown scene and moves on to the picture
         /// activity.
         /// </summary>
-        [State(231)]
+        [State(LikeClownPlayAudioState)]
         public void LikeClownPlayAudio()
         {
             switch (StateManager.Interaction)

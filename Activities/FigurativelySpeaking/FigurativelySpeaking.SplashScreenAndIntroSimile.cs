@@ -29,7 +29,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// creating them again. A fast start still passes through this state first, so every jump
         /// target can count on these fields.
         /// </summary>
-        [State(1)]
+        [State(SplashSceenState)]
         public void SplashScreen()
         {
             // Each case runs once per interaction. StateManager.WaitFor holds the next interaction
@@ -82,14 +82,12 @@ namespace Imagine.Activities.FigurativelySpeaking
                         #region Switch - _startPoint
 
                         // The start point picks the section to jump to after the splash video.
-                        // Case 1 goes to the literal state 100, while the other cases use named
-                        // state constants. Any value not listed, including zero, goes to the intro
-                        // state 100.
+                        // Any value not listed, including zero, goes to the intro state 100.
                         switch (_startPoint)
                         {
                             // Fast start from First Half Intro Simile
                             case 1:
-                                StateManager.GoToState(100);
+                                StateManager.GoToState(IntroSimileState);
                                 break;
                             // Fast start from Second Half Intro Simile
                             case 2:
@@ -109,7 +107,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                                 break;
                             // No Fast Start
                             default:
-                                StateManager.GoToState(100);
+                                StateManager.GoToState(IntroSimileState);
                                 break;
                         }
 
@@ -131,7 +129,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region Intro
 
-        [State(100)]
+        [State(IntroSimileState)]
         public void IntroSimile()
         {
             switch (StateManager.Interaction)
@@ -323,7 +321,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Reached after "white" is pressed. It swaps the plain lamb for the white lamb and
         /// narrates the finished comparison.
         /// </summary>
-        [State(121)]
+        [State(SelectedSimileExampleState)]
         public void SelectedSimileExample()
         {
             switch (StateManager.Interaction)
@@ -365,7 +363,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region Simile - Like / As
 
-        [State(130)]
+        [State(SimileLikeAsState)]
         public void SimileLikeAs()
         {
             switch (StateManager.Interaction)
@@ -429,7 +427,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Teaches the two signal words. "like" and "as" are each highlighted at a cue point in
         /// their own narration, then cleared after a short pause.
         /// </summary>
-        [State(131)]
+        [State(SimileTextSelectedState)]
         public void SimileTextSelected()
         {
             switch (StateManager.Interaction)
@@ -527,7 +525,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// asks the learner to press the word that marks the comparison. "like" is the only choice.
         /// WhatWordClicked decides between state 141 and state 142.
         /// </summary>
-        [State(140)]
+        [State(SimileWhatWordState)]
         public void SimileWhatWord()
         {
             switch (StateManager.Interaction)
@@ -601,7 +599,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region Simile - What Word - Correct
 
-        [State(141)]
+        [State(SimileWhatWordCorrectState)]
         public void SimileWhatWordCorrect()
         {
             switch (StateManager.Interaction)
@@ -645,7 +643,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region Simile - What Word - Incorrect
 
-        [State(142)]
+        [State(SimileWhatWordIncorrectState)]
         public void SimileWhatWordIncorrect()
         {
             switch (StateManager.Interaction)

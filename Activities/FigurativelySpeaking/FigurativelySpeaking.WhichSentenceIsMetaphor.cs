@@ -13,7 +13,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 		/// The first metaphor question. It loads the audio and text, plays the reminder, reads each
 		/// sentence while it is highlighted, then waits for a press.
 		/// </summary>
-		[State(250)]
+		[State(WhichSentenceIsMetaphor1State)]
 		public void WhichSentenceIsMetaphor1()
 		{
 			switch (StateManager.Interaction)
@@ -97,7 +97,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 		/// The result state for the first pair. It plays praise, then names the two compared
 		/// things, then moves on to the second pair.
 		/// </summary>
-		[State(251)]
+		[State(WhichSentenceIsMetaphor1CorrectState)]
 		public void WhichSentenceIsMetaphor1Correct()
 		{
 			switch (StateManager.Interaction)
@@ -167,7 +167,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 		/// The result state for a wrong first answer. It plays the same explanation as the correct
 		/// path, with a different opening and a closing encouragement.
 		/// </summary>
-		[State(252)]
+		[State(WhichSentenceIsMetaphor1IncorrectState)]
 		public void WhichSentenceIsMetaphor1Incorrect()
 		{
 			switch (StateManager.Interaction)
@@ -231,7 +231,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 		/// <summary>
 		/// The second pair, shown on the same scroll and text objects as the first.
 		/// </summary>
-		[State(253)]
+		[State(WhichSentenceIsMetaphor2State)]
 		public void WhichSentenceIsMetaphor2()
 		{
 			switch (StateManager.Interaction)
@@ -286,7 +286,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 			}
 		}
 
-		[State(254)]
+		[State(WhichSentenceIsMetaphor2CorrectState)]
 		public void WhichSentenceIsMetaphor2Correct()
 		{
 			switch (StateManager.Interaction)
@@ -343,7 +343,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 			}
 		}
 
-		[State(255)]
+		[State(WhichSentenceIsMetaphor2IncorrectState)]
 		public void WhichSentenceIsMetaphor2Incorrect()
 		{
 			switch (StateManager.Interaction)

@@ -22,7 +22,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Opening state of the first pair. Each case runs once per interaction step, and
         /// StateManager.WaitFor holds the next step until the given audio finishes.
         /// </summary>
-        [State(170)]
+        [State(WhichSentenceIsSimile1State)]
         public void WhichSentenceIsSimile1()
         {
             switch(StateManager.Interaction)
@@ -147,7 +147,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region WhichSentenceIsSimile1Correct
 
-        [State(171)]
+        [State(WhichSentenceIsSimile1CorrectState)]
         public void WhichSentenceIsSimile1Correct()
         {
             switch(StateManager.Interaction)
@@ -228,7 +228,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Feedback after the plain sentence is chosen. It shows the same parts of the simile as
         /// the correct path and adds a "keep trying" clip before the second pair.
         /// </summary>
-        [State(172)]
+        [State(WhichSentenceIsSimile1IncorrectState)]
         public void WhichSentenceIsSimile1Incorrect()
         {
             switch (StateManager.Interaction)
@@ -407,7 +407,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
         #region WhichSentenceIsSimile2Correct
 
-        [State(174)]
+        [State(WhichSentenceIsSimile2CorrectState)]
         public void WhichSentenceIsSimile2Correct()
         {
             switch(StateManager.Interaction)
@@ -489,7 +489,7 @@ namespace Imagine.Activities.FigurativelySpeaking
         /// Feedback for choosing the non-simile in the second pair. It uses the same offsets as
         /// state 174 and also ends the activity, without the keep trying clip of state 172.
         /// </summary>
-        [State(175)]
+        [State(WhichSentenceIsSimile2IncorrectState)]
         public void WhichSentenceIsSimile2InCorrect()
         {
             switch(StateManager.Interaction)

@@ -30,7 +30,7 @@ namespace Imagine.Activities
             /// runs. Steps that call WaitFor hold the state until the audio, video or animation
             /// they pass in has finished.
             /// </summary>
-            [State(161)]
+            [State(CreateSimilePictureState)]
             public void CreateSimilePicture()
             {
                 switch (StateManager.Interaction)
@@ -180,7 +180,7 @@ namespace Imagine.Activities
                 }
             }
 
-            [State(162)]
+            [State(DoneCreateSimilePictureState)]
             public void DoneCreateSimilePicture()
             {
                 switch (StateManager.Interaction)
@@ -210,7 +210,7 @@ namespace Imagine.Activities
                 }
             }
 
-            [State(163)]
+            [State(RecapMirrorAndPondState)]
             public void RecapMirrorAndPond()
             {
                 switch (StateManager.Interaction)
@@ -259,7 +259,7 @@ namespace Imagine.Activities
                 }
             }
 
-            [State(164)]
+            [State(AlertWarningState)]
             public void AlertWarning()
             {
                 switch (StateManager.Interaction)
