@@ -500,11 +500,11 @@ namespace Imagine.Activities
                 {
                     StateManager.GoToState(MetaphorWhatWordCorrectState);
                 }
-                else if (_startPoint <= 2)
+                else if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning)
                 {
                     StateManager.GoToState(SimileWhatWordIncorrectState);
                 }
-                else if (_startPoint > 2)
+                else if (_startPoint > (int)StartingPoint.SimileSentenceMeaning)
                 {
                     StateManager.GoToState(MetaphorWhatWordIncorrectState);
                 }

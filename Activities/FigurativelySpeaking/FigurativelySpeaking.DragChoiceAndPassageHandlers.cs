@@ -19,7 +19,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 			// _startPoint 2 or less selects the simile set of phrases, and 3 to 4 selects the
 			// metaphor set. Values above 4 match no branch, so no audio plays and nothing else
 			// changes.
-			if (_startPoint <= 2) {
+			if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 				if (_currentWordSprite == _dragOptionOneText) {
 					AudioManager.Play (_areFlatAudio, false);
 					return;
@@ -40,7 +40,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 					AudioManager.Play (_areSmoothAudio, false);
 					return;
 				}
-			} else if (_startPoint >= 3 && _startPoint <= 4) {
+			} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 
 				if (_currentWordSprite == _dragOptionOneText) {
 					AudioManager.Play (_keepYouCoolAudio, false);	
@@ -85,7 +85,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 				// Sprites are disposed and input is turned off before the state change. This way
 				// no later drag or drop event reaches a disposed sprite.
 				_backgroundGraphic.Dispose();
-				if (_startPoint >= 3 && _startPoint <= 4) {
+				if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_dragOptionOneText.Dispose();
 					_dragOptionThreeText.Dispose();
 				} else {
@@ -95,9 +95,9 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_dragDropText.Dispose ();
 				DisableUserInput (true);
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					StateManager.GoToState (LikeMirrorPlayAudioState);
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					StateManager.GoToState (LikeClownPlayAudioState);
 				}
 			}
@@ -115,14 +115,14 @@ namespace Imagine.Activities.FigurativelySpeaking
 				// variant disabled, so the student can't drag it again.
 				_currentWordSprite.SetColor (Colors.Gray);
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					if (_currentWordSprite == _dragOptionTwoText) {
 						_dragOptionTwoText.Disable ();
 					} else if (_currentWordSprite == _dragOptionFourText) {
 						_dragOptionFourText.Disable ();
 
 					}
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					if (_currentWordSprite == _dragOptionOneText) {
 						_dragOptionOneText.Disable ();
 					} else if (_currentWordSprite == _dragOptionThreeText) {
@@ -213,11 +213,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_leftChoice2Graphic.Unhighlight ();
 				_leftChoice3Graphic.Unhighlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_pondWavyGraphic.Visible = true;
 					_pondIcyGraphic.Visible = false;
 					_pondMirrorGraphic.Visible = false;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_classAttentionGraphic.Visible = true;
 					_classWritingGraphic.Visible = false;
 					_classLaughingGraphic.Visible = false;
@@ -229,11 +229,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_leftChoice2Graphic.Highlight ();
 				_leftChoice3Graphic.Unhighlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_pondWavyGraphic.Visible = false;
 					_pondIcyGraphic.Visible = true;
 					_pondMirrorGraphic.Visible = false;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_classAttentionGraphic.Visible = false;
 					_classWritingGraphic.Visible = true;
 					_classLaughingGraphic.Visible = false;
@@ -245,11 +245,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_leftChoice2Graphic.Unhighlight ();
 				_leftChoice3Graphic.Highlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_pondWavyGraphic.Visible = false;
 					_pondIcyGraphic.Visible = false;
 					_pondMirrorGraphic.Visible = true;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_classAttentionGraphic.Visible = false;
 					_classWritingGraphic.Visible = false;
 					_classLaughingGraphic.Visible = true;
@@ -263,11 +263,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_rightChoice2Graphic.Unhighlight ();
 				_rightChoice3Graphic.Unhighlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_skySunnyGraphic.Visible = true;
 					_skyWindyGraphic.Visible = false;
 					_skyRainGraphic.Visible = false;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_paulaReadingGraphic.Visible = true;
 					_paulaReportGraphic.Visible = false;
 					_paulaSillyGraphic.Visible = false;
@@ -279,11 +279,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_rightChoice2Graphic.Highlight ();
 				_rightChoice3Graphic.Unhighlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_skySunnyGraphic.Visible = false;
 					_skyWindyGraphic.Visible = true;
 					_skyRainGraphic.Visible = false;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_paulaReadingGraphic.Visible = false;
 					_paulaReportGraphic.Visible = true;
 					_paulaSillyGraphic.Visible = false;
@@ -295,11 +295,11 @@ namespace Imagine.Activities.FigurativelySpeaking
 				_rightChoice2Graphic.Unhighlight ();
 				_rightChoice3Graphic.Highlight ();
 
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_skySunnyGraphic.Visible = false;
 					_skyWindyGraphic.Visible = false;
 					_skyRainGraphic.Visible = true;
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_paulaReadingGraphic.Visible = false;
 					_paulaReportGraphic.Visible = false;
 					_paulaSillyGraphic.Visible = true;
@@ -343,10 +343,10 @@ namespace Imagine.Activities.FigurativelySpeaking
 			// The right side's answer depends on the variant: choice 1 when _startPoint is 2 or
 			// less, choice 3 when it is 3 or 4. The inner branch grays the wrong outer choice and
 			// leaves the correct one ungrayed.
-			if ((_rightTestGraphic == _rightChoice1Graphic && _startPoint <= 2) || (_rightTestGraphic == _rightChoice3Graphic && _startPoint >= 3 && _startPoint <= 4)) {
-				if (_startPoint <= 2) {
+			if ((_rightTestGraphic == _rightChoice1Graphic && _startPoint <= (int)StartingPoint.SimileSentenceMeaning) || (_rightTestGraphic == _rightChoice3Graphic && _startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage)) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					_rightChoice3Graphic.Gray ();
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					_rightChoice1Graphic.Gray ();
 				}
 				_rightChoice1Graphic.Disable ();
@@ -365,9 +365,9 @@ namespace Imagine.Activities.FigurativelySpeaking
 			// The activity moves on only when both sides have been answered correctly, possibly
 			// over several presses. Otherwise the student hears the error sound and picks again.
 			if (_leftCorrect && _rightCorrect) {
-				if (_startPoint <= 2) {
+				if (_startPoint <= (int)StartingPoint.SimileSentenceMeaning) {
 					StateManager.GoToState (DoneCreateSimilePictureState);	
-				} else if (_startPoint >= 3 && _startPoint <= 4) {
+				} else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage) {
 					StateManager.GoToState (DoneCreateMetaphorPictureState);
 				}
 			} else {

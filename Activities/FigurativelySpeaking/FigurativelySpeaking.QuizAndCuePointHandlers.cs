@@ -296,7 +296,7 @@ namespace Imagine.Activities.FigurativelySpeaking
             // accepts only its own three drag options. For any other start point, or a sprite
             // outside the current set, sentenceText stays empty and the blank is still marked
             // full.
-            if(_startPoint <= 2)
+            if(_startPoint <= (int)StartingPoint.SimileSentenceMeaning)
             {
                 if(_currentWordSprite == _dragOptionOneText)
                 {
@@ -324,7 +324,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     _dragOptionFiveText.Dispose();
                 }
             }
-            else if(_startPoint >= 3 && _startPoint <= 4)
+            else if(_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage)
             {
                 if(_currentWordSprite == _dragOptionTwoText)
                 {
@@ -363,7 +363,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     _slotsFull[blankPosition - 1] = true;
                     break;
             }
-            if(_startPoint <= 2)
+            if(_startPoint <= (int)StartingPoint.SimileSentenceMeaning)
             {
                 // The whole sentence is rebuilt from all three blanks on every drop; unfilled
                 // blanks show whatever text they currently hold. For example, filling blank 2 with
@@ -376,7 +376,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     StateManager.GoToState(LikeMirrorPlayAudioState);
                 }
             }
-            else if(_startPoint >= 3 && _startPoint <= 4)
+            else if(_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage)
             {
                 _dragDropText.SetText("Clowns " + _blank1Text.GetText() + ", " + _blank2Text.GetText() + ", and " + _blank3Text.GetText() + ".");
                 if(_slotsFull[0] && _slotsFull[1] && _slotsFull[2])

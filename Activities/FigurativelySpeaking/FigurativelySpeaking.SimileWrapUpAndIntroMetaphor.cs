@@ -519,7 +519,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                     // cool", "show your reflection" and "are silly" drop as correct; at 3 or 4,
                     // "make people laugh", "do tricks" and "are silly" do. Any other value
                     // attaches no PressEnded handler, so a drop does nothing.
-                    if ( _startPoint <= 2 )
+                    if ( _startPoint <= (int)StartingPoint.SimileSentenceMeaning )
                      { 
                          _dragOptionOneText.PressEnded += DropCorrectWord;
                          _dragOptionTwoText.PressEnded += DropIncorrectWord;
@@ -527,7 +527,7 @@ namespace Imagine.Activities.FigurativelySpeaking
                          _dragOptionFourText.PressEnded += DropIncorrectWord;
                          _dragOptionFiveText.PressEnded += DropCorrectWord;
                     }
-                    else if (_startPoint >= 3 && _startPoint <= 4)
+                    else if (_startPoint >= (int)StartingPoint.MetaphorIdentify && _startPoint <= (int)StartingPoint.MetaphorImage)
                     {
                         _dragOptionOneText.PressEnded += DropIncorrectWord;
                         _dragOptionTwoText.PressEnded += DropCorrectWord;
