@@ -352,7 +352,7 @@ namespace Imagine.Activities.FigurativelySpeaking
 
                     // The background is stretched to 800 x 600 to fill the scene, with the scroll
                     // and the pictures laid on top.
-                    _backgroundGraphic.Resize(800, 600);
+                    _backgroundGraphic.Resize(ActivityWidth, ActivityHeight);
 
                     // The two clown pictures start hidden and are shown one at a time to match the
                     // narration.

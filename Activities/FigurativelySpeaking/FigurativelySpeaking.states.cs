@@ -238,7 +238,7 @@ namespace Imagine.Activities
                         _finalPondGraphic.Location = new Point(-2000, 0);
                         // The background is sized to the full 800 x 600 frame at the origin, so it
                         // covers everything behind the scroll.
-                        _backgroundGraphic.Resize(800, 600);
+                        _backgroundGraphic.Resize(ActivityWidth, ActivityHeight);
                         _backgroundGraphic.Location = new Point(0, 0);
                         _mirrorGraphic.Location = new Point(160, 31);
                         StateManager.WaitFor(AudioManager.Play(instructionAudioSeq));
