@@ -28,20 +28,20 @@ namespace Imagine.Activities.IntroToMainIdea
 					_seahorseMapMainEmpty = InitializeGraphic("seahorsemap_mainempty");
 					// Each highlight sprite is parented to its base graphic so it moves with it;
 					// Highlight and Unhighlight later switch between them.
-					_seahorseMapMainEmpty.HighlightSprite = InitializeGraphic("seahorsemap_main_hi", (ISprite)_seahorseMapMainEmpty);
+					_seahorseMapMainEmpty.HighlightSprite = InitializeGraphic("seahorsemap_main_hi", _seahorseMapMainEmpty);
 					_seahorseMapMainText = InitializeGraphic("seahorsemap_maintext");
 					_seahorseMapDetail1Empty = InitializeGraphic("seahorsemap_detail1empty");
-					_seahorseMapDetail1Empty.HighlightSprite = InitializeGraphic("seahorsemap_detail1_hi", (ISprite)_seahorseMapDetail1Empty);
+					_seahorseMapDetail1Empty.HighlightSprite = InitializeGraphic("seahorsemap_detail1_hi", _seahorseMapDetail1Empty);
 					_seahorseMapDetail1Text = InitializeGraphic("seahorsemap_detail1text");
 					_seahorseMapDetail2Full = InitializeGraphic("seahorsemap_detail2full");
-					_seahorseMapDetail2Full.HighlightSprite = InitializeGraphic("seahorsemap_detail2full_hi", (ISprite)_seahorseMapDetail2Full);
+					_seahorseMapDetail2Full.HighlightSprite = InitializeGraphic("seahorsemap_detail2full_hi", _seahorseMapDetail2Full);
 					_seahorseMapDetail3Full = InitializeGraphic("seahorsemap_detail3full");
-					_seahorseMapDetail3Full.HighlightSprite = InitializeGraphic("seahorsemap_detail3full_hi", (ISprite)_seahorseMapDetail3Full);
+					_seahorseMapDetail3Full.HighlightSprite = InitializeGraphic("seahorsemap_detail3full_hi", _seahorseMapDetail3Full);
 					_seahorseIcon = InitializeGraphic("seahorse_icon");
 					_answerBox1 = InitializeGraphic("answerBoxLong");
-					_answerBox1.HighlightSprite = InitializeGraphic("answerBoxLongHi", (ISprite)_answerBox1);
+					_answerBox1.HighlightSprite = InitializeGraphic("answerBoxLongHi", _answerBox1);
 					_answerBox2 = InitializeGraphic("answerBoxLong");
-					_answerBox2.HighlightSprite = InitializeGraphic("answerBoxLongHi", (ISprite)_answerBox2);
+					_answerBox2.HighlightSprite = InitializeGraphic("answerBoxLongHi", _answerBox2);
 					// Sounds
 					_fillingMiBox = InitializeAudio("FillingMIBox", AudioType.Sfx, AudioRequirement.Required);
 					_imiq33 = InitializeAudio("IMIQ_33", AudioType.Instruction, AudioRequirement.Required);
@@ -230,7 +230,7 @@ namespace Imagine.Activities.IntroToMainIdea
 					StateManager.WaitFor(_poofEff.Download());
 					_mostlyAbout = InitializeGraphic("blankWhiteButton");
 					_mostlyAboutText = InitializeGraphic("mostlyabout");
-					var mostlyabouthi = InitializeGraphic("mostlyabout_hi", (ISprite)_mostlyAbout);
+					var mostlyabouthi = InitializeGraphic("mostlyabout_hi", _mostlyAbout);
 					// The highlight sprite is parented to _mostlyAbout, so (0,0) puts it exactly
 					// over the button.
 					mostlyabouthi.Location = new Point(0,0);
