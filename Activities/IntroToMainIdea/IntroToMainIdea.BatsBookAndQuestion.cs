@@ -48,7 +48,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     _questionBox = InitializeGraphic("Question_box", null, false, true);
                     // Sets 7 and 8 share the third main-idea graphic but differ in answer text and
                     // audio.
-                    if ((DataSet == 7))
+                    if ((DataSet == GM))
                     {
                         _batsMapMainEmpty = InitializeGraphic("batsmap_main_3", null, false, true);
                         _batsMapMainEmpty.HighlightSprite = InitializeGraphic("batsmap_main_3_hi", _batsMapMainEmpty, false, true);
@@ -72,7 +72,7 @@ namespace Imagine.Activities.IntroToMainIdea
                     }
                     else
                     {
-                        if ((DataSet == 8))
+                        if ((DataSet == PPE))
                         {
                             _batsMapMainEmpty = InitializeGraphic("batsmap_main_3", null, false, true);
                             _batsMapMainEmpty.HighlightSprite = InitializeGraphic("batsmap_main_3_hi", _batsMapMainEmpty, false, true);
@@ -96,7 +96,7 @@ namespace Imagine.Activities.IntroToMainIdea
                         }
                         else
                         {
-                            if ((DataSet == 9))
+                            if ((DataSet == MAYA))
                             {
                                 // Data set 9 loads no diagram graphics at all, and steps 10 to 16
                                 // skip diagram work for it.
@@ -130,7 +130,7 @@ namespace Imagine.Activities.IntroToMainIdea
                         }
                     }
                     // Details 1 and 2 are loaded for every set except 9.
-                    if ((DataSet != 9))
+                    if ((DataSet != MAYA))
                     {
                         _batsMapDetails1Full = InitializeGraphic("batsmap_details1full", null, false, true);
                         _batsMapDetails1Full.HighlightSprite = InitializeGraphic("batsmap_details1_hi", _batsMapDetails1Full, false, true);
@@ -139,8 +139,8 @@ namespace Imagine.Activities.IntroToMainIdea
                     }
                     // Details 3 to 5 and the empty details slot are loaded only for sets 7 and 8,
                     // the sets whose layouts in step 10 place them.
-                    if (((DataSet == 7)
-                                || (DataSet == 8)))
+                    if (((DataSet == GM)
+                                || (DataSet == PPE)))
                     {
                         _batsMapDetails3Full = InitializeGraphic("batsmap_details3full", null, false, true);
                         _batsMapDetails3Full.HighlightSprite = InitializeGraphic("batsmap_details3_hi", _batsMapDetails3Full, false, true);
@@ -248,7 +248,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                 // the main box and the three detail slots sit on one row at y = 360, and set 8
                 // swaps the empty slot for detail 5.
                 case 10:
-                    if ((DataSet == 7))
+                    if ((DataSet == GM))
                     {
                         _batsMapMainEmpty.Location = new QuaviTix.Point(200, 225);
                         _batsMapMainText = InitializeGraphic("batsmap_maintext", null, false, true);
@@ -259,7 +259,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     else
                     {
-                        if ((DataSet == 8))
+                        if ((DataSet == PPE))
                         {
                             _batsMapMainEmpty.Location = new QuaviTix.Point(200, 225);
                             _batsMapMainText = InitializeGraphic("batsmap_maintext", null, false, true);
@@ -270,7 +270,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                         }
                         else
                         {
-                            if ((DataSet == 9))
+                            if ((DataSet == MAYA))
                             {
                             }
                             else
@@ -283,14 +283,14 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     // Highlights every diagram piece as a group while IMIQ_70 introduces the
                     // diagram.
-                    if ((DataSet != 9))
+                    if ((DataSet != MAYA))
                     {
                         _batsMapMainEmpty.Highlight();
                         _batsMapDetails1Full.Highlight();
                         _batsMapDetails2Full.Highlight();
                     }
-                    if (((DataSet == 7)
-                                || (DataSet == 8)))
+                    if (((DataSet == GM)
+                                || (DataSet == PPE)))
                     {
                         _batsMapDetailsEmpty.Highlight();
                         _batsMapDetails3Full.Highlight();
@@ -299,21 +299,21 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     // Data set 9 shows no diagram, so the introduction is skipped and the step
                     // does not wait.
-                    if ((DataSet != 9))
+                    if ((DataSet != MAYA))
                     {
                         StateManager.WaitFor(AudioManager.Play(_imiq70, false));
                     }
                     break;
                 case 11:
-                    if (((DataSet != 3)
-                                && (DataSet != 9)))
+                    if (((DataSet != BATS)
+                                && (DataSet != MAYA)))
                     {
                         StateManager.GoToInteraction(30);
                     }
                     break;
                 case 12:
                     // Data set 9 has no diagram, so steps 12 to 14 play nothing for it.
-                    if ((DataSet == 9))
+                    if ((DataSet == MAYA))
                     {
                         return;
                     }
@@ -323,7 +323,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     StateManager.WaitFor(AudioManager.Play(_imiq71, false));
                     break;
                 case 13:
-                    if ((DataSet == 9))
+                    if ((DataSet == MAYA))
                     {
                         return;
                     }
@@ -333,7 +333,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     StateManager.WaitFor(AudioManager.Play(GetDetailAudio(1), false));
                     break;
                 case 14:
-                    if ((DataSet == 9))
+                    if ((DataSet == MAYA))
                     {
                         return;
                     }
@@ -344,7 +344,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                 case 15:
                     // Only data set 8 narrates a third detail. The other sets pass through this
                     // step without waiting.
-                    if ((DataSet == 8))
+                    if ((DataSet == PPE))
                     {
                         UnhighlightAll();
                         HighlightDetail(3);
@@ -353,7 +353,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     break;
                 case 16:
                     UnhighlightAll();
-                    if ((DataSet == 8))
+                    if ((DataSet == PPE))
                     {
                         // Data set 8 uses size 13 text for the question and answers.
                         _questionText = InitializeText(GetQuestionText(), 13, null);
@@ -363,8 +363,8 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     else
                     {
-                        if (((DataSet == 7)
-                                    || (DataSet == 9)))
+                        if (((DataSet == GM)
+                                    || (DataSet == MAYA)))
                         {
                             _questionText = InitializeText(GetQuestionText(), 20, null);
                             _answerText1 = InitializeText(GetAnswerText(1), 17, _answerBox1);
@@ -379,7 +379,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                             _answerText3 = InitializeText("C. Bats are helpful.", 20, _answerBox3);
                         }
                     }
-                    if ((DataSet == 8))
+                    if ((DataSet == PPE))
                     {
                         _questionText.Location = new QuaviTix.Point(130, 415);
                         // Each answer text is parented to its box, so (10, 1) is an offset inside
@@ -395,7 +395,7 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     }
                     else
                     {
-                        if ((DataSet == 9))
+                        if ((DataSet == MAYA))
                         {
                             _questionText.Location = new QuaviTix.Point(140, 240);
                             _answerText1.Location = new QuaviTix.Point(10, 1);
@@ -423,19 +423,19 @@ Other bats spread seeds. When a bat eats a piece of fruit, seeds fall to the gro
                     // Marks the diagram part the question refers to: the empty details slot for
                     // set 7, the third detail for set 8, and the main-idea box for the default
                     // set. Set 9 has no diagram to mark.
-                    if ((DataSet == 7))
+                    if ((DataSet == GM))
                     {
                         _batsMapDetailsEmpty.Highlight();
                     }
                     else
                     {
-                        if ((DataSet == 8))
+                        if ((DataSet == PPE))
                         {
                             _batsMapDetails3Full.Highlight();
                         }
                         else
                         {
-                            if ((DataSet == 9))
+                            if ((DataSet == MAYA))
                             {
                             }
                             else

@@ -48,13 +48,13 @@ namespace Imagine.Activities.IntroToMainIdea {
 				switch(DataSet){
 
 					// Variant 7 plays nothing here and moves straight on to the next interaction.
-					case 7:
+					case GM:
 
 						break;
 
 					// This compares the displayed text rather than _answerSelected, so the match
 					// still holds if the answers are shown in a different order.
-					case 8:
+					case PPE:
 					
 					if(answeredText.GetText() == PPE_ANSWERS[1]){
 						StateManager.WaitFor(AudioManager.Play(_imiq174));
@@ -64,7 +64,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 					}
 					break;
 
-					case 9:
+					case MAYA:
 					
 					 if(answeredText.GetText() == MAYA_ANSWERS[1]){
 						StateManager.WaitFor(AudioManager.Play(_imiq173));
@@ -84,13 +84,13 @@ namespace Imagine.Activities.IntroToMainIdea {
 				case 2:
 				switch(DataSet){
 
-					case 8:
+					case PPE:
 					break;
 
-					case 9:
+					case MAYA:
 					break;
 
-					case 7:
+					case GM:
 						_batsMapMainEmpty.Highlight();
 						StateManager.WaitFor(AudioManager.Play(_imiq153));
 						break;
@@ -110,7 +110,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 
 				case 4:
 				switch (DataSet) {
-					case 7:
+					case GM:
 					// These handlers are added every time this step runs and are never removed, so
 					// a repeated step stacks more highlight and unhighlight calls on the same
 					// audio.
@@ -124,7 +124,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 
 					break;
 
-					case 8:
+					case PPE:
 					GetQuestionAudio().Started += (s, e) => {
 						_batsMapDetails3Full.Highlight();
 					};
@@ -194,15 +194,15 @@ namespace Imagine.Activities.IntroToMainIdea {
 					// Variants 7 and 8 jump to their own branches (20 to 22 and 30 to 32), which
 					// play two clips and then return to interaction 3, skipping the narration in
 					// 2.
-					case 7: //go to another interaction
+					case GM: //go to another interaction
 						StateManager.GoToInteraction(20);
 					break;
 
-					case 8: //go to another interaction
+					case PPE: //go to another interaction
 						StateManager.GoToInteraction(30);
 					break;
 
-					case 9:
+					case MAYA:
 						StateManager.WaitFor(AudioManager.Play(_imiq170));
 					break;
 
@@ -277,7 +277,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 				case 0:
 				// Only variant 3 creates this graphic. For the other variants the field can stay
 				// null, which is why the cleanup in interaction 4 checks it for null.
-				if(DataSet == 3){
+				if(DataSet == BATS){
 
 					_batsMapMainText = InitializeGraphic("batsmap_maintext");
 
@@ -286,7 +286,7 @@ namespace Imagine.Activities.IntroToMainIdea {
 				break;
 
 				case 1:
-				if(DataSet == 3){
+				if(DataSet == BATS){
 
 					// Moving the graphic is a separate step from creating it in interaction 0, so
 					// the Location is set only after initialization.
@@ -300,15 +300,15 @@ namespace Imagine.Activities.IntroToMainIdea {
 
 					// These branches rejoin at interaction 4 for cleanup, so every variant
 					// disposes its sprites before moving to state 20.
-					case 7: //go to another interaction
+					case GM: //go to another interaction
 						StateManager.GoToInteraction(20);
 					break;
 
-					case 8: //go to another interaction
+					case PPE: //go to another interaction
 						StateManager.GoToInteraction(30);
 					break;
 
-					case 9: //go to another interaction
+					case MAYA: //go to another interaction
 						StateManager.GoToInteraction(40);
 					break;
 

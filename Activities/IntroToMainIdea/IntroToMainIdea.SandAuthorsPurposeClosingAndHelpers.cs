@@ -179,7 +179,7 @@ namespace Imagine.Activities.IntroToMainIdea
 		{
 			switch (DataSet)
 			{
-				case 8:
+				case PPE:
 					switch (index)
 					{
 						case 1:
@@ -191,7 +191,7 @@ namespace Imagine.Activities.IntroToMainIdea
 						default:
 							return _imiq150;
 					}
-				case 7:
+				case GM:
 					switch (index)
 					{
 						case 1:
@@ -327,11 +327,11 @@ namespace Imagine.Activities.IntroToMainIdea
 		{
 			switch (DataSet)
 			{
-				case 7:
+				case GM:
 					return _imiq149;
-				case 8:
+				case PPE:
 					return _imiq158;
-				case 9:
+				case MAYA:
 					return _imiq166;
 				default:
 					return _imiq53;
@@ -342,9 +342,9 @@ namespace Imagine.Activities.IntroToMainIdea
 		{
 			switch (DataSet)
 			{
-				case 8:
+				case PPE:
 					return "How does the detail \"Some people put bat houses in their gardens\" support the main idea?";
-				case 9:
+				case MAYA:
 					return "What are two main ideas in this passage?";
 				default:
 					return "What goes in the empty box?";
@@ -372,7 +372,7 @@ namespace Imagine.Activities.IntroToMainIdea
 		{
 			switch (DataSet)
 			{
-				case 8:
+				case PPE:
 					switch (index)
 					{
 						case 1:
@@ -386,7 +386,7 @@ namespace Imagine.Activities.IntroToMainIdea
 							break;
 					}
 					break;
-				case 7:
+				case GM:
 					switch (index)
 					{
 						case 1:

@@ -668,7 +668,7 @@ public partial class IntroToMainIdea : Activity
                     StateManager.GoToState(10);
                     break;
                 }
-                else if (DataSet == 3 || DataSet == 9 || DataSet==7 || DataSet==8)
+                else if (DataSet == BATS || DataSet == MAYA || DataSet==GM || DataSet==PPE)
                 {
                     StateManager.GoToState(16);
                     break;
