@@ -520,7 +520,7 @@ namespace Imagine.Activities.Book
                 // The icon's size is read after parenting; with a zero width or height the
                 // midpoint cannot place it, so a fixed corner is used instead.
                 _icon.Location = ORIGIN;
-                // #35 if icon is not centered, locate in "default position"
+                // if icon is not centered, locate in "default position"
                 // so that it is centered
                 if (_icon.Width > 0 && _icon.Height > 0) {
                     // Centres the icon on (490, 275); for example a 100 by 80 icon with midpoint
