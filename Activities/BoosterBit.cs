@@ -253,7 +253,7 @@ namespace Imagine.Activities
 			Sprite.MoveTo(new Point(startPoint.X, startPoint.Y - downAmount), downTime, EaseType.QuadraticEaseOut, upTime);
 
 			Sprite.RotateToAroundPoint(90, rotationTime, new Point(0, 0), EaseType.Linear,
-									   (int) (upTime + downTime - rotationTime), Axis.BothAxis);
+									   upTime + downTime - rotationTime, Axis.BothAxis);
 
 			graphic.FadeOut(100, upTime + downTime);
 

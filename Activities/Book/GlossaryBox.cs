@@ -410,7 +410,7 @@ namespace Imagine.Activities.Book
                 _extraText.FontSize = 22;
                 // Extra text is a little wider than the definition in both layouts: 290 against
                 // 285 with an icon, 590 against 560 without.
-                _extraText.Width = hasIcon ? (float)290 : (float)590;
+                _extraText.Width = hasIcon ? 290 : 590;
                 _extraText.SetHighlightColor(ORANGE);
                 _extraText.SetColor(_wordColors[type]);
                 // The extra note is read as a label clip built from extraType with spaces turned

@@ -24,10 +24,10 @@ namespace Imagine.Activities.ComponentTester
         protected const int SpanishRewardScreen = 4;
         private const string loremipsum1 = "Lorem ipsum dolor sit amet, consectetur adipiscing elit. Etiam odio mauris, posuere eu viverra vitae, imperdiet vitae massa. Vestibulum tempus finibus porta. Sed euismod nisl sit amet quam molestie, quis fringilla erat eleifend. Nullam eu tellus auctor, hendrerit dolor sed, mattis dui. Mauris libero mi, cursus eu mollis at, venenatis quis elit. Quisque accumsan, ex nec fermentum sodales, turpis urna venenatis enim, a posuere neque erat eget magna. Maecenas sollicitudin porta ipsum, in interdum arcu hendrerit sed. Proin sit amet hendrerit sapien, at molestie nibh. Donec et volutpat mauris. Proin ac nunc in nulla euismod dignissim sed nec velit. Lorem ipsum dolor sit amet, consectetur adipiscing elit. Proin tristique fermentum lacinia. Cras dictum tortor et magna placerat, eu sagittis felis feugiat. Quisque imperdiet maximus bibendum. Phasellus lectus odio, imperdiet in metus vel, iaculis placerat erat. Suspendisse tempus bibendum risus, id euismod lorem condimentum id.";
         private const string loremipsum2 = "Sed non tellus at velit luctus porttitor. Praesent vitae neque at arcu efficitur efficitur sit amet cursus leo. Curabitur ante mi, pharetra pretium libero nec, sollicitudin suscipit ante. Vestibulum ante velit, lobortis sit amet libero et, placerat fermentum mi. Cras sit amet neque tellus. Quisque vehicula ex augue, vel facilisis justo ultrices non. Nunc mollis diam sed ornare accumsan. Sed suscipit semper nibh vitae rutrum. Etiam vitae tortor sed nibh consequat dapibus imperdiet tristique risus. Nunc tempor leo eget arcu auctor, quis molestie orci fringilla. Ut vestibulum lectus nec dolor posuere, in varius ipsum finibus.";
-        private const double SMALL_GRAPHIC_WIDTH = (double)49;
-        private const double LARGE_GRAPHIC_WIDTH = (double)800;
-        private const double SCROLL_PANE_WIDTH = (double)200;
-        private const double GRAPHIC_X_OFFSET = (double)25;
+        private const double SMALL_GRAPHIC_WIDTH = 49;
+        private const double LARGE_GRAPHIC_WIDTH = 800;
+        private const double SCROLL_PANE_WIDTH = 200;
+        private const double GRAPHIC_X_OFFSET = 25;
         protected const int PROGRESSTIMERTIME = 10000;
         protected const int ParagraphWithBoxesState = 5;
         protected const int MultipleChoiceState = 6;
@@ -805,7 +805,7 @@ namespace Imagine.Activities.ComponentTester
 					var words2 = new List<string> { "Word1Graphic1", "Word1Graphic2", "Word2Graphic1", "Word2Graphic2" };
 					var srcPositions = new List<string> { "dad", "pot", "mat", "mop" };
 
-					StateManager.WaitFor(_fallingItems.Initialize(_mediaSetWaitEvent.Value, words1, words2, new Point(0, 0), new Point(600, (double)LARGE_GRAPHIC_WIDTH), true, 5000, MultipleCorrectState, 3, 1000, new List<string> { "dad", "mat" }, 0, 0, 0, 0, srcPositions, 5));
+					StateManager.WaitFor(_fallingItems.Initialize(_mediaSetWaitEvent.Value, words1, words2, new Point(0, 0), new Point(600, LARGE_GRAPHIC_WIDTH), true, 5000, MultipleCorrectState, 3, 1000, new List<string> { "dad", "mat" }, 0, 0, 0, 0, srcPositions, 5));
 					break;
 				case 2:
 					_fallingItems.SetClickableArea(210, 180, new Point(66, 293), Colors.Red);
