@@ -169,7 +169,7 @@ namespace Imagine.Activities
                         continue;
 
                     // Compression types not listed here are ignored.
-                    switch ((CompressionType)media.CompressionType)
+                    switch (media.CompressionType)
                     {
                         case CompressionType.ImageJpeg:
                         case CompressionType.ImagePng:
