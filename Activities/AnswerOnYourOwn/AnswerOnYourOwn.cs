@@ -1186,8 +1186,8 @@ namespace Imagine.Activities.AnswerOnYourOwn
         {
             _graphics = new ResizablePassageGraphics(Factory.RectangleFactory, Factory.GraphicFactory, MediaSet);
             StateManager.WaitFor(_graphics.Download());
-            _background = (IGraphic)InitializeGraphic("background", visible: true);
-            _questionBoxGraphic = (IGraphic)InitializeGraphic("qa_box", visible: true);
+            _background = InitializeGraphic("background", visible: true);
+            _questionBoxGraphic = InitializeGraphic("qa_box", visible: true);
             _instruct1 = InitializeAudio("instruct1", AudioType.Instruction, AudioRequirement.Required, true);
             _instruct2 = InitializeAudio("instruct2", AudioType.Instruction, AudioRequirement.Required, true);
             _instruct3 = InitializeAudio("instruct3", AudioType.Instruction, AudioRequirement.Required, true);
@@ -1524,7 +1524,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
 
         private void GraphicFeedback_DownloadMedia()
         {
-            _overlayGraphic = (IGraphic)InitializeGraphic(_questionBoxes[_currentQuestion].Data.GraphicOverlay.GraphicName, visible: true);
+            _overlayGraphic = InitializeGraphic(_questionBoxes[_currentQuestion].Data.GraphicOverlay.GraphicName, visible: true);
             // Overlay audio is loaded only when a name is given. A null _overlayAudio skips the
             // audio in GraphicFeedbackState.
             _overlayAudio = null;
