@@ -115,7 +115,7 @@ namespace Imagine.Activities
                 // activity's constructor takes ActivityDependencies.
                 subContainer.Bind<ActivityDependencies>().ToInstance(new ActivityDependencies(_stateManager, 
                     soundManager, _timeOutManager, _pauseManager, recordingManager, inputManager, _protectedKeysManager, 
-                    mediaSet, navBar, utilBar, (Dictionary<string, object>)Persistent.SessionVariables,
+                    mediaSet, navBar, utilBar, Persistent.SessionVariables,
                     Persistent.ActivitySpecific, dynamicDataProvider, _factory, 
                     _logger, _mediaSetFactory, _mediaElementLoaderFactory, _randomFactory, _application, 
                     preferenceScreen, pauseScreen, rewardManager, printManager, _container.Resolve<ISequenceDataProvider>(),
