@@ -36,7 +36,7 @@ namespace Imagine.Activities
 			{
 				Grade = Convert.ToInt32(datasetJson["Grade"]),
 				Dataset = Convert.ToInt32(datasetJson["Dataset"]),
-				Words = ((Dictionary<string, object>[]) _dynamicDataProvider.ToArrayOfDictionaries(datasetJson["Words"])).Select(word => new MatchItUpWord
+				Words = _dynamicDataProvider.ToArrayOfDictionaries(datasetJson["Words"]).Select(word => new MatchItUpWord
 				{
 					Word = (string) (word["Word"]),
 					WordDefinition = (string) (word["WordDefinition"]),

@@ -47,8 +47,8 @@ namespace Imagine.Activities.ActivityMenu
         {
             // ParsedObjects is cast so a non-dictionary parse result throws here instead of
             // building a partial tree.
-            if ((Dictionary<string, object>)_dynamicDataProvider.ParsedObjects != null)
-                Root = ParseActivityTree((Dictionary<string, object>)_dynamicDataProvider.ParsedObjects);
+            if (_dynamicDataProvider.ParsedObjects != null)
+                Root = ParseActivityTree(_dynamicDataProvider.ParsedObjects);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Imagine.Activities.ActivityMenu
                         IsSecondaryNavBarEnabled = navBarEnabled,
                     };
 
-                var children = item.ContainsKey("Children") ? (Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(item["Children"]) : null;
+                var children = item.ContainsKey("Children") ? _dynamicDataProvider.ToArrayOfDictionaries(item["Children"]) : null;
                 if (children != null)
                     foreach (var child in children)
                     {

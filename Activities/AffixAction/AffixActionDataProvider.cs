@@ -89,7 +89,7 @@ namespace Imagine.Activities.AffixAction
             var duhData = _dynamicDataProvider.GetDatasetJson(dataset);
 
             // We use cast here as the Words object will be enumerable.
-            var affixWords = ((System.Collections.IEnumerable) duhData["Words"]).Cast<object>().Select(word => ReCreateWord((Dictionary<string, object>)_dynamicDataProvider.ToDictionary(word))).ToList();
+            var affixWords = ((System.Collections.IEnumerable) duhData["Words"]).Cast<object>().Select(word => ReCreateWord(_dynamicDataProvider.ToDictionary(word))).ToList();
             // Convert.ToString turns a null value into an empty string, and Convert.ToInt32 turns
             // null into zero.
             return new AffixActionDatasetData

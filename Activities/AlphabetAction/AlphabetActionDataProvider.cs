@@ -45,7 +45,7 @@ namespace Imagine.Activities.AlphabetAction
             var targetWords = new List<AA_TargetData>();
             // Each item in the target list is read as a dictionary with TargetLetter and
             // TargetWord keys; a missing key throws KeyNotFoundException.
-            foreach ( Dictionary<string, object> v in (IEnumerable<Dictionary<string, object>>)_dynamicDataProvider.ToEnumberableOfDictionaries(targets))
+            foreach ( Dictionary<string, object> v in _dynamicDataProvider.ToEnumberableOfDictionaries(targets))
             {
                 var target = v as Dictionary<string, object>;
                 targetWords.Add(new AA_TargetData

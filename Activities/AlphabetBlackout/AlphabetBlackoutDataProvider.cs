@@ -37,7 +37,7 @@ namespace Imagine.Activities.AlphabetBlackout
         {
             var retVal = new Dictionary<string, List<string>>();
             // The raw value must convert to a dictionary, or this cast throws.
-            var dict = (Dictionary<string, object>)_dynamicDataProvider.ToDictionary(rawData);
+            var dict = _dynamicDataProvider.ToDictionary(rawData);
             foreach (var pair in dict)
             {
                 // Each key is one target letter and its string array the letters for its round; a

@@ -33,7 +33,7 @@ namespace Imagine.Activities.AlphabetQuiz
             // The cast requires ToArrayOfDictionaries to return an actual Dictionary<string,
             // object>[]; any other runtime type throws InvalidCastException. An empty array yields
             // an empty list.
-            foreach (Dictionary<string, object> item in (Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(targets))
+            foreach (Dictionary<string, object> item in _dynamicDataProvider.ToArrayOfDictionaries(targets))
             {
                 list.Add(new AQ_TargetData
                 {

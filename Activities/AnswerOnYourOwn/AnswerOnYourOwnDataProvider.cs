@@ -40,7 +40,7 @@ namespace Imagine.Activities.AnswerOnYourOwn
 		{
 			var listOfQuestions = new List<AnswerOnYourOwnQuestionData> ();
 			// Every dataset entry must be a string-keyed dictionary, or this cast throws.
-			var datasetsArray = (Dictionary<string,object> [])DynamicDataProvider.GetDatasetObjects ();
+			var datasetsArray = DynamicDataProvider.GetDatasetObjects ();
 			foreach (var datasetDic in datasetsArray) {
 				// Every dataset entry, including ones before the match, must have a "Dataset" key,
 				// or the indexer throws.

@@ -48,7 +48,7 @@ namespace Imagine.Activities.Canciones
 			};
 			// The cast assumes ToArrayOfDictionaries hands back a Dictionary<string, object>[];
 			// any other type fails the cast at run time.
-			var jsonOptions = ((Dictionary<string, object>[]) _dynamicDataProvider.ToArrayOfDictionaries(datasetJson["Options"])).ToList();
+			var jsonOptions = _dynamicDataProvider.ToArrayOfDictionaries(datasetJson["Options"]).ToList();
 			foreach (var jsonOption in jsonOptions)
 			{
 				var obj = new CancionesOptionData

@@ -37,7 +37,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
             // Every word must carry all eleven keys below; a missing key throws
             // KeyNotFoundException, so words with fewer than four syllables still need the unused
             // slots present.
-            var words = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(lData["Words"])).ToList();
+            var words = _dynamicDataProvider.ToArrayOfDictionaries(lData["Words"]).ToList();
             foreach (var word in words)
             {
                 CombinacionDeSilabasIntroduccionWordData wordData = new CombinacionDeSilabasIntroduccionWordData()

@@ -25,7 +25,7 @@ namespace Imagine.Activities.CombinacionDeSilabasPractica
 
 		public CombinacionDeSilabasPracticaDatasetData GetDatasetData(int dataset)
 		{
-			var temp = (Dictionary<string, object>[])_dynamicDataProvider.GetDatasetObjects();
+			var temp = _dynamicDataProvider.GetDatasetObjects();
 			// Dataset numbers are 1-based; dataset 1 reads element 0, and 0 or a number past the
 			// count throws.
 			var datasetObject = temp[dataset - 1];
@@ -38,7 +38,7 @@ namespace Imagine.Activities.CombinacionDeSilabasPractica
 
 			// Each word's fields are cast directly, so a missing key throws and a non-string value
 			// fails the cast.
-			var wordList = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(datasetObject["Words"])).ToList();
+			var wordList = _dynamicDataProvider.ToArrayOfDictionaries(datasetObject["Words"]).ToList();
 
 			foreach (var word in wordList)
 			{

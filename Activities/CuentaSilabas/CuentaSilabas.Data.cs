@@ -31,7 +31,7 @@ namespace Imagine.Activities.CuentaSilabas
 			};
 
 			// Each entry of Words becomes one word record, in the same order as the data.
-			var wordCollection = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(dataBlob["Words"])).ToList();
+			var wordCollection = _dynamicDataProvider.ToArrayOfDictionaries(dataBlob["Words"]).ToList();
 
 			CuentasilabasWordData wordData;
 			foreach (var evt in wordCollection)

@@ -23,7 +23,7 @@ namespace Imagine.Activities.FireBall {
 
 		public FireBallDatasetData GetDatasetData(int dataset) {
 			// Every key read below must be present; a missing key throws KeyNotFoundException.
-			var dict = (Dictionary<string, object>)_dynamicDataProvider.GetDatasetJson(dataset);
+			var dict = _dynamicDataProvider.GetDatasetJson(dataset);
 			var ret = new FireBallDatasetData {
 					Dataset = dataset,
 					FirstDemoQuestions = new List<FireBallQuestionData>(),

@@ -29,7 +29,7 @@ namespace Imagine.Activities.Grabasilabas
             // Assumes GetDatasetObjects returns an array of dictionaries; any other type throws
             // InvalidCastException here.
             var result =
-                ((Dictionary<string, object>[]) _dynamicDataProvider.GetDatasetObjects())[dataset - 1];
+                _dynamicDataProvider.GetDatasetObjects()[dataset - 1];
             var data = new QuaviTix.DynamicDataPOCOs.GrabasilabasDatasetData
             {
                 DatasetNum = Convert.ToInt32(result["DatasetNum"]),
@@ -39,7 +39,7 @@ namespace Imagine.Activities.Grabasilabas
                 WordsToRecord = new List<GrabasilabasWordsToRecordData>()
             };
 
-            List<Dictionary<string, object>> wordsResult = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(result["Words"])).ToList<Dictionary<string, object>>();
+            List<Dictionary<string, object>> wordsResult = _dynamicDataProvider.ToArrayOfDictionaries(result["Words"]).ToList<Dictionary<string, object>>();
             foreach (Dictionary<string, object> w in wordsResult)
             {
                 // A missing key throws KeyNotFoundException, and a non-string value throws
@@ -54,7 +54,7 @@ namespace Imagine.Activities.Grabasilabas
                 data.Words.Add(currWord);
             }
 
-            List<Dictionary<string, object>> recordsResult = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(result["WordsToRecord"])).ToList<Dictionary<string, object>>();
+            List<Dictionary<string, object>> recordsResult = _dynamicDataProvider.ToArrayOfDictionaries(result["WordsToRecord"]).ToList<Dictionary<string, object>>();
             foreach (Dictionary<string, object> w in recordsResult)
             {
                 GrabasilabasWordsToRecordData currWord = new GrabasilabasWordsToRecordData()

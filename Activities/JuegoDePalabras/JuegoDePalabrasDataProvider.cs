@@ -37,7 +37,7 @@ namespace Imagine.Activities.JuegoDePalabras
 
             // Each word entry needs string "Word", "Graphic" and "Audio" keys; a missing key
             // throws KeyNotFoundException, and a non-string value fails the cast.
-            var words = ((Dictionary<string, object>[])_dynamicDataProvider.ToArrayOfDictionaries(jsonData["Words"])).ToList();
+            var words = _dynamicDataProvider.ToArrayOfDictionaries(jsonData["Words"]).ToList();
             JuegoDePalabrasWordData jsonWord;
             foreach (Dictionary<string, object> word in words)
             {
