@@ -407,7 +407,7 @@ namespace Imagine.Activities.ActivityFrameworkTester
             _automation.LetsGo(this);
         }
 
-        [State(4000)]
+        [State(END_STATE)]
         public void State4000_End()
         {
             int interaction = StateManager.Interaction;

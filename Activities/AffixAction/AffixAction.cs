@@ -840,7 +840,7 @@ namespace Imagine.Activities.AffixAction
             _imDoneButtonHighlight.Location = QuaviTix.Point.Origin;
             // The handler is attached each time SetupStage runs. The intro path and the later path
             // both call SetupStage on a first run, so it may be attached more than once.
-            _imDoneButton.Pressed += new System.EventHandler<PressEventArgs>((s, e) => StateManager.GoToState(3));
+            _imDoneButton.Pressed += new System.EventHandler<PressEventArgs>((s, e) => StateManager.GoToState(CheckAnswerState));
             _imDoneButton.Gray();
             #endregion
 

@@ -442,7 +442,7 @@ namespace Imagine.Activities.AlphabetQuiz
                 // latest result.
                 _scoring[_currTarget] = true;
                 // State 3 is STATE_CORRECT.
-                StateManager.GoToState(3);
+                StateManager.GoToState(STATE_CORRECT);
             }
             // failure
             else // chose incorrect tile
@@ -451,7 +451,7 @@ namespace Imagine.Activities.AlphabetQuiz
                 // The chosen wrong tile is dimmed so it stays visible as the learner's pick.
                 _rowLetterTiles[choice].Opacity = 0.5;
                 // State 4 is STATE_INCORRECT.
-                StateManager.GoToState(4);
+                StateManager.GoToState(STATE_INCORRECT);
             }
         }
 

@@ -198,7 +198,7 @@ namespace Imagine.Activities.ClozePassage
 
         #region State1
 
-        [State(1)]
+        [State(SetupState)]
         public void State1()
         {
             switch (StateManager.Interaction)
@@ -377,7 +377,7 @@ namespace Imagine.Activities.ClozePassage
 
         #region State2
 
-        [State(2)]
+        [State(ChangeAnswers)]
         public void State2()
         {
             switch (StateManager.Interaction)
@@ -447,7 +447,7 @@ namespace Imagine.Activities.ClozePassage
 
         #region State3
 
-        [State(3)]
+        [State(CheckAnswers)]
         public void State3()
         {
             switch (StateManager.Interaction)

@@ -17,7 +17,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
     public partial class CombinacionDeSilabasIntroduccion : Activity
     {
         /// <summary>
-        /// State ids. Elsewhere, Transition is also entered with the literal 3.
+        /// State ids.
         /// </summary>
         protected const int SplashScreen = 1;
         protected const int Introduction = 2;
@@ -830,7 +830,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
                 // two red, are placed.
                 if (_engageCarsInRightLocation == _engageCars.Count)
                 {
-                    StateManager.GoToState(3);
+                    StateManager.GoToState(Transition);
                 }
             }
             else

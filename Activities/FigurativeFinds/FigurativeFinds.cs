@@ -194,7 +194,7 @@ namespace Imagine.Activities.FigurativeFinds
                _readToMe.Enable();
                // The read-to-me button jumps to ReadPassageState, which returns to sentence
                // finding when it is done.
-               _readToMe.Pressed += (sender, args) => { StateManager.GoToState(8); };
+               _readToMe.Pressed += (sender, args) => { StateManager.GoToState(ReadPassageState); };
                TimeOutManager.Start(23000);
                EnableUserInput(15000);
                StateManager.WaitFor(Delay(10000));

@@ -410,7 +410,7 @@ namespace Imagine.Activities.FixItUp
                             }
                         }
                         // State 2 is WrongChop.
-                        StateManager.GoToState(2);
+                        StateManager.GoToState(WrongChop);
                     };
                     _wordText.Enable();
                     break;

@@ -707,7 +707,7 @@ namespace Imagine.Activities.GoForTheGold
 
 				case 4:
 					if ( _numQuestionsAnswered < _wordSets.Count )
-						StateManager.GoToState( 3 );
+						StateManager.GoToState( Questions );
 					break;
 
 				case 5:
@@ -1733,7 +1733,7 @@ namespace Imagine.Activities.GoForTheGold
 					// GoToState(3) is Questions; the last answer falls through to the time-award
 					// instruction and the move into the game.
 					if ( _numQuestionsAnswered < _wordSets.Count )
-						StateManager.GoToState(3);
+						StateManager.GoToState(Questions);
 					break;
 				
 				case 10:

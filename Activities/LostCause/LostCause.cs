@@ -298,7 +298,7 @@ namespace Imagine.Activities.LostCause
         #region Shared States
 
 
-        [State(1)]
+        [State(SPLASH_STATE)]
         public void SplashState()
         {
             switch (StateManager.Interaction)
@@ -348,7 +348,7 @@ namespace Imagine.Activities.LostCause
             }
         }
 
-        [State(2)]
+        [State(INTRO_STATE)]
         public void IntroState()
         {
             switch (StateManager.Interaction)
