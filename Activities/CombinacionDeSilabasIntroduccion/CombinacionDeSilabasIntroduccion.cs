@@ -840,7 +840,7 @@ namespace Imagine.Activities.CombinacionDeSilabasIntroduccion
                 engageCar.MoveTo(
                     _initialEngageCarPoints[tempi], 250, EaseType.None);
                 engageCar.Enable();
-                engageCar.ZIndex = 3;
+                engageCar.ZIndex = InitialZIndex;
             }
         }
 

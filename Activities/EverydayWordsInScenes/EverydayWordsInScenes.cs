@@ -1144,7 +1144,7 @@ case 17: {
                    _overlay = InitializeGraphic ("extra1");
                    _overlayLoc = new Point (231, 310);
                    // This is the same value PlaceExtraPieces assigns through OVERLAY_ZINDEX.
-                   _overlay.ZIndex = 100;
+                   _overlay.ZIndex = OVERLAY_ZINDEX;
                    _iconNames = new List<String>() { "ball", "bench", "swing", "trash can", "tree" };
                    _hotspotLocs = new List<Point>() { new Point(383, 481), new Point(187, 313), new Point(374, 6), new Point(570, 348), new Point(731, 81) };
                    break;
@@ -1154,7 +1154,7 @@ case 17: {
 case 18: {
                    _overlay = InitializeGraphic ("extra1");
                    _overlayLoc = new Point (201, 310);
-                   _overlay.ZIndex = 100;
+                   _overlay.ZIndex = OVERLAY_ZINDEX;
                    _iconNames = new List<String>() { "baseball", "fence", "grass", "slide", "soccerball" };
                    _hotspotLocs = new List<Point>() { new Point(371, 504), new Point(149, 309), new Point(145, 448), new Point(407, 45), new Point(734, 277) };
                    break;

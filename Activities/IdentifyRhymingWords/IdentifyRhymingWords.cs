@@ -724,7 +724,7 @@ namespace Imagine.Activities.IdentifyRhymingWords {
          _locksBGMiddle.Location = new Point(0, 0);
          // Uses the same value as LockAnimLayer, which puts the lock art above the windows and the
          // target and below the pictures.
-         _locksBGMiddle.ZIndex = 4;
+         _locksBGMiddle.ZIndex = LockAnimLayer;
          for (var i = 0; i < 6; i++) {
             _lockBars[i].Location = BarLocations[i];
          }
@@ -737,7 +737,7 @@ namespace Imagine.Activities.IdentifyRhymingWords {
          _locksBGTop.Location = new Point(0, 0);
          _locksWheel.Location = WheelLocation;
          _locksDoorOpen.Location = new Point(0, 0);
-         _locksDoorOpen.ZIndex = 4;
+         _locksDoorOpen.ZIndex = LockAnimLayer;
          // The full door-open animation stays hidden until the finale, where it replaces the
          // middle background.
          _locksDoorOpen.Visible = false;
