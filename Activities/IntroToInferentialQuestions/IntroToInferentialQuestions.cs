@@ -1179,7 +1179,7 @@ namespace Imagine.Activities.IntroToInferentialQuestions
                     break;
 
                 case 3:
-                    StateManager.WaitFor(Delay(500));
+                    StateManager.WaitFor(Delay(DelayTime));
                     _thoughtBubbles[1].Location = new Point(260, 25);
                     _thoughtBubbles[1].Play(true, -1);
                     break;
