@@ -1490,10 +1490,8 @@ namespace Imagine.Activities.GoForTheGold
 					// slot. Positions and indexes are assigned after the shuffle.
 					_wordButtons.Shuffle(RandomFactory);
 					_cloze.Location = _videoLocation;
-					// Same size as the VideoWidth/VideoHeight constants; this and the other video
-					// setups repeat the literals.
-					_cloze.Width = 562;
-					_cloze.Height = 371;
+					_cloze.Width = VideoWidth;
+					_cloze.Height = VideoHeight;
 					_cloze.ZIndex = _background.ZIndex - 1;
 					_cloze.Pressed += ReplayBtnPressed;
 					_cloze.Enable();
@@ -1689,8 +1687,8 @@ namespace Imagine.Activities.GoForTheGold
 
 				case 5:
 					_clozeAnswer.Location = _videoLocation;
-					_clozeAnswer.Width = 562;
-					_clozeAnswer.Height = 371;
+					_clozeAnswer.Width = VideoWidth;
+					_clozeAnswer.Height = VideoHeight;
 					_clozeAnswer.ZIndex = _background.ZIndex - 1;
 					StateManager.WaitFor( _clozeAnswer.Play());
 					break;
@@ -1776,8 +1774,8 @@ namespace Imagine.Activities.GoForTheGold
 
 				case 1:
 					_currentVideo.Visible = true;
-					_currentVideo.Width = 562;
-					_currentVideo.Height = 371;
+					_currentVideo.Width = VideoWidth;
+					_currentVideo.Height = VideoHeight;
 					_currentVideo.ZIndex = _background.ZIndex - 1;
 					_currentVideo.Location = _videoLocation;
 					break;
@@ -1826,8 +1824,8 @@ namespace Imagine.Activities.GoForTheGold
 
 				case 2:
 					_cloze.Location = _videoLocation;
-					_cloze.Width = 562;
-					_cloze.Height = 371;
+					_cloze.Width = VideoWidth;
+					_cloze.Height = VideoHeight;
 					_cloze.ZIndex = _background.ZIndex - 1;
 					_cloze.Pressed += ReplayBtnPressed;
 					_cloze.Enable();
