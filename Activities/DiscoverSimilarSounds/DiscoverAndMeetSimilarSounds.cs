@@ -163,9 +163,7 @@ namespace Imagine.Activities.DiscoverSimilarSounds
                             cloud.Disable(true);
                             InstructionGraphics[index].Gray();
 
-                            // The literal 4 matches InstructionPictureCount; a different picture
-                            // count would mean state 3 is never reached from here.
-                            if (CloudsClicked == 4)
+                            if (CloudsClicked == InstructionPictureCount)
                             {
                                 DisableUserInput(true);
                                 // Only the fourth press waits for its example audio to finish
