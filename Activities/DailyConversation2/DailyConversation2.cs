@@ -22,7 +22,7 @@ namespace Imagine.Activities.DailyConversation2
         // Index of the state entered once every phrase of the current video has been recorded. It
         // starts at SecondVideo, then SecondVideoState sets it to ThirdVideo and PlayVideo3State
         // sets it to Conclusion. This lets one RecordingRoom state serve all three videos.
-        private int NextState = 4;
+        private int NextState = SecondVideo;
         protected const int IntroState = 1;
         protected const int RecordingRoom = 2;
         protected const int FirstVideo = 3;
@@ -352,7 +352,7 @@ namespace Imagine.Activities.DailyConversation2
                 {
                     AudioManager.InterruptAudio();
                     DisableUserInput(true);
-                    NextState = 5;
+                    NextState = ThirdVideo;
                     _currentPhrase = _conversationAudios.Count<IAudio>();
                     HideRecordingPage();
                     _background.Location = Point.Origin;
@@ -474,7 +474,7 @@ namespace Imagine.Activities.DailyConversation2
                 {
                     // Frame 2 is the pressed look, the same value as DEPRESSEDFRAME.
                     // Playback_State seeks back to frame 0.
-                    _recordButton.Seek(2, true);
+                    _recordButton.Seek(DEPRESSEDFRAME, true);
                     break;
                 }
                 case 2:
@@ -854,7 +854,7 @@ namespace Imagine.Activities.DailyConversation2
 
         private void StopButtonPressed(object o, PressEventArgs args)
         {
-            _stopButton.Seek(2, true);
+            _stopButton.Seek(DEPRESSEDFRAME, true);
             _stopButton.Disable();
             _recordTimer.Stop();
             _recordTimer.Dispose();
@@ -869,7 +869,7 @@ namespace Imagine.Activities.DailyConversation2
         {
             // This mirrors StopButtonPressed for the case where the six-second limit is reached
             // before the learner presses stop.
-            _stopButton.Seek(2, true);
+            _stopButton.Seek(DEPRESSEDFRAME, true);
             _stopButton.Disable();
             DisableUserInput(true);
             RecordingManager.Stop();
