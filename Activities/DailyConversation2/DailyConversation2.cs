@@ -280,10 +280,8 @@ namespace Imagine.Activities.DailyConversation2
 
                     // Shifting X by 1000 pushes a graphic off the 800x600 screen without disposing
                     // it. Later states put it back with an absolute Location.
-                    var guy1 = _dailyConGraphics[1];
-                    guy1.X += 1000.0;
-                    var guy2 = _dailyConGraphics[2];
-                    guy2.X += 1000.0;
+                    _dailyConGraphics[1].X += 1000.0;
+                    _dailyConGraphics[2].X += 1000.0;
 
                     _dailyConVideo.Location = Point.Origin;
                     _dailyConVideo.Width = 800.0;
@@ -311,13 +309,10 @@ namespace Imagine.Activities.DailyConversation2
                     _dailyConGraphics[0].Height = 250.0;
                     _dailyConGraphics[0].ZIndex = _recorderBackground.ZIndex + 5;
 
-                    var guy1 = _dailyConGraphics[1];
-                    guy1.X += 1000.0;
-                    var guy2 = _dailyConGraphics[2];
-                    guy2.X += 1000.0;
+                    _dailyConGraphics[1].X += 1000.0;
+                    _dailyConGraphics[2].X += 1000.0;
 
-                    var back = _background;
-                    back.X += 1000.0;
+                    _background.X += 1000.0;
 
                     _dailyConVideo.Dispose();
                     break;
@@ -598,10 +593,8 @@ namespace Imagine.Activities.DailyConversation2
                     _marqueeGraphics[1].StopFlashing();
                     Hidemarquee();
 
-                    var guy1 = _dailyConGraphics[0];
-                    guy1.X += 1000.0;
-                    var guy2 = _dailyConGraphics[2];
-                    guy2.X += 1000.0;
+                    _dailyConGraphics[0].X += 1000.0;
+                    _dailyConGraphics[2].X += 1000.0;
 
                     _dailyConVideo.Location = Point.Origin;
                     _dailyConVideo.Width = 800.0;
@@ -661,12 +654,9 @@ namespace Imagine.Activities.DailyConversation2
                     _marqueeGraphics[2].StopFlashing();
                     Hidemarquee();
 
-                    var guy1 = _dailyConGraphics[0];
-                    guy1.X += 1000.0;
-                    var guy2 = _dailyConGraphics[1]; 
-                    guy2.X += 1000.0;
-                    var back = _background;
-                    back.X += 1000.0;
+                    _dailyConGraphics[0].X += 1000.0;
+                    _dailyConGraphics[1].X += 1000.0;
+                    _background.X += 1000.0;
 
                     _dailyConVideo.Location = Point.Origin;
                     _dailyConVideo.Width = 800.0;
