@@ -51,10 +51,10 @@ namespace Imagine.Mercury
 
 			EventButton eventButton = new EventButton(() =>
 			{
-				_eventBus.OnMonkeyCustomizerOpenPressed.RaiseEvent((object)null, new EventArgs());
+				_eventBus.OnMonkeyCustomizerOpenPressed.RaiseEvent(null, new EventArgs());
 			});
 
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)eventButton, navMenuButton);
+			this._hookFactory.Create(eventButton, navMenuButton);
 
 			// The nav slot's generic icon is replaced with the monkey icon before the state
 			// controller takes the sprite.
@@ -76,7 +76,7 @@ namespace Imagine.Mercury
 				NavMenuButtons._4, 
 				ButtonState.Active);
 
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)monkeyCustomizerOpenButtonController, navMenuButton);
+			this._hookFactory.Create(monkeyCustomizerOpenButtonController, navMenuButton);
 
 			this._tutorialArrowFactory.Create2D(navMenuButton.GetComponent<UIWidget>(), TutorialArrowType.MonkeyCustomize, new Vector2(0f, 100f), new Vector2(0f, -15f), -90f);
 
@@ -105,10 +105,10 @@ namespace Imagine.Mercury
 
 			EventButton monkeyCustomizerWidgetCloseButtoneventButton = new EventButton(() =>
 			{
-				_eventBus.OnMonkeyCustomizerClosePressed.RaiseEvent((object)null, new EventArgs());
+				_eventBus.OnMonkeyCustomizerClosePressed.RaiseEvent(null, new EventArgs());
 			});
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)monkeyCustomizerWidgetCloseButtoneventButton, monkeyCustomizerWidgetCloseButton);
+			this._hookFactory.Create(monkeyCustomizerWidgetCloseButtoneventButton, monkeyCustomizerWidgetCloseButton);
 			GameObject skinColorWidget = widgetPrefab.transform.Find("SkinColor").gameObject;
 			GameObject furColorWidget = widgetPrefab.transform.Find("FurColor").gameObject;
 			GameObject monkeyCustomizerHatsWidget = widgetPrefab.transform.Find("Hats").gameObject;
@@ -130,10 +130,10 @@ namespace Imagine.Mercury
 			
 			EventButton monkeyCustomizerSkinColorTabButtonsEventButton = new EventButton(() =>
 			{
-				_eventBus.OnMonkeyCustomizerSkinColorTabPressed.RaiseEvent((object)null, new EventArgs());
+				_eventBus.OnMonkeyCustomizerSkinColorTabPressed.RaiseEvent(null, new EventArgs());
 			});
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)monkeyCustomizerSkinColorTabButtonsEventButton, monkeyCustomizeSkinColorTabButton);
+			this._hookFactory.Create(monkeyCustomizerSkinColorTabButtonsEventButton, monkeyCustomizeSkinColorTabButton);
 
 			// Only the skin tab starts Active, so it is the tab selected on open. The skin tab
 			// passes its Skin then Fur sprites, and the fur tab passes the same pair in the
@@ -150,7 +150,7 @@ namespace Imagine.Mercury
 				ButtonState.Active,
 				monkeyCustomizeSkinColorTabButton.transform.Find("Fur").GetComponent<UISprite>());
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)skinColorTabStateButtonController, monkeyCustomizeSkinColorTabButton);
+			this._hookFactory.Create(skinColorTabStateButtonController, monkeyCustomizeSkinColorTabButton);
 
 
 			GameObject monkeyCustomizeFurColorTabButtonGameObject = widgetPrefab.transform.Find("Tabs/FurColorTab").gameObject;
@@ -158,10 +158,10 @@ namespace Imagine.Mercury
 			
 			EventButton monkeyCustomizerFurColorTabButtonsEventButton = new EventButton(() =>
 			{
-				_eventBus.OnMonkeyCustomizerFurColorTabPressed.RaiseEvent((object)null, new EventArgs());
+				_eventBus.OnMonkeyCustomizerFurColorTabPressed.RaiseEvent(null, new EventArgs());
 			});
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)monkeyCustomizerFurColorTabButtonsEventButton, monkeyCustomizeFurColorTabButtonGameObject);
+			this._hookFactory.Create(monkeyCustomizerFurColorTabButtonsEventButton, monkeyCustomizeFurColorTabButtonGameObject);
 
 			TabStateButton furColorTabStateButtonController = new TabStateButton(
 				this._eventBus,
@@ -175,17 +175,17 @@ namespace Imagine.Mercury
 				ButtonState.Inactive,
 				monkeyCustomizeFurColorTabButtonGameObject.transform.Find("Skin").GetComponent<UISprite>());
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)furColorTabStateButtonController, monkeyCustomizeFurColorTabButtonGameObject);
+			this._hookFactory.Create(furColorTabStateButtonController, monkeyCustomizeFurColorTabButtonGameObject);
 
 			GameObject monkeyCustomizeHatsTabButtonGameObject = widgetPrefab.transform.Find("Tabs/HatsTab").gameObject;
 			IUISprite monkeyCustomizeHatsTabUISprite = monkeyCustomizeHatsTabButtonGameObject.GetComponent<UISprite>();
 			
 			EventButton monkeyCustomizeHatsTabButtonEventButton = new EventButton(() =>
 			{
-				_eventBus.OnMonkeyCustomizerHatTabPressed.RaiseEvent((object)null, new EventArgs());
+				_eventBus.OnMonkeyCustomizerHatTabPressed.RaiseEvent(null, new EventArgs());
 			});
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)monkeyCustomizeHatsTabButtonEventButton, monkeyCustomizeHatsTabButtonGameObject);
+			this._hookFactory.Create(monkeyCustomizeHatsTabButtonEventButton, monkeyCustomizeHatsTabButtonGameObject);
 
 			TabStateButton hatTabStateButtonController = new TabStateButton(
 				this._eventBus,
@@ -199,7 +199,7 @@ namespace Imagine.Mercury
 				ButtonState.Inactive,
 				null);
 			
-			this._hookFactory.Create((IMonoBehaviourHookReceiver)hatTabStateButtonController, monkeyCustomizeHatsTabButtonGameObject);
+			this._hookFactory.Create(hatTabStateButtonController, monkeyCustomizeHatsTabButtonGameObject);
 
 			UIGrid skinColorGrid = skinColorWidget.transform.Find("SkinColorGrid").GetComponent<UIGrid>();
 			UIGrid furColorGrid = furColorWidget.transform.Find("FurColorGrid").GetComponent<UIGrid>();
@@ -238,11 +238,11 @@ namespace Imagine.Mercury
 					() =>
 					{
 						this._eventBus.OnMonkeySkinColorSelected.RaiseEvent(
-							(object)null,
+							null,
 							new MonkeyTextureSelectedArgs(skinColorTexture));
 					});
 			
-				this._hookFactory.Create((IMonoBehaviourHookReceiver)colorButtonEventButton, colorButtonGameObject);
+				this._hookFactory.Create(colorButtonEventButton, colorButtonGameObject);
 			}
 
 			// Layout is requested once, after all children exist, rather than per added button.
@@ -268,11 +268,11 @@ namespace Imagine.Mercury
 					() =>
 					{
 						this._eventBus.OnMonkeyFurColorSelected.RaiseEvent(
-							(object)null,
+							null,
 							new MonkeyColorSelectedArgs(furColorSprite.color));
 					});
 			
-				this._hookFactory.Create((IMonoBehaviourHookReceiver)colorButtonEventButton, colorButtonGameObject);
+				this._hookFactory.Create(colorButtonEventButton, colorButtonGameObject);
 			}
 
 			furColorGrid.repositionNow = true;
@@ -300,7 +300,7 @@ namespace Imagine.Mercury
 				// from the hat store entry. Those values come only from the local hat store file.
 				HatButtonController hatButtonController = new HatButtonController(_eventBus, _analytics, _colors, _hatData, hatButton.HatType, hatButton.Price, hatButton.LevelReq, hatButton.SpriteFileName, hatButton.PrefabName, hatIconSprite, hatLabel, hatBackgroundSprite, hatsGrid, this._assetLoader.ActiveStateButtonSpriteName, this._assetLoader.InactiveStateButtonSpriteName, this._assetLoader.PressedStateButtonSpriteName);
 
-				this._hookFactory.Create((IMonoBehaviourHookReceiver)hatButtonController, hatButtonGameObject);
+				this._hookFactory.Create(hatButtonController, hatButtonGameObject);
 			}
 
 			hatsGrid.repositionNow = true;
