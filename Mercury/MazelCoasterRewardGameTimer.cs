@@ -42,16 +42,16 @@ namespace Imagine.Mercury
             // together.
             base.Pause();
 
-            ((IPauseable)_warnRideCoasterButtonTimer).Pause();
-            ((IPauseable)_lockRideCoasterButtonTimer).Pause();
+            _warnRideCoasterButtonTimer.Pause();
+            _lockRideCoasterButtonTimer.Pause();
         }
 
         public override void Unpause()
         {
             base.Unpause();
 
-            ((IPauseable)_warnRideCoasterButtonTimer).Unpause();
-            ((IPauseable)_lockRideCoasterButtonTimer).Unpause();
+            _warnRideCoasterButtonTimer.Unpause();
+            _lockRideCoasterButtonTimer.Unpause();
         }
 
         private void WarnRideCoasterButtonTimerComplete()
