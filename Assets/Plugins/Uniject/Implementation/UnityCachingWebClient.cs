@@ -167,7 +167,7 @@ namespace Assets.Plugins.Uniject.Implementation
             if (this._webClient == null)
                 return;
             this._webClient.Dispose();
-            this._webClient = (IWebClient)null;
+            this._webClient = null;
         }
     }
 }
