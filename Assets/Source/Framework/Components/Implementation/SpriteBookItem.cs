@@ -49,7 +49,7 @@ namespace Assets.Source.Framework.Components.Implementation
 
         public override void Dispose()
         {
-            ((ISprite) Item).Dispose();
+            Item.Dispose();
         }
 
         public abstract bool IsFlashing { get; }
