@@ -32,9 +32,6 @@ namespace Imagine.Mercury.JungleHabitat
         /// </summary>
         const float CLICK_TIME_THRESHOLD = 0.3f;
         const int MAX_BANANA_COUNT = 12;
-        /// <summary>
-        /// The loading handler adds a literal 4 rather than this constant.
-        /// </summary>
         const int BANANA_BUNCH_AMOUNT = 4;
         #endregion
 
@@ -503,13 +500,13 @@ namespace Imagine.Mercury.JungleHabitat
 
             _bananasLoaded = true;
             // Adds a bunch of 4 capped at 12; for example 10 becomes 12 rather than 14.
-            if (_bananaCount + 4 >= MAX_BANANA_COUNT)
+            if (_bananaCount + BANANA_BUNCH_AMOUNT >= MAX_BANANA_COUNT)
             {
                 _bananaCount = MAX_BANANA_COUNT;
             }
             else
             {
-                _bananaCount += 4;
+                _bananaCount += BANANA_BUNCH_AMOUNT;
             }
 
             // The count is saved on every change so progress survives a restart.
