@@ -22,7 +22,7 @@ namespace Imagine.Activities.MapItOut
         //Incorrect ISMQ2 Piece
         #region IncorrectPiece2 State
 
-        [State(2200)]
+        [State(ISMQ2_INCORRECT_PIECE)]
         public void IncorrectPiece2()
         {
             switch (StateManager.Interaction)
@@ -45,7 +45,7 @@ namespace Imagine.Activities.MapItOut
         //Forced Correct ISMQ2 Piece
         #region ForceCorrectPiece2 State
 
-        [State(2300)]
+        [State(ISMQ2_FORCE_CORRECT_PIECE)]
         public void ForceCorrectPiece2()
         {
             // Narrows the choice to the piece the student picked: other unanswered pieces lose
@@ -111,7 +111,7 @@ namespace Imagine.Activities.MapItOut
         //Correct ISMQ2 Piece
         #region CorrectPiece2 State
 
-        [State(2400)]
+        [State(ISMQ2_CORRECT_PIECE)]
         public void CorrectPiece2()
         {
             // Marks the selected piece as answered, reinforces it, then moves to the next piece
@@ -170,7 +170,7 @@ namespace Imagine.Activities.MapItOut
         //ISMQ2 Another Type State
         #region AnotherTypeOfQuestion2 State
 
-        [State(2500)]
+        [State(ISMQ2_ANOTHER_TYPE_OF_QUESTION)]
         public void AnotherTypeOfQuestion2()
         {
             // Narrates the question bubble and then each of the three answer bubbles in turn. Each
@@ -244,7 +244,7 @@ namespace Imagine.Activities.MapItOut
         /// Plays the instruction and then enables input. Whatever handles the bubble and button
         /// presses chooses the next state from here.
         /// </summary>
-        [State(2530)]
+        [State(ISMQ2_WAIT_FOR_ANSWER_ANOTHER)]
         public void WaitForAnswerAnother2()
         {
             switch (StateManager.Interaction)
@@ -267,7 +267,7 @@ namespace Imagine.Activities.MapItOut
         //Incorrect ISMQ2 Answer Bubble
         #region IncorrectAnother2 State
 
-        [State(2600)]
+        [State(ISMQ2_INCORRECT_ANOTHER)]
         public void IncorrectAnother2()
         {
             // Wrong answer bubble: sound, two hint lines, then the story passage that holds the
@@ -327,7 +327,7 @@ namespace Imagine.Activities.MapItOut
         //Correct ISMQ2 Answer Bubble
         #region CorrectAnother2 State
 
-        [State(2700)]
+        [State(ISMQ2_CORRECT_ANOTHER)]
         public void CorrectAnother2()
         {
             // Correct answer bubble: the flashing started by the incorrect path is stopped, the
@@ -376,7 +376,7 @@ namespace Imagine.Activities.MapItOut
         /// Plays the Alex3 video, then leaves the Back button disabled and hides the navigation bar
         /// before giving the next instruction.
         /// </summary>
-        [State(2800)]
+        [State(LETS_GO2)]
         public void LetsGoState2()
         {
             switch (StateManager.Interaction)
@@ -419,7 +419,7 @@ namespace Imagine.Activities.MapItOut
         /// Entry to the ISMQ3 introduction: loads media, plays the intro video centered on screen,
         /// then the Alex1 video, then places the map pieces and goes to piece explanation.
         /// </summary>
-        [State(3300)]
+        [State(ISMQ3_INTRO)]
         public void State1_3()
         {
             switch (StateManager.Interaction)
@@ -479,7 +479,7 @@ namespace Imagine.Activities.MapItOut
         ///IN THE INTRODUCTION: EXPLAINING MAP PIECES////
         #region ExplanationRecap3 State
 
-        [State(3430)]
+        [State(ISMQ3_EXPLANATION_RECAP)]
         public void ExplanationRecap3()
         {
             switch (StateManager.Interaction)
@@ -512,7 +512,7 @@ namespace Imagine.Activities.MapItOut
         ///1/3 of THE INTRODUCTION: THE READING EXTRAVAGANZA!!!///
         #region ReadStory3 State
 
-        [State(3500)]
+        [State(ISMQ3_READ_STORY)]
         public void ReadStory3()
         {
             // Reads the story line by line. Each step prepares the paragraph that holds the next
@@ -631,7 +631,7 @@ namespace Imagine.Activities.MapItOut
 
         #region ClickAPiece3 State
 
-        [State(3400)]
+        [State(ISMQ3_CHOOSE_PIECE_TO_EXPLAIN)]
         public void ClickAPiece3() 
         {
             switch (StateManager.Interaction) 
@@ -662,7 +662,7 @@ namespace Imagine.Activities.MapItOut
 
         #region ExplainPiece 3 State
 
-        [State(3410)]
+        [State(ISMQ3_EXPLAIN_PIECE)]
         public void ExplainPiece3()
         {
             switch (StateManager.Interaction)
@@ -718,7 +718,7 @@ namespace Imagine.Activities.MapItOut
 
         #region ExploreMore3 State
 
-        [State(3420)]
+        [State(ISMQ3_EXPLORE_MORE)]
         public void ExploreMore3()
         {
             switch (StateManager.Interaction)
@@ -756,7 +756,7 @@ namespace Imagine.Activities.MapItOut
 
         #region ChoosePieceToAnswer3 State
 
-        [State(3600)]
+        [State(ISMQ3_CHOOSE_PIECE_TO_ANSWER)]
         public void ChoosePieceToAnswer3()
         {
             switch (StateManager.Interaction)
@@ -783,7 +783,7 @@ namespace Imagine.Activities.MapItOut
 
         #region WaitForAnswerPiece3 State
 
-        [State(3700)]
+        [State(ISMQ3_WAIT_FOR_ANSWER_PIECE)]
         public void WaitForAnswerPiece3()
         {
             switch (StateManager.Interaction)
@@ -809,7 +809,7 @@ namespace Imagine.Activities.MapItOut
         //Incorrect ISMQ3 Piece
         #region IncorrectPiece3 State  
 
-        [State(3800)]
+        [State(ISMQ3_INCORRECT_PIECE)]
         public void IncorrectPiece3()
         {
             switch (StateManager.Interaction)
@@ -834,7 +834,7 @@ namespace Imagine.Activities.MapItOut
         //Forced Correct ISMQ3 Piece
         #region ForceCorrectPiece3 State
 
-        [State(3900)]
+        [State(ISMQ3_FORCE_CORRECT_PIECE)]
         public void ForceCorrectPiece3()
         {            
             // Same forced retry as ForceCorrectPiece2: other unanswered pieces lose their press
@@ -889,7 +889,7 @@ namespace Imagine.Activities.MapItOut
         //Correct ISMQ3 Piece
         #region CorrectPiece3 State
 
-        [State(4000)]
+        [State(ISMQ3_CORRECT_PIECE)]
         public void CorrectPiece3()
         {
             switch (StateManager.Interaction)
@@ -942,7 +942,7 @@ namespace Imagine.Activities.MapItOut
         //ISMQ3 Another Type State
         #region AnotherTypeOfQuestion3 State
 
-        [State(4100)]
+        [State(ISMQ3_ANOTHER_TYPE_OF_QUESTION)]
         public void AnotherTypeOfQuestion3()
         {
             switch (StateManager.Interaction)

@@ -18,7 +18,7 @@ namespace Imagine.Activities.MapItOut
         /// Wrong-answer feedback for the map-piece test: dims the unrelated pieces, plays the hint
         /// for the selected piece, then flashes it so the learner can only pick the right one.
         /// </summary>
-        [State(700)]
+        [State(ISMQ_FORCE_CORRECT_PIECE)]
         public void ForceCorrectPiece()
         {
             // Each case is one step. A step that calls WaitFor does not advance until that audio
@@ -80,7 +80,7 @@ namespace Imagine.Activities.MapItOut
         /// Praise for a correctly answered map piece. It marks the piece as answered and returns to
         /// piece selection, or moves on to the next question type once every piece is done.
         /// </summary>
-        [State(800)]
+        [State(ISMQ_CORRECT_PIECE)]
         public void CorrectPiece()
         {
             switch (StateManager.Interaction)
@@ -134,7 +134,7 @@ namespace Imagine.Activities.MapItOut
                         if (AllAnswered())
                             StateManager.GoToState(ISMQ_ANOTHER_TYPE_OF_QUESTION);
                         else
-                            StateManager.GoToState(400);
+                            StateManager.GoToState(ISMQ_CHOOSE_PIECE_TO_ANSWER);
                         break;
                     }
                 default:
@@ -149,7 +149,7 @@ namespace Imagine.Activities.MapItOut
         /// Introduces the multiple-choice question on the mice story, reading the question and each
         /// of the three answer bubbles aloud in turn.
         /// </summary>
-        [State(900)]
+        [State(ISMQ_ANOTHER_TYPE_OF_QUESTION)]
         public void AnotherTypeOfQuestion()
         {
             switch (StateManager.Interaction)
@@ -228,7 +228,7 @@ namespace Imagine.Activities.MapItOut
         /// Waits for the learner to answer the mice-story question once the instruction has been
         /// played.
         /// </summary>
-        [State(930)]
+        [State(ISMQ_WAIT_FOR_ANSWER_ANOTHER)]
         public void WaitForAnswerAnother()
         {
             switch (StateManager.Interaction)
@@ -255,7 +255,7 @@ namespace Imagine.Activities.MapItOut
         /// Wrong answer to the mice-story question: points to the sentence in the story that gives
         /// the answer, then leaves only the first answer bubble clickable and flashing.
         /// </summary>
-        [State(1000)]
+        [State(ISMQ_INCORRECT_ANOTHER)]
         public void IncorrectAnother()
         {
             switch (StateManager.Interaction)
@@ -322,7 +322,7 @@ namespace Imagine.Activities.MapItOut
         /// <summary>
         /// Praise for the correct mice-story answer: clears the story screen and goes to LETS_GO.
         /// </summary>
-        [State(1100)]
+        [State(ISMQ_CORRECT_ANOTHER)]
         public void CorrectAnother()
         {
             switch (StateManager.Interaction)
@@ -369,7 +369,7 @@ namespace Imagine.Activities.MapItOut
         /// Plays the Alex3 video and then waits for the learner to press the Let's Go button on the
         /// nav bar.
         /// </summary>
-        [State(1600)]
+        [State(LETS_GO)]
         public void LetsGoState()
         {
             switch (StateManager.Interaction)
@@ -414,7 +414,7 @@ namespace Imagine.Activities.MapItOut
 
         //***** TTC States *****
 
-        [State(1200)]
+        [State(TTC_INTRO)]
         public void TTCIntro()
         {
             switch (StateManager.Interaction)
@@ -573,7 +573,7 @@ namespace Imagine.Activities.MapItOut
         /// First wrong answer for TTC: highlights the key phrase in the question for each
         /// _setState, then prompts the learner to try again.
         /// </summary>
-        [State(1300)]
+        [State(TTC_FIRST_INCORRECT)]
         public void TTCFirstIncorrect()
         {
             switch (StateManager.Interaction)
@@ -658,7 +658,7 @@ namespace Imagine.Activities.MapItOut
         /// Second wrong answer for TTC: re-reads the story page that holds the answer, then flashes
         /// the correct answer.
         /// </summary>
-        [State(1400)]
+        [State(TTC_SECOND_INCORRECT)]
         public void TTCSecondIncorrect()
         {
             switch (StateManager.Interaction)
@@ -770,7 +770,7 @@ namespace Imagine.Activities.MapItOut
         /// <summary>
         /// Correct answer for TTC: praise, audio specific to the data set, and then LETS_GO.
         /// </summary>
-        [State(1500)]
+        [State(TTC_CORRECT)]
         public void TTCCorrect()
         {
             switch (StateManager.Interaction)
@@ -814,7 +814,7 @@ namespace Imagine.Activities.MapItOut
             }
         }
         //***** ISMQ2 States *****
-        [State(1700)]
+        [State(ISMQ2_INTRO)]
         public void State1_2()
         {
             switch (StateManager.Interaction)
@@ -872,7 +872,7 @@ namespace Imagine.Activities.MapItOut
             }
         }
 
-        [State(1800)]
+        [State(ISMQ2_CHOOSE_PIECE_TO_EXPLAIN)]
         public void ClickAPiece2()
         {
             switch (StateManager.Interaction)
@@ -904,7 +904,7 @@ namespace Imagine.Activities.MapItOut
         /// Explains the selected piece in large form: its name, then its illustration and
         /// explanation, then back to the map.
         /// </summary>
-        [State(1810)]
+        [State(ISMQ2_EXPLAIN_PIECE)]
         public void ExplainPiece2()
         {
             switch (StateManager.Interaction)
@@ -952,7 +952,7 @@ namespace Imagine.Activities.MapItOut
         /// Every piece has been explained: pieces become clickable again, and Continue is offered
         /// on the nav bar.
         /// </summary>
-        [State(1820)]
+        [State(ISMQ2_EXPLORE_MORE)]
         public void ExploreMore2()
         {
             switch (StateManager.Interaction)
@@ -986,7 +986,7 @@ namespace Imagine.Activities.MapItOut
             }
         }
 
-        [State(1830)]
+        [State(ISMQ2_EXPLANATION_RECAP)]
         public void ExplanationRecap2()
         {
             switch (StateManager.Interaction)
@@ -1023,7 +1023,7 @@ namespace Imagine.Activities.MapItOut
         /// Reads the mice story paragraph by paragraph with word highlighting, then changes ISMQ
         /// media sets.
         /// </summary>
-        [State(1900)]
+        [State(ISMQ2_READ_STORY)]
         public void ReadStory2()
         {
             switch (StateManager.Interaction)
@@ -1102,7 +1102,7 @@ namespace Imagine.Activities.MapItOut
             }
         }
 
-        [State(2000)]
+        [State(ISMQ2_CHOOSE_PIECE_TO_ANSWER)]
         public void ChoosePieceToAnswer2()
         {
             switch (StateManager.Interaction)
@@ -1130,7 +1130,7 @@ namespace Imagine.Activities.MapItOut
             }
         }
 
-        [State(2100)]
+        [State(ISMQ2_WAIT_FOR_ANSWER_PIECE)]
         public void WaitForAnswerPiece2()
         {
             switch (StateManager.Interaction)
