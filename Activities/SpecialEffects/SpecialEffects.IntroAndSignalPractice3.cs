@@ -18,7 +18,7 @@ namespace Imagine.Activities.SpecialEffects
 
         #region Intro
 
-        [State(301)]
+        [State(INTRO_1_STATE_3)]
         public void Intro1State_3()
         {
             switch (StateManager.Interaction)

@@ -17,7 +17,7 @@ namespace Imagine.Activities.SpecialEffects
     public partial class SpecialEffects : Activity
     {
         #region Slide 3
-        [State(309)]
+        [State(PRACTICE_1_EFFECT_STATE_3)]
         public void Practice1EffectState_3()
         {
             Int32 interaction = StateManager.Interaction;

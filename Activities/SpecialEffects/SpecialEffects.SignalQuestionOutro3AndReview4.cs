@@ -134,7 +134,7 @@ namespace Imagine.Activities.SpecialEffects
             GoToState(QUESTION_SIGNAL_STATE_3);
         }
 
-        [State(319)]
+        [State(QUESTION_SIGNAL_STATE_3)]
         public void QuestionSignalState_3()
         {
             switch (StateManager.Interaction)
@@ -244,7 +244,7 @@ namespace Imagine.Activities.SpecialEffects
             GoToState(OUTRO_STATE_3);
         }
 
-        [State(320)]
+        [State(OUTRO_STATE_3)]
         public void OutroState_3()
         {
             switch (StateManager.Interaction)
@@ -281,7 +281,7 @@ namespace Imagine.Activities.SpecialEffects
             }
         }
 
-        [State(401)]
+        [State(CAUSE_EFFECT_REVIEW_1_STATE_4)]
         public void CauseEffectReview1State_4()
         {
             switch (StateManager.Interaction)
@@ -310,7 +310,7 @@ namespace Imagine.Activities.SpecialEffects
             }
         }
 
-        [State(402)]
+        [State(CAUSE_EFFECT_REVIEW_2_STATE_4)]
         public void CauseEffectReview2State_4()
         {
             switch (StateManager.Interaction)
@@ -365,7 +365,7 @@ namespace Imagine.Activities.SpecialEffects
             GoToState(CAUSE_EFFECT_REVIEW_3_STATE_4);
         }
 
-        [State(403)]
+        [State(CAUSE_EFFECT_REVIEW_3_STATE_4)]
         public void CauseEffectReview3State_4()
         {
             switch (StateManager.Interaction)
@@ -402,7 +402,7 @@ namespace Imagine.Activities.SpecialEffects
             GoToState(CAUSE_EFFECT_REVIEW_CLEAN_STATE_4);
         }
 
-        [State(404)]
+        [State(CAUSE_EFFECT_REVIEW_CLEAN_STATE_4)]
         public void CauseEffectReviewCleanState_4()
         {
             switch (StateManager.Interaction)
@@ -433,7 +433,7 @@ namespace Imagine.Activities.SpecialEffects
             }
         }
 
-        [State(405)]
+        [State(SIGNAL_SETUP_STATE_4)]
         public void SignalSetupState_4()
         {
             switch (StateManager.Interaction)

@@ -26,7 +26,7 @@ namespace Imagine.Activities.SpecialEffects
         /// swapped sentence, gets one retry with a hint, and after a second miss only the correct
         /// word is left to click.
         /// </summary>
-        [State(315)]
+        [State(SWAP_3_STATE_3)]
         public void Swap3State_3()
         {
             switch (StateManager.Interaction)

@@ -107,7 +107,7 @@ namespace Imagine.Activities.SpecialEffects
             throw new ArgumentException("Clicked on soccer ball that was not found in the list of soccer balls");
         }
 
-        [State(406)]
+        [State(CLEAN_SIGNAL_STATE_4)]
         public void CleanSignalState_4()
         {
             switch (StateManager.Interaction)
@@ -142,7 +142,7 @@ namespace Imagine.Activities.SpecialEffects
             }
         }
 
-        [State(407)]
+        [State(EXPLAIN_MULTI_EFFECT_STATE_4)]
         public void ExplainMultiEffectState_4()
         {
             switch (StateManager.Interaction)
@@ -177,7 +177,7 @@ namespace Imagine.Activities.SpecialEffects
             }
         }
 
-        [State(408)]
+        [State(QUESTION_EFFECT_STATE_4)]
         public void QuestionEffectState_4()
         {
             switch (StateManager.Interaction)
