@@ -117,7 +117,7 @@ namespace Imagine.Activities.CuentameUnCuento
                     _state1LoadingComplete.Set();
                     // Skips the base class's help and comprehension states and goes straight to
                     // reading the book (state 300).
-                    StateManager.GoToState(300);
+                    StateManager.GoToState(SetupFirstPageState);
                     break;
                 default:
                     StateManager.RepeatInteraction();
@@ -377,11 +377,11 @@ namespace Imagine.Activities.CuentameUnCuento
         protected override void MoveOnForBookState301()
         {
             if (_timesBookPlayed == 1)
-                StateManager.GoToState(300);
+                StateManager.GoToState(SetupFirstPageState);
             else if (_timesBookPlayed == 2)
             {
                 CleanUpBook();
-                StateManager.GoToState(11);
+                StateManager.GoToState(LetsGoState);
             }
         }
 
@@ -399,7 +399,7 @@ namespace Imagine.Activities.CuentameUnCuento
             // goes to state 11.
             if (playedTwice)
             {
-                StateManager.GoToState(11);
+                StateManager.GoToState(LetsGoState);
             }
             else
             {
