@@ -94,7 +94,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		/// 
 		/// 1 - represents the intro state and is used to start the activity - it is required
 		/// </summary>
-		[State(1)]
+		[State(IntroState)]
 		public void IntroState1()
 		{
             if (_automation.CheckToEndActivity())
@@ -144,7 +144,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		///
 		/// This code is called as the state is initiated.
 		/// </summary>
-		[State(2)]
+		[State(QuestionState)]
 		public void QuestionState2()
 		{
             if (_automation.CheckToEndActivity())
@@ -365,7 +365,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
         ///
         /// This code is called as the state is initiated.
         /// </summary>
-        [State(3)] 
+        [State(RunState)] 
 		public void RunState3()
 		{
             if (_automation.CheckToEndActivity())
@@ -865,7 +865,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		///
 		/// This code is called as the state is initiated.
 		/// </summary>
-		[State(4)]
+		[State(CheckState)]
 		public void CheckState4()
 		{
             if (_automation.CheckToEndActivity())
@@ -917,7 +917,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		/// In addition to any code specific to this activity, there is pre-defined code that
 		/// 1) sends test results and 2) determines when to trigger the LetsGo in automation.
 		/// </summary>
-		[State(5)]
+		[State(FinState)]
 		public void FinishState5()
 		{
             if (_automation.CheckToEndActivity())
@@ -973,7 +973,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		///
 		/// This code is called as the state is initiated.
 		/// </summary>
-		[State(6)]
+		[State(TutorialState)]
 		public void Tutorial_State()
 		{
             if (_automation.CheckToEndActivity())
@@ -1043,7 +1043,7 @@ namespace Imagine.Activities.Test_VocabularioDeLecturaPractica
 		///
 		/// This code is called as the state is initiated.
 		/// </summary>
-		[State(7)]
+		[State(RunState2)]
 		public void Run_State2()
 		{
 			if (_automation.CheckToEndActivity())
