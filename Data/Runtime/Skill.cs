@@ -4721,7 +4721,6 @@ namespace Imagine.Data.Runtime
 		WalksOfLifeGloss = 4511,
 
 		// CC Test Prep skills in 2.5 added on 2025-04-10.
-		// See story SB-2124.
 		CctestDragtoroder = 4512,
 		/// <summary>
 		/// CctestDragtoroder at 4512 and CctestDragtoorder at 4571 are separate members with
