@@ -201,12 +201,12 @@ namespace Imagine.Activities.SpecialEffects
                     }
                     _scores_4[CAUSE_SKILL_NAME].NumPossible += 1;
                     _scores_4[CAUSE_SKILL_NAME].NumCorrect += 1;
-                    // u1 is the 1-based response number and u2 the 1-based position of the dragged
+                    // response is the 1-based response number and choice the 1-based position of the dragged
                     // text in SELECTABLES_CORRECTED_4; a text not found there gives IndexOf -1 and
-                    // so u2 of 0.
-                    var u1 = (short)(_scores_4[CAUSE_SKILL_NAME].Responses.Count + 1);
-                    var u2 = (short)(SELECTABLES_CORRECTED_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == _draggable_4.GetText()) + 1);
-                    _scores_4[CAUSE_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, u1, u2));
+                    // so choice of 0.
+                    var response = (short)(_scores_4[CAUSE_SKILL_NAME].Responses.Count + 1);
+                    var choice = (short)(SELECTABLES_CORRECTED_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == _draggable_4.GetText()) + 1);
+                    _scores_4[CAUSE_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, response, choice));
                 }
 
                 var removeChoice = _selectablesPairs_4.Single(x => x.Value == _draggable_4.GetText()).Key;
@@ -246,9 +246,9 @@ namespace Imagine.Activities.SpecialEffects
                         _scores_4.Add(CAUSE_SKILL_NAME, new ActivityPercentageData { NumPossible = 0 });
                     }
                     _scores_4[CAUSE_SKILL_NAME].NumPossible += 1;
-                    var u1 = (short)(_scores_4[CAUSE_SKILL_NAME].Responses.Count + 1);
-                    var u2 = (short)(SELECTABLES_CORRECTED_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == _draggable_4.GetText()) + 1);
-                    _scores_4[CAUSE_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, u1, u2));
+                    var response = (short)(_scores_4[CAUSE_SKILL_NAME].Responses.Count + 1);
+                    var choice = (short)(SELECTABLES_CORRECTED_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == _draggable_4.GetText()) + 1);
+                    _scores_4[CAUSE_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, response, choice));
                 }
 
                 // On a miss the next dot shows the attempt count plus one.
@@ -396,12 +396,12 @@ namespace Imagine.Activities.SpecialEffects
 
                     _scores_4[SIGNAL_SKILL_NAME].NumPossible += 1;
                     _scores_4[SIGNAL_SKILL_NAME].NumCorrect += 1;
-                    var u1 = (short)(_scores_4[SIGNAL_SKILL_NAME].Responses.Count + 1);
-                    // u2 is the 1-based position in the full signal list; for a repeated word it
+                    var response = (short)(_scores_4[SIGNAL_SKILL_NAME].Responses.Count + 1);
+                    // choice is the 1-based position in the full signal list; for a repeated word it
                     // is always the first copy.
-                    var u2 = (short)(SELECTABLES_SIGNALS_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == e.ChoicePressed) + 1);
+                    var choice = (short)(SELECTABLES_SIGNALS_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == e.ChoicePressed) + 1);
 
-                    _scores_4[SIGNAL_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, u1, u2));
+                    _scores_4[SIGNAL_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, response, choice));
                 }
 
                 // One correct signal word is enough to end the step; the dot at the current count
@@ -422,10 +422,10 @@ namespace Imagine.Activities.SpecialEffects
                     }
 
                     _scores_4[SIGNAL_SKILL_NAME].NumPossible += 1;
-                    var u1 = (short)(_scores_4[SIGNAL_SKILL_NAME].Responses.Count + 1);
-                    var u2 = (short)(SELECTABLES_SIGNALS_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == e.ChoicePressed) + 1);
+                    var response = (short)(_scores_4[SIGNAL_SKILL_NAME].Responses.Count + 1);
+                    var choice = (short)(SELECTABLES_SIGNALS_4[_dataSetIndex][_questionNumber_4].IndexOf(x => x == e.ChoicePressed) + 1);
 
-                    _scores_4[SIGNAL_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, u1, u2));
+                    _scores_4[SIGNAL_SKILL_NAME].Responses.Add(new ActivityQuestionInfo(1, response, choice));
                 }
 
                 SetProgressDots(_progressDots_4, _effectsFound_4 + _causesFound_4, _signalAttempts_4 + 1);
