@@ -510,13 +510,13 @@ namespace Imagine.Activities.SpanishActivityMenu
         {
           if (subMenu != null && child.Key == icon.DisplayItem.Key && !string.IsNullOrEmpty(subMenu.SpanishIcon))
           {
-            var graphic = InitializeGraphic((((SpanishActivityMenu_SubMenu)child)).SpanishIcon);
+            var graphic = InitializeGraphic(subMenu.SpanishIcon);
             graphic.ChangeParentTo(icon.BackgroundSprite);
           }
         }
         if ((Icons.Count < 1) && (subMenu != null && !string.IsNullOrEmpty(subMenu.SpanishIcon)))
         {
-          var graphic = InitializeGraphic((((SpanishActivityMenu_SubMenu)child)).SpanishIcon, null);
+          var graphic = InitializeGraphic(subMenu.SpanishIcon, null);
           graphic.ChangeParentTo(PlacedIconsPanel);
           // child.Point is parsed from its string form. For example, "(300, 120)" becomes
           // "300,120", giving x = 300 − _sidebarWidth and y = 120.
