@@ -140,8 +140,7 @@ namespace Imagine.Activities.SpanishActivityMenu
       // "Esp".
       if (SessionVariables.ContainsKey("EnglishOrSpanish"))
       {
-        var test = (bool)GetSessionVariable("EnglishOrSpanish");
-        _spanishOrEnglish = test;
+        _spanishOrEnglish = (bool)GetSessionVariable("EnglishOrSpanish");
         if (_spanishOrEnglish)
         {
           _spanishEnglishText.SetText(English);
