@@ -519,8 +519,8 @@ namespace Imagine.Activities.SpanishActivityMenu
           graphic.ChangeParentTo(PlacedIconsPanel);
           // child.Point is parsed from its string form. For example, "(300, 120)" becomes
           // "300,120", giving x = 300 − _sidebarWidth and y = 120.
-          var test = child.Point.ToString().Replace("(", "").Replace(")", "").Replace(" ", "");
-          var values = test.Split(',');
+          var pointText = child.Point.ToString().Replace("(", "").Replace(")", "").Replace(" ", "");
+          var values = pointText.Split(',');
           // The sidebar width is subtracted because PlacedIconsPanel is offset from the screen
           // origin by the sidebar.
           graphic.Location = new Point(Convert.ToInt32(values[0]) - _sidebarWidth, Convert.ToInt32(values[1]));
