@@ -271,9 +271,9 @@ namespace Imagine.Activities.CuentameUnCuento
                 // States 300–302 are the book-reading states. There, the listen button reads the
                 // current page, except while finishing the book; in that case it does nothing at
                 // all rather than replay an instruction.
-                if (StateManager.State == 300
-                || StateManager.State == 301
-                || StateManager.State == 302)
+                if (StateManager.State == SetupFirstPageState
+                || StateManager.State == ReadingThroughTheBookState
+                || StateManager.State == WordClickedState)
                 {
                     if (!_finishingBook)
                         _page.Read();
