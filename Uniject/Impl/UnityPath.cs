@@ -100,10 +100,10 @@ namespace Uniject.Impl
         private PathBase CreatePathFromPathInfo(PathInfo pathInfo)
         {
             PathBase pathBase = null;
-            var start = ((Vector3)pathInfo.StartPoint.ToVector3());
-            var end = ((Vector3) pathInfo.EndPoint.ToVector3());
-            var mid1 = ((Vector3)pathInfo.MidPoint1.ToVector3());
-            var mid2 = ((Vector3)pathInfo.MidPoint2.ToVector3());
+            var start = pathInfo.StartPoint.ToVector3();
+            var end = pathInfo.EndPoint.ToVector3();
+            var mid1 = pathInfo.MidPoint1.ToVector3();
+            var mid2 = pathInfo.MidPoint2.ToVector3();
             var pos = _gameObject.transform.position;
             // All points share the object's current depth so movement stays in its plane.
             start.z = end.z = mid1.z = mid2.z = pos.z;
