@@ -360,7 +360,7 @@ namespace Uniject.Impl
                     if (!(dSqr > 0))
                         continue;
 
-                    var pixel = (int)(y * boundingWidth + x);
+                    var pixel = y * boundingWidth + x;
                     var bgColor = pixels[pixel];
 
                     pixels[pixel] = Color.Lerp(bgColor, color, dSqr);
