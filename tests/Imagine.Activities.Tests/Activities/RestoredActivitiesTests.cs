@@ -5,8 +5,7 @@ using Xunit;
 namespace Imagine.Activities.Tests.Activities
 {
     /// <summary>
-    /// The activities that were left out of the build start from their launch URLs with their
-    /// shipped data.
+    /// Each of these activities starts from its launch URL with its shipped data.
     /// </summary>
     public class RestoredActivitiesTests
     {
