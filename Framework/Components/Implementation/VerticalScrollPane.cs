@@ -512,7 +512,7 @@ namespace Imagine.Framework.Components.Implementation
 
             if (s is IText)
             {
-                ((s as IText) as ISprite).Width = effectiveWidth;
+                s.Width = effectiveWidth;
             }
             else
             {
