@@ -206,11 +206,11 @@ namespace Imagine.Activities.SyllableStory
       {
         case 0:
           _introAudio = InitializeAudio("Intro", AudioType.Instruction, AudioRequirement.Required, true);
-          _whiteBackground = InitializeRectangleSprite((ISprite)null);
+          _whiteBackground = InitializeRectangleSprite(null);
           _whiteBackground.SetColor(Colors.White);
           _whiteBackground.Width = 800.0;
           _whiteBackground.Height = 600.0;
-          _splashScreen = InitializeGraphic("SplashScreen", (ISprite)null, false, true);
+          _splashScreen = InitializeGraphic("SplashScreen", null, false, true);
           return;
         case 1:
           // The sprites are created in interaction 0 and placed here, one interaction later.
@@ -382,12 +382,12 @@ namespace Imagine.Activities.SyllableStory
 
       if (!_hasInitializedBook)
       {
-        _bookBackground = InitializeGraphic("BookBackground", (ISprite)null, false, true);
-        _pageText = InitializeText("", (ISprite)_bookBackground);
+        _bookBackground = InitializeGraphic("BookBackground", null, false, true);
+        _pageText = InitializeText("", _bookBackground);
       }
 
       // The graphic name is built from the pass number; for example, pass 2 loads "scene2graphic".
-      _pageGraphic = InitializeGraphic(string.Format("scene{0}graphic", _timesThroughBookScene), (ISprite)_bookBackground, false, true);
+      _pageGraphic = InitializeGraphic(string.Format("scene{0}graphic", _timesThroughBookScene), _bookBackground, false, true);
       _hasInitializedBook = true;
     }
 
@@ -439,7 +439,7 @@ namespace Imagine.Activities.SyllableStory
       _pageText.Width = 320.0;
       // The four leading spaces are part of the page text, so any offset found with IndexOf
       // already accounts for them.
-      _pageText.SetText("    " + (object)_pageTextBuilder);
+      _pageText.SetText("    " + _pageTextBuilder);
       _pageText.Location = _dataProvider.GetPageTextLocation(DataSet, _timesThroughBookScene);
       _pageText.SetHighlightColor(HighlightTextColor);
     }
@@ -485,23 +485,23 @@ namespace Imagine.Activities.SyllableStory
           _answerStrings = new string[] {"Ask a friend.", "Guess the word.", "Ignore it.", "Break it into syllables."};
           _answerLocations = new Point[] {new Point(153, 200), new Point(153, 275), new Point(153, 350), new Point(153, 425)};
 
-          _multipleChoiceBackground = InitializeGraphic("MultipleChoiceBackground", (ISprite)null, false, true);
-          _questionText = InitializeText("What do you do when you see a long word?", (ISprite)_multipleChoiceBackground);
+          _multipleChoiceBackground = InitializeGraphic("MultipleChoiceBackground", null, false, true);
+          _questionText = InitializeText("What do you do when you see a long word?", _multipleChoiceBackground);
           _questionText.FontFamily = FontFamily.ABeeZee;
           _questionText.Width = 350.0;
           _questionText.Location = new Point(139, 112);
 
           for (int index = 0; index < _answerBoxes.Length; ++index)
           {
-            IGraphic answerBox = InitializeGraphic("AnswerBox", (ISprite)_multipleChoiceBackground, false, true);
-            IGraphic answerBoxHi = InitializeGraphic("AnswerBoxHi", (ISprite)null, false, true);
-            IGraphic answerBoxGrayed = InitializeGraphic("AnswerBoxGray", (ISprite)null, false, true);
-            IText answerText = InitializeText(_answerStrings[index], (ISprite)null);
+            IGraphic answerBox = InitializeGraphic("AnswerBox", _multipleChoiceBackground, false, true);
+            IGraphic answerBoxHi = InitializeGraphic("AnswerBoxHi", null, false, true);
+            IGraphic answerBoxGrayed = InitializeGraphic("AnswerBoxGray", null, false, true);
+            IText answerText = InitializeText(_answerStrings[index], null);
 
             _answerBoxes[index] = new AnswerBox(answerText, answerBox, answerBoxHi, answerBoxGrayed);
             _answerBoxes[index].AnswerButton.Pressed += AnswerBoxPressed;
             _answerBoxes[index].AnswerButton.Enable();
-            _answerBoxes[index].AnswerButton.Vars["index"] = (object)index;
+            _answerBoxes[index].AnswerButton.Vars["index"] = index;
 
             // The correct box is kept by reference before the shuffle, so it stays correct
             // whatever position it lands in.
@@ -521,13 +521,13 @@ namespace Imagine.Activities.SyllableStory
           _thirdAnswer = _answerBoxes[2];
           _fourthAnswer = _answerBoxes[3];
 
-          _firstAnswer.AnswerText.SetText(string.Format("a. {0}", (object)_firstAnswer.AnswerText.GetText()));
-          _secondAnswer.AnswerText.SetText(string.Format("b. {0}", (object)_secondAnswer.AnswerText.GetText()));
-          _thirdAnswer.AnswerText.SetText(string.Format("c. {0}", (object)_thirdAnswer.AnswerText.GetText()));
-          _fourthAnswer.AnswerText.SetText(string.Format("d. {0}", (object)_fourthAnswer.AnswerText.GetText()));
+          _firstAnswer.AnswerText.SetText(string.Format("a. {0}", _firstAnswer.AnswerText.GetText()));
+          _secondAnswer.AnswerText.SetText(string.Format("b. {0}", _secondAnswer.AnswerText.GetText()));
+          _thirdAnswer.AnswerText.SetText(string.Format("c. {0}", _thirdAnswer.AnswerText.GetText()));
+          _fourthAnswer.AnswerText.SetText(string.Format("d. {0}", _fourthAnswer.AnswerText.GetText()));
 
-          _checkmarkButton = InitializeGraphic("CheckbuttonGray", (ISprite)_multipleChoiceBackground, false, true);
-          _checkmarkButton.HighlightSprite = (ISprite)InitializeGraphic("Checkbutton", (ISprite)_checkmarkButton, false, true);
+          _checkmarkButton = InitializeGraphic("CheckbuttonGray", _multipleChoiceBackground, false, true);
+          _checkmarkButton.HighlightSprite = InitializeGraphic("Checkbutton", _checkmarkButton, false, true);
           _checkmarkButton.Location = new Point(684, 320);
           _checkmarkButton.Pressed += CheckmarkButtonPressed;
           break;
@@ -1061,7 +1061,7 @@ namespace Imagine.Activities.SyllableStory
           }
           
           InitializeSeparator();
-          _splitBox = InitializeRectangleSprite((ISprite)null);
+          _splitBox = InitializeRectangleSprite(null);
           _splitBox.Width = 30.0;
           _splitBox.Height = 180.0;
           _splitBox.Location = _dataProvider.GetSplitBoxLocation(DataSet, _timesThroughBookScene);
@@ -1185,7 +1185,7 @@ namespace Imagine.Activities.SyllableStory
     {
       if (!_haveInitializedSeparator)
       {
-        _separator = InitializeGraphic("Separator", (ISprite)null, false, true);
+        _separator = InitializeGraphic("Separator", null, false, true);
         _separator.PressMoved += SeparatorPressMoved;
         _separator.PressEnded += SeparatorPressEnded;
         // The bar starts hidden; the instruction cues for each dataset make it visible.
@@ -1207,7 +1207,7 @@ namespace Imagine.Activities.SyllableStory
       
       // Touching the split box while still dragging is enough to split; the child does not need to
       // let go.
-      if (draggedSeparator.IsCollidingWith((ISprite)_splitBox))
+      if (draggedSeparator.IsCollidingWith(_splitBox))
       {
         SeparateSyllables();
         draggedSeparator.Location = _dataProvider.GetPostSplitSeparatorLocation(DataSet, _timesThroughBookScene);
@@ -1231,7 +1231,7 @@ namespace Imagine.Activities.SyllableStory
       
       // After three drags that end away from the split box, the word is split for the child anyway
       // and the activity moves on.
-      if (_timesBarDragged >= 3 && !draggedSeparator.IsCollidingWith((ISprite)_splitBox))
+      if (_timesBarDragged >= 3 && !draggedSeparator.IsCollidingWith(_splitBox))
       {
         SeparateSyllables();
         draggedSeparator.Location = _dataProvider.GetPostSplitSeparatorLocation(DataSet, _timesThroughBookScene);
@@ -1239,7 +1239,7 @@ namespace Imagine.Activities.SyllableStory
         draggedSeparator.Disable();
         GoToNextState();
       }
-      else if (!draggedSeparator.IsCollidingWith((ISprite)_splitBox))
+      else if (!draggedSeparator.IsCollidingWith(_splitBox))
         draggedSeparator.Location = new Point(125, 228);
     }
 
@@ -1279,7 +1279,7 @@ namespace Imagine.Activities.SyllableStory
             num -= 30;
         }
         
-        _characters[index].Location = new Point(_characters[index].Text.X + (double)num, _characters[index].Text.Y);
+        _characters[index].Location = new Point(_characters[index].Text.X + num, _characters[index].Text.Y);
       }
 
       if (DataSet == 2 && _timesThroughBookScene == 1)
@@ -1757,8 +1757,8 @@ namespace Imagine.Activities.SyllableStory
     {
       if (!_haveButtonsBeenInitialized)
       {
-        _yesButton = InitializeGraphic("YesButton", (ISprite)_bookBackground, false, true);
-        _noButton = InitializeGraphic("NoButton", (ISprite)_bookBackground, false, true);
+        _yesButton = InitializeGraphic("YesButton", _bookBackground, false, true);
+        _noButton = InitializeGraphic("NoButton", _bookBackground, false, true);
         _yesButton.Pressed += YesButtonPressed;
         _noButton.Pressed += NoButtonPressed;
         _yesButton.Enable();
@@ -2277,7 +2277,7 @@ namespace Imagine.Activities.SyllableStory
         AnswerButtonHi.Location = Point.Origin;
         AnswerButtonHi.ZIndex = 1;
         // Gray() on the button shows this sprite for the wrong answers.
-        AnswerButton.GraySprite = (ISprite)answerButtonGrayed;
+        AnswerButton.GraySprite = answerButtonGrayed;
       }
 
       public void Highlight()
