@@ -150,7 +150,7 @@ namespace Imagine.Activities.PreAndPlacementTest
 
             var testPassage = new TestPassage()
             {
-                PassageId = (string)question["PassageId"].ToString(),
+                PassageId = question["PassageId"].ToString(),
                 Text = question["Text"] as string,
                 MediaItems = GetMediaItems(question)
             };
@@ -163,7 +163,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             var testOption = new TestQuestionTestOption()
             {
                 Target = Convert.ToBoolean(option["Target"]),
-                TestOptionId = (string)option["TestOptionId"].ToString(),
+                TestOptionId = option["TestOptionId"].ToString(),
                 Text = option["Text"] as string,
                 MediaItems = GetMediaItems(option)
             };

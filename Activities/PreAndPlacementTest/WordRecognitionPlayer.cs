@@ -25,7 +25,7 @@ namespace Imagine.Activities.PreAndPlacementTest
             var baseWaitEvents = base.Initialize();
             // These download events are added to the base ones, so the caller also waits for the
             // PT_26 prompt to load.
-            var moreWaitEvents = InitializeAudio() as DownloadWaitEvent[];
+            var moreWaitEvents = InitializeAudio();
             
             return baseWaitEvents.Concat( moreWaitEvents ).ToArray();
         }

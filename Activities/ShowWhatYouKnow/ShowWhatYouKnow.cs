@@ -628,7 +628,7 @@ namespace Imagine.Activities.ShowWhatYouKnow
 				// Picks from the shrinking pool, so each slot is used once. RandomNumber builds a
 				// new Random on every call, and calls made close together may get the same seed
 				// and so repeat the same picks.
-				result [i] = (int)list [RandomNumber (0, 3 - i)];
+				result [i] = list [RandomNumber (0, 3 - i)];
 				list.Remove (result [i]);
 			}
 			return result;

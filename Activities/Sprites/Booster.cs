@@ -705,7 +705,7 @@ namespace Imagine.Activities.Sprites
 					mainState = STATE_HOVERING;
 					pointState = STATE_POINT_INVALID;
 					lastIdleEyesTime = DateTime.Now.TimeOfDay.TotalMilliseconds;
-					_boosterAudioChannel.AudioSource.Volume = (float)(BUDDY_LOOP_VOLUME);
+					_boosterAudioChannel.AudioSource.Volume = BUDDY_LOOP_VOLUME;
 				}
 				break;
 			}
@@ -971,7 +971,7 @@ namespace Imagine.Activities.Sprites
 					
 					if (varyVolume)
 					{
-						_boosterAudioChannel.AudioSource.Volume = (float)(BUDDY_LOOP_VOLUME);
+						_boosterAudioChannel.AudioSource.Volume = BUDDY_LOOP_VOLUME;
 					}
 				}
 				break;

@@ -270,7 +270,7 @@ namespace Imagine.Activities.Sprites
             }
             else
             {
-                double value = ((double)Stars / (double)4000.0);
+                double value = ((double)Stars / 4000.0);
                 ProgressBar.ResizeTo(maxWidth * value, 19, 300, EaseType.SineEaseOut);
             }
             

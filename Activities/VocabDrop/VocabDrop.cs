@@ -405,7 +405,7 @@ namespace Imagine.Activities.VocabDrop
                             new Point(0, 0),
                             new Point(ACTIVITY_WIDTH, ACTIVITY_HEIGHT),
                             true,
-                            (int)DROP_SPEED * 2,
+                            DROP_SPEED * 2,
                             TOTAL_CORRECT_CLICKS * 2,
                             5,
                             (int)(DROP_INTERVAL * 2.6),
