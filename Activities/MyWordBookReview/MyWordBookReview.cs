@@ -250,7 +250,7 @@ namespace Imagine.Activities.MyWordBookReview
                         }
                     }
                     // Intro ends by moving to the game state.
-                    StateManager.GoToState(2);
+                    StateManager.GoToState(GameState);
                     break;
                 default:
                     StateManager.RepeatInteraction();

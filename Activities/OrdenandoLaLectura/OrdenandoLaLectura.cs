@@ -1083,7 +1083,7 @@ namespace Imagine.Activities.OrdenandoLaLectura
         {
             _topArrow.MoveTo(new Point(0, 599), SlideInMillis, EaseType.Linear);
             // Goes to the Review state (3) after the child opens the storybook panel.
-            StateManager.GoToState(3);
+            StateManager.GoToState(Review);
         }
 
         private void MoveArrowBottom(object sender, PressEventArgs pressEventArgs)
@@ -1091,7 +1091,7 @@ namespace Imagine.Activities.OrdenandoLaLectura
             _topArrow.MoveTo(new Point(0, 0), SlideInMillis, EaseType.Linear);
             // Goes to ReturnToQuestion (5) when the child closes the storybook panel. The review
             // timer also ends up there.
-            StateManager.GoToState(5);
+            StateManager.GoToState(ReturnToQuestion);
         }
 
         private void OnPressBegan(object sender, PressEventArgs pressEventArgs)

@@ -286,7 +286,7 @@ namespace Imagine.Activities.PreparacionParaLeerPractica
         }
         
         //modeled from Mazel State4_TapAnswer
-        [State(34)]
+        [State(ReadyState)]
         public void SpanishReadyState()
         {
             var interaction = StateManager.Interaction;

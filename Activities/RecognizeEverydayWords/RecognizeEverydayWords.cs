@@ -404,7 +404,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 3
 
-        [State(3)]
+        [State(TestState)]
         public void State3()
         {
             switch (StateManager.Interaction)
@@ -922,7 +922,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
                     // Moves to the next word. State6 interaction 5 has already checked that one
                     // exists.
                     _currentTargetIndex++;
-                    StateManager.GoToState(3);
+                    StateManager.GoToState(TestState);
                     break;
 
                 default:
@@ -1016,7 +1016,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 10
 
-        [State(10)]
+        [State(BeanBagGameState)]
         public void State10()
         {
             switch (StateManager.Interaction)
@@ -1230,7 +1230,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 20
 
-        [State(20)]
+        [State(CraneGameState)]
         public void State20()
         {
             switch (StateManager.Interaction)
@@ -1575,7 +1575,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 30
 
-        [State(30)]
+        [State(DartGameState)]
         public void State30()
         {
             switch (StateManager.Interaction)
@@ -2027,7 +2027,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 40
 
-        [State(40)]
+        [State(MilkBottleGameState)]
         public void State40()
         {
             switch (StateManager.Interaction)
@@ -2264,7 +2264,7 @@ namespace Imagine.Activities.RecognizeEverydayWords
 
         #region State 50
 
-        [State(50)]
+        [State(PowerHammerGameState)]
         public void State50()
         {
             switch (StateManager.Interaction)

@@ -162,7 +162,7 @@ namespace Imagine.Activities.RimasIntroduccion
                     // removed after the video finishes.
                     _splash.Dispose();
                     // State 2 is Play.
-                    StateManager.GoToState(2);
+                    StateManager.GoToState(Play);
                 break;
                 default:
                     StateManager.RepeatInteraction();

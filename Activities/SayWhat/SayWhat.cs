@@ -150,7 +150,7 @@ namespace Imagine.Activities.SayWhat
 
         #region State Methods
 
-        [State(1)]
+        [State(IntroductionStateNum)]
         public void Introduction()
         {
             switch (StateManager.Interaction)
@@ -206,7 +206,7 @@ namespace Imagine.Activities.SayWhat
                     _goingSeeVideo.Dispose();
                     // Audio for the introduction is released before moving on to the first
                     // question.
-                    StateManager.GoToState(2);
+                    StateManager.GoToState(TestPhraseStateNum);
                     break;
                 default:
                     StateManager.RepeatInteraction();
@@ -214,7 +214,7 @@ namespace Imagine.Activities.SayWhat
             }
         }
             
-        [State(2)]
+        [State(TestPhraseStateNum)]
         public void TestPhrase()
         {
             switch (StateManager.Interaction)
@@ -350,7 +350,7 @@ namespace Imagine.Activities.SayWhat
                     _stillShot.Visible = true;
                     _replayButton.Location = _replayButtonLocation;
                     // Replay goes to state 3, which replays the video with the phrase missing.
-                    _replayButton.Pressed += delegate { StateManager.GoToState(3); };
+                    _replayButton.Pressed += delegate { StateManager.GoToState(ReplayStateNum); };
                     _whichPhrase.Started += _whichPhrase_Started;
                     _whichPhrase.Stopped += _whichPhrase_Stopped;
                     AudioManager.PlayInstruction(_whichPhrase);
@@ -375,7 +375,7 @@ namespace Imagine.Activities.SayWhat
             }
         }
 
-        [State(3)]
+        [State(ReplayStateNum)]
         public void Replay()
         {
             switch (StateManager.Interaction)
@@ -424,7 +424,7 @@ namespace Imagine.Activities.SayWhat
             }
         }
 
-        [State(4)]
+        [State(IncorrectStateNum)]
         public void Incorrect()
         {
             switch (StateManager.Interaction)
@@ -462,7 +462,7 @@ namespace Imagine.Activities.SayWhat
             }
         }
 
-        [State(5)]
+        [State(CorrectStateNum)]
         public void Correct()
         {
             switch (StateManager.Interaction)
@@ -572,7 +572,7 @@ namespace Imagine.Activities.SayWhat
 
                 case 4:
                     // State 2 is TestPhrase and state 6 is Finish.
-                    StateManager.GoToState(_currPhraseSet < _phrases.Count ? 2 : 6);
+                    StateManager.GoToState(_currPhraseSet < _phrases.Count ? TestPhraseStateNum : FinishStateNum);
                     break;
 
                 default:
@@ -581,7 +581,7 @@ namespace Imagine.Activities.SayWhat
             }
         }
 
-        [State(6)]
+        [State(FinishStateNum)]
         public void Finish()
         {
             switch (StateManager.Interaction)
@@ -625,7 +625,7 @@ namespace Imagine.Activities.SayWhat
             // The answer is judged by which button is currently highlighted; the
             // Pressed handler unhighlights all visible buttons before highlighting the
             // chosen one, so at most one is highlighted here.
-            StateManager.GoToState(_phraseButtons[0].IsHighlighted ? 5 : 4);
+            StateManager.GoToState(_phraseButtons[0].IsHighlighted ? CorrectStateNum : IncorrectStateNum);
         }
 
         private void LetsGoAudio_Started(object sender, AudioEventArgs e)

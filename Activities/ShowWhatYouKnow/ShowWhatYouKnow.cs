@@ -510,7 +510,7 @@ namespace Imagine.Activities.ShowWhatYouKnow
 				break;
 			}
 		}
-		[State(5)]
+		[State(ActivityCompleteState)]
 		public void ActivityComplete()
 		{
 			switch (StateManager.Interaction) {

@@ -155,7 +155,7 @@ namespace Imagine.Activities.TimeToRead
     /// <summary>
     ///   State 2: From State 1, information 1.
     /// </summary>
-    [State(2)]
+    [State(STATE_INFORMATIONAL_TEXT_1)]
     public void State2()
     {
       var stateInteraction = StateManager.Interaction;
@@ -215,7 +215,7 @@ namespace Imagine.Activities.TimeToRead
     /// <summary>
     ///   State 3: From State 1, information 2-6.
     /// </summary>
-    [State(3)]
+    [State(STATE_INFORMATIONAL_TEXT_2_6)]
     public void State3()
     {
       var stateInteraction = StateManager.Interaction;
@@ -262,7 +262,7 @@ namespace Imagine.Activities.TimeToRead
     /// <summary>
     ///   State 4: From State 1, compare/contrast.
     /// </summary>
-    [State(4)]
+    [State(STATE_COMPARE_CONTRAST)]
     public void State4()
     {
       var stateInteraction = StateManager.Interaction;

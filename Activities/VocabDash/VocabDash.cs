@@ -653,7 +653,7 @@ namespace Imagine.Activities.VocabDash
         // skipping scoring, which was already done on the second miss.
         protected virtual void PressedRightAfterWrongs(object sender, PressEventArgs e)
         {
-            StateManager.GoToState(4, 2);
+            StateManager.GoToState(CheckState, 2);
         }
 
         private void PlaceArrows()

@@ -242,7 +242,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             _selectedMediaData = RANDOM_MEDIA_DATA[Random(RANDOM_MEDIA_DATA.Count)];
         }
 
-        [State(1)]
+        [State(Setup)]
         public void ActivitySetup_State()
         {
             switch (StateManager.Interaction)
@@ -311,7 +311,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(2)]
+        [State(Intro)]
         public void ActivityIntro_State()
         {
             switch (StateManager.Interaction)
@@ -336,7 +336,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(3)]
+        [State(MainMenu)]
         public void ActivityMainMenu_State()
         {
             switch (StateManager.Interaction)
@@ -368,7 +368,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(4)]
+        [State(HearSeeWord)]
         public void HearAndSeeWord_State()
         {
             switch (StateManager.Interaction)
@@ -422,7 +422,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(5)]
+        [State(HearSeeDef)]
         public void HearAndSeeDef_State()
         {
             switch (StateManager.Interaction)
@@ -474,7 +474,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(6)]
+        [State(HearSeeSent)]
         public void HearAndSeeSent_State()
         {
             switch (StateManager.Interaction)
@@ -524,7 +524,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }     
         }
 
-        [State(7)]
+        [State(FindQuestionMark)]
         public void FindQuestionMark_State()
         {
             switch (StateManager.Interaction)
@@ -548,7 +548,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(8)]
+        [State(SetupToRecordWord)]
         public void SetupToRecordWord_State()
         {
             switch (StateManager.Interaction)
@@ -587,7 +587,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(9)]
+        [State(RecordWord)]
         public void RecordWord_State()
         {
             switch (StateManager.Interaction)
@@ -621,7 +621,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(10)]
+        [State(ThinkAboutQuestion)]
         public void ThinkAboutQuestion_State()
         {
             switch (StateManager.Interaction)
@@ -681,7 +681,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(11)]
+        [State(EndOrGoAgain)]
         public void EndOrGoAgain_State()
         {
             switch (StateManager.Interaction)
@@ -703,7 +703,7 @@ namespace Imagine.Activities.VocabularioAcademicoIntroduccion
             }
         }
 
-        [State(12)]
+        [State(EndState)]
         public void End_State()
         {
             switch (StateManager.Interaction)

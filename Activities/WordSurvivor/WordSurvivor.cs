@@ -841,11 +841,11 @@ namespace Imagine.Activities.WordSurvivor
             // State 2 is INTRO_PART1_STATE. Once the child has pressed each of the three buttons
             // at least once during the click-to-hear intro, the flow moves on to
             // INTRO_PART2_STATE.
-            if (StateManager.State == 2)
+            if (StateManager.State == INTRO_PART1_STATE)
             {
                 if (_firstTimeButtonsClicked.All(x => x == true))
                 {
-                    StateManager.GoToState(3);
+                    StateManager.GoToState(INTRO_PART2_STATE);
                 }
             }
         }
