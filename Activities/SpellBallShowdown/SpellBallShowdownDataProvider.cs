@@ -34,10 +34,10 @@ namespace Imagine.Activities.SpellBallShowdown
         {
             // The set is looked up by its number written with the invariant culture, so the key
             // never depends on the machine's regional settings.
-            var json5 = _dynamicDataProvider.Get<System.Collections.Generic.Dictionary<string, object>>(dataSetNum.ToString(CultureInfo.InvariantCulture));
+            var dataSet = _dynamicDataProvider.Get<System.Collections.Generic.Dictionary<string, object>>(dataSetNum.ToString(CultureInfo.InvariantCulture));
             // A set without "Words", or a word lacking "Word" or "Letters", throws rather than
             // being skipped; non-string values fail the casts.
-            var data = _dynamicDataProvider.ToArrayOfDictionaries(json5["Words"]).Select(x => new QuaviTix.DynamicDataPOCOs.SpellBallData{Word = (string)x["Word"], Letters = (string)x["Letters"]}).ToArray();
+            var data = _dynamicDataProvider.ToArrayOfDictionaries(dataSet["Words"]).Select(x => new QuaviTix.DynamicDataPOCOs.SpellBallData{Word = (string)x["Word"], Letters = (string)x["Letters"]}).ToArray();
             return data;
         }
     }
