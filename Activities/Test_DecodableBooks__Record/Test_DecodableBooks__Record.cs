@@ -523,7 +523,7 @@ namespace Imagine.Activities.Test_DecodableBooks__Record
                 try
                 {
                     // Set before the base call so pages without glossary words still display.
-                    _removeBold = true;//bug 70 - fix for automation failing when no 'glossary' pages are in a book
+                    _removeBold = true;//fix for automation failing when no 'glossary' pages are in a book
                     base.DisplayPageReadableRAR(); 
                 }
                 catch (Exception ex) { _automation.LogActivityError(ex, StateManager.State, StateManager.Interaction); }

@@ -110,7 +110,7 @@ namespace Imagine.Activities.Test_LetsTalk
                             // _automation.State acts as a click sequencer. 0/1 clicks Test_Screen,
                             // 2/3 clicks Test_Camera, 4 posts the result and 5 exits. The paired
                             // values cover a first visit and a return to this screen.
-                            if(_automation.State == 0 || _automation.State == 1) //DE36195 - first time = 0, back to same screen = 1
+                            if(_automation.State == 0 || _automation.State == 1) //first time = 0, back to same screen = 1
                             {
                                 if (printDebug)
                                 {
@@ -130,7 +130,7 @@ namespace Imagine.Activities.Test_LetsTalk
                                     _automation.Controller.ClickOnSprite(Test_Screen);
                                 }
                             }
-                            if(_automation.State == 2 || _automation.State == 3) //DE36195 - first time = 2, back to same screen = 3
+                            if(_automation.State == 2 || _automation.State == 3) //first time = 2, back to same screen = 3
                             {
                                 if (printDebug)
                                 {

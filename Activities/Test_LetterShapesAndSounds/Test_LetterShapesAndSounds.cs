@@ -94,7 +94,7 @@ namespace Imagine.Activities.Test_LetterShapesAndSounds
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
                             // Disables the utility bar at the start so it is not left showing for
                             // the rest of the run.
-                            if(UtilBar.IsShowing == true){  //DE36307 - set back to false
+                            if(UtilBar.IsShowing == true){  //set back to false
                                 _logger.Info("**** DEBUG **** -- Disable the UtilBar!");
                                 UtilBar.Disable();
                             }
@@ -124,7 +124,7 @@ namespace Imagine.Activities.Test_LetterShapesAndSounds
 
         [State(3)]
 		public new void State3()
-		{ //DE36179 - dataset mod2 == 0, trace correct, !=0 trace incorrect
+		{ //dataset mod2 == 0, trace correct, !=0 trace incorrect
             // Unlike the other states, this one still runs after an exit request. LetsGo is
             // called, and the trace logic below continues in the same call.
             CheckLetsGo();
@@ -450,7 +450,7 @@ namespace Imagine.Activities.Test_LetterShapesAndSounds
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
                             // Arriving at Incorrect means the last letter pressed must have been a
                             // wrong one.
-                            if (PressedCorrectLetter == true)   //DE36231 - incorrect
+                            if (PressedCorrectLetter == true)   //incorrect
                             {
                                 _logger.Error("**AUTOMATION TEST FAILED** - InCorrect Letter was expected to be pressed and wasn't.");
                                 _passed = false;
@@ -523,7 +523,7 @@ namespace Imagine.Activities.Test_LetterShapesAndSounds
         }
 
         public void SelectLetter()
-        { //DE36179, for odd dataset, click bad answer then good answer
+        { //for odd dataset, click bad answer then good answer
             
             var s = _lettersToClick.Dequeue();
             // The flag is recorded before the click, so that Correct or Incorrect can check it at
