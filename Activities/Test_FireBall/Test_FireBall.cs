@@ -212,7 +212,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 
@@ -296,7 +296,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 
@@ -439,7 +439,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 
@@ -587,7 +587,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 
@@ -680,7 +680,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 
@@ -758,7 +758,7 @@ namespace Imagine.Activities.Test_FireBall
             }
             catch (Exception e)
             {
-                _automation.LogAutomationError(e, (int)base.StateManager.State, base.StateManager.Interaction);
+                _automation.LogAutomationError(e, base.StateManager.State, base.StateManager.Interaction);
             }
         }
 

@@ -302,7 +302,7 @@ namespace Imagine.Activities.Test_PalabrasFrecuentesPractica
               // Each frame moves one step forward: verify the flow, log, post the result, then
               // mark it as posted. This way the result is posted once, and only after verification
               // has updated _passed.
-              switch ((int)_automation.State)
+              switch (_automation.State)
               {
                 case 0:
                   _passed = _automation.VerifyFlowAtEnd(_passed);

@@ -113,7 +113,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -158,7 +158,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -198,7 +198,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -237,7 +237,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -279,7 +279,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -316,7 +316,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -353,7 +353,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -395,7 +395,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -432,7 +432,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 0:
                             _automation.VerifyFlow(StateManager.State, _currentInteraction);
@@ -476,7 +476,7 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
                     {
                         _automation.LogActivityError(e, StateManager.State, StateManager.Interaction);
                     }
-                    switch ((int) _currentInteraction)
+                    switch (_currentInteraction)
                     {
                         case 43:
                             // At reward interaction 43 the automation is told to move on past the
