@@ -867,7 +867,7 @@ namespace Imagine.Activities.Test_AConjugarIntroduccion
 			if (_automation.TestMode == TestModes.MarkerPress)
 			{
 				_expectedCorrectLetter = true;
-				charToType = (char) test_wordToType[test_currentLetterIndex];
+				charToType = test_wordToType[test_currentLetterIndex];
 				// The lesson data holds 'ó' (code 243) but the key press sends plain 'o' (code
 				// 111), so this letter is remapped before typing; every other letter is sent as it
 				// appears in the word.

@@ -43,11 +43,11 @@ namespace Imagine.Activities.Test_IntroToLiteralQuestions
 			// Each entry is "state.interaction" and is matched by VerifyFlow at interaction 0 of
 			// each state; for example, state 4 yields "4.0". The list holds states 1, 2, 4, 5 and
 			// 6, so any state added or removed from the run must be added here too.
-			_automation.Flow.Add(string.Format(1 + ".{0}", (Int32)0));
-			_automation.Flow.Add(string.Format(2 + ".{0}", (Int32)0));
-			_automation.Flow.Add(string.Format(4 + ".{0}", (Int32)0));
-			_automation.Flow.Add(string.Format(5 + ".{0}", (Int32)0));
-			_automation.Flow.Add(string.Format(6 + ".{0}", (Int32)0));
+			_automation.Flow.Add(string.Format(1 + ".{0}", 0));
+			_automation.Flow.Add(string.Format(2 + ".{0}", 0));
+			_automation.Flow.Add(string.Format(4 + ".{0}", 0));
+			_automation.Flow.Add(string.Format(5 + ".{0}", 0));
+			_automation.Flow.Add(string.Format(6 + ".{0}", 0));
 		}
 
 		//---------events---------

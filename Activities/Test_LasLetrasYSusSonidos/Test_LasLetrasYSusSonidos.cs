@@ -93,7 +93,7 @@ namespace Imagine.Activities.Test_LasLetrasYSusSonidos
             _automation.Flow.Add(string.Format("{0}.{1}", (4), (0)), false);
             _automation.Flow.Add(string.Format("{0}.{1}", (5), (0)), false);
             _automation.Flow.Add(string.Format("{0}.{1}", (31), (0)), false);
-            _logger.Info(string.Format("             @@@@@@@@@@@@@@@  Language = ({0}), TestMode = ({1})  @@@@@@@@@@@@@@", (object)Student.L1, (object)_automation.TestMode));
+            _logger.Info(string.Format("             @@@@@@@@@@@@@@@  Language = ({0}), TestMode = ({1})  @@@@@@@@@@@@@@", Student.L1, _automation.TestMode));
         } // Constructor.
 
         /// <summary>
