@@ -103,7 +103,7 @@ namespace Imagine.Activities.Test_ClozePassage
                         if (_automation.Script != null && (_automation.TestType & TestTypes.Sequence) != TestTypes.Sequence)
                         {
                             _logger.Info("@@@@ DEBUG @@@@ - Automation.Atuomation.Script NOT NULL");
-                            listScriptString = (Dictionary<string, object>)_automation.Script;
+                            listScriptString = _automation.Script;
                         }
                         else
                         {

@@ -116,7 +116,7 @@ namespace Imagine.Activities.Test_OrdenandoLaLectura
                         if (_automation.Script != null && ((_automation.TestType) & AutomationType.CognitiveReading) != AutomationType.CognitiveReading)
                         {
                             _logger.Info("@@@@ DEBUG @@@@ - Automation.Automation.Script NOT NULL", false);
-                            _listScriptString = _automation.Script as Dictionary<string, object>;
+                            _listScriptString = _automation.Script;
                         }
                         else
                         {

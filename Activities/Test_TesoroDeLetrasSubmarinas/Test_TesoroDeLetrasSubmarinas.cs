@@ -53,7 +53,7 @@ namespace Imagine.Activities.Test_TesoroDeLetrasSubmarinas
             : base(dependencies)
         {
             _automation = auto;
-            _logger = dependencies.Logger as ILogger;
+            _logger = dependencies.Logger;
             _automation.SetupAutomation(this);
             // Each entry is "state.interaction". VerifyFlow checks these when they are visited,
             // and VerifyFlowAtEnd checks them once the run is done.

@@ -855,8 +855,8 @@ namespace Imagine.Activities.Test_TimeSeekers
             if (_timesThrough < test_blankSentences.Count)
             {
                 // Types of Buttons
-                var blstno = (BlankSentence)test_blankSentences[_timesThrough];
-                blstno = (BlankSentence)test_blankSentences[_timesThrough];
+                var blstno = test_blankSentences[_timesThrough];
+                blstno = test_blankSentences[_timesThrough];
 
                 string CorrectAnswer = blstno.CorrectWord;
 

@@ -50,7 +50,7 @@ namespace Imagine.Activities.Test_Velosilabas
             : base(dependencies, progressTimerFactory, rewardFactory)
         {
             _automation = auto;
-            _logger = dependencies.Logger as ILogger;
+            _logger = dependencies.Logger;
             _automation.SetupAutomation(this);
             _automation.Flow.Add(string.Format("{0}.{1}", 1, 0));
             _automation.Flow.Add(string.Format("{0}.{1}", 2, 0));
