@@ -492,11 +492,9 @@ namespace Imagine.Activities.Test_WhatShouldYouSay
             }
         }
 
-        // ReSharper disable once RedundantAssignment
         private int RandomHelper(Random range, int max, int min = 0)
         {
-            var value = 0;
-            return value = range.Next(min, (max));
+            return range.Next(min, (max));
         }
         
         /// <summary>
