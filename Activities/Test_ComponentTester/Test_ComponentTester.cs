@@ -1945,7 +1945,7 @@ namespace Imagine.Activities.Test_ComponentTester
 		foreach (IAnimation sprite in Test_FallingItems.FallingItems) {
 			// Candidates must be on screen between Y -100 and 300, not yet played and not dimmed.
 			// The first match wins. With no match, the reference stays null and phase 0 retries.
-			if (Test_FallingItems.CorrectNames.Contains(sprite.Vars["name"].ToString()) && sprite.ScreenY >-100 && sprite.ScreenY < 300 && !sprite.PlayHasBeenCalled  && sprite.GetColor() != Test_FallingItems.DimmedColor) {
+			if (Test_FallingItems.CorrectNames.Contains(sprite.Vars["name"].ToString()) && sprite.ScreenY > MIN_Y && sprite.ScreenY < MAX_Y && !sprite.PlayHasBeenCalled  && sprite.GetColor() != Test_FallingItems.DimmedColor) {
 				intendedGuess = "correct";
 				spriteToClick = sprite;
 				break;
@@ -1955,7 +1955,7 @@ namespace Imagine.Activities.Test_ComponentTester
 
 	private void ChooseIncorrect(ref IAnimation spriteToClick, ref String intendedGuess) {
 		foreach (IAnimation sprite in Test_FallingItems.FallingItems) {
-			if (!Test_FallingItems.CorrectNames.Contains(sprite.Vars["name"].ToString()) && sprite.ScreenY >-100 && sprite.ScreenY < 300 && !sprite.PlayHasBeenCalled && sprite.GetColor() != Test_FallingItems.DimmedColor) {
+			if (!Test_FallingItems.CorrectNames.Contains(sprite.Vars["name"].ToString()) && sprite.ScreenY > MIN_Y && sprite.ScreenY < MAX_Y && !sprite.PlayHasBeenCalled && sprite.GetColor() != Test_FallingItems.DimmedColor) {
 				intendedGuess = "incorrect";
 				spriteToClick = sprite;
 				break;
