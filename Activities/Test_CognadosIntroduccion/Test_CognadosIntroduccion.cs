@@ -24,9 +24,6 @@ namespace Imagine.Activities.Test_CognadosIntroduccion
     public class Test_CognadosIntroduccion : CognadosIntroduccion.CognadosIntroduccion
     {
         #region Fields
-        /// <summary>
-        /// Not referenced; the flip methods compare against a literal 750 ms.
-        /// </summary>
         private const Int32 CARDFLIPDELAY = 750;
         private readonly IAutomation _automation;
         private readonly ILogger _logger;
@@ -721,7 +718,7 @@ namespace Imagine.Activities.Test_CognadosIntroduccion
             }
 
             // Before the delay has passed, no click is made and the call returns false.
-            if ((_dateTime.Now - _startTime).TotalMilliseconds > 750)
+            if ((_dateTime.Now - _startTime).TotalMilliseconds > CARDFLIPDELAY)
             {
                 switch (_automation.State)
                 {
@@ -787,7 +784,7 @@ namespace Imagine.Activities.Test_CognadosIntroduccion
             }
             else
             {
-                if ((_dateTime.Now - _startTime).TotalMilliseconds > 750)
+                if ((_dateTime.Now - _startTime).TotalMilliseconds > CARDFLIPDELAY)
                 {
                     switch (_automation.State)
                     {                        
