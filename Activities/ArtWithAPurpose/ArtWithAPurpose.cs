@@ -482,7 +482,7 @@ namespace Imagine.Activities.ArtWithAPurpose
 
                     for (int i = 0; i < _fullImages.Count; i++)
                     {
-                        _fullImages[i].PressEnded += (param0, param1) =>
+                        _fullImages[i].PressEnded += (sender, args) =>
                             {
                                 // Strokes only count while playing, so the tutorial's forced
                                 // drawing and the time after the session ends add no clicks.
@@ -496,7 +496,7 @@ namespace Imagine.Activities.ArtWithAPurpose
                                 StateManager.GoToInteraction(Interactions.APPFifteenSecOutFirst);
                             };
 
-                        _fullImages[i].PressBegan += (param0, param1) =>
+                        _fullImages[i].PressBegan += (sender, args) =>
                             {
                                 if (!_playing) return;
                                 AudioManager.PlaySfx(_scribbleSfx);
@@ -946,7 +946,7 @@ namespace Imagine.Activities.ArtWithAPurpose
 
         private void InitializeSlider(IGraphic slider)
         {
-            slider.PressEnded += (param0, param1) => TimeOutManager.Restart();
+            slider.PressEnded += (sender, args) => TimeOutManager.Restart();
             slider.PressMoved += (sender, args) =>
                 {
                     SliderUpdate(slider);

@@ -168,8 +168,8 @@ namespace Imagine.Activities.Canciones
 						NavBar.LegacyShow(false, false);
 						// These handlers are added on every Review pass once the criteria hold, so
 						// the same start/stop handler can end up attached several times.
-						_instructClickLetsGo.Started += (param0, param1) => NavBar.StartFlashing(NavBarButton.RefreshOrFinished);
-						_instructClickLetsGo.Stopped += (param0, param1) => NavBar.StopFlashing(NavBarButton.RefreshOrFinished);
+						_instructClickLetsGo.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.RefreshOrFinished);
+						_instructClickLetsGo.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.RefreshOrFinished);
 						instructions.Audios.Add(_instructClickLetsGo);
 					}
 					if(instructions.Audios.Count > 0)

@@ -468,7 +468,7 @@ namespace Imagine.Activities.DecodableBooks
                         // A fresh handler is attached to each page. The old page is disposed once
                         // it has flipped, and the loop goes back to step 1, so no handler is left
                         // on a live page.
-                        _page.FlipCompleted += (param0, param1) =>
+                        _page.FlipCompleted += (sender, args) =>
                         {
                             _page.Dispose();
                             StateManager.GoToInteraction(1);
@@ -636,14 +636,14 @@ namespace Imagine.Activities.DecodableBooks
 
                     _buttonPanel.Visible = true;
                     // Play does nothing until the current page has a finished recording.
-                    _buttonPanel.Play.ButtonClickEvent += (param0, param1) =>
+                    _buttonPanel.Play.ButtonClickEvent += (sender, args) =>
                         {
                             if (_pageRecordingFinished)
                             {
                                 RecordingManager.PlayRecording(_validRecordings[_currentPage]);
                             }
                         };
-                    _buttonPanel.Replay.ButtonClickEvent += (param0, param1) =>
+                    _buttonPanel.Replay.ButtonClickEvent += (sender, args) =>
                         {
                             AudioManager.InterruptAllAudio();
                             _buttonPanel.Disable();
@@ -655,7 +655,7 @@ namespace Imagine.Activities.DecodableBooks
                         
                             StateManager.GoToState(READABLE_RAR_STATE_READ_PAGE);
                         };
-                    _buttonPanel.Stop.ButtonClickEvent += (param0, param1) =>
+                    _buttonPanel.Stop.ButtonClickEvent += (sender, args) =>
                         {
                             RecordingManager.Stop();
                             _buttonPanel.Disable();
@@ -696,7 +696,7 @@ namespace Imagine.Activities.DecodableBooks
                             } 
                            
                         };
-                    _buttonPanel.Record.ButtonClickEvent += (param0, param1) =>
+                    _buttonPanel.Record.ButtonClickEvent += (sender, args) =>
                         {
                             AudioManager.InterruptAllAudio();
 

@@ -678,7 +678,7 @@ namespace Imagine.Activities.DecodableBooks
                     // is computed in int before dividing by the double 2.5, so a very large word
                     // count could overflow.
                     _minimumReadingTimer = InitializeActivityTimer
-                        ((int)((_pageModel.WordCount * 1000 / 2.5) + 1000.0), (param0, param1) =>
+                        ((int)((_pageModel.WordCount * 1000 / 2.5) + 1000.0), (sender, args) =>
                     {
                         AudioManager.PlayInstruction(AUDIO["timeout"]);
                         NavBar.EnableButton(NavBarButton.LetsGo, false);

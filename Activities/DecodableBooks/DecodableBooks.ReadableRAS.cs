@@ -527,8 +527,8 @@ namespace Imagine.Activities.DecodableBooks {
                     _glossaryBox.RemoveOpenedHandlers();
                     // Closing the glossary box returns here so the prompt and button are set up
                     // again.
-                    _glossaryBox.Closed += (param0, param1) => StateManager.GoToState(READABLE_RAS_STATE_LETS_GO);
-                    _glossaryBox.Opened += (param0, param1) => NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Next : NavBarButton.Info, true);
+                    _glossaryBox.Closed += (sender, args) => StateManager.GoToState(READABLE_RAS_STATE_LETS_GO);
+                    _glossaryBox.Opened += (sender, args) => NavBar.DisableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Next : NavBarButton.Info, true);
                     _page.UserCanFlip = false;
                     NavBar.EnableButton(_bookSegment == BookSegment.Mid ? NavBarButton.Next : NavBarButton.Info);
                     // Disposed here because no further pages are read in this activity.

@@ -681,8 +681,8 @@ namespace Imagine.Activities.DecodableBooks
                 case 3:
                     // The handlers are added each time this interaction runs and are never
                     // removed, so the highlight follows DBS102 wherever it plays afterwards.
-                    AUDIO["DBS102"].Started += (param0, param1) => _page.HighlightText("entrance", 1);
-                    AUDIO["DBS102"].Stopped += (param0, param1) => _page.Unhighlight();
+                    AUDIO["DBS102"].Started += (sender, args) => _page.HighlightText("entrance", 1);
+                    AUDIO["DBS102"].Stopped += (sender, args) => _page.Unhighlight();
                     StateManager.WaitFor(AudioManager.PlayInstruction(AUDIO["DBS102"], false));
                     break;
                 case 4:

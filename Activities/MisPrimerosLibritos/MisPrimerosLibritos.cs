@@ -410,7 +410,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                         };
                     _page.FlipBegan += ( sender, args ) => StopFingerSlide();
                     // Flipping the model page moves on to the page-reading state.
-                    _page.FlipCompleted += ( param0, param1 ) =>
+                    _page.FlipCompleted += ( sender, args ) =>
                                            {
                                                _page.Dispose();
                                                StateManager.GoToState( 1204 );
@@ -497,7 +497,7 @@ namespace Imagine.Activities.MisPrimerosLibritos
                     };
                     _page.ClickedCorner += (sender,args) => { DisableUserInput(); _page.Flip(); };
                     _page.FlipBegan += ( sender, args ) => this.StopFingerSlide();
-                    _page.FlipCompleted += (param0, param1) =>
+                    _page.FlipCompleted += (sender, args) =>
                                            {
                                                _isFirstPage = false;
 

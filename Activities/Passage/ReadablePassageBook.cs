@@ -113,11 +113,11 @@ namespace Imagine.Activities.Passage
 
         private void InitializeCornerMouseEvents(IGraphic corner, bool forward)
         {
-            corner.PressBegan += (param0, param1) => corner.Highlight();
+            corner.PressBegan += (sender, args) => corner.Highlight();
 
-            corner.PressEnded += (param0, param1) => corner.Unhighlight();
+            corner.PressEnded += (sender, args) => corner.Unhighlight();
 
-            corner.Pressed += (param0, param1) =>
+            corner.Pressed += (sender, args) =>
                               {
                                   _graphics.LeftCornerCurl.StopFlashing();
                                   _graphics.RightCornerCurl.StopFlashing();

@@ -721,7 +721,7 @@ namespace Imagine.Activities.Songs
             letter.Location = new Point(x, y);
             letter.Enable();
             // create event for clicking letter
-            letter.Pressed += (param0, param1) =>
+            letter.Pressed += (sender, args) =>
             {
                 // Input is disabled immediately so that a second press cannot change
                 // _letterSelected or the count before the current pick has been handled.

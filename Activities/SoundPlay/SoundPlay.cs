@@ -134,7 +134,7 @@ namespace Imagine.Activities.SoundPlay
                     _clickHere.Stopped +=_clickHere_Stopped;
                     
                     // When the one-shot waveform finishes, the idle loop takes over again.
-                    _soundWaveSound.Completed += (param0, param1) =>
+                    _soundWaveSound.Completed += (sender, args) =>
                     {
                         _soundWaveSound.Visible = false;
                         _soundWaveLoop.Visible = true;

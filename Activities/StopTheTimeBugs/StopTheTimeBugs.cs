@@ -685,8 +685,8 @@ namespace Imagine.Activities.StopTheTimeBugs
                     // These handlers are attached once to the shared _clickAnswer audio, which is
                     // replayed for each column and set as the last instruction. The flashing
                     // starts and stops with it.
-                    _clickAnswer.Started += (param0, param1) => StartFlashingCurrentColumn();
-                    _clickAnswer.Stopped += (param0, param1) => StopFlashingCurrentColumn();
+                    _clickAnswer.Started += (sender, args) => StartFlashingCurrentColumn();
+                    _clickAnswer.Stopped += (sender, args) => StopFlashingCurrentColumn();
                     break;
 
                 case 1:
@@ -832,7 +832,7 @@ namespace Imagine.Activities.StopTheTimeBugs
 
                 case 1:
                     var instructionSequence = InitializeAudioSequence(_leftReviewAudio, _clickAnswer);
-                    instructionSequence.Started += (param0, param1) => StartFlashingCurrentColumn();
+                    instructionSequence.Started += (sender, args) => StartFlashingCurrentColumn();
                     StateManager.WaitFor(AudioManager.PlayInstruction(instructionSequence));
                     break;
 
@@ -911,7 +911,7 @@ namespace Imagine.Activities.StopTheTimeBugs
 
                 case 1:
                     var instructionSequence = InitializeAudioSequence(_rightReviewAudio, _clickAnswer);
-                    instructionSequence.Started += (param0, param1) => StartFlashingCurrentColumn();
+                    instructionSequence.Started += (sender, args) => StartFlashingCurrentColumn();
                     StateManager.WaitFor(AudioManager.PlayInstruction(instructionSequence));
                     break;
 
@@ -1234,8 +1234,8 @@ namespace Imagine.Activities.StopTheTimeBugs
                     // plays.
                     NavBar.EnableButton(NavBarButton.LetsGo, false);
                     _letsGo = InitializeAudio("letsgo", AudioType.Instruction);
-                    _letsGo.Started += (param0, param1) => NavBar.StartFlashing(NavBarButton.LetsGo);
-                    _letsGo.Stopped += (param0, param1) => NavBar.StopFlashing(NavBarButton.LetsGo);
+                    _letsGo.Started += (sender, args) => NavBar.StartFlashing(NavBarButton.LetsGo);
+                    _letsGo.Stopped += (sender, args) => NavBar.StopFlashing(NavBarButton.LetsGo);
 
                     // A score is recorded only when the dataset names a target skill.
                     if (_datasetData.TargetSkill != null && _datasetData.TargetSkill != "")
@@ -1459,14 +1459,14 @@ namespace Imagine.Activities.StopTheTimeBugs
 
             _questionBox = InitializeGraphic("question_box", _trasptBoxMed);
             _questionBox.HighlightSprite = InitializeGraphic("question_box_hi", _questionBox);
-            _questionBox.Pressed += (object param0, PressEventArgs param1) =>
+            _questionBox.Pressed += (object sender, PressEventArgs args) =>
             {
                 AudioManager.Play(_questionAudio);
             };
 
             _ansBox1 = InitializeGraphic("ans_box1", _trasptBoxMed);
             _ansBox1.HighlightSprite = InitializeGraphic("ans_box1_hi", _ansBox1);
-            _ansBox1.Pressed += (object param0, PressEventArgs param1) =>
+            _ansBox1.Pressed += (object sender, PressEventArgs args) =>
             {
                 // Picking either box enables the check button. The last box pressed stays
                 // highlighted, and _check_Pressed reads that highlight as the answer.
@@ -1480,7 +1480,7 @@ namespace Imagine.Activities.StopTheTimeBugs
 
             _ansBox2 = InitializeGraphic("ans_box2", _trasptBoxMed);
             _ansBox2.HighlightSprite = InitializeGraphic("ans_box2_hi", _ansBox2);
-            _ansBox2.Pressed += (object param0, PressEventArgs param1) =>
+            _ansBox2.Pressed += (object sender, PressEventArgs args) =>
             {
                 _check.Enable(true);
                 if (!_check.IsFlashing)
@@ -1493,11 +1493,11 @@ namespace Imagine.Activities.StopTheTimeBugs
             _check = InitializeGraphic("check", _trasptBoxMed);
             _check.HighlightSprite = InitializeGraphic("check_hi", _check);
             _check.GraySprite = InitializeGraphic("check_dim", _check);
-            _check.PressBegan += (object param0, PressEventArgs param1) =>
+            _check.PressBegan += (object sender, PressEventArgs args) =>
             {
                 _check.Highlight();
             };
-            _check.PressEnded += (object param0, PressEventArgs param1) =>
+            _check.PressEnded += (object sender, PressEventArgs args) =>
             {
                 _check.Unhighlight();
             };

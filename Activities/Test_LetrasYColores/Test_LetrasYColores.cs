@@ -612,7 +612,7 @@ using Imagine.Interface.Enum.Automation;
                         if (position == 0)
                         {
                             graphic.PressBegan +=
-                                    (param0, param1) =>
+                                    (sender, args) =>
                                     {
                                         if (_automation.Controller.IsProcessingClick)
                                         {
@@ -620,7 +620,7 @@ using Imagine.Interface.Enum.Automation;
                                         }
                                     };
                             graphic.PressEnded +=
-                                (param0, param1) =>
+                                (sender, args) =>
                                 {
                                     _thumbEnded = true;
                                 };
@@ -639,7 +639,7 @@ using Imagine.Interface.Enum.Automation;
                     // Each press is counted before release; PressEnded uses the count to decide
                     // whether another press is needed.
                     ArrowDownGraphic.PressBegan +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             _numOfPresses++;
                             if (_automation.Controller.IsProcessingClick)
@@ -648,7 +648,7 @@ using Imagine.Interface.Enum.Automation;
                             }
                         };
                     ArrowDownGraphic.PressEnded +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             // Too few presses lets interaction 7 click the arrow again.
                             if (_numOfPresses < DOWN_PRESSES)
@@ -674,7 +674,7 @@ using Imagine.Interface.Enum.Automation;
                 if (_arrowUpEventsAdded == false)
                 {
                     ArrowUpGraphic.PressBegan +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             if (_automation.Controller.IsProcessingClick)
                             {
@@ -682,7 +682,7 @@ using Imagine.Interface.Enum.Automation;
                             }
                         };
                     ArrowUpGraphic.PressEnded +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             _arrowDone = true;
                         };
@@ -695,12 +695,12 @@ using Imagine.Interface.Enum.Automation;
                 if (_eraserEventsAdded == false)
                 {
                     Eraser.PressEnded +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             _eraserDone = true;
                         };
                     Eraser.PressBegan +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             // The button is released only on the first eraser press per colour;
                             // _eventClicked is reset when the next colour starts.
@@ -765,7 +765,7 @@ using Imagine.Interface.Enum.Automation;
                         // A handler is added on every pass that presses this slider; they all only
                         // set flags, so duplicates are harmless.
                         slider.PressEnded +=
-                            (param0, param1) =>
+                            (sender, args) =>
                             {
                                 _sliderRedDone = true;
                             };
@@ -775,7 +775,7 @@ using Imagine.Interface.Enum.Automation;
                         slider = SliderGreen;
                         _swatchEnd = new Point(_customGreen, slider.Y + slider.Height / 2);
                         slider.PressEnded +=
-                            (param0, param1) =>
+                            (sender, args) =>
                             {
                                 _sliderGreenDone = true;
                             };
@@ -785,7 +785,7 @@ using Imagine.Interface.Enum.Automation;
                         slider = SliderBlue;
                         _swatchEnd = new Point(_customBlue, slider.Y + slider.Height / 2);
                         slider.PressEnded +=
-                            (param0, param1) =>
+                            (sender, args) =>
                             {
                                 _sliderBlueDone = true;
                             };
@@ -798,12 +798,12 @@ using Imagine.Interface.Enum.Automation;
                     }
 
                     slider.PressEnded +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             _started = false;
                         };
                     slider.PressBegan +=
-                        (param0, param1) =>
+                        (sender, args) =>
                         {
                             _started = true;
                         };
