@@ -8,7 +8,7 @@ using Xunit;
 namespace Imagine.Activities.Tests.Activities
 {
     /// <summary>
-    /// The Spanish activities M to Z (and part 010's SilabasRepaso and VocabularioDeLecturaPractica)
+    /// The Spanish activities M to Z (and the 3D SilabasRepaso and VocabularioDeLecturaPractica)
     /// start from their launch URLs in the Spanish product, with their shipped data and Spanish audio.
     /// </summary>
     public class SpanishMToZTests
