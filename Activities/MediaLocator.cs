@@ -32,7 +32,7 @@ namespace Imagine.Activities
 
 	    /// <summary>
 	    /// This mutates the caller's cachableLanguages set by adding newLanguages to it. When the
-	    /// processed IML exists and is unchanged with no new languages, the task never completes.
+	    /// processed IML exists and is unchanged with no new languages, the task completes with null.
 	    /// </summary>
 	    public Task<IMLEntryDiff> GetDiffForMediaSet(string activityName, HashSet<Language> cachableLanguages, HashSet<Language> newLanguages, bool allowArchive = true)
 		{
@@ -107,7 +107,7 @@ namespace Imagine.Activities
                         var processedIMLBytes = _file.ReadAllBytes(processedImlPath);
 
                         // The diff is computed only when the bundled IML differs by checksum or
-                        // when new languages were requested.
+                        // when new languages were requested; else there is no diff (null).
                         if (_md5Utility.Bytes(processedIMLBytes) != _md5Utility.Bytes(x.Result) || newLanguages != null)
                         {
                             IMLEntryDiff diff;
@@ -120,6 +120,10 @@ namespace Imagine.Activities
                                 }
                             }
                             tcs.SetResult(diff);
+                        }
+                        else
+                        {
+                            tcs.SetResult(null);
                         }
                     }, TaskContinuationOptions.ExecuteSynchronously);
                 }

@@ -1,16 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using Imagine.Activities.Media;
+using Imagine.Activities.Tests.Start;
+using Imagine.Framework;
 using Imagine.Interface.Enum;
 using Imagine.Interface.Media;
+using Imagine.Interface.Primitives;
 using Imagine.Interface.Static;
 using QuaviTix;
+using UnityEngine;
 using Xunit;
+using Zenject;
 
 namespace Imagine.Activities.Tests.Core
 {
     /// <summary>
     /// An activity's media set answers every lookup: the record, a stand-in language's record, or
-    /// the stub that keeps the activity running.
+    /// the stub that keeps the activity running; the diff that caching asks for its lookup file
+    /// always completes.
     /// </summary>
+    // The engine stand-in's state (preferences, scenes, time) is one per process.
+    [Collection("Engine stand-in")]
     public class MediaSetTests
     {
         private class StubMedia : IStub
@@ -24,6 +35,46 @@ namespace Imagine.Activities.Tests.Core
             public IMediaElementLoader VideoElementLoader => null;
             public IMediaElementLoader AnimationElementLoader => null;
             public DownloadStubWaitEvent Download() => null;
+        }
+
+        [Fact]
+        public void AnUnchangedProcessedLookupFileGivesANullDiffAndNoHang()
+        {
+            Player.ResourceLoader = null;
+            Player.Paced = true;
+            Player.ResourcesPath = Path.Combine(ProgramRun.Root(), "Resources");
+            Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
+            DiContainer root = null;
+            Player.SceneLoader = name =>
+            {
+                var injectionRoot = new GameObject("InjectionRoot");
+                var compositionRoot = injectionRoot.AddComponent<CompositionRoot>();
+                compositionRoot.Installers = new MonoInstaller[] { injectionRoot.AddComponent<ILEModule>() };
+                root = compositionRoot.Container;
+            };
+            Player.LoadScene("ILE");
+            var preferences = root.Resolve<IPreferences>();
+            preferences.SetString("EngineAddress", ProgramRun.Host);
+            // The start's default request timeout (the preferences are read once a process).
+            preferences.SetFloat("Network.Request.Timeout", 30);
+            // The processed lookup file is the bundled one, as a finished caching leaves it.
+            var bundled = root.Resolve<IMLFileFactory>().CreateBytes("MatchItUp");
+            var deadline = DateTime.Now.AddSeconds(30);
+            while (!bundled.IsCompleted && DateTime.Now < deadline)
+            {
+                Player.RunFrame();
+            }
+            var processed = root.Resolve<IMLLocator>().GetProcessedImlPath("MatchItUp");
+            Directory.CreateDirectory(Path.GetDirectoryName(processed));
+            File.WriteAllBytes(processed, bundled.Result);
+
+            var diff = root.Resolve<IMediaLocator>().GetDiffForMediaSet("MatchItUp", new HashSet<Language> { Language.EN }, null);
+            while (!diff.IsCompleted && DateTime.Now < deadline)
+            {
+                Player.RunFrame();
+            }
+            Assert.True(diff.IsCompleted);
+            Assert.Null(diff.Result);
         }
 
         [Fact]
