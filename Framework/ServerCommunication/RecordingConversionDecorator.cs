@@ -69,9 +69,9 @@ namespace Imagine.Framework.ServerCommunication
                 // The inner store call is not awaited, so the returned task completes as soon as
                 // the upload has been handed off, not when it finishes.
                 _serverCommunication.StoreRecordingsAsync(_recordingData);
+                _recordingData = null;
                 // The result value is ignored; callers only wait for completion.
                 _tcs.SetResult(false);
-                _recordingData = null;
             }
             else
             {
