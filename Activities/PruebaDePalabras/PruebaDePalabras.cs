@@ -281,19 +281,18 @@ namespace Imagine.Activities.PruebaDePalabras
 						}
 					}
 					_answerBoxHighlight.Visible = false;
-					foreach (var holder in _graphicHolderList)
-					{
-						// The pictures and word text are made again each round by
-						// InitializeHolders, so this round's copies are disposed here.
-						holder.Dispose();
-					}
-					_targetWordHolder.Dispose();
 					break;
-				// FadeAway still fades the holders that were just disposed.
 				case 2:
 					StateManager.WaitFor(FadeAway());
 					break;
 				case 3:
+					foreach (var holder in _graphicHolderList)
+					{
+						// The pictures and word text are made again each round by
+						// InitializeHolders, so this round's copies are disposed once faded out.
+						holder.Dispose();
+					}
+					_targetWordHolder.Dispose();
 					StateManager.GoToState(MainAssessment);
 					break;
 				default:
