@@ -438,7 +438,7 @@ namespace Imagine.Activities.ComprendiendoLaLectura {
             _scoring[_datasetData.Questions[_currQuestion].SkillName] = true;
           } else if (_numTries == 1) {
             ++_numPoints;
-            _progressDots.SetStatus(ProgressDotStatus.CorrectWithoutHelp, _currQuestion);
+            _progressDots.SetStatus(ProgressDotStatus.CorrectOnSecondTry, _currQuestion);
             _rewardAudio = InitializeAudioSequence(
                                                    InitializeAudio("CDMC_line_6"),
                                                    _answerAudio);
