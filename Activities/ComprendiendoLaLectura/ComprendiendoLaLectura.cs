@@ -428,7 +428,7 @@ namespace Imagine.Activities.ComprendiendoLaLectura {
           // the child, so no point is given and the skill is marked not mastered.
           if (_numTries == 0) {
             ++_numPoints;
-            _progressDots.SetStatus(ProgressDotStatus.CorrectWithoutHelp, _currQuestion);
+            _progressDots.SetStatus(ProgressDotStatus.Correct, _currQuestion);
             _rewardAudio = InitializeAudioSequence(
                                                    InitializeAudio("CDMC_line_5"),
                                                    _answerAudio);
