@@ -742,9 +742,12 @@ namespace Imagine.Activities.FireBall
             switch (StateManager.Interaction)
             {
                 case 0:
-                    // Mastery and percentage maps are built once, from the questions loaded in
-                    // State1. OnPlayAgainButton clears only the mastery map, so it is rebuilt on
-                    // replay while percentage data carries over.
+                    // The question list is fetched again, replacing whatever REDO_STATE may have
+                    // left in _questions, before the maps below are built from it.
+                    _questions = _fireBallData.GetQuestions();
+                    // Mastery and percentage maps are built once. OnPlayAgainButton clears only
+                    // the mastery map, so it is rebuilt on replay while percentage data carries
+                    // over.
                     if (_masteryScoresData == null)
                     {
                         _masteryScoresData = GetMasterySkills();
@@ -760,9 +763,6 @@ namespace Imagine.Activities.FireBall
                     }
                     DisableUserInput();
                     _missedQuestions = new List<FireBallQuestion>();
-                    // The question list is fetched again and downloaded, replacing whatever
-                    // REDO_STATE may have left in _questions.
-                    _questions = _fireBallData.GetQuestions();
                     for (var x = 0; x < _questions.Count; x++)
                     {
                         StateManager.WaitFor(_questions[x].Download());
