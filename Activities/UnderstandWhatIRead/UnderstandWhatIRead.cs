@@ -362,11 +362,11 @@ namespace Imagine.Activities.UnderstandWhatIRead
 			{
 				switch (_curQuestionAttempts)
 				{
-					case 1:
+					case 2:
 						_progressDots.SetStatus(ProgressDotStatus.CorrectWithRed, _curQuestionIndex);
 						RewardManager.AddBoosterBit(BoosterBitColor.Amber);
 						break;
-					case 2:
+					case 3:
 						RewardManager.AddBoosterBit(BoosterBitColor.Red);
 						_progressDots.SetStatus(ProgressDotStatus.Incorrect, _curQuestionIndex);
 						break;
