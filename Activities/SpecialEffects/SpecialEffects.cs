@@ -949,10 +949,10 @@ namespace Imagine.Activities.SpecialEffects
                 },
                 new [] // The soccer ball hit Jose's pizza, so Jose had to start preparing a new pizza.
                 {
-                    "David kicked a soccer ball instead of doing his chores.",
                     "David was kicking a soccer ball instead of doing his chores.",
-                    "David didn't ever kick soccer balls inside the house.",
+                    "David kicked a soccer ball instead of doing his chores.",
                     "David opened the window and saw a soccer ball flying toward Jose's pizza.",
+                    "David didn't ever kick soccer balls inside the house.",
                     "The pizza stand was just inside the kitchen door.",
                     "It was cold outside so David wanted to stay inside and play soccer.",
                     "David fell backwards over his bicycle when he was riding it.",
