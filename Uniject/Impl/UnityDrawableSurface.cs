@@ -381,11 +381,13 @@ namespace Uniject.Impl
 
         /// <summary>
         /// Projects the point onto the segment, clamped to its ends, giving the closest point for
-        /// the distance test.
+        /// the distance test. A segment of zero length, as from a tap, gives its start.
         /// </summary>
         private Vector2 NearestPointStrict(Vector2 lineStart, Vector2 lineEnd, Vector2 point)
         {
             Vector2 fullVector = lineEnd - lineStart;
+            if (fullVector == Vector2.zero)
+                return lineStart;
             Vector2 lineDirection = Normalize(fullVector);
             float closestPoint = Vector2.Dot(point - lineStart, lineDirection) / Vector2.Dot(lineDirection, lineDirection);
 

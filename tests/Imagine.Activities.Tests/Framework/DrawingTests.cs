@@ -15,8 +15,8 @@ namespace Imagine.Activities.Tests.Framework
     [Collection("Engine stand-in")]
     public class DrawingTests
     {
-        [Fact]
-        public void AStrokeIsReadAtItsImageRowPlusTheDrawingTexturesExtraRows()
+        /// <summary>A 480 by 400 grey picture made ready for drawing.</summary>
+        private static UnityImageDrawingController PreparedController()
         {
             // The image plane's material, as the program's resource hook gives it.
             Player.ResourceLoader = (path, type) => new Material(Shader.Find("Diffuse"));
@@ -26,6 +26,13 @@ namespace Imagine.Activities.Tests.Framework
             var controller = new UnityImageDrawingController(objects, null, null, new DrawableSurfaceFactory(objects));
             controller.InitializeBitmap(picture);
             controller.PrepareForDrawing(false, new Point(0, 0));
+            return controller;
+        }
+
+        [Fact]
+        public void AStrokeIsReadAtItsImageRowPlusTheDrawingTexturesExtraRows()
+        {
+            var controller = PreparedController();
 
             controller.PrepareDrawingMask(new Point(14, 11));
             controller.Draw(new Point(14, 11), new Point(200, 11), Colors.Red, 15, false);
@@ -34,6 +41,15 @@ namespace Imagine.Activities.Tests.Framework
             var offset = controller.Height - 400;
             var pixel = controller.GetDrawableSurfacePixel(new Point(14, 400 - 11 + offset));
             Assert.Equal(new Color(255, 0, 0, 255), pixel);
+        }
+
+        [Fact]
+        public void AStrokeThatStartsAndEndsAtOnePointPaintsADot()
+        {
+            var controller = PreparedController();
+
+            controller.PrepareDrawingMask(new Point(100, 50));
+            Assert.True(controller.Draw(new Point(100, 50), new Point(100, 50), Colors.Red, 15, false));
         }
     }
 }
