@@ -113,9 +113,9 @@ namespace Imagine.Activities.RecognizeLetters
         {
             //initialize game specific settings
             InitGame();
-            _maskBaseLayer = 2 + _lettersBaseLayer;
             _wormsBaseLayer = 15;
             _lettersBaseLayer = 30;
+            _maskBaseLayer = 2 + _lettersBaseLayer;
             _butterflyBaseLayer = 60;
             _correctLetterPos = 0;
             _correctsClicked = 0;
