@@ -210,6 +210,7 @@ namespace Imagine.Activities.WordMaze
         public void Resize(double scale)
         {
             _sprite.Resize(scale);
+            _collisionPoints = null;
         }
 
         /// <summary>
@@ -319,8 +320,7 @@ namespace Imagine.Activities.WordMaze
         /// </summary>
         private BorderPoints GetCollisionPoints()
         {
-            // The probes are computed once from the current size and cached, so a later Resize
-            // does not move them.
+            // The probes are computed from the current size and cached until the next Resize.
             if (_collisionPoints == null)
             {
                 Point top = new Point(_sprite.Width / 2, _sprite.Height / 3);
