@@ -87,8 +87,8 @@ public class QuestionScript : MonoBehaviour
 		// angle, so the doors speed up over time.
 		if(rotationRate != 0f)
 		{
-			door1.transform.localEulerAngles = new Vector3(door1.transform.localEulerAngles.x, door1.transform.localEulerAngles.y + _door1Rot);
-			door2.transform.localEulerAngles = new Vector3(door2.transform.localEulerAngles.x, door2.transform.localEulerAngles.y + _door2Rot);	
+			door1.transform.localEulerAngles = new Vector3(door1.transform.localEulerAngles.x, door1.transform.localEulerAngles.y + _door1Rot, door1.transform.localEulerAngles.z);
+			door2.transform.localEulerAngles = new Vector3(door2.transform.localEulerAngles.x, door2.transform.localEulerAngles.y + _door2Rot, door2.transform.localEulerAngles.z);	
 		}
 	}
 	
