@@ -364,13 +364,13 @@ namespace Imagine.Activities.Test_SoundChase
                         // the key "8.7" that setFlow adds for it.
                         if (_automation.TestMode != TestModes.random)
                         {
-                            _automation.VerifyFlow(base.StateManager.State, _currentInteraction);
                             // Simulated mode has no fixed flow, so reaching state 8 is recorded as
-                            // expected when it happens.
+                            // expected when it happens, before the flow is checked.
                             if (_automation.TestMode == TestModes.simulated && !_automation.Flow.ContainsKey(string.Format("{0}.{1}", 8, 0)))
                             {
                                 _automation.Flow.Add(string.Format("{0}.{1}", 8, 0), false);
                             }
+                            _automation.VerifyFlow(base.StateManager.State, _currentInteraction);
                         }
                         break;
                     case 7:

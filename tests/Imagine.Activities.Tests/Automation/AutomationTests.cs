@@ -88,6 +88,16 @@ namespace Imagine.Activities.Tests.Automation
         }
 
         [Fact]
+        public void SimulatedSoundChaseChecksTheStateEightItReachesInItsFlow()
+        {
+            // The script names no word, so every answer is the default, right one.
+            var records = new List<string>();
+            var log = RunClient("Test_SoundChase 1 TypeType=student mode=simulated ExpectedActivity=Test_SoundChase\n",
+                "?engineaddress=" + ProgramRun.Host, "await No test to run\n", records, ProgramRun.Host);
+            Assert.Contains("Flow: 8.0 Mode: simulated True = Good", log);
+        }
+
+        [Fact]
         public void ClientComparesEachScreenshotOfATestWithItsOwnBaseline()
         {
             // IntroductionToRhyme shoots its two word-group screens on each of its two passes; each
