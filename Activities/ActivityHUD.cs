@@ -640,14 +640,14 @@ namespace Imagine.Activities
 
         public void EnableButton(NavBarButton navBarButton, bool isPriorityButton = false)
         {
-            if (isPriorityButton)
-            {
-                _priorityButton = navBarButton;
-            }
             // GoToMuseum is shown through the LetsGo button.
             if(navBarButton.Equals(NavBarButton.GoToMuseum))
             {
                 navBarButton = NavBarButton.LetsGo;
+            }
+            if (isPriorityButton)
+            {
+                _priorityButton = navBarButton;
             }
             // Five is the number of sockets; a sixth would index past _buttonSocketLocations. The
             // check comes before the already-active test, so it throws even for a button that is
