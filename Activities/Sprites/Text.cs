@@ -302,14 +302,14 @@ namespace Imagine.Activities.Sprites
             var firstCharacterPoint = ConvertPositionToLocation(1);
             var lastCharacterPoint = ConvertPositionToLocation(GetText().Length - 1);
 
-            var originalFontSize = FontSize;
+            var originalFontSize = _fontSize;
 
             // Shrinks one point at a time until the span fits the width and the last probe sits on
             // the same line as the first. A larger Y on the last probe means the text has wrapped
             // onto another line.
             while ((lastCharacterPoint.X - firstCharacterPoint.X > width || lastCharacterPoint.Y > firstCharacterPoint.Y) && FontSize > 0)
             {
-                FontSize--;
+                FontSize = _fontSize - 1;
                 firstCharacterPoint = ConvertPositionToLocation(1);
                 lastCharacterPoint = ConvertPositionToLocation(GetText().Length - 1);
             }
@@ -335,10 +335,10 @@ namespace Imagine.Activities.Sprites
         /// </summary>
         public double FitTextToHeight(double height)
         {
-            var originalFontSize = FontSize;
+            var originalFontSize = _fontSize;
             while (NaturalHeight > height && FontSize > 0)
             {
-                FontSize--;
+                FontSize = _fontSize - 1;
             }
 
             if (FontSize <= 0)

@@ -1,3 +1,5 @@
+using Imagine.Activities;
+using Imagine.Activities.Sprites;
 using Imagine.Interface.Primitives;
 using QuaviTix;
 using QuaviTix.Extensions;
@@ -30,6 +32,26 @@ namespace Imagine.Activities.Tests.Core
             var text = "<color=#FF0000FF>red</color> blue";
 
             Assert.Null(text.EvaluateIfWordIsTagged("blue", HtmlParse.RgxColorTag, 1, true, true, null, 17));
+        }
+    }
+
+    /// <summary>
+    /// A text fitted to a height shrinks its own size point by point, whatever its scale.
+    /// </summary>
+    [Collection("Engine stand-in")]
+    public class TextFitTests
+    {
+        [Fact]
+        public void AHalfScaleTextOneLineTooTallIsFittedByTakingOnePointOffItsSize()
+        {
+            Player.ResourceLoader = (path, type) => path.StartsWith("Fonts/") ? new Font() : null;
+            var objects = new UnityGameObjectFactory(new UnityComponentProvider());
+            var text = new Text("one two three", null, new UnityTextController(objects, new UnityFontFactory(), null, null, null,
+                new UnityApplication(null, null, null)), new LayoutManager(objects.Create(), null), null, null, null, null, null);
+            text.Scale = 0.5;
+
+            // 24 points show as 12 at half scale, 13 high; 23 points fit 12.
+            Assert.Equal(23 * 0.5, text.FitTextToHeight(12));
         }
     }
 
