@@ -40,8 +40,6 @@ namespace Imagine.Activities.Tests.Core
         [Fact]
         public void AnUnchangedProcessedLookupFileGivesANullDiffAndNoHang()
         {
-            Player.ResourceLoader = null;
-            Player.Paced = true;
             Player.ResourcesPath = Path.Combine(ProgramRun.Root(), "Resources");
             Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
             DiContainer root = null;
