@@ -199,7 +199,7 @@ namespace Uniject.Impl
         /// <summary>
         /// Picks the mask region under (x, y). The first click in a white region recolors it with a
         /// new random color by scanline fill; later clicks on that color just reselect it.
-        /// Coordinates are clamped only for the initial lookup.
+        /// Coordinates are clamped to the drawable, so a point just off its edge picks the edge.
         /// </summary>
         public void FloodFillArea(int x, int y)
         {
@@ -221,7 +221,7 @@ namespace Uniject.Impl
             _maskColors.Add(_currentMaskColor);
 
             var queue = new Queue<Coordinate>();
-            queue.Enqueue(new Coordinate(x, y));
+            queue.Enqueue(new Coordinate(Mathf.Clamp(x, 0, _drawableWidth - 1), Mathf.Clamp(y, 0, _drawableHeight - 1)));
 
             while (queue.Count > 0)
             {

@@ -51,5 +51,14 @@ namespace Imagine.Activities.Tests.Framework
             controller.PrepareDrawingMask(new Point(100, 50));
             Assert.True(controller.Draw(new Point(100, 50), new Point(100, 50), Colors.Red, 15, false));
         }
+
+        [Fact]
+        public void APressOnThePicturesTopEdgePicksTheRegionThere()
+        {
+            var controller = PreparedController();
+
+            controller.PrepareDrawingMask(new Point(14, 0));
+            Assert.True(controller.Draw(new Point(14, 11), new Point(200, 11), Colors.Red, 15, false));
+        }
     }
 }
