@@ -124,8 +124,7 @@ namespace Uniject.Impl
         }
 
         /// <summary>
-        /// Rounds up to a square power-of-two size from 64 to 1024; anything larger still gets 512.
-        /// E.g. 300x200 gives 512x512.
+        /// Rounds up to a square power-of-two size of at least 64. E.g. 300x200 gives 512x512.
         /// </summary>
         protected virtual ITexture2D CreateTexture(int width, int height)
         {
@@ -141,6 +140,8 @@ namespace Uniject.Impl
                 textureSize = 512;
             else if (maxDimension <= 1024)
                 textureSize = 1024;
+            else
+                while (textureSize < maxDimension) textureSize *= 2;
 
             return new UnityTexture2D(textureSize, textureSize, TextureFormat.ARGB32, false);
         }

@@ -15,14 +15,14 @@ namespace Imagine.Activities.Tests.Framework
     [Collection("Engine stand-in")]
     public class DrawingTests
     {
-        /// <summary>A 480 by 400 grey picture made ready for drawing.</summary>
-        private static UnityImageDrawingController PreparedController()
+        /// <summary>A grey picture, 480 (or the given width) by 400, made ready for drawing.</summary>
+        private static UnityImageDrawingController PreparedController(int width = 480)
         {
             // The image plane's material, as the program's resource hook gives it.
             Player.ResourceLoader = (path, type) => new Material(Shader.Find("Diffuse"));
             var objects = new UnityGameObjectFactory(new UnityComponentProvider());
-            var picture = new UnityTexture2D(480, 400, TextureFormat.ARGB32, false);
-            picture.SetPixels32(Enumerable.Repeat(new Color32(220, 220, 220, 255), 480 * 400).ToArray());
+            var picture = new UnityTexture2D(width, 400, TextureFormat.ARGB32, false);
+            picture.SetPixels32(Enumerable.Repeat(new Color32(220, 220, 220, 255), width * 400).ToArray());
             var controller = new UnityImageDrawingController(objects, null, null, new DrawableSurfaceFactory(objects));
             controller.InitializeBitmap(picture);
             controller.PrepareForDrawing(false, new Point(0, 0));
@@ -59,6 +59,18 @@ namespace Imagine.Activities.Tests.Framework
 
             controller.PrepareDrawingMask(new Point(14, 0));
             Assert.True(controller.Draw(new Point(14, 11), new Point(200, 11), Colors.Red, 15, false));
+        }
+
+        [Fact]
+        public void AStrokeOnAPictureWiderThan1024PixelsIsReadWhereItWasDrawn()
+        {
+            var controller = PreparedController(1100);
+
+            controller.PrepareDrawingMask(new Point(600, 11));
+            controller.Draw(new Point(600, 11), new Point(700, 11), Colors.Red, 15, false);
+
+            var pixel = controller.GetDrawableSurfacePixel(new Point(600, 400 - 11 + controller.Height - 400));
+            Assert.Equal(new Color(255, 0, 0, 255), pixel);
         }
     }
 }
