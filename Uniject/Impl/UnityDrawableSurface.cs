@@ -77,12 +77,12 @@ namespace Uniject.Impl
 
             // The mask keeps the source texture's row-major layout, index x + y * width.
             _mask = originalTexture.GetPixels32();
+            // Normalizing runs before inversion, so light outline pixels turn black with the white.
+            ConvertMaskToBlackAndWhite(_drawableWidth, _drawableHeight);
             if (invertColors)
             {
                 InvertColors();
             }
-            // Normalizing runs after inversion, so every mask pixel ends up pure black or white.
-            ConvertMaskToBlackAndWhite(_drawableWidth, _drawableHeight);
 
             SetupGameObjectToDraw(gameObject, parent, drawOffset);
         }

@@ -15,8 +15,8 @@ namespace Imagine.Activities.Tests.Framework
     [Collection("Engine stand-in")]
     public class DrawingTests
     {
-        /// <summary>A grey picture, 480 (or the given width) by 400, made ready for drawing.</summary>
-        private static UnityImageDrawingController PreparedController(int width = 480)
+        /// <summary>A light grey picture, 480 (or the given width) by 400, made ready for drawing.</summary>
+        private static UnityImageDrawingController PreparedController(int width = 480, bool invertColors = false)
         {
             // The image plane's material, as the program's resource hook gives it.
             Player.ResourceLoader = (path, type) => new Material(Shader.Find("Diffuse"));
@@ -25,7 +25,7 @@ namespace Imagine.Activities.Tests.Framework
             picture.SetPixels32(Enumerable.Repeat(new Color32(220, 220, 220, 255), width * 400).ToArray());
             var controller = new UnityImageDrawingController(objects, null, null, new DrawableSurfaceFactory(objects));
             controller.InitializeBitmap(picture);
-            controller.PrepareForDrawing(false, new Point(0, 0));
+            controller.PrepareForDrawing(invertColors, new Point(0, 0));
             return controller;
         }
 
@@ -71,6 +71,15 @@ namespace Imagine.Activities.Tests.Framework
 
             var pixel = controller.GetDrawableSurfacePixel(new Point(600, 400 - 11 + controller.Height - 400));
             Assert.Equal(new Color(255, 0, 0, 255), pixel);
+        }
+
+        [Fact]
+        public void AnInvertedLightPictureIsAllOutlineAndTakesNoPaint()
+        {
+            var controller = PreparedController(invertColors: true);
+
+            controller.PrepareDrawingMask(new Point(100, 50));
+            Assert.False(controller.Draw(new Point(100, 50), new Point(200, 50), Colors.Red, 15, false));
         }
     }
 }
