@@ -252,11 +252,13 @@ namespace Uniject.Impl
 			return UseAutomation ? _mouseButton[button] : _input.GetMouseButtonDown(button);
 		}
 
+		private readonly Dictionary<int, int> _mouseButtonUpFrame = new Dictionary<int, int>();
+
 		public bool GetMouseButtonUp(int button)
 		{
-			// Up is the negation of held, so any button that is not pressed reports Up on every
-			// frame.
-			return UseAutomation ? !_mouseButton[button] : _input.GetMouseButtonUp(button);
+			// Up holds only on the frame the button was released, as the engine reports it.
+			int frame;
+			return UseAutomation ? _mouseButtonUpFrame.TryGetValue(button, out frame) && frame == UnityEngine.Time.frameCount : _input.GetMouseButtonUp(button);
 		}
 
 		private readonly Dictionary<int, UnityEngine.AccelerationEvent> _accelerationEvent = new Dictionary
@@ -383,6 +385,7 @@ namespace Uniject.Impl
 		private void SetMouseButtonUp(int button)
 		{
 			SetMouseButton(button, false);
+			_mouseButtonUpFrame[button] = UnityEngine.Time.frameCount;
 		}
 
 		private void SetTouchPhase(int index, UnityEngine.TouchPhase touchPhase)

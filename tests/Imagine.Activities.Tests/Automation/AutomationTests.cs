@@ -164,5 +164,13 @@ namespace Imagine.Activities.Tests.Automation
             var input = new Uniject.Impl.AutomationInput(null, null) { UseAutomation = true };
             Assert.False(input.GetButtonDown("Jump"));
         }
+
+        [Fact]
+        public void AMouseButtonTheAutomationNeverPressedIsNotUp()
+        {
+            // Up marks a release, and a button the automation never pressed was never released.
+            var input = new Uniject.Impl.AutomationInput(null, null) { UseAutomation = true };
+            Assert.False(input.GetMouseButtonUp(0));
+        }
     }
 }
