@@ -627,7 +627,7 @@ namespace Imagine.Activities.Sprites
             // Counts which occurrence of the substring begins at startIndex. For text "a b a" with
             // startIndex 4 and substring "a", the first search finds index 0 (ndx becomes 1,
             // occurrence 1), and the second finds index 4 (ndx becomes 5, occurrence 2). Then ndx
-            // is no longer below 4, so occurrence 2 is highlighted.
+            // is past 4, so occurrence 2 is highlighted.
             var occurrence = 0;
             var ndx = 0;
             do
@@ -635,7 +635,7 @@ namespace Imagine.Activities.Sprites
                 ndx = GetText().IndexOf(substring, ndx, StringComparison.Ordinal);
                 ndx++;
                 occurrence++;
-            } while (ndx < startIndex);
+            } while (ndx <= startIndex);
 
             // wholeWordOnly is false so that a range inside a word can also be highlighted.
             return HighlightText(substring, occurrence, wholeWordOnly: false);
@@ -672,7 +672,7 @@ namespace Imagine.Activities.Sprites
                 ndx = GetText().IndexOf(substring, ndx, StringComparison.Ordinal);
                 ndx++;
                 occurrence++;
-            } while (ndx < startIndex);
+            } while (ndx <= startIndex);
 
             return _textController.SizeSubText(substring, occurrence, size, wholeWordOnly: false);
         }

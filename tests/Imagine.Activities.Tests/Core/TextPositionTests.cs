@@ -83,6 +83,18 @@ namespace Imagine.Activities.Tests.Core
         }
 
         [Fact]
+        public void HighlightingTheSecondOfTwoAdjacentEqualLettersHighlightsThatLetter()
+        {
+            Player.ResourceLoader = (path, type) => path.StartsWith("Fonts/") ? new Font() : null;
+            var objects = new UnityGameObjectFactory(new UnityComponentProvider());
+            var text = new Text("perro", null, new UnityTextController(objects, new UnityFontFactory(), null, null, null,
+                new UnityApplication(null, null, null)), new LayoutManager(objects.Create(), null), null, null, null, null, null);
+
+            Assert.True(text.HighlightSubstring(3, 1));
+            Assert.StartsWith("per<color=", text.GetTextMeshText(true));
+        }
+
+        [Fact]
         public void TheColourOfATagWrittenInUppercaseHexIsReadBack()
         {
             // ColorizeSubText writes the tag through ToHexColor, in uppercase hex digits.
