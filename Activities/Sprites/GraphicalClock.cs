@@ -236,10 +236,30 @@ namespace Imagine.Activities.Sprites
 
         public void ClockHandler(object sender, ActivityTimerEventArgs e)
         {
-            // Always counts upward by one second per tick. 59 seconds carries into minutes, 59
+            // Counts upward by one second per tick. 59 seconds carries into minutes, 59
             // minutes carries into hours, and hour 12 wraps to 0. For example, 12,59,59 becomes
-            // 0,0,0.
-            if (Seconds.Number == 59)
+            // 0,0,0. Without CountUp it counts down the same way, so 0,0,0 becomes 12,59,59.
+            if (!CountUp)
+            {
+                if (Seconds.Number == 0)
+                {
+                    Seconds.Number = 59;
+                    if (Minutes.Number == 0)
+                    {
+                        Minutes.Number = 59;
+                        Hours.Number = Hours.Number == 0 ? 12 : Hours.Number - 1;
+                    }
+                    else
+                    {
+                        Minutes.Number--;
+                    }
+                }
+                else
+                {
+                    Seconds.Number--;
+                }
+            }
+            else if (Seconds.Number == 59)
             {
                 Seconds.Number = 0;
                 if (Minutes.Number == 59)

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Imagine.Activities;
 using Imagine.Activities.Sprites;
+using Imagine.Interface.Factory;
 using Imagine.Interface.Primitives;
 using QuaviTix;
 using QuaviTix.Extensions;
@@ -99,6 +103,41 @@ namespace Imagine.Activities.Tests.Core
         {
             // ColorizeSubText writes the tag through ToHexColor, in uppercase hex digits.
             Assert.Equal(Colors.Red, "<color=#FF0000FF>Lessons</color>".GetColorFromText());
+        }
+    }
+
+    /// <summary>
+    /// The clock does as it is set up to.
+    /// </summary>
+    [Collection("Engine stand-in")]
+    public class ClockAndParticleTests
+    {
+        /// <summary>Any interface: its properties keep what is set, its other calls give defaults.</summary>
+        public class Fake : DispatchProxy
+        {
+            private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+            public static T Of<T>() => Create<T, Fake>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                var name = method.Name.Substring(4);
+                if (method.Name.StartsWith("set_")) _values[name] = args[0];
+                else if (method.Name.StartsWith("get_") && _values.ContainsKey(name)) return _values[name];
+                var type = method.ReturnType;
+                if (type.IsInterface) return typeof(Fake).GetMethod("Of").MakeGenericMethod(type).Invoke(null, null);
+                return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+
+        [Fact]
+        public void AClockThatDoesNotCountUpTakesASecondOffEachTick()
+        {
+            var clock = new GraphicalClock(null, Fake.Of<IGraphicFactory>(), Fake.Of<IActivityTimerFactory>(), false);
+            clock.SetTime("0,1,0");
+
+            clock.ClockHandler(null, null);
+            Assert.Equal("0,0,59", clock.GeTime());
         }
     }
 }
