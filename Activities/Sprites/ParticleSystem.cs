@@ -42,7 +42,7 @@ namespace Imagine.Activities.Sprites
 	        get { return _emitterLocation; }
             set
             {
-                if (ScreenRect.Contains(value))
+                if (!ScreenRect.Contains(value))
                 {
                     throw new ArgumentException("EmitterLocation must be within the bounds of the ParticleSystem.");
                 }

@@ -107,7 +107,7 @@ namespace Imagine.Activities.Tests.Core
     }
 
     /// <summary>
-    /// The clock does as it is set up to.
+    /// The clock and the particle system do as they are set up to.
     /// </summary>
     [Collection("Engine stand-in")]
     public class ClockAndParticleTests
@@ -138,6 +138,19 @@ namespace Imagine.Activities.Tests.Core
 
             clock.ClockHandler(null, null);
             Assert.Equal("0,0,59", clock.GeTime());
+        }
+
+        [Fact]
+        public void AnEmitterLocationInsideTheParticleSystemIsTaken()
+        {
+            var objects = new UnityGameObjectFactory(new UnityComponentProvider());
+            var particles = new Sprites.ParticleSystem(null, new UnityParticleSystemControllerFactory(objects, null, null, null).Create(),
+                new LayoutManager(objects.Create(), null), null, null);
+            particles.Location = new Point(0, 0);
+            particles.Width = particles.Height = 100;
+
+            particles.EmitterLocation = new Point(10, 20);
+            Assert.Equal(new Point(10, 20), particles.EmitterLocation);
         }
     }
 }
