@@ -299,14 +299,17 @@ namespace Imagine.Activities.Sprites
 
 		public bool IsDownloaded { get; private set; }
 		public IMediaElementLoader MediaElementLoader { get; private set; }
+		// Faulted when the download below fails; the download wait then throws its error.
+		internal Task DownloadTask { get; private set; }
 		
 		public DownloadWaitEvent Download()
 		{
 			// get the buddy media set from the MediaSetFactory (async)
-			_mediaSetFactory.LookupMedia("MediaSetBooster", 1, true)
+			DownloadTask = _mediaSetFactory.LookupMedia("MediaSetBooster", 1, true)
 				.ContinueWith(x => {
 					// Result rethrows the lookup's failure as an AggregateException. In that case
-					// none of the loaders are created and InitializeBuddy is never reached.
+					// none of the loaders are created, InitializeBuddy is never reached and
+					// DownloadTask faults.
 					this.MediaSet = x.Result;
 					
 					// prepare media set for load

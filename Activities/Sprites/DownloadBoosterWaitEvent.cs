@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Imagine.Interface.Event;
 
@@ -16,8 +17,11 @@ namespace Imagine.Activities.Sprites
         {
             get
             {
-                // Not finished until the booster has a media set; after that, finished only when
-                // every one of its loaders reports its download as done.
+                // A failed download throws its error. Otherwise not finished until the booster has
+                // a media set; after that, finished only when every one of its loaders reports
+                // its download as done.
+                if (_booster.DownloadTask.IsFaulted)
+                    throw new InvalidOperationException("Booster download failed.", _booster.DownloadTask.Exception);
                 if (_booster.MediaSet == null)
                     return false;
 

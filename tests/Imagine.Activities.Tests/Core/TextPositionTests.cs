@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using Imagine.Activities;
 using Imagine.Activities.Sprites;
+using Imagine.Framework.Sprites.Factories;
 using Imagine.Interface.Factory;
+using Imagine.Interface.Media;
 using Imagine.Interface.Primitives;
 using QuaviTix;
 using QuaviTix.Extensions;
+using QuaviTix.Tasks;
 using Uniject.ActivityFramework;
 using Uniject.Impl;
 using UnityEngine;
@@ -151,6 +154,30 @@ namespace Imagine.Activities.Tests.Core
 
             particles.EmitterLocation = new Point(10, 20);
             Assert.Equal(new Point(10, 20), particles.EmitterLocation);
+        }
+    }
+
+    /// <summary>
+    /// A booster whose media set cannot be looked up says so to the state that waits for it.
+    /// </summary>
+    public class BoosterDownloadTests
+    {
+        private class FailingLookup : IMediaSetFactory
+        {
+            public Task<IMediaSet> LookupMedia(string activityName, int dataSet = 1, bool lookupActivityType = true)
+            {
+                var lookup = new TaskCompletionSource<IMediaSet>();
+                lookup.SetException(new InvalidOperationException("No lookup file"));
+                return lookup.Task;
+            }
+        }
+
+        [Fact]
+        public void AFailedMediaSetLookupEndsTheBoostersDownloadWaitWithTheError()
+        {
+            var download = new BoosterFactory().Create(new FailingLookup(), null, null, null, null, null).Download();
+
+            Assert.Throws<InvalidOperationException>(() => download.IsFinished);
         }
     }
 }
