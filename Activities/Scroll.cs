@@ -140,11 +140,13 @@ namespace Imagine.Activities
             _sUpArrow.Enable();
             // Handlers are attached only here, and the flag stops this from running twice.
             // Repeated Show calls therefore never stack subscriptions.
-            _sUpArrow.Pressed += this.UpArrow_MouseLeftButtonDown;
+            _sUpArrow.PressBegan += this.UpArrow_MouseLeftButtonDown;
+            _sUpArrow.PressEnded += this.Arrow_MouseLeftButtonUp;
 
             _sDownArrow.Location = new Point(_bottomButtonXOffset, _downArrowY);
             _sDownArrow.Enable();
-            _sDownArrow.Pressed += this.DownArrow_MouseLeftButtonDown;
+            _sDownArrow.PressBegan += this.DownArrow_MouseLeftButtonDown;
+            _sDownArrow.PressEnded += this.Arrow_MouseLeftButtonUp;
 
             _sHandle.Dragging.IsEnabled = true;
             _sHandle.PressMoved += this.MouseMove;
@@ -161,10 +163,16 @@ namespace Imagine.Activities
         {
             ArrowButtonDown(Arrow.DOWN);
         }
+        // A press ends on release and on leaving the arrow; coming back over it presses it anew.
+        private void Arrow_MouseLeftButtonUp(object sender, PressEventArgs pressEventArgs)
+        {
+            _arrowInside = null;
+        }
 
         private void ArrowButtonDown(Arrow arrow)
         {
             _arrowDown = arrow;
+            _arrowInside = arrow;
             SlideScroll(arrow == Arrow.UP ? 1 : -1);
             // The first repeat comes after 500 ms, and the handler then shortens the interval to
             // 50 ms. Each press creates a new timer.
