@@ -12,6 +12,7 @@ namespace Imagine.Activities.RewardSystemVideo
     {
         private readonly IVideoFactory _videoFactory;
         private IMediaSet mediaSet;
+        private readonly QuaviTix.Tasks.Task<IMediaSet> _mediaSetLookup;
         private IVideo _video;
 
 
@@ -21,8 +22,8 @@ namespace Imagine.Activities.RewardSystemVideo
         /// </summary>
         public RewardSystemVideo(ActivityDependencies dependencies, IMediaSetFactory mediaSetFactory, IVideoFactory videoFactory) : base(dependencies)
         {
-            mediaSetFactory.LookupMedia("RewardScreen")
-                .ContinueWith(SetMediaSet, QuaviTix.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
+            _mediaSetLookup = mediaSetFactory.LookupMedia("RewardScreen");
+            _mediaSetLookup.ContinueWith(SetMediaSet, QuaviTix.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
             _videoFactory = videoFactory;
         }
        
@@ -34,7 +35,8 @@ namespace Imagine.Activities.RewardSystemVideo
         }
 
         /// <summary>
-        /// Polls until mediaSet arrives; if the lookup fails, this state repeats forever.
+        /// Polls until mediaSet arrives; a failed lookup is thrown, so the state manager shows it
+        /// as an error.
         /// </summary>
         [State(1)]
         public void WaitForMediaSet()
@@ -45,6 +47,8 @@ namespace Imagine.Activities.RewardSystemVideo
                 default:
                     if(mediaSet!=null)
                         StateManager.GoToState(2);
+                    else if(_mediaSetLookup.IsFaulted)
+                        throw _mediaSetLookup.Exception;
                     else
                         StateManager.RepeatInteraction();
                     break;
