@@ -77,7 +77,8 @@ namespace Imagine.Activities
                                             diff.Adds.AddRange(GetEntriesFromIMLFile(memoryStream, additionalLanguages, activityName, true));
                                         }
                                         tcs.SetResult(diff);
-                                    }, TaskContinuationOptions.ExecuteSynchronously);
+                                    }, TaskContinuationOptions.ExecuteSynchronously)
+                                    .ContinueWith(t => { if (t.IsFaulted) tcs.SetException(t.Exception); }, TaskContinuationOptions.ExecuteSynchronously);
                             }
                             else 
                             {
@@ -95,9 +96,11 @@ namespace Imagine.Activities
                                         diff = new IMLEntryDiff() { Adds = GetEntriesFromIMLFile(memoryStream, cachableLanguages, activityName).ToList() };
                                     }
                                     tcs.SetResult(diff);
-                                }, TaskContinuationOptions.ExecuteSynchronously);       
+                                }, TaskContinuationOptions.ExecuteSynchronously)
+                                .ContinueWith(t => { if (t.IsFaulted) tcs.SetException(t.Exception); }, TaskContinuationOptions.ExecuteSynchronously);
                         }
-                    }, TaskContinuationOptions.ExecuteSynchronously);
+                    }, TaskContinuationOptions.ExecuteSynchronously)
+                    .ContinueWith(t => { if (t.IsFaulted) tcs.SetException(t.Exception); }, TaskContinuationOptions.ExecuteSynchronously);
                 }
                 else
                 {
@@ -125,7 +128,8 @@ namespace Imagine.Activities
                         {
                             tcs.SetResult(null);
                         }
-                    }, TaskContinuationOptions.ExecuteSynchronously);
+                    }, TaskContinuationOptions.ExecuteSynchronously)
+                    .ContinueWith(t => { if (t.IsFaulted) tcs.SetException(t.Exception); }, TaskContinuationOptions.ExecuteSynchronously);
                 }
             }
             catch

@@ -37,8 +37,7 @@ namespace Imagine.Activities.Tests.Core
             public DownloadStubWaitEvent Download() => null;
         }
 
-        [Fact]
-        public void AnUnchangedProcessedLookupFileGivesANullDiffAndNoHang()
+        private static DiContainer LoadIle()
         {
             Player.ResourcesPath = Path.Combine(ProgramRun.Root(), "Resources");
             Player.PersistentDataPath = Directory.CreateTempSubdirectory("ile-").FullName;
@@ -55,6 +54,13 @@ namespace Imagine.Activities.Tests.Core
             preferences.SetString("EngineAddress", ProgramRun.Host);
             // The start's default request timeout (the preferences are read once a process).
             preferences.SetFloat("Network.Request.Timeout", 30);
+            return root;
+        }
+
+        [Fact]
+        public void AnUnchangedProcessedLookupFileGivesANullDiffAndNoHang()
+        {
+            var root = LoadIle();
             // The processed lookup file is the bundled one, as a finished caching leaves it.
             var bundled = root.Resolve<IMLFileFactory>().CreateBytes("MatchItUp");
             var deadline = DateTime.Now.AddSeconds(30);
@@ -73,6 +79,24 @@ namespace Imagine.Activities.Tests.Core
             }
             Assert.True(diff.IsCompleted);
             Assert.Null(diff.Result);
+        }
+
+        [Fact]
+        public void AnUnreadableProcessedLookupFileFaultsTheDiffInsteadOfHanging()
+        {
+            var root = LoadIle();
+            // The processed lookup file is there, but it links to a file that is gone.
+            var processed = root.Resolve<IMLLocator>().GetProcessedImlPath("MatchItUp");
+            Directory.CreateDirectory(Path.GetDirectoryName(processed));
+            File.CreateSymbolicLink(processed, processed + ".gone");
+
+            var diff = root.Resolve<IMediaLocator>().GetDiffForMediaSet("MatchItUp", new HashSet<Language> { Language.EN }, null);
+            var deadline = DateTime.Now.AddSeconds(30);
+            while (!diff.IsCompleted && DateTime.Now < deadline)
+            {
+                Player.RunFrame();
+            }
+            Assert.True(diff.IsFaulted);
         }
 
         [Fact]
