@@ -25,6 +25,7 @@ namespace Imagine.Activities
 		protected Dictionary<ISprite, int> SpriteAddOrder;
 		protected int AddOrder;
 		protected bool RequestUpdateSprites;
+		private float _drawRemainderMs;
 
 		public LayoutManager(GameObjectBase gameObjectBase, ITime time)
 			: base(gameObjectBase)
@@ -97,10 +98,13 @@ namespace Imagine.Activities
 			{
 				UpdateSpriteZOrder();
 			}
+			// Seconds to whole milliseconds: 0.0167 becomes 16, and the 0.7 left over is carried to
+			// the next frame, so no time is lost.
+			var deltaTimeMs = deltaTime * 1000 + _drawRemainderMs;
+			_drawRemainderMs = deltaTimeMs - (int)deltaTimeMs;
 			for (int i = 0; i < _animations.Count; i++)
 			{
-                // Seconds to whole milliseconds: 0.016 becomes 16.
-                _animations[i].Draw((int)(deltaTime * 1000));
+                _animations[i].Draw((int)deltaTimeMs);
 			}
 		}
 

@@ -100,6 +100,31 @@ namespace Imagine.Activities.Tests.Core
         }
 
         [Fact]
+        public void ALoopingAnimationAt24FramesASecondMoves24FramesInASecondOf60EngineFrames()
+        {
+            // The sprite's material is a blank one.
+            Player.ResourceLoader = (path, type) => path.StartsWith("Materials/") ? new Material(Shader.Find("Diffuse")) : null;
+            var root = LoadIle();
+            var mediaSet = new MediaSet(new NoopLogger(), root.Resolve<IStub>());
+            mediaSet.AddMediaRecords(new MediaRecord[] { new AnimationRecord(0, "six", "83afa020954ea04fc4d14acb066b5ef2.sil", 10240) });
+            var animation = new Imagine.Activities.Sprites.Animation(mediaSet, "six", null, root.Resolve<Imagine.Interface.Factory.IAnimationControllerFactory>().Create(),
+                root.Resolve<LayoutManager>(), null, null, null, root.Resolve<MediaElementLoaderFactory>());
+            var deadline = DateTime.Now.AddSeconds(30);
+            while (!animation.IsDownloaded && DateTime.Now < deadline)
+            {
+                Player.RunFrame();
+            }
+            animation.Loop = true;
+            animation.Play();
+            for (var frame = 0; frame < 60; frame++)
+            {
+                Player.RunFrame();
+            }
+            // A second at 41 ms a frame is 24 frames: four times round its six, back to the first.
+            Assert.Equal(0, animation.CurrentFrame);
+        }
+
+        [Fact]
         public void MissingAudioFallsBackToEnglishOnlyWhenOptionalAndNotTheLearnersSecondLanguage()
         {
             var stub = new StubMedia();
