@@ -51,17 +51,17 @@ namespace Imagine.Framework
             
             Graphic = mediaSetGlobal.Graphics.FirstOrDefault(m => m.Key == mediaName).Value;
             if (Graphic == null) Graphic = new GraphicRecord(0, mediaName, string.Empty, 0);
-            GraphicElementLoader = mediaElementLoaderFactory.Create(Graphic, MediaElementCreationFlags.Audio);
+            GraphicElementLoader = mediaElementLoaderFactory.Create(Graphic, MediaElementCreationFlags.LoadTexture);
             Graphic.IsStubbed = true;
 
             Video = mediaSetGlobal.Videos.FirstOrDefault(m => m.Key == mediaName).Value;
             if (Video == null) Video = new VideoRecord(0, mediaName, string.Empty, 0);
-            VideoElementLoader = mediaElementLoaderFactory.Create(Video, MediaElementCreationFlags.Audio);
+            VideoElementLoader = mediaElementLoaderFactory.Create(Video);
             Video.IsStubbed = true;
 
             Animation = mediaSetGlobal.Animations.FirstOrDefault(m => m.Key == mediaName).Value;
             if (Animation == null) Animation = new AnimationRecord(0, mediaName, string.Empty, 0);
-            AnimationElementLoader = mediaElementLoaderFactory.Create(Animation, MediaElementCreationFlags.Audio);
+            AnimationElementLoader = mediaElementLoaderFactory.Create(Animation);
             Animation.IsStubbed = true;
         }
 
