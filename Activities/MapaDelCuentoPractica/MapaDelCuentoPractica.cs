@@ -1512,6 +1512,7 @@ namespace Imagine.Activities.MapaDelCuentoPractica
                     _sectionAudio = InitializeAudio("plot_instruct1", AudioType.Narration);
                     _questionAudio = InitializeAudio("plot_instruct3", AudioType.Narration);
                     _firstIncorrectAudio = InitializeAudio("plot_instruct9", AudioType.Narration);
+                    _questionLabel = InitializeGraphic("tramaLabel");
                     // The plot step uses drag and drop, so the checkmark starts hidden.
                     _checkmark.Visible = false;
                     _checkmarkDim.Visible = false;
