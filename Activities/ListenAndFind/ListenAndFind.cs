@@ -321,12 +321,11 @@ namespace Imagine.Activities.ListenAndFind
             switch (StateManager.Interaction)
             {
                 case 0:
-                    // These lists are indexed by question. HilightItemAudio is filled from the
-                    // distractors only when they have highlight audio, so it needs at least one
-                    // entry for each question that gets here.
+                    // These lists are indexed by question. HilightItemAudio is padded with nulls
+                    // as DistractorAudio is, and a question without a highlight clip plays none.
                     HilightedSprite[currentQuestionIndex].Visible = true;
                     ItemSprites[currentQuestionIndex].Visible = false;
-                    StateManager.WaitFor(AudioManager.Play(HilightItemAudio[currentQuestionIndex]));
+                    TryToWaitForAudio(HilightItemAudio, currentQuestionIndex);
                     break;
                 case 1:
                     HilightedSprite[currentQuestionIndex].Visible = false;
@@ -646,6 +645,11 @@ namespace Imagine.Activities.ListenAndFind
 
                 if (_listenAndFindData.Distractors[i].HilightDistractorAudio != null)
                 {
+                    while (HilightItemAudio.Count < _listenAndFindData.Distractors[i].ItemIndex)
+                    {
+                        HilightItemAudio.Add(null);
+                    }
+
                     HilightItemAudio.Add(InitializeAudio(_listenAndFindData.Distractors[i].HilightDistractorAudio, AudioType.Instruction));
                 }
             }
