@@ -353,8 +353,9 @@ namespace Imagine.Activities.ListenAndFind
                     break;
                 case 1:
                     // DistractorAudio is padded with nulls so that each clip sits at its item's
-                    // index. The list is null when no distractor has audio.
-                    if (DistractorAudio != null && DistractorAudio[incorrectItemPickedUpIndex] != null)
+                    // index, up to the last item with a clip. The list is null when no distractor
+                    // has audio.
+                    if (DistractorAudio != null && DistractorAudio.Count > incorrectItemPickedUpIndex && DistractorAudio[incorrectItemPickedUpIndex] != null)
                     {
                         StateManager.WaitFor(AudioManager.Play(DistractorAudio[incorrectItemPickedUpIndex]));
                         break;
