@@ -500,6 +500,10 @@ namespace Imagine.Activities.PalabrasCompuestasPractica {
         }
 
         private void SetupText() {
+            _firstHalfTitle.FontFamily = FontFamily.Pala;
+            _secondHalfTitle.FontFamily = FontFamily.Pala;
+            _secondHalfWord.FontFamily = FontFamily.Pala;
+            _firstHalfWord.FontFamily = FontFamily.Pala;
             // The two titles are drawn as one word centred on x = 400. half = (w1 + w2) / 2 - w1 =
             // (w2 - w1) / 2, so the seam sits at 400 - half. For example, w1 = 120 and w2 = 200
             // give containerWidth 160, half 40 and a seam at 360: the word spans 240 to 560,
@@ -520,10 +524,6 @@ namespace Imagine.Activities.PalabrasCompuestasPractica {
             _xPositionOfWord = (int)(400 - half);
             _firstHalfWord.RegPoint = new Point(_firstHalfWord.Width/2, _firstHalfWord.Height/2);
             _secondHalfWord.RegPoint = new Point(_secondHalfWord.Width/2, _secondHalfWord.Height/2);
-            _firstHalfTitle.FontFamily = FontFamily.Pala;
-            _secondHalfTitle.FontFamily = FontFamily.Pala;
-            _secondHalfWord.FontFamily = FontFamily.Pala;
-            _firstHalfWord.FontFamily = FontFamily.Pala;
            
             // The lower words start centred under each half at x = 210 and x = 610, behind the
             // flaps, until OpenDemonstration_State re-anchors and joins them.
