@@ -226,10 +226,11 @@ namespace Imagine.Activities.Blaster
 
                 case 5:
                     // An activity setting of SkipIntro true jumps straight to the game loop, past
-                    // ship choice and word review. bool.Parse throws on anything other than true
-                    // or false.
+                    // ship choice and word review, with what they would have set up. bool.Parse
+                    // throws on anything other than true or false.
                     if (bool.Parse(GetActivitySpecific("SkipIntro", "false")))
                     {
+                        SetUpSkippedIntro();
                         StateManager.GoToState(GameLoopStateIndex);
                     }
                     else
@@ -1173,6 +1174,45 @@ namespace Imagine.Activities.Blaster
 
                 _vehicleChoices[i].Rocket.Enable();
             }
+        }
+
+        /// <summary>
+        /// Sets up what the skipped intro and word review leave for the game loop: their sounds and
+        /// target word audios, the first ship as the chosen one with its lasers, and the asteroids.
+        /// </summary>
+        protected void SetUpSkippedIntro()
+        {
+            _powerUpSfx = InitializeAudio("PowerUpSFX", AudioType.Sfx);
+            _incorrectSfx = InitializeAudio("PSW_IncorrectSfx", AudioType.Sfx);
+            _explosionSoundSmall = InitializeAudio("PSW_ExplosionSmall", AudioType.Sfx);
+            _explosionSoundMedium = InitializeAudio("PSW_ExplosionMedium", AudioType.Sfx);
+            _explosionSoundLarge = InitializeAudio("PSW_ExplosionLarge", AudioType.Sfx);
+            foreach (var target in _targets)
+            {
+                _targetAudios.Add(target.Word, InitializeAudio(target.Word));
+            }
+
+            InitializeVehicles();
+            _chosenVehicle = _vehicleChoices[0];
+            foreach (var ship in _vehicleChoices.Where(ship => ship != _chosenVehicle))
+            {
+                ship.Rocket.Dispose();
+            }
+            _vehicleSelectionFrame.Dispose();
+            _chosenVehicle.Rocket.RegPoint = new Point(_chosenVehicle.Rocket.Width / 2, _chosenVehicle.Rocket.Height / 2);
+            _chosenVehicle.Rocket.Location = new Point(TargetWordIntroLocation.X, _chosenVehicle.ShipYLocationEnd);
+            _chosenVehicle.Rocket.MoveCompleted += VehicleOnMoveCompleted;
+            foreach (var laserLocation in _chosenVehicle.LaserLocations)
+            {
+                var b = InitializeGraphic(_chosenVehicle.LaserName, _chosenVehicle.Rocket);
+                b.Visible = false;
+                b.Location = laserLocation;
+                _bullets.Add(b);
+            }
+
+            InitializeAmbientAsteroidPool();
+            InitializeWordAsteroidPool();
+            PrepareAsteroids();
         }
 
         private void InitializeCopilots()

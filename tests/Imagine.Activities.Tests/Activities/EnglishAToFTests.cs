@@ -51,6 +51,15 @@ namespace Imagine.Activities.Tests.Activities
         }
 
         [Fact]
+        public void BlasterSkippingItsIntroPlaysTheGameLoop()
+        {
+            // SkipIntro goes from the setup straight to the game loop (5), which speaks the first target word.
+            var log = ProgramRun.Start("activity=Blaster&dataset=1&activityspecificdata=SkipIntro%3Dtrue", "await Going to interaction 5.0\nwait 60\nquit\n");
+            Assert.Contains("Going to interaction 5.2", log);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
         public void DailyConversation2StopAfterATimedOutTakeEntersPlaybackOnce()
         {
             // The first take runs into the six-second limit; the second is ended with Stop, which
