@@ -100,6 +100,7 @@ namespace Imagine.Activities.PalabrasFrecuentesPractica
                     // if the configured value is not "true" or "false".
                     if (bool.Parse(GetActivitySpecific("SkipIntro", "false")))
                     {
+                        SetUpSkippedIntro();
                         StateManager.GoToState(5);
                     }
                     else
