@@ -203,13 +203,12 @@ namespace Imagine.Mercury
 
 		private void ItemBeingPlaced(object sender, PlaceableItemArgs e)
 		{
-			// Nav buttons switch only on the first event of a placement run. While placing, Shop
-			// and Home are inactive and MonkeyCustomize is active. AllItemsPlaced or OutOfTime
-			// ends the run.
+			// Nav buttons switch only on the first event of a placement run. While placing, Shop,
+			// MonkeyCustomize and Home are inactive. AllItemsPlaced or OutOfTime ends the run.
 			if(_itemBeingPlaced == false)
 			{
 				_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.Shop, ButtonState.Inactive));
-				_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.MonkeyCustomize, ButtonState.Active));
+				_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.MonkeyCustomize, ButtonState.Inactive));
 				_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.Home, ButtonState.Inactive));
 			}
 
@@ -243,7 +242,7 @@ namespace Imagine.Mercury
 			// This reverses the placement-run button states and returns to the base state.
 			_itemBeingPlaced = false;
 			_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.Shop, ButtonState.Active));
-			_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.MonkeyCustomize, ButtonState.Inactive));
+			_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.MonkeyCustomize, ButtonState.Active));
 			_eventBus.OnNavMenuStateButtonChangeRequested(null, new NavMenuStateButtonChangeRequestedArgs(NavMenuButtons.Home, ButtonState.Active));
 			MoveTo(UIState.None);
 		}
