@@ -64,11 +64,12 @@ namespace QuaviTix.Extensions
         
         /// <summary>
         /// Apostrophes are swapped for these placeholder characters before matching and swapped
-        /// back afterwards. Any text that already contains ß or λ will have them turned into
-        /// apostrophes.
+        /// back afterwards. They are letters, so a word with an apostrophe stays one word, and
+        /// halfwidth Hangul ones that ordinary text does not use, so no letter of the text, such
+        /// as ß or λ, is turned into an apostrophe.
         /// </summary>
-        private const char FakeApostrophe = 'ß';
-        private const char FakeCurlyApostrophe = 'λ';
+        private const char FakeApostrophe = '\uFFA1';
+        private const char FakeCurlyApostrophe = '\uFFA2';
 
         // Used to remove a few tags that can stay inside words (color, b, i, u, size).
         public static string StripHtmlFormatting(this string text)
