@@ -277,6 +277,12 @@ namespace Imagine.Activities.Book
         public void UncurlCorner()
         {
             Activity.StateManager.UnRegisterAction(PageCurlFrame);
+            // A curl hint cut short lays the page flat and shows its content again.
+            if (_state == FlippablePageState.Curling || _state == FlippablePageState.Curled)
+            {
+                FlippableBackgroundImage.SetCurlAmount(1);
+                AbortFlip();
+            }
             _state = FlippablePageState.Idle;
         }
 
