@@ -511,8 +511,8 @@ namespace Assets.Source.Framework.Components.Implementation
       if (_enableTargetWords)
       {
         // Target-word mode takes precedence over glossary popups. CurrentPage - 1 maps the page
-        // number to its data index, so this expects a real page rather than the cover.
-        FindWordInstructionData findWordInstructionData = _bookData.Pages[CurrentPage - 1].FindWordInstruction[0];
+        // number to its data index; the cover and a page without instructions have none.
+        FindWordInstructionData findWordInstructionData = CurrentPage > Cover ? _bookData.Pages[CurrentPage - 1].FindWordInstruction.FirstOrDefault() : null;
       }
       else if (_enableGlossaryWords)
       {
