@@ -9,7 +9,7 @@ namespace Imagine.Business.Model
     [Flags]
     public enum StudentType
     {
-        EnglishLearner = 0,
+        EnglishLearner = 4,
         StrugglingReader = 1,
         StudentWithDisabilities = 2,
     }
