@@ -418,23 +418,15 @@ namespace Imagine.Activities.Tests.Activities3D
             var bus = new EventBus();
             var customizer = new List<ButtonState>();
             bus.OnNavMenuStateButtonChangeRequested += (sender, e) => { if (e.Button == NavMenuButtons.MonkeyCustomize) customizer.Add(e.ButtonState); };
-            var arrows = Enum.GetValues<TutorialArrowType>().ToDictionary(t => t, t => Nothing<ITutorialArrow>());
-            new JungleHabitatUIController(bus, null, null, Nothing<Uniject.IInputController>(), null, null, null, new TutorialStateData(), null, null, null, null, null, null,
-                Nothing<Imagine.Interface.Manager.IPauseScreen>(), arrows, null, null, null, null, null, null, null, null, null, null);
+            var arrows = Enum.GetValues<TutorialArrowType>().ToDictionary(t => t, t => Fake.Of<ITutorialArrow>());
+            new JungleHabitatUIController(bus, null, null, Fake.Of<Uniject.IInputController>(), null, null, null, new TutorialStateData(), null, null, null, null, null, null,
+                Fake.Of<Imagine.Interface.Manager.IPauseScreen>(), arrows, null, null, null, null, null, null, null, null, null, null);
             var item = new HabitatPlaceableItem(new EventBus(), null, null, null, null, null, null, null, PlaceableType.Tree_1, Vector3.zero, Quaternion.identity, Vector3.one);
 
             bus.OnItemBeingPlaced(null, new PlaceableItemArgs(item));
             bus.OnAllItemsPlaced(null, EventArgs.Empty);
 
             Assert.Equal(new[] { ButtonState.Inactive, ButtonState.Active }, customizer);
-        }
-
-        /// <summary>An interface whose members do nothing, for the parts the screen only subscribes to.</summary>
-        private static T Nothing<T>() => System.Reflection.DispatchProxy.Create<T, NothingProxy>();
-
-        public class NothingProxy : System.Reflection.DispatchProxy
-        {
-            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => null;
         }
     }
 }

@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using Imagine.Activities;
 using Imagine.Activities.Sprites;
+using Imagine.Activities.Tests.Start;
 using Imagine.Framework.Sprites.Factories;
 using Imagine.Interface.Factory;
 using Imagine.Interface.Media;
@@ -48,13 +47,19 @@ namespace Imagine.Activities.Tests.Core
     [Collection("Engine stand-in")]
     public class TextFitTests
     {
-        [Fact]
-        public void AHalfScaleTextOneLineTooTallIsFittedByTakingOnePointOffItsSize()
+        /// <summary>A text sprite as the activities make one, in the engine stand-in's font.</summary>
+        internal static Text NewText(string words)
         {
             Player.ResourceLoader = (path, type) => path.StartsWith("Fonts/") ? new Font() : null;
             var objects = new UnityGameObjectFactory(new UnityComponentProvider());
-            var text = new Text("one two three", null, new UnityTextController(objects, new UnityFontFactory(), null, null, null,
+            return new Text(words, null, new UnityTextController(objects, new UnityFontFactory(), null, null, null,
                 new UnityApplication(null, null, null)), new LayoutManager(objects.Create(), null), null, null, null, null, null);
+        }
+
+        [Fact]
+        public void AHalfScaleTextOneLineTooTallIsFittedByTakingOnePointOffItsSize()
+        {
+            var text = NewText("one two three");
             text.Scale = 0.5;
 
             // 24 points show as 12 at half scale, 13 high; 23 points fit 12.
@@ -92,10 +97,7 @@ namespace Imagine.Activities.Tests.Core
         [Fact]
         public void HighlightingTheSecondOfTwoAdjacentEqualLettersHighlightsThatLetter()
         {
-            Player.ResourceLoader = (path, type) => path.StartsWith("Fonts/") ? new Font() : null;
-            var objects = new UnityGameObjectFactory(new UnityComponentProvider());
-            var text = new Text("perro", null, new UnityTextController(objects, new UnityFontFactory(), null, null, null,
-                new UnityApplication(null, null, null)), new LayoutManager(objects.Create(), null), null, null, null, null, null);
+            var text = TextFitTests.NewText("perro");
 
             Assert.True(text.HighlightSubstring(3, 1));
             Assert.StartsWith("per<color=", text.GetTextMeshText(true));
@@ -115,24 +117,6 @@ namespace Imagine.Activities.Tests.Core
     [Collection("Engine stand-in")]
     public class ClockAndParticleTests
     {
-        /// <summary>Any interface: its properties keep what is set, its other calls give defaults.</summary>
-        public class Fake : DispatchProxy
-        {
-            private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-            public static T Of<T>() => Create<T, Fake>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                var name = method.Name.Substring(4);
-                if (method.Name.StartsWith("set_")) _values[name] = args[0];
-                else if (method.Name.StartsWith("get_") && _values.ContainsKey(name)) return _values[name];
-                var type = method.ReturnType;
-                if (type.IsInterface) return typeof(Fake).GetMethod("Of").MakeGenericMethod(type).Invoke(null, null);
-                return type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-            }
-        }
-
         [Fact]
         public void AClockThatDoesNotCountUpTakesASecondOffEachTick()
         {
