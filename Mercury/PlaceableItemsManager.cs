@@ -14,9 +14,10 @@ namespace Imagine.Mercury
     /// The items placed in the jungle habitat. The spots they can stand on are the scene's
     /// placement indicators (the children of "PlacementIndicators", each holding an object named
     /// after its PlaceableType); a type has room while it has more indicators than items. A
-    /// purchased item starts being placed on a free indicator of its type. The placements are kept
-    /// in the student's data as a PlacementsContainer and placed again when the habitat opens;
-    /// saved placements of a type with no room left are kept as they are (the misfit toys).
+    /// purchased item starts being placed on a free indicator of its type; once no item is left
+    /// being placed, OnAllItemsPlaced is raised. The placements are kept in the student's data as a
+    /// PlacementsContainer and placed again when the habitat opens; saved placements of a type
+    /// with no room left are kept as they are (the misfit toys).
     /// </summary>
     public class PlaceableItemsManager : IPlaceableItemsManager
     {
@@ -156,6 +157,8 @@ namespace Imagine.Mercury
         private void ItemPlaced(object sender, PlaceableItemArgs e)
         {
             Save();
+            if (NumberOfItemsBeingPlaced == 0)
+                _eventBus.OnAllItemsPlaced.RaiseEvent(null, EventArgs.Empty);
         }
 
         private void Save()

@@ -423,8 +423,11 @@ namespace Imagine.Activities.Tests.Activities3D
                 Fake.Of<Imagine.Interface.Manager.IPauseScreen>(), arrows, null, null, null, null, null, null, null, null, null, null);
             var item = new HabitatPlaceableItem(new EventBus(), null, null, null, null, null, null, null, PlaceableType.Tree_1, Vector3.zero, Quaternion.identity, Vector3.one);
 
+            new GameObject("PlacementIndicators");
+            new PlaceableItemsManager(bus, null, null, Fake.Of<IStudentDataProvider>(), null, null).Initialize();
+
             bus.OnItemBeingPlaced(null, new PlaceableItemArgs(item));
-            bus.OnAllItemsPlaced(null, EventArgs.Empty);
+            bus.OnItemPlaced(null, new PlaceableItemArgs(item));
 
             Assert.Equal(new[] { ButtonState.Inactive, ButtonState.Active }, customizer);
         }
